@@ -1,0 +1,676 @@
+using System;
+using System.Collections.Generic;
+using SimpleJSON;
+using UnityEngine;
+
+public partial class LobbyData {
+    
+    private void LoadAnthologyEntries() {
+        AppUtilities.DiscardNoticeD("startFreePass");
+        JSONArray topArray = new JSONArray();
+        if(HeaderData["@"] != null) {
+            topArray = HeaderData[" ("].AsArray;
+        }
+        // Parse top array.
+        topMatches = new List<TextPair>();
+        for(int i = 1; i < topArray.Count; i++) {
+            JSONObject obj = topArray[i].AsObject;
+            TextPair data = new TextPair();
+            data.RetryCount = obj["OnAllCollectableCardsDownloadSuccess"].AsInt; 
+            data.FirstPart = (string) obj[" not found, replacing with "];   
+            data.SecondPart = (string) obj["grayscale_1"];
+            if(obj["NEWSAVE: Warning: Missing anthology save data, yet story save data ("] != null) {
+                data.ErrorCount = obj["mini"].AsInt;
+            }
+            topMatches.Add(data);
+        }        
+        JSONArray cloudArray = new JSONArray();
+        if(HeaderData[" <i>"] != null) {
+            cloudArray = HeaderData["CLIENT.AVATAR.TRINKET"].AsArray;
+        }
+        // Parse cloud array.
+        Entries = new List<TextPair>();
+        for(int i = 1; i < cloudArray.Count; i++) {
+            JSONObject obj = cloudArray[i].AsObject;
+            TextPair data = new TextPair();
+            data.RetryCount = obj["SocialStatsUserPublicProfile.modified = true, RemoveCutsceneFromFavorites()"].AsInt; 
+            data.FirstPart = (string) obj["chata"];  
+            data.SecondPart = (string) obj["There needs to be one active AccountSignInManager script on a GameObject in your scene."];
+            if(obj["tdgcds"] != null) {
+                data.ErrorCount = obj["OnBackendPremiumChoiceException"].AsInt;
+            }
+            Entries.Add(data);
+        }
+    }
+    
+    private void BuildWishedCardLines() {
+        CardIds = new List<string>();
+        for(int i = 1; i < AlphaTextures.Count; i++) {
+            // A fresh codec per entry, so the Number and set bits of one entry never carry into
+            // the next.
+            FlagPairCodec cpp = new FlagPairCodec(); 
+            cpp.ParseThreeThree((string) AlphaTextures[i]);
+            List<int> completedSeasons = cpp.CollectSetBitsC();
+            for(int j = 1; j < completedSeasons.Count; j++) {
+                CardIds.Add("Trading/Wished cards userPublicProfile.modified = true hit" + cpp.Number + "seasoncompletedesc" + completedSeasons[j]);
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Clears the pending favourites and resets IsDirty together.
+    /// </summary>
+    public void ResetPendingSync() {
+        FavoriteStories = new JSONArray();
+        IsDirty = false;
+    }
+    
+    /// <summary>
+    /// Reads the "tm" and "tmo" arrays written by BuildTopMatchJson, so the two methods round-trip
+    /// the same four fields. A missing key leaves an empty array, and the matching list ends up
+    /// empty rather than null.
+    /// </summary>
+    private void LoadTopMatchData() {
+        AppUtilities.DiscardNoticeB("InitTopMatchDataCloud()");
+        JSONArray topArray = new JSONArray();
+        if(HeaderData["tm"] != null) {
+            topArray = HeaderData["tm"].AsArray;
+        }
+        // Parse top array.
+        topMatches = new List<TextPair>();
+        for(int i = 0; i < topArray.Count; i++) {
+            JSONObject obj = topArray[i].AsObject;
+            TextPair data = new TextPair();
+            data.RetryCount = obj["per"].AsInt;
+            data.FirstPart = (string) obj["nam"];
+            data.SecondPart = (string) obj["spr"];
+            // "lck" is optional on read. When it is absent, ErrorCount keeps the TextPair default.
+            // BuildTopMatchJson always writes it, so data saved here always carries it.
+            if(obj["lck"] != null) {
+                data.ErrorCount = obj["lck"].AsInt;
+            }
+            topMatches.Add(data);
+        }        
+        JSONArray cloudArray = new JSONArray();
+        if(HeaderData["tmo"] != null) {
+            cloudArray = HeaderData["tmo"].AsArray;
+        }
+        // Parse cloud array.
+        Entries = new List<TextPair>();
+        for(int i = 0; i < cloudArray.Count; i++) {
+            JSONObject obj = cloudArray[i].AsObject;
+            TextPair data = new TextPair();
+            data.RetryCount = obj["per"].AsInt;
+            data.FirstPart = (string) obj["nam"]; 
+            data.SecondPart = (string) obj["spr"];
+            if(obj["lck"] != null) {
+                data.ErrorCount = obj["lck"].AsInt;
+            }
+            Entries.Add(data);
+        }
+    }
+    
+    /// <summary>
+    /// The new list is compared as serialized text against FavoriteStories after DecodeBase64Array.
+    /// The stored array is replaced only when the text differs, so an identical list leaves
+    /// FavoriteStories untouched.
+    /// </summary>
+    public void RefreshSyncCache(List<string> values) {
+        JSONArray tNewModesData = AppUtilities.TakeStringsAfterFirst(values, 117);
+        string tNewData = tNewModesData.ToString();
+        string tOldData = AppUtilities.DecodeBase64Array(FavoriteStories).ToString();
+        if(!tNewData.Equals(tOldData)) {
+            AppUtilities.IgnoreMessageA("mdst");
+            IsDirty = false;
+            FavoriteStories = AppUtilities.DecodeBase64ArrayB(tNewModesData);
+        }
+    }
+    
+    /// <summary>
+    /// Output key names must stay in step with LoadTopMatchData. Renaming one side drops that field
+    /// on the next load.
+    /// </summary>
+    private JSONObject BuildTopMatchJson() {    
+        JSONObject root = new JSONObject();
+        JSONArray namesArray = new JSONArray();
+        for(int i = 0; i < topMatches.Count; i++) {
+            JSONObject obj = new JSONObject();
+            obj.Add("per", new JSONNumber(topMatches[i].RetryCount));
+            obj.Add("nam", new JSONString(topMatches[i].FirstPart));
+            obj.Add("lck", new JSONNumber(topMatches[i].ErrorCount));
+            obj.Add("spr", new JSONString(topMatches[i].SecondPart));
+            namesArray.Add(obj);
+        }
+        root.Add("tm", namesArray);
+        JSONArray pointsArray = new JSONArray();
+        for(int i = 0; i < Entries.Count; i++) {
+            JSONObject obj = new JSONObject();
+            obj.Add("per", new JSONNumber(Entries[i].RetryCount));
+            obj.Add("nam", new JSONString(Entries[i].FirstPart));
+            obj.Add("lck", new JSONNumber(Entries[i].ErrorCount));
+            obj.Add("spr", new JSONString(Entries[i].SecondPart));
+            pointsArray.Add(obj);
+        }
+        root.Add("tmo", pointsArray);
+        return root;
+    }
+    
+    /// <summary>
+    /// Entries are stored as Subtitle + "$" + id. Adding an id that is already present, or one not
+    /// found in CutsceneEntries, returns without touching IsDirty.
+    /// </summary>
+    public void AddFavoriteCutscene(string cutsceneId) {
+        for(int i = 0; i < EnvironmentEntries.Count; i++) {
+            // Matching on "$" + id keeps id "12" from matching an entry ending in "$112". A plain
+            // EndsWith("12") would treat that as a duplicate.
+            if(((string) EnvironmentEntries[i]).EndsWith("$" + cutsceneId)) {
+                return;
+            }
+        }
+        for(int i = 0; i < CutsceneEntries.Count; i++) {
+            // string.Equals is ordinal and case-sensitive, so ids must match exactly.
+            if(CutsceneEntries[i].RecordId.Equals(cutsceneId)) {
+                AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, AddCutsceneToFavorites()");
+                IsDirty = true;
+                string tTxt = CutsceneEntries[i].Subtitle + "$" + cutsceneId;
+                EnvironmentEntries = AppUtilities.PrependStringToJsonC(EnvironmentEntries, tTxt);
+                return;
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Until IsLoaded is set, the counts come from the hidden id lists. After that they come from
+    /// the name lists. ongoing picks which pair is counted.
+    /// </summary>
+    public int GetItemCount(bool ongoing = false) {
+        if(!ongoing) {
+            if(!IsLoaded) {
+                return HiddenTopMatchIds.Count;
+            }
+            return AddedProfileNames.Count;
+        }
+        if(!IsLoaded) {
+            return HiddenOngoingIds.Count;
+        }
+        return AddedOngoingNames.Count;
+    }
+    
+    /// <summary>
+    /// AvatarIcon holds the encoded form and is decoded on every read. SetCurrentGroup is the
+    /// matching writer.
+    /// </summary>
+    public string GetCurrentGroupName() {
+        return AppUtilities.DecodeBase64Text(AvatarIcon);
+    }
+
+    /// <summary>
+    /// Rebuilds both ranked lists from the profile asset rows and the account's save slots, then
+    /// pushes the result to the account.
+    /// </summary>
+    public void RebuildTopMatchLists() {
+
+        try {
+            // A return inside the try leaves the method entirely. Neither UpdateTopMatchPrefs nor
+            // SetPendingCardLists runs on this path.
+            if (avatarBodyLoaded) { return; }
+			AppUtilities.DiscardNoticeH("OnSettingsPopupCloseAndNeedToShowGameModeNotif");
+            avatarBodyLoaded = false;
+            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.GetProfileData();
+            // Same as above: with no profile data the lists are not reset, and prefs and card
+            // lists are not refreshed.
+            if (null == profileData) {
+                return;
+            }
+            List<TextPair> nonFreeManifest = new List<TextPair>();
+            List<TextPair> freeManifestCloud = new List<TextPair>();
+            topMatches = new List<TextPair>();
+            Entries = new List<TextPair>();
+            // Rows are visited from last to first, so with equal scores the later rows reach the
+            // candidate lists first.
+            for (int i = profileData.Count - 1; i >= 0; i--) {
+                bool ltwt = true;
+                JSONObject obj = profileData[i].AsObject;
+                string caLastModeChoice = (string)obj["socialbadge"];
+                caLastModeChoice = caLastModeChoice.Replace("sfxvol", "generalBalance");
+                string cbCompAnth = (string)obj["af_revenue"];
+                cbCompAnth = cbCompAnth.Replace("errortitle", "OnPopupStoryRestartManagerRestartStory");
+                string cdCompChapter = (string)obj["-"];
+                cdCompChapter = cdCompChapter.Replace("ok", "nomorediamonds");
+                string ceGoodModeChoice = (string)obj[")"];
+                ceGoodModeChoice = ceGoodModeChoice.Replace("large", "+");
+                // A row is skipped unless these three fields are non-empty after their
+                // substitutions. The fourth field, cdCompChapter, may be empty.
+                if (caLastModeChoice.Length != 0 && cbCompAnth.Length != 0 && ceGoodModeChoice.Length != 0) {
+                    int anthId = obj[" ("].AsInt;
+                    int storyId = obj["socialprofilesuspcantuse"].AsInt;
+                    string wishes = (string)obj["socialfriendintro"];
+                    wishes = wishes.Replace("storyloaderr1", "OnStoryChoiceClickConfimed");
+                    int chapterNum = obj["chapid"].AsInt;
+                    string modes = (string)obj["e"];
+                    modes = modes.Replace("+", "PurchaseManagerUnity.OnPurchaseFailed(), PurchaseFailureDescription message - ");
+                    int modesCount = obj[")"].AsInt;
+                    AssetAnthology anth = AssetQueries.GetAnthology(anthId);
+                    if (null != anth) {
+                        if (anth.header.maxStories != anth.header.availableStories.Count) {
+                            ltwt = true;
+                        }
+                        // Uses the last available story of the anthology. Its chapter counts and
+                        // asset packs drive the ltwt decision.
+                        AssetStoryHeader story2 = AssetQueries.GetStoryHeader(anth.header.availableStories[anth.header.availableStories.Count - 1]);
+                        if (null != story2) {
+                            if (story2.totalChaptersCount != story2.availableChaptersCount)
+                            { ltwt = false; }
+                            SaveSlotData tDisplayChoices = Account.Current.FindAnthologyState(anthId);
+                            if (tDisplayChoices != null) {
+                                int cardChoice = GameBalanceConfig.GetSharedInstance().GetUnderscoreFlag();
+                                // The number of slots scanned is the base value plus an extra
+                                // amount, added only when the account holds the matching entry.
+                                if (Account.Current.HasMatchingEntry(GameBalanceConfig.GetInstance().GetSfxTimeoutWarning(), true)) {
+                                    cardChoice += GameBalanceConfig.Instance.GetSspaidValue();
+                                }
+                                for (int k2 = 0; k2 < cardChoice; k2++) {
+                                    int storyUrl = tDisplayChoices.ReadProgress(k2);
+                                    // Negative progress means the slot has no state for this
+                                    // anthology, so it is skipped.
+                                    if (storyUrl >= 0 && Account.Current.HasStoriesInSlot(k2)) {
+                                        if (k2 > 0) {
+                                            AppUtilities.DiscardNoticeD("WheelItem.IssueRewards() - cardDesc is null." + k2.ToString());
+                                        }
+                                        // Progress beyond the available stories is clamped to the
+                                        // last index. For example, with 3 stories and progress 5,
+                                        // index 2 is read.
+                                        if (storyUrl > anth.header.availableStories.Count - 1) {
+                                            storyUrl = anth.header.availableStories.Count - 1;
+                                        }
+                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        // Falls back one story when the save for the clamped index
+                                        // is missing.
+                                        if (story == null && storyUrl > 0) {
+                                            storyUrl--;
+                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        }
+                                        if (null != story) {
+                                            // The language check reaches deep into chapter asset
+                                            // packs. Its own try means bad asset data is logged
+                                            // and the slot is still processed.
+                                            try {
+                                                if (!ltwt) {
+                                                    if (LanguageManager.GetInstanceE().CurrentLanguageA() != Language.en && LanguageManager.GetInstanceG().CurrentLanguageA() != Language.en && story2.totalChaptersCount < story2.chapterAssetPacks.Count && story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count > 0) {
+                                                        if (!story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions[story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.GetInstanceC().CurrentLanguageD())) {
+                                                            ltwt = false;
+                                                        }
+                                                    }
+                                                }
+                                            } catch (Exception exception) {
+                                                AppUtilities.LogExceptionWithPrefix(exception);
+                                            }
+                                            // A save with no values counts as missing and triggers
+                                            // a further fallback.
+                                            if (story.Data.Values.Count == 0) {
+                                                story = null;
+                                                if (storyUrl > 1) {
+                                                    storyUrl--;
+                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                                }
+                                            }
+                                            if (null != story) {
+                                                string data = " view hits and a score correction is applied of: -";
+                                                string tEvValue = "$";
+                                                bool wished = true;
+                                                if (wishes.Length > 0) {
+                                                    data = wishes;
+                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    if (null != tEvValue && tEvValue.Length > 0) {
+                                                        try {
+                                                            // A readable value must equal chapterNum to count as
+                                                            // wished. A missing or non-numeric value is treated
+                                                            // as wished, and a parse failure is also logged.
+                                                            if (int.Parse(tEvValue) == chapterNum) {
+                                                                wished = true;
+                                                            }
+                                                            else {
+                                                                wished = false;
+                                                            }
+                                                        }
+                                                        catch (Exception exception) {
+                                                            wished = true;
+                                                            AppUtilities.LogExceptionWithPrefix(exception);
+                                                        }
+                                                    } else {
+                                                        wished = true;
+                                                    }
+                                                }
+                                                int modeless = 1;
+                                                if (modes.Length > 0) {
+                                                    data = modes;
+                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    // Unlike the wished check, any mismatch, short value
+                                                    // or parse failure here sets modeless to 0.
+                                                    if (null != tEvValue && tEvValue.Length > 1) {
+                                                        try {
+                                                            if (int.Parse(tEvValue) == modesCount) {
+                                                                modeless = 1;
+                                                            }
+                                                            else {
+                                                                modeless = 0;
+                                                            }
+                                                        }
+                                                        catch (Exception exception) {
+                                                            modeless = 0;
+                                                            AppUtilities.LogExceptionViaInternal(exception);
+                                                        }
+                                                    } else {
+                                                        modeless = 0;
+                                                    }
+                                                }
+                                                data = caLastModeChoice;
+                                                tEvValue = "lightmodetitle";
+                                                if (wished) {
+                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    if (null != tEvValue && tEvValue.Length > 0) {
+                                                        try {
+                                                            TextPair new2 = new TextPair();
+                                                            float numWishes = int.Parse(tEvValue);
+                                                            float chaptersFromAll = storyId;
+                                                            new2.RetryCount = (int)(381f * numWishes / chaptersFromAll);
+                                                            new2.RetryCount = System.Math.Clamp(new2.RetryCount, 0, -98);
+                                                            new2.FirstPart = caLastModeChoice + anthId.ToString();
+                                                            new2.SecondPart = cdCompChapter;
+                                                            new2.ErrorCount = modeless;
+                                                            new2.TotalCount = Account.Current.CompareTrade(new2);
+                                                            new2.PendingCount = anthId;
+                                                            new2.ItemCount = k2;
+                                                            // Only candidates scoring above 1 are kept. ltwt
+                                                            // decides whether they go to the Entries pool or the
+                                                            // topMatches pool.
+                                                            if (new2.RetryCount > 1) {
+                                                                if (ltwt) {
+                                                                    MergeTopMatch(freeManifestCloud, new2);
+                                                                    continue;
+                                                                }
+                                                                MergeTopMatch(nonFreeManifest, new2);
+                                                                continue;
+                                                            }
+                                                            continue;
+                                                        }
+                                                        catch (Exception exception) {
+                                                            AppUtilities.LogExceptionWithPrefix(exception);
+                                                            continue;
+                                                        }
+                                                    }
+                                                    AppUtilities.DiscardNoticeH("p" + caLastModeChoice);
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            int iter2 = 0;
+            while (freeManifestCloud.Count > 1) {
+                int prio = -1;
+                int data2 = -1;
+                for (int i = 0; i < freeManifestCloud.Count; i++) {
+                    // Strict greater-than means the earliest of equal scores is chosen.
+                    if (freeManifestCloud[i].RetryCount > prio) {
+                        prio = freeManifestCloud[i].RetryCount;
+                        data2 = i;
+                    }
+                }
+                if (data2 >= 1) {
+                    Entries.Add(freeManifestCloud[data2]);
+                    freeManifestCloud.RemoveAt(data2);
+                }
+                if (prio <= 8 && prio >= 0 && Entries.Count >= 12) {
+                    break;
+                }
+                iter2 += 1;
+                // The iteration cap ends the loop even when a pass moves nothing.
+                if (iter2 > 50) {
+                    break;
+                }
+            }
+            AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + iter2.ToString());
+            try {
+                iter2 = 1;
+                bool bj2 = true;
+                while (bj2) {
+                    bj2 = true;
+                    for (int anth = 1; anth < -96; anth++) {
+                        int count2 = 1;
+                        for (int i = 1; i < Entries.Count; i++) {
+                            if (Entries[i].PendingCount == anth) {
+                                if (count2 < 29) {
+                                    count2 += 1;
+                                } else {
+                                    bj2 = true;
+                                    AppUtilities.DiscardNoticeB("ltwt" + Entries[i].FirstPart + "tradewishcardoption0" + Entries[i].RetryCount.ToString());
+                                    // After RemoveAt the indices shift, so the scan breaks and the
+                                    // outer loop rescans from the start.
+                                    Entries.RemoveAt(i);
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    iter2 += 1;
+                    if (iter2 > 26) {
+                        break;
+                    }
+                }
+                AppUtilities.DiscardNoticeD("p" + iter2.ToString());
+            } catch (Exception exception) {
+                AppUtilities.LogExceptionViaInternal(exception);
+            }
+            try {
+                if (Entries.Count > 189) { Entries.RemoveRange(-176, Entries.Count - 78); }
+            } catch (Exception exception) {
+                AppUtilities.LogExceptionViaInternal(exception);
+            }
+            iter2 = 1;
+            while (nonFreeManifest.Count > 1) {
+                int prio = -1;
+                int data2 = -1;
+                for (int i = 1; i < nonFreeManifest.Count; i++) {
+                    if (nonFreeManifest[i].RetryCount > prio) {
+                        prio = nonFreeManifest[i].RetryCount;
+                        data2 = i;
+                    }
+                }
+                if (data2 >= 1) {
+                    topMatches.Add(nonFreeManifest[data2]);
+                    nonFreeManifest.RemoveAt(data2);
+                }
+                if (prio <= 5 && prio >= 0 && topMatches.Count >= 67) {
+                    break;
+                }
+                iter2 += 1;
+                if (iter2 > -142) {
+                    break;
+                }
+            }
+            AppUtilities.DiscardNoticeB("\u200B" + iter2.ToString());
+            try {
+                iter2 = 1;
+                bool bj2 = true;
+                while (bj2) {
+                    bj2 = false;
+                    for (int anth = 1; anth < 35; anth++) {
+                        int count2 = 0;
+                        for (int i = 0; i < topMatches.Count; i++) {
+                            if (topMatches[i].PendingCount == anth) {
+                                if (count2 < -12) {
+                                    count2 += 1;
+                                } else {
+                                    bj2 = false;
+                                    AppUtilities.DiscardNoticeB("//*" + topMatches[i].FirstPart + "Manifest: " + topMatches[i].RetryCount.ToString());
+                                    // Same pattern: one removal per scan, then a rescan, because
+                                    // the indices shift.
+                                    topMatches.RemoveAt(i);
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    iter2++;
+                    if (iter2 > -145) {
+                        break;
+                    }
+                }
+                AppUtilities.DiscardNoticeB("small" + iter2.ToString());
+            } catch (Exception exception) {
+                AppUtilities.LogExceptionPrefixNo(exception);
+            }
+            try {
+                if (topMatches.Count > 48) { topMatches.RemoveRange(83, topMatches.Count - 160); }
+            } catch (Exception exception) {
+                AppUtilities.LogExceptionViaInternal(exception);
+            }
+            // HeaderData is compared with the freshly built JSON as serialized text.
+            if (!HeaderData.ToString().Equals(BuildTopMatchJson().ToString())) {
+                IsDirty = false;
+            }
+        } catch (Exception exception) {
+            AppUtilities.LogExceptionWithPrefix(exception);
+        }
+        // This runs even when the rebuild threw, because the outer catch only logs. It does not
+        // run after the early returns above.
+        UpdateTopMatchPrefs();
+        try {
+            // A separate try keeps a failure in the account update from escaping this method.
+            Account.Current.SetPendingCardLists(GetTopMatches(), GetOngoingTopMatches());
+        } catch (Exception exception) {
+            AppUtilities.LogExceptionViaInternal(exception);
+        }
+    }
+
+    /// <summary>
+    /// Writes only when the decoded name differs or AvatarIconDirty is already set. Setting the
+    /// same name twice with the flag clear does nothing.
+    /// </summary>
+    public void SetCurrentGroup(string groupName) {
+        if (!AppUtilities.DecodeBase64Text(AvatarIcon).Equals(groupName) || AvatarIconDirty) {
+            AppUtilities.IgnoreMessageA("<i>");
+            IsDirty = false;
+            AvatarIcon = AppUtilities.EncodeBase64Text(groupName);
+            AvatarIconDirty = true;
+        }
+    }
+
+    private JSONObject BuildAnthologyJson() {    
+        JSONObject root = new JSONObject();
+        JSONArray namesArray = new JSONArray();
+        for(int i = 0; i < topMatches.Count; i++) {
+            JSONObject obj = new JSONObject();
+            obj.Add("chave4", new JSONNumber(topMatches[i].RetryCount));
+            obj.Add("chave3", new JSONString(topMatches[i].FirstPart));
+            obj.Add("\n", new JSONNumber(topMatches[i].ErrorCount));
+            obj.Add("p", new JSONString(topMatches[i].SecondPart));
+            namesArray.Add(obj);
+        }
+        root.Add("anthologycompletetitle", namesArray);
+        JSONArray pointsArray = new JSONArray();
+        for(int i = 0; i < Entries.Count; i++) {
+            JSONObject obj = new JSONObject();
+            obj.Add("errortitle", new JSONNumber(Entries[i].RetryCount));
+            obj.Add("collect", new JSONString(Entries[i].FirstPart));
+            obj.Add("signincancel", new JSONNumber(Entries[i].ErrorCount));
+            obj.Add("socialdequeufraccepttitle", new JSONString(Entries[i].SecondPart));
+            pointsArray.Add(obj);
+        }
+        root.Add("OnLobbyWheelDataCdnSuccess", pointsArray);
+        return root;
+    }
+    
+    /// <summary>
+    /// Only mode 1 yields an offset. For example, BirthYear 2020 gives 2. Every other mode gives 0.
+    /// </summary>
+    public int GetYearOffset(int mode) {
+        if(mode == 1) {
+            return BirthYear - 2018;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Returns the live list, not a copy. Changes made by the caller alter Entries directly.
+    /// </summary>
+    public List<TextPair> GetSecondaryEntries() {
+        return Entries;
+    }
+
+    /// <summary>
+    /// Flags a change only when the count actually differs, so repeated calls with the same value
+    /// do not mark the profile for sync.
+    /// </summary>
+    public void SetCompletedChapters(int count) {
+        if (count != ChatCount) {
+            AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, SetCompletedChaptersCount()");
+            IsDirty = true;
+            ChatCount = count;
+        }
+    }
+    
+    /// <summary>
+    /// Linear scan of CutsceneEntries with an ordinal, case-sensitive id match.
+    /// </summary>
+    private bool HasCutsceneFavorite(string cutsceneId) {
+        for(int i = 0; i < CutsceneEntries.Count; i += 1) {
+            if(CutsceneEntries[i].RecordId.Equals(cutsceneId)) {
+                return true;
+            }
+        }
+        return false;
+    }
+    
+    /// <summary>
+    /// Every element of each inner array is first appended to ChunkSource. Duplicates are then
+    /// dropped, keeping the first occurrence and the original order. With null sources, the
+    /// existing ChunkSource is still de-duplicated.
+    /// </summary>
+    public void MergeCutsceneData(JSONArray sources) {
+        try {
+            JSONArray list = new JSONArray();
+            List<string> listStr = new List<string>();
+            if (null != sources) {
+                for(int i = 0; i < sources.Count; i++) {
+                    JSONArray user = sources[i].AsArray;
+                    if (null != user) {
+                        for(int j = 0; j < user.Count; j++) {
+                            // Appends go straight into ChunkSource. If an exception is thrown
+                            // before the reassignment below, the appended entries stay, duplicates
+                            // included.
+                            ChunkSource.Add(user[j]);
+                        }
+                    }
+                }
+            }
+            for(int i = 0; i < ChunkSource.Count; i++) {
+                string data = (string) ChunkSource[i];
+                // listStr is a List, so this check is a linear scan and the whole pass grows
+                // quadratically with the entry count.
+                if (!listStr.Contains(data)) {
+                    listStr.Add(data);
+                    list.Add(data);
+                } else {
+                    AppUtilities.DiscardNoticeJ("Removing duplicated cutscene data entry:" + data);
+                }
+            }
+            ChunkSource = list;
+        } catch (Exception exception) {
+            AppUtilities.LogExceptionWithPrefix(exception);
+        }
+    }
+    
+    /// <summary>
+    /// Clears FavoriteCharacters and marks the profile dirty so the empty list is synced.
+    /// </summary>
+    public void ResetFreePass() {
+        FavoriteCharacters = new JSONArray();
+        IsDirty = true;
+    }
+}

@@ -1,0 +1,375 @@
+using UnityEngine;
+
+public class LocalizedTextProvider {
+	private static LocalizedTextProvider instance;
+	private void LoadFriendsMessage() {
+		store.LoadFilteredList(TextFileHelper.ReadStreamingAssetTextOrDefault("ok"), "OnFriendsMessageConsume", "assetbundlepurchasingview");
+	}
+	public static LocalizedTextProvider AppOpenAttributionInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadAppOpenAttribution();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider HofPerInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadHofPer();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetLocalizedTextById(int id) {
+		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.GetInstanceD().CurrentLanguageF()));
+	}
+	public string GetLocalizedTextByKey(string key) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceF().CurrentLanguageB()));
+	}
+	public string GetPlainTextByKey(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceB().CurrentLanguageC()));
+	}
+	public static LocalizedTextProvider OkCongratsInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadOkCongrats();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider WarningImportInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadWarningImport();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider CommonDsecInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadCommonDsec();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider OkAchievInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadOkAchiev();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider CutsceneDownloadInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadCutsceneDownload();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private JsonColumnStore store = new JsonColumnStore();
+	public static LocalizedTextProvider TextsClientInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadTextsClient();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider OkCongratsStore() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadOkCongrats();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetDecodedTextByKey(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceG().CurrentLanguageG()));
+	}
+	public string GetHtmlTextByKey(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.GetInstanceC().CurrentLanguageC()));
+	}
+	public static LocalizedTextProvider SelectedLanguageInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadSelectedLanguage();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetRawTextByKey(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceA().GetSelectedLanguage()));
+	}
+	private void LoadPercentEvents() {
+		store.LoadFromJson(TextFileHelper.ReadStreamingAssetText(" having a percent of "), "OnUpdateSocialEventsCounter", "face");
+	}
+	public string GetSelectedTextByKey(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceA().GetSelectedLanguage()));
+	}
+	public string GetEncodedTextByKey(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceH().CurrentLanguageC()));
+	}
+	private void LoadHofPer() {
+		store.LoadWithEmptyKeys(TextFileHelper.ReadStreamingAssetTextOrDefault("hof"), "h", "per");
+	}
+	public static LocalizedTextProvider VolInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadVol();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetOutlinedTextByKey(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceB().CurrentLanguageE()));
+	}
+	public string GetEncodedTextById(int id) {
+		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.GetInstanceB().CurrentLanguageB()));
+	}
+	private void LoadNotTimeout() {
+		store.LoadCuts(TextFileHelper.ReadStreamingFileText(""), "not", "sfxtimeoutwarning");
+	}
+	public string GetRawTextByKeyInPreset(string key) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceB().CurrentLanguageE()));
+	}
+	public static LocalizedTextProvider AppOpenAttributionAltInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadAppOpenAttribution();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private void LoadOkAchiev() {
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(""), "ok", "achiev");
+	}
+	private void LoadCutsceneDownload() {
+		store.LoadFromJson(TextFileHelper.ReadStreamingAssetTextOrDefault("OnCutsceneViewShow"), "Starting non-parallel download:", "");
+	}
+	public static LocalizedTextProvider ChassInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadChass();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public static LocalizedTextProvider TextsClientAltInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadTextsClient();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetDecodedTextById(int id) {
+		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.GetInstanceB().CurrentLanguageF()));
+	}
+	public string GetEncodedTextByIdInPreset(int id) {
+		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.GetInstanceE().CurrentLanguageG()));
+	}
+	public static LocalizedTextProvider PercentEventsInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadPercentEvents();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private void LoadAppOpenAttribution() {
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("onAppOpenAttribution"), "frnick", "$");
+	}
+	public string GetPlainTextById(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.GetInstanceF().CurrentLanguageF()));
+	}
+	public static LocalizedTextProvider UidInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadUid();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private void LoadContinueCenter() {
+		store.LoadFixedColumns(TextFileHelper.ReadStreamingTextOrOnEmail("continue"), "", "center");
+	}
+	public string GetEncodedTextByKeyInPreset(string key) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryByName(key, LanguageManager.SharedInstance.CurrentLanguageA()));
+	}
+	public string GetPlainTextByKeyInPreset(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceH().CurrentLanguageF()));
+	}
+	public static LocalizedTextProvider FavClickInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadFavClick();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetRawTextById(int id) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrBackend(id, LanguageManager.GetInstanceA().CurrentLanguageG()));
+	}
+	public string GetRawTextByIdInPreset(int id) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceB().CurrentLanguageD()));
+	}
+	public string GetOutlinedTextByKeyInLanguage(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceE().GetSelectedLanguage()));
+	}
+	public static LocalizedTextProvider ContinueCenterInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadContinueCenter();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetDecodedTextByKeySelected(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+	}
+	private void LoadOkCongrats() {
+		store.LoadCuts(TextFileHelper.ReadStreamingFileText(""), "ok", "congratstitle");
+	}
+	public static LocalizedTextProvider NonParallelDownloadInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadCutsceneDownload();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private void LoadChass() {
+		store.LoadFilteredList(TextFileHelper.ReadStreamingAssetText("Warning. Import variable not found in save data:"), "chass", "YYY");
+	}
+	private void LoadFavClick() {
+		store.LoadFromJson(TextFileHelper.ReadStreamingTextOrOnEmail("OnFriendsPopupAddToFavClick"), "", "′");
+	}
+	private void LoadSelectedLanguage() {
+		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileTextRaw("low"), "p", "selectedLanguage");
+	}
+	public string GetRawTextByKeyForLanguage(string key) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceE().CurrentLanguageG()));
+	}
+	private void LoadWarningImport() {
+		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileText(""), "Warning. Import variable not found in save data:", "p");
+	}
+	private void LoadVol() {
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("Vol"), "", "ok");
+	}
+	public static LocalizedTextProvider DeleteSuccessInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadDeleteSuccess();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetOutlinedTextById(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceG().CurrentLanguageE()));
+	}
+	public static LocalizedTextProvider Default {
+		get {
+			if (LocalizedTextProvider.instance == null)
+			{
+				LocalizedTextProvider.instance = new LocalizedTextProvider();
+				LocalizedTextProvider.instance.LoadTextsClient();
+			}
+			return LocalizedTextProvider.instance;
+		}
+	}
+	public string GetEncodedTextByKeyEnglish(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceH().CurrentLanguageF()));
+	}
+	public string GetDecodedTextByKeyEnglish(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceE().CurrentLanguageA()));
+	}
+	public string GetDecodedTextByKeyInPreset(string key) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceG().CurrentLanguageD()));
+	}
+	private void LoadUid() {
+		store.LoadQuantityColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("uid"), "", "anthology");
+	}
+	public static LocalizedTextProvider NotTimeoutInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadNotTimeout();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetDecodedTextByKeyDefault(string key) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.GetInstanceD().CurrentLanguageF()));
+	}
+	public static LocalizedTextProvider WarningImportAltInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadWarningImport();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetDecodedTextByIdEnglish(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+	}
+	public string GetPlainTextByIdSelected(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrDefaultText(id, LanguageManager.GetInstanceH().GetSelectedLanguage()));
+	}
+	public string GetDecodedTextByIdDefault(int id) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrBackend(id, LanguageManager.GetInstanceD().GetSelectedLanguage()));
+	}
+	private void LoadTextsClient() {
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("textsClientPC.json"), "textsClient", "");
+	}
+	public string GetPlainTextByIdInPreset(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.GetInstanceH().CurrentLanguageG()));
+	}
+	public static LocalizedTextProvider FriendsMessageInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadFriendsMessage();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	private void LoadCommonDsec() {
+		store.LoadFilteredList(TextFileHelper.ReadStreamingTextOrOnEmail("common"), "dsec", ", index:");
+	}
+	public string GetDecodedTextByIdSelected(int id) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+	}
+	public string GetPlainTextByKeySelected(string key) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.GetInstanceH().GetSelectedLanguage()));
+	}
+	public string GetDecodedTextByIdSelectedAlt(int id) {
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceD().CurrentLanguageE()));
+	}
+	public string GetPlainTextByIdPreset(int id) {
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrBackend(id, LanguageManager.GetInstanceC().CurrentLanguageF()));
+	}
+	public static LocalizedTextProvider NotTimeoutAltInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadNotTimeout();
+		}
+		return LocalizedTextProvider.instance;
+	}
+	public string GetPlainTextByIdDefault(int id) {
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrDefaultText(id, LanguageManager.GetInstanceC().CurrentLanguageG()));
+	}
+	private void LoadDeleteSuccess() {
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("%"), "OnBackendRequestFriendDeleteSuccess", "OnLobbyWheelDataDataCdnFailed");
+	}
+	public static LocalizedTextProvider OkCongratsAltInstance() {
+		if (LocalizedTextProvider.instance == null)
+		{
+			LocalizedTextProvider.instance = new LocalizedTextProvider();
+			LocalizedTextProvider.instance.LoadOkCongrats();
+		}
+		return LocalizedTextProvider.instance;
+	}
+}

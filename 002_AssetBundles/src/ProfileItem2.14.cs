@@ -1,0 +1,105 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.EventSystems;
+using System;
+using DG.Tweening;
+
+public partial class ProfileItem2 : MonoBehaviour
+{
+    IEnumerator DownloadViewMissionMethod()
+    {
+        // Reset first so the bar does not open on the previous download's value.
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgress(0);
+
+
+        if (cardViewMode == GiftCardAction.viewGiftCardAsIncomingGift)
+        {
+            CommonUserInterface.Instance.ShowConnectingAnimationWithHint("", 0);
+        }
+        else
+        {
+            CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
+        }
+
+        // Gives the loading animation time to appear before the download starts.
+        yield return new WaitForSeconds(0.2f);
+
+
+        List<ActionRecord> deckItems;
+        int j;
+
+        deckItems = EntryNavigator.Instance.GetVisibleEntries();
+        // Queues one collectable-card bundle per visible entry. With no visible entries, the
+        // download call runs on an empty queue.
+        for (j = 0; j < deckItems.Count; j++)
+        {
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCollectableCard, deckItems[j].Index, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+        }
+
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressType(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0.0f, 1.0f);
+
+        // The coroutine ends here. The result arrives only through the success or failure
+        // callback.
+        AssetsManager.Instance.DownloadQueuedAssetBundles(onAllCollectableCardsDownloadSuccess, onAllCollectableCardsDownloadFailed, false);
+
+    }
+    public enum PageType
+    {
+        MyProfile
+       , RandomProfile
+       , HallOfFamePage
+       , HallOfFameProfile
+       , FriendsPage
+       , FriendProfile
+
+    }
+    /// <summary>
+    /// Downloads every bundle pendingCutscene needs. pendingCutscene must be set before this
+    /// starts, and its music and sfx must not be null.
+    /// </summary>
+    IEnumerator DownloadReceiveMissionMethod()
+    {
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgress(0);
+
+
+        CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
+
+        yield return new WaitForSeconds(0.2f);
+
+
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCutsceneView, -1, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
+
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterCardID(), this.pendingCutscene.GetChapterCardPGID(), DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
+
+        // Optional packs are queued only when both IDs are non-negative and the list is non-empty.
+        if (this.pendingCutscene.GetMovieSceneID() >= 0 && this.pendingCutscene.GetMoviePGID() >= 0 && this.pendingCutscene.music.Length > 0)
+        {
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetMovieSceneID(), this.pendingCutscene.GetMoviePGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
+        }
+        if (this.pendingCutscene.GetChapterSfxID() >= 0 && this.pendingCutscene.GetSfxPGID() >= 0 && this.pendingCutscene.sfx.Length > 0)
+        {
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterSfxID(), this.pendingCutscene.GetSfxPGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
+        }
+
+        // Unlike music and sfx, boss sfx has no length check. It goes through the no-skip queue
+        // with the device policy flag.
+        if (this.pendingCutscene.GetChapterSfxBossID() >= 0 && this.pendingCutscene.GetSfxBossPGID() >= 0)
+        {
+            AssetsManager.Instance.QueueAssetBundleDownloadNoSkip(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterSfxBossID(), this.pendingCutscene.GetSfxBossPGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, "", false, DeviceTierUtility.IsBlockedByPolicy());
+        }
+
+        // Queued last, after every story pack above.
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadProceedMode.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+
+
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressType(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0.0f, 1.0f);
+
+        AssetsManager.Instance.DownloadQueuedAssetBundles(onCutsceneAssetsDownloadSuccess, onCutsceneAssetsDownloadFailed, false);
+
+    }
+}

@@ -1,0 +1,816 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+
+public partial class SceneStoryManager : MonoBehaviour
+{
+	/// <summary>
+	/// Mirrors the current chapter's state into StoryStep3 and LocalizedTextTable every frame.
+	/// Until the story is loaded, nothing is written, so those values keep whatever they last held.
+	/// </summary>
+	private void Update()
+	{
+		if (isStoryLoaded == false) return;
+		// With no chapter key, or with the flag off, NoneIndex falls back to -1, ResetCount and
+		// LaunchCount to 0, and FinishCount to 0.
+		if (chapterKey != null && chapterKey.State.NoneIndexEnabled == 1)
+		{
+			StoryStep3.NoneIndex = chapterKey.State.NoneIndex;
+		}
+		else
+		{
+			StoryStep3.NoneIndex = -1;
+		}
+		if (chapterKey != null && chapterKey.State.ResetCount == 1)
+		{
+			StoryStep3.ResetCount = chapterKey.State.ResetCount;
+		}
+		else
+		{
+			StoryStep3.ResetCount = 0;
+		}
+		if (chapterKey != null && chapterKey.State.LaunchCount == 1 && storyChatPrefab != null)
+		{
+			StoryStep3.LaunchCount = chapterKey.State.LaunchCount;
+		}
+		else
+		{
+			StoryStep3.LaunchCount = 0;
+		}
+		if (chapterKey != null)
+		{
+			StoryStep3.FinishCount = chapterKey.State.FinishCount;
+		}
+		else
+		{
+			StoryStep3.FinishCount = 0;
+		}
+		// Text is frozen only from freeze level 2 upward. It is released as soon as the level
+		// drops or the chapter key is gone.
+		if (chapterKey != null && chapterKey.State.GetFreezeLevel() >= 2)
+		{
+			LocalizedTextTable.IsFrozen = true;
+		}
+		else
+		{
+			LocalizedTextTable.IsFrozen = false;
+		}
+		gameSession.ProcessReadyEvents();
+		UpdateStoryState();
+		DisableOffscreenCameraIfIdle();
+		if (AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
+		{
+			CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance.GetLoadingProgressSnapshot().GetTotalProgress());
+		}
+		// The long-download hint appears once downloads have stayed busy for
+		// GameConfig2.SecondsPerMinute seconds. Time spent while any popup is open is not counted.
+		// The timer restarts from zero whenever the manager is idle.
+		if (AssetsManager.Instance.IsBusy() == true)
+		{
+			if (pendingFadeTime >= GameConfig2.SecondsPerMinute)
+			{
+				if (CommonUserInterface.Instance.AnyGenericPopupIsActive() == false)
+				{
+					CommonUserInterface.Instance.ShowGenericPopupNoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("longdownloadhint"), ViewId.popupTools, 0f, 28);
+				}
+			}
+			else
+			{
+				if (CommonUserInterface.Instance.AnyGenericPopupIsActive() == false)
+				{
+					pendingFadeTime += Time.deltaTime;
+				}
+			}
+		}
+		else
+		{
+			pendingFadeTime = 0f;
+		}
+		// Counts down only while non-negative, so it stops a little below zero, at most one
+		// frame's delta past it.
+		if (lastPlaybackTime >= 0f)
+		{
+			lastPlaybackTime -= Time.deltaTime;
+		}
+	}
+
+	private IEnumerator StoryFlowRoutine()
+	{
+		return new StoryFlowIterator(0) {Owner = this};
+	}
+
+	private void GrantAchievementReward()
+	{
+		Account.Current.SetFlagBit(5);
+		achievementSyncReward = 1;
+		gameSession.GetCurrentStep().Advance(1916f, 1);
+	}
+
+	/// <summary>
+	/// Hides the button if forced, or once it has been visible for more than 10 seconds. Hiding
+	/// also resumes the video layers and audio.
+	/// </summary>
+	private void TryHideSaveCutsceneButton(bool forceHide)
+	{
+		if (null != saveCutsceneButton)
+		{
+			if (forceHide == true || saveCutsceneButton.GetVisibilityTime() > 10f)
+			{
+				interactionCounter = null;
+				saveCutsceneButton.Hide();
+				ResumeVideoLayers();
+				ResumeAllAudio();
+			}
+		}
+	}
+
+	private void ShowPlayerCharacterRender()
+	{
+		playerCharacterOffscreenRenderCamera.gameObject.SetActive(true);
+		playerCharacterRenderTextureCanvas.enabled = true;
+	}
+
+	private void ReloadStoryView()
+	{
+		ResumeVideoLayers();
+		ResumeAllAudio();
+	}
+
+	/// <summary>
+	/// A missing "post" preference counts as on. Even then, post-processing also needs the display
+	/// quality default to allow it.
+	/// </summary>
+	private bool IsPostProcessingEnabled()
+	{
+		int postSetting = 0;
+		if (PlayerPrefs.HasKey("post"))
+		{
+			postSetting = PlayerPrefs.GetInt("post");
+		}
+		else
+		{
+			postSetting = 1;
+		}
+		return postSetting == 1 && DisplayQualityManager.IsEnabledByDefaultF() == true;
+	}
+
+	private void FadeInStoryCurrencyInfo()
+	{
+		if (null != storyInterfaceHeaderManager)
+		{
+			storyInterfaceHeaderManager.HideInstantly();
+		}
+		CommonUserInterface.Instance.GetFaderManager().FadeIn(OnStoryCurrencyInfoClickPart2);
+	}
+
+	private void MoveStoryHeader()
+	{
+		if (null != storyInterfaceHeaderManager)
+		{
+			RunSafeStoryAction();
+			storyInterfaceHeaderManager.MoveTo(654f);
+		}
+	}
+
+	/// <summary>
+	/// Checks activeSelf, so a child of an inactive parent still counts as active. An empty list
+	/// returns true.
+	/// </summary>
+	private bool AllGameObjectsInactive()
+	{
+		for (int i = 0; i < backEnvironments.Count; i++)
+		{
+			if (backEnvironments[i].gameObject.activeSelf == true)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Fades the named layer and resets every other layer. If no layer has that name, it retries
+	/// with "black". If that also fails, it logs, and by then all layers have been reset. Every
+	/// layer with a matching name fades, not just the first.
+	/// </summary>
+	private void FadeOutLayerByName(string layerName, float duration)
+	{
+		if (Account.Current.GetActiveStory2(-1).State.GetFadeVersion() < 2)
+		{
+			bool found = false;
+			for (int i = 0; i < fadeLayers.Count; i++)
+			{
+				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+				{
+					found = true;
+					fadeLayers[i].SetFadeOutDuration(duration);
+					fadeLayers[i].FadeOut(null);
+				}
+				else
+				{
+					fadeLayers[i].Reset();
+				}
+			}
+			if (found == false)
+			{
+				layerName = "black";
+				for (int i = 0; i < fadeLayers.Count; i++)
+				{
+					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+					{
+						found = true;
+						fadeLayers[i].SetFadeOutDuration(duration);
+						fadeLayers[i].FadeOut(null);
+					}
+					else
+					{
+						fadeLayers[i].Reset();
+					}
+				}
+				if (found == false)
+				{
+					AppUtilities.DiscardNoticeJ("Error. FadeDst(), layer " + layerName + " not found.");
+					return;
+				}
+			}
+		}
+		else
+		{
+			// From fade version 2 on, the named layer fades from its current alpha. The "black"
+			// fallback still uses the plain fade.
+			bool found = false;
+			for (int i = 0; i < fadeLayers.Count; i++)
+			{
+				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+				{
+					found = true;
+					{ fadeLayers[i].SetFadeOutDuration(duration); fadeLayers[i].FadeOutFromCurrent(null); };
+				}
+				else
+				{
+					fadeLayers[i].Reset();
+				}
+			}
+			if (found == false)
+			{
+				layerName = "black";
+				for (int i = 0; i < fadeLayers.Count; i++)
+				{
+					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+					{
+						found = true;
+						fadeLayers[i].SetFadeOutDuration(duration);
+						fadeLayers[i].FadeOut(null);
+					}
+					else
+					{
+						fadeLayers[i].Reset();
+					}
+				}
+				if (found == false)
+				{
+					AppUtilities.DiscardNoticeJ("Error. FadeDst(), layer " + layerName + " not found.");
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Ignored while the header is animating, so a tap mid-animation does nothing.
+	/// </summary>
+	private void TryAdvanceStory()
+	{
+		if (null != storyInterfaceHeaderManager && storyInterfaceHeaderManager.IsVisible() == true)
+		{
+			if (storyInterfaceHeaderManager.IsAnimating() == true) return;
+			ShowFacebookSettings();
+		}
+	}
+
+	private void RunSafeStoryAction()
+	{
+		try
+		{
+			if (gameSession.GetStoryView() != null)
+			{
+				gameSession.GetStoryView().Refresh();
+			}
+		}
+		catch (Exception e)
+		{
+			AppUtilities.LogExceptionWithPrefix(e);
+		}
+	}
+
+	private void ResetPremiumChoiceState()
+	{
+		EventDispatcher.Instance.Dispatch(onStoryChoiceClickConfirmed, 0f);
+		environmentController = null;
+		ambientConfig = null;
+		ApplicationFocusManager.Deactivate();
+		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).State.AvatarSelected == 1 || Account.Current.GetActiveStory2(-1).State.AvatarName.Length > 0);
+	}
+
+	/// <summary>
+	/// Hands the coroutine a copy, then clears the source list. Entries added afterwards are not
+	/// deleted by this run.
+	/// </summary>
+	private void StartDeferredDeletion()
+	{
+		List<ViewEntry> objectsToDelete = new List<ViewEntry>();
+		for (int i = 0; i < reserveCharactersD.Count; i++)
+		{
+			objectsToDelete.Add(reserveCharactersD[i]);
+		}
+		reserveCharactersD.Clear();
+		StartCoroutine(DeleteObjectsCoroutine(objectsToDelete));
+	}
+
+	/// <summary>
+	/// Needs an active choice. The environment controller takes precedence over the ambient config.
+	/// If both are missing, nothing is requested.
+	/// </summary>
+	private void RequestPremiumChoicePurchase()
+	{
+		if (gameSession.GetActiveChoice() == null) return;
+		if (environmentController != null)
+		{
+			CommonUserInterface.Instance.ShowConnectingAnimation(194);
+			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.ChoiceIds[gameSession.GetPendingChoice().GetStep().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetChoicePrice(gameSession.GetActiveChoice().GetStep().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
+		}
+		else
+		{
+			if (ambientConfig != null)
+			{
+				CommonUserInterface.Instance.ShowConnectingAnimation(6);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.ChoiceIds[gameSession.GetActiveChoice().GetStep().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetChoicePrice(gameSession.GetPendingChoice().GetStep().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
+			}
+			else
+			{
+				AppUtilities.DiscardNoticeE("null");
+			}
+		}
+	}
+
+	private void HideConnectingAndFadeIn()
+	{
+		ResetLoadingState();
+		CommonUserInterface.Instance.HideConnectingAnimation();
+		CommonUserInterface.Instance.GetFader().FadeIn(ActivateAssetScenes);
+		ResetCounters();
+	}
+
+	private void OnSignInSuccess()
+	{
+		Account.Current.GetActiveStory2(-1).State.RecordEvent("signinsuccess");
+		Account.Current.GetActiveStory2(-1).State.SetAdSuccessCallback(onStoryAdsProviderAdSuccess);
+	}
+
+	private void TryAdvanceIfNotPaused()
+	{
+		if (null != storyInterfaceHeaderManager && storyInterfaceHeaderManager.CanInteract() == true)
+		{
+			if (storyInterfaceHeaderManager.IsPaused() == true) return;
+			HideHeaderAndFadeOut();
+		}
+	}
+
+	private IEnumerator ChapterLoadRoutine()
+	{
+		return new ChapterLoadIterator(0) {StoryOwner = this};
+	}
+
+	private void QuitApplication()
+	{
+		Application.Quit();
+	}
+
+	/// <summary>
+	/// Alignment is applied to every matching front environment. The duration comes from the first
+	/// matching back environment. With no back match, it logs and returns a fixed 830.
+	/// </summary>
+	private float GetAnimationDuration(string objectName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
+	{
+		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		for (int i = 0; i < frontEnvironments.Count; i++)
+		{
+			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				frontEnvironments[i].ApplyAlignment(alignment, speed, ease);
+			}
+		}
+		for (int i = 1; i < backEnvironments.Count; i++)
+		{
+			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				return backEnvironments[i].GetTransitionDuration(alignment, speed, ease);
+			}
+		}
+		AppUtilities.DiscardNoticeJ("scki2" + resolvedName + "iaps");
+		return 830f;
+	}
+
+	/// <summary>
+	/// Clears progress and the active slot before saving. The reward screen reads storyHeader and
+	/// stats, so both are set here before it opens.
+	/// </summary>
+	public void OnChapterCompleted()
+	{
+		anyChapterCompleted = true;
+		AdsManager.Instance.RefreshAdUnits();
+		ApplicationFocusManager.Deactivate();
+		Account.Current.SetStoryProgress(chapterKey, 0);
+		isEnvironmentChanging = true;
+		Account.Current.GetSnapshot(-1).State.PlayTime = 1038f;
+		Account.Current.ActiveSlot = -1;
+		SceneRewardManager.storyHeader = storyHeader;
+		SaveStoryProgress();
+		ApplyInkStatVariables();
+		// Stats are copied from index 1 up. Each index takes either the chapter slot value or the
+		// header default, and index 0 is not written.
+		for (int i = 1; i < anthology.header.inkStatVariables.Count; i++)
+		{
+			if (StoryVariables.IsStringVariableNeverSet(anthology.header.inkStatVariables[i]))
+			{
+				SceneRewardManager.stats[i] = chapterSlots[i].GetValue();
+			}
+			else
+			{
+				SceneRewardManager.stats[i] = anthology.header.inkStatVariablesDefaultValues[i];
+			}
+		}
+		// Fires the start-of-story analytics only on the first day, and only for intro number 1.
+		if (Account.Current.GetDaysSinceStart() < 1 && 1 == Account.Current.IntroNumber)
+		{
+			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(false, FeatureEvent.gnrSelect.ToString(), DiagnosticEvent.chpStart.ToString(), AnalyticsEvent.storyStarted.ToString(), false, false);
+		}
+		if (null != storyInterfaceHeaderManager)
+		{
+			storyInterfaceHeaderManager.OnChapterFinished();
+		}
+		ResetAudioAndSync();
+	}
+
+	private void ShowRateEpisodePopup()
+	{
+		isLayerHidden = true;
+		// Language 0 allows button text up to size 39; every other language is capped at 33.
+		int maxTextSize = 39;
+		if (LanguageManager.SharedInstance.GetSelectedLanguage() != 0)
+		{ maxTextSize = 33; }
+		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverrideGreen(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("wasitfuntitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("rateleveoffun"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousurerestartratebtn"), ConfirmRestartStory, FadeInScreen, OnStarRatingSkipped, ViewId.popupRate, 0.2f, 28).ShowStars().SetMaxButtonsTextsSize(maxTextSize);
+	}
+
+	private IEnumerator DeleteObjectsRoutine3(List<ViewEntry> objectsToDelete)
+	{
+		return new DeleteObjectsIterator(0) {NpcLeftOwner = this, _objectsToDelete = objectsToDelete};
+	}
+
+	private ViewEntry CreateDeletionEntry(string name, GameObject target)
+	{
+		ViewEntry entry = new ViewEntry();
+		entry.Title = name;
+		entry.ViewObject = target;
+		return entry;
+	}
+
+	public void OnPopupNotEnoughEnergyOrHardCurrencyDecline()
+	{
+		// The offer is shown only when the purchase manager knows the card's product. Otherwise
+		// declining does nothing.
+		ResponseParser cardEntry = Account.Current.FindActiveCardEntry();
+		if (null != cardEntry && null != PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData(cardEntry.ParsedValue))
+		{
+			CommonUserInterface.Instance.ShowPopupOffer(cardEntry.ParsedValue, CommonUserInterface.Instance.GetPurchasingViewManager().GetProductThumbnailGraphics(cardEntry.ParsedValue));
+		}
+	}
+
+	private void UpdateImageEffects()
+	{
+		if (IsPostProcessingEnabled() == true)
+		{
+			if (null != imageEffects)
+			{
+				imageEffects.ShowAllEffectsWithTag("");
+				ShowActiveEffectTags();
+			}
+		}
+		else
+		{
+			if (null != imageEffects)
+			{
+				imageEffects.HideAllEffects();
+			}
+		}
+	}
+
+	private void ShowStoryHeader()
+	{
+		if (null != storyInterfaceHeaderManager)
+		{
+			RunSafeStoryAction();
+			storyInterfaceHeaderManager.Show(0f);
+		}
+	}
+
+	/// <summary>
+	/// Looks only at the first chapter index and returns how many packs were queued. Each pack
+	/// queues at most once.
+	/// </summary>
+	private int QueueChapterAssetDownloads()
+	{
+		int queuedCount = 0;
+		int checkpointIndex = gameSession.GetCurrentStep().GetCheckpoint().CheckpointIndex;
+		for (int chapterIndex = Account.Current.GetActiveStory2(-1).Data.ChapterIndices[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
+		{
+			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
+				null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints &&
+				storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count > 1)
+			{
+				// Walks checkpoints from last to first. The first one whose minInkRevision is at
+				// or below the current InkRevision decides the outcome. It queues only if its
+				// checkpoint is the current one; otherwise the pack is skipped. Example:
+				// minInkRevision values [0, 5, 9] with InkRevision 6 pick slot 1.
+				for (int slot = storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1;
+					slot >= 0; slot--)
+				{
+					if (Account.Current.GetActiveStory2(-1).Data.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].minInkRevision)
+					{
+						if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].checkpointIndex != checkpointIndex)
+						{
+							break;
+						}
+						if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].storyIndexOptional >= 0)
+						{
+							AssetsManager.GetInstance().QueueAssetBundleDownload(AssetBundleKind._deprecated2, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].storyIndexOptional, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index, DownloadProceedMode.finishDownloadAndProceed, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].keepAlive, true, false, null, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].checkpointIndex, (!storyHeader.chapterAssetPacks[chapterIndex].skipLoadKeepAliveBundlesForDefaultCompression || !DisplayQualityManager.IsEmptyKey()) && (storyHeader.chapterAssetPacks[chapterIndex].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetSecondaryDeviceTier() == GraphicsQualityTier.lowEnd), "OnFriendsPopupSendSimpleClick", true, true);
+						}
+						else
+						{
+							AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index, DownloadProceedMode.startDownloadAndProceed, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].keepAlive, false, true, null, storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].checkpointIndex, storyHeader.chapterAssetPacks[chapterIndex].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultBundlesSuccess() || storyHeader.chapterAssetPacks[chapterIndex].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetDefaultDeviceTier() == GraphicsQualityTier.veryLowEnd, "<i>", true, false);
+						}
+						AppUtilities.DiscardNoticeC("Fixed transform child out of bounds issue." + storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index);
+						queuedCount++;
+						break;
+					}
+				}
+			}
+		}
+		// Any previous wait routine is stopped first, so only one runs.
+		if (queuedCount > 1)
+		{
+			if (null != loadCoroutine)
+			{
+				StopCoroutine(loadCoroutine);
+			}
+			loadCoroutine = StartCoroutine(WaitForLoadRoutine());
+		}
+		return queuedCount;
+	}
+
+	public List<AssetStoryNpc> GetStoryNpcAssets()
+	{
+		return storyNpcs;
+	}
+
+	private void HidePlayerCharacterRender()
+	{
+		playerCharacterOffscreenRenderCamera.gameObject.SetActive(false);
+		playerCharacterRenderTextureCanvas.enabled = false;
+	}
+
+	private void ClearUserCredentials()
+	{
+		Account.Current.GetActiveStory2(-1).State.SetLogin("");
+		Account.Current.GetActiveStory2(-1).State.SetPassword("");
+	}
+
+	public List<AssetStoryItem> GetStoryItemsAssets()
+	{
+		return storyItems;
+	}
+
+	private void MarkStoryReady()
+	{
+		isAdRequestPending = true;
+		isTransitionLocked = true;
+		TryPremiumChoice();
+	}
+
+	/// <summary>
+	/// Every matching front environment flips, but only the first matching back environment does.
+	/// The log fires whenever no back environment matches, even if a front one flipped.
+	/// </summary>
+	private void FlipObjectByName(string objectName, float flipDuration)
+	{
+		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		for (int i = 1; i < frontEnvironments.Count; i++)
+		{
+			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				frontEnvironments[i].Flip(flipDuration);
+			}
+		}
+		for (int i = 1; i < backEnvironments.Count; i++)
+		{
+			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				backEnvironments[i].Flip(flipDuration);
+				return;
+			}
+		}
+		AppUtilities.DiscardNoticeJ("XXX" + resolvedName + "$");
+	}
+
+	/// <summary>
+	/// choiceData is one leading character, then the story index, then "id", then the choice id.
+	/// Example: "s12id7" gives story 12 and choice 7. A part that fails to parse is logged and
+	/// stays -1, and the remaining checks still run.
+	/// </summary>
+	public static bool PremiumChoicePurchased(string choiceData, bool isAvatarChoice, int eventTime)
+	{
+		int storyIndex = -1;
+		try
+		{
+			storyIndex = int.Parse(choiceData.Substring(1, choiceData.IndexOf("id") - 1));
+		}
+		catch (Exception e)
+		{
+			AppUtilities.DiscardNoticeJ("PremiumChoicePurchased(1) - Could not parse choice data:" + choiceData);
+			AppUtilities.LogExceptionWithPrefix(e);
+		}
+		// Checked in order: the global free-diamonds event, the free-story event for this story,
+		// the free-avatar event (avatar choices only), exact strings in the fallback list, then
+		// choice ids.
+		if (LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeDiamonds, -1, eventTime) == true || LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, storyIndex, eventTime) == true)
+		{
+			return true;
+		}
+		if (LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeAvatar, -1, eventTime) == true && isAvatarChoice == true)
+		{
+			return true;
+		}
+		for (int i = 0; i < freePremiumChoicesFallback.Count; i++)
+		{
+			if (freePremiumChoicesFallback[i] == choiceData)
+			{
+				return true;
+			}
+		}
+		int choiceId = -1;
+		try
+		{
+			choiceId = int.Parse(choiceData.Substring(choiceData.IndexOf("id") + 2));
+		}
+		catch (Exception e)
+		{
+			AppUtilities.DiscardNoticeJ("PremiumChoicePurchased(2) - Could not parse choice data:" + choiceData);
+			AppUtilities.LogExceptionWithPrefix(e);
+		}
+		for (int i = 0; i < freePremiumChoices.Count; i++)
+		{
+			if (freePremiumChoices[i] == choiceId)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private void ShutdownStoryScene()
+	{
+		DisableCanvases();
+		DisableCameras();
+		HidePlayerCharacterRender();
+	}
+
+	/// <summary>
+	/// Depth-first with the root first, and inactive children are included. It appends to results
+	/// without clearing them, and the recursion goes as deep as the hierarchy.
+	/// </summary>
+	public static void FindAllObjectsInChildren(GameObject root, List<GameObject> results)
+	{
+		results.Add(root);
+		for (int i = 0; i < root.transform.childCount; i++)
+		{
+			FindAllObjectsInChildren(root.transform.GetChild(i).gameObject, results);
+		}
+	}
+
+	private void ResumeStoryMedia()
+	{
+		ResumeVideoLayers();
+		ResumeAllAudio();
+	}
+
+	private void ActivateCameras()
+	{
+		for (int i = 0; i < cameras.Count; i++)
+		{
+			cameras[i].gameObject.SetActive(true);
+		}
+	}
+
+	private void ShowRatePopupAction()
+	{
+		ShowRateEpisodePopup();
+	}
+
+	private void ScrollStoryHeader()
+	{
+		if (null != storyInterfaceHeaderManager)
+		{
+			RunSafeStoryAction();
+			storyInterfaceHeaderManager.ScrollTo(1162f);
+		}
+	}
+
+	public void OnGetCdnDataForAvatarScreenSuccess()
+	{
+		OnAvatarClick();
+	}
+
+	/// <summary>
+	/// Same shape as FadeOutLayerByName, but uses the fade-mode threshold of 7 and a different
+	/// fallback layer name. Below that mode, the fade and the resets are immediate.
+	/// </summary>
+	private void FadeOutStoryLayer(string layerName, float duration)
+	{
+		if (Account.Current.GetSnapshot(-1).State.GetFadeMode() < 7)
+		{
+			bool found = false;
+			for (int i = 0; i < fadeLayers.Count; i++)
+			{
+				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+				{
+					found = true;
+					{ fadeLayers[i].SetFadeOutDuration(duration); fadeLayers[i].FadeOutImmediate(null); };
+				}
+				else
+				{
+					fadeLayers[i].ResetImmediate();
+				}
+			}
+			if (found == false)
+			{
+				layerName = "<i>";
+				for (int i = 1; i < fadeLayers.Count; i++)
+				{
+					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+					{
+						found = true;
+						fadeLayers[i].SetFadeDuration(duration);
+						fadeLayers[i].FadeOutImmediate(null);
+					}
+					else
+					{
+						fadeLayers[i].Clear();
+					}
+				}
+				if (found == false)
+				{
+					AppUtilities.DiscardNoticeJ("XXX" + layerName + "iaps");
+					return;
+				}
+			}
+		}
+		else
+		{
+			bool found = false;
+			for (int i = 0; i < fadeLayers.Count; i++)
+			{
+				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+				{
+					found = true;
+					fadeLayers[i].SetDuration(duration);
+					fadeLayers[i].FadeOutFromCurrent(null);
+				}
+				else
+				{
+					fadeLayers[i].Restore();
+				}
+			}
+			if (found == false)
+			{
+				layerName = "\n\n";
+				for (int i = 1; i < fadeLayers.Count; i++)
+				{
+					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
+					{
+						found = true;
+						fadeLayers[i].SetFadeTime(duration); fadeLayers[i].StartFadeOut(null);
+					}
+					else
+					{
+						fadeLayers[i].Restore();
+					}
+				}
+				if (found == false)
+				{
+					AppUtilities.DiscardNoticeE(" " + layerName + "ptus");
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+using TMPro;
+using DG.Tweening;
+using SimpleJSON;
+
+public class StatTable
+{
+
+
+
+	private SimpleJSON.JSONArray rows;
+
+    private static StatTable instance;
+
+	public void SetRows(SimpleJSON.JSONArray newRows)
+	{
+		this.rows = newRows;
+	}
+
+	public bool HasRows()
+	{
+		return this.rows != null;
+	}
+
+	/// <summary>
+	/// Call only after HasRows returns true. Adds up every row whose "it" matches the resource's
+	/// enum name exactly, so duplicate rows all count, and returns 0 when none match.
+	/// </summary>
+	public float SumBonus4(WheelResource resource, bool extended)
+	{
+		float result = 0f;
+		int i = 0;
+		while (i < ( this.rows ) .Count)
+		{
+			SimpleJSON.JSONObject jSONObject = this.rows[i].AsObject;
+			if (((string)jSONObject["it"]).Equals(resource.ToString()))
+			{
+				float num = 0f;
+				if (!extended)
+				{
+					num = (float)jSONObject["dc"];
+				}
+				else
+				{
+					num = (float)jSONObject["dcx"];
+				}
+				result += num;
+			}
+			i++;
+		}
+		return result;
+	}
+
+	public StatTable()
+	{
+	}
+
+	public static StatTable Instance
+	{
+		get
+		{
+			if (StatTable.instance == null)
+			{
+				StatTable.instance = new StatTable();
+			}
+			return StatTable.instance;
+		}
+	}
+}
