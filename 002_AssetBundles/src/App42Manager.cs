@@ -1,3 +1,4 @@
+using AppEnvironment = BuildEnvironment;
 using UnityEngine;
 using System.Collections;
 using com.shephertz.app42.paas.sdk.csharp.customcode;

@@ -643,7 +643,7 @@ public partial class AssetsManager : MonoBehaviour
 
         // On anything but a strong signal, the tier value is divided by the signal state's integer
         // value. For example, a state whose value is 2 turns 4 into 2.
-        if(AssetBundles.SceneLoadOperation.State != AssetBundles.MFLGECKOBEE.Strong)
+        if(AssetBundles.SceneLoadOperation.State != AssetBundles.DeviceTier.ultra)
         {
             newValue /= (int)AssetBundles.SceneLoadOperation.State;
         }
@@ -654,7 +654,7 @@ public partial class AssetsManager : MonoBehaviour
             newValue = 1;
         }
 
-        if (AssetBundles.SceneLoadOperation.State != AssetBundles.MFLGECKOBEE.Strong)
+        if (AssetBundles.SceneLoadOperation.State != AssetBundles.DeviceTier.ultra)
         {
             AppUtilities.DiscardNoticeB("AssetsManager.GetMaxNumberOfRunningLoadOperations() adjust by connection signal (" + AssetBundles.SceneLoadOperation.State.ToString() + "):" + newValue.ToString());
         }

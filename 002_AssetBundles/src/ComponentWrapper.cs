@@ -1,3 +1,5 @@
+using ODPLEGCOEDI = StoryStepExportVars;
+using GLOOFHCHJHD = FadeOutAction;
 using UnityEngine;
 
 /// <summary>

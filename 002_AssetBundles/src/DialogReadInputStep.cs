@@ -9,8 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
 using GalriNixSDK;
-using static LanguageManager.Texts;
-using static LanguageManager.Language;
+using static Language;
 
 public class DialogReadInputStep : StoryStep3 {
 

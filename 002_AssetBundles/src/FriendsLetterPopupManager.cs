@@ -1,3 +1,4 @@
+using LGJHNBJMDCB = LobbyData;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;

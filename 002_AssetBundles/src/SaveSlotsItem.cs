@@ -28,7 +28,7 @@ public class SaveSlotsItem : MonoBehaviour
         popupBody = popupBody.Replace("YYY", GameBalanceConfig.Instance.GetSspaidValue().ToString());
         popupBody = popupBody.Replace("ZZZ", GetLocalizedCostData());
 
-        if (LanguageManager.SharedInstance.GetSelectedLanguage() == LanguageManager.Languages.ENGLISH)
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
         {
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"),
                             popupBody,

@@ -659,7 +659,7 @@ public class StoryStepList
         }
         else if (text.Contains("$EXPORTVARS"))
         {
-            step = new ExportVarsStep(text);
+            step = new StoryStepExportVars(text);
         }
         else if (text.Contains("$IMPORTVARS"))
         {
@@ -827,7 +827,7 @@ public class StoryStepList
         }
         else if (text.Contains("$NPCFADEOUT"))
         {
-            step = new NpcFadeOutStep(text);
+            step = new FadeOutAction(text);
         }
         else if (text.Contains("$NPCFADEIN"))
         {

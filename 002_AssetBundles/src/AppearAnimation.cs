@@ -1,0 +1,7 @@
+public enum AppearAnimation
+{
+	appearImmediate = 0,
+	appearImmediateFade = 1,
+	appearDelayed = 2,
+	appearImmediatelyFadeIfNotSecondDelay = 3,
+}

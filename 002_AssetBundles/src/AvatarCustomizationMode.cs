@@ -1,0 +1,4 @@
+public enum AvatarCustomizationMode
+{
+	avatarCustomizationAutoSuffixAndSync = 0,
+}

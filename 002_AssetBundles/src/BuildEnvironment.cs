@@ -1,0 +1,5 @@
+public enum BuildEnvironment
+{
+	Development = 0,
+	Production = 1,
+}

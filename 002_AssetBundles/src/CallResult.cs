@@ -1,0 +1,7 @@
+public enum CallResult
+{
+	none = 0,
+	success = 1,
+	exception = 2,
+	requestProcessingUnderway = 3,
+}

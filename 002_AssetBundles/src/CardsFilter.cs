@@ -1,0 +1,5 @@
+public enum CardsFilter
+{
+	cardsFilterNone = 0,
+	cardsFilterCollected = 1,
+}

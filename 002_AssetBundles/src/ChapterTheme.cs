@@ -1,0 +1,7 @@
+// Stored as an int (ltwt).
+public enum ChapterTheme
+{
+	none = 0,
+	vacation = 1,
+	fantasy = 2,
+}

@@ -1,0 +1,4 @@
+public enum CharacterRole
+{
+	narrator = 0,
+}

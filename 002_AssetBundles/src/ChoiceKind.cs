@@ -1,0 +1,4 @@
+public enum ChoiceKind
+{
+	Default = 0,
+}

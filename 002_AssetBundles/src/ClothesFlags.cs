@@ -1,0 +1,4 @@
+public enum ClothesFlags
+{
+	flagVariableClothesHierarchy = 0,
+}

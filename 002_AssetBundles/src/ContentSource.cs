@@ -1,0 +1,4 @@
+public enum ContentSource
+{
+	MANUAL = 0,
+}

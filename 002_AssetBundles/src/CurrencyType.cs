@@ -1,0 +1,6 @@
+public enum CurrencyType
+{
+	Primary = 0,
+	hardCurrency = 1,
+	energy = 2,
+}

@@ -1,0 +1,5 @@
+public enum DownloadProceedMode
+{
+	startDownloadAndProceed = 0,
+	finishDownloadAndProceed = 1,
+}

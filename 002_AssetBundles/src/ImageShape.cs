@@ -1,0 +1,4 @@
+public enum ImageShape
+{
+	wide = 0,
+}

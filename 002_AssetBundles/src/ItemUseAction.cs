@@ -1,0 +1,6 @@
+public enum ItemUseAction
+{
+	none = 0,
+	openFocusItem = 1,
+	shuffleUse = 2,
+}

@@ -1,0 +1,5 @@
+public enum LerpMode
+{
+	PingPong = 0,
+	lerpFadeToZeroAtEndpoints = 1,
+}

@@ -1,0 +1,4 @@
+public enum MICANIEMHGA
+{
+	choice = 0,
+}

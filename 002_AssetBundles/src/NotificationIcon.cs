@@ -1,0 +1,6 @@
+public enum NotificationIcon
+{
+	notiftea = 0,
+	notifgem = 1,
+	notifheart = 2,
+}

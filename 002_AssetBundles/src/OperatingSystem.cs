@@ -1,0 +1,4 @@
+public enum OperatingSystem
+{
+	osWin = 0,
+}

@@ -1,0 +1,6 @@
+public enum PopupAnimation
+{
+	animationAppear = 0,
+	animationAppearCached = 1,
+	animationDisappearCached = 2,
+}

@@ -1,0 +1,6 @@
+public enum PopupAppearMode
+{
+	appearImmediate = 0,
+	appearImmediateFade = 1,
+	appearDelayed = 2,
+}

@@ -1,0 +1,5 @@
+public enum ProcessingStatus
+{
+	Idle = 0,
+	Busy = 1,
+}

@@ -1,0 +1,6 @@
+public enum RenderState
+{
+	transparent = 0,
+	opaque = 1,
+	busy = 2,
+}

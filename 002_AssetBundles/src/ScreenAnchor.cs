@@ -1,0 +1,5 @@
+public enum ScreenAnchor
+{
+	TopLeft = 0,
+	BottomCenter = 1,
+}

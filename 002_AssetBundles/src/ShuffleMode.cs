@@ -1,0 +1,5 @@
+public enum ShuffleMode
+{
+	incremental = 0,
+	random = 1,
+}

@@ -1,0 +1,5 @@
+public enum SpeakerKind
+{
+	player = 0,
+	npc = 1,
+}

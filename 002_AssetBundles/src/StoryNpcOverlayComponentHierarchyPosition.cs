@@ -1,0 +1,5 @@
+// The value is used as a sibling index.
+public enum StoryNpcOverlayComponentHierarchyPosition
+{
+	unchanged = 0,
+}

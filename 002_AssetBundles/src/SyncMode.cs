@@ -1,0 +1,6 @@
+public enum SyncMode
+{
+	none = 0,
+	user = 1,
+	auto = 2,
+}
