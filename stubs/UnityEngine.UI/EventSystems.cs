@@ -1,0 +1,62 @@
+// Stand-in of Unity's UI: UnityEngine.EventSystems, the event system, its event data and the handler interfaces. There is no screen, so raycasts find nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> systems = new List<EventSystem>();
+
+        public static EventSystem current
+        {
+            get { return systems.Count > 0 ? systems[0] : null; }
+            set { systems.Remove(value); systems.Insert(0, value); }
+        }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+
+        public bool IsPointerOverGameObject() { return false; }
+
+        private void OnEnable() { systems.Add(this); }
+
+        private void OnDisable() { systems.Remove(this); }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+    }
+
+    public class EventTrigger : MonoBehaviour
+    {
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
