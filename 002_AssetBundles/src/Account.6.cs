@@ -441,8 +441,8 @@ public partial class Account
 	public void SaveProgress()
 	{
 		// The save event is dispatched before the file is written. Every save is a full export.
-		EventDispatcher.Instance.Dispatch(this.AccountSaveEvent, 0f);
-		TextFileHelper.WritePersistentTextFile(this.BuildSaveData(true).ToString(), this.AccountFileName);
+		EventDispatcher.Instance.Dispatch(Account.AccountSaveEvent, 0f);
+		TextFileHelper.WritePersistentTextFile(this.BuildSaveData(true).ToString(), Account.AccountFileName);
 	}
 
 	public SaveSlotData GetOrAddStory(int assetIndex)

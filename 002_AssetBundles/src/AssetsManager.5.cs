@@ -9,6 +9,18 @@ public partial class AssetsManager : MonoBehaviour
 {
 	private sealed partial class AssetLoadingIterator : IEnumerator<object>, IEnumerator, IDisposable
 	{
+		private object currentValue;
+
+		[System.Diagnostics.DebuggerHidden]
+		void IDisposable.Dispose()
+		{
+		}
+
+		bool IEnumerator.MoveNext()
+		{
+			return false;
+		}
+
 		object IEnumerator<object>.Current
 		{
 			[System.Diagnostics.DebuggerHidden]

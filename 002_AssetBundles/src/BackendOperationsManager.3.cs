@@ -235,10 +235,10 @@ public partial class BackendOperationsManager : MonoBehaviour
                             // fails.
                             if (jsonObject["p"]["rsl"].AsInt == 1)
                             {
-                                EventDispatcher.Instance.DispatchWithObject(BackendOperationsManager.onBackendValidateTransactionSuccess, jsonObject);
+                                EventDispatcher.Instance.DispatchWithObject(this.onBackendValidateTransactionSuccess, jsonObject);
                                 break;
                             }
-                            EventDispatcher.Instance.Dispatch(BackendOperationsManager.onBackendValidateTransactionFailed, 0.0f);
+                            EventDispatcher.Instance.Dispatch(this.onBackendValidateTransactionFailed, 0.0f);
                             break;
                         case BackendRequestType.changeOwner:
                             try

@@ -551,10 +551,12 @@ public partial class LobbyData
         }
     }
 
+#if false
     public List<StepLibrary> GetBadges()
     {
         return this.BadgeList;
     }
+#endif
 
     public string GetAvatarIconText()
     {

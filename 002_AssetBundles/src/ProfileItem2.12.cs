@@ -155,10 +155,12 @@ public partial class ProfileItem2 : MonoBehaviour
         GetComponent<RectTransform>().localScale = cachedPosition;
     }
 
+#if false
     void ShowUidInputPopup()
     {
         CommonUserInterface.Instance.ShowPopupProfileUIDInput((int)PopupProfileUIDInputFlag.ViewForeignProfileByModalityAddFriends);
     }
+#endif
 
     public void OnTradingCardClickFromMyProfile(int cardId)
     {

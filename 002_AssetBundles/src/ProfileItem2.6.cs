@@ -80,6 +80,7 @@ public partial class ProfileItem2 : MonoBehaviour
         }
     }
 
+#if false
     private void PopulateFavoriteCutscenes(LobbyData gameControllerRef)
     {
         foreach (Transform child in favoriteCutscenes.transform)
@@ -150,6 +151,7 @@ public partial class ProfileItem2 : MonoBehaviour
          }
 
     }
+#endif
 
     public void OnHallOfFameClick()
     {

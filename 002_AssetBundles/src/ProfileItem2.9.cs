@@ -216,7 +216,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     }
 
     private void PopulateTradingCards(LobbyData profile) {
-        UnityEngine.Transform transform = tradingCards.transform;
+        UnityEngine.Transform transform = this.tradingCards.transform;
         // DestroyImmediate is needed here. Object.Destroy is deferred to the end of the frame, so
         // childCount would never drop and this loop would not end.
         while (transform.childCount > 0)

@@ -426,7 +426,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// and failure, so the exit path continues whichever way the sync ends.
 		Account.Current.SaveProgress();
 		CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("hintsaving"), 96);
-		BackendOperationsManager.Instance.RequestSaveSync(this.ExitSyncSuccessEvent, this.ExitSyncSuccessEvent);
+		BackendOperationsManager.Instance.RequestSaveSync(SceneLobbyManager2.ExitSyncSuccessEvent, SceneLobbyManager2.ExitSyncSuccessEvent);
 	}
 
 	private void QuitWithSaveFiles()

@@ -135,6 +135,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	private bool isBusy;
 	private ItemUseAction pendingAction;
 	private int currentFilterIndex;
+#if false
 	private List<GameObject> largeItems2;
 	private List<int> anthologyIndexOrder;
 	private List<GameObject> cardItems;
@@ -143,6 +144,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	private List<GameObject> largeItems;
 	private bool isAwaitingBackend;
 	private int focusAnthologyIndex;
+#endif
 
 	public TextMeshProUGUI disclaimerImpers;
 	public RectTransform logoBackgroundMask;
