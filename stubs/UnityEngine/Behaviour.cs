@@ -1,11 +1,91 @@
 // Stand-in of the Unity engine: Behaviour and MonoBehaviour, the components with a life cycle.
+using System;
+using System.Collections;
+
 namespace UnityEngine
 {
     public class Behaviour : Component
     {
+        bool isEnabled = true;
+        public bool enabled
+        {
+            get => isEnabled;
+            set { if (isEnabled == value) return; isEnabled = value; if (gameObject != null && !destroyed) Refresh(); }
+        }
+        public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
+        internal bool awoken, started, running;
+
+        public bool useGUILayout { get; set; } = true;
+
+        internal override void Refresh()
+        {
+            bool active = !destroyed && gameObject.activeInHierarchy;
+            if (active && !awoken)
+            {
+                awoken = true;
+                Engine.Call(this, "Awake");
+                active = !destroyed && gameObject.activeInHierarchy;
+            }
+            if (!active) Engine.StopCoroutines(this, null);
+            bool run = active && enabled;
+            if (run == running) return;
+            running = run;
+            Engine.Call(this, run ? "OnEnable" : "OnDisable");
+        }
+
+        internal override void DestroyComponent()
+        {
+            if (destroyed) return;
+            if (running) { running = false; Engine.Call(this, "OnDisable"); }
+            Engine.StopCoroutines(this, null);
+            Engine.CancelInvokes(this, null);
+            if (awoken) Engine.Call(this, "OnDestroy");
+            destroyed = true;
+            Engine.Unregister(this);
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (gameObject == null || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Engine.StartCoroutine(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var method = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
+            Coroutine c = StartCoroutine(routine);
+            if (c != null) c.methodName = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
+        public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCoroutines(this, c => c.root == routine); }
+        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
+
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Engine.CancelInvokes(this, null);
+        public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
+        public bool IsInvoking() => Engine.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
     }
 }

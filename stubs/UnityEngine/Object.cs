@@ -1,7 +1,117 @@
 // Stand-in of the Unity engine: UnityEngine.Object, the base of every engine object.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
 namespace UnityEngine
 {
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
     public class Object
     {
+        static int nextId;
+        int id = ++nextId;
+        string objectName = "";
+        internal bool destroyed;
+        internal bool destroyQueued;
+        public HideFlags hideFlags;
+
+        public string name
+        {
+            get => this is Component c && c.gameObject is not null ? c.gameObject.name : objectName;
+            set { if (this is Component c && c.gameObject is not null) c.gameObject.name = value; else objectName = value ?? ""; }
+        }
+
+        public int GetInstanceID() => id;
+        public override int GetHashCode() => id;
+        public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+
+        static bool IsNull(Object o) => o is null || o.destroyed;
+        public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            Engine.QueueDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
+
+        internal virtual void DestroyNow() => destroyed = true;
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (IsNull(go)) return;
+            go.transform.root.gameObject.SetScene(SceneManagement.SceneManager.DontDestroyScene);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
+        public static Object Instantiate(Object original) => Clone(original, null, false);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false);
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace);
+
+        static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        {
+            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is GameObject || original is Component)
+            {
+                GameObject source = original as GameObject ?? ((Component)original).gameObject;
+                GameObject copy = GameObject.CloneTree(source, parent, worldPositionStays);
+                if (original is GameObject) return copy;
+                int index = source.components.IndexOf((Component)original);
+                return copy.components[index];
+            }
+            Object clone = (Object)original.MemberwiseClone();
+            clone.GiveNewId();
+            clone.name = original.name + "(Clone)";
+            return clone;
+        }
+
+        internal void GiveNewId() { id = ++nextId; destroyed = false; destroyQueued = false; }
+
+        internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        {
+            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Object) && t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(from);
+                    if (value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
+                    f.SetValue(to, value);
+                }
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
+        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
+        public static Object FindObjectOfType(Type type, bool includeInactive) => Find(type, includeInactive).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T), false).Cast<T>().ToArray();
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        {
+            List<Object> found = Find(type, includeInactive).ToList();
+            Array array = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
+            return (Object[])array;
+        }
+
+        static IEnumerable<Object> Find(Type type, bool includeInactive)
+        {
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (type.IsAssignableFrom(typeof(GameObject))) yield return go;
+                foreach (Component c in go.components.ToArray())
+                    if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
+            }
+        }
     }
 }

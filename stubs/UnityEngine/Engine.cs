@@ -1,0 +1,233 @@
+// Stand-in of the Unity engine: the frame loop that the host and the tests drive (exists only in this stand-in).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        public const float FrameStep = 1f / 30f;
+        public static bool QuitRequested { get; private set; }
+
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        internal static void Register(GameObject go) => objects.Add(go);
+        internal static void Unregister(GameObject go) => objects.Remove(go);
+        internal static void Register(MonoBehaviour mb) => behaviours.Add(mb);
+        internal static void Unregister(MonoBehaviour mb) => behaviours.Remove(mb);
+        internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => !g.destroyed).ToArray();
+
+        public static void RunFrame()
+        {
+            if (QuitRequested) return;
+            Time.Advance(FrameStep);
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.running && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
+            Each("Update");
+            RunInvokes();
+            RunCoroutines(false);
+            Each("LateUpdate");
+            RunCoroutines(true);
+            foreach (var d in destroys.ToArray())
+                if (d.at <= Time.time) { destroys.Remove(d); if (d.target) d.target.DestroyNow(); }
+            SceneManager.ProcessLoads();
+        }
+
+        public static void RunFrames(int n)
+        {
+            for (int i = 0; i < n && !QuitRequested; i++) RunFrame();
+        }
+
+        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                if (QuitRequested) return false;
+                RunFrame();
+            }
+            return condition();
+        }
+
+        public static void RegisterScene(string name, Action builder) => SceneManager.builders[name] = builder;
+
+        public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
+        public static void SendApplicationFocus(bool focused) { Application.focused = focused; Broadcast("OnApplicationFocus", focused); }
+
+        internal static void Quit()
+        {
+            if (QuitRequested) return;
+            Broadcast("OnApplicationQuit", null);
+            QuitRequested = true;
+        }
+
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) go.DestroyNow();
+            objects.Clear();
+            behaviours.Clear();
+            coroutines.Clear();
+            invokes.Clear();
+            destroys.Clear();
+            SceneManager.Reset();
+            PlayerPrefs.ClearCache();
+            Time.Reset();
+            Application.focused = true;
+            QuitRequested = false;
+        }
+
+        static void Each(string callback)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.running && mb.started && !mb.destroyed) Call(mb, callback);
+        }
+
+        static void Broadcast(string callback, object arg)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, callback, arg);
+        }
+
+        internal static MethodInfo FindMethod(Type type, string name, int parameters)
+        {
+            if (methods.TryGetValue((type, name, parameters), out MethodInfo found)) return found;
+            for (Type t = type; t != null && found == null; t = t.BaseType)
+                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameters && !m.IsGenericMethodDefinition);
+            return methods[(type, name, parameters)] = found;
+        }
+
+        internal static void Call(Object mb, string name, object arg = null)
+        {
+            MethodInfo m = FindMethod(mb.GetType(), name, 0);
+            object[] args = null;
+            if (arg != null) { MethodInfo m1 = FindMethod(mb.GetType(), name, 1); if (m1 != null) { m = m1; args = new[] { arg }; } }
+            if (m == null) return;
+            try
+            {
+                object result = m.Invoke(mb, args);
+                if (result is IEnumerator routine && mb is MonoBehaviour owner && owner.gameObject.activeInHierarchy) StartCoroutine(owner, routine, name);
+            }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            c.stack.Push(routine);
+            coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
+        {
+            foreach (Coroutine c in coroutines.ToArray())
+                if (c.owner == (object)owner && (match == null || match(c))) Finish(c);
+        }
+
+        static void Finish(Coroutine c)
+        {
+            c.done = true;
+            coroutines.Remove(c);
+        }
+
+        static void Step(Coroutine c)
+        {
+            for (int guard = 0; !c.done; guard++)
+            {
+                IEnumerator top = c.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Finish(c); return; }
+                if (c.done) return;
+                if (!more)
+                {
+                    c.stack.Pop();
+                    if (c.stack.Count == 0) { Finish(c); return; }
+                    continue;
+                }
+                object y = top.Current;
+                c.waitFrame = Time.frameCount;
+                c.waitOn = null;
+                c.wait = Coroutine.Wait.Frame;
+                if (y is IEnumerator nested && guard < 10000) { c.stack.Push(nested); continue; }
+                if (y is WaitForSeconds s) { c.wait = Coroutine.Wait.Seconds; c.resumeAt = Time.time + s.seconds; }
+                else if (y is WaitForEndOfFrame) c.wait = Coroutine.Wait.EndOfFrame;
+                else if (y is Coroutine other) { if (other.done) continue; c.wait = Coroutine.Wait.Other; c.waitOn = other; }
+                else if (y is AsyncOperation op) { c.wait = Coroutine.Wait.Other; c.waitOn = op; }
+                return;
+            }
+        }
+
+        static bool Ready(Coroutine c, bool endOfFrame)
+        {
+            if (endOfFrame) return c.wait == Coroutine.Wait.EndOfFrame;
+            switch (c.wait)
+            {
+                case Coroutine.Wait.Frame: return Time.frameCount > c.waitFrame;
+                case Coroutine.Wait.Seconds: return Time.frameCount > c.waitFrame && Time.time >= c.resumeAt;
+                case Coroutine.Wait.Other: return c.waitOn is Coroutine other ? other.done : ((AsyncOperation)c.waitOn).isDone;
+                default: return false;
+            }
+        }
+
+        static void RunCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine c in coroutines.ToArray())
+            {
+                if (c.done) continue;
+                if (!c.owner) { Finish(c); continue; }
+                if (Ready(c, endOfFrame)) Step(c);
+            }
+        }
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        {
+            if (repeat == 0f) throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
+            invokes.Add((owner, method, Time.time + time, repeat));
+        }
+
+        internal static void CancelInvokes(MonoBehaviour owner, string method) =>
+            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
+            invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
+
+        static void RunInvokes()
+        {
+            foreach (var i in invokes.ToArray())
+            {
+                if (i.at > Time.time || !invokes.Contains(i)) continue;
+                int index = invokes.IndexOf(i);
+                if (i.repeat > 0f) invokes[index] = (i.owner, i.method, i.at + i.repeat, i.repeat); else invokes.RemoveAt(index);
+                if (!i.owner) continue;
+                if (FindMethod(i.owner.GetType(), i.method, 0) == null)
+                    Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+                else Call(i.owner, i.method);
+            }
+        }
+
+        internal static void QueueDestroy(Object target, float delay)
+        {
+            if (delay <= 0f && target.destroyQueued) return;
+            target.destroyQueued = true;
+            destroys.Add((target, Time.time + delay));
+        }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in of the Unity engine: Screen, a fixed portrait display.
+namespace UnityEngine
+{
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static float dpi => 440f;
+        public static bool fullScreen { get; set; }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in of the Unity engine: Time, advanced by a fixed step on each frame of the Engine.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float levelLoadTime;
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
+            unscaledTime += step;
+            realtimeSinceStartup += step;
+        }
+
+        internal static void LevelLoaded() => levelLoadTime = time;
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}
