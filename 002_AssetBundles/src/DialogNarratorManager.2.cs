@@ -42,8 +42,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
   private IEnumerator CreateChoiceRoutine()
   {
-    // Narrator gives the routine access back to this manager.
-    return new DelayedTextTypeRoutine(0) { Narrator = this };
+    return CreateTextAnimationRoutine();
   }
 
   /// <summary>

@@ -215,7 +215,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private IEnumerator CreateBodyRevealRoutine()
     {
-        return new DelayedTextTypeRoutine(0) { Narrator = this };
+        return CreateTextAnimationRoutine();
     }
 
     private void SubscribeAvatarsTitle()
@@ -225,7 +225,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private IEnumerator CreateTitleRevealRoutine()
     {
-        return new BodyTypeRoutine(1) { owner = this };
+        return BodyTypeRoutine();
     }
 
     /// <summary>
@@ -331,7 +331,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private IEnumerator CreateBodyRevealRoutineOne()
     {
-        return new DelayedTextTypeRoutine(1) { Narrator = this };
+        return CreateTextAnimationRoutine();
     }
 
     public static float GetAppearDelay()
@@ -399,12 +399,12 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private IEnumerator CreateNarrationRoutineOne()
     {
-        return new DelayedTextTypeRoutine(1) { Narrator = this };
+        return CreateTextAnimationRoutine();
     }
 
     private IEnumerator CreateNarrationRoutineZero()
     {
-        return new DelayedTextTypeRoutine(0) { Narrator = this };
+        return CreateTextAnimationRoutine();
     }
 
     private void TriggerApksOutcome()
@@ -615,7 +615,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private IEnumerator CreateTimerRoutine()
     {
-        return new AutoChoiceTimeoutEnumerator(1) { owner = this };
+        return AutoChoiceTimeoutEnumerator();
     }
 
     private void TriggerTutorialGiftOutcome()

@@ -135,7 +135,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		this.RefreshProductThumbnails2();
 	}
 	private System.Collections.IEnumerator PurchaseIntentRoutine() {
-		return new PurchasingViewManager.CleanupRoutine(0);
+		return this.RestorePurchasesImmediate();
 	}
 	
 	public void ShowView() {
@@ -212,8 +212,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	}
 	
 	private System.Collections.IEnumerator ProductPurchaseRoutine(System.String productId) {
-		return new PurchasingViewManager.DelayedPurchase(1){ _productId = productId }
-		;
+		return this.PurchaseProductRoutine2(productId);
 	}
 	
 	private void OnRestorePurchasesClicked() {

@@ -122,12 +122,12 @@ public partial class PurchasingViewManager : MonoBehaviour
 
     private IEnumerator WaitRoutine()
     {
-        return new DelayEnumerator(1);
+        return DelayRoutine();
     }
 
     private IEnumerator PurchaseRoutine(string productId)
     {
-        return new DelayedPurchase(0) { _productId = productId };
+        return PurchaseProductRoutine2(productId);
     }
 
     public static bool PurchaseProcessingRequired(PurchaseState state)
@@ -315,7 +315,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
     private IEnumerator DelayedRefresh()
     {
-        return new DelayEnumerator(1);
+        return DelayRoutine();
     }
 
     private void Show2()

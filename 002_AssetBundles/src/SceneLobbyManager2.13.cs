@@ -50,7 +50,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator ConnectAndOpenStory()
     {
-        return new ConnectLobbyState(0) { owner = this };
+        return ConnectLobbyState();
     }
 
     void RestartGame3()
@@ -225,7 +225,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator StorySplashCoroutine()
     {
-        return new QueueDownloadsRoutine(0) { owner = this };
+        return QueueDownloadsRoutine();
     }
     
     void UpdateRewardFireTime()
@@ -421,7 +421,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator OpenAnthologyCoroutine()
     {
-        return new CooldownIterator(0) { owner = this };
+        return ReleaseBusyAfterCooldown();
     }
 
     public void RestartStoryX(int storyIndex)

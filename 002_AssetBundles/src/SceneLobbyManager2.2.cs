@@ -44,7 +44,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator FilterScrollRoutine()
     {
-        return new FilterScrollRoutine2(0) { owner = this };
+        return FilterScrollRoutine2();
     }
 
     private void ResetLobbyFilters()
@@ -237,7 +237,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator StartDeferredLobbyRoutine()
     {
-        return new DeferredLobbyRoutine(0) { owner = this };
+        return DeferredLobbyRoutine();
     }
 
     private void RefreshPageIndicatorsDeferred()

@@ -705,13 +705,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator RunLobbyCoroutine()
     {
-        // Returns a hand-written enumerator starting in state 0, with this manager as its owner.
-        return new DelayedFinishRoutine(0) { owner = this };
+        // Returns the routine unstarted; it runs once the caller starts it as a coroutine.
+        return DelayedFinishRoutine();
     }
 
     private IEnumerator RunParallelLoadCoroutine()
     {
-        return new DeferredLobbyRoutine(0) { owner = this };
+        return DeferredLobbyRoutine();
     }
 
     private void SetDisclaimerText()

@@ -248,13 +248,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         ShowEmailCollectPopup();
     }
-    [IteratorStateMachine(typeof(ContinueAfterDelayRoutine))]
     private IEnumerator RetryDownloadCoroutine()
     {
-        // Returns the routine object in its starting state 0, with owner set to this lobby.
-        return new ContinueAfterDelayRoutine(0)
-        {
-            owner = this
-        };
+        // Returns the routine unstarted; it runs once the caller starts it as a coroutine.
+        return ContinueAfterDelayRoutine();
     }
 }

@@ -365,16 +365,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private IEnumerator FadeFocusItemTransition(GameObject background, GameObject focusItemObject, float timeOfTransition, bool updateAlpha)
 	{
-		// Builds the iterator object by hand. Nothing runs until it is started as a coroutine or
-		// stepped through.
-		return new SceneLobbyManager2.FocusItemExitRoutine(0)
-		{
-			owner = this,
-			background = background,
-			focusItem = focusItemObject,
-			timeOfTransition = timeOfTransition,
-			updateAlpha = updateAlpha
-		};
+		// Nothing runs until the returned iterator is started as a coroutine or stepped through.
+		return FocusItemExitRoutine(focusItemObject, timeOfTransition, updateAlpha, background);
 	}
 
 	private void SetCurrencyTexts(int teaAmount = -1, int diamondsAmount = -1)
@@ -688,9 +680,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// As with the focus transition, this returns an iterator that does nothing until it is
 		// started.
-		return new SceneLobbyManager2.FilterScrollRoutine2(0)
-		{
-			owner = this
-		};
+		return FilterScrollRoutine2();
 	}
 }

@@ -382,7 +382,7 @@ public partial class SceneStoryManager : MonoBehaviour
     
     private IEnumerator RunStoryCoroutine()
     {
-        return new SavingHintCoroutine(0) { Owner = this };
+        return SavingHintCoroutine();
     }
     
     private void RestartAppKeepCache()
@@ -392,7 +392,7 @@ public partial class SceneStoryManager : MonoBehaviour
     
     private IEnumerator RunAssetLoadRoutine()
     {
-        return new AvatarScreenDownloadCoroutine(0) { Owner = this };
+        return AvatarScreenDownloadCoroutine();
     }
     
     private void RefreshStoryView()
@@ -425,7 +425,7 @@ public partial class SceneStoryManager : MonoBehaviour
     
     private IEnumerator RunAssetLoadRoutineAlt()
     {
-        return new AvatarScreenDownloadCoroutine(0) { Owner = this };
+        return AvatarScreenDownloadCoroutine();
     }
     
     private void RestartStoryLoad()

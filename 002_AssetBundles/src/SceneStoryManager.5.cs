@@ -98,7 +98,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private IEnumerator StoryFlowRoutine()
 	{
-		return new StoryFlowIterator(0) {Owner = this};
+		return StoryFlowIterator();
 	}
 
 	private void GrantAchievementReward()
@@ -379,7 +379,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private IEnumerator ChapterLoadRoutine()
 	{
-		return new ChapterLoadIterator(0) {StoryOwner = this};
+		return ChapterLoadIterator();
 	}
 
 	private void QuitApplication()
@@ -465,7 +465,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private IEnumerator DeleteObjectsRoutine3(List<ViewEntry> objectsToDelete)
 	{
-		return new DeleteObjectsIterator(0) {NpcLeftOwner = this, _objectsToDelete = objectsToDelete};
+		return DeleteObjectsIterator(objectsToDelete);
 	}
 
 	private ViewEntry CreateDeletionEntry(string name, GameObject target)

@@ -115,7 +115,7 @@ using DG.Tweening;
 
 		private IEnumerator ProcessQueuedStoriesRoutine()
 		{
-			return new OnDemandPreparationCoroutine(0) { Owner = this };
+			return OnDemandPreparationCoroutine();
 		}
 
 		private void TryPremiumChoice()
@@ -439,7 +439,7 @@ using DG.Tweening;
 
 		private IEnumerator LoadStoryRoutine()
 		{
-			return new FadeOutTapToContinueRoutine(0) { TapOwner = this };
+			return FadeOutTapToContinueRoutine();
 		}
 
 		private void InitializeStoryUi()
@@ -473,7 +473,7 @@ using DG.Tweening;
 
 		private IEnumerator WaitForFacebookRoutine()
 		{
-			return new FacebookWaitEnumerator(0) { Owner = this };
+			return FacebookWaitEnumerator();
 		}
 
 		private void StartEnergyRefill()
