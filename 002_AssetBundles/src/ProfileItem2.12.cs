@@ -1,6 +1,4 @@
-using BabyDino.Backend;
 using DG.Tweening;
-using BabyDino.LobbyAndHunger;
 using DG.Tweening.Core;
 using System.Collections;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Wonderland.ScriptableObjects;
-using Wonderland;
 
 /// <summary>
 /// Renders one system message in the story chat: body text built from sheet.FirstText and an

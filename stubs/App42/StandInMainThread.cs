@@ -1,0 +1,34 @@
+// Stand-in helper of the outside services: runs their answers on the engine's main thread, on the next frame, from a hidden component.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UnityEngine
+{
+    internal sealed class StandInMainThread : MonoBehaviour
+    {
+        static readonly Queue<Action> pending = new Queue<Action>();
+        static StandInMainThread pump;
+
+        internal static void Post(Action action)
+        {
+            pending.Enqueue(action);
+            if (!pump)
+            {
+                var go = new GameObject("ServiceStandIns");
+                DontDestroyOnLoad(go);
+                pump = go.AddComponent<StandInMainThread>();
+            }
+        }
+
+        void Update()
+        {
+            for (int n = pending.Count; n > 0; n--)
+            {
+                Action action = pending.Dequeue();
+                try { action(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+}
