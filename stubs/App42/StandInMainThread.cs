@@ -1,4 +1,4 @@
-// Stand-in helper of the outside services: runs their answers on the engine's main thread, on the next frame, from a hidden component.
+// Stand-in helper of the outside services: runs their answers on the engine's main thread, on the next frame, from a hidden component (a new engine world drops the answers left from the old one).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,13 +12,14 @@ namespace UnityEngine
 
         internal static void Post(Action action)
         {
-            pending.Enqueue(action);
             if (!pump)
             {
+                pending.Clear();
                 var go = new GameObject("ServiceStandIns");
                 DontDestroyOnLoad(go);
                 pump = go.AddComponent<StandInMainThread>();
             }
+            pending.Enqueue(action);
         }
 
         void Update()
