@@ -1,3 +1,5 @@
+using AssetBundleLoadAssetOperation = AssetBundles.AssetLoader;
+using AssetBundleLoadLevelOperation = AssetBundles.SceneLoadOperation;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -954,7 +956,7 @@ public partial class AssetsManager : MonoBehaviour
                     yield return StartCoroutine(operation);
                 // Sets Failed and leaves at once. The final Success assignment is never reached,
                 // and no pack scenes are merged.
-                if ((operation == null) || (operation.HasFailed()))
+                if ((operation == null) || (operation.IsReady()))
                 {
                     AppUtilities.DiscardNoticeJ("Critical error, could not load asset bundle:" + bundleName);
                     loadState = StoreInitState.Failed;

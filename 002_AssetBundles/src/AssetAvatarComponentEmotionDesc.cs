@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class AssetAvatarComponentEmotionDesc
+{
+	public EmotionType type;
+	public Sprite sprite;
+}

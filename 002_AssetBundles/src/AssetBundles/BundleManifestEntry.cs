@@ -1,0 +1,9 @@
+namespace AssetBundles
+{
+	public class BundleManifestEntry
+	{
+		public string BundleName;
+		public string BundleUrl;
+		public string BundleHash;
+	}
+}

@@ -1,0 +1,9 @@
+// Kinds of item shown in a profile grid.
+public enum AssetCategory
+{
+	Icon = 0,
+	Char = 1,
+	Story = 2,
+	Avatar = 3,
+	Card = 4,
+}

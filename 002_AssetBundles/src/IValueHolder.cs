@@ -1,0 +1,5 @@
+public interface IValueHolder
+{
+	string GetValue();
+	void SetValue(string value);
+}

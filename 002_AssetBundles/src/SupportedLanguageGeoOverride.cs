@@ -1,0 +1,6 @@
+[System.Serializable]
+public class SupportedLanguageGeoOverride
+{
+	public string countryCode = "";
+	public string supportedLanguages = "";
+}
