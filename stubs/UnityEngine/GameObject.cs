@@ -147,7 +147,7 @@ namespace UnityEngine
             GameObject copy = CopyShell(source, map);
             copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToArray())
-                if (pair.Key is Component from) Object.CopyFields(from, pair.Value, map);
+                if (pair.Key is Component from && !(from is Transform)) Object.CopyFields(from, pair.Value, map);
             copy.ownScene = SceneManager.SceneForNewObjects;
             copy.transform.CopyPlacement(source.transform);
             if (parent != null) copy.transform.SetParent(parent, worldPositionStays);

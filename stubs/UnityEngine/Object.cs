@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine: UnityEngine.Object, the base of every engine object.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -77,15 +78,53 @@ namespace UnityEngine
 
         internal void GiveNewId() { id = ++nextId; destroyed = false; destroyQueued = false; }
 
-        internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        // As Instantiate does: serialized fields (public or [SerializeField]) are copied, lists, arrays and
+        // [Serializable] classes deeply, references to the original's own objects point at the clone's.
+        // The stand-in's own components keep all their fields; delegates (runtime listeners) are not copied.
+        internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
-            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Object) && t != null; t = t.BaseType)
+            for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    object value = f.GetValue(from);
-                    if (value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
-                    f.SetValue(to, value);
-                }
+                    if ((depth == 0 && t.Assembly == typeof(Object).Assembly) || Serialized(f))
+                        f.SetValue(to, CopyValue(f.GetValue(from), map, depth + 1));
+            if (from is Behaviour b) ((Behaviour)to).isEnabled = b.isEnabled;
+        }
+
+        static bool Serialized(FieldInfo f) =>
+            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized && SerializedType(f.FieldType);
+
+        static bool SerializedType(Type t)
+        {
+            if (t.IsArray) return SerializedType(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
+            return (t.IsValueType && t.Namespace == "UnityEngine") || (t.IsSerializable && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t));
+        }
+
+        static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
+        {
+            if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            if (value is Delegate) return null;
+            if (value == null || value is string || value.GetType().IsValueType || depth > 8) return value;
+            Type t = value.GetType();
+            if (value is Array array && array.Rank == 1)
+            {
+                Array copy = (Array)array.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
+                return copy;
+            }
+            if (value is IList list && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(t);
+                foreach (object item in list) copy.Add(CopyValue(item, map, depth + 1));
+                return copy;
+            }
+            if (t.Namespace != null && t.Namespace.StartsWith("System")) return value;
+            object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            CopyFields(value, clone, map, depth);
+            return clone;
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));

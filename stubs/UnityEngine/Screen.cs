@@ -21,6 +21,7 @@ namespace UnityEngine
         public static float dpi => 440f;
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, bool fullscreen)

@@ -10,7 +10,8 @@ namespace UnityEngine
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
-        public Vector3 localScale = new Vector3 { x = 1f, y = 1f, z = 1f };
+        public Vector3 localScale = Vector3.one;
+        public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
@@ -20,35 +21,43 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPosition : parentTransform.ToWorld(localPosition);
-            set => localPosition = parentTransform == null ? value : parentTransform.ToLocal(value);
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
-        public Vector3 lossyScale
+        public Quaternion rotation
         {
-            get
-            {
-                if (parentTransform == null) return localScale;
-                Vector3 p = parentTransform.lossyScale;
-                return new Vector3 { x = p.x * localScale.x, y = p.y * localScale.y, z = p.z * localScale.z };
-            }
+            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            set => localRotation = parentTransform == null ? value : Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 TransformPoint(Vector3 p) => ToWorld(p);
-        public Vector3 InverseTransformPoint(Vector3 p) => ToLocal(p);
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
-        Vector3 ToWorld(Vector3 local)
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 s = lossyScale, o = position;
-            return new Vector3 { x = o.x + local.x * s.x, y = o.y + local.y * s.y, z = o.z + local.z * s.z };
+            Vector3 v = Inverse(rotation) * (p - position), s = lossyScale;
+            return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
 
-        Vector3 ToLocal(Vector3 world)
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
-            Vector3 s = lossyScale, o = position;
-            return new Vector3 { x = Div(world.x - o.x, s.x), y = Div(world.y - o.y, s.y), z = Div(world.z - o.z, s.z) };
+            Vector3 f = (worldPosition - position).normalized;
+            if (f == Vector3.zero) return;
+            Vector3 r = Cross(worldUp, f).normalized;
+            if (r == Vector3.zero) return;
+            Vector3 u = Cross(f, r);
+            float trace = r.x + u.y + f.z;
+            Quaternion q;
+            if (trace > 0f) { float k = 0.5f / (float)System.Math.Sqrt(trace + 1f); q = new Quaternion((u.z - f.y) * k, (f.x - r.z) * k, (r.y - u.x) * k, 0.25f / k); }
+            else if (r.x > u.y && r.x > f.z) { float k = 2f * (float)System.Math.Sqrt(1f + r.x - u.y - f.z); q = new Quaternion(0.25f * k, (u.x + r.y) / k, (f.x + r.z) / k, (u.z - f.y) / k); }
+            else if (u.y > f.z) { float k = 2f * (float)System.Math.Sqrt(1f + u.y - r.x - f.z); q = new Quaternion((u.x + r.y) / k, 0.25f * k, (f.y + u.z) / k, (f.x - r.z) / k); }
+            else { float k = 2f * (float)System.Math.Sqrt(1f + f.z - r.x - u.y); q = new Quaternion((f.x + r.z) / k, (f.y + u.z) / k, 0.25f * k, (r.y - u.x) / k); }
+            rotation = q;
         }
 
+        static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         public void SetParent(Transform parent) => SetParent(parent, true);
@@ -57,6 +66,7 @@ namespace UnityEngine
             if (newParent == parentTransform || newParent == this) return;
             for (Transform t = newParent; t != null; t = t.parentTransform) if (t == this) return;
             Vector3 world = position, scale = lossyScale;
+            Quaternion worldRotation = rotation;
             Scene scene = gameObject.scene;
             parentTransform?.children.Remove(this);
             parentTransform = newParent;
@@ -65,7 +75,8 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = world;
-                Vector3 ps = newParent == null ? new Vector3 { x = 1f, y = 1f, z = 1f } : newParent.lossyScale;
+                rotation = worldRotation;
+                Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
                 localScale = new Vector3 { x = Div(scale.x, ps.x), y = Div(scale.y, ps.y), z = Div(scale.z, ps.z) };
             }
             gameObject.RefreshTree();
@@ -112,6 +123,7 @@ namespace UnityEngine
         {
             localPosition = from.localPosition;
             localScale = from.localScale;
+            localRotation = from.localRotation;
         }
 
         internal void TakeOver(Transform old)
@@ -129,9 +141,9 @@ namespace UnityEngine
     {
         public enum Axis { Horizontal, Vertical }
         public Vector2 sizeDelta;
-        public Vector2 anchorMin = new Vector2 { x = 0.5f, y = 0.5f };
-        public Vector2 anchorMax = new Vector2 { x = 0.5f, y = 0.5f };
-        public Vector2 pivot = new Vector2 { x = 0.5f, y = 0.5f };
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         float ParentSize(int axis) => parentTransform is RectTransform p ? p.Size(axis) : 0f;
         float ParentMin(int axis) => parentTransform is RectTransform p ? -Get(p.pivot, axis) * p.Size(axis) : 0f;
@@ -143,7 +155,8 @@ namespace UnityEngine
             return ParentMin(axis) + ParentSize(axis) * (min + (Get(anchorMax, axis) - min) * Get(pivot, axis));
         }
         static float Get(Vector2 v, int axis) => axis == 0 ? v.x : v.y;
-        static Vector2 V(float x, float y) => new Vector2 { x = x, y = y };
+        static Vector2 V(float x, float y) => new Vector2(x, y);
+        public Rect rect => new Rect(Min(0), Min(1), Size(0), Size(1));
 
         public Vector2 anchoredPosition
         {
@@ -183,10 +196,10 @@ namespace UnityEngine
         public void GetWorldCorners(Vector3[] corners)
         {
             float x0 = Min(0), y0 = Min(1), x1 = x0 + Size(0), y1 = y0 + Size(1);
-            corners[0] = TransformPoint(new Vector3 { x = x0, y = y0 });
-            corners[1] = TransformPoint(new Vector3 { x = x0, y = y1 });
-            corners[2] = TransformPoint(new Vector3 { x = x1, y = y1 });
-            corners[3] = TransformPoint(new Vector3 { x = x1, y = y0 });
+            corners[0] = TransformPoint(new Vector3(x0, y0));
+            corners[1] = TransformPoint(new Vector3(x0, y1));
+            corners[2] = TransformPoint(new Vector3(x1, y1));
+            corners[3] = TransformPoint(new Vector3(x1, y0));
         }
 
         internal override void CopyPlacement(Transform from)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -40,6 +41,8 @@ namespace UnityEngine.SceneManagement
             names.Clear();
             loaded.Clear();
             pending.Clear();
+            sceneLoaded = null;
+            sceneUnloaded = null;
             names[-1] = "DontDestroyOnLoad";
             active = NewScene("Boot");
             building = 0;
@@ -52,6 +55,9 @@ namespace UnityEngine.SceneManagement
             loaded.Add(handle);
             return handle;
         }
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
 
         public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => new Scene(active);
@@ -91,6 +97,8 @@ namespace UnityEngine.SceneManagement
         {
             loaded.Remove(handle);
             if (active == handle) active = loaded.FirstOrDefault();
+            try { sceneUnloaded?.Invoke(new Scene(handle)); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         internal static void ProcessLoads()
@@ -111,6 +119,8 @@ namespace UnityEngine.SceneManagement
                 try { builders[load.name]?.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
                 finally { building = 0; }
+                try { sceneLoaded?.Invoke(new Scene(scene), load.mode); }
+                catch (Exception e) { Debug.LogException(e); }
                 load.op?.SetDone();
             }
         }
