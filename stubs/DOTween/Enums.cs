@@ -1,4 +1,4 @@
-// Stand-in of DOTween: the enums of DG.Tweening (eases, loop types, rotate modes, log behaviour).
+// Stand-in of DOTween: the enums of DG.Tweening (eases, loop types, rotate modes, log behaviour) and DG.Tweening.Core.Enums.
 namespace DG.Tweening
 {
     public enum Ease
@@ -14,4 +14,10 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+}
+
+namespace DG.Tweening.Core.Enums
+{
+    // The game opens this namespace and names none of its types; this one makes the namespace exist.
+    public enum UpdateMode { Update, Goto, IgnoreOnUpdate }
 }
