@@ -16,7 +16,8 @@ namespace UnityEngine
             get
             {
                 if (entries != null) return entries;
-                entries = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : null;
+                try { entries = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : null; }
+                catch (JsonException e) { Debug.LogWarning("PlayerPrefs file unreadable, starting empty: " + e.Message); }
                 return entries ??= new Dictionary<string, string[]>();
             }
         }
