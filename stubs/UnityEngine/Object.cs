@@ -49,7 +49,8 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (IsNull(go)) return;
-            go.transform.root.gameObject.SetScene(SceneManagement.SceneManager.DontDestroyScene);
+            if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            go.SetScene(SceneManagement.SceneManager.DontDestroyScene);
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
