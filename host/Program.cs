@@ -1,11 +1,106 @@
-// The start: does the engine's part (the boot scene's objects, the scene builders, the frame loop).
+// The start: does the engine's part and no more. Unity would load the boot scene and the scenes that the game
+// names from scene files; those are engine content and are not written. Here each scene is the list of its
+// objects and their components, built by type name; the references that a scene file would set are filled with
+// blank placeholder objects of their types, and serialized lists and strings start empty, as Unity's loader
+// leaves them. Then SceneStart is loaded and the frame loop runs until the game quits or the frame count given
+// on the command line passes.
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 
 internal static class HostProgram
 {
+    // The boot scene: one object per long-lived manager (a second name is a component on the same object).
+    private static readonly string[][] BootScene =
+    {
+        new[] { "AppManager" }, new[] { "App42Manager" }, new[] { "BackendOperationsManager" },
+        new[] { "AccountSignInManager" }, new[] { "AccountForgetManager" }, new[] { "AppleSignInManager" },
+        new[] { "SteamSignInManager" }, new[] { "UserpassSignInManager" }, new[] { "FacebookManager" },
+        new[] { "ApplicationFocusManager" }, new[] { "AppTrackingTransparency" }, new[] { "AdsManager" },
+        new[] { "AudioManager" }, new[] { "CommonUserInterface" }, new[] { "AssetsManager" }, new[] { "LanguageManager" },
+        new[] { "LiveEventsManager" }, new[] { "GeoLocationManager" }, new[] { "IPAddressManager" },
+        new[] { "SceneManagerUtils" }, new[] { "PurchaseManagerBridge" }, new[] { "FirebaseAnalyticsManager" },
+        new[] { "GalriNixManagerBridge" }, new[] { "NotificationsManager" }, new[] { "PromoCodesManager" },
+        new[] { "VideoManager" }, new[] { "DeviceResolutionAndOrientationChangeListener" },
+    };
+
+    // The scenes that the code loads by name, each with the manager that it holds.
+    private static readonly string[][] Scenes =
+    {
+        new[] { "SceneStart", "SceneStartManager" },
+        new[] { "SceneRestart", "SceneRestartManager" },
+        new[] { "SceneLobby2", "SceneLobbyManager2" },
+        new[] { "SceneOnboarding", "SceneOnboardingManager" },
+        new[] { "SceneTransitionFromLobby", "SceneTransitionFromLobbyManager" },
+        new[] { "SceneTransitionToLobby", "SceneTransitionToLobbyManager" },
+    };
+
+    private static readonly Assembly Game = Assembly.Load("Program");
+
     private static int Main(string[] args)
     {
-        Console.WriteLine("host: the engine stand-in is not joined up yet");
+        int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
+        foreach (string[] scene in Scenes)
+            Engine.RegisterScene(scene[0], () => Build(scene.Skip(1).ToArray()));
+        foreach (string[] obj in BootScene) Build(obj);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
+        Engine.RunFrames(frames);
+        Debug.Log($"host: stopped after {Time.frameCount} frames{(Engine.QuitRequested ? ", the game quit" : "")}");
         return 0;
+    }
+
+    // One scene object: created inactive, its components added and their references filled, then activated, so
+    // that Awake sees what a scene file would have set.
+    private static GameObject Build(string[] components)
+    {
+        var go = new GameObject(components[0]);
+        go.SetActive(false);
+        foreach (string name in components)
+        {
+            Type type = Game.GetType(name);
+            if (type == null) { Debug.LogError($"host: no component {name} in the game"); continue; }
+            Fill(go.GetComponent(type) ?? go.AddComponent(type), 0);
+        }
+        go.SetActive(true);
+        return go;
+    }
+
+    private static void Fill(object target, int depth)
+    {
+        for (Type t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField));
+                if (!serialized || f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null) continue;
+                object value = Placeholder(f.FieldType, f.Name, target as Component, depth);
+                if (value != null) f.SetValue(target, value);
+            }
+    }
+
+    private static object Placeholder(Type type, string name, Component owner, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            return Activator.CreateInstance(type);
+        if (depth > 1 || type.IsAbstract || type.IsInterface) return null;
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            if (owner != null) go.transform.SetParent(owner.transform, false);
+            Component c = type == typeof(GameObject) ? go.transform
+                : typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
+            if (c != null && c.GetType().Assembly == Game) Fill(c, depth + 1);
+            go.SetActive(true);
+            return type == typeof(GameObject) ? go : c;
+        }
+        if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute)) && type.IsClass)
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type, true) : null;
+        return null;
     }
 }
