@@ -1,10 +1,18 @@
 // Stand-in of Unity's UI: UnityEngine.EventSystems, the event system, its event data and the handler interfaces. There is no screen, so raycasts find nothing.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        // Instantiate copies a component field by field; a copy gets its own event, without the
+        // runtime listeners of the original, as in Unity.
+        internal T Own<T>(ref T evt) where T : UnityEventBase, new()
+        {
+            if (evt == null || !ReferenceEquals(evt.owner, this)) evt = new T { owner = this };
+            return evt;
+        }
     }
 
     public class EventSystem : UIBehaviour

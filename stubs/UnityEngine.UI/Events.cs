@@ -14,6 +14,8 @@ namespace UnityEngine.Events
     {
         private readonly List<Delegate> calls = new List<Delegate>();
 
+        internal Object owner;
+
         protected void AddCall(Delegate call) { calls.Add(call); }
 
         // As in Unity, every registration of the same method on the same target goes.

@@ -17,7 +17,11 @@ namespace UnityEngine.UI
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
-    public class GridLayoutGroup : LayoutGroup { }
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+        public Vector2 spacing { get; set; }
+    }
 
     public class ContentSizeFitter : UIBehaviour { }
 

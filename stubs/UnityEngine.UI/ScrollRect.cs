@@ -16,13 +16,14 @@ namespace UnityEngine.UI
         private float normalizedY;
         private float sentX;
         private float sentY;
+        private ScrollRectEvent changed;
 
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
         public float scrollSensitivity { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public ScrollRectEvent onValueChanged => Own(ref changed);
 
         public float horizontalNormalizedPosition
         {

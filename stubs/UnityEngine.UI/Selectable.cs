@@ -1,6 +1,7 @@
 // Stand-in of Unity's UI: Selectable and the controls built on it (Button, Toggle, ToggleGroup, Slider), with their events.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -8,10 +9,10 @@ namespace UnityEngine.UI
 {
     public struct SpriteState
     {
-        // ASSET public Sprite highlightedSprite { get; set; }
-        // ASSET public Sprite pressedSprite { get; set; }
-        // ASSET public Sprite selectedSprite { get; set; }
-        // ASSET public Sprite disabledSprite { get; set; }
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite selectedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
     }
 
     public struct ColorBlock
@@ -22,9 +23,23 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
+        private Graphic target;
+
         public bool interactable { get; set; } = true;
         public SpriteState spriteState { get; set; }
-        public ColorBlock colors { get; set; }
+        public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.784f, 0.784f, 0.784f, 0.502f) };
+
+        // The target graphic is the one on the same object, as the editor sets it when the component is added.
+        public Image image
+        {
+            get { if (target == null) target = GetComponent<Graphic>(); return target as Image; }
+        }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
     }
 
     public class Button : Selectable
@@ -32,7 +47,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        private ButtonClickedEvent clicked;
+
+        public ButtonClickedEvent onClick => Own(ref clicked);
     }
 
     public class Toggle : Selectable
@@ -41,22 +58,21 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool on;
-        private ToggleGroup toggleGroup;
+        private ToggleEvent changed;
 
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleEvent onValueChanged => Own(ref changed);
 
         public ToggleGroup group
         {
             get { return toggleGroup; }
             set
             {
-                if (toggleGroup != null) toggleGroup.UnregisterToggle(this);
                 toggleGroup = value;
-                if (toggleGroup == null) return;
-                toggleGroup.RegisterToggle(this);
-                if (on) toggleGroup.NotifyToggleOn(this);
+                if (on && InGroup()) toggleGroup.NotifyToggleOn(this);
             }
         }
+
+        private ToggleGroup toggleGroup;
 
         public bool isOn
         {
@@ -66,12 +82,14 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
+        internal bool InGroup() { return toggleGroup != null && toggleGroup.isActiveAndEnabled && isActiveAndEnabled; }
+
         private void Set(bool value, bool sendCallback)
         {
             if (on == value) return;
             on = value;
             // In a group one toggle stays on unless the group allows all off.
-            if (toggleGroup != null && (on || (!toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff)))
+            if (InGroup() && (on || (!toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff)))
             {
                 on = true;
                 toggleGroup.NotifyToggleOn(this, sendCallback);
@@ -80,26 +98,23 @@ namespace UnityEngine.UI
         }
     }
 
+    // The members of a group are its active toggles.
     public class ToggleGroup : UIBehaviour
     {
-        private readonly List<Toggle> toggles = new List<Toggle>();
-
         public bool allowSwitchOff { get; set; }
 
-        public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
-
-        public void UnregisterToggle(Toggle toggle) { toggles.Remove(toggle); }
+        private IEnumerable<Toggle> Members() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.InGroup()); }
 
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
-            foreach (Toggle t in toggles.ToArray())
+            foreach (Toggle t in Members())
             {
                 if (t == toggle) continue;
                 if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
             }
         }
 
-        public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
+        public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
     }
 
     public class Slider : Selectable
@@ -108,10 +123,11 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         private float current;
+        private SliderEvent changed;
 
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged => Own(ref changed);
 
         public float value
         {
