@@ -5,8 +5,9 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
+
         public virtual Color color { get; set; } = Color.white;
-        // ASSET public virtual Material material { get; set; }
+        public RectTransform rectTransform => transform as RectTransform;
 
         public virtual void SetNativeSize() { }
     }
@@ -19,7 +20,7 @@ namespace UnityEngine.UI
     {
         private float fill = 1f;
 
-        // ASSET public Sprite sprite { get; set; }
+        public bool preserveAspect { get; set; }
 
         public float fillAmount
         {
@@ -30,7 +31,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        // ASSET public Texture texture { get; set; }
     }
 
     public class Text : MaskableGraphic
