@@ -58,6 +58,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (string.IsNullOrEmpty(uid))
             {
                 uid = NewId();
+                types.Add("registerUser");
                 res.Add(Entry("registerUser", request, new JSONObject(), uid));
             }
             JSONArray operations = request["r"].AsArray ?? new JSONArray();
