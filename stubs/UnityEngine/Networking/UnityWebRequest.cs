@@ -1,0 +1,111 @@
+// Stand-in of the Unity engine: UnityEngine.Networking, real HTTP over HttpClient.
+// No request leaves this machine: an absolute http(s) URL whose host is not localhost or
+// 127.0.0.1 is sent to http://127.0.0.1:<port>/<original host>/<path and query> instead, where
+// <port> is the setting GAME_WEB_PORT (default 9, where nothing listens). With nothing listening
+// the request fails fast with a connection error, as an absent server does. The call runs on a
+// Task; its operation is done when the call ends, and coroutines poll isDone.
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class UnityWebRequestAsyncOperation 
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
+    public class DownloadHandler : IDisposable
+    {
+        internal byte[] received;
+
+        public byte[] data => received;
+        public string text => received == null ? null : System.Text.Encoding.UTF8.GetString(received);
+        public void Dispose() { }
+    }
+
+    public sealed class DownloadHandlerBuffer : DownloadHandler { }
+
+    // No bundle is decoded here: a downloaded bundle fails to load, as an absent one does.
+    public sealed class DownloadHandlerAssetBundle : DownloadHandler
+    {
+        public AssetBundle assetBundle => null;
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { ConnectTimeout = TimeSpan.FromSeconds(5) });
+
+        readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        volatile bool done;
+        volatile string failure;
+        UnityWebRequestAsyncOperation operation;
+
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+
+        public string url { get; set; }
+        public string method { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+        public long responseCode { get; private set; }
+        public bool isDone => done;
+        public string error => failure;
+        public float downloadProgress => done ? 1f : operation == null ? -1f : 0f;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
+            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            Task.Run(Send);
+            return operation;
+        }
+
+        async Task Send()
+        {
+            try
+            {
+                Uri target = LocalTarget(url);
+                if (target == null) { failure = "Cannot resolve destination host"; return; }
+                using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), target);
+                using HttpResponseMessage response = await client.SendAsync(request, cancel.Token);
+                byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+                responseCode = (long)response.StatusCode;
+                if (downloadHandler != null) downloadHandler.received = body;
+                if (responseCode >= 400) failure = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+            }
+            catch (OperationCanceledException) { failure ??= cancel.IsCancellationRequested ? "Request aborted" : "Request timeout"; }
+            catch (HttpRequestException) { failure = "Cannot connect to destination host"; }
+            catch (Exception e) { failure = e.Message; }
+            finally
+            {
+                done = true;
+                operation.SetDone();
+            }
+        }
+
+        internal static Uri LocalTarget(string address)
+        {
+            if (!Uri.TryCreate(address, UriKind.Absolute, out Uri uri)) return null;
+            if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) return null;
+            if (uri.Host == "localhost" || uri.Host == "127.0.0.1") return uri;
+            string port = Environment.GetEnvironmentVariable("GAME_WEB_PORT");
+            if (!int.TryParse(port, out int p)) p = 9;
+            return new Uri("http://127.0.0.1:" + p + "/" + uri.Host + uri.PathAndQuery);
+        }
+
+        public void Abort()
+        {
+            if (done) return;
+            failure = "Request aborted";
+            cancel.Cancel();
+        }
+
+        public void Dispose()
+        {
+            if (!done) cancel.Cancel();
+            downloadHandler?.Dispose();
+        }
+    }
+}
