@@ -20,7 +20,7 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundleRequest 
+    public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
     }

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation 
+    public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
     }
