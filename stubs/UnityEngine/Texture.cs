@@ -12,8 +12,8 @@ namespace UnityEngine
     {
         internal Color[] pixels;
 
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; internal set; }
+        public int height { get; internal set; }
         public TextureWrapMode wrapMode { get; set; }
 
         internal void Allocate(int w, int h)
