@@ -32,17 +32,17 @@ public class DialogLine : StoryStep3
     /// </summary>
     public string GetVoiceLine01()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceD().CurrentLanguageF()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine02()
     {
-        return this.voiceLines[(int)LanguageManager.SharedInstance.CurrentLanguageD()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine03()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceF().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ public class DialogLine : StoryStep3
 
     public string GetVoiceLine04()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceD().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -67,82 +67,82 @@ public class DialogLine : StoryStep3
     /// </summary>
     public string GetTextLine05()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceB().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine06()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageG()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine07()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceG().CurrentLanguageE()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine08()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceE().CurrentLanguageG()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine09()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceB().CurrentLanguageC()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine10()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceA().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine11()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceF().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine12()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceF().CurrentLanguageE()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine13()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine14()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceE().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine15()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceH().CurrentLanguageD()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine16()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageG()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine17()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine18()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceE().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine19()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceG().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine20()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceB().CurrentLanguageB()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public override string GetStateName()
@@ -152,62 +152,62 @@ public class DialogLine : StoryStep3
 
     public string GetTextLine21()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceA().CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine22()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceB().CurrentLanguageD()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine23()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageF()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine24()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine25()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceF().CurrentLanguageB()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine26()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceC().CurrentLanguageC()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine27()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceH().CurrentLanguageG()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine28()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().CurrentLanguageE()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine29()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceD().CurrentLanguageG()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine30()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceH().CurrentLanguageG()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine31()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine32()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageG()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public override bool IsDone()
@@ -217,42 +217,42 @@ public class DialogLine : StoryStep3
 
     public string GetVoiceLine33()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceB().CurrentLanguageG()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine34()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceD().GetSelectedLanguage()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine35()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageA()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine36()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceE().GetSelectedLanguage()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine37()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceE().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine38()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceH().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine39()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().GetSelectedLanguage()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine40()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceB().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine41()
@@ -262,37 +262,37 @@ public class DialogLine : StoryStep3
 
     public string GetTextLine42()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine43()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine44()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceB().CurrentLanguageF()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine45()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceA().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine46()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceD().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine47()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceG().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine48()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceD().CurrentLanguageF()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -371,67 +371,67 @@ public class DialogLine : StoryStep3
         
     public string GetTextLine49()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceD().CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine50()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceC().CurrentLanguageG()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine51()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceD().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine52()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceA().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine53()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceC().GetSelectedLanguage()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine54()
     {
-        return this.textLines[(int)LanguageManager.SharedInstance.CurrentLanguageA()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine55()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceA().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine56()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceF().CurrentLanguageD()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine57()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceB().CurrentLanguageB()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine58()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().GetSelectedLanguage()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine59()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceA().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine60()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceA().CurrentLanguageE()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine61()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceG().CurrentLanguageD()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine62()
@@ -441,17 +441,17 @@ public class DialogLine : StoryStep3
 
     public string GetTextLine63()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceB().CurrentLanguageC()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine64()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceG().CurrentLanguageD()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetVoiceLine65()
     {
-        return this.voiceLines[(int)LanguageManager.GetInstanceA().CurrentLanguageA()];
+        return this.voiceLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public override bool WaitsForInput()
@@ -461,12 +461,12 @@ public class DialogLine : StoryStep3
 
     public string GetTextLine66()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceB().CurrentLanguageA()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string GetTextLine67()
     {
-        return this.textLines[(int)LanguageManager.GetInstanceF().GetSelectedLanguage()];
+        return this.textLines[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>

@@ -99,7 +99,7 @@ public class DialogStep : StoryStep3
 	/// </summary>
 	public string GetSecondaryText()
 	{
-		return secondaryTexts[(int)LanguageManager.SharedInstance.CurrentLanguageG()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public void RemoveSocialChoices(int count)
@@ -116,7 +116,7 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextAlt()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageG()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	/// <summary>
@@ -132,17 +132,17 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextIndexed()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageE()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public string GetPrimaryText()
 	{
-		return primaryTexts[(int)LanguageManager.GetInstanceC().GetSelectedLanguage()];
+		return primaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public string GetPrimaryTextSelected()
 	{
-		return primaryTexts[(int)LanguageManager.SharedInstance.CurrentLanguageE()];
+		return primaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public string GetPrimaryTextLanguage()
@@ -152,7 +152,7 @@ public class DialogStep : StoryStep3
 
 	public string GetPrimaryTextGroup()
 	{
-		return primaryTexts[(int)LanguageManager.GetInstanceB().CurrentLanguageF()];
+		return primaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public override bool IsDone()
@@ -162,12 +162,12 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextMode()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceC().CurrentLanguageE()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public string GetSecondaryTextSelected()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceE().GetSelectedLanguage()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public DialogStep(string text, List<string> tags, List<Choice> choices)
@@ -278,7 +278,7 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextCaen()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageA()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public override string GetStateName()
@@ -313,7 +313,7 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextTitle()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageF()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public void RemoveChoiceAtEnd(int count)
@@ -343,7 +343,7 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextPhase()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageD()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public void RemoveExcessChoicesOnline(int count)
@@ -360,11 +360,11 @@ public class DialogStep : StoryStep3
 
 	public string GetSecondaryTextBhdb()
 	{
-		return secondaryTexts[(int)LanguageManager.GetInstanceF().CurrentLanguageE()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 
 	public string GetSecondaryTextLabel()
 	{
-		return secondaryTexts[(int)LanguageManager.SharedInstance.CurrentLanguageG()];
+		return secondaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()];
 	}
 }

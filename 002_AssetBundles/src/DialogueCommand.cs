@@ -36,32 +36,32 @@ public class DialogueCommand : StoryStep3
 	
 	public string GetVariantTextA()
 	{
-		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.GetInstanceF().CurrentLanguageE()])));
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetPrimaryText()
 	{
-		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.CurrentLanguageE()])));
+		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetSecondaryText()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageB()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetTertiaryText()
 	{
-		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageB()])));
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetQuaternaryText()
 	{
-		return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageD()])));
+		return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetVariantTextB()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageC()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public DialogueCommand(string definition, List<string> arguments)
@@ -88,12 +88,12 @@ public class DialogueCommand : StoryStep3
 	
 	public string GetVariantTextC()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageA()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetVariantTextD()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.GetInstanceF().CurrentLanguageF()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public override string GetStateName()
@@ -114,7 +114,7 @@ public class DialogueCommand : StoryStep3
 	
 	public string GetVariantTextE()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.GetInstanceF().CurrentLanguageF()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public override bool IsDone()
@@ -124,17 +124,17 @@ public class DialogueCommand : StoryStep3
 	
 	public string GetVariantTextF()
 	{
-		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.GetInstanceG().CurrentLanguageE()])));
+		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetVariantTextG()
 	{
-		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.GetInstanceE().GetSelectedLanguage()])));
+		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveSlotBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public string GetVariantTextH()
 	{
-		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.CurrentLanguageA()])));
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(this.localizedTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	
 	public override bool IsAtCheckpoint()

@@ -274,7 +274,7 @@ public class GameBalanceConfig
 
 	public int GetApksValue()
 	{
-		return SearchTextKeyInt("apks" + LanguageManager.SharedInstance.CurrentLanguageC().ToString());
+		return SearchTextKeyInt("apks" + LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
 	}
 
 	public string GetDefaultStringAt(int index)

@@ -20,13 +20,13 @@ public partial class HDTrigger : MonoBehaviour
 				// Selected when the name has the marker but not the marker followed by this
 				// suffix, or when the language check matches the name. A language match forces
 				// selection even if the suffix is already present.
-				if ((image[i].sprite.name.Contains("hair") && !image[i].sprite.name.Contains("onwishcardclickbody" + outerCamera)) || LanguageManager.GetInstanceB().MatchesLanguagePrefixD(image[i].sprite.name))
+				if ((image[i].sprite.name.Contains("hair") && !image[i].sprite.name.Contains("onwishcardclickbody" + outerCamera)) || LanguageManager.SharedInstance.Localizable(image[i].sprite.name))
 				{
 					// Splitting on a char always yields at least one element, so index 0 never
 					// throws. If the separator is absent, this is the whole name.
 					var filename = image[i].sprite.name.Split('\u001f')[0];
 
-					filename = LanguageManager.GetInstanceC().LocalizeStringB(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					// The load path is the localized base name, then the marker, then the suffix,
 					// in that order.
@@ -39,7 +39,7 @@ public partial class HDTrigger : MonoBehaviour
 					// The fallback runs only when the first load failed and the second language
 					// check also matches. It rebuilds the path from the original sprite name, not
 					// the localized one.
-					if (null == sprite && LanguageManager.GetInstanceE().MatchesLanguagePrefixB(image[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(image[i].sprite.name))
 					{
 						// With RemoveEmptyEntries, index 0 throws if the name contains nothing but
 						// separators.
@@ -95,19 +95,19 @@ public partial class HDTrigger : MonoBehaviour
 			var state = toggle[i].spriteState;
 			if (null != state.pressedSprite)
 			{
-				if ((state.pressedSprite.name.Contains("savecutscenedone") && !state.pressedSprite.name.Contains("uid" + outerCamera)) || LanguageManager.GetInstanceG().MatchesLanguagePrefixD(state.pressedSprite.name))
+				if ((state.pressedSprite.name.Contains("savecutscenedone") && !state.pressedSprite.name.Contains("uid" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 				{
 					// Index 1 requires the separator to be present in the name. Without it, the
 					// split has one element and this throws, ending the rest of the pass.
 					var filename = state.pressedSprite.name.Split(new string[] { "\uFFF7" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceE().LocalizeStringB(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "credo" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceE().MatchesLanguagePrefixB(state.pressedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 					{
 						filename = state.pressedSprite.name.Split('\u0014')[1];
 
@@ -128,17 +128,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.highlightedSprite)
 			{
-				if ((state.highlightedSprite.name.Contains("Asset bundle load operation failed during parallel mode.") && !state.highlightedSprite.name.Contains("top" + outerCamera)) || LanguageManager.GetInstanceH().MatchesLanguagePrefixC(state.highlightedSprite.name))
+				if ((state.highlightedSprite.name.Contains("Asset bundle load operation failed during parallel mode.") && !state.highlightedSprite.name.Contains("top" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 				{
 					var filename = state.highlightedSprite.name.Split('\uFFE7')[0];
 
-					filename = LanguageManager.GetInstanceA().LocalizeStringC(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceD().MatchesLanguagePrefixD(state.highlightedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
 						filename = state.highlightedSprite.name.Split(new string[] { "\uFF8B" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
@@ -159,17 +159,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.disabledSprite)
 			{
-				if ((state.disabledSprite.name.Contains("ccc") && !state.disabledSprite.name.Contains("" + outerCamera)) || LanguageManager.GetInstanceG().MatchesLanguagePrefixA(state.disabledSprite.name))
+				if ((state.disabledSprite.name.Contains("ccc") && !state.disabledSprite.name.Contains("" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 				{
 					var filename = state.disabledSprite.name.Split(new string[] { "\u0017" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
-					filename = LanguageManager.GetInstanceD().LocalizeFileName(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "XXX" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceE().Localizable(state.disabledSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 					{
 						filename = state.disabledSprite.name.Split(new string[] { "Z" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
@@ -195,17 +195,17 @@ public partial class HDTrigger : MonoBehaviour
 			var state = button[i].spriteState;
 			if (null != state.pressedSprite)
 			{
-				if ((state.pressedSprite.name.Contains("\":") && !state.pressedSprite.name.Contains("amb" + outerCamera)) || LanguageManager.GetInstanceB().MatchesLanguagePrefixA(state.pressedSprite.name))
+				if ((state.pressedSprite.name.Contains("\":") && !state.pressedSprite.name.Contains("amb" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 				{
 					var filename = state.pressedSprite.name.Split(new string[] { "6" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceD().LocalizeStringB(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "StringToBackendRequestType() unknown value." + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceG().MatchesLanguagePrefixD(state.pressedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 					{
 						// StringSplitOptions.None keeps empty entries, so a leading separator
 						// makes index 1 the text after it. Without any separator, index 1 throws.
@@ -226,17 +226,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.highlightedSprite)
 			{
-				if ((state.highlightedSprite.name.Contains("‐") && !state.highlightedSprite.name.Contains("Trading/Wished cards userPublicProfile.modified = true hit" + outerCamera)) || LanguageManager.GetInstanceB().MatchesLanguagePrefixD(state.highlightedSprite.name))
+				if ((state.highlightedSprite.name.Contains("‐") && !state.highlightedSprite.name.Contains("Trading/Wished cards userPublicProfile.modified = true hit" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 				{
 					var filename = state.highlightedSprite.name.Split(new string[] { "\u0015" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceA().LocalizeStringE(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "rsl" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceA().Localizable(state.highlightedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
 						filename = state.highlightedSprite.name.Split(new string[] { "\uFFB7" }, System.StringSplitOptions.None)[1];
 
@@ -255,17 +255,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.disabledSprite)
 			{
-				if ((state.disabledSprite.name.Contains("eposv") && !state.disabledSprite.name.Contains("Environment layer has been destroyed according to on demand data:" + outerCamera)) || LanguageManager.GetInstanceD().MatchesLanguagePrefixA(state.disabledSprite.name))
+				if ((state.disabledSprite.name.Contains("eposv") && !state.disabledSprite.name.Contains("Environment layer has been destroyed according to on demand data:" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 				{
 					var filename = state.disabledSprite.name.Split('\uFFD6')[0];
 
-					filename = LanguageManager.GetInstanceE().LocalizeFileName(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "tradewishcardoption0" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceA().MatchesLanguagePrefixC(state.disabledSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 					{
 						filename = state.disabledSprite.name.Split(new string[] { "a" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
@@ -290,17 +290,17 @@ public partial class HDTrigger : MonoBehaviour
 		{
 			if (null != renderer[i].sprite)
 			{
-				if ((renderer[i].sprite.name.Contains("OnBackendRequestFriendRejectSuccess") && !renderer[i].sprite.name.Contains("OnBackendSavePublicProfileException" + outerCamera)) || LanguageManager.GetInstanceA().MatchesLanguagePrefixD(renderer[i].sprite.name))
+				if ((renderer[i].sprite.name.Contains("OnBackendRequestFriendRejectSuccess") && !renderer[i].sprite.name.Contains("OnBackendSavePublicProfileException" + outerCamera)) || LanguageManager.SharedInstance.Localizable(renderer[i].sprite.name))
 				{
 					var filename = renderer[i].sprite.name.Split(new string[] { "/" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
-					filename = LanguageManager.GetInstanceG().LocalizeStringC(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "XXX" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceB().MatchesLanguagePrefixD(renderer[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(renderer[i].sprite.name))
 					{
 						filename = renderer[i].sprite.name.Split(new string[] { "\uFFEC" }, System.StringSplitOptions.None)[1];
 
@@ -348,19 +348,19 @@ public partial class HDTrigger : MonoBehaviour
 		{
 			if (null != image[i].sprite)
 			{
-				if ((image[i].sprite.name.Contains(" \",") && !image[i].sprite.name.Contains("ShowStoryHeaderInterface" + outerCamera)) || LanguageManager.GetInstanceF().MatchesLanguagePrefixB(image[i].sprite.name))
+				if ((image[i].sprite.name.Contains(" \",") && !image[i].sprite.name.Contains("ShowStoryHeaderInterface" + outerCamera)) || LanguageManager.SharedInstance.Localizable(image[i].sprite.name))
 				{
 					// Index 1 needs at least one newline in the sprite name; otherwise this
 					// throws.
 					var filename = image[i].sprite.name.Split('\n')[1];
 
-					filename = LanguageManager.GetInstanceB().LocalizeStringD(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "layervideo" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.SharedInstance.MatchesLanguagePrefixB(image[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(image[i].sprite.name))
 					{
 						filename = image[i].sprite.name.Split('\uFFAE')[0];
 
@@ -411,17 +411,17 @@ public partial class HDTrigger : MonoBehaviour
 			var state = toggle[i].spriteState;
 			if (null != state.pressedSprite)
 			{
-				if ((state.pressedSprite.name.Contains("uid") && !state.pressedSprite.name.Contains("Account.GetStorySaveUnsafe(), _slotIndex out of bounds." + outerCamera)) || LanguageManager.GetInstanceD().Localizable(state.pressedSprite.name))
+				if ((state.pressedSprite.name.Contains("uid") && !state.pressedSprite.name.Contains("Account.GetStorySaveUnsafe(), _slotIndex out of bounds." + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 				{
 					var filename = state.pressedSprite.name.Split('\uFFFF')[0];
 
-					filename = LanguageManager.GetInstanceH().LocalizeStringC(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "</i>" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceB().Localizable(state.pressedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 					{
 						filename = state.pressedSprite.name.Split(new string[] { "z" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
@@ -440,18 +440,18 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.highlightedSprite)
 			{
-				if ((state.highlightedSprite.name.Contains("BackendRequestType.startPlayChapter, signature not found.") && !state.highlightedSprite.name.Contains("" + outerCamera)) || LanguageManager.GetInstanceG().MatchesLanguagePrefixA(state.highlightedSprite.name))
+				if ((state.highlightedSprite.name.Contains("BackendRequestType.startPlayChapter, signature not found.") && !state.highlightedSprite.name.Contains("" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 				{
 					// Index 1 needs '|' in the name; without it, this throws.
 					var filename = state.highlightedSprite.name.Split('|')[1];
 
-					filename = LanguageManager.GetInstanceE().LocalizeStringG(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceB().MatchesLanguagePrefixA(state.highlightedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
 						filename = state.highlightedSprite.name.Split(new string[] { "\uFFA0" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
@@ -470,17 +470,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.disabledSprite)
 			{
-				if ((state.disabledSprite.name.Contains("cardoptionssendasgift") && !state.disabledSprite.name.Contains("upgcds" + outerCamera)) || LanguageManager.GetInstanceH().MatchesLanguagePrefixA(state.disabledSprite.name))
+				if ((state.disabledSprite.name.Contains("cardoptionssendasgift") && !state.disabledSprite.name.Contains("upgcds" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 				{
 					var filename = state.disabledSprite.name.Split(new string[] { "o" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceF().LocalizeFileName(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "=" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceA().Localizable(state.disabledSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 					{
 						filename = state.disabledSprite.name.Split(new string[] { "V" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
@@ -505,19 +505,19 @@ public partial class HDTrigger : MonoBehaviour
 			var state = button[i].spriteState;
 			if (null != state.pressedSprite)
 			{
-				if ((state.pressedSprite.name.Contains("OnBackendRequestBreakCardSuccess") && !state.pressedSprite.name.Contains(", index:" + outerCamera)) || LanguageManager.GetInstanceA().MatchesLanguagePrefixC(state.pressedSprite.name))
+				if ((state.pressedSprite.name.Contains("OnBackendRequestBreakCardSuccess") && !state.pressedSprite.name.Contains(", index:" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 				{
 					// With RemoveEmptyEntries, index 1 needs two non-empty parts, not merely one
 					// separator.
 					var filename = state.pressedSprite.name.Split(new string[] { "\u001a" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceF().LocalizeFileName(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "socialremovetradeable" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceB().MatchesLanguagePrefixB(state.pressedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.pressedSprite.name))
 					{
 						filename = state.pressedSprite.name.Split('\uFFAC')[1];
 
@@ -536,17 +536,17 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.highlightedSprite)
 			{
-				if ((state.highlightedSprite.name.Contains("@") && !state.highlightedSprite.name.Contains(". This is not critical." + outerCamera)) || LanguageManager.GetInstanceE().MatchesLanguagePrefixD(state.highlightedSprite.name))
+				if ((state.highlightedSprite.name.Contains("@") && !state.highlightedSprite.name.Contains(". This is not critical." + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 				{
 					var filename = state.highlightedSprite.name.Split(new string[] { "7" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-					filename = LanguageManager.GetInstanceD().LocalizeStringC(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceG().MatchesLanguagePrefixD(state.highlightedSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
 						filename = state.highlightedSprite.name.Split(new string[] { "\uFFE0" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
@@ -565,18 +565,18 @@ public partial class HDTrigger : MonoBehaviour
 
 			if (null != state.disabledSprite)
 			{
-				if ((state.disabledSprite.name.Contains("OnSteamLoginFailed") && !state.disabledSprite.name.Contains("hintloading" + outerCamera)) || LanguageManager.GetInstanceC().Localizable(state.disabledSprite.name))
+				if ((state.disabledSprite.name.Contains("OnSteamLoginFailed") && !state.disabledSprite.name.Contains("hintloading" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 				{
 					// Index 1 needs the character '8' in the name, or this throws.
 					var filename = state.disabledSprite.name.Split('8')[1];
 
-					filename = LanguageManager.GetInstanceH().LocalizeStringC(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceB().MatchesLanguagePrefixC(state.disabledSprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.disabledSprite.name))
 					{
 						filename = state.disabledSprite.name.Split(new string[] { "E" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
@@ -600,19 +600,19 @@ public partial class HDTrigger : MonoBehaviour
 		{
 			if (null != renderer[i].sprite)
 			{
-				if ((renderer[i].sprite.name.Contains("_") && !renderer[i].sprite.name.Contains("YYY" + outerCamera)) || LanguageManager.GetInstanceF().MatchesLanguagePrefixD(renderer[i].sprite.name))
+				if ((renderer[i].sprite.name.Contains("_") && !renderer[i].sprite.name.Contains("YYY" + outerCamera)) || LanguageManager.SharedInstance.Localizable(renderer[i].sprite.name))
 				{
 					// Index 0 is the whole name when '2' does not occur, so the load still runs
 					// with the full name as base.
 					var filename = renderer[i].sprite.name.Split('2')[0];
 
-					filename = LanguageManager.GetInstanceC().LocalizeFileName(filename);
+					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
 					filename = filename + "" + outerCamera;
 
 					var sprite = Resources.Load<Sprite>(filename);
 
-					if (null == sprite && LanguageManager.GetInstanceF().Localizable(renderer[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(renderer[i].sprite.name))
 					{
 						filename = renderer[i].sprite.name.Split(new string[] { "\uFFB4" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 

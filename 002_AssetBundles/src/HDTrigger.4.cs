@@ -12,13 +12,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != imageList[index].sprite)
             {
                 if ((imageList[index].sprite.name.Contains("stat2long") && !imageList[index].sprite.name.Contains("mdst" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceA().MatchesLanguagePrefixD(imageList[index].sprite.name))
+                    || LanguageManager.SharedInstance.Localizable(imageList[index].sprite.name))
                 {
                     String imageFileName = imageList[index].sprite.name.Split('\u000E', StringSplitOptions.RemoveEmptyEntries)[0];
-                    imageFileName = LanguageManager.GetInstanceD().LocalizeStringD(imageFileName);
+                    imageFileName = LanguageManager.SharedInstance.LocalizeFileName(imageFileName);
                     imageFileName = imageFileName + "onAppOpenAttributionFailure" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(imageFileName);
-                    if (null == sprite1 && LanguageManager.GetInstanceF().MatchesLanguagePrefixA(imageList[index].sprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(imageList[index].sprite.name))
                     {
                         imageFileName = imageList[index].sprite.name.Split('P')[1];
                         imageFileName = imageFileName + "%" + highDefinitionAssetBundleSuffix;
@@ -56,13 +56,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.pressedSprite)
             {
                 if ((spriteState1.pressedSprite.name.Contains("OnBackendInitiateSteamTransactionSuccess") && !spriteState1.pressedSprite.name.Contains("Utils.SetBit(): invalid index value:" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceA().MatchesLanguagePrefixC(spriteState1.pressedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                 {
                     String str1 = spriteState1.pressedSprite.name.Split('*', StringSplitOptions.RemoveEmptyEntries)[0];
-                    str1 = LanguageManager.GetInstanceB().LocalizeStringD(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "OnBackendUpgradeToGiftCardSuccess" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceE().Localizable(spriteState1.pressedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                     {
                         str1 = spriteState1.pressedSprite.name.Split('\b')[1];
                         str1 = str1 + "HIDEAVATARCOMPONENT" + highDefinitionAssetBundleSuffix;
@@ -78,13 +78,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.highlightedSprite)
             {
                 if ((spriteState1.highlightedSprite.name.Contains("bottom") && !spriteState1.highlightedSprite.name.Contains("OnAccountForgetException" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceD().MatchesLanguagePrefixD(spriteState1.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                 {
                     string str1 = spriteState1.highlightedSprite.name.Split('}', StringSplitOptions.RemoveEmptyEntries)[1];
-                    str1 = LanguageManager.GetInstanceB().LocalizeStringF(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "cv" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceA().MatchesLanguagePrefixC(spriteState1.highlightedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                     {
                         str1 = spriteState1.highlightedSprite.name.Split('\uFF83', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "OnBackendRequestSendGiftCardSuccess" + highDefinitionAssetBundleSuffix;
@@ -100,13 +100,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.disabledSprite)
             {
                 if ((spriteState1.disabledSprite.name.Contains("") && !spriteState1.disabledSprite.name.Contains("i" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceE().MatchesLanguagePrefixD(spriteState1.disabledSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                 {
                     string str1 = spriteState1.disabledSprite.name.Split('9', StringSplitOptions.RemoveEmptyEntries)[1];
-                    str1 = LanguageManager.GetInstanceD().LocalizeStringD(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "Trading/Wished cards userPublicProfile.modified = true hit" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceF().MatchesLanguagePrefixC(spriteState1.disabledSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                     {
                         str1 = spriteState1.disabledSprite.name.Split('U')[0];
                         str1 = str1 + "areyousurerestartratebtn" + highDefinitionAssetBundleSuffix;
@@ -127,13 +127,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.pressedSprite)
             {
                 if ((spriteState1.pressedSprite.name.Contains("sto") && !spriteState1.pressedSprite.name.Contains("assetbundleprofiledatalocalized" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceD().MatchesLanguagePrefixC(spriteState1.pressedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                 {
                     String str1 = spriteState1.pressedSprite.name.Split('%', StringSplitOptions.RemoveEmptyEntries)[0];
-                    str1 = LanguageManager.GetInstanceG().LocalizeStringG(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "OnBackendRequestSendGiftCardSuccess" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceB().MatchesLanguagePrefixC(spriteState1.pressedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                     {
                         str1 = spriteState1.pressedSprite.name.Split('d')[0];
                         str1 = str1 + "OnBackendGetDefaultBundlesException" + highDefinitionAssetBundleSuffix;
@@ -149,13 +149,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.highlightedSprite)
             {
                 if ((spriteState1.highlightedSprite.name.Contains("importanttitle") && !spriteState1.highlightedSprite.name.Contains("PurchaseManagerUnity.OnInitializeFailed(), error - " + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.SharedInstance.MatchesLanguagePrefixA(spriteState1.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                 {
                     String str1 = spriteState1.highlightedSprite.name.Split('M')[0];
-                    str1 = LanguageManager.GetInstanceB().LocalizeStringC(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "OnMissingPreview2CdnSuccess" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.SharedInstance.MatchesLanguagePrefixB(spriteState1.highlightedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                     {
                         str1 = spriteState1.highlightedSprite.name.Split('\uFFC6', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed" + highDefinitionAssetBundleSuffix;
@@ -171,13 +171,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.disabledSprite)
             {
                 if ((spriteState1.disabledSprite.name.Contains("PurchaseManagerUnity.Initialize(). Trying to initialize PurchaseManagerUnity, but no products are defined.") && !spriteState1.disabledSprite.name.Contains("OnSceneLobbyManagerExitSyncSuccess" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceD().Localizable(spriteState1.disabledSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                 {
                     String str1 = spriteState1.disabledSprite.name.Split('d', StringSplitOptions.RemoveEmptyEntries)[0];
-                    str1 = LanguageManager.GetInstanceD().LocalizeStringB(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "OnBackendRequestFriendAcceptSuccess" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceD().Localizable(spriteState1.disabledSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                     {
                         str1 = spriteState1.disabledSprite.name.Split('\uFFC5', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "congratstitle" + highDefinitionAssetBundleSuffix;
@@ -197,13 +197,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteRendererArray[index].sprite)
             {
                 if ((spriteRendererArray[index].sprite.name.Contains("ok") && !spriteRendererArray[index].sprite.name.Contains("inu" + highDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceE().MatchesLanguagePrefixA(spriteRendererArray[index].sprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteRendererArray[index].sprite.name))
                 {
                     String str1 = spriteRendererArray[index].sprite.name.Split('\uFFB6')[1];
-                    str1 = LanguageManager.SharedInstance.LocalizeStringD(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "inu" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceC().MatchesLanguagePrefixD(spriteRendererArray[index].sprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteRendererArray[index].sprite.name))
                     {
                         str1 = spriteRendererArray[index].sprite.name.Split('\uFFA6')[0];
                         str1 = str1 + "acomp" + highDefinitionAssetBundleSuffix;
@@ -259,13 +259,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != imageList[index].sprite)
             {
                 if ((imageList[index].sprite.name.Contains("Starting non-parallel download:")
-                    && !imageList[index].sprite.name.Contains("trinket" + lowDefinitionAssetBundleSuffix)) || LanguageManager.GetInstanceA().MatchesLanguagePrefixB(imageList[index].sprite.name))
+                    && !imageList[index].sprite.name.Contains("trinket" + lowDefinitionAssetBundleSuffix)) || LanguageManager.SharedInstance.Localizable(imageList[index].sprite.name))
                 {
                     String str1 = imageList[index].sprite.name.Split('%')[1];
-                    str1 = LanguageManager.GetInstanceE().LocalizeStringG(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceH().MatchesLanguagePrefixB(imageList[index].sprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(imageList[index].sprite.name))
                     {
                         str1 = imageList[index].sprite.name.Split('\uFF9D')[0];
                         str1 = str1 + "tk" + lowDefinitionAssetBundleSuffix;
@@ -303,13 +303,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.pressedSprite)
             {
                 if ((spriteState1.pressedSprite.name.Contains("%")
-                    && !spriteState1.pressedSprite.name.Contains("OnStorySplashManagerAssetsDownloadFailed" + lowDefinitionAssetBundleSuffix)) || LanguageManager.GetInstanceC().MatchesLanguagePrefixB(spriteState1.pressedSprite.name))
+                    && !spriteState1.pressedSprite.name.Contains("OnStorySplashManagerAssetsDownloadFailed" + lowDefinitionAssetBundleSuffix)) || LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                 {
                     String str1 = spriteState1.pressedSprite.name.Split('R', StringSplitOptions.RemoveEmptyEntries)[0];
-                    str1 = LanguageManager.GetInstanceG().LocalizeStringE(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "Failed downloading bundle {0} from {1}: {2}" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceG().MatchesLanguagePrefixD(spriteState1.pressedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                     {
                         str1 = spriteState1.pressedSprite.name.Split('w', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "lastFilter" + lowDefinitionAssetBundleSuffix;
@@ -326,13 +326,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if ((spriteState1.highlightedSprite.name.Contains("priority")
                     && !spriteState1.highlightedSprite.name.Contains("OnSettingsPopupCloseAndNeedToRestartGame2" + lowDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceF().Localizable(spriteState1.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                 {
                     String str1 = spriteState1.highlightedSprite.name.Split('F')[0];
-                    str1 = LanguageManager.GetInstanceE().LocalizeFileName(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "\n\n" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceD().MatchesLanguagePrefixD(spriteState1.highlightedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                     {
                         str1 = spriteState1.highlightedSprite.name.Split(',', StringSplitOptions.RemoveEmptyEntries)[1];
                         str1 = str1 + "favstostr" + lowDefinitionAssetBundleSuffix;
@@ -348,13 +348,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.disabledSprite)
             {
                 if ((spriteState1.disabledSprite.name.Contains("ok") && !spriteState1.disabledSprite.name.Contains("saveslotstitle"
-                    + lowDefinitionAssetBundleSuffix)) || LanguageManager.SharedInstance.MatchesLanguagePrefixD(spriteState1.disabledSprite.name))
+                    + lowDefinitionAssetBundleSuffix)) || LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                 {
                     String str1 = spriteState1.disabledSprite.name.Split('\uFFE2', StringSplitOptions.RemoveEmptyEntries)[0];
-                    str1 = LanguageManager.GetInstanceH().LocalizeStringF(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceE().MatchesLanguagePrefixA(spriteState1.disabledSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                     {
                         str1 = spriteState1.disabledSprite.name.Split('\uFFFF', StringSplitOptions.RemoveEmptyEntries)[1];
                         str1 = str1 + "ok" + lowDefinitionAssetBundleSuffix;
@@ -376,13 +376,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if ((spriteState1.pressedSprite.name.Contains("card")
                     && !spriteState1.pressedSprite.name.Contains("open" + lowDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceE().MatchesLanguagePrefixC(spriteState1.pressedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                 {
                     String str1 = spriteState1.pressedSprite.name.Split('\uFFA7', StringSplitOptions.RemoveEmptyEntries)[1];
-                    str1 = LanguageManager.GetInstanceD().LocalizeStringD(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "cz" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.SharedInstance.MatchesLanguagePrefixC(spriteState1.pressedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.pressedSprite.name))
                     {
                         str1 = spriteState1.pressedSprite.name.Split('\uFFEC')[0];
                         str1 = str1 + "-" + lowDefinitionAssetBundleSuffix;
@@ -399,13 +399,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if ((spriteState1.highlightedSprite.name.Contains("ok")
                     && !spriteState1.highlightedSprite.name.Contains("OnAvatarScreenAssetsDownloadFailed" + lowDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceB().MatchesLanguagePrefixC(spriteState1.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                 {
                     String str1 = spriteState1.highlightedSprite.name.Split('\uFFE9')[0];
-                    str1 = LanguageManager.GetInstanceF().LocalizeStringE(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "congratstitle" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceG().MatchesLanguagePrefixC(spriteState1.highlightedSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                     {
                         str1 = spriteState1.highlightedSprite.name.Split('\uFFAC')[0];
                         str1 = str1 + "/" + lowDefinitionAssetBundleSuffix;
@@ -421,13 +421,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != spriteState1.disabledSprite)
             {
                 if ((spriteState1.disabledSprite.name.Contains(", index:") && !spriteState1.disabledSprite.name.Contains("" + lowDefinitionAssetBundleSuffix))
-                    || LanguageManager.GetInstanceH().MatchesLanguagePrefixB(spriteState1.disabledSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                 {
                     String str1 = spriteState1.disabledSprite.name.Split('C')[1];
-                    str1 = LanguageManager.GetInstanceA().LocalizeStringB(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceF().Localizable(spriteState1.disabledSprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.disabledSprite.name))
                     {
                         str1 = spriteState1.disabledSprite.name.Split('\uFFC6', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "alck" + lowDefinitionAssetBundleSuffix;
@@ -446,13 +446,13 @@ public partial class HDTrigger : MonoBehaviour
         {
             if (null != spriteRendererArray[index].sprite)
             {
-                if ((spriteRendererArray[index].sprite.name.Contains("vol") && !spriteRendererArray[index].sprite.name.Contains("" + lowDefinitionAssetBundleSuffix)) || LanguageManager.GetInstanceD().MatchesLanguagePrefixD(spriteRendererArray[index].sprite.name))
+                if ((spriteRendererArray[index].sprite.name.Contains("vol") && !spriteRendererArray[index].sprite.name.Contains("" + lowDefinitionAssetBundleSuffix)) || LanguageManager.SharedInstance.Localizable(spriteRendererArray[index].sprite.name))
                 {
                     String str1 = spriteRendererArray[index].sprite.name.Split('\uFFBA')[1];
-                    str1 = LanguageManager.SharedInstance.LocalizeStringF(str1);
+                    str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "energyhinttitle" + lowDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
-                    if (null == sprite1 && LanguageManager.GetInstanceD().MatchesLanguagePrefixD(spriteRendererArray[index].sprite.name))
+                    if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteRendererArray[index].sprite.name))
                     {
                         str1 = spriteRendererArray[index].sprite.name.Split('8', StringSplitOptions.RemoveEmptyEntries)[1];
                         str1 = str1 + "OnBackendStartPlayChapterException" + lowDefinitionAssetBundleSuffix;

@@ -16,13 +16,13 @@ public partial class HDTrigger : MonoBehaviour
         {
             if (null != images[i].sprite)
             {
-                if (images[i].sprite.name.Contains("OnPopupProfileSaveCutsceneInputCancel") && !images[i].sprite.name.Contains("OnMusicEnded" + languageCode) || LanguageManager.GetInstanceF().MatchesLanguagePrefixA(images[i].sprite.name))
+                if (images[i].sprite.name.Contains("OnPopupProfileSaveCutsceneInputCancel") && !images[i].sprite.name.Contains("OnMusicEnded" + languageCode) || LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                 {
                     var localizeFileName = images[i].sprite.name.Split('\uffad', StringSplitOptions.RemoveEmptyEntries)[0];
-                    localizeFileName = LanguageManager.GetInstanceF().LocalizeStringF(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "varCondition" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceH().MatchesLanguagePrefixC(images[i].sprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                     {
                         localizeFileName = images[i].sprite.name.Split('j')[0];
                         localizeFileName = localizeFileName + "sc" + languageCode;
@@ -65,13 +65,13 @@ public partial class HDTrigger : MonoBehaviour
             var tospritestate = toggles[i].spriteState;
             if (null != tospritestate.pressedSprite)
             {
-                if (tospritestate.pressedSprite.name.Contains("EmotionLoopManager.RegisterEmotionLoop(): Input data is invalid.") && !tospritestate.pressedSprite.name.Contains("//*" + languageCode) || LanguageManager.GetInstanceC().MatchesLanguagePrefixC(tospritestate.pressedSprite.name))
+                if (tospritestate.pressedSprite.name.Contains("EmotionLoopManager.RegisterEmotionLoop(): Input data is invalid.") && !tospritestate.pressedSprite.name.Contains("//*" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
                     var localizeFileName = tospritestate.pressedSprite.name.Split('`')[0];
-                    localizeFileName = LanguageManager.GetInstanceF().LocalizeStringE(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "XXX" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceD().MatchesLanguagePrefixA(tospritestate.pressedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
                         localizeFileName = tospritestate.pressedSprite.name.Split('\u003b', StringSplitOptions.RemoveEmptyEntries)[1];
                         localizeFileName = localizeFileName + "OnRewardFirstEpisodeClick" + languageCode;
@@ -89,13 +89,13 @@ public partial class HDTrigger : MonoBehaviour
             if (null != tospritestate.highlightedSprite)
             {
                 if (tospritestate.highlightedSprite.name.Contains("OnRewardFirstEpisodeClick") && !tospritestate.highlightedSprite.name.Contains("OnSaveSlotsItemClose" + languageCode)
-                    || LanguageManager.GetInstanceD().MatchesLanguagePrefixA(tospritestate.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
                     var localizeFileName = tospritestate.highlightedSprite.name.Split('>')[1];
-                    localizeFileName = LanguageManager.GetInstanceE().LocalizeStringB(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "chapter" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceD().Localizable(tospritestate.highlightedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
                         localizeFileName = tospritestate.highlightedSprite.name.Split('\uffde')[1];
                         localizeFileName = localizeFileName + "vwht" + languageCode; 
@@ -113,13 +113,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.disabledSprite)
             {
-                if (tospritestate.disabledSprite.name.Contains("<align=\"center\"><i><alpha=#88>") && !tospritestate.disabledSprite.name.Contains("errortitle" + languageCode) || LanguageManager.GetInstanceB().MatchesLanguagePrefixC(tospritestate.disabledSprite.name))
+                if (tospritestate.disabledSprite.name.Contains("<align=\"center\"><i><alpha=#88>") && !tospritestate.disabledSprite.name.Contains("errortitle" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
                     var localizeFileName = tospritestate.disabledSprite.name.Split('\uffc1', StringSplitOptions.RemoveEmptyEntries)[1];
-                    localizeFileName = LanguageManager.GetInstanceH().LocalizeStringG(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "PremiumChoicePurchased(1) - Could not parse choice data:" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.SharedInstance.MatchesLanguagePrefixD(tospritestate.disabledSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                     {
                         localizeFileName = tospritestate.disabledSprite.name.Split('>')[1];
                         localizeFileName = localizeFileName + "mist" + languageCode;
@@ -141,13 +141,13 @@ public partial class HDTrigger : MonoBehaviour
             var tospritestate = buttons[i].spriteState;
             if (null != tospritestate.pressedSprite)
             {
-                if (tospritestate.pressedSprite.name.Contains("id") && !tospritestate.pressedSprite.name.Contains("changeOwner" + languageCode) || LanguageManager.GetInstanceB().MatchesLanguagePrefixB(tospritestate.pressedSprite.name))
+                if (tospritestate.pressedSprite.name.Contains("id") && !tospritestate.pressedSprite.name.Contains("changeOwner" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
                     var localizeFileName = tospritestate.pressedSprite.name.Split('E', StringSplitOptions.RemoveEmptyEntries)[1];
-                    localizeFileName = LanguageManager.GetInstanceH().LocalizeStringE(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "apks" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceC().MatchesLanguagePrefixB(tospritestate.pressedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
                         localizeFileName = tospritestate.pressedSprite.name.Split('\u0014', StringSplitOptions.RemoveEmptyEntries)[1];
                         localizeFileName = localizeFileName + "onwishcardclickbodyplayer" + languageCode;
@@ -165,13 +165,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.highlightedSprite)
             {
-                if (tospritestate.highlightedSprite.name.Contains("p") && !tospritestate.highlightedSprite.name.Contains("\\*" + languageCode) || LanguageManager.GetInstanceH().MatchesLanguagePrefixD(tospritestate.highlightedSprite.name))
+                if (tospritestate.highlightedSprite.name.Contains("p") && !tospritestate.highlightedSprite.name.Contains("\\*" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
                     var localizeFileName = tospritestate.highlightedSprite.name.Split('w', StringSplitOptions.RemoveEmptyEntries)[1];
-                    localizeFileName = LanguageManager.GetInstanceA().LocalizeStringB(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "spns" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceG().MatchesLanguagePrefixB(tospritestate.highlightedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
                         localizeFileName = tospritestate.highlightedSprite.name.Split('\uff84', StringSplitOptions.RemoveEmptyEntries)[1];
                         localizeFileName = localizeFileName + "Account.ResolveSaveSlots(): out sto:" + languageCode;
@@ -189,10 +189,10 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.disabledSprite)
             {
-                if (tospritestate.disabledSprite.name.Contains("OnRestorePurchasesFailedUnknown") && !tospritestate.disabledSprite.name.Contains("OnLobbyWheelDataCdnSuccess" + languageCode) || LanguageManager.GetInstanceA().MatchesLanguagePrefixC(tospritestate.disabledSprite.name))
+                if (tospritestate.disabledSprite.name.Contains("OnRestorePurchasesFailedUnknown") && !tospritestate.disabledSprite.name.Contains("OnLobbyWheelDataCdnSuccess" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
                     var localizeFileName = tospritestate.disabledSprite.name.Split('\uffb1')[1];
-                    localizeFileName = LanguageManager.GetInstanceH().LocalizeStringF(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "wofrewardmsgcard1" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
@@ -216,13 +216,13 @@ public partial class HDTrigger : MonoBehaviour
         {
             if (null != sprites[i].sprite)
             {
-                if (sprites[i].sprite.name.Contains(")") && !sprites[i].sprite.name.Contains("ltwt" + languageCode) || LanguageManager.GetInstanceH().MatchesLanguagePrefixD(sprites[i].sprite.name))
+                if (sprites[i].sprite.name.Contains(")") && !sprites[i].sprite.name.Contains("ltwt" + languageCode) || LanguageManager.SharedInstance.Localizable(sprites[i].sprite.name))
                 {
                     var localizeFileName = sprites[i].sprite.name.Split('.', StringSplitOptions.RemoveEmptyEntries)[0];
-                    localizeFileName = LanguageManager.GetInstanceD().LocalizeStringD(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "lck" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceF().MatchesLanguagePrefixC(sprites[i].sprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(sprites[i].sprite.name))
                     {
                         localizeFileName = sprites[i].sprite.name.Split('\uffb5', StringSplitOptions.RemoveEmptyEntries)[0];
                         localizeFileName = localizeFileName + "stat4" + languageCode;
@@ -281,13 +281,13 @@ public partial class HDTrigger : MonoBehaviour
         {
             if (null != images[i].sprite)
             {
-                if (images[i].sprite.name.Contains("00") && !images[i].sprite.name.Contains("Npc id has been destroyed according to on demand data:" + languageCode) || LanguageManager.GetInstanceA().Localizable(images[i].sprite.name))
+                if (images[i].sprite.name.Contains("00") && !images[i].sprite.name.Contains("Npc id has been destroyed according to on demand data:" + languageCode) || LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                 {
                     var localizeFileName = images[i].sprite.name.Split('\uffb5', StringSplitOptions.RemoveEmptyEntries)[1];
-                    localizeFileName = LanguageManager.GetInstanceC().LocalizeFileName(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "XXX" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceD().MatchesLanguagePrefixC(images[i].sprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                     {
                         localizeFileName = images[i].sprite.name.Split('\uffe5')[0];
                         localizeFileName = localizeFileName + "CLIENT.POSTEFFECTS.DESATURATE" + languageCode;
@@ -331,13 +331,13 @@ public partial class HDTrigger : MonoBehaviour
             var tospritestate = toggles[i].spriteState;
             if (null != tospritestate.pressedSprite)
             {
-                if (tospritestate.pressedSprite.name.Contains("") && !tospritestate.pressedSprite.name.Contains("BackendCacheManager: " + languageCode) || LanguageManager.GetInstanceB().Localizable(tospritestate.pressedSprite.name))
+                if (tospritestate.pressedSprite.name.Contains("") && !tospritestate.pressedSprite.name.Contains("BackendCacheManager: " + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
                     var localizeFileName = tospritestate.pressedSprite.name.Split('\u0017')[1];
-                    localizeFileName = LanguageManager.GetInstanceF().LocalizeStringF(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "socialsendpremcardmissuidornick" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceG().Localizable(tospritestate.pressedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
                         localizeFileName = tospritestate.pressedSprite.name.Split('\uffab')[1];
                         localizeFileName = localizeFileName + "OnRewardFreeDiamondsClick" + languageCode;
@@ -354,13 +354,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.highlightedSprite)
             {
-                if (tospritestate.highlightedSprite.name.Contains("profileoption") && !tospritestate.highlightedSprite.name.Contains("AssetsManager.GetMaxNumberOfRunningLoadOperations() adjust by connection signal (" + languageCode) || LanguageManager.GetInstanceC().MatchesLanguagePrefixC(tospritestate.highlightedSprite.name))
+                if (tospritestate.highlightedSprite.name.Contains("profileoption") && !tospritestate.highlightedSprite.name.Contains("AssetsManager.GetMaxNumberOfRunningLoadOperations() adjust by connection signal (" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
                     var localizeFileName = tospritestate.highlightedSprite.name.Split('\ufff0')[1];
-                    localizeFileName = LanguageManager.GetInstanceA().LocalizeStringC(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceB().Localizable(tospritestate.highlightedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
                         localizeFileName = tospritestate.highlightedSprite.name.Split('!')[0];
                         localizeFileName = localizeFileName + "OnApplicationFocusBasicSyncSuccess" + languageCode;
@@ -378,13 +378,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.disabledSprite)
             {
-                if (tospritestate.disabledSprite.name.Contains("'") && !tospritestate.disabledSprite.name.Contains("chtssp" + languageCode) || LanguageManager.GetInstanceB().MatchesLanguagePrefixB(tospritestate.disabledSprite.name))
+                if (tospritestate.disabledSprite.name.Contains("'") && !tospritestate.disabledSprite.name.Contains("chtssp" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
                     var localizeFileName = tospritestate.disabledSprite.name.Split('\u0038')[1];
-                    localizeFileName = LanguageManager.GetInstanceF().LocalizeFileName(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceB().Localizable(tospritestate.disabledSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                     {
                         localizeFileName = tospritestate.disabledSprite.name.Split('\uffbc')[0];
                         localizeFileName = localizeFileName + "lck" + languageCode;
@@ -406,13 +406,13 @@ public partial class HDTrigger : MonoBehaviour
             var tospritestate = buttons[i].spriteState;
             if (null != tospritestate.pressedSprite)
             {
-                if (tospritestate.pressedSprite.name.Contains("OnPopupProfileUIDInputEndEdit") && !tospritestate.pressedSprite.name.Contains("apks" + languageCode) || LanguageManager.SharedInstance.MatchesLanguagePrefixC(tospritestate.pressedSprite.name))
+                if (tospritestate.pressedSprite.name.Contains("OnPopupProfileUIDInputEndEdit") && !tospritestate.pressedSprite.name.Contains("apks" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
                     var localizeFileName = tospritestate.pressedSprite.name.Split('\uffae')[0];
-                    localizeFileName = LanguageManager.SharedInstance.LocalizeStringB(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "ok" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceE().MatchesLanguagePrefixB(tospritestate.pressedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
                         localizeFileName = tospritestate.pressedSprite.name.Split('\uff9c')[1];
                         localizeFileName = localizeFileName + "retry" + languageCode;
@@ -430,13 +430,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.highlightedSprite)
             {
-                if (tospritestate.highlightedSprite.name.Contains("PremiumChoicePurchased(2) - Could not parse choice data:") && !tospritestate.highlightedSprite.name.Contains("abs" + languageCode) || LanguageManager.SharedInstance.MatchesLanguagePrefixD(tospritestate.highlightedSprite.name))
+                if (tospritestate.highlightedSprite.name.Contains("PremiumChoicePurchased(2) - Could not parse choice data:") && !tospritestate.highlightedSprite.name.Contains("abs" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
                     var localizeFileName = tospritestate.highlightedSprite.name.Split('\uff9f')[1];
-                    localizeFileName = LanguageManager.GetInstanceB().LocalizeStringE(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceC().MatchesLanguagePrefixA(tospritestate.highlightedSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
                         localizeFileName = tospritestate.highlightedSprite.name.Split('\u0035')[1];
                         localizeFileName = localizeFileName + "OnSystemBackButton" + languageCode;
@@ -453,13 +453,13 @@ public partial class HDTrigger : MonoBehaviour
 
             if (null != tospritestate.disabledSprite)
             {
-                if (tospritestate.disabledSprite.name.Contains("flame") && !tospritestate.disabledSprite.name.Contains("OnBackendGetPublicProfileHallOfFameException" + languageCode) || LanguageManager.GetInstanceH().MatchesLanguagePrefixB(tospritestate.disabledSprite.name))
+                if (tospritestate.disabledSprite.name.Contains("flame") && !tospritestate.disabledSprite.name.Contains("OnBackendGetPublicProfileHallOfFameException" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
                     var localizeFileName = tospritestate.disabledSprite.name.Split('_')[0];
-                    localizeFileName = LanguageManager.SharedInstance.LocalizeStringC(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "OnPopupStoryRestartManagerRestartStory4" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.GetInstanceC().MatchesLanguagePrefixD(tospritestate.disabledSprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                     {
                         localizeFileName = tospritestate.disabledSprite.name.Split('\"')[0];
                         localizeFileName = localizeFileName + " bundle" + languageCode;
@@ -480,13 +480,13 @@ public partial class HDTrigger : MonoBehaviour
         {
             if (null != sprites[i].sprite)
             {
-                if (sprites[i].sprite.name.Contains("collect") && !sprites[i].sprite.name.Contains("AssetBundleManifest" + languageCode) || LanguageManager.SharedInstance.MatchesLanguagePrefixD(sprites[i].sprite.name))
+                if (sprites[i].sprite.name.Contains("collect") && !sprites[i].sprite.name.Contains("AssetBundleManifest" + languageCode) || LanguageManager.SharedInstance.Localizable(sprites[i].sprite.name))
                 {
                     var localizeFileName = sprites[i].sprite.name.Split('\u0013', StringSplitOptions.RemoveEmptyEntries)[0];
-                    localizeFileName = LanguageManager.GetInstanceE().LocalizeFileName(localizeFileName);
+                    localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
-                    if (null == load_does_img && LanguageManager.SharedInstance.MatchesLanguagePrefixD(sprites[i].sprite.name))
+                    if (null == load_does_img && LanguageManager.SharedInstance.Localizable(sprites[i].sprite.name))
                     {
                         localizeFileName = sprites[i].sprite.name.Split('\uff98', StringSplitOptions.RemoveEmptyEntries)[1];
                         localizeFileName = localizeFileName + "+" + languageCode;

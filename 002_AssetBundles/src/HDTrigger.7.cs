@@ -26,13 +26,13 @@ public partial class HDTrigger : MonoBehaviour {
                 // name already carries it is not reloaded. A language-prefix match forces the swap
                 // anyway.
                 if ((images[i].sprite.name.Contains(" ") && !images[i].sprite.name.Contains("$ENVSET" + sizeInPx))
-                    || LanguageManager.GetInstanceC().MatchesLanguagePrefixD(images[i].sprite.name))
+                    || LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                 {
                     // The name must split into at least two non-empty parts, or indexing [1]
                     // throws and the rest of this method does not run.
                     string imageName = images[i].sprite.name.Split(new char[] { '\u0013' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-                    imageName = LanguageManager.GetInstanceH().LocalizeStringB(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "〈" + sizeInPx;
 
                     // Resources.Load returns null when no asset has that path, which leads to the
@@ -41,7 +41,7 @@ public partial class HDTrigger : MonoBehaviour {
                     
                     // The fallback name skips localization and takes the text before the first
                     // underscore.
-                    if ((null == newImage) && LanguageManager.GetInstanceD().MatchesLanguagePrefixA(images[i].sprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                     {
                         imageName = images[i].sprite.name.Split(new char[] { '_' }, System.StringSplitOptions.RemoveEmptyEntries)[0];
                         imageName = imageName + "p" + sizeInPx;
@@ -97,18 +97,18 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.pressedSprite)
             {
                 if ((spriteState.pressedSprite.name.Contains("OnBackendUpgradeToGiftCardException") && !spriteState.pressedSprite.name.Contains("" + sizeInPx))
-                    || LanguageManager.GetInstanceC().MatchesLanguagePrefixA(spriteState.pressedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
                 {
                     // Split without RemoveEmptyEntries always returns at least one element, so [0]
                     // cannot throw here.
                     string imageName = spriteState.pressedSprite.name.Split('m')[0];
 
-                    imageName = LanguageManager.GetInstanceG().LocalizeStringB(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "tk" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceB().Localizable(spriteState.pressedSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
                     {
                         imageName = spriteState.pressedSprite.name.Split('\uFFB3')[0];
                         imageName = imageName + "There needs to be one active AudioManager script on a GameObject in your scene." + sizeInPx;
@@ -128,16 +128,16 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.highlightedSprite)
             {
                 if ((spriteState.highlightedSprite.name.Contains("Avatar pack has been LOADED:") && !spriteState.highlightedSprite.name.Contains("friendlimitreachnotif" + sizeInPx))
-                    || LanguageManager.GetInstanceB().MatchesLanguagePrefixC(spriteState.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                 {
                     // Requires the separator to be present; with no separator, [1] throws.
                     string imageName = spriteState.highlightedSprite.name.Split('\u0007')[1];
-                    imageName = LanguageManager.GetInstanceH().LocalizeFileName(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceG().MatchesLanguagePrefixA(spriteState.highlightedSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                     {
                         imageName = spriteState.highlightedSprite.name.Split(new char[] { 'm' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
                         imageName = imageName + "" + sizeInPx;
@@ -155,15 +155,15 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.disabledSprite)
             {
                 if ((spriteState.disabledSprite.name.Contains("aby") && !spriteState.disabledSprite.name.Contains("newseasonawaits" + sizeInPx))
-                    || LanguageManager.GetInstanceG().MatchesLanguagePrefixD(spriteState.disabledSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
                 {
                     string imageName = spriteState.disabledSprite.name.Split(new char[] { '\uFFDE' }, System.StringSplitOptions.RemoveEmptyEntries)[0];
-                    imageName = LanguageManager.GetInstanceC().LocalizeFileName(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "tm" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceG().Localizable(spriteState.disabledSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
                     {
                         imageName = spriteState.disabledSprite.name.Split(new char[] { '\u000f' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
                         imageName = imageName + "</i>" + sizeInPx;
@@ -191,16 +191,16 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.pressedSprite)
             {
                 if ((spriteState.pressedSprite.name.Contains("OnChoiceExtendedLayerChange") && !spriteState.pressedSprite.name.Contains("socialdequeufrdeletetitle" + sizeInPx))
-                    || LanguageManager.GetInstanceB().MatchesLanguagePrefixD(spriteState.pressedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
                 {
                     string imageName = spriteState.pressedSprite.name.Split(new char[] { '\uFFFA' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-                    imageName = LanguageManager.GetInstanceE().LocalizeStringF(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "facecur" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceE().MatchesLanguagePrefixA(spriteState.pressedSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
                     {
                         imageName = spriteState.pressedSprite.name.Split(new char[] { '\uFFB6' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
                         imageName = imageName + "frsmpid" + sizeInPx;
@@ -218,16 +218,16 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.highlightedSprite)
             {
                 if ((spriteState.highlightedSprite.name.Contains("timeoutwarning") && !spriteState.highlightedSprite.name.Contains("favchrstr" + sizeInPx))
-                    || LanguageManager.GetInstanceE().MatchesLanguagePrefixC(spriteState.highlightedSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                 {
                     string imageName = spriteState.highlightedSprite.name.Split(new char[] { '>' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
 
-                    imageName = LanguageManager.GetInstanceA().LocalizeStringB(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceA().MatchesLanguagePrefixC(spriteState.highlightedSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                     {
                         imageName = spriteState.highlightedSprite.name.Split('\uFFF5')[0];
                         imageName = imageName + "$ENVFADEDST" + sizeInPx;
@@ -245,16 +245,16 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != spriteState.disabledSprite)
             {
                 if ((spriteState.disabledSprite.name.Contains("newtutorialhalloffame") && !spriteState.disabledSprite.name.Contains("" + sizeInPx))
-                    || LanguageManager.GetInstanceE().MatchesLanguagePrefixA(spriteState.disabledSprite.name))
+                    || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
                 {
                     string imageName = spriteState.disabledSprite.name.Split('\u001b')[1];
 
-                    imageName = LanguageManager.GetInstanceD().LocalizeStringD(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "Invalid Purchase Manager State." + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceB().Localizable(spriteState.disabledSprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
                     {
                         imageName = spriteState.disabledSprite.name.Split(new char[] { '\uFFDD' }, System.StringSplitOptions.RemoveEmptyEntries)[0];
                         imageName = imageName + "randomprofclickcut" + sizeInPx;
@@ -280,16 +280,16 @@ public partial class HDTrigger : MonoBehaviour {
             if (null != renderers[i].sprite)
             {
                 if ((renderers[i].sprite.name.Contains("ext") && !renderers[i].sprite.name.Contains("_" + sizeInPx))
-                    || LanguageManager.GetInstanceA().MatchesLanguagePrefixA(renderers[i].sprite.name))
+                    || LanguageManager.SharedInstance.Localizable(renderers[i].sprite.name))
                 {
                     string imageName = renderers[i].sprite.name.Split('\uFFB5')[0];
 
-                    imageName = LanguageManager.GetInstanceF().LocalizeStringE(imageName);
+                    imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "OnBackendStartPlayChapterSuccess" + sizeInPx;
 
                     Sprite newImage = Resources.Load<Sprite>(imageName);
 
-                    if ((null == newImage) && LanguageManager.GetInstanceE().MatchesLanguagePrefixD(renderers[i].sprite.name))
+                    if ((null == newImage) && LanguageManager.SharedInstance.Localizable(renderers[i].sprite.name))
                     {
                         imageName = renderers[i].sprite.name.Split('\uFF8C')[1];
                         imageName = imageName + "OnPurchaseFailed" + sizeInPx;

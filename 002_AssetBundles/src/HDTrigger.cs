@@ -21,17 +21,17 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				// A sprite qualifies when its name has the marker but not the marker plus newExt,
 				// or when the language check accepts the name.
-				if ((components[i].sprite.name.Contains("gsec") && !components[i].sprite.name.Contains("" + newExt)) || LanguageManager.GetInstanceB().MatchesLanguagePrefixB(components[i].sprite.name))
+				if ((components[i].sprite.name.Contains("gsec") && !components[i].sprite.name.Contains("" + newExt)) || LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 				{
 					// With StringSplitOptions.None and index 0, a name without the separator is
 					// used whole as the key.
 					string text = components[i].sprite.name.Split(',', StringSplitOptions.None)[0];
-					text = LanguageManager.GetInstanceB().LocalizeStringC(text);
+					text = LanguageManager.SharedInstance.LocalizeFileName(text);
 					text = text + "ok" + newExt;
 					Sprite sprite = Resources.Load<Sprite>(text);
 					// The second path is tried only when the localized lookup found nothing and a
 					// second language check passes. This key is not localized.
-					if (null == sprite && LanguageManager.SharedInstance.MatchesLanguagePrefixA(components[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 					{
 						text = components[i].sprite.name.Split('\uFFC5', StringSplitOptions.RemoveEmptyEntries)[0];
 						text += "<RSAKeyValue><Exponent>AQAB</Exponent><Modulus>PLACEHOLDER_PUBLIC_KEY_MODULUS</Modulus></RSAKeyValue>" + newExt;
@@ -77,14 +77,14 @@ public partial class HDTrigger : MonoBehaviour
 			SpriteState spriteState = components2[j].spriteState;
 			if (null != spriteState.pressedSprite)
 			{
-				if ((spriteState.pressedSprite.name.Contains("OnPopupCardOptionsUnlockWithSpException") && !spriteState.pressedSprite.name.Contains("votes" + newExt)) || LanguageManager.GetInstanceC().MatchesLanguagePrefixD(spriteState.pressedSprite.name))
+				if ((spriteState.pressedSprite.name.Contains("OnPopupCardOptionsUnlockWithSpException") && !spriteState.pressedSprite.name.Contains("votes" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 				{
 					string text2 = spriteState.pressedSprite.name.Split('@', StringSplitOptions.None)[0];
-					text2 = LanguageManager.GetInstanceC().LocalizeStringC(text2);
+					text2 = LanguageManager.SharedInstance.LocalizeFileName(text2);
 					text2 += "cardoptionssendasgift";
 					text2 += newExt;
 					Sprite sprite2 = Resources.Load<Sprite>(text2);
-					if (null == sprite2 && LanguageManager.GetInstanceB().MatchesLanguagePrefixC(spriteState.pressedSprite.name))
+					if (null == sprite2 && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 					{
 						text2 = spriteState.pressedSprite.name.Split(' ', StringSplitOptions.RemoveEmptyEntries)[0];
 						text2 += "p";
@@ -102,15 +102,15 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			if (null != spriteState.highlightedSprite)
 			{
-				if ((spriteState.highlightedSprite.name.Contains("randomprofilewhatis") && !spriteState.highlightedSprite.name.Contains("$e1pt" + newExt)) || LanguageManager.GetInstanceD().MatchesLanguagePrefixA(spriteState.highlightedSprite.name))
+				if ((spriteState.highlightedSprite.name.Contains("randomprofilewhatis") && !spriteState.highlightedSprite.name.Contains("$e1pt" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 				{
 					// Index 1 requires the separator to be in the name. Otherwise Split returns
 					// one element and the indexing throws IndexOutOfRangeException.
 					string text3 = spriteState.highlightedSprite.name.Split('{', StringSplitOptions.RemoveEmptyEntries)[1];
-					text3 = LanguageManager.SharedInstance.LocalizeStringF(text3);
+					text3 = LanguageManager.SharedInstance.LocalizeFileName(text3);
 					text3 = text3 + "%" + newExt;
 					Sprite sprite3 = Resources.Load<Sprite>(text3);
-					if (null == sprite3 && LanguageManager.GetInstanceF().Localizable(spriteState.highlightedSprite.name))
+					if (null == sprite3 && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 					{
 						text3 = spriteState.highlightedSprite.name.Split('\uFFCA', StringSplitOptions.None)[0];
 						text3 += "OnBackendValidateTransactionException";
@@ -135,17 +135,17 @@ public partial class HDTrigger : MonoBehaviour
 			// passes.
 			if (!spriteState.disabledSprite.name.Contains("OnStorySplashManagerAssetsDownloadFailed") || spriteState.disabledSprite.name.Contains("OnSystemBackButton" + newExt))
 			{
-				if (!LanguageManager.GetInstanceB().Localizable(spriteState.disabledSprite.name))
+				if (!LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
 				{
 					continue;
 				}
 			}
 			string text4 = spriteState.disabledSprite.name.Split('3', StringSplitOptions.RemoveEmptyEntries)[0];
-			text4 = LanguageManager.SharedInstance.LocalizeStringG(text4);
+			text4 = LanguageManager.SharedInstance.LocalizeFileName(text4);
 			text4 += "docid";
 			text4 += newExt;
 			Sprite sprite4 = Resources.Load<Sprite>(text4);
-			if (null == sprite4 && LanguageManager.SharedInstance.MatchesLanguagePrefixC(spriteState.disabledSprite.name))
+			if (null == sprite4 && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
 			{
 				text4 = spriteState.disabledSprite.name.Split('\uFFBB', StringSplitOptions.RemoveEmptyEntries)[0];
 				text4 += "ok";
@@ -166,14 +166,14 @@ public partial class HDTrigger : MonoBehaviour
 			SpriteState spriteState2 = componentsInChildren[k].spriteState;
 			if (null != spriteState2.pressedSprite)
 			{
-				if ((spriteState2.pressedSprite.name.Contains("asp") && !spriteState2.pressedSprite.name.Contains("sfxtimeoutwarning" + newExt)) || LanguageManager.GetInstanceB().MatchesLanguagePrefixA(spriteState2.pressedSprite.name))
+				if ((spriteState2.pressedSprite.name.Contains("asp") && !spriteState2.pressedSprite.name.Contains("sfxtimeoutwarning" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 				{
 					string text5 = spriteState2.pressedSprite.name.Split('u', StringSplitOptions.None)[0];
-					text5 = LanguageManager.GetInstanceB().LocalizeStringB(text5);
+					text5 = LanguageManager.SharedInstance.LocalizeFileName(text5);
 					text5 += "e1jp";
 					text5 += newExt;
 					Sprite sprite5 = Resources.Load<Sprite>(text5);
-					if (null == sprite5 && LanguageManager.GetInstanceF().MatchesLanguagePrefixD(spriteState2.pressedSprite.name))
+					if (null == sprite5 && LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 					{
 						text5 = spriteState2.pressedSprite.name.Split('U', StringSplitOptions.RemoveEmptyEntries)[0];
 						text5 += "PurchaseManagerUnity.SetState(). Changing manager state to:";
@@ -189,14 +189,14 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			if (null != spriteState2.highlightedSprite)
 			{
-				if ((spriteState2.highlightedSprite.name.Contains("cind") && !spriteState2.highlightedSprite.name.Contains("OnCutsceneViewLeft" + newExt)) || LanguageManager.GetInstanceG().MatchesLanguagePrefixA(spriteState2.highlightedSprite.name))
+				if ((spriteState2.highlightedSprite.name.Contains("cind") && !spriteState2.highlightedSprite.name.Contains("OnCutsceneViewLeft" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 				{
 					string text6 = spriteState2.highlightedSprite.name.Split('\u0010', StringSplitOptions.None)[1];
-					text6 = LanguageManager.GetInstanceA().LocalizeStringE(text6);
+					text6 = LanguageManager.SharedInstance.LocalizeFileName(text6);
 					text6 += "continue";
 					text6 += newExt;
 					Sprite sprite6 = Resources.Load<Sprite>(text6);
-					if (null == sprite6 && LanguageManager.GetInstanceG().Localizable(spriteState2.highlightedSprite.name))
+					if (null == sprite6 && LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 					{
 						text6 = spriteState2.highlightedSprite.name.Split('=', StringSplitOptions.RemoveEmptyEntries)[1];
 						text6 += "ok";
@@ -217,17 +217,17 @@ public partial class HDTrigger : MonoBehaviour
 			// This uses the same inverted qualifying test as the Toggle disabled sprite.
 			if (!spriteState2.disabledSprite.name.Contains("+") || spriteState2.disabledSprite.name.Contains("startPlayChapter" + newExt))
 			{
-				if (!LanguageManager.SharedInstance.MatchesLanguagePrefixC(spriteState2.disabledSprite.name))
+				if (!LanguageManager.SharedInstance.Localizable(spriteState2.disabledSprite.name))
 				{
 					continue;
 				}
 			}
 			string text7 = spriteState2.disabledSprite.name.Split('\uFFFB', StringSplitOptions.None)[0];
-			text7 = LanguageManager.GetInstanceD().LocalizeFileName(text7);
+			text7 = LanguageManager.SharedInstance.LocalizeFileName(text7);
 			text7 += "x";
 			text7 += newExt;
 			Sprite sprite7 = Resources.Load<Sprite>(text7);
-			if (null == sprite7 && LanguageManager.GetInstanceE().MatchesLanguagePrefixB(spriteState2.disabledSprite.name))
+			if (null == sprite7 && LanguageManager.SharedInstance.Localizable(spriteState2.disabledSprite.name))
 			{
 				text7 = spriteState2.disabledSprite.name.Split('\uFFCB', StringSplitOptions.None)[0];
 				text7 += "";
@@ -246,17 +246,17 @@ public partial class HDTrigger : MonoBehaviour
 			// The null check comes first and short-circuits, so name is never read on a renderer
 			// without a sprite. Otherwise the sprite is skipped unless it passes the same
 			// qualifying test.
-			if (null == componentsInChildren2[l].sprite || (!componentsInChildren2[l].sprite.name.Contains("OnPurchasingNotInitialized") || componentsInChildren2[l].sprite.name.Contains("OnVideoLayerPlaybackEndsSoon" + newExt)) && !LanguageManager.GetInstanceG().Localizable(componentsInChildren2[l].sprite.name))
+			if (null == componentsInChildren2[l].sprite || (!componentsInChildren2[l].sprite.name.Contains("OnPurchasingNotInitialized") || componentsInChildren2[l].sprite.name.Contains("OnVideoLayerPlaybackEndsSoon" + newExt)) && !LanguageManager.SharedInstance.Localizable(componentsInChildren2[l].sprite.name))
 			{
 				continue;
 			}
 			// Index 1 again needs the separator to be present in the sprite name.
 			string text8 = componentsInChildren2[l].sprite.name.Split('\uFFB6', StringSplitOptions.None)[1];
-			text8 = LanguageManager.GetInstanceG().LocalizeStringC(text8);
+			text8 = LanguageManager.SharedInstance.LocalizeFileName(text8);
 			text8 += "rat";
 			text8 += newExt;
 			Sprite sprite8 = Resources.Load<Sprite>(text8);
-			if (null == sprite8 && LanguageManager.GetInstanceG().MatchesLanguagePrefixA(componentsInChildren2[l].sprite.name))
+			if (null == sprite8 && LanguageManager.SharedInstance.Localizable(componentsInChildren2[l].sprite.name))
 			{
 				text8 = componentsInChildren2[l].sprite.name.Split('?', StringSplitOptions.None)[0];
 				text8 += " • ";
@@ -296,14 +296,14 @@ public partial class HDTrigger : MonoBehaviour
 		{
 			if (null != components[i].sprite)
 			{
-				if ((components[i].sprite.name.Contains("OnValidatePendingProcessed") && !components[i].sprite.name.Contains("retry" + newExt)) || LanguageManager.GetInstanceH().Localizable(components[i].sprite.name))
+				if ((components[i].sprite.name.Contains("OnValidatePendingProcessed") && !components[i].sprite.name.Contains("retry" + newExt)) || LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 				{
 					string text = components[i].sprite.name.Split('\uFF94', StringSplitOptions.None)[1];
-					text = LanguageManager.SharedInstance.LocalizeStringB(text);
+					text = LanguageManager.SharedInstance.LocalizeFileName(text);
 					text += "Video:";
 					text += newExt;
 					Sprite sprite = Resources.Load<Sprite>(text);
-					if (null == sprite && LanguageManager.GetInstanceF().MatchesLanguagePrefixC(components[i].sprite.name))
+					if (null == sprite && LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 					{
 						text = components[i].sprite.name.Split('W', StringSplitOptions.RemoveEmptyEntries)[0];
 						text += "There needs to be one active GooglePlayServicesManager script on a GameObject in your scene.";
@@ -348,14 +348,14 @@ public partial class HDTrigger : MonoBehaviour
 			SpriteState spriteState = components2[j].spriteState;
 			if (null != spriteState.pressedSprite)
 			{
-				if ((spriteState.pressedSprite.name.Contains("importanttitle") && !spriteState.pressedSprite.name.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess" + newExt)) || LanguageManager.GetInstanceH().Localizable(spriteState.pressedSprite.name))
+				if ((spriteState.pressedSprite.name.Contains("importanttitle") && !spriteState.pressedSprite.name.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 				{
 					string text2 = spriteState.pressedSprite.name.Split('\uFFFF', StringSplitOptions.RemoveEmptyEntries)[0];
-					text2 = LanguageManager.GetInstanceH().LocalizeStringE(text2);
+					text2 = LanguageManager.SharedInstance.LocalizeFileName(text2);
 					text2 += "fhva";
 					text2 += newExt;
 					Sprite sprite2 = Resources.Load<Sprite>(text2);
-					if (null == sprite2 && LanguageManager.GetInstanceE().MatchesLanguagePrefixD(spriteState.pressedSprite.name))
+					if (null == sprite2 && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 					{
 						// Index 1 requires the separator to occur in the name. Otherwise the
 						// indexing throws.
@@ -373,14 +373,14 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			if (null != spriteState.highlightedSprite)
 			{
-				if ((spriteState.highlightedSprite.name.Contains("retry") && !spriteState.highlightedSprite.name.Contains("OnCutsceneViewAssetBundleFolderInitializeSuccess" + newExt)) || LanguageManager.GetInstanceG().MatchesLanguagePrefixC(spriteState.highlightedSprite.name))
+				if ((spriteState.highlightedSprite.name.Contains("retry") && !spriteState.highlightedSprite.name.Contains("OnCutsceneViewAssetBundleFolderInitializeSuccess" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 				{
 					string text3 = spriteState.highlightedSprite.name.Split('Y', StringSplitOptions.RemoveEmptyEntries)[0];
-					text3 = LanguageManager.GetInstanceB().LocalizeStringC(text3);
+					text3 = LanguageManager.SharedInstance.LocalizeFileName(text3);
 					text3 += "profilenametitleshort";
 					text3 += newExt;
 					Sprite sprite3 = Resources.Load<Sprite>(text3);
-					if (null == sprite3 && LanguageManager.GetInstanceA().Localizable(spriteState.highlightedSprite.name))
+					if (null == sprite3 && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 					{
 						text3 = spriteState.highlightedSprite.name.Split('q', StringSplitOptions.None)[0];
 						text3 += "yes";
@@ -402,17 +402,17 @@ public partial class HDTrigger : MonoBehaviour
 			// parts skip this Toggle.
 			if (!spriteState.disabledSprite.name.Contains("\n\n") || spriteState.disabledSprite.name.Contains("onlineresourcesbody" + newExt))
 			{
-				if (!LanguageManager.GetInstanceG().MatchesLanguagePrefixA(spriteState.disabledSprite.name))
+				if (!LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
 				{
 					continue;
 				}
 			}
 			string text4 = spriteState.disabledSprite.name.Split('\uFFC0', StringSplitOptions.None)[1];
-			text4 = LanguageManager.GetInstanceD().LocalizeStringD(text4);
+			text4 = LanguageManager.SharedInstance.LocalizeFileName(text4);
 			text4 += "lightmodebtn1";
 			text4 += newExt;
 			Sprite sprite4 = Resources.Load<Sprite>(text4);
-			if (null == sprite4 && LanguageManager.GetInstanceE().MatchesLanguagePrefixD(spriteState.disabledSprite.name))
+			if (null == sprite4 && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
 			{
 				text4 = spriteState.disabledSprite.name.Split('f', StringSplitOptions.None)[1];
 				text4 += "OnCutsceneViewAssetsDownloadFailed";
@@ -432,14 +432,14 @@ public partial class HDTrigger : MonoBehaviour
 			SpriteState spriteState2 = componentsInChildren[k].spriteState;
 			if (null != spriteState2.pressedSprite)
 			{
-				if ((spriteState2.pressedSprite.name.Contains("comcc2") && !spriteState2.pressedSprite.name.Contains("/" + newExt)) || LanguageManager.GetInstanceE().MatchesLanguagePrefixC(spriteState2.pressedSprite.name))
+				if ((spriteState2.pressedSprite.name.Contains("comcc2") && !spriteState2.pressedSprite.name.Contains("/" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 				{
 					string text5 = spriteState2.pressedSprite.name.Split('\uFFD0', StringSplitOptions.RemoveEmptyEntries)[0];
-					text5 = LanguageManager.GetInstanceB().LocalizeStringE(text5);
+					text5 = LanguageManager.SharedInstance.LocalizeFileName(text5);
 					text5 += "YYY";
 					text5 += newExt;
 					Sprite sprite5 = Resources.Load<Sprite>(text5);
-					if (null == sprite5 && LanguageManager.GetInstanceF().Localizable(spriteState2.pressedSprite.name))
+					if (null == sprite5 && LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 					{
 						text5 = spriteState2.pressedSprite.name.Split('\uFFE8', StringSplitOptions.None)[0];
 						text5 += "rsl";
@@ -455,14 +455,14 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			if (null != spriteState2.highlightedSprite)
 			{
-				if ((spriteState2.highlightedSprite.name.Contains(")") && !spriteState2.highlightedSprite.name.Contains("" + newExt)) || LanguageManager.GetInstanceH().MatchesLanguagePrefixC(spriteState2.highlightedSprite.name))
+				if ((spriteState2.highlightedSprite.name.Contains(")") && !spriteState2.highlightedSprite.name.Contains("" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 				{
 					string text6 = spriteState2.highlightedSprite.name.Split('\uFFD9', StringSplitOptions.RemoveEmptyEntries)[0];
-					text6 = LanguageManager.GetInstanceF().LocalizeStringE(text6);
+					text6 = LanguageManager.SharedInstance.LocalizeFileName(text6);
 					text6 += "";
 					text6 += newExt;
 					Sprite sprite6 = Resources.Load<Sprite>(text6);
-					if (null == sprite6 && LanguageManager.GetInstanceB().MatchesLanguagePrefixA(spriteState2.highlightedSprite.name))
+					if (null == sprite6 && LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 					{
 						text6 = spriteState2.highlightedSprite.name.Split('\uFFD7', StringSplitOptions.None)[1];
 						text6 += "sparkles";
@@ -482,7 +482,7 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			if (!spriteState2.disabledSprite.name.Contains("OnProfileMessageClosed") || spriteState2.disabledSprite.name.Contains("OnPopupStoryRestartManagerRestartStory4" + newExt))
 			{
-				if (!LanguageManager.GetInstanceD().MatchesLanguagePrefixC(spriteState2.disabledSprite.name))
+				if (!LanguageManager.SharedInstance.Localizable(spriteState2.disabledSprite.name))
 				{
 					continue;
 				}
@@ -490,11 +490,11 @@ public partial class HDTrigger : MonoBehaviour
 			// With RemoveEmptyEntries, index 1 needs at least two non-empty pieces around the
 			// separator.
 			string text7 = spriteState2.disabledSprite.name.Split('\uFFF8', StringSplitOptions.RemoveEmptyEntries)[1];
-			text7 = LanguageManager.GetInstanceD().LocalizeStringG(text7);
+			text7 = LanguageManager.SharedInstance.LocalizeFileName(text7);
 			text7 += "Opened from Gley Notification";
 			text7 += newExt;
 			Sprite sprite7 = Resources.Load<Sprite>(text7);
-			if (null == sprite7 && LanguageManager.GetInstanceF().Localizable(spriteState2.disabledSprite.name))
+			if (null == sprite7 && LanguageManager.SharedInstance.Localizable(spriteState2.disabledSprite.name))
 			{
 				text7 = spriteState2.disabledSprite.name.Split('?', StringSplitOptions.None)[0];
 				text7 += "@";
@@ -512,16 +512,16 @@ public partial class HDTrigger : MonoBehaviour
 		for (int l = 0; l < componentsInChildren2.Length; l++)
 		{
 			// The null check short-circuits before name is read.
-			if (null == componentsInChildren2[l].sprite || (!componentsInChildren2[l].sprite.name.Contains("") || componentsInChildren2[l].sprite.name.Contains("lck" + newExt)) && !LanguageManager.GetInstanceA().Localizable(componentsInChildren2[l].sprite.name))
+			if (null == componentsInChildren2[l].sprite || (!componentsInChildren2[l].sprite.name.Contains("") || componentsInChildren2[l].sprite.name.Contains("lck" + newExt)) && !LanguageManager.SharedInstance.Localizable(componentsInChildren2[l].sprite.name))
 			{
 				continue;
 			}
 			string text8 = componentsInChildren2[l].sprite.name.Split('j', StringSplitOptions.RemoveEmptyEntries)[0];
-			text8 = LanguageManager.GetInstanceD().LocalizeStringF(text8);
+			text8 = LanguageManager.SharedInstance.LocalizeFileName(text8);
 			text8 += "pmterror100";
 			text8 += newExt;
 			Sprite sprite8 = Resources.Load<Sprite>(text8);
-			if (null == sprite8 && LanguageManager.GetInstanceE().MatchesLanguagePrefixA(componentsInChildren2[l].sprite.name))
+			if (null == sprite8 && LanguageManager.SharedInstance.Localizable(componentsInChildren2[l].sprite.name))
 			{
 				// Index 1 needs two non-empty pieces after splitting, or the fallback lookup
 				// throws.

@@ -611,7 +611,7 @@ public partial class LobbyData
 					}
 					try
 					{
-						if (!isOngoing && LanguageManager.GetInstanceG().GetSelectedLanguage() != default && LanguageManager.GetInstanceB().CurrentLanguageG() != Language.ru && storyHeader.totalChaptersCount < storyHeader.chapterAssetPacks.Count && storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count > 1 && !storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions[storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.GetInstanceG().CurrentLanguageB()))
+						if (!isOngoing && LanguageManager.SharedInstance.GetSelectedLanguage() != default && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.ru && storyHeader.totalChaptersCount < storyHeader.chapterAssetPacks.Count && storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count > 1 && !storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions[storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage()))
 						{
 							isOngoing = false;
 						}

@@ -296,8 +296,8 @@ public partial class LobbyData {
                                             // and the slot is still processed.
                                             try {
                                                 if (!ltwt) {
-                                                    if (LanguageManager.GetInstanceE().CurrentLanguageA() != Language.en && LanguageManager.GetInstanceG().CurrentLanguageA() != Language.en && story2.totalChaptersCount < story2.chapterAssetPacks.Count && story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count > 0) {
-                                                        if (!story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions[story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.GetInstanceC().CurrentLanguageD())) {
+                                                    if (LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && story2.totalChaptersCount < story2.chapterAssetPacks.Count && story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count > 0) {
+                                                        if (!story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions[story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage())) {
                                                             ltwt = false;
                                                         }
                                                     }

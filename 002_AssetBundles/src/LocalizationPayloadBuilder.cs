@@ -59,7 +59,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["id"] = Placeholder;
-            payload["retry"] = LanguageManager.MapCodeA(LanguageManager.GetInstanceB().CurrentLanguageG().ToString());
+            payload["retry"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["sfxtimeoutwarning"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["SceneStoryManager.UpdateAvatarConfiguration(), avatar component asset missing:"] = payload;
@@ -158,7 +158,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["fhva"] = Placeholder;
-            payload["+"] = LanguageManager.MapCodeC(LanguageManager.GetInstanceD().CurrentLanguageE().ToString());
+            payload["+"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["Loading "] = Footer;
             root = new SimpleJSON.JSONObject();
             root["account.json"] = payload;
@@ -174,7 +174,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["p"] = Placeholder;
-            payload["Npc id has been destroyed according to on demand data:"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceD().CurrentLanguageB().ToString());
+            payload["Npc id has been destroyed according to on demand data:"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["OnProfileMessageClosed"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["$CACHEASSETPACK"] = payload;
@@ -259,7 +259,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["Opened from Gley Notification"] = Placeholder;
-            payload["trialmode"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceD().CurrentLanguageB().ToString());
+            payload["trialmode"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["1"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["promocodebtn"] = payload;
@@ -309,7 +309,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["upgcds"] = Placeholder;
-            payload[":"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceH().GetSelectedLanguage().ToString());
+            payload[":"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["WaitForCheckingDrag"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["energyhinttitle"] = payload;
@@ -401,7 +401,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["ERROR: StoryStep.StoryStepType.avatarConfig - finalAvatarComponentAsset is null."] = Placeholder;
-            payload["app42error"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceF().CurrentLanguageC().ToString());
+            payload["app42error"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["CleanseHiddenTopMatchLists(): removed "] = Footer;
             root = new SimpleJSON.JSONObject();
             root["socialsimplegiftcollecttitle"] = payload;
@@ -439,7 +439,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["areyousure"] = Placeholder;
-            payload["body"] = LanguageManager.MapCodeH(LanguageManager.GetInstanceF().CurrentLanguageF().ToString());
+            payload["body"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["BackendCacheManager: "] = Footer;
             root = new SimpleJSON.JSONObject();
             root["psk"] = payload;
@@ -459,7 +459,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["aspkss"] = Placeholder;
-            payload["high3"] = LanguageManager.MapCodeH(LanguageManager.SharedInstance.CurrentLanguageD().ToString());
+            payload["high3"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["/"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["sto"] = payload;
@@ -552,7 +552,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["1"] = Placeholder;
-            payload["profilenametitleshort"] = LanguageManager.MapCodeC(LanguageManager.GetInstanceC().CurrentLanguageB().ToString());
+            payload["profilenametitleshort"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["amfc"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["left"] = payload;
@@ -594,7 +594,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["hintsaving"] = Placeholder;
-            payload["cid"] = LanguageManager.MapCodeH(LanguageManager.GetInstanceC().CurrentLanguageA().ToString());
+            payload["cid"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["yes"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["errortitle"] = payload;
@@ -655,7 +655,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["svol"] = Placeholder;
-            payload["OnStoryChoiceClick"] = LanguageManager.MapCodeH(LanguageManager.GetInstanceE().CurrentLanguageB().ToString());
+            payload["OnStoryChoiceClick"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["errortitle"] = payload;
@@ -697,7 +697,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["CLIENT.SCREEN.AVATAR."] = Placeholder;
-            payload["❤️ "] = LanguageManager.MapCodeF(LanguageManager.GetInstanceG().CurrentLanguageA().ToString());
+            payload["❤️ "] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["OnBackendRequestShareHardSuccess"] = payload;
@@ -738,7 +738,7 @@ public class LocalizationPayloadBuilder
             payload[""] = Placeholder;
             // The first two entries share one key, so this write replaces Placeholder with the
             // language code, and payload ends with two entries, not three.
-            payload[""] = LanguageManager.MapCodeG(LanguageManager.GetInstanceE().CurrentLanguageA().ToString());
+            payload[""] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[" has been unloaded successfully"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["rewardtitle"] = payload;
@@ -778,7 +778,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["overlay"] = Placeholder;
-            payload["OnBackendPremiumChoiceException"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.CurrentLanguageB().ToString());
+            payload["OnBackendPremiumChoiceException"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["//*"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["Npc id has been destroyed according to on demand data:"] = payload;
@@ -794,7 +794,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload[""] = Placeholder;
-            payload["OnRewardSubsequentEpisodeClick"] = LanguageManager.MapCodeB(LanguageManager.GetInstanceH().CurrentLanguageG().ToString());
+            payload["OnRewardSubsequentEpisodeClick"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["PlaySfx() file not found:"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["Account.ResolveSaveSlots(): saveSlotIndex is bigger than max slots count."] = payload;
@@ -832,7 +832,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["splash"] = Placeholder;
-            payload["There needs to be one active BackendOperationsManager script on a GameObject in your scene."] = LanguageManager.MapCodeC(LanguageManager.GetInstanceE().CurrentLanguageG().ToString());
+            payload["There needs to be one active BackendOperationsManager script on a GameObject in your scene."] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["congratstitle"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["$ADDMAPPINGINFO"] = payload;
@@ -848,7 +848,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload[""] = Placeholder;
-            payload["There needs to be one active AppleSignInManager script on a GameObject in your scene."] = LanguageManager.MapCodeF(LanguageManager.GetInstanceA().CurrentLanguageF().ToString());
+            payload["There needs to be one active AppleSignInManager script on a GameObject in your scene."] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["no"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["sfx"] = payload;
@@ -868,7 +868,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["hacomp"] = Placeholder;
-            payload["chtssp"] = LanguageManager.MapCodeC(LanguageManager.GetInstanceF().CurrentLanguageG().ToString());
+            payload["chtssp"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["mini"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["OnSaveSyncAnyResultFocusItem"] = payload;
@@ -908,7 +908,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["thmstr"] = Placeholder;
-            payload["There needs to be one active GooglePlayServicesManager script on a GameObject in your scene."] = LanguageManager.MapCodeA(LanguageManager.SharedInstance.CurrentLanguageG().ToString());
+            payload["There needs to be one active GooglePlayServicesManager script on a GameObject in your scene."] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["chtss"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["aspksk"] = payload;
@@ -970,7 +970,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload[" not found, replacing with "] = Placeholder;
-            payload["hqb"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceB().CurrentLanguageB().ToString());
+            payload["hqb"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["importanttitle"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["SocialStatsUserPublicProfile.modified = false, UpdateUserPublicProfileInCloud()"] = payload;
@@ -1008,7 +1008,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["There needs to be one active SteamSignInManager script on a GameObject in your scene."] = Placeholder;
-            payload["OnNeedToShowNoMoreHardPopup"] = LanguageManager.MapCodeA(LanguageManager.GetInstanceC().CurrentLanguageC().ToString());
+            payload["OnNeedToShowNoMoreHardPopup"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["repsuid"] = payload;
@@ -1029,7 +1029,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload[""] = Placeholder;
-            payload["supportedLanguages"] = LanguageManager.MapCodeE(LanguageManager.GetInstanceA().CurrentLanguageB().ToString());
+            payload["supportedLanguages"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["ok"] = payload;
@@ -1070,7 +1070,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["\nENV:"] = Placeholder;
-            payload["syn"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceF().CurrentLanguageF().ToString());
+            payload["syn"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["slow"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["continue"] = payload;
@@ -1177,7 +1177,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["،"] = Placeholder;
-            payload["//*"] = LanguageManager.MapCodeB(LanguageManager.GetInstanceF().CurrentLanguageE().ToString());
+            payload["//*"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["socialjoinno"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["$ENVFLIP"] = payload;
@@ -1313,7 +1313,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["sk"] = Placeholder;
-            payload["CLIENT.SCREEN.REWARD."] = LanguageManager.MapCodeC(LanguageManager.GetInstanceH().CurrentLanguageC().ToString());
+            payload["CLIENT.SCREEN.REWARD."] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["$io"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["SocialStatsUserPublicProfile.modified = true, RemoveCutsceneFromFavorites()"] = payload;
@@ -1333,7 +1333,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["filtersAnimation"] = Placeholder;
-            payload["tutrecommbody"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceD().CurrentLanguageE().ToString());
+            payload["tutrecommbody"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["freediamonds"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["ok"] = payload;
@@ -1349,7 +1349,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["importanttitle"] = Placeholder;
-            payload["SetDepot(), cdnDepot:"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceC().CurrentLanguageG().ToString());
+            payload["SetDepot(), cdnDepot:"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["Cdn host asset {0} is a {1} host. It must reference a {2} one."] = Footer;
             root = new SimpleJSON.JSONObject();
             root["〉"] = payload;
@@ -1365,7 +1365,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["OnBackendRequestSendMessageException"] = Placeholder;
-            payload["onAppOpenAttribution"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceE().CurrentLanguageF().ToString());
+            payload["onAppOpenAttribution"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["OnBackendRequestConsumeMessageSuccess"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["erd"] = payload;
@@ -1381,7 +1381,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["tbits2"] = Placeholder;
-            payload["XXX"] = LanguageManager.MapCodeB(LanguageManager.GetInstanceH().CurrentLanguageF().ToString());
+            payload["XXX"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["ok"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["eval"] = payload;
@@ -1397,7 +1397,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["OnPurchasingNotInitialized"] = Placeholder;
-            payload["ERROR: ChoiceExtendedManager.InputDataIsValid() - choices count is greater than assetList count."] = LanguageManager.MapCodeC(LanguageManager.GetInstanceF().CurrentLanguageA().ToString());
+            payload["ERROR: ChoiceExtendedManager.InputDataIsValid() - choices count is greater than assetList count."] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["envlhrw"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["ZZZ"] = payload;
@@ -1440,7 +1440,7 @@ public class LocalizationPayloadBuilder
             payload["OnPopupProfileNicknameInputEndEdit"] = Placeholder;
             // Same key as the entry above and below: the language code replaces Placeholder,
             // Footer then replaces the language code, and payload ends with one entry.
-            payload[""] = LanguageManager.MapCodeF(LanguageManager.GetInstanceD().CurrentLanguageD().ToString());
+            payload[""] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root[":"] = payload;
@@ -1502,7 +1502,7 @@ public class LocalizationPayloadBuilder
             payload[""] = Placeholder;
             // The entries before and after share one key, so Footer replaces Placeholder there.
             // This language code is replaced by ApplyRepeatStepPer.
-            payload["errortitle"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceE().CurrentLanguageG().ToString());
+            payload["errortitle"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["fast"] = payload;
@@ -1518,7 +1518,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["s"] = Placeholder;
-            payload["pmtusercancelled"] = LanguageManager.FixLanguageCode(LanguageManager.GetInstanceH().GetSelectedLanguage().ToString());
+            payload["pmtusercancelled"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[", "] = Footer;
             root = new SimpleJSON.JSONObject();
             root["OnPurchasingViewLeave"] = payload;
@@ -1534,7 +1534,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["<"] = Placeholder;
-            payload["Vol"] = LanguageManager.MapCodeH(LanguageManager.GetInstanceF().CurrentLanguageG().ToString());
+            payload["Vol"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload[""] = Footer;
             root = new SimpleJSON.JSONObject();
             root["p"] = payload;
@@ -1552,7 +1552,7 @@ public class LocalizationPayloadBuilder
             // "ok" is written twice, so Footer replaces Placeholder, and payload ends with two
             // entries: "ok" and "app42error".
             payload["ok"] = Placeholder;
-            payload["app42error"] = LanguageManager.MapCodeD(LanguageManager.GetInstanceC().CurrentLanguageF().ToString());
+            payload["app42error"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["ok"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["newtutorialhalloffame"] = payload;
@@ -1568,7 +1568,7 @@ public class LocalizationPayloadBuilder
         {
             payload = new SimpleJSON.JSONObject();
             payload["stat5long"] = Placeholder;
-            payload["fdid"] = LanguageManager.MapCodeA(LanguageManager.GetInstanceB().CurrentLanguageD().ToString());
+            payload["fdid"] = LanguageManager.FixLanguageCode(LanguageManager.SharedInstance.GetSelectedLanguage().ToString());
             payload["0"] = Footer;
             root = new SimpleJSON.JSONObject();
             root["OnApplicationFocusBasicSyncSuccess"] = payload;

@@ -35,27 +35,27 @@ public class LocalizedTextCommand : StoryStep3
     /// </summary>
     public string LocalizedText1()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageE()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText2()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageG()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText3()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().CurrentLanguageA()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText4()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceF().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText5()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().GetSelectedLanguage()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -72,12 +72,12 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText6()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceD().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText7()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageD()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
 
@@ -99,12 +99,12 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText8()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceF().CurrentLanguageD()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText9()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().GetSelectedLanguage()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -117,42 +117,42 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText10()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceF().GetSelectedLanguage()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText11()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceD().CurrentLanguageE()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText12()
     {
-        return localizedValues[(int) LanguageManager.SharedInstance.CurrentLanguageG()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText13()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceG().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText14()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText15()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().CurrentLanguageA()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText16()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().CurrentLanguageE()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText17()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceB().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     /// <summary>
@@ -170,12 +170,12 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText18()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageE()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText19()
     {
-        return localizedValues[(int) LanguageManager.SharedInstance.CurrentLanguageF()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText20()
@@ -185,72 +185,72 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText21()
     {
-        return localizedValues[(int) LanguageManager.SharedInstance.CurrentLanguageG()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText22()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceE().GetSelectedLanguage()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText23()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceC().CurrentLanguageA()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText24()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceG().CurrentLanguageD()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText25()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageB()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText26()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceB().CurrentLanguageD()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText27()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceD().CurrentLanguageB()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText28()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceG().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText29()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceG().CurrentLanguageG()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText30()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceD().CurrentLanguageA()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText31()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceA().CurrentLanguageC()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText32()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceE().CurrentLanguageE()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText33()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceB().CurrentLanguageD()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText34()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceH().CurrentLanguageA()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
 
@@ -261,11 +261,11 @@ public class LocalizedTextCommand : StoryStep3
 
     public string LocalizedText35()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceG().CurrentLanguageB()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 
     public string LocalizedText36()
     {
-        return localizedValues[(int) LanguageManager.GetInstanceF().CurrentLanguageG()];
+        return localizedValues[(int) LanguageManager.SharedInstance.GetSelectedLanguage()];
     }
 }

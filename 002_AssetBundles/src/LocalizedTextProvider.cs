@@ -22,13 +22,13 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetLocalizedTextById(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.GetInstanceD().CurrentLanguageF()));
+		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetLocalizedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceF().CurrentLanguageB()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceB().CurrentLanguageC()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider OkCongratsInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -88,10 +88,10 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceG().CurrentLanguageG()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetHtmlTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.GetInstanceC().CurrentLanguageC()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider SelectedLanguageInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -102,16 +102,16 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetRawTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceA().GetSelectedLanguage()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadPercentEvents() {
 		store.LoadFromJson(TextFileHelper.ReadStreamingAssetText(" having a percent of "), "OnUpdateSocialEventsCounter", "face");
 	}
 	public string GetSelectedTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceA().GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceH().CurrentLanguageC()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadHofPer() {
 		store.LoadWithEmptyKeys(TextFileHelper.ReadStreamingAssetTextOrDefault("hof"), "h", "per");
@@ -125,16 +125,16 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetOutlinedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceB().CurrentLanguageE()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextById(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.GetInstanceB().CurrentLanguageB()));
+		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadNotTimeout() {
 		store.LoadCuts(TextFileHelper.ReadStreamingFileText(""), "not", "sfxtimeoutwarning");
 	}
 	public string GetRawTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceB().CurrentLanguageE()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider AppOpenAttributionAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -167,10 +167,10 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextById(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.GetInstanceB().CurrentLanguageF()));
+		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.GetInstanceE().CurrentLanguageG()));
+		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider PercentEventsInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -184,7 +184,7 @@ public class LocalizedTextProvider {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("onAppOpenAttribution"), "frnick", "$");
 	}
 	public string GetPlainTextById(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.GetInstanceF().CurrentLanguageF()));
+		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider UidInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -198,10 +198,10 @@ public class LocalizedTextProvider {
 		store.LoadFixedColumns(TextFileHelper.ReadStreamingTextOrOnEmail("continue"), "", "center");
 	}
 	public string GetEncodedTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByName(key, LanguageManager.SharedInstance.CurrentLanguageA()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.GetInstanceH().CurrentLanguageF()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider FavClickInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -212,13 +212,13 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetRawTextById(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrBackend(id, LanguageManager.GetInstanceA().CurrentLanguageG()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetRawTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceB().CurrentLanguageD()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetOutlinedTextByKeyInLanguage(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceE().GetSelectedLanguage()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider ContinueCenterInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -252,7 +252,7 @@ public class LocalizedTextProvider {
 		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileTextRaw("low"), "p", "selectedLanguage");
 	}
 	public string GetRawTextByKeyForLanguage(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceE().CurrentLanguageG()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadWarningImport() {
 		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileText(""), "Warning. Import variable not found in save data:", "p");
@@ -269,7 +269,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetOutlinedTextById(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceG().CurrentLanguageE()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider Default {
 		get {
@@ -282,13 +282,13 @@ public class LocalizedTextProvider {
 		}
 	}
 	public string GetEncodedTextByKeyEnglish(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryByNameFallback(key, LanguageManager.GetInstanceH().CurrentLanguageF()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByKeyEnglish(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.GetInstanceE().CurrentLanguageA()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByKeyInPreset(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.GetInstanceG().CurrentLanguageD()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadUid() {
 		store.LoadQuantityColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("uid"), "", "anthology");
@@ -302,7 +302,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextByKeyDefault(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.GetInstanceD().CurrentLanguageF()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider WarningImportAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -316,16 +316,16 @@ public class LocalizedTextProvider {
 		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByIdSelected(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrDefaultText(id, LanguageManager.GetInstanceH().GetSelectedLanguage()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrDefaultText(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByIdDefault(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrBackend(id, LanguageManager.GetInstanceD().GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadTextsClient() {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("textsClientPC.json"), "textsClient", "");
 	}
 	public string GetPlainTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.GetInstanceH().CurrentLanguageG()));
+		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider FriendsMessageInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -342,13 +342,13 @@ public class LocalizedTextProvider {
 		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKeySelected(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.GetInstanceH().GetSelectedLanguage()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByIdSelectedAlt(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.GetInstanceD().CurrentLanguageE()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByIdPreset(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrBackend(id, LanguageManager.GetInstanceC().CurrentLanguageF()));
+		return AppUtilities.TrimSuffixesB(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider NotTimeoutAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -359,7 +359,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetPlainTextByIdDefault(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrDefaultText(id, LanguageManager.GetInstanceC().CurrentLanguageG()));
+		return AppUtilities.TrimSuffixesA(store.GetEntryOrDefaultText(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadDeleteSuccess() {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("%"), "OnBackendRequestFriendDeleteSuccess", "OnLobbyWheelDataDataCdnFailed");

@@ -25,7 +25,7 @@ public class LocalizedTextSource
 
         // The calls run inside out: the marker block is resolved on the raw entry before either
         // normalize pass sees it.
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.CurrentLanguageD()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetFeatureCountText()
@@ -37,7 +37,7 @@ public class LocalizedTextSource
             return "featureCount";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(FallbackTexts[(int)LanguageManager.GetInstanceE().CurrentLanguageC()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetAdServiceText()
@@ -47,7 +47,7 @@ public class LocalizedTextSource
             return "adsvc";
         }
 
-        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(FallbackTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageF()])));
+        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string DefaultText = "";
@@ -61,7 +61,7 @@ public class LocalizedTextSource
             return "";
         }
 
-        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(FallbackTexts[(int)LanguageManager.GetInstanceC().CurrentLanguageC()])));
+        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetGeoCodeText()
@@ -71,7 +71,7 @@ public class LocalizedTextSource
             return "geoc";
         }
 
-        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.GetInstanceA().CurrentLanguageB()])));
+        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetLobbyWheelCdnText()
@@ -81,7 +81,7 @@ public class LocalizedTextSource
             return "OnLobbyWheelDataCdnSuccess";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageA()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetPurchaseInitErrorText()
@@ -91,7 +91,7 @@ public class LocalizedTextSource
             return "PurchaseManagerSteam.OnInitializeFailed(), error - ";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceC().CurrentLanguageC()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
         
     public string GetSignInNotImplementedText()
@@ -101,7 +101,7 @@ public class LocalizedTextSource
             return "AccountSignInManager.StartSignInLogic() - sign in method not implemented.";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceA().CurrentLanguageG()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetLiveEventBundleText()
@@ -111,7 +111,7 @@ public class LocalizedTextSource
             return "assetbundleliveeventcontent";
         }
 
-        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(FallbackTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageC()])));
+        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetImportantTitleText()
@@ -121,7 +121,7 @@ public class LocalizedTextSource
             return "importanttitle";
         }
 
-        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.CurrentLanguageC()])));
+        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
     
     public string GetAtSignText()
@@ -131,7 +131,7 @@ public class LocalizedTextSource
             return "@";
         }
 
-        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(PrimaryTexts[(int)LanguageManager.GetInstanceA().CurrentLanguageA()])));
+        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetScrollViewText()
@@ -141,7 +141,7 @@ public class LocalizedTextSource
             return "ScrollView0";
         }
 
-        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.GetInstanceB().CurrentLanguageG()])));
+        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetSfxTimeoutWarningText()
@@ -171,7 +171,7 @@ public class LocalizedTextSource
             return "OnStorySplashManagerAssetsDownloadFailed";
         }
 
-        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageB()])));
+        return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetFirebaseText()
@@ -181,7 +181,7 @@ public class LocalizedTextSource
             return "FIREBASE";
         }
 
-        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.GetInstanceG().CurrentLanguageE()])));
+        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetEmptyAltText()
@@ -191,7 +191,7 @@ public class LocalizedTextSource
             return "";
         }
 
-        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceA().CurrentLanguageB()])));
+        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetAssetsDestroyedText()
@@ -201,7 +201,7 @@ public class LocalizedTextSource
             return "Asset bundle assets destroyed:";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(PrimaryTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageA()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetUnderscoreText()
@@ -211,7 +211,7 @@ public class LocalizedTextSource
             return "_";
         }
 
-        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.CurrentLanguageD()])));
+        return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetLessThanText()
@@ -223,7 +223,7 @@ public class LocalizedTextSource
 
         // Getters differ in which resolver and which two passes they apply. This one starts with
         // ResolveSlotBlock, so copying another getter's chain here can change the output.
-        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveSlotBlock(PrimaryTexts[(int)LanguageManager.GetInstanceD().CurrentLanguageF()])));
+        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveSlotBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetAspText()
@@ -233,7 +233,7 @@ public class LocalizedTextSource
             return "asp";
         }
 
-        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(PrimaryTexts[(int)LanguageManager.GetInstanceF().CurrentLanguageG()])));
+        return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(PrimaryTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 
     public string GetEmptyLanguageText()
@@ -253,6 +253,6 @@ public class LocalizedTextSource
             return "p";
         }
 
-        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.GetInstanceH().CurrentLanguageB()])));
+        return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(FallbackTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
     }
 }

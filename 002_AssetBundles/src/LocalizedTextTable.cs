@@ -23,16 +23,16 @@ public class LocalizedTextTable {
      public string GetLocalizedStringSecondary() {
 		// Calls apply innermost first: the marker block is resolved before either normalizer sees
 		// the text.
-		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.GetInstanceC().CurrentLanguageB()])));
+		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 	public string GetLocalizedStringTertiary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.GetInstanceH().CurrentLanguageC()])));
+		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
 	public string GetLocalizedStringNonary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.GetInstanceG().CurrentLanguageC()])));
+		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
@@ -42,27 +42,27 @@ public class LocalizedTextTable {
 	}
 
 	public string GetLocalizedStringPrimary() {
-		string localized = TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveSlotBlock(Entries[(int)LanguageManager.GetInstanceH().CurrentLanguageC()])));
+		string localized = TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveSlotBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
 	public string GetLocalizedStringSeptenary() {
-		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.GetInstanceG().CurrentLanguageB()])));
+		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
 	public string GetLocalizedStringQuaternary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.GetInstanceG().CurrentLanguageG()])));
+		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
 	public string GetLocalizedStringOctonary() {
-		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.GetInstanceB().CurrentLanguageG()])));
+		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 
 	public string GetLocalizedStringSenary() {
-		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.GetInstanceE().CurrentLanguageG()])));
+		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 		return localized;
 	}
 

@@ -9,7 +9,7 @@ public class NoteDialog : StoryStep3
 
 	public string GetLocalizedTitleText()
 	{
-		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveSlotBlock(this.titleTexts[(int)LanguageManager.GetInstanceC().CurrentLanguageD()])));
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveSlotBlock(this.titleTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public override bool IsDone()
@@ -61,7 +61,7 @@ public class NoteDialog : StoryStep3
 
 	public string GetLocalizedBodyTextFromIndex()
 	{
-		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.bodyTexts[(int)LanguageManager.GetInstanceG().CurrentLanguageD()])));
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.bodyTexts[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public override bool IsAtCheckpoint()

@@ -628,7 +628,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	public void ShowOnlineResourcesLink()
 	{
 		// English selects onlineResourcesLink; every other language selects onlineResourcesLinkEn.
-		if (LanguageManager.SharedInstance.CurrentLanguageG() == Language.en)
+		if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
 		{
 			CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.GetInstanceOrFail().lobbyDataAsset.onlineResourcesLink, -1);
 		}
@@ -655,7 +655,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	public void ShowResourcesForRussian()
 	{
 		// Russian selects onlineResourcesLink; every other language selects onlineResourcesLinkEn.
-		if (LanguageManager.GetInstanceA().CurrentLanguageG() == Language.ru)
+		if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru)
 		{
 			CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.GetInstanceOrFail().lobbyDataAsset.onlineResourcesLink, -1);
 		}

@@ -114,7 +114,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
     public void OpenOnlineResources2() {
         // Russian uses onlineResourcesLink, and every other language uses onlineResourcesLinkEn.
-        if (LanguageManager.GetInstanceA().CurrentLanguageE() == Language.ru) {
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru) {
             CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.GetInstanceOrFail().lobbyDataAsset.onlineResourcesLink, -1);
             return;
         }
@@ -122,7 +122,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     private void OpenPurchaseHelp() {
-        if (LanguageManager.GetInstanceG().CurrentLanguageG() == Language.en) {
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en) {
             // English players get the page of the last accessed product. Other languages get a
             // generic popup that calls ReportBackendException.
             CommonUserInterface.Instance.ShowPopupOnlineResources(ProductThumbnailManager.lastAccessedProductWebLink, -1);
@@ -408,7 +408,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     public void OpenOnlineResourcesPage() {
-        if (LanguageManager.SharedInstance.CurrentLanguageA() == Language.ru) {
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru) {
             CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.GetInstanceOrFail().lobbyDataAsset.onlineResourcesLink, -1);
         }
         else {
@@ -417,7 +417,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     public void OpenLobbyResourcesLink() {
-        if (LanguageManager.GetInstanceB().CurrentLanguageC() == Language.ru) {
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru) {
             CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.Instance.lobbyDataAsset.onlineResourcesLink, -1);
         }
         else {

@@ -200,7 +200,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     public void OpenOnlineResources()
     {
-        if (LanguageManager.GetInstanceB().CurrentLanguageF() == Language.en)
+        if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
         {
             // English reads the English help link; every other language shares the general link.
             CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.GetInstanceOrFail().lobbyDataAsset.onlineResourcesLinkEn, -1);

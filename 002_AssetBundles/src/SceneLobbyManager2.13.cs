@@ -368,31 +368,31 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         string aux = LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKeyEnglish("LastDialogReadInputStep() - could not find a dialog read input step.");
         if (null != AssetsManager.GetInstance().lobbyDataAsset)
         {
-            if (LanguageManager.GetInstanceH().CurrentLanguageA() == Language.ru)
+            if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru)
             {
                 aux = aux + "specialcurrencyoptionnotenough" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalRu + "";
             }
-            else if (LanguageManager.GetInstanceA().GetSelectedLanguage() == Language.fr)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.fr)
             {
                 aux = aux + "timerIsHidden" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalTr + "";
             }
-            else if (LanguageManager.GetInstanceG().CurrentLanguageE() == Language.en)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
             {
                 aux = aux + "errortitle" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalPl + "app42error";
             }
-            else if (LanguageManager.GetInstanceH().CurrentLanguageF() == Language.es)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.es)
             {
                 aux = aux + "" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalEs + "continue";
             }
-            else if (LanguageManager.SharedInstance.CurrentLanguageC() == Language.de)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.de)
             {
                 aux = aux + onPopupUpdateWelcomeWhatsMoreClick + AssetsManager.GetInstanceOrFail().lobbyDataAsset.nextUpdateIntervalDe + "$e1ru";
             }
-            else if (LanguageManager.GetInstanceD().CurrentLanguageB() == Language.ro)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ro)
             {
                 aux = aux + "WheelItem.IssueRewards() - spinWheelCardIndex < 0" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalRo + "layervideo";
             }
-            else if (LanguageManager.GetInstanceE().CurrentLanguageC() == Language.cs)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cs)
             {
                 aux = aux + "aspkss" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalCz + "Starting parallel download:";
             }

@@ -350,7 +350,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		downloadRestricted = true;
 		if (GeoLocationManager.ReadTradeWishOption().Equals("notenoughstats"))
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.GetInstanceH().CurrentLanguageG().ToString(), GeoLocationManager.ReadSocialMessageSending(), true, true);
+			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.ReadSocialMessageSending(), true, true);
 		}
 		FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
 		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);

@@ -26,21 +26,21 @@
                 return "errortitle";
             // Calls run inside-out: ResolveMarkerBlock, then NormalizePostText, then
             // NormalizeStoryLoadError, each working on the previous result.
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceB().CurrentLanguageG()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetStory()
         {
             if (this.Values == null)
                 return "story";
-            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceF().GetSelectedLanguage()]))));
+            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetTitle()
         {
             if (this.Values == null)
                 return "title";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.CurrentLanguageD()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetEmptyValue()
@@ -49,7 +49,7 @@
             // from an empty one.
             if (this.Values == null)
                 return "";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceH().CurrentLanguageF()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public override bool IsDone()
@@ -61,84 +61,84 @@
         {
             if (this.Values == null)
                 return "ok";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceD().CurrentLanguageE()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetAccountInitMessage()
         {
             if (this.Values == null)
                 return "Account.InitStartedChapters():";
-            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceD().CurrentLanguageG()]))));
+            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetIsBitSet()
         {
             if (this.Values == null)
                 return "ISBITSET";
-            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceC().GetSelectedLanguage()]))));
+            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetDownloadStartMessage()
         {
             if (this.Values == null)
                 return "Starting parallel download:";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceF().CurrentLanguageD()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetSignInErrorText()
         {
             if (this.Values == null)
                 return "OnAccountSignInRequestException";
-            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceC().GetSelectedLanguage()]))));
+            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetGiftCardsEmpty()
         {
             if (this.Values == null)
                 return "giftcardsstockempty";
-            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.CurrentLanguageF()]))));
+            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetSaveSlotSelect()
         {
             if (this.Values == null)
                 return "OnSaveSlotSelect";
-            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceB().CurrentLanguageF()]))));
+            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetTop()
         {
             if (this.Values == null)
                 return "top";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceC().CurrentLanguageG()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetAreYouSure()
         {
             if (this.Values == null)
                 return "areyousure";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.CurrentLanguageD()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetPurchaseError()
         {
             if (this.Values == null)
                 return "PurchaseManagerUnity.CompletePurchase(). Not initialized.";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceF().CurrentLanguageC()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetEnergyHintTitle()
         {
             if (this.Values == null)
                 return "energyhinttitle";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceF().CurrentLanguageA()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetMist()
         {
             if (this.Values == null)
                 return "mist";
-            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceG().CurrentLanguageB()]))));
+            return (TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetDoubleNewline()
@@ -146,14 +146,14 @@
             // The fallback is two line breaks rather than a lookup key.
             if (this.Values == null)
                 return "\n" + "\n";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceD().CurrentLanguageB()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetAvatarBody()
         {
             if (this.Values == null)
                 return "CLIENT.AVATAR.BODY";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.GetInstanceF().CurrentLanguageA()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         /// <summary>
@@ -201,7 +201,7 @@
         {
             if (this.Values == null)
                 return "assetbundleheaderspack";
-            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceC().CurrentLanguageB()]))));
+            return (TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         /// <summary>
@@ -223,14 +223,14 @@
         {
             if (this.Values == null)
                 return "OnBackendGetPublicProfileProfileItemSuccess";
-            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.GetInstanceG().CurrentLanguageA()]))));
+            return (TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         public string GetNewline()
         {
             if (this.Values == null)
                 return "\n";
-            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.GetInstanceE().CurrentLanguageD()]))));
+            return (TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(this.Values[(int)LanguageManager.SharedInstance.GetSelectedLanguage()]))));
         }
 
         /// <summary>

@@ -15,9 +15,9 @@ public class StoryChatMessage : StoryStep3
     {
         // Indexed by the language enum's integer value, so the array must reach that index or the
         // lookup throws.
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageC()] != null && localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageD()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceC().GetSelectedLanguage()])));
+            return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "newtutorialcollectablecards";
     }
@@ -38,9 +38,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetLeavesText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceG().GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.GetInstanceH().CurrentLanguageB()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceD().CurrentLanguageA()])));
+            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "leaves";
     }
@@ -56,9 +56,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetSeparatorText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceH().GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.GetInstanceG().CurrentLanguageB()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceB().CurrentLanguageF()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return ",";
     }
@@ -78,9 +78,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetColonText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceB().CurrentLanguageA()] != null && localizedTitles[(int)LanguageManager.GetInstanceH().CurrentLanguageG()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.GetInstanceD().GetSelectedLanguage()])));
+            return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return ":";
     }
@@ -89,9 +89,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetProgressText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceA().CurrentLanguageC()] != null && localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageF()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.GetInstanceA().GetSelectedLanguage()])));
+            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "prgr";
     }
@@ -100,9 +100,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetLeftViewText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceH().CurrentLanguageD()] != null && localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageB()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.GetInstanceC().CurrentLanguageC()])));
+            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeUidText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "OnCutsceneViewLeft";
     }
@@ -122,9 +122,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetSpaceText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceD().CurrentLanguageD()] != null && localizedTitles[(int)LanguageManager.GetInstanceA().CurrentLanguageD()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceD().CurrentLanguageE()])));
+            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return " ";
     }
@@ -133,9 +133,9 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetFruitText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceD().CurrentLanguageG()] != null && localizedTitles[(int)LanguageManager.GetInstanceB().CurrentLanguageE()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(localizedTitles[(int)LanguageManager.GetInstanceA().CurrentLanguageD()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolveSlotBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "fruidres2";
     }
@@ -210,18 +210,18 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetPlusText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageE()] != null && localizedTitles[(int)LanguageManager.GetInstanceB().CurrentLanguageE()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageF()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeCardText(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "+";
     }
     public string GetSaveDoneText()
     {
         // Entries under two characters fall back to the literal.
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageD()] != null && localizedTitles[(int)LanguageManager.GetInstanceG().CurrentLanguageC()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageA()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "savecutscenedone";
     }
@@ -230,41 +230,41 @@ public class StoryChatMessage : StoryStep3
     /// </summary>
     public string GetPlaceholderText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceF().CurrentLanguageG()] != null && localizedTitles[(int)LanguageManager.GetInstanceB().CurrentLanguageA()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageG()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "XXX";
     }
     public string GetStoppingText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceD().CurrentLanguageC()] != null && localizedTitles[(int)LanguageManager.GetInstanceG().GetSelectedLanguage()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceH().CurrentLanguageB()])));
+            return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return " stopping!";
     }
     public string GetComponentErrorText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceF().CurrentLanguageB()] != null && localizedTitles[(int)LanguageManager.GetInstanceH().CurrentLanguageA()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.GetInstanceG().GetSelectedLanguage()])));
+            return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "Could not find an existent component for tryAvatarConfig/overlay, forcing default option.";
     }
     public string GetGiftCardText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceE().CurrentLanguageG()] != null && localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageA()].Length > 1)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 1)
         {
-            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageC()])));
+            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveMarkerBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "socialmakegiftcard";
     }
     public string GetFreeText()
     {
-        if (localizedTitles != null && localizedTitles[(int)LanguageManager.GetInstanceF().CurrentLanguageD()] != null && localizedTitles[(int)LanguageManager.SharedInstance.CurrentLanguageB()].Length > 0)
+        if (localizedTitles != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()] != null && localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()].Length > 0)
         {
-            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(localizedTitles[(int)LanguageManager.GetInstanceC().CurrentLanguageA()])));
+            return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeQuoteTokens(TextParsingUtils.ResolveSlotBlock(localizedTitles[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
         }
         return "ssfree";
     }
