@@ -205,13 +205,13 @@ public partial class ProfileItem2 : MonoBehaviour
             spawned.GetComponent<ContentGridItem>().SetContent(
                 profile,
                 item,
-                ContentSection.Char,
+                AssetCategory.Char,
                 viewport
             );
             spawned.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(OnCharacterItemClicked);
         }
 
-        UpdateSectionHeaderStatus(ContentSection.Char);
+        UpdateSectionHeaderStatus(AssetCategory.Char);
     }
 
     private void PopulateAnthologyAchievements(LobbyData profile)

@@ -439,7 +439,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 		// The header status is refreshed only after every card item exists, so it reflects the
 		// full set.
-		UpdateSectionHeaderStatus(ContentSection.Card);
+		UpdateSectionHeaderStatus(AssetCategory.Card);
 	}
 
 	/// <summary>
