@@ -87,6 +87,7 @@ namespace UnityEngine
 
         internal void SetDone()
         {
+            if (!Engine.OnMainThread) { Engine.Post(SetDone); return; }
             if (isDone) return;
             progress = 1f;
             isDone = true;

@@ -18,7 +18,13 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
+        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+        static int mainThread = Environment.CurrentManagedThreadId;
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        // Work finished on another thread (a web request) is taken up on the frame loop's thread, as in Unity.
+        internal static bool OnMainThread => Environment.CurrentManagedThreadId == mainThread;
+        internal static void Post(Action action) => posted.Enqueue(action);
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static void Unregister(GameObject go) => objects.Remove(go);
@@ -29,7 +35,9 @@ namespace UnityEngine
         public static void RunFrame()
         {
             if (QuitRequested) return;
+            mainThread = Environment.CurrentManagedThreadId;
             Time.Advance(FrameStep);
+            while (posted.TryDequeue(out Action action)) action();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.running && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
             Each("Update");
@@ -78,6 +86,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroys.Clear();
+            posted.Clear();
             SceneManager.Reset();
             PlayerPrefs.ClearCache();
             Time.Reset();
