@@ -9,6 +9,10 @@ namespace UnityEngine.UI
 {
     public struct SpriteState
     {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite selectedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
     }
 
     public struct ColorBlock
