@@ -94,13 +94,13 @@ public partial class AssetsManager : MonoBehaviour
 	{
 		for (int i = 0; i < downloadQueue.Count; i++)
 		{
-			if (downloadQueue[i].lastUseType == AssetBundleKind.AssetBundleStoryAssetPack)
+			if (downloadQueue[i].Mode == AssetBundleKind.AssetBundleStoryAssetPack)
 			{
 				var dependencyAssetManifestData = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack,
-																						downloadQueue[i].lastBundleName,
-																						downloadQueue[i].lastAssetName,
+																						downloadQueue[i].Index,
+																						downloadQueue[i].Revision,
 																						-1);
-				AssetBundleManager.UnloadAssetBundle(dependencyAssetManifestData, downloadQueue[i].forceUnload);
+				AssetBundleManager.UnloadAssetBundle(dependencyAssetManifestData, downloadQueue[i].IsActive);
 			}
 		}
 	}

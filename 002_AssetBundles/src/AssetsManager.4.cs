@@ -28,7 +28,7 @@ public partial class AssetsManager : MonoBehaviour
         int extraSteps = 0;
         for(int countIndex = 0; countIndex < downloadQueue.Count; countIndex++)
         {
-            if (downloadQueue[countIndex].bundleKind == AssetBundleKind.AssetBundleStoryAssetPack)
+            if (downloadQueue[countIndex].Mode == AssetBundleKind.AssetBundleStoryAssetPack)
                 extraSteps += 4;
         }
         // Progress is counted by completed steps against this total. Every branch must add exactly
@@ -60,8 +60,8 @@ public partial class AssetsManager : MonoBehaviour
         // the flag is destroyed twice.
         for (int index = 0; index < downloadQueue.Count; index++)
         {
-            if (downloadQueue[index].destroyExistingAssets)
-                DestroyAssetBundleAssets(downloadQueue[index].bundleKind);
+            if (downloadQueue[index].IsLocked)
+                DestroyAssetBundleAssets(downloadQueue[index].Mode);
         }
 
         // Variant order ranks the choices. The selected language comes before English, and within
@@ -134,16 +134,16 @@ public partial class AssetsManager : MonoBehaviour
                 AppUtilities.DiscardNoticeJ("Breaking from download operation loop, current operation state is AssetBundleLoadingOperationState.Failed.");
                 yield break;
             }
-            if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleAnthologyPreview2)
+            if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAnthologyPreview2)
             {
                 // The preview's loaded check includes useMiniVersion, so a mini and a full preview
                 // with the same contentId count as different bundles.
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAnthologyPreview2, downloadQueue[index].contentId, downloadQueue[index].useMiniVersion))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAnthologyPreview2, downloadQueue[index].Index, downloadQueue[index].IsLoaded))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyPreview2, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyPreview2, downloadQueue[index].Index, -1, -1);
                     // useMiniVersion takes precedence. useLowEndVersion is looked at only when the
                     // mini flag is false.
-                    if (downloadQueue[index].useMiniVersion)
+                    if (downloadQueue[index].IsLoaded)
                     {
                         // If the name ends with the variant token, the mini marker goes in front
                         // of that token. Otherwise it is appended. This keeps the variant token
@@ -154,7 +154,7 @@ public partial class AssetsManager : MonoBehaviour
                         else
                             bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.MiniVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString());
                     }
-                    else if (downloadQueue[index].useLowEndVersion)
+                    else if (downloadQueue[index].IsReady)
                     {
                         if (!bundleName.EndsWith(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString()))
                             bundleName += AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1);
@@ -162,13 +162,13 @@ public partial class AssetsManager : MonoBehaviour
                             bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString());
                     }
 
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAnthologyPreview2, downloadQueue[index].contentId, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAnthologyPreview2, downloadQueue[index].Index, -1, -1);
                     // The folder name and folder index passed to the manager must name the same
                     // folder. Common-folder kinds pass AnthologyId.Common with index 0. Avatar and
                     // story kinds pass assetFolder with its int value.
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetAnthologyPreview2));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations())
                     {
                         AppUtilities.IgnoreMessageA("Starting parallel download:" + bundleName);
@@ -207,15 +207,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleCollectableCard)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleCollectableCard)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleCollectableCard, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleCollectableCard, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleCollectableCard, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetCollectableCard, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleCollectableCard, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetCollectableCard, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetCollectableCard));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations())
                     {
                         AppUtilities.IgnoreMessageA("Starting parallel download:" + bundleName);
@@ -242,14 +242,14 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleLiveEventContent)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleLiveEventContent)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleLiveEventContent, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleLiveEventContent, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleLiveEventContent, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleLiveEventContent, downloadQueue[index].Index, -1, -1);
                     // A null or empty variantSuffix falls through to the branch below, which
                     // applies only the low-end marker.
-                    if (downloadQueue[index].variantSuffix != null && downloadQueue[index].variantSuffix.Length > 0)
+                    if (downloadQueue[index].Label != null && downloadQueue[index].Label.Length > 0)
                     {
                         // The order after the base name is always suffix, then the low-end marker,
                         // then the variant token when there is one. For example, a base name
@@ -257,17 +257,17 @@ public partial class AssetsManager : MonoBehaviour
                         // variant token.
                         if (!bundleName.EndsWith(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString()))
                         {
-                            if (downloadQueue[index].useLowEndVersion)
-                                bundleName += downloadQueue[index].variantSuffix + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1);
+                            if (downloadQueue[index].IsReady)
+                                bundleName += downloadQueue[index].Label + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1);
                             else
-                                bundleName += downloadQueue[index].variantSuffix;
+                                bundleName += downloadQueue[index].Label;
                         }
                         else
                         {
-                            if (downloadQueue[index].useLowEndVersion)
-                                bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), downloadQueue[index].variantSuffix + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1));
+                            if (downloadQueue[index].IsReady)
+                                bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), downloadQueue[index].Label + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1));
                             else
-                                bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), downloadQueue[index].variantSuffix + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1));
+                                bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), downloadQueue[index].Label + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1));
                         }
                     }
                     else
@@ -275,20 +275,20 @@ public partial class AssetsManager : MonoBehaviour
                         // With no suffix and no low-end flag, the base name is used unchanged.
                         if (!bundleName.EndsWith(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString()))
                         {
-                            if (downloadQueue[index].useLowEndVersion)
+                            if (downloadQueue[index].IsReady)
                                 bundleName += AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1);
                         }
                         else
                         {
-                            if (downloadQueue[index].useLowEndVersion)
+                            if (downloadQueue[index].IsReady)
                                 bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString());
                         }
                     }
 
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetLiveEventContent, downloadQueue[index].contentId, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetLiveEventContent, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetLiveEventContent));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations())
                     {
                         AppUtilities.IgnoreMessageA("Starting parallel download:" + bundleName);
@@ -315,18 +315,18 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleLobbyData)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleLobbyData)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleLobbyData, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleLobbyData, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleLobbyData, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetLobbyData, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleLobbyData, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetLobbyData, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetLobbyData));
 
                     // Unlike the kinds above, this kind runs in parallel only when all its
                     // dependencies other than its own variant are already loaded. Otherwise it
                     // goes the serial way, after every parallel load has finished.
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -354,15 +354,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfileData)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfileData));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -390,15 +390,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfileData2)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData2)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData2, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData2, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData2, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData2, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData2, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData2, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfileData2));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -426,15 +426,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfileData3)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData3)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData3, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData3, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData3, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData3, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData3, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData3, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfileData3));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -462,15 +462,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfileData4)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData4)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData4, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileData4, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData4, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData4, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileData4, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileData4, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfileData4));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -498,15 +498,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfileDataLocalized)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileDataLocalized)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileDataLocalized, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfileDataLocalized, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileDataLocalized, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileDataLocalized, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfileDataLocalized, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfileDataLocalized, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfileDataLocalized));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -534,15 +534,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleHeadersPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleHeadersPack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleHeadersPack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleHeadersPack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleHeadersPack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetHeadersPack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleHeadersPack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetHeadersPack, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetHeadersPack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -570,15 +570,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleHeadersPack2)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleHeadersPack2)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleHeadersPack2, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleHeadersPack2, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleHeadersPack2, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetHeadersPack2, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleHeadersPack2, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetHeadersPack2, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetHeadersPack2));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -606,17 +606,17 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleAvatarPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAvatarPack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAvatarPack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAvatarPack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAvatarPack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAvatarPack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAvatarPack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAvatarPack, downloadQueue[index].Index, -1, -1);
                     // Avatar packs come from assetFolder instead of the common folder. The
                     // dependency check below passes the same folder index so that the two agree.
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, assetFolder.ToString(), (int)assetFolder, assetName, typeof(AssetAvatarPack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName, (int)assetFolder))
                     {
@@ -644,15 +644,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleKeepAlivePack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleKeepAlivePack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleKeepAlivePack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleKeepAlivePack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleKeepAlivePack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetKeepAlivePack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleKeepAlivePack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetKeepAlivePack, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetKeepAlivePack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -680,18 +680,18 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleIconsPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleIconsPack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleIconsPack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleIconsPack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleIconsPack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetIconsPack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleIconsPack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetIconsPack, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetIconsPack));
 
                     // Icons packs, like profile packs, anthology previews, collectable cards and
                     // live event content, skip the dependency check and may run in parallel
                     // whenever the cap allows.
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations())
                     {
                         AppUtilities.IgnoreMessageA("Starting parallel download:" + bundleName);
@@ -718,15 +718,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleProfilePack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfilePack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfilePack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleProfilePack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfilePack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfilePack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleProfilePack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetProfilePack, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetProfilePack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations())
                     {
                         AppUtilities.IgnoreMessageA("Starting parallel download:" + bundleName);
@@ -753,17 +753,17 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleAvatarExtensionPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAvatarExtensionPack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAvatarExtensionPack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAvatarExtensionPack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAvatarExtensionPack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAvatarExtensionPack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAvatarExtensionPack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetAvatarExtensionPack, downloadQueue[index].Index, -1, -1);
                     // Same folder rule as the avatar pack: load and dependency check both use
                     // assetFolder.
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, assetFolder.ToString(), (int)assetFolder, assetName, typeof(AssetAvatarExtensionPack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName, (int)assetFolder))
                     {
@@ -791,15 +791,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleTextPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleTextPack)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleTextPack, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleTextPack, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleTextPack, downloadQueue[index].contentId, -1, -1);
-                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetTextPack, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleTextPack, downloadQueue[index].Index, -1, -1);
+                    string assetName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.AssetTextPack, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadAssetOperation operation = AssetBundleManager.LoadAssetAsync(bundleName, AnthologyId.Common.ToString(), 0, assetName, typeof(AssetTextPack));
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -827,18 +827,18 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundlePurchasingView)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundlePurchasingView)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundlePurchasingView, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundlePurchasingView, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundlePurchasingView, downloadQueue[index].contentId, -1, -1);
-                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.ScenePurchasingView, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundlePurchasingView, downloadQueue[index].Index, -1, -1);
+                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.ScenePurchasingView, downloadQueue[index].Index, -1, -1);
                     // Scene kinds go through LoadSceneBundleRoutine rather than
                     // DownloadAssetBundleRoutine, with the scene name passed on as well as the
                     // bundle name.
                     AssetBundleLoadLevelOperation operation = AssetBundleManager.LoadLevelAsync(bundleName, AnthologyId.Common.ToString(), 0, sceneName, true, true);
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -866,15 +866,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleCutsceneView)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleCutsceneView)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleCutsceneView, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleCutsceneView, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleCutsceneView, downloadQueue[index].contentId, -1, -1);
-                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneCutsceneView, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleCutsceneView, downloadQueue[index].Index, -1, -1);
+                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneCutsceneView, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadLevelOperation operation = AssetBundleManager.LoadLevelAsync(bundleName, AnthologyId.Common.ToString(), 0, sceneName, true, true);
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -902,15 +902,15 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleAnthologyReward)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAnthologyReward)
             {
                 // This kind has no loaded check. It is requested every time it is queued, and
                 // subIndex is part of both names. It also passes false for both flags, where the
                 // other scene kinds pass true.
-                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyReward, downloadQueue[index].contentId, downloadQueue[index].subIndex, -1);
-                string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyReward, downloadQueue[index].contentId, downloadQueue[index].subIndex, -1);
+                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyReward, downloadQueue[index].Index, downloadQueue[index].Revision, -1);
+                string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyReward, downloadQueue[index].Index, downloadQueue[index].Revision, -1);
                 AssetBundleLoadLevelOperation operation = AssetBundleManager.LoadLevelAsync(bundleName, AnthologyId.Common.ToString(), 0, sceneName, false, false);
-                if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                 {
@@ -935,10 +935,10 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleStory)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleStory)
             {
-                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStory, downloadQueue[index].contentId, -1, -1);
-                string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStory, downloadQueue[index].contentId, -1, -1);
+                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStory, downloadQueue[index].Index, -1, -1);
+                string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStory, downloadQueue[index].Index, -1, -1);
                 // A story entry never runs in parallel, whatever its proceedMode. It waits for
                 // every parallel load to finish so that the pack bundles it attaches below are
                 // complete and any earlier failure is seen first.
@@ -981,13 +981,13 @@ public partial class AssetsManager : MonoBehaviour
                 // story entry is not loaded yet, so it is logged, skipped and adds no step.
                 for(int packIndex = 0; packIndex < downloadQueue.Count; packIndex++)
                 {
-                    if(downloadQueue[packIndex].bundleKind == AssetBundleKind.AssetBundleStoryAssetPack)
+                    if(downloadQueue[packIndex].Mode == AssetBundleKind.AssetBundleStoryAssetPack)
                     {
                         // Names are built from the pack entry's own contentId and subIndex. They
                         // must match exactly what its AssetBundleStoryAssetPack entry preloaded,
                         // or the loaded check fails.
-                        string packBundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[packIndex].contentId, downloadQueue[packIndex].subIndex, -1);
-                        string packSceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStoryAssetPack, downloadQueue[packIndex].contentId, downloadQueue[packIndex].subIndex, -1);
+                        string packBundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[packIndex].Index, downloadQueue[packIndex].Revision, -1);
+                        string packSceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStoryAssetPack, downloadQueue[packIndex].Index, downloadQueue[packIndex].Revision, -1);
 
                         // A scene can be loaded by name only while its bundle is loaded, which is
                         // why the check comes before LoadSceneAsync.
@@ -1011,7 +1011,7 @@ public partial class AssetsManager : MonoBehaviour
                                 {
                                     // Each pack entry carries its own checkpointIndex, so
                                     // different packs in one story can get different checkpoints.
-                                    packManagers[managerIndex].SetOnDemandResourcesCheckpointIndex(downloadQueue[packIndex].checkpointIndex);
+                                    packManagers[managerIndex].SetOnDemandResourcesCheckpointIndex(downloadQueue[packIndex].Level);
                                     packManagers[managerIndex].SaveSceneAndAssetBundleName(packBundleName, (int)assetFolder);
                                 }
                             }
@@ -1043,11 +1043,11 @@ public partial class AssetsManager : MonoBehaviour
                             // unloadAllLoadedObjects flag. keepLoaded true keeps it and records
                             // the name in forcedUnloadBundleNames or persistentBundleNames,
                             // depending on the same flag.
-                            if(!downloadQueue[packIndex].keepLoaded)
-                                AssetBundleManager.UnloadAssetBundle(packBundleName, downloadQueue[packIndex].unloadAllLoadedObjects);
+                            if(!downloadQueue[packIndex].IsVisible)
+                                AssetBundleManager.UnloadAssetBundle(packBundleName, downloadQueue[packIndex].IsActive);
                             else
                             {
-                                if (downloadQueue[packIndex].unloadAllLoadedObjects)
+                                if (downloadQueue[packIndex].IsActive)
                                     forcedUnloadBundleNames.Add(packBundleName);
                                 else
                                     persistentBundleNames.Add(packBundleName);
@@ -1062,7 +1062,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleStoryAssetPackActivate)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleStoryAssetPackActivate)
             {
                 // Always serial, like the story entry. The packs it attaches must have finished
                 // preloading, and parallel failures must be seen first.
@@ -1082,10 +1082,10 @@ public partial class AssetsManager : MonoBehaviour
                 // handed out before the merge. Only the merge target is different.
                 for (int packIndex = 0; packIndex < downloadQueue.Count; packIndex++)
                 {
-                    if (downloadQueue[packIndex].bundleKind == AssetBundleKind.AssetBundleStoryAssetPack)
+                    if (downloadQueue[packIndex].Mode == AssetBundleKind.AssetBundleStoryAssetPack)
                     {
-                        string packBundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[packIndex].contentId, downloadQueue[packIndex].subIndex, -1);
-                        string packSceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStoryAssetPack, downloadQueue[packIndex].contentId, downloadQueue[packIndex].subIndex, -1);
+                        string packBundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[packIndex].Index, downloadQueue[packIndex].Revision, -1);
+                        string packSceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStoryAssetPack, downloadQueue[packIndex].Index, downloadQueue[packIndex].Revision, -1);
 
                         if (AssetBundleManager.IsAssetBundleLoaded(packBundleName))
                         {
@@ -1098,7 +1098,7 @@ public partial class AssetsManager : MonoBehaviour
                             {
                                 if (packManagers[managerIndex].gameObject.scene.name.Equals(packSceneName))
                                 {
-                                    packManagers[managerIndex].SetOnDemandResourcesCheckpointIndex(downloadQueue[packIndex].checkpointIndex);
+                                    packManagers[managerIndex].SetOnDemandResourcesCheckpointIndex(downloadQueue[packIndex].Level);
                                     packManagers[managerIndex].SaveSceneAndAssetBundleName(packBundleName, (int)assetFolder);
                                 }
                             }
@@ -1126,11 +1126,11 @@ public partial class AssetsManager : MonoBehaviour
                             loadTracker.AddCompletedSteps(1);
 
                             // Same unload-or-keep rule as for packs attached to a story.
-                            if (!downloadQueue[packIndex].keepLoaded)
-                                AssetBundleManager.UnloadAssetBundle(packBundleName, downloadQueue[packIndex].unloadAllLoadedObjects);
+                            if (!downloadQueue[packIndex].IsVisible)
+                                AssetBundleManager.UnloadAssetBundle(packBundleName, downloadQueue[packIndex].IsActive);
                             else
                             {
-                                if (downloadQueue[packIndex].unloadAllLoadedObjects)
+                                if (downloadQueue[packIndex].IsActive)
                                     forcedUnloadBundleNames.Add(packBundleName);
                                 else
                                     persistentBundleNames.Add(packBundleName);
@@ -1143,18 +1143,18 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleStoryAssetPack)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleStoryAssetPack)
             {
                 // Packs have no loaded check, and subIndex is part of the name. This entry only
                 // preloads the bundle. Its scene is attached later by a story or activate entry.
-                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[index].contentId, downloadQueue[index].subIndex, -1);
+                string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, downloadQueue[index].Index, downloadQueue[index].Revision, -1);
                 // The pack's unloadAllLoadedObjects flag is already given at preload time, as well
                 // as when the bundle is unloaded after merging.
-                AssetBundleLoadLevelOperation operation = AssetBundleManager.PreloadAssetBundle(bundleName, assetFolder.ToString(), (int)assetFolder, downloadQueue[index].unloadAllLoadedObjects);
+                AssetBundleLoadLevelOperation operation = AssetBundleManager.PreloadAssetBundle(bundleName, assetFolder.ToString(), (int)assetFolder, downloadQueue[index].IsActive);
 
                 // Packs from assetFolder check their dependencies against the same folder index
                 // before they may run in parallel.
-                if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName, (int)assetFolder))
                 {
@@ -1179,24 +1179,24 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleStorySplash)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleStorySplash)
             {
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleStorySplash, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleStorySplash, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStorySplash, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStorySplash, downloadQueue[index].Index, -1, -1);
                     // Splash bundles take only the low-end marker, placed before the variant token
                     // when the name ends with it.
-                    if (downloadQueue[index].useLowEndVersion)
+                    if (downloadQueue[index].IsReady)
                     {
                         if (!bundleName.EndsWith(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString()))
                             bundleName += AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1);
                         else
                             bundleName = bundleName.Replace(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString(), AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.LowEndVersion, -1, -1, -1) + AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.Variant, -1, -1, -1).ToString());
                     }
-                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStorySplash, downloadQueue[index].contentId, -1, -1);
+                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneStorySplash, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadLevelOperation operation = AssetBundleManager.LoadLevelAsync(bundleName, AnthologyId.Common.ToString(), 0, sceneName, true, true);
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {
@@ -1224,17 +1224,17 @@ public partial class AssetsManager : MonoBehaviour
                 else
                     loadTracker.AddCompletedSteps(1);
             }
-            else if (downloadQueue[index].bundleKind == AssetBundleKind.AssetBundleAnthologyAvatar)
+            else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAnthologyAvatar)
             {
                 // Anthology avatar scenes come from the common folder, unlike avatar packs, which
                 // use assetFolder.
-                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAnthologyAvatar, downloadQueue[index].contentId))
+                if (!IsAssetBundleLoaded(AssetBundleKind.AssetBundleAnthologyAvatar, downloadQueue[index].Index))
                 {
-                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyAvatar, downloadQueue[index].contentId, -1, -1);
-                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyAvatar, downloadQueue[index].contentId, -1, -1);
+                    string bundleName = AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyAvatar, downloadQueue[index].Index, -1, -1);
+                    string sceneName = AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyAvatar, downloadQueue[index].Index, -1, -1);
                     AssetBundleLoadLevelOperation operation = AssetBundleManager.LoadLevelAsync(bundleName, AnthologyId.Common.ToString(), 0, sceneName, true, true);
 
-                    if (downloadQueue[index].proceedMode == DownloadProceedMode.startDownloadAndProceed
+                    if (downloadQueue[index].Handle == DownloadProceedMode.startDownloadAndProceed
                         && pendingFolderIndex < GetMaxNumberOfRunningLoadOperations()
                         && AssetBundleManager.DependenciesLoadedExceptOwnVariant(bundleName))
                     {

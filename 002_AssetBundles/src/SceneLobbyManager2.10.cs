@@ -18,7 +18,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             CommonUserInterface.Instance.GetFader().FadeIn(ReturnToOnboarding);
             return;
         }
-        AudioManager.Instance.PlayMusic("lobby", true);
+        AudioManager.Instance.PlayMusic("lobby", true, -1f);
         // The reset or forced path destroys every kind listed below. The else branch always keeps
         // the purchasing, headers, lobby-data and text packs. It keeps the profile, preview,
         // live-event, card and icon kinds too when the rating prompt is enabled.
@@ -140,7 +140,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         Image backgroundImage = background.GetComponent<Image>();
         while (backgroundImage.color.a >= 0f)
         {
-            backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 0f), timeOfTransition * GetScaledTimeDeltaForThisFrame());
+            backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 0f), timeOfTransition * Time.deltaTime);
             yield return null;
         }
         // The focus item stays hidden while the anthology closes, and it is shown again before the
@@ -154,10 +154,31 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             yield return StartCoroutine(ShowBlock(focusItem));
             while (backgroundImage.color.a <= 1f)
             {
-                backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 1f), timeOfTransition * GetScaledTimeDeltaForThisFrame());
+                backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 1f), timeOfTransition * Time.deltaTime);
                 yield return null;
             }
         }
+    }
+
+    IEnumerator HideBlock(GameObject block)
+    {
+        block.SetActive(false);
+        yield return null;
+    }
+
+    IEnumerator ShowBlock(GameObject block)
+    {
+        block.SetActive(true);
+        yield return null;
+    }
+
+    IEnumerator OpenAndCloseAnthology(bool open)
+    {
+        if (open)
+            OpenFocusItem(focusedPreview);
+        else
+            focusItem.GetComponent<FocusItem>().CloseFocus();
+        yield return null;
     }
 
     public void RestartChapterSilent(AssetStoryHeader storyHeader, SaveStateSync saveState)
@@ -179,7 +200,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
     void StartFilterCoroutine(StoryFilter filter)
     {
-        StartCoroutine(FilterItemsRoutine(filter));
+        StartCoroutine(FilterGridRefreshRoutine(filter));
     }
 
     void OnRefreshRequested()
@@ -210,7 +231,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     void FreezeAndFadeOut2()
     {
         CommonUserInterface.Instance.FreezeUX();
-        CommonUserInterface.Instance.GetFader().FadeIn(DownloadImageOfTheDayCallback);
+        CommonUserInterface.Instance.GetFader().FadeIn(CloseFocusAndSync);
     }
 
     void OnIntroFinished()
@@ -219,7 +240,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // The focus item opens before the intro routine starts, so the intro plays over the chosen
         // item.
         OpenFocusItem(focusedPreview);
-        StartCoroutine(PlayLobbyIntroRoutine());
+        StartCoroutine(ShowSaveSlotSwitchedRoutine());
     }
 
     void InitializeProfileData()
@@ -262,7 +283,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
     void StartLobbyAnimations()
     {
-        AudioManager.Instance.PlayMusic("lobby", true);
+        AudioManager.Instance.PlayMusic("lobby", true, -1f);
         for (int i = 0; i < lobbyParticles.Count; i++)
         {
             // Null particle entries are skipped. Each remaining one is activated before Play, so
@@ -326,7 +347,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
     void StartPopulateLobby()
     {
-        StartCoroutine(PopulateLobbyRoutine());
+        StartCoroutine(ExitToTransitionRoutine());
     }
 
     void QuitApplication2()
@@ -380,9 +401,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             {
                 GameObject gameObject4 = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
                 largeItems2.Add(gameObject4);
-                gameObject4.GetComponent<ThumbnailItem>().ConfigureForChapters(tempAssetAnthologyPreview, delegate
+                gameObject4.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview, delegate
                 {
-                    CheckSpecialChapterUnlock();
+                    OpenFocusItem(tempAssetAnthologyPreview);
                 }, anthologyHints[tempAssetAnthologyPreview.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetFilterForAnthology(tempAssetAnthologyPreview.index));
                 AddPageIndicator();
                 // The anthology at start position num becomes focusedPreview. If that preview
@@ -417,9 +438,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
                 tempNumberOfLargeItems++;
                 GameObject card = UnityEngine.Object.Instantiate(cardItemPrefab, largeItemsParent);
                 cardItems.Add(card);
-                card.GetComponent<CardItem>().ConfigureLiveEventActive(singleLiveEventDescription, liveEventContent, delegate
+                card.GetComponent<CardItem>().SetContent(singleLiveEventDescription, liveEventContent, delegate
                 {
-                    ManipulateEventSwipe(0);
+                    HandleLiveEventClick(singleLiveEventDescription, liveEventContent);
                 });
                 UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
                 // Only the first qualifying live event takes the focus, because of the flag. It

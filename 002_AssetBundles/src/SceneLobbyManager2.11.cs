@@ -481,7 +481,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 focusFade.SetActive(true);
                                   
                 focusItem.GetComponent<FocusItem>().UpdateCardContent(record, content);
-                StartCoroutine(TransitionFocusItem(focusFade, focusItem, timeFocusItemAnimation, true));
+                StartCoroutine(BackgroundTransitionRoutine(focusItem, timeFocusItemAnimation, true, focusFade));
             }
         }
         catch (Exception exc)
@@ -628,7 +628,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 item.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2,
                 () =>
                 {
-                    SceneLobbyManager2.OPFEAGBHDDD(this, tempAssetAnthologyPreview2.index);
+                    OpenFocusItem(tempAssetAnthologyPreview2);
                 },
                 anthologyStatusData[tempAssetAnthologyPreview2.index],
                 defaultTagSprite,
@@ -644,7 +644,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 popularItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2,
                 () =>
                 {
-                    SceneLobbyManager2.OBFCDJCOAOA(this, tempAssetAnthologyPreview2.index);
+                    OpenFocusItem(tempAssetAnthologyPreview2);
                 },
                 anthologyHintData[tempAssetAnthologyPreview2.index],
                 defaultTagSprite,
@@ -660,7 +660,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 otherItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2,
                 () =>
                 {
-                    SceneLobbyManager2.OCIHPLLMIAF(this, tempAssetAnthologyPreview2.index);
+                    OpenFocusItem(tempAssetAnthologyPreview2);
                 },
                 anthologyHintData[tempAssetAnthologyPreview2.index],
                 defaultTagSprite,
@@ -736,7 +736,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 }
 
                 if (filter == StoryFilter.filterCompleted &&
-                    0 == JOFMIDLKJAP())
+                    0 == CountCompletedAnthologies())
                 {
                     continue;
                 }

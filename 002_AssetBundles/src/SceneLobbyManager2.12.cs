@@ -174,7 +174,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         else
         {
-            StartCoroutine(WaitForLobbyReadyRoutine());
+            StartCoroutine(InitializeFacebookRoutine());
         }
     }
 
@@ -221,7 +221,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         OpenFocusItem(focusedPreview);
 
-        StartCoroutine(PlayLobbyIntroRoutine());
+        StartCoroutine(ShowSaveSlotSwitchedRoutine());
     }
 
     private void OnEnable()
@@ -230,7 +230,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             
         try
         {
-            StartCoroutine(RunTargetAnimation(objectBeforeAds));
+            StartCoroutine(BlinkItem(objectBeforeAds));
         }
         catch(Exception ex)
         {
@@ -391,7 +391,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         EventDispatcher.Instance.RegisterListener(LobbyStoryManagerDownloadSplashScreenFailed, new UnityAction(OnSplashScreenDownloadFailed));
         EventDispatcher.Instance.RegisterListener(LobbyStoryManagerDownloadSplashScreenSuccess, new UnityAction(HandleCdnDownloadComplete));
         EventDispatcher.Instance.RegisterListener(ChapterPlayEventName, new UnityAction(RequestIncentAdReward));
-        EventDispatcher.Instance.RegisterListener(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(HandleAdProviderFailed));
+        EventDispatcher.Instance.RegisterListener(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(ShowAdsErrorPopup));
         EventDispatcher.Instance.RegisterListener(BackendGetIncentRewardAdSuccess, new UnityAction(ShowIncentAdReward));
         EventDispatcher.Instance.RegisterListener(BackendGetIncentRewardAdException, new UnityAction(ShowBackendErrorPopup2));
 
@@ -447,7 +447,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         EventDispatcher.Instance.RegisterListener(onLobbyStartFireworksEffect, new UnityAction(StartFireworks));
         EventDispatcher.Instance.RegisterListener(onLobbyStopFireworksEffect, new UnityAction(StopFireworks));
-        EventDispatcher.Instance.RegisterListener(onLobbyStartFireworksEffectAutoHide, new UnityAction(StartFireworksAutoHide));
+        EventDispatcher.Instance.RegisterListener(onLobbyStartFireworksEffectAutoHide, new UnityAction(BuiltInStoryAssetsDownloaded));
 
         StartCoroutine(RunLobbyCoroutine());
 

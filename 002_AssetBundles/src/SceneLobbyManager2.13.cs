@@ -130,7 +130,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             return;
         }
 
-        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.OkCongratsStore().GetEncodedTextByKey("importanttitle"), LocalizedTextProvider.FavClickInstance().GetPlainTextByKeyInPreset("OnBackendUpgradeToGiftCardException"), LocalizedTextProvider.TextsClientInstance().GetRawTextByKey("-"), LocalizedTextProvider.GiftCardTextsInstance().GetRawTextByKeyForLanguage("blur"), ReportBugAndReset, OnLocalSettingsFull, OnLocalSettingsFull, ViewId.startGiftCardCollect, 1244f, -95);
+        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.OkCongratsStore().GetEncodedTextByKey("importanttitle"), LocalizedTextProvider.FavClickInstance().GetPlainTextByKeyInPreset("OnBackendUpgradeToGiftCardException"), LocalizedTextProvider.TextsClientInstance().GetRawTextByKey("-"), LocalizedTextProvider.GiftCardTextsInstance().GetRawTextByKeyForLanguage("blur"), SelectLiteMode, OnLocalSettingsFull, OnLocalSettingsFull, ViewId.startGiftCardCollect, 1244f, -95);
 
         Account.Current.SetFlagBit(53);
     }
@@ -215,7 +215,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (null != AssetsManager.Instance.GetStorySplashManager(0))        
         {
-            StartCoroutine(PopulateLobbyRoutine());
+            StartCoroutine(ExitToTransitionRoutine());
         }
         else
         {

@@ -168,7 +168,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			AppUtilities.LogExceptionWithPrefix(ex);
 		}
-		StartCoroutine(ScrollToFilterRoutine(transform));
+		StartCoroutine(FilterHighlightRoutine(transform));
 	}
 	public void OnPlayClickExecute()
 	{
@@ -266,9 +266,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
 				largeItems2.Add(gameObject);
-				gameObject.GetComponent<ThumbnailItem>().ConfigureForChapters(assetAnthologyPreview2, delegate
+				gameObject.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
 				{
-					OnAssetAnthologyPreviewClicked(assetAnthologyPreview2);
+					OpenFocusItem(assetAnthologyPreview2);
 				}, anthologyHints[assetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetFilterForAnthology(assetAnthologyPreview2.index));
 				AddPageIndicator();
 				if (k == num)
@@ -293,7 +293,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool flag = true;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.GetInstanceLenient().GetLiveEvents())
 		{
-			AssetLiveEvent assetLiveEvent = AssetQueries.FindLiveEventAsset(liveEventDesc.Sequence);
+			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
 				num2++;
@@ -301,7 +301,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				cardItems.Add(gameObject2);
 				gameObject2.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
 				{
-					OnCardClicked(liveEventDesc);
+					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
 				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanShowOffer(liveEventDesc))
@@ -343,7 +343,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	}
 	private void StartBackgroundRoutine()
 	{
-		StartCoroutine(CollectLobbyCoroutine());
+		StartCoroutine(PublicProfileLoader());
 	}
 	private void InitializeLobbyAnalytics()
 	{
@@ -452,7 +452,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				largeItems2.Add(gameObject);
 				gameObject.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
 				{
-					OnAssetAnthologyPreviewClicked(assetAnthologyPreview2);
+					OpenFocusItem(assetAnthologyPreview2);
 				}, anthologyHints[assetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetAnthologyFilter2(assetAnthologyPreview2.index));
 				AddPageIndicator();
 				if (k == num)
@@ -479,7 +479,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool flag = false;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
-			AssetLiveEvent assetLiveEvent = AssetQueries.GetLiveEventAsset(liveEventDesc.Sequence);
+			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
 				num2++;
@@ -487,7 +487,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				cardItems.Add(gameObject2);
 				gameObject2.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
 				{
-					OnCardClicked(liveEventDesc);
+					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
 				// Only the first event that passes these checks is auto-opened. Its position,

@@ -230,7 +230,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // isBusy makes the next passes wait until something clears it again.
                     // ReleaseBusyAfterCooldown does so after 3 seconds.
                     isBusy = true;
-                    AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyPreview2, outdatedIndex, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false);
+                    AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyPreview2, outdatedIndex, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
                     AssetsManager.Instance.DownloadQueuedAssetBundles(onMissingPreview2CdnSuccess, onMissingPreview2CdnFailed, true);
                 }
                 else
@@ -335,7 +335,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     void HideConnectingAndReload()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        ShowOverlayPopup();
+        ShowEmailCollectPopup();
     }
 
     void ShowRestartPopup2()
@@ -503,7 +503,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(CollectLobbyCoroutine());
+                    StartCoroutine(PublicProfileLoader());
                 }
             }
         }

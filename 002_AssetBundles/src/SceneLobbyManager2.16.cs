@@ -53,7 +53,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             AppUtilities.IgnoreMessageA("SceneLobbyManager2.PreInitializeAssetBundleFolder(): AssetsManager.Instance.IsBusy()");
             yield return new WaitForSeconds(0.05f);
         }
-        StartCoroutine(RunAnthologyCoroutine());
+        StartCoroutine(InitializeFolderRoutine());
     }
 
     IEnumerator InitializeFolderRoutine()

@@ -137,7 +137,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             returnedFromCompletedStoryChapter = false;
         }
         scrollView2Controller.StartFiltersAnimation();
-        StartCoroutine(RunBackgroundCoroutine());
+        StartCoroutine(DownloadMissingLowPreview2Assets());
         yield return new WaitForSeconds(2f);
 
         logoBackgroundNew.gameObject.SetActive(false);

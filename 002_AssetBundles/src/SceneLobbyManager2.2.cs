@@ -151,7 +151,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         logoBackgroundMask.GetComponent<AnimationCanvasGroupAlpha>().enabled = true;
         logoBackgroundNew.GetComponent<AnimationTranslation>().enabled = true;
 
-        StartCoroutine(RunLobbyRoutine());
+        StartCoroutine(LobbyStartupSequence());
     }
 
     private void DisableCameras()

@@ -135,7 +135,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 GetAnthologyTotalChaptersCount(anthologyIndex),
                 GetAnthologyFilter2(preview.index));
 
-            StartCoroutine(TransitionFocusItem(focusFade, focusItem, timeFocusItemAnimation, true));
+            StartCoroutine(BackgroundTransitionRoutine(focusItem, timeFocusItemAnimation, true, focusFade));
 
             // A preview with zero or one large thumbnail frame marks the shared static as low
             // version. Later calls overwrite it with the last opened preview.
@@ -300,7 +300,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             OpenFocusItem(focusedPreview);
             // Does nothing when no card was focused before.
-            StartCoroutine(WaitAndGoToDetailsScreen());
+            StartCoroutine(EmptyIterator());
         }
     }
 

@@ -100,7 +100,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         EventDispatcher.Instance.UnregisterListener("<align=\"center\"><alpha=#88>", ShowBackendErrorPopup);
         EventDispatcher.Instance.UnregisterListener("top", OnPublicProfileRetry);
-        EventDispatcher.Instance.UnregisterListener("loop", PlaySecondaryRandomEpisode);
+        EventDispatcher.Instance.UnregisterListener("loop", OnRewardFirstEpisodeClick);
 
         EventDispatcher.Instance.UnregisterHandler("Asset bundle assets destroyed:", OpenRandomSubsequentEpisode);
 
@@ -578,7 +578,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         logoBackgroundNew.GetComponent<AnimationTranslation>().enabled = true;
 
         // The lobby routine starts last, after particles, logo animations and flags are set.
-        StartCoroutine(RunLobbyRoutine());
+        StartCoroutine(LobbyStartupSequence());
     }
 
 	IEnumerator EmptyRoutine()

@@ -58,7 +58,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler(LobbyStoryManagerDownloadSplashScreenFailed, new UnityAction(OnSplashScreenDownloadFailed));
         EventDispatcher.Instance.UnregisterHandler(LobbyStoryManagerDownloadSplashScreenSuccess, new UnityAction(HandleCdnDownloadComplete));
         EventDispatcher.Instance.UnregisterHandler(ChapterPlayEventName, new UnityAction(RequestIncentAdReward));
-        EventDispatcher.Instance.UnregisterHandler(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(HandleAdProviderAdFailed));
+        EventDispatcher.Instance.UnregisterHandler(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(ShowAdsErrorPopup));
         EventDispatcher.Instance.UnregisterHandler(BackendGetIncentRewardAdSuccess, new UnityAction(ShowIncentAdReward));
         EventDispatcher.Instance.UnregisterHandler(BackendGetIncentRewardAdException, new UnityAction(ShowBackendErrorPopup2));
         EventDispatcher.Instance.UnregisterHandler("OnGenericPopupManagerHide", new UnityAction(RefreshCurrencyIfInLobby));
@@ -101,7 +101,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler("OnCardUpgradeContinueToPurchasingScreen", new UnityAction(OnAnthologyStartClick));
         EventDispatcher.Instance.UnregisterHandler(onLobbyStartFireworksEffect, new UnityAction(StartFireworks));
         EventDispatcher.Instance.UnregisterHandler(onLobbyStopFireworksEffect, new UnityAction(StopFireworks));
-        EventDispatcher.Instance.UnregisterHandler(onLobbyStartFireworksEffectAutoHide, new UnityAction(StartFireworksAutoHide));
+        EventDispatcher.Instance.UnregisterHandler(onLobbyStartFireworksEffectAutoHide, new UnityAction(BuiltInStoryAssetsDownloaded));
     }
     /// <summary>
     /// Returns true only when a prequel story must still be finished. In that case it also raises

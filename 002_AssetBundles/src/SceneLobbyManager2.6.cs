@@ -16,7 +16,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// A failing animation start is logged and does not stop the rest of the lobby setup.
 		try
 		{
-			StartCoroutine(RunTargetAnimation(objectBeforeAds));
+			StartCoroutine(BlinkItem(objectBeforeAds));
 		}
 		catch (Exception ex)
 		{
@@ -124,7 +124,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EventDispatcher.Instance.RegisterHandlerGroup("frsgcuid", new UnityAction(OnSplashScreenDownloadFailed));
 		EventDispatcher.Instance.RegisterListener(onLobbyStartFireworksEffect, new UnityAction(OnStorySplashCheck));
 		EventDispatcher.Instance.RegisterListener(ChapterPlayEventName, new UnityAction(RequestIncentAdReward));
-		EventDispatcher.Instance.RegisterListener(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(OnLobbyAdFailed));
+		EventDispatcher.Instance.RegisterListener(LobbyStoryManagerAdsProviderAdFailed, new UnityAction(ShowAdsErrorPopup));
 		EventDispatcher.Instance.RegisterListener("Success Callback: ", new UnityAction(ShowIncentAdReward));
 		EventDispatcher.Instance.RegisterHandlerGroup("OnRestorePurchasesZeroResult", new UnityAction(ShowBackendErrorPopup2));
 		EventDispatcher.Instance.RegisterHandler("ok", new UnityAction(RefreshCurrencyIfInLobby));
@@ -150,7 +150,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EventDispatcher.Instance.RegisterHandlerGroup("itemused", new UnityAction(HideConnectingAndReload));
 		EventDispatcher.Instance.RegisterListener("OnBackendPremiumChoiceException", new UnityAction(ShowBackendErrorPopup));
 		EventDispatcher.Instance.RegisterHandler("continue", new UnityAction(OnPublicProfileRetry));
-		EventDispatcher.Instance.RegisterHandler("OnAllCollectableCardsDownloadFailed", new UnityAction(PlaySecondaryRandomEpisode));
+		EventDispatcher.Instance.RegisterHandler("OnAllCollectableCardsDownloadFailed", new UnityAction(OnRewardFirstEpisodeClick));
 		EventDispatcher.Instance.RegisterHandlerGroup("af_purchase", new UnityAction(OpenRandomSubsequentEpisode));
 		EventDispatcher.Instance.RegisterHandlerGroup("OnSettingsPopupClose", new UnityAction(PlayRandomReplayEpisode));
 		EventDispatcher.Instance.RegisterHandler("OnEmailUnsubscribeException", new UnityAction(PlayRandomStoryCompleteEpisode));
@@ -166,7 +166,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EventDispatcher.Instance.RegisterListener("OnBackendPurchaseIosException", new UnityAction(OnAnthologyStartClick));
 		EventDispatcher.Instance.RegisterHandler("sfxitemused", new UnityAction(StartFireworks));
 		EventDispatcher.Instance.RegisterHandlerGroup("p", new UnityAction(StopFireworks));
-		EventDispatcher.Instance.RegisterHandlerGroup("fruidres2", new UnityAction(OnStatusScreenCardClickEvent));
+		EventDispatcher.Instance.RegisterHandlerGroup("fruidres2", new UnityAction(BuiltInStoryAssetsDownloaded));
 		// Started after all handlers are registered, so events raised in the coroutine's first
 		// synchronous step already have a handler.
 		StartCoroutine(RunLobbyCoroutine());
@@ -302,7 +302,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			BackendOperationsManager.Instance.RequestGetDropChancesBalance(" bundle", "com");
 			return;
 		}
-		StartCoroutine(this.ChapterLoadCoroutine());
+		StartCoroutine(this.ChapterLoadRoutine());
 	}
 
 	private void UpdateDisclaimerText()

@@ -307,7 +307,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     void StartChapterLoadCoroutine()
     {
-        StartCoroutine(ChapterLoadCoroutine());
+        StartCoroutine(ChapterLoadRoutine());
     }
 
     public void ShuffleAnthologies()
@@ -415,7 +415,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 _ = Account.Current.SyncVersion;
             }
 
-            StartCoroutine(LobbyIntroRoutine());
+            StartCoroutine(ShowStorySplashRoutine());
         }
         else
         {
@@ -513,7 +513,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         if (items2.index == focusItem.GetComponent<FocusItem>().currentAnthologyIndex)
                         {
                             Destroy(items2.gameObject);
-                            StartCoroutine(BlinkGridCoroutine(items.gameObject));
+                            StartCoroutine(GridControllerCoroutine(items.gameObject));
                         }
                     }
                 }
@@ -582,7 +582,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         else
         {
-            StartCoroutine(WaitForLobbyReadyRoutine());
+            StartCoroutine(InitializeFacebookRoutine());
         }
     }
 

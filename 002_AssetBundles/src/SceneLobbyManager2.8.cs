@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private void StartLobbyCoroutine()
     {
-        StartCoroutine(ChapterLoadCoroutine());
+        StartCoroutine(ChapterLoadRoutine());
     }
 
     public void OnWheelOfFortuneClick()
@@ -297,7 +297,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         else
         {
-            StartCoroutine(ChapterLoadCoroutine());
+            StartCoroutine(ChapterLoadRoutine());
         }
     }
 

@@ -266,7 +266,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// notice is written.
 		if (null != AssetsManager.Instance.GetStorySplashManager(1))
 		{
-			StartCoroutine(LobbyUpdateCoroutine());
+			StartCoroutine(ExitToTransitionRoutine());
 		}
 		else
 		{

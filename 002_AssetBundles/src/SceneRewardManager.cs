@@ -263,9 +263,9 @@ public class SceneRewardManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         
         //Setup music
-        if( !AudioManager.Instance.PlayMusic("musreward", true) && !AudioManager.Instance.PlayMusic("musreward" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true) ) 
+        if( !AudioManager.Instance.PlayMusic("musreward", true, -1f) && !AudioManager.Instance.PlayMusic("musreward" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true, -1f) ) 
         {
-            AudioManager.Instance.PlayMusic("reward", true);
+            AudioManager.Instance.PlayMusic("reward", true, -1f);
         }  
     }
 
