@@ -272,7 +272,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                   break;
               }
               statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-              statInfoInstance.GetComponent<StatPointInfoManager>().ShowDodgePoints(
+              statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(
                   dialogState.Presenter.StatKinds[GetMappedIndex(i)], statValues
                   [(int)dialogState.Presenter.StatKinds[GetChoiceIndex(i)]].ReadValueAlt());
 

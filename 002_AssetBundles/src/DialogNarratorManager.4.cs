@@ -215,7 +215,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowManaPointsSynced(dialogState.Presenter.criticalOptionsList[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)]].ReadRawValueOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.criticalOptionsList[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)]].ReadRawValueOne());
 
                             try {
                                 // For scenes whose title contains "energyhinttitle", the stat
@@ -522,7 +522,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)]].ReadValueRaw());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)]].ReadValueRaw());
                             try {
                                 // For scenes whose title contains "retry", the stat panel is
                                 // hidden right after creation.

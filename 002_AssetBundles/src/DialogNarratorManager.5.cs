@@ -402,7 +402,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                 break;
                         }
                         statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                        statInfoInstance.GetComponent<StatPointInfoManager>().ShowHealthPointsSynced(dialogState.Presenter.StatKinds[GetChoiceTargetIndex(j)], statValues[(int)dialogState.Presenter.StatKinds[GetMappedIndex(j)]].GetValue());
+                        statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.StatKinds[GetChoiceTargetIndex(j)], statValues[(int)dialogState.Presenter.StatKinds[GetMappedIndex(j)]].GetValue());
                         try
                         {
                             // A failure here is caught on its own, so the created panel is kept

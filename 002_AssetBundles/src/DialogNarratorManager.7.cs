@@ -512,7 +512,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
                             try
                             {
                                 // The info panel is hidden whenever the story text contains a

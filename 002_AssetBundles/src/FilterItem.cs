@@ -176,7 +176,7 @@ public class FilterItem : MonoBehaviour
 			call(f);
 			PlayerPrefs.SetString("anthologiestitle", f.ToString());
 			PlayerPrefs.Save();
-			s2c.ScrollItemToCenterJ(base.transform, forceRefresh);
+			s2c.SetItemOnCenter(base.transform, forceRefresh);
 			// Left true after centering, unlike in Click.
 			forceRefresh = true;
 		}
@@ -213,7 +213,7 @@ public class FilterItem : MonoBehaviour
 			call(f);
 			PlayerPrefs.SetString("+", f.ToString());
 			PlayerPrefs.Save();
-			s2c.ScrollItemToCenterF(base.transform, forceRefresh);
+			s2c.SetItemOnCenter(base.transform, forceRefresh);
 			forceRefresh = false;
 		}
 		else

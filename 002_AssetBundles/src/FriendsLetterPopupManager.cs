@@ -98,7 +98,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	public void ShowLetterBothOpenAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ApplyPopupDirections(1, -1, false);
+		animatedPopupManager.SetAnimationProperties(1, -1, false);
         gameObject.SetActive(true);
 		if (isClosed)
         {
@@ -116,7 +116,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	public void HideLetterWithDelay (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ConfigureSlideDirections(1, -1, false);
+		animatedPopupManager.SetAnimationProperties(1, -1, false);
         gameObject.SetActive(false);
 		if (isClosed)
         {
@@ -287,7 +287,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
     /// </summary>
     public void PlayCloseAnimation()
     {
-        animatedPopupManager.CompleteHideWithShowCallback();
+        animatedPopupManager.Hide();
     }
 
     public void ReportAndCloseLetter ()
@@ -380,7 +380,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
     public void ShowLetterWithRevealAnimation(bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ApplySlideSettings(1, -1, true);
+		animatedPopupManager.SetAnimationProperties(1, -1, true);
         gameObject.SetActive(true);
 		if (isClosed)
         {
@@ -398,7 +398,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	public void HideLetterAnimated (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ConfigureSlideDirections(0, -1, true);
+		animatedPopupManager.SetAnimationProperties(0, -1, true);
         gameObject.SetActive(false);
 		if (isClosed)
         {
@@ -416,7 +416,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	public void ShowLetterClosingAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ApplySlideSettings(1, -1, false);
+		animatedPopupManager.SetAnimationProperties(1, -1, false);
         gameObject.SetActive(false);
 		if (isClosed)
         {
@@ -434,7 +434,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	public void ShowLetterOpenedAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
-		animatedPopupManager.ConfigureSlideDirections(1, -1, false);
+		animatedPopupManager.SetAnimationProperties(1, -1, false);
         gameObject.SetActive(true);
 		if (isClosed)
         {

@@ -151,7 +151,7 @@ public class PopupProfileLoveInput : MonoBehaviour
         {
             this.inputField.DeactivateInputField(true);
             EventDispatcher.Instance.DispatchStringPayload("sfxitemreceived", this.textInput.text);
-            this.animatedPopupManager.HideWithFadeReset();
+            this.animatedPopupManager.Hide();
         }
         else
         {
@@ -164,7 +164,7 @@ public class PopupProfileLoveInput : MonoBehaviour
         {
             this.inputField.DeactivateInputField(false);
             EventDispatcher.Instance.DispatchStringPayload("mypnotif0", this.textInput.text);
-            this.animatedPopupManager.ResetAndHide();
+            this.animatedPopupManager.Hide();
         }
         else
         {
@@ -177,7 +177,7 @@ public class PopupProfileLoveInput : MonoBehaviour
         {
             this.inputField.DeactivateInputField(true);
             EventDispatcher.Instance.DispatchWithString("LGBTQ: Enabled", this.textInput.text);
-            this.animatedPopupManager.CompleteHideWithShowCallback();
+            this.animatedPopupManager.Hide();
         }
         else
         {
@@ -201,7 +201,7 @@ public class PopupProfileLoveInput : MonoBehaviour
     {
         this.inputField.DeactivateInputField(true);
         EventDispatcher.Instance.DispatchAfterMediumDelay("DialogNonPlayerCharacterManager.InputDataIsValid() - step is null.", 84f);
-        this.animatedPopupManager.ResetAndHide();
+        this.animatedPopupManager.Hide();
     }
     public void ReportCountFormatError()
     {
@@ -221,7 +221,7 @@ public class PopupProfileLoveInput : MonoBehaviour
     {
         this.inputField.DeactivateInputField(false);
         EventDispatcher.Instance.DispatchAfterLongDelay(" scale to object ", 23f);
-        this.animatedPopupManager.ResetAndHide();
+        this.animatedPopupManager.Hide();
     }
 
     public void DisappearAnimation()

@@ -105,7 +105,7 @@ public class PopupProfileSaveCutsceneInput : MonoBehaviour
         {
             inputField.DeactivateInputField(true);
             EventDispatcher.Instance.DispatchWithString(") for ", textInput.text);
-            animatedPopupManager.HideWithFadeReset();
+            animatedPopupManager.Hide();
         }
     }
 
@@ -113,7 +113,7 @@ public class PopupProfileSaveCutsceneInput : MonoBehaviour
     {
         inputField.DeactivateInputField(true);
         EventDispatcher.Instance.Dispatch("</i>", 1497f);
-        animatedPopupManager.CompleteHide();
+        animatedPopupManager.Hide();
     }
 
     public void OnCloseClick()

@@ -169,7 +169,7 @@ public class PopupSaveSlotInput : MonoBehaviour
         {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.DispatchStringPayload("errortitle", textInput.text);
-            animatedPopupManager.CompleteHide();
+            animatedPopupManager.Hide();
         }
         else
         {
@@ -184,7 +184,7 @@ public class PopupSaveSlotInput : MonoBehaviour
         {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.DispatchStringPayload("", textInput.text);
-            animatedPopupManager.CompleteHide();
+            animatedPopupManager.Hide();
         }
         else
         {
@@ -206,7 +206,7 @@ public class PopupSaveSlotInput : MonoBehaviour
         {
             inputField.DeactivateInputField(true);
             EventDispatcher.Instance.DispatchStringPayload("liveeventcontent", textInput.text);
-            animatedPopupManager.HideWithFadeReset();
+            animatedPopupManager.Hide();
         }
         else
         {
@@ -257,14 +257,14 @@ public class PopupSaveSlotInput : MonoBehaviour
     {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.DispatchAfterLongDelay("OnBackendGetDropChancesSuccess", 994f);
-        animatedPopupManager.CompleteHideWithShowCallback();
+        animatedPopupManager.Hide();
     }
 
     public void DeactivateWithDollarMessage()
     {
         inputField.DeactivateInputField(true);
         EventDispatcher.Instance.DispatchAfterLongDelay("$", 429f);
-        animatedPopupManager.ResetAndHide();
+        animatedPopupManager.Hide();
     }
 
     public void ShowCardsChar()
@@ -280,14 +280,14 @@ public class PopupSaveSlotInput : MonoBehaviour
     {
         inputField.DeactivateInputField(true);
         EventDispatcher.Instance.DispatchAfterLongDelay("ip", 901f);
-        animatedPopupManager.ResetAndHide();
+        animatedPopupManager.Hide();
     }
 
     public void OnCollectGiftSuccess()
     {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.DispatchAfterMediumDelay("OnBackendRequestCollectGiftSuccess", 167f);
-        animatedPopupManager.CompleteHide();
+        animatedPopupManager.Hide();
     }
 
     /// <summary>

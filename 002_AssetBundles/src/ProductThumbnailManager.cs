@@ -111,6 +111,6 @@ public class ProductThumbnailManager : MonoBehaviour
     public void PurchaseProduct()
     {
         lastAccessedProductWebLink = productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email;
-        CommonUserInterface.Instance2.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email, -1);
+        CommonUserInterface.Instance.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email, -1);
     }
 }

@@ -81,7 +81,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage("Starting non-parallel download:"),
                                         LocalizedTextProvider.Default.GetDecodedTextByKey("OnStoryChoiceClick"),
                                         FadeInAndShow,
-                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetFreeValue());
+                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).ShowDiamonds(tmpProductRecord.FirstId.GetFreeValue());
                         }
                         else
                         {
@@ -92,7 +92,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
-                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetPriceValue());
+                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).ShowEnergy(tmpProductRecord.SecondId.GetPriceValue());
                         }
                     }
                     else
@@ -124,7 +124,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.UidInstance().GetRawTextByKeyInPreset("h"),
                                         LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("instd"),
                                         OnCloseRequested,
-                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetBaseAmount());
+                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).ShowDiamonds(tmpProductRecord.FirstId.GetBaseAmount());
                         }
                         else
                         {
@@ -133,7 +133,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("timeoutwarning"),
                                         LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("saveslotsdeletepos"),
                                         OnCloseRequested,
-                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetBonusAmount());
+                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).ShowEnergy(tmpProductRecord.SecondId.GetBonusAmount());
                         }
                     }
 
@@ -167,7 +167,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.NonParallelDownloadInstance().GetOutlinedTextByKey("OnBackendValidateTransactionFailed"),
                                 LocalizedTextProvider.CachedInstance().GetDecodedTextByKeyEnglish("):"),
                                 LocalizedTextProvider.DeleteSuccessInstance().GetSelectedTextByKey("lck"),
-                                ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonOK(OpenPurchaseHelp).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
+                                ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
                 break;
             case PurchaseState.ValidateSuccess:
                 // The popup depends on the last backend operation. Undefined and Failed are both
@@ -181,7 +181,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected(""),
                                 LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyInPreset(""),
                                 LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeySelected("aindas"),
-                                RetryPurchase, ViewId.popupOperationRetry, 1233f, 68).SetOnClickListenerButtonOK(ShowContactSupportPopup);
+                                RetryPurchase, ViewId.popupOperationRetry, 1233f, 68).SetOnClickListenerButtonPositive(ShowContactSupportPopup);
                 }
                 else
                 {
@@ -189,7 +189,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.FavClickInstance().GetRawTextByKey("OnGooglePlayServicesLoginFailed"),
                                 LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey("lititle"),
                                 LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyEnglish("dps"),
-                                RetryPendingIntent, ViewId.popupPendingRetry, 1515f, 108).SetOnClickListenerButtonConfirm(ShowContactSupportPopup);
+                                RetryPendingIntent, ViewId.popupPendingRetry, 1515f, 108).SetOnClickListenerButtonPositive(ShowContactSupportPopup);
                 }
                 break;
         }
@@ -382,7 +382,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("alck"),
                     LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish(""),
                     LocalizedTextProvider.SelectedLanguageInstance().GetSelectedTextByKey("cardstitle"),
-                    ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonAccept(OpenPurchaseHelp).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
+                    ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
         ApplicationFocusManager.ApplyPendingSyncOnB();
     }
 
@@ -393,7 +393,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.AltInstance().GetDecodedTextByKeySelected("ok"),
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
-                    ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
+                    ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
         ApplicationFocusManager.ApplyPendingSyncOnC();
     }
 
@@ -412,7 +412,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKeyInPreset("OnNeedToShowNoMoreEnergyPopup"),
                             LocalizedTextProvider.CutsceneDownloadInstance().GetDecodedTextByKey("layervideo"),
                             LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("lck"),
-                            ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOnB();
                 return;
             case PurchaseFailureReason.PaymentDeclined:
@@ -420,7 +420,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("iaps"),
                             LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKeyDefault("PurchaseManagerUnity.StartPurchase(). Start purchase "),
                             LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKeyInPreset("errortitle"),
-                            ViewId.popupPurchaseFailedDeclined, 1632f, 42).SetOnClickListenerButtonConfirm(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
+                            ViewId.popupPurchaseFailedDeclined, 1632f, 42).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.ProductUnavailable:
@@ -428,7 +428,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyInPreset("dc"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKeySelected("socialprofilesuspcantuse"),
                             LocalizedTextProvider.HofPerInstance().GetEncodedTextByKey("areyousurerestartnotea"),
-                            ViewId.popupPurchaseFailedProductUnavailable, 560f, -53).SetOnClickListenerButtonClose(ShowContactSupportPopup).SetOnClickListenerButtonDismiss(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedProductUnavailable, 560f, -53).SetOnClickListenerButtonClose(ShowContactSupportPopup).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.UserCancelled:
@@ -436,7 +436,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.OkAchievInstance().GetRawTextByKeyForLanguage(""),
                             LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected("asf2"),
                             LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""),
-                            ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;
             case PurchaseFailureReason.PurchasingUnavailable:
@@ -444,7 +444,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset(""),
                             LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
-                            ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPrimary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
+                            ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOnD();
                 return;
             case PurchaseFailureReason.SignatureInvalid:
@@ -452,7 +452,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.UidInstance().GetDecodedTextByKeyInPreset(""),
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
                             LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
-                            ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOnE();
                 return;
             case PurchaseFailureReason.DuplicateTransaction:
@@ -460,7 +460,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.SelectedLanguageInstance().GetRawTextByKeyInPreset("mussplash"),
                             LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKey("ok"),
                             LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKeyEnglish(""),
-                            ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonConfirm(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOn();
                 return;
             // default is stacked on Unknown, so any reason not listed above gets the Unknown
@@ -471,7 +471,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset("avts"),
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
-                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
+                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;
         }

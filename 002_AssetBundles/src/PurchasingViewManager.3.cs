@@ -71,7 +71,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 		energyTrigger.SetActive(true);
 		ScreenNavigator.PushToast(ViewId.none);
 		// Clearing the fader callback keeps a later fade from calling back into this hidden view.
-		CommonUserInterface.Instance.GetFaderManager().SetCallback(null);
+		CommonUserInterface.Instance.GetFader().FadeOut(null);
 
 		// The pending id and intent are reset so that a later flow does not replay the previous
 		// request.
@@ -270,8 +270,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 															LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("large"),
 															LocalizedTextProvider.CommonDsecInstance().GetDecodedTextByKeyDefault("BackendOperationsManager.RequestBreakCard, exception while initializing RSACryptoServiceProvider:"),
 															ViewId.popupSignInSuccess, 1482f, 108)
-			.SetCloseListener(new UnityAction(ShowContactSupportPopup))
-			.SetPositiveListener(new UnityAction(OpenPurchaseHelp));
+			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
+			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
 		ApplicationFocusManager.ApplyPendingSyncOffB();
 	}
 
@@ -691,8 +691,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 															LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("SetDepot(), cdnDepot:"),
 															ViewId.screenTransitionFromLobby,
 															791f, -8)
-			.SetCloseListener(new UnityAction(ShowContactSupportPopup))
-			.SetPositiveListener(new UnityAction(OpenPurchaseHelp));
+			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
+			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
 		ApplicationFocusManager.ApplyPendingSyncOnB();
 
 
@@ -706,8 +706,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 															LocalizedTextProvider.FriendsMessageInstance().GetEncodedTextByKeyEnglish("%"),
 															LocalizedTextProvider.SelectedLanguageInstance().GetDecodedTextByKeyInPreset("ok"),
 															ViewId.popupBonusUnlock, 1672f, -32)
-			.SetCloseCallback(new UnityAction(OpenPurchaseHelp))
-			.SetPositiveListener(new UnityAction(ShowContactSupportPopup));
+			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
+			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
 		ApplicationFocusManager.ApplyPendingSyncOnB();
 	}
 }

@@ -25,7 +25,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKey("SD"), LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyEnglish("envlsav"), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), new UnityEngine.Events.UnityAction(this.OnPurchasingViewLeave), ViewId.popupSettings, 983f).ShowDiamonds(product.FirstId.GetValue6());
 						}
 						else {
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetRawTextByKey(""), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.FadeOutAndClose), (ViewId)93, 361f).ShowEnergyGraphics(product.SecondId.GetValue1());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetRawTextByKey(""), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.FadeOutAndClose), (ViewId)93, 361f).ShowEnergy(product.SecondId.GetValue1());
 						}
 					}
 					else if (product == null || product.FirstId.GetValue7() == 0 && product.SecondId.GetValue7() == 0) {
@@ -35,10 +35,10 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyForLanguage("assetbundletextpack"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeySelected(""), LocalizedTextProvider.TextsClientInstance().GetDecodedTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.HandleDisable), (ViewId)(-36), 1142f).ShowDiamondsAndEnergy(product.FirstId.GetValue10(), product.SecondId.GetValue9());
 					}
 					else if (product.FirstId.GetValue9() != 0) {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamondsGraphics(product.FirstId.GetValue2());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamonds(product.FirstId.GetValue2());
 					}
 					else {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.AlternateInstance().GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergyGraphics(product.SecondId.GetValue6());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.AlternateInstance().GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
 						ProductRecord record = ItemCatalog.AcquireInstance().FindItemFromSecond(purchases[i].GetProductId8());
@@ -56,13 +56,13 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				break;
 			}
 			case PurchaseState.ValidateException: {
-				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportInstance().GetPlainTextByKeyInPreset("common"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyDefault("lf4"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey(""), (ViewId)(-53), 1290f, -18).AddActionPositiveTrigger(new UnityEngine.Events.UnityAction(this.OpenPurchaseHelp)).SetOnClickListenerButtonPositive(new UnityEngine.Events.UnityAction(this.ShowContactSupportPopup));
+				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportInstance().GetPlainTextByKeyInPreset("common"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyDefault("lf4"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey(""), (ViewId)(-53), 1290f, -18).SetOnClickListenerButtonPositive(new UnityEngine.Events.UnityAction(this.OpenPurchaseHelp)).SetOnClickListenerButtonPositive(new UnityEngine.Events.UnityAction(this.ShowContactSupportPopup));
 				break;
 			}
 			case PurchaseState.PurchaseFailed: {
 				OperationResult lastOperation = BackendOperationsManager.Instance.GetLastOperationCode();
 				if ((lastOperation == OperationResult.FailDisableBackend || lastOperation == OperationResult.FailNoInternetAccess || lastOperation == OperationResult.FailServiceUnavailable || lastOperation == OperationResult.FailRequestTimeout || lastOperation == OperationResult.FailRequestExhaustion || lastOperation == OperationResult.FailRequestDeclined)) {
-					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.HofPerInstance().GetRawTextByKeyForLanguage("retry"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKey("mpi"), LocalizedTextProvider.WarningImportInstance().GetDecodedTextByKeyInPreset("</i>"), new UnityEngine.Events.UnityAction(this.RetryPurchase), (ViewId)(-62), 1077f, 59).AddActionCancellableTrigger(new UnityEngine.Events.UnityAction(this.OpenPurchaseHelp));
+					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.HofPerInstance().GetRawTextByKeyForLanguage("retry"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKey("mpi"), LocalizedTextProvider.WarningImportInstance().GetDecodedTextByKeyInPreset("</i>"), new UnityEngine.Events.UnityAction(this.RetryPurchase), (ViewId)(-62), 1077f, 59).SetOnClickListenerButtonNegative(new UnityEngine.Events.UnityAction(this.OpenPurchaseHelp));
 				}
 				else {
 					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("socialbadgetitle"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKey("blur"), LocalizedTextProvider.FallbackInstance().GetOutlinedTextByKeyInLanguage("not"), new UnityEngine.Events.UnityAction(this.ReloadPurchaseState), (ViewId)(-39), 451f, -96).SetOnClickListenerButtonNegative(new UnityEngine.Events.UnityAction(this.ShowContactSupportPopup));
@@ -157,7 +157,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	
 	public void CloseViewWithFade() {
 		this.RefreshProductThumbnails();
-		CommonUserInterface.Instance.GetFaderManager().Fade(new DG.Tweening.TweenCallback(this.OnViewShown));
+		CommonUserInterface.Instance.GetFader().FadeIn(new DG.Tweening.TweenCallback(this.OnViewShown));
 	}
 	
 	public void RestorePurchases2(System.String productId) {

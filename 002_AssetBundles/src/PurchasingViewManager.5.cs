@@ -285,7 +285,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     private void ShowPurchaseUnknownError() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         // Both the close and positive buttons open the purchase help.
-        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey("〈"), LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish(":"), LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeySelected("stat4long"), ViewId.popupPurchaseUnknownError, 1790f, -99).SetCloseAction2(OpenPurchaseHelp).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
+        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey("〈"), LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish(":"), LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeySelected("stat4long"), ViewId.popupPurchaseUnknownError, 1790f, -99).SetOnClickListenerButtonClose(OpenPurchaseHelp).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
         ApplicationFocusManager.ApplyPendingSyncOnB();
     }
 
@@ -306,7 +306,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     private void ShowProductNotFoundPopup() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         // The positive button opens help and the close button opens contact support.
-        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyEnglish(" not found."), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyDefault("There needs to be one active AccountSignInManager script on a GameObject in your scene."), LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected(" entries from the user hidden list (completed) as obsolete."), ViewId.popupIncentAd3Failed, 1946f, 8).SetPositiveAction(OpenPurchaseHelp).SetCloseAction(ShowContactSupportPopup);
+        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyEnglish(" not found."), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyDefault("There needs to be one active AccountSignInManager script on a GameObject in your scene."), LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected(" entries from the user hidden list (completed) as obsolete."), ViewId.popupIncentAd3Failed, 1946f, 8).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
         ApplicationFocusManager.ApplyPendingSyncOn();
     }
 
@@ -342,13 +342,13 @@ public partial class PurchasingViewManager : MonoBehaviour
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected("OnStoryChoiceClick"), LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset("OnPremiumChoiceExecuted"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKeyForLanguage("❤\uFE0F "), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupBulkPurchaseSuccess, 333f);
                 }
                 else if (json.FirstId.GetValue6() != 0 && json.SecondId.GetValue6() != 0) {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeySelected("OnLobbyManInTheMiddleAttackDetected"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("OnBackendRequestConsumeMessageException"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("OnNeedToActivateFocusItemCloseButton"), ExitToLobby, OnPurchasingViewLeave, ViewId.popupBulkPurchaseDiamondsAndEnergy, 1771f).ShowDiamondsAndEnergy2(json.FirstId.GetValue2(), json.SecondId.GetValue4());
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeySelected("OnLobbyManInTheMiddleAttackDetected"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("OnBackendRequestConsumeMessageException"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("OnNeedToActivateFocusItemCloseButton"), ExitToLobby, OnPurchasingViewLeave, ViewId.popupBulkPurchaseDiamondsAndEnergy, 1771f).ShowDiamondsAndEnergy(json.FirstId.GetValue2(), json.SecondId.GetValue4());
                 }
                 else if (json.FirstId.GetValue7() != 0) {
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetEncodedTextByKey("retry"), LocalizedTextProvider.CommonDsecInstance().GetRawTextByKey("fvrt"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("p"), FadeOutAndClose, ExitToLobby, ViewId.popupBulkPurchaseDiamonds, 1464f).ShowDiamonds(json.FirstId.GetValue());
                 }
                 else {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetDecodedTextByKeyEnglish(""), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("hint"), LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKeyForLanguage("OnUserpassLoginFailed"), ExitToLobby, FadeInAndShow, ViewId.popupStoryLanguageSelect, 481f).ShowEnergy2(json.SecondId.GetValue5());
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetDecodedTextByKeyEnglish(""), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("hint"), LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKeyForLanguage("OnUserpassLoginFailed"), ExitToLobby, FadeInAndShow, ViewId.popupStoryLanguageSelect, 481f).ShowEnergy(json.SecondId.GetValue5());
                 }
             }
             else if (json == null || (json.FirstId.GetValue5() == 0 && json.SecondId.GetValue3() == 0)) {
@@ -382,7 +382,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         case PurchaseState.UserAbort:
             // A user abort shows a popup with help on the positive button and contact support on
             // close.
-            CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.UidInstance().GetHtmlTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKeyInLanguage("p"), LocalizedTextProvider.FriendsMessageInstance().GetEncodedTextByKeyInPreset(", "), ViewId.popupSocialJoinRequestFacebook, 294f, 65).SetPositiveAction2(OpenPurchaseHelp).SetCloseAction(ShowContactSupportPopup);
+            CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.UidInstance().GetHtmlTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKeyInLanguage("p"), LocalizedTextProvider.FriendsMessageInstance().GetEncodedTextByKeyInPreset(", "), ViewId.popupSocialJoinRequestFacebook, 294f, 65).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
             break;
         case PurchaseState.ValidatePending:
             // The popup depends on the last backend operation code. Both branches offer
@@ -393,10 +393,10 @@ public partial class PurchasingViewManager : MonoBehaviour
             case OperationResult.FriendSyncAdd:
             case OperationResult.RemoteActionMultiDialog:
             case OperationResult.RemoteActionNoUpdate:
-                CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.VolInstance().GetDecodedTextByKeyInPreset("importanttitle"), LocalizedTextProvider.Default.GetSelectedTextByKey(""), LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKey("$HINTSHOW"), RetryPendingIntent, ViewId.popupPurchaseValidatePending, 1960f, 94).SetCloseAction3(ShowContactSupportPopup);
+                CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.VolInstance().GetDecodedTextByKeyInPreset("importanttitle"), LocalizedTextProvider.Default.GetSelectedTextByKey(""), LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKey("$HINTSHOW"), RetryPendingIntent, ViewId.popupPurchaseValidatePending, 1960f, 94).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 break;
             default:
-                CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.TextsClientInstance().GetDecodedTextByKey("ink"), LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKeyInLanguage("OnBackendGetPublicProfileProfileItemException"), LocalizedTextProvider.OkCongratsStore().GetRawTextByKey(""), RetryPendingIntent, ViewId.popupSignInSuccess, 1093f, 48).SetCloseAction2(ShowContactSupportPopup);
+                CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.TextsClientInstance().GetDecodedTextByKey("ink"), LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKeyInLanguage("OnBackendGetPublicProfileProfileItemException"), LocalizedTextProvider.OkCongratsStore().GetRawTextByKey(""), RetryPendingIntent, ViewId.popupSignInSuccess, 1093f, 48).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 break;
             }
             break;

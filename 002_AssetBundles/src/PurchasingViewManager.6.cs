@@ -34,7 +34,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue3() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKey("retry"), LocalizedTextProvider.OkCongratsInstance().GetOutlinedTextByKeyInLanguage("<"), LocalizedTextProvider.NonParallelDownloadInstance().GetSelectedTextByKey("PurchaseManagerBridge.Instance() - there needs to be one active PurchaseManager script on a GameObject in your scene."), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupPurchaseDiamondsBonus, 1473.0f).ShowDiamondsAndBonus(productRecord.FirstId.GetValue4(), productRecord.SecondId.GetValue5());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKey("retry"), LocalizedTextProvider.OkCongratsInstance().GetOutlinedTextByKeyInLanguage("<"), LocalizedTextProvider.NonParallelDownloadInstance().GetSelectedTextByKey("PurchaseManagerBridge.Instance() - there needs to be one active PurchaseManager script on a GameObject in your scene."), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupPurchaseDiamondsBonus, 1473.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue4(), productRecord.SecondId.GetValue5());
                         }
                         else if (productRecord.FirstId.GetValue6() != 0)
                         {
@@ -42,7 +42,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetLocalizedTextByKey("gmmd"), LocalizedTextProvider.PercentEventsInstance().GetSelectedTextByKey("CHATCLOSE"), LocalizedTextProvider.DeleteSuccessInstance().GetHtmlTextByKey("assetbundleprofiledata3"), OnPurchasingViewLeave, ExitToLobby, ViewId.popupPurchaseEnergy, 1304.0f).ShowTea(productRecord.SecondId.GetValue8());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetLocalizedTextByKey("gmmd"), LocalizedTextProvider.PercentEventsInstance().GetSelectedTextByKey("CHATCLOSE"), LocalizedTextProvider.DeleteSuccessInstance().GetHtmlTextByKey("assetbundleprofiledata3"), OnPurchasingViewLeave, ExitToLobby, ViewId.popupPurchaseEnergy, 1304.0f).ShowEnergy(productRecord.SecondId.GetValue8());
                         }
                     }
                     else
@@ -53,15 +53,15 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue10() != 0 && productRecord.SecondId.GetValue7() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeyInPreset(" and input "), LocalizedTextProvider.Default.GetPlainTextByKeyInPreset("Loaded asset bundle:"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKey("app42warning"), HandleDisable, OnPurchaseSuccessClosed, ViewId.screenOnboarding, 1011.0f).ShowCurrencyPair(productRecord.FirstId.GetValue9(), productRecord.SecondId.GetValue());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeyInPreset(" and input "), LocalizedTextProvider.Default.GetPlainTextByKeyInPreset("Loaded asset bundle:"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKey("app42warning"), HandleDisable, OnPurchaseSuccessClosed, ViewId.screenOnboarding, 1011.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue9(), productRecord.SecondId.GetValue());
                         }
                         else if (productRecord.FirstId.GetValue4() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("rand"), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeySelected("BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey("incentadscra"), OnPurchaseSuccessClosed, HandleDisable, ViewId.screenTransitionFromHub, 710.0f).ShowDiamondsAmount(productRecord.FirstId.GetValue2());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("rand"), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeySelected("BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey("incentadscra"), OnPurchaseSuccessClosed, HandleDisable, ViewId.screenTransitionFromHub, 710.0f).ShowDiamonds(productRecord.FirstId.GetValue2());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("abndtitle"), LocalizedTextProvider.VolInstance().GetOutlinedTextByKeyInLanguage("socialcardhintoncopiesv2"), OnPurchaseSuccessClosed, OnCloseRequested, ViewId.popupPurchaseTea, 361.0f).ShowTea(productRecord.SecondId.GetValue9());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("abndtitle"), LocalizedTextProvider.VolInstance().GetOutlinedTextByKeyInLanguage("socialcardhintoncopiesv2"), OnPurchaseSuccessClosed, OnCloseRequested, ViewId.popupPurchaseTea, 361.0f).ShowEnergy(productRecord.SecondId.GetValue9());
                         }
                     }
 
@@ -84,7 +84,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
             case PurchaseState.ValidateInProgress:
             {
-                CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.FriendsMessageInstance().GetEncodedTextByKeyEnglish("eps"), LocalizedTextProvider.UidInstance().GetEncodedTextByKeyEnglish("ibd"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKeyForLanguage("There needs to be one active AppManager script on a GameObject in your scene."), ViewId.screenTransitionFromLobby, 407.0f, -8).SetPositiveAction(OpenPurchaseHelp).SetCloseAction(ShowContactSupportPopup);
+                CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.FriendsMessageInstance().GetEncodedTextByKeyEnglish("eps"), LocalizedTextProvider.UidInstance().GetEncodedTextByKeyEnglish("ibd"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKeyForLanguage("There needs to be one active AppManager script on a GameObject in your scene."), ViewId.screenTransitionFromLobby, 407.0f, -8).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 break;
             }
             case PurchaseState.PurchaseInProgress:
@@ -95,11 +95,11 @@ public partial class PurchasingViewManager : MonoBehaviour
                     backendError == OperationResult.LevelIsNotCompletedIndex ||
                     backendError == OperationResult.SafeNetBackupDoesNotExist)
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.TextsClientInstance().GetOutlinedTextByKey("-"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("errortitle"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKey("continue"), RetryPurchase, ViewId.popupPurchaseRetry, 1417.0f, -80).SetPositiveActionAlt(OpenPurchaseHelp);
+                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.TextsClientInstance().GetOutlinedTextByKey("-"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("errortitle"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKey("continue"), RetryPurchase, ViewId.popupPurchaseRetry, 1417.0f, -80).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
                 }
                 else
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage(""), LocalizedTextProvider.OkAchievInstance().GetLocalizedTextByKey("There needs to be one active AdsManager script on a GameObject in your scene."), LocalizedTextProvider.HofPerInstance().GetRawTextByKeyForLanguage("OnStorySplashManagerAssetsDownloadFailed"), RetryPendingIntent, ViewId.popupPurchasePending, 279.0f, 83).SetPositiveAction(OpenPurchaseHelp);
+                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage(""), LocalizedTextProvider.OkAchievInstance().GetLocalizedTextByKey("There needs to be one active AdsManager script on a GameObject in your scene."), LocalizedTextProvider.HofPerInstance().GetRawTextByKeyForLanguage("OnStorySplashManagerAssetsDownloadFailed"), RetryPendingIntent, ViewId.popupPurchasePending, 279.0f, 83).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
                 }
                 break;
             }
@@ -142,7 +142,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     private void ShowContinueToPurchasePopup()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKey("OnPopupOfferManagerContinueToPurchasingScreen"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKey("anthology"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("UpdateComponentTitleDesc() failed - AssetAvatarComponentType.body is null."), ViewId.screenTransitionToLobby, 1911.0f, 30).SetPositiveAction(OpenPurchaseHelp).SetCloseActionAlt(OpenPurchaseHelp);
+        CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKey("OnPopupOfferManagerContinueToPurchasingScreen"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKey("anthology"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("UpdateComponentTitleDesc() failed - AssetAvatarComponentType.body is null."), ViewId.screenTransitionToLobby, 1911.0f, 30).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
         ApplicationFocusManager.Restore();
     }
 
@@ -198,7 +198,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKey("<i>\""), LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyForLanguage("slower"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseEnergy, 356.0f).ShowTea(productRecord.SecondId.GetValue6());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKey("<i>\""), LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyForLanguage("slower"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseEnergy, 356.0f).ShowEnergy(productRecord.SecondId.GetValue6());
                         }
                     }
                     else
@@ -209,15 +209,15 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue2() != 0 && productRecord.SecondId.GetValue10() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeyInPreset("uid"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyInPreset("\n\n"), LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKeyInPreset("NarrowScreenScaler(): applied a "), HandleDisable, OnCloseRequested, ViewId.popupPurchaseCurrencyPair, 1961.0f).ShowDiamondsAndBonus(productRecord.FirstId.GetValue8(), productRecord.SecondId.GetValue11());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeyInPreset("uid"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyInPreset("\n\n"), LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKeyInPreset("NarrowScreenScaler(): applied a "), HandleDisable, OnCloseRequested, ViewId.popupPurchaseCurrencyPair, 1961.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue8(), productRecord.SecondId.GetValue11());
                         }
                         else if (productRecord.FirstId.GetValue9() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), LocalizedTextProvider.OkCongratsInstance().GetPlainTextByKey("mini"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKey("anthologycomplete"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseDiamondsReward, 1626.0f).ShowDiamondsAmount(productRecord.FirstId.GetValue());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), LocalizedTextProvider.OkCongratsInstance().GetPlainTextByKey("mini"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKey("anthologycomplete"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseDiamondsReward, 1626.0f).ShowDiamonds(productRecord.FirstId.GetValue());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetHtmlTextByKey("ok"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKeyInPreset("OnStorySplashManagerCdnFailed"), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("OnBackendUpgradeToGiftCardException"), CloseAndReload, OnCloseRequested, ViewId.popupPurchaseTeaReward, 1686.0f).ShowTeaAmount(productRecord.SecondId.GetValue7());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetHtmlTextByKey("ok"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKeyInPreset("OnStorySplashManagerCdnFailed"), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("OnBackendUpgradeToGiftCardException"), CloseAndReload, OnCloseRequested, ViewId.popupPurchaseTeaReward, 1686.0f).ShowEnergy(productRecord.SecondId.GetValue7());
                         }
                     }
 
@@ -240,7 +240,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
             case PurchaseState.PurchaseError:
             {
-                CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKey("high2"), LocalizedTextProvider.VolInstance().GetRawTextByKey("OnBackendValidateTransactionFailed"), LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("e1es"), ViewId.popupPurchaseFailedHelp, 669.0f, 78).SetPrimaryAction(OpenPurchaseHelp).SetSecondaryAction(OpenPurchaseHelp);
+                CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKey("high2"), LocalizedTextProvider.VolInstance().GetRawTextByKey("OnBackendValidateTransactionFailed"), LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("e1es"), ViewId.popupPurchaseFailedHelp, 669.0f, 78).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
                 break;
             }
             case PurchaseState.ValidatePending:
@@ -254,11 +254,11 @@ public partial class PurchasingViewManager : MonoBehaviour
                     backendError == OperationResult.HardCurrencyExhausted ||
                     backendError == OperationResult.SparkleExhausted)
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("OnMusicEnded"), LocalizedTextProvider.OkCongratsAltInstance().GetHtmlTextByKey("OnBackendStartPlayChapterException"), LocalizedTextProvider.OkAchievInstance().GetRawTextByKeyInPreset(""), RetryPurchase, ViewId.popupPurchaseBackendRetry, 1198.0f, 49).SetPositiveAction(OpenPurchaseHelp);
+                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("OnMusicEnded"), LocalizedTextProvider.OkCongratsAltInstance().GetHtmlTextByKey("OnBackendStartPlayChapterException"), LocalizedTextProvider.OkAchievInstance().GetRawTextByKeyInPreset(""), RetryPurchase, ViewId.popupPurchaseBackendRetry, 1198.0f, 49).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
                 }
                 else
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.VolInstance().GetPlainTextByKeyInPreset(":"), LocalizedTextProvider.PercentEventsInstance().GetRawTextByKey("body"), LocalizedTextProvider.OkCongratsAltInstance().GetHtmlTextByKey(" ("), RetryPendingPurchase, ViewId.popupPurchaseBackendError, 1120.0f, -28).SetPositiveActionAlt(OpenPurchaseHelp);
+                    CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.VolInstance().GetPlainTextByKeyInPreset(":"), LocalizedTextProvider.PercentEventsInstance().GetRawTextByKey("body"), LocalizedTextProvider.OkCongratsAltInstance().GetHtmlTextByKey(" ("), RetryPendingPurchase, ViewId.popupPurchaseBackendError, 1120.0f, -28).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
                 }
                 break;
             }
@@ -337,7 +337,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         energyTrigger.SetActive(false);
 
         ScreenNavigator.PushToast(ViewId.screenAvatar);
-        CommonUserInterface.Instance.GetFaderManager().ShowButtonClose(null);
+        CommonUserInterface.Instance.GetFader().FadeOut(null);
 
         this.pendingProductId = "";
         this.currentIntent = PurchaseOrigin.PurchaseIntent;

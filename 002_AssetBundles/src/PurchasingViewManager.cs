@@ -100,7 +100,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
 		gameObject.SetActive(false);
 
-		CommonUserInterface.Instance.GetFaderManager().FadeOutScreen(null);
+		CommonUserInterface.Instance.GetFader().FadeOut(null);
 	}
 
 	public void DontDestroyOnLoad()
@@ -199,14 +199,14 @@ public partial class PurchasingViewManager : MonoBehaviour {
 		RefreshProductThumbnails2();
 
 		// The callback runs once the fade-in finishes, not right away.
-		CommonUserInterface.Instance.GetFaderManager().FadeInScreen(OnAssetBundleLoadFailed);
+		CommonUserInterface.Instance.GetFader().FadeIn(OnAssetBundleLoadFailed);
 	}
 
 	private void ShowUnknownErrorPopup()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
 
-		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportAltInstance().GetPlainTextByKeySelected("OnCutsceneViewAssetBundleFolderInitializeSuccess"), LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("trsv"), LocalizedTextProvider.PercentEventsInstance().GetLocalizedTextByKey("congratstitle"), ViewId.popupStoryLanguageSelect, 1345f, 3).SetCloseButtonListener(ShowContactSupportPopup).SetPositiveButtonListener(ShowContactSupportPopup);
+		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportAltInstance().GetPlainTextByKeySelected("OnCutsceneViewAssetBundleFolderInitializeSuccess"), LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("trsv"), LocalizedTextProvider.PercentEventsInstance().GetLocalizedTextByKey("congratstitle"), ViewId.popupStoryLanguageSelect, 1345f, 3).SetOnClickListenerButtonClose(ShowContactSupportPopup).SetOnClickListenerButtonPositive(ShowContactSupportPopup);
 
 		ApplicationFocusManager.ApplyPendingSyncOffB();
 	}

@@ -460,7 +460,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // The carousel gets the count minus one, together with start position num and a fixed
         // second argument of 1.
         int allAnthologiesCount = tempNumberOfLargeItems - 1;
-        scrollView1Controller.InitializeCarouselWithLayoutSnapAlt(num, num2, allAnthologiesCount);
+        scrollView1Controller.UpdateContentAssetsDownloadSuccess(num, num2, allAnthologiesCount);
     }
 
     void ShowBackendErrorPopup()

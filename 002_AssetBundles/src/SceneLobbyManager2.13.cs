@@ -513,7 +513,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         ResponseParser activeEntry = Account.Current.FindActiveCardEntry();
         if (null != activeEntry && null != PurchaseManagerBridge.FindInstanceAccessor9().GetUnityManagerBase11().GetProductData(activeEntry.ParsedValue))
         {
-            CommonUserInterface.Instance.ShowPopupOffer(activeEntry.ParsedValue, CommonUserInterface.Instance.GetPurchasingViewManagerAlt().GetProductThumbnailGraphics(activeEntry.ParsedValue));
+            CommonUserInterface.Instance.ShowPopupOffer(activeEntry.ParsedValue, CommonUserInterface.Instance.GetPurchasingViewManager().GetProductThumbnailGraphics(activeEntry.ParsedValue));
         }
     }
 

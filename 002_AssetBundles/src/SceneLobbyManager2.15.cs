@@ -377,7 +377,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// indices are reset in both branches.
 		if(null != AssetsManager.GetInstanceOrFail().GetStorySplashManager(0)){
 			AudioManager.Instance.KillMusic("signinerror001", CommonUserInterface.Instance.GetFader().GetFadeInDuration());
-			CommonUserInterface.Instance.GetFader().BPCHKINDNII(new DG.Tweening.TweenCallback(StartPopulateLobby));
+			CommonUserInterface.Instance.GetFader().FadeIn(new DG.Tweening.TweenCallback(StartPopulateLobby));
 		}else{
 			AppUtilities.DiscardNoticeJ("OnBackendAddFriendByUIDSuccess");
 		}

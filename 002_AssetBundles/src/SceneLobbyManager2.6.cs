@@ -70,7 +70,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// so it applies to one entry only.
 		if (!SceneRestartManager.sceneRestartManagerHit)
 		{
-			CommonUserInterface.Instance.GetFaderManager().FadeIn(null);
+			CommonUserInterface.Instance.GetFader().FadeIn(null);
 		}
 		SceneRestartManager.sceneRestartManagerHit = false;
 		// The pending save is applied and the active slot cleared only when profile data exists.

@@ -367,7 +367,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
 
         UpdateAnthologiesPropertiesV2(false);
-        scrollView1Controller.ResumeShuffleAnimationNoChildKill();
+        scrollView1Controller.StopAnimationOnShuffleCoroutine();
 
         while (largeItemsParent.childCount > 0)
         {

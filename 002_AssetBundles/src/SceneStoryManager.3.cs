@@ -293,7 +293,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // rebuilt from the current avatar.
         for (int i = 1; i < activeCharacters.Count; i++)
         {
-            activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InitializeFromAvatarData(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar(), SideAlignment.left, characterCanvasGroup);
+            activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InitializeFromSaveData(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar(), SideAlignment.left, characterCanvasGroup);
         }
         MoveStoryHeader();
         StartCoroutine(WaitForFacebookRoutine());

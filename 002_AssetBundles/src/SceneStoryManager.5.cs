@@ -162,7 +162,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			storyInterfaceHeaderManager.HideInstantly();
 		}
-		CommonUserInterface.Instance.GetFaderManager().FadeIn(OnStoryCurrencyInfoClickPart2);
+		CommonUserInterface.Instance.GetFader().FadeIn(OnStoryCurrencyInfoClickPart2);
 	}
 
 	private void MoveStoryHeader()
@@ -745,11 +745,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
 				{
 					found = true;
-					{ fadeLayers[i].SetFadeOutDuration(duration); fadeLayers[i].FadeOutImmediate(null); };
+					{ fadeLayers[i].SetFadeOutDuration(duration); fadeLayers[i].FadeOut(null); };
 				}
 				else
 				{
-					fadeLayers[i].ResetImmediate();
+					fadeLayers[i].Reset();
 				}
 			}
 			if (found == false)
@@ -760,12 +760,12 @@ public partial class SceneStoryManager : MonoBehaviour
 					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
 					{
 						found = true;
-						fadeLayers[i].SetFadeDuration(duration);
-						fadeLayers[i].FadeOutImmediate(null);
+						fadeLayers[i].SetFadeOutDuration(duration);
+						fadeLayers[i].FadeOut(null);
 					}
 					else
 					{
-						fadeLayers[i].Clear();
+						fadeLayers[i].Reset();
 					}
 				}
 				if (found == false)
@@ -783,12 +783,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
 				{
 					found = true;
-					fadeLayers[i].SetDuration(duration);
+					fadeLayers[i].SetFadeOutDuration(duration);
 					fadeLayers[i].FadeOutFromCurrent(null);
 				}
 				else
 				{
-					fadeLayers[i].Restore();
+					fadeLayers[i].Reset();
 				}
 			}
 			if (found == false)
@@ -799,11 +799,11 @@ public partial class SceneStoryManager : MonoBehaviour
 					if (fadeLayers[i].gameObject.name.Equals(layerName) == true)
 					{
 						found = true;
-						fadeLayers[i].SetFadeTime(duration); fadeLayers[i].StartFadeOut(null);
+						fadeLayers[i].SetFadeOutDuration(duration); fadeLayers[i].FadeOut(null);
 					}
 					else
 					{
-						fadeLayers[i].Restore();
+						fadeLayers[i].Reset();
 					}
 				}
 				if (found == false)
