@@ -28,7 +28,7 @@ public class AnimationCanvasGroupAlphaLightning : MonoBehaviour
         {
             // For example, 4.9 for an interval of 5, one tenth short of the flash second.
             TimerTimer.ResetTimerTo(lightningInterval - 0.1f);
-            TimerTimer.SetTimeScaleF(timerScale);
+            TimerTimer.SetTimeScale(timerScale);
         }
     }
 
@@ -41,8 +41,8 @@ public class AnimationCanvasGroupAlphaLightning : MonoBehaviour
                 // The integer part picks the second within the interval and the fraction the point
                 // inside that second. For example, 10.4 with an interval of 5 gives second 0 and
                 // fraction 0.4.
-                int TimePassedI = (int)TimerTimer.GetRemainingK2();
-                float TimePassedF = TimerTimer.GetRemainingK2() - TimePassedI;
+                int TimePassedI = (int)TimerTimer.GetRemaining();
+                float TimePassedF = TimerTimer.GetRemaining() - TimePassedI;
 
                 // lightningInterval must not be 0, because integer modulo by zero throws and the
                 // catch below then logs on every frame.
@@ -55,12 +55,12 @@ public class AnimationCanvasGroupAlphaLightning : MonoBehaviour
                     {
                         // The six weights sum to 0.7. Since += builds on last frame's value, alpha
                         // climbs toward the clamp at 1 during the window.
-                        nextAlpha += 0.1f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 50 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 20 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 10 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.05f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 8 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.1f * (Mathf.Cos(TimerTimer.GetRemainingK2() * 7 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Cos(TimerTimer.GetRemainingK2() * 5 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.1f * (Mathf.Sin(TimerTimer.GetRemaining() * 50 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemaining() * 20 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemaining() * 10 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.05f * (Mathf.Sin(TimerTimer.GetRemaining() * 8 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.1f * (Mathf.Cos(TimerTimer.GetRemaining() * 7 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Cos(TimerTimer.GetRemaining() * 5 * speedCoefficient) + 1) / 2f;
 
                         if (1 < nextAlpha)
                             nextAlpha = 1;
@@ -86,12 +86,12 @@ public class AnimationCanvasGroupAlphaLightning : MonoBehaviour
                     if (0 + lightningStartDelay < TimePassedF && TimePassedF <= 0.5f + lightningStartDelay && 0 + TimePassedI % lightningInterval <= 1)
                     {
                         nextAlpha = 0.35f;
-                        nextAlpha += 0.1f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 50 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 20 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 10 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.05f * (Mathf.Sin(TimerTimer.GetRemainingK2() * 8 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.1f * (Mathf.Cos(TimerTimer.GetRemainingK2() * 7 * speedCoefficient) + 1) / 2f;
-                        nextAlpha += 0.15f * (Mathf.Cos(TimerTimer.GetRemainingK2() * 5 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.1f * (Mathf.Sin(TimerTimer.GetRemaining() * 50 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemaining() * 20 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Sin(TimerTimer.GetRemaining() * 10 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.05f * (Mathf.Sin(TimerTimer.GetRemaining() * 8 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.1f * (Mathf.Cos(TimerTimer.GetRemaining() * 7 * speedCoefficient) + 1) / 2f;
+                        nextAlpha += 0.15f * (Mathf.Cos(TimerTimer.GetRemaining() * 5 * speedCoefficient) + 1) / 2f;
 
                         if (1 < nextAlpha)
                             nextAlpha = 1;
@@ -120,13 +120,13 @@ public class AnimationCanvasGroupAlphaLightning : MonoBehaviour
         if (TimerTimer == null)
         {
             TimerTimer = CooldownTimer.CreateTracked(false);
-            TimerTimer.SetTimeScaleF(timerScale);
+            TimerTimer.SetTimeScale(timerScale);
         }
     }
 
     void OnDestroy()
     {
-        CooldownTimer.ReturnTimer(TimerTimer);
+        CooldownTimer.ReleaseTimer(TimerTimer);
         TimerTimer = null;
     }
 }

@@ -17,7 +17,7 @@ public class AnimationMovieShootTime : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		CooldownTimer.ReturnTimer(this.timer);
+		CooldownTimer.ReleaseTimer(this.timer);
 		// Cleared so Update stops drawing once the timer is handed back.
 		this.timer = null;
 	}
@@ -27,7 +27,7 @@ public class AnimationMovieShootTime : MonoBehaviour
 		if (null != this.text && this.timer != null)
 		{
 			// Seconds are truncated to hundredths before formatting, e.g. 1.257 becomes 125.
-			this.text.SetText(AppUtilities.FormatClockCentiseconds((int)(timer.GetRemainingK2() * 100f)), true);
+			this.text.SetText(AppUtilities.FormatClockCentiseconds((int)(timer.GetRemaining() * 100f)), true);
 		}
 	}
 

@@ -102,7 +102,7 @@ public class AnimationTextIncrement : MonoBehaviour
 
         // Cleared only after this frame's text is written, so the last value computed stays on
         // screen.
-        if (_timer.IsFinishedC())
+        if (_timer.IsFinished())
         {
             _canAnimate = false;
         }
@@ -237,7 +237,7 @@ public class AnimationTextIncrement : MonoBehaviour
 
     private void OnDestroy()
     {
-        CooldownTimer.ReturnTimer(_timer);
+        CooldownTimer.ReleaseTimer(_timer);
         // Nulling the field makes Update return early instead of using the returned timer.
         _timer = null;
     }

@@ -93,12 +93,12 @@ public class AnimationTextType : MonoBehaviour
 		{
 			return;
 		}
-		if (this.typeTimer != null && this.typeTimer.IsFinishedC())
+		if (this.typeTimer != null && this.typeTimer.IsFinished())
 		{
 			this.typeTimer.ResetTimerTo(this.inputTypeSpeed * GameBalanceConfig.Instance.GetSpeedFactor2());
 			// Each tick shows one unit plus the whole part of the timer ratio, so a tick always
 			// shows at least one unit.
-			string text = this.NextChunk((int)this.typeTimer.GetRatioE() + 1);
+			string text = this.NextChunk((int)this.typeTimer.GetRatio() + 1);
 			if (text.Length > 0)
 			{
 				this.currentText += text;
@@ -261,7 +261,7 @@ public class AnimationTextType : MonoBehaviour
 	private void OnDestroy()
 	{
 		// EnsureTimer creates a new timer if Initialize runs after this.
-		CooldownTimer.ReturnTimer(this.typeTimer);
+		CooldownTimer.ReleaseTimer(this.typeTimer);
 		this.typeTimer = null;
 	}
 

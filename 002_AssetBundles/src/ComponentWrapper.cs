@@ -683,7 +683,7 @@ public class ComponentWrapper
 	{
 		// After this the field is set to null, so this wrapper never touches the returned timer
 		// again. Later Ensure* calls create a new one.
-		CooldownTimer.ReturnTimer(timer);
+		CooldownTimer.ReleaseTimer(timer);
 		timer = null;
 		if (pendingPulse != null)
 		{
@@ -789,7 +789,7 @@ public class ComponentWrapper
 			isDeferred = true;
 			// Runs before Advance, as in StartPulse, but restarts the timer with 1513 instead of
 			// resetting it to zero.
-			timer.RestartTimerFresh(1513f);
+			timer.ResetTimerTo(1513f);
 			step.Advance(steps);
 		}
 	}
@@ -802,7 +802,7 @@ public class ComponentWrapper
 	{
 		if (timer == null)
 		{
-			timer = CooldownTimer.CreateIdle(false);
+			timer = CooldownTimer.CreateTracked(false);
 		}
 	}
 
@@ -953,7 +953,7 @@ public class ComponentWrapper
 	{
 		if (pendingPulse != null)
 		{
-			pendingPulse.Handle.SetRemainingMedium();
+			pendingPulse.Handle.ZeroRemaining();
 		}
 	}
 

@@ -116,7 +116,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // A cooldown of zero or less creates no timer.
         if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 0)
         {
-            countdownTimer = CooldownTimer.CreateTimedAlt(dialogState.Presenter.cdValueInSeconds, true);
+            countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.cdValueInSeconds, true);
             // The timer runs from here, but its display starts hidden.
             timerParent.SetActive(false);
         }
@@ -423,7 +423,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 1)
         {
-            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.cdValueInSeconds, false);
+            countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.cdValueInSeconds, false);
             timerParent.SetActive(false);
         }
 

@@ -166,7 +166,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (countdownTimer != null)
         {
-            CooldownTimer.FreeTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         try
@@ -198,11 +198,11 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (countdownTimer != null)
         {
             // The cast truncates, so 6.9 seconds left shows as 6.
-            int remainingSeconds = (int)countdownTimer.GetRemainingL();
+            int remainingSeconds = (int)countdownTimer.GetRemaining();
             textTimer.SetText(remainingSeconds.ToString(), false);
-            imageTimerFillDefault.fillAmount = countdownTimer.ComputeClampedF();
-            imageTimerFillRed.fillAmount = countdownTimer.ComputeClampedB();
-            timerArrowPivot.transform.localRotation = Quaternion.Euler(916f, 1309f, countdownTimer.ComputeClampedE() * 1654f);
+            imageTimerFillDefault.fillAmount = countdownTimer.ComputeClampedC();
+            imageTimerFillRed.fillAmount = countdownTimer.ComputeClampedC();
+            timerArrowPivot.transform.localRotation = Quaternion.Euler(916f, 1309f, countdownTimer.ComputeClampedC() * 1654f);
             // The red fill's active state marks that the warning already fired. Activating it
             // below stops the sound from replaying on every call. When the step index is 0 or
             // more, the check repeats with no effect.
@@ -485,7 +485,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // value, and UpdateTimer skips the display when it is null.
             if (dialogState.Presenter.TimerDuration > 0)
             {
-                countdownTimer = CooldownTimer.CreateTimedNew(dialogState.Presenter.TimerDuration, false);
+                countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.TimerDuration, false);
                 timerParent.SetActive(false);
             }
         }

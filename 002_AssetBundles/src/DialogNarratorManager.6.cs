@@ -49,7 +49,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 
 		if (countdownTimer != null)
 		{
-			CooldownTimer.ReturnTimer(countdownTimer);
+			CooldownTimer.ReleaseTimer(countdownTimer);
 		}
 		// Cleared after returning so OnDestroy cannot return the same timer again.
 		countdownTimer = null;
@@ -80,7 +80,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 
 		if (countdownTimer != null)
 		{
-			CooldownTimer.ReturnTimer(countdownTimer);
+			CooldownTimer.ReleaseTimer(countdownTimer);
 		}
 		countdownTimer = null;
 

@@ -192,7 +192,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // null and does not release it again.
         if (countdownTimer != null)
         {
-            CooldownTimer.DisposeTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         try
@@ -249,7 +249,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (countdownTimer != null)
         {
-            CooldownTimer.ReturnTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         try
@@ -406,7 +406,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // the field.
         if (dialogState.Presenter != null && dialogState.Presenter.secondsLeftForWatchAd > 0)
         {
-            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.secondsLeftForWatchAd, false);
+            countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.secondsLeftForWatchAd, false);
             timerParent.SetActive(false);
         }
         // Counting starts at 1, so even the first button is shifted. With a choiceOffset of -120,

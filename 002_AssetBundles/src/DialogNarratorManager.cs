@@ -366,7 +366,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (countdownTimer != null)
         {
-            CooldownTimer.ReturnTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         try
@@ -467,7 +467,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             // The cast truncates toward zero, so 4.9 seconds left shows "4", and the last fraction
             // of a second shows "0".
-            int secondsLeft = (int)countdownTimer.GetRemainingK2();
+            int secondsLeft = (int)countdownTimer.GetRemaining();
             textTimer.SetText(secondsLeft.ToString(), true);
             imageTimerFillDefault.fillAmount = countdownTimer.ComputeClampedC();
             imageTimerFillRed.fillAmount = countdownTimer.ComputeClampedC();
@@ -547,7 +547,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (countdownTimer != null)
         {
-            CooldownTimer.FreeTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         for (int i = 1; i < choiceButtons.Count; i++)
@@ -581,11 +581,11 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         if (countdownTimer != null)
         {
-            int secondsLeft = (int)countdownTimer.GetRemainingJ();
+            int secondsLeft = (int)countdownTimer.GetRemaining();
             textTimer.SetText(secondsLeft.ToString(), true);
-            imageTimerFillDefault.fillAmount = countdownTimer.ComputeClampedE();
+            imageTimerFillDefault.fillAmount = countdownTimer.ComputeClampedC();
             imageTimerFillRed.fillAmount = countdownTimer.ComputeClampedC();
-            timerArrowPivot.transform.localRotation = Quaternion.Euler(721f, 219f, countdownTimer.ComputeClampedE() * 1219f);
+            timerArrowPivot.transform.localRotation = Quaternion.Euler(721f, 219f, countdownTimer.ComputeClampedC() * 1219f);
 
             if (secondsLeft < 1)
             {
@@ -605,7 +605,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
             }
 
-            if (countdownTimer.TryConsumeFlagB() && dialogState.GetStepIndex() < 1)
+            if (countdownTimer.TryConsumeFlagE() && dialogState.GetStepIndex() < 1)
             {
                 StartCoroutine(CreateAppearRoutine());
                 CommonUserInterface.Instance.FreezeUX();
@@ -643,7 +643,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (countdownTimer != null)
         {
-            CooldownTimer.FreeTimer(countdownTimer);
+            CooldownTimer.ReleaseTimer(countdownTimer);
         }
         countdownTimer = null;
         for (int i = 0; i < choiceButtons.Count; i++)

@@ -126,7 +126,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
     {
         if (timer != null)
         {
-            CooldownTimer.ReturnTimer(timer);
+            CooldownTimer.ReleaseTimer(timer);
         }
 
         timer = null;
@@ -611,7 +611,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         
         if (timer != null)
         {
-            int counter = (int)timer.GetRemainingK2();
+            int counter = (int)timer.GetRemaining();
             textTimer.SetText(counter.ToString(), true);
             timerArrowPivot.transform.localRotation = Quaternion.Euler(0, 0, timer.ComputeClampedC() * (-1) * 360);
 
@@ -826,7 +826,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
     {
         if (timer != null)
         {
-            CooldownTimer.ReturnTimer(timer);
+            CooldownTimer.ReleaseTimer(timer);
         }
 
         timer = null;

@@ -18,7 +18,7 @@ public class EffectController
 	/// duration. The old reference is overwritten, and this method does not hand it back to the
 	/// pool.
 	/// </summary>
-	public void PlayAmbientPitch(float duration){timer = CooldownTimer.CreateIdleLow(true);timer.RestartTimerFresh(duration);}
+	public void PlayAmbientPitch(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public string Label = "";
 	/// <summary>
 	/// Needs a timer from a Play call first. Before that, or after a Stop, the field is null and
@@ -26,7 +26,7 @@ public class EffectController
 	/// </summary>
 	public bool IsPlaying()
 	{
-		return timer.IsFinishedB();
+		return timer.IsFinished();
 	}
 	/// <summary>
 	/// The null guard lets this be called repeatedly, or before any Play, without error.
@@ -35,7 +35,7 @@ public class EffectController
 	{
 		if (timer != null)
 		{
-			CooldownTimer.RecycleTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			// Clearing the reference after handing the timer back means a later Stop does not hand
 			// the same timer back again. Any query then throws until the next Play.
 			timer = null;
@@ -43,9 +43,9 @@ public class EffectController
 	}
 	public bool IsPaused()
 	{
-		return timer.IsFinishedC();
+		return timer.IsFinished();
 	}
-	public void PlaySpatialPitch(float duration){timer = CooldownTimer.CreateFinished(false);timer.RestartTimerFresh(duration);}
+	public void PlaySpatialPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsReady()
 	{
 		return timer.IsFinished();
@@ -56,7 +56,7 @@ public class EffectController
 		{
 			// This family hands timers back through ReturnTimer, not RecycleTimer. Each Stop group
 			// calls its own pool method.
-			CooldownTimer.ReturnTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
@@ -64,7 +64,7 @@ public class EffectController
 	{
 		if (timer != null)
 		{
-			CooldownTimer.FreeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
@@ -74,19 +74,19 @@ public class EffectController
 	/// </summary>
 	public bool IsActive()
 	{
-		return timer.IsFinishedB();
+		return timer.IsFinished();
 	}
 	/// <summary>
 	/// Creates the timer in paused mode but restarts it through RestartFinishedC, unlike
 	/// PlayStereoPitch, which uses RestartTimerFresh.
 	/// </summary>
-	public void PlayStereoVolume(float duration){timer = CooldownTimer.CreatePaused(false);timer.RestartFinishedC(duration);}
-	public void PlayLoopingDistance(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartTimer(duration);}
+	public void PlayStereoVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ReleaseAmbient()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.RecycleTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
@@ -94,14 +94,14 @@ public class EffectController
 	{
 		if (timer != null)
 		{
-			CooldownTimer.RecycleTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PlayBurstDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.RestartTimer(duration);}
-	public void PlayLoopingSpeed(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartFinishedLoop(duration);}
-	public void QueueLoopingDistance(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartTimer(duration);}
-	public void PlayBurstPan(float duration){timer = CooldownTimer.CreateTracked(true);timer.RestartFinishedAlt(duration);}
+	public void PlayBurstDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingSpeed(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void QueueLoopingDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayBurstPan(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void StopLooping()
 	{
 		if (timer != null)
@@ -110,7 +110,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayLoopingPan(float duration){timer = CooldownTimer.CreateIdle(true);timer.RestartFinishedAlt(duration);}
+	public void PlayLoopingPan(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsLoaded()
 	{
 		return timer.IsFinished();
@@ -119,34 +119,34 @@ public class EffectController
 	{
 		if (timer != null)
 		{
-			CooldownTimer.FreeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PlayAmbientGain(float duration){timer = CooldownTimer.CreateIdleLow(false);timer.ResetTimerTo(duration);}
+	public void PlayAmbientGain(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ResetAmbient()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.RecycleTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PlayStereoPitch(float duration){timer = CooldownTimer.CreatePaused(false);timer.RestartTimerFresh(duration);}
-	public void PlayBurstSpeed(float duration){timer = CooldownTimer.CreateTracked(false);timer.RestartFinishedLoop(duration);}
+	public void PlayStereoPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayBurstSpeed(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	/// <summary>
 	/// IsDone, HasFinished and IsEnded read the same IsFinishedE check, so these four always agree.
 	/// </summary>
 	public bool IsFinished()
 	{
-		return timer.IsFinishedE();
+		return timer.IsFinished();
 	}
-	public void PlayLoopingLevel(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartFinishedC(duration);}
+	public void PlayLoopingLevel(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ClearSpatial()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.ReturnTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
@@ -159,11 +159,11 @@ public class EffectController
 		if (timer != null)
 		{
 			// The only Stop method that goes through DisposeTimer.
-			CooldownTimer.DisposeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PanLoopingQuiet(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartFinishedAlt(duration);}
+	public void PanLoopingQuiet(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ClearLooping()
 	{
 		if (timer != null)
@@ -172,21 +172,21 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayMuffledGain(float duration){timer = CooldownTimer.CreateIdleHigh(false);timer.ResetTimerTo(duration);}
+	public void PlayMuffledGain(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsDone()
 	{
-		return timer.IsFinishedE();
+		return timer.IsFinished();
 	}
 	public bool HasFinished()
 	{
-		return timer.IsFinishedE();
+		return timer.IsFinished();
 	}
-	public void PlayLoopingPitch(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartTimerFresh(duration);}
+	public void PlayLoopingPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ResetStereo()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.FreeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
@@ -198,45 +198,45 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlaySpatialVolume(float duration){timer = CooldownTimer.CreateFinished(true);timer.RestartFinishedC(duration);}
+	public void PlaySpatialVolume(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void ResetSpatial()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.ReturnTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
 	public bool IsEnded()
 	{
-		return timer.IsFinishedE();
+		return timer.IsFinished();
 	}
-	public void PlayMuffledPitch(float duration){timer = CooldownTimer.CreateIdleHigh(false);timer.RestartTimerFresh(duration);}
-	public void PlayStereoDelay(float duration){timer = CooldownTimer.CreatePaused(false);timer.RestartFinishedB(duration);}
+	public void PlayMuffledPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayStereoDelay(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsAvailable()
 	{
 		return timer.IsFinished();
 	}
-	public void PlaySpatialPan(float duration){timer = CooldownTimer.CreateFinished(false);timer.RestartFinishedAlt(duration);}
-	public void PlayLoopingVolume(float duration){timer = CooldownTimer.CreateIdle(false);timer.RestartFinishedC(duration);}
+	public void PlaySpatialPan(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsPrepared()
 	{
 		return timer.IsFinished();
 	}
-	public void PlayBurstReverb(float duration){timer = CooldownTimer.CreateTracked(true);timer.RestartTimerPaused(duration);}
+	public void PlayBurstReverb(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsLooping()
 	{
-		return timer.IsFinishedD();
+		return timer.IsFinished();
 	}
 	public void FlushSpatial()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.ReturnTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PlaySpatialFade(float duration){timer = CooldownTimer.CreateFinished(false);timer.RestartFinishedTimer(duration);}
+	public void PlaySpatialFade(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void FlushLooping()
 	{
 		if (timer != null)
@@ -249,40 +249,40 @@ public class EffectController
 	{
 		if (timer != null)
 		{
-			CooldownTimer.ReturnTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
 	public bool IsHalted()
 	{
-		return timer.IsFinishedC();
+		return timer.IsFinished();
 	}
-	public void PlayStereoReverb(float duration){timer = CooldownTimer.CreatePaused(true);timer.RestartTimerPaused(duration);}
-	public void PlayAmbientBoost(float duration){timer = CooldownTimer.CreateIdleLow(true);timer.ResetTimerTo(duration);}
+	public void PlayStereoReverb(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayAmbientBoost(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsStillPlaying()
 	{
-		return timer.IsFinishedB();
+		return timer.IsFinished();
 	}
 	public void DisposeStereo()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.FreeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
 	public bool IsRunning()
 	{
-		return timer.IsFinishedB();
+		return timer.IsFinished();
 	}
 	public void PlayBurstGain(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
-	public void PlayBurstVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.RestartFinishedC(duration);}
+	public void PlayBurstVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsAudible()
 	{
-		return timer.IsFinishedB();
+		return timer.IsFinished();
 	}
-	public void PlayStereoFade(float duration){timer = CooldownTimer.CreatePaused(true);timer.RestartFinishedTimer(duration);}
-	public void PlayBurstSide(float duration){timer = CooldownTimer.CreateTracked(true);timer.RestartFinishedAlt(duration);}
+	public void PlayStereoFade(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayBurstSide(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void DisposeLooping()
 	{
 		if (timer != null)
@@ -295,18 +295,18 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayMuffledSpeed(float duration){timer = CooldownTimer.CreateIdleHigh(true);timer.RestartFinishedLoop(duration);}
+	public void PlayMuffledSpeed(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsSuspended()
 	{
-		return timer.IsFinishedC();
+		return timer.IsFinished();
 	}
 	public bool IsRepeating()
 	{
-		return timer.IsFinishedD();
+		return timer.IsFinished();
 	}
 	public bool IsFrozen()
 	{
-		return timer.IsFinishedC();
+		return timer.IsFinished();
 	}
 	public void ReleaseLooping()
 	{
@@ -318,17 +318,17 @@ public class EffectController
 	}
 	public bool IsCycling()
 	{
-		return timer.IsFinishedD();
+		return timer.IsFinished();
 	}
-	public void PlayLoopingGain(float duration){timer = CooldownTimer.CreateIdle(true);timer.ResetTimerTo(duration);}
-	public void PlaySpatialDistance(float duration){timer = CooldownTimer.CreateFinished(false);timer.RestartTimer(duration);}
+	public void PlayLoopingGain(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlaySpatialDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ReleaseStereo()
 	{
 		if (timer != null)
 		{
-			CooldownTimer.FreeTimer(timer);
+			CooldownTimer.ReleaseTimer(timer);
 			timer = null;
 		}
 	}
-	public void PlayStereoDistance(float duration){timer = CooldownTimer.CreatePaused(true);timer.RestartTimer(duration);}
+	public void PlayStereoDistance(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 }

@@ -179,14 +179,14 @@ public class ImageFrameAnimation : MonoBehaviour
 		// takes precedence over the per-instance value.
 		if (animationSystemToUse < 2) { animationSystemToUse = 2; } //v2 is default
 
-		if (stopwatch.IsFinishedC() || needsInit)
+		if (stopwatch.IsFinished() || needsInit)
 		{
 			int addFramesFromTimedifference;
 
 			if (!needsInit)
 			{
 				// Frames lost to a slow update are added, so playback keeps to wall-clock time.
-				addFramesFromTimedifference = (int)stopwatch.GetRatioE();
+				addFramesFromTimedifference = (int)stopwatch.GetRatio();
 
 				if (animationSystemToUse < 2 && currentFrame > 0) { addFramesFromTimedifference = 0; }
 					
@@ -296,7 +296,7 @@ public class ImageFrameAnimation : MonoBehaviour
 	}
 
 	void OnDestroy() {
-		CooldownTimer.ReturnTimer(stopwatch);
+		CooldownTimer.ReleaseTimer(stopwatch);
 		stopwatch = null;
 	}
 

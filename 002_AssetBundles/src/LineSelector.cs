@@ -58,7 +58,7 @@ public class LineSelector
 		string result = currentLine;
 		// Cleared before the timer restart so the same line cannot be taken twice.
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -66,7 +66,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -89,7 +89,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -248,7 +248,7 @@ public class LineSelector
 	/// </summary>
 	~LineSelector()
 	{
-		CooldownTimer.ReturnTimer(timer);
+		CooldownTimer.ReleaseTimer(timer);
 		// Cleared so that any later Select call sees a null timer and returns null.
 		timer = null;
 	}
@@ -263,7 +263,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -287,7 +287,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -350,7 +350,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -447,7 +447,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -504,7 +504,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedC(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -812,7 +812,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -851,7 +851,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -874,7 +874,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedB(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -882,7 +882,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedC(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -890,7 +890,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -961,7 +961,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerLoop(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1051,7 +1051,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1101,7 +1101,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagD())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1153,7 +1153,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1198,7 +1198,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1226,7 +1226,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1284,7 +1284,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerFresh(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1365,7 +1365,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1457,7 +1457,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedB(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1467,7 +1467,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1558,7 +1558,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1650,7 +1650,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerFresh(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1658,7 +1658,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedAlt(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1705,7 +1705,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1761,7 +1761,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1786,7 +1786,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1811,7 +1811,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1839,7 +1839,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1862,7 +1862,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedC(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1875,7 +1875,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1931,7 +1931,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1956,7 +1956,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -1979,7 +1979,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedB(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -1989,7 +1989,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagD())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2012,7 +2012,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2092,7 +2092,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2189,7 +2189,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2265,7 +2265,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2278,7 +2278,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2309,7 +2309,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedLoop(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2319,7 +2319,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2347,7 +2347,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagB())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2375,7 +2375,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2403,7 +2403,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagD())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2426,7 +2426,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedB(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2434,7 +2434,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2483,7 +2483,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2506,7 +2506,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerFresh(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2528,7 +2528,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2553,7 +2553,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagD())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2576,7 +2576,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2609,7 +2609,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedAlt(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2748,7 +2748,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedTimer(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2756,7 +2756,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedB(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2766,7 +2766,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -2820,7 +2820,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartTimerPaused(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -2964,7 +2964,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedC(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -3040,7 +3040,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -3063,7 +3063,7 @@ public class LineSelector
 	{
 		string result = currentLine;
 		currentLine = null;
-		timer.RestartFinishedAlt(cooldown);
+		timer.ResetTimerTo(cooldown);
 		return result;
 	}
 
@@ -3077,7 +3077,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagC())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -3136,7 +3136,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagA())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{
@@ -3161,7 +3161,7 @@ public class LineSelector
 		{
 			return null;
 		}
-		if (timer.TryConsumeFlagD())
+		if (timer.TryConsumeFlagE())
 		{
 			if (mode == ShuffleMode.random)
 			{

@@ -131,11 +131,11 @@ public class PlayerCharacterManager : MonoBehaviour
 		int _frameAdd;
 		// Frames advance only when the timer has run out and the part has frames. The interval
 		// comes from the asset, so each part animates at its own rate.
-		if ((null != trinketImage) && (null != trinketTimer) && (null != trinketAsset) && (trinketFrames.Count > 0) && (trinketTimer.IsFinishedC()))
+		if ((null != trinketImage) && (null != trinketTimer) && (null != trinketAsset) && (trinketFrames.Count > 0) && (trinketTimer.IsFinished()))
 		{
 			// The extra step taken from the timer applies only while the index is 0. After that,
 			// each tick advances exactly one frame.
-			_frameAdd = (int)trinketTimer.GetRatioE();
+			_frameAdd = (int)trinketTimer.GetRatio();
 			if (trinketFrameIndex > 0)
 			{
 				_frameAdd = 0;
@@ -152,9 +152,9 @@ public class PlayerCharacterManager : MonoBehaviour
 			}
 		}
 
-		if ((null != clothesImage) && (null != clothesTimer) && (null != clothesAsset) && (clothesFrames.Count > 0) && (clothesTimer.IsFinishedC()))
+		if ((null != clothesImage) && (null != clothesTimer) && (null != clothesAsset) && (clothesFrames.Count > 0) && (clothesTimer.IsFinished()))
 		{
-			_frameAdd = (int)clothesTimer.GetRatioE();
+			_frameAdd = (int)clothesTimer.GetRatio();
 			if (clothesFrameIndex > 0)
 			{
 				_frameAdd = 0;
@@ -169,9 +169,9 @@ public class PlayerCharacterManager : MonoBehaviour
 			}
 		}
 
-		if ((null != hairImage) && (null != hairTimer) && (null != hairAsset) && (hairFrames.Count > 0) && (hairTimer.IsFinishedC()))
+		if ((null != hairImage) && (null != hairTimer) && (null != hairAsset) && (hairFrames.Count > 0) && (hairTimer.IsFinished()))
 		{
-			_frameAdd = (int)hairTimer.GetRatioE();
+			_frameAdd = (int)hairTimer.GetRatio();
 			if (hairFrameIndex > 0)
 			{
 				_frameAdd = 0;
@@ -186,9 +186,9 @@ public class PlayerCharacterManager : MonoBehaviour
 			}
 		}
 
-		if ((null != overlayImage) && (null != overlayTimer) && (null != overlayAsset) && (overlayFrames.Count > 0) && (overlayTimer.IsFinishedC()))
+		if ((null != overlayImage) && (null != overlayTimer) && (null != overlayAsset) && (overlayFrames.Count > 0) && (overlayTimer.IsFinished()))
 		{
-			_frameAdd = (int)overlayTimer.GetRatioE();
+			_frameAdd = (int)overlayTimer.GetRatio();
 			if (overlayFrameIndex > 0)
 			{
 				_frameAdd = 0;
@@ -2219,13 +2219,13 @@ public class PlayerCharacterManager : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		CooldownTimer.ReturnTimer(trinketTimer);
+		CooldownTimer.ReleaseTimer(trinketTimer);
 		trinketTimer = null;
-		CooldownTimer.ReturnTimer(overlayTimer);
+		CooldownTimer.ReleaseTimer(overlayTimer);
 		overlayTimer = null;
-		CooldownTimer.ReturnTimer(hairTimer);
+		CooldownTimer.ReleaseTimer(hairTimer);
 		hairTimer = null;
-		CooldownTimer.ReturnTimer(clothesTimer);
+		CooldownTimer.ReleaseTimer(clothesTimer);
 		clothesTimer = null;
 
 		bodyAsset = null;

@@ -9,7 +9,7 @@ public class SoundHandleOwner
 
     public void StopSound1()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         // Clearing after the call means a repeated release call passes null rather than the timer
         // already handed over.
         Handle = null;
@@ -21,12 +21,12 @@ public class SoundHandleOwner
     }
     public void FadeSound1()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void FadeSound2()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void PauseSound2()
@@ -36,17 +36,17 @@ public class SoundHandleOwner
     }
     public void StopSound2()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void FadeSound3()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound3()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void PauseSound3()
@@ -56,43 +56,43 @@ public class SoundHandleOwner
     }
     public void MuteSound1()
     {
-        CooldownTimer.RecycleTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void ReleaseSound1()
     {
-        CooldownTimer.FreeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound4()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void FadeSound4()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
 
     public void StopSound5()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound6()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound7()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void FadeSound5()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void PauseSound4()
@@ -102,12 +102,12 @@ public class SoundHandleOwner
     }
     public void ReleaseSound2()
     {
-        CooldownTimer.FreeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound8()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
 
@@ -127,33 +127,33 @@ public class SoundHandleOwner
     
     public void MuteSound2()
     {
-        CooldownTimer.RecycleTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void FadeSound6()
     {
-        CooldownTimer.ReturnTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void StopSound9()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
 
     public void StopSound10()
     {
-        CooldownTimer.DisposeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void ReleaseSound3()
     {
-        CooldownTimer.FreeTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
     public void MuteSound3()
     {
-        CooldownTimer.RecycleTimer(Handle);
+        CooldownTimer.ReleaseTimer(Handle);
         Handle = null;
     }
 }
