@@ -35,6 +35,7 @@ namespace UnityEngine
 
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public void SetColor(string name, Color value) => properties[name] = value;
+        public void SetFloat(string name, float value) => properties[name] = value;
         public Color GetColor(string name) => properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
     }
 
