@@ -138,7 +138,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     string title = dialog.GetTitle();
     // Tokens are resolved before capitalizing, so CapitalizeFirst sees the substituted text.
     // bodyTextLength is measured on the final body.
-    title = StoryVariables.ResolvePlusTokens(title);
+    title = StoryVariables.ResolvePercentTokens(title);
 
     string body = StoryVariables.ResolvePercentTokens(dialog.GetBody());
     body = AppUtilities.CapitalizeFirst(body);

@@ -90,7 +90,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // Tokens are resolved before capitalizing, so the capital letter lands on the first
         // resolved character.
         title = StoryVariables.ResolvePercentTokens(title);
-        string text = StoryVariables.ResolveDoubleNewlineTokens(storyComponent.getDialogBody());
+        string text = StoryVariables.ResolvePercentTokens(storyComponent.getDialogBody());
         text = AppUtilities.CapitalizeFirst(text);
         // This is the length of the text actually displayed, after token resolution and
         // capitalization.
@@ -404,8 +404,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
 
         string title = storyComponent.getDecoratedTitle();
-        title = StoryVariables.ResolvePlusTokens(title);
-        string text = StoryVariables.ResolveVariableTokens(storyComponent.getDecoratedBody());
+        title = StoryVariables.ResolvePercentTokens(title);
+        string text = StoryVariables.ResolvePercentTokens(storyComponent.getDecoratedBody());
         text = AppUtilities.CapitalizeSecond(text);
         bodyTextLength = text.Length;
 

@@ -515,14 +515,14 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         string le = dialog.GetBody();
         // Tokens are resolved before capitalisation, so substituted text is capitalised too.
-        le = StoryVariables.ResolveCaretTokens(le);
+        le = StoryVariables.ResolvePercentTokens(le);
         le = AppUtilities.CapitalizeSecond(le);
         return le;
     }
     private string ExtractTitleProperties(StoryChoiceDialog dialog)
     {
         string le = dialog.GetTitle();
-        le = StoryVariables.ResolvePlusTokens(le);
+        le = StoryVariables.ResolvePercentTokens(le);
         return le;
     }
     private void PopulateChoiceIndices()

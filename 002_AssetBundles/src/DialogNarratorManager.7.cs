@@ -379,7 +379,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             }
         }
         titleSource = dialog.GetTitleText();
-        titleSource = StoryVariables.ResolveStringVariableTokens(titleSource);
+        titleSource = StoryVariables.ResolvePercentTokens(titleSource);
         descriptionSource = StoryVariables.ResolvePercentTokens(dialog.GetBodyText());
         descriptionSource = AppUtilities.CapitalizeFirst(descriptionSource);
         // The length is taken after token resolution and capitalization, so it counts the text as

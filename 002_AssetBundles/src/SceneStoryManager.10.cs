@@ -182,7 +182,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
 		
 		// The progress overlay is shown only when this lookup returns null.
-		if (gameSession.PCEFHLHKBON().DAAMBEBKHLP() == null)
+		if (gameSession.GetLastStep().AsOEHNCELHPAO() == null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 		}

@@ -44,9 +44,9 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void OnRemoveAdsManagerDismissed()
     {
-        if (gameSession.GetFlow().GetCurrentStep().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetFlow().GetEnvironmentSetStep().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsABNIKMLKJNM().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
         {
-            gameSession.GetFlow().Advance(0, 1);
+            gameSession.GetLastStep().StartPulse(0, 1);
         }
     }
     private void ApplyAppManagerDefaults()
@@ -156,15 +156,15 @@ public partial class SceneStoryManager : MonoBehaviour
     void OnCollectableDialogCollect()
     {
         // Without an active step there is nothing to resume, so the safe action is skipped too.
-        if (gameSession.GetActiveStep() == null) return;
+        if (gameSession.FindLastGiveItemStepQuiet() == null) return;
 
         RunSafeStoryAction();
 
         // The active step is read again after RunSafeStoryAction, so the input check applies to
         // the step as it stands after that action.
-        if (gameSession.GetActiveStep().WaitsForInput())
+        if (gameSession.FindLastGiveItemStepQuiet().ComponentHasEnded())
         {
-            gameSession.GetActiveStep().Advance(0, 1);
+            gameSession.FindLastGiveItemStepQuiet().StartPulse(0, 1);
         }
     }
     /// <summary>
@@ -225,7 +225,7 @@ public partial class SceneStoryManager : MonoBehaviour
             LocalizedTextTable.IsFrozen = true;
         }
 
-        gameSession.Tick();
+        gameSession.ResetSteps();
         UpdateStoryTimers();
         DisableOffscreenCameraIfIdle();
 
@@ -406,14 +406,14 @@ public partial class SceneStoryManager : MonoBehaviour
     void HandleAvatarScreenClosed()
     {
         // Advances out of avatar setup only when the flow is waiting in avatarConfig.
-        if (gameSession.GetFlow().GetCurrentStep().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetFlow().GetAvatarSetupStep().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetLastStep().AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
         {
-            gameSession.GetFlow().Advance(0, 1);
+            gameSession.GetLastStep().StartPulse(0, 1);
         }
 
         // Kind is read again after the possible Advance, so ambient audio resumes only once the
         // flow has left avatar setup. It also needs a non-empty track and header permission.
-        if (gameSession.GetFlow().GetCurrentStep().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Cutscene.AmbientAudio.Length > 0)
+        if (gameSession.GetLastStep().GetComponentState().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Cutscene.AmbientAudio.Length > 0)
         {
             if (anthology.header.ambientFreeAudio)
             {

@@ -370,7 +370,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 noteShow = noteShow.Replace(",", "،");
                 noteShow = noteShow.Replace("(", "〈");
                 noteShow = noteShow.Replace(")", "〉");
-                gameSession.ProcessStoryLine("$NOTESHOW body(" + noteShow + ")", new List<string>(), new List<Choice>(), false, false, false, false);
+                gameSession.AddLine("$NOTESHOW body(" + noteShow + ")", new List<string>(), new List<Choice>(), false, false, false, false);
                 FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socCut.ToString(), AnalyticsEvent.socCutSave.ToString(), false, false);
             }
             // Runs whenever the title is non-empty, even when no environment manager was found.

@@ -122,7 +122,7 @@ public partial class SceneStoryManager: MonoBehaviour
         ResetLoadingState();
 
         CommonUserInterface.Instance.HideConnectingAnimation();
-        gameSession.GetLastStep().Advance( 0.0f, 1 );
+        gameSession.GetLastStep().StartPulse( 0.0f, 1 );
 
         ResetCounters();
     }
@@ -137,9 +137,9 @@ public partial class SceneStoryManager: MonoBehaviour
         }
         RunSafeStoryAction();
 
-        if ( gameSession.FindLastUseItemStepOrFail().WaitsForInput() )
+        if ( gameSession.FindLastUseItemStepOrFail().ComponentHasEnded() )
         {
-            gameSession.FindLastUseItemStepOrFail().Advance( 0.0f, 1 );
+            gameSession.FindLastUseItemStepOrFail().StartPulse( 0.0f, 1 );
         }
     }
 
@@ -537,7 +537,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
         // With no current event, video layers are paused and audio is paused only if a video layer
         // was paused. The avatar is then shown without scene objects.
-        if ( gameSession.GetLastStep().GetCurrentEvent() == null )
+        if ( gameSession.GetLastStep().AsOEHNCELHPAO() == null )
         {
             if ( PauseActiveVideoLayers() )
             {
@@ -546,9 +546,9 @@ public partial class SceneStoryManager: MonoBehaviour
             DisableCameras();
             AssetsManager.Instance.GetSceneAvatarManager( 0 ).Show( null, null, null, null, null, true, false, true, false );
         }
-        else if ( null == FindEnvironmentObject2( gameSession.GetLastStep().GetCurrentEvent().backgroundGameObjectHolderIndex ) )
+        else if ( null == FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName ) )
         {
-            AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceName, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourcePath, gameSession.GetLastStep().GetCurrentEvent().gameObjectHolderIndex, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceType, FindEnvironmentObject2( gameSession.GetLastStep().GetCurrentEvent().backgroundGameObjectHolderIndex), false, true, false, false);
+            AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, false);
         }
         else
         {
@@ -557,12 +557,12 @@ public partial class SceneStoryManager: MonoBehaviour
             if ( IsPostProcessingEnabled() && null != imageEffects)
             {
                 imageEffects.ShowAllEffectsWithTag( "blur" );
-                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceName, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourcePath, gameSession.GetLastStep().GetCurrentEvent().gameObjectHolderIndex, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceType, FindEnvironmentObject2( gameSession.GetLastStep().GetCurrentEvent().backgroundGameObjectHolderIndex), false, true, false, false);
+                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, false);
             }
             else
             {
                 // Force no post effects
-                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceName, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourcePath, gameSession.GetLastStep().GetCurrentEvent().gameObjectHolderIndex, gameSession.GetLastStep().GetCurrentEvent().gameObjectResourceType, FindEnvironmentObject2( gameSession.GetLastStep().GetCurrentEvent().backgroundGameObjectHolderIndex), false, true, false, true );
+                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, true );
             }
         }
 

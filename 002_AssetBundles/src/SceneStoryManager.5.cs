@@ -57,7 +57,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			LocalizedTextTable.IsFrozen = false;
 		}
-		gameSession.ProcessReadyEvents();
+		gameSession.ResetSteps();
 		UpdateStoryState();
 		DisableOffscreenCameraIfIdle();
 		if (AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
@@ -105,7 +105,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		Account.Current.SetFlagBit(5);
 		achievementSyncReward = 1;
-		gameSession.GetCurrentStep().Advance(1916f, 1);
+		gameSession.GetLastStep().StartPulse(1916f, 1);
 	}
 
 	/// <summary>
@@ -293,9 +293,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		try
 		{
-			if (gameSession.GetStoryView() != null)
+			if (gameSession.FindLastNoteShowStepOrNull() != null)
 			{
-				gameSession.GetStoryView().Refresh();
+				gameSession.FindLastNoteShowStepOrNull().AdvancePulseQueue();
 			}
 		}
 		catch (Exception e)
@@ -334,18 +334,18 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void RequestPremiumChoicePurchase()
 	{
-		if (gameSession.GetActiveChoice() == null) return;
+		if (gameSession.FindLastChoiceStep() == null) return;
 		if (environmentController != null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(194);
-			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.ChoiceIds[gameSession.GetPendingChoice().GetStep().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetChoicePrice(gameSession.GetActiveChoice().GetStep().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
+			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.ChoiceIds[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetChoicePrice(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
 		}
 		else
 		{
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(6);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.ChoiceIds[gameSession.GetActiveChoice().GetStep().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetChoicePrice(gameSession.GetPendingChoice().GetStep().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.ChoiceIds[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetChoicePrice(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
 			}
 			else
 			{
@@ -432,7 +432,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// header default, and index 0 is not written.
 		for (int i = 1; i < anthology.header.inkStatVariables.Count; i++)
 		{
-			if (StoryVariables.IsStringVariableNeverSet(anthology.header.inkStatVariables[i]))
+			if (StoryVariables.IsStringVariableUnset(anthology.header.inkStatVariables[i]))
 			{
 				SceneRewardManager.stats[i] = chapterSlots[i].GetValue();
 			}
@@ -522,7 +522,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads()
 	{
 		int queuedCount = 0;
-		int checkpointIndex = gameSession.GetCurrentStep().GetCheckpoint().CheckpointIndex;
+		int checkpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 		for (int chapterIndex = Account.Current.GetActiveStory2(-1).Data.ChapterIndices[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&

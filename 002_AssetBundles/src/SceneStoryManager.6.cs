@@ -465,47 +465,47 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// A value is written only if the Ink variable already exists. Integer variables go
 			// through ParseIntOrDefaultA, and any other format stores the text.
-			if(currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 			{
-				if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, AppUtilities.ParseIntOrDefaultA(answerText));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(answerText));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = answerText;
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = answerText;
 				}
 			}
 		}
 		else if (DialogReadInputManager.GetPlaceholderText() != null && DialogReadInputManager.GetPlaceholderText().Length > 0)
 		{
-			if(currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 			{
-				if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = DialogReadInputManager.GetPlaceholderText();
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = DialogReadInputManager.GetPlaceholderText();
 				}
 			}
 		}
-		else if (currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+		else if (currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 		{
-			if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+			if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 			{
-				StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, 123456);
+				StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, 123456);
 			}
 			else
 			{
-				currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = "error";
+				currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = "error";
 			}
 		}
 		// The story action and the dialog continue always run, whether or not a variable was
 		// written.
 		RunSafeStoryAction();
-		gameSession.GetDialog().Continue(0f, 1);
+		gameSession.FindLastReadInputStep().StartPulse(0f, 1);
 	}
 
 	/////////////////////////////////////////////////
@@ -759,7 +759,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads2()
 	{
 		int numNonKeepAliveBundles = 0;
-		int currentCheckpointIndex = gameSession.GetChapter().GetProgress().CheckpointIndex;
+		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
 		int chapterIndex = Account.Current.GetActiveStory2(-1).Progress.ChapterIndices[0];

@@ -123,17 +123,17 @@ using DG.Tweening;
 			// isAdRequestPending blocks re-entry while an ad or backend request is in flight.
 			// Every path that advances, shows a popup or bails out clears it again; the ad and
 			// backend paths leave it set for ConfirmPremiumChoice to clear.
-			if (gameSession.GetChoiceStep() == null || isAdRequestPending)
+			if (gameSession.FindLastChoiceStep() == null || isAdRequestPending)
 			{
 				return;
 			}
 			isAdRequestPending = true;
-			if (!gameSession.GetChoiceStep().WaitsForInput())
+			if (!gameSession.FindLastChoiceStep().ComponentHasEnded())
 			{
 				isAdRequestPending = false;
 				return;
 			}
-			int stepIndex = gameSession.GetChoiceStep().GetStep().GetStepIndex();
+			int stepIndex = gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex();
 			// Precedence is environmentController before ambientConfig, and within each, a premium
 			// cost before a stat requirement. Only the first match is handled.
 			if (environmentController != null && stepIndex < environmentController.premiumCosts.Count && environmentController.premiumCosts[stepIndex] > 0)
@@ -158,7 +158,7 @@ using DG.Tweening;
 				// requirement of 3 passes with a value of 3.
 				if (GetCachedItems()[(int)environmentController.statTypes[stepIndex]].GetValue() >= environmentController.statRequirements[stepIndex])
 				{
-					gameSession.GetChoiceStep().Advance(0f, 1);
+					gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 					return;
 				}
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("holdontitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notenoughstats"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupNotEnoughStats, 0f, 28);
@@ -181,7 +181,7 @@ using DG.Tweening;
 				isAdRequestPending = false;
 				if (GetCachedItems()[(int)ambientConfig.statTypes[stepIndex]].GetValue() >= ambientConfig.statRequirements[stepIndex])
 				{
-					gameSession.GetChoiceStep().Advance(0f, 1);
+					gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 					return;
 				}
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("holdontitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notenoughstats"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupNotEnoughStats, 0f, 28);
@@ -189,16 +189,16 @@ using DG.Tweening;
 			}
 			// No cost and no requirement for this step, so the choice advances for free.
 			isAdRequestPending = false;
-			gameSession.GetChoiceStep().Advance(0f, 1);
+			gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 		}
 
 		private void RequestPremiumChoiceFromBackend()
 		{
-			if (gameSession.GetChoiceStep() == null)
+			if (gameSession.FindLastChoiceStep() == null)
 			{
 				return;
 			}
-			int stepIndex = gameSession.GetChoiceStep().GetStep().GetStepIndex();
+			int stepIndex = gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex();
 			if (environmentController != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
@@ -288,7 +288,7 @@ using DG.Tweening;
 			// claimed twice from this step.
 			Account.Current.SetFlagBit(22);
 			achievementSyncReward = 0;
-			gameSession.GetCurrentStep().Advance(0f, 1);
+			gameSession.GetLastStep().StartPulse(0f, 1);
 		}
 
 		private void ConfirmPremiumChoice()
@@ -297,7 +297,7 @@ using DG.Tweening;
 			// stay stuck.
 			isAdRequestPending = false;
 			CommonUserInterface.Instance.HideConnectingAnimation();
-			if (gameSession.GetChoiceStep() == null)
+			if (gameSession.FindLastChoiceStep() == null)
 			{
 				return;
 			}
@@ -323,7 +323,7 @@ using DG.Tweening;
 			{
 				EventDispatcher.Instance.Dispatch(onPremiumChoiceExecutedHardBased, 0f);
 			}
-			int stepIndex = gameSession.GetChoiceStep().GetStep().GetStepIndex();
+			int stepIndex = gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex();
 			if (ambientConfig != null)
 			{
 				if (stepIndex < ambientConfig.currencies.Count)
@@ -343,7 +343,7 @@ using DG.Tweening;
 			{
 				Account.Current.GetActiveStory2(-1).progress.SetSecured(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
 			}
-			gameSession.GetChoiceStep().Advance(0f, 1);
+			gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 		}
 
 		private void RequestEnergyConsumption()
@@ -366,9 +366,9 @@ using DG.Tweening;
 		{
 			// The advance happens only while the environment step is showing an ad, so a late or
 			// repeated callback does nothing.
-			if (gameSession.GetCurrentStep().GetStep().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetCurrentStep().GetEnvironmentStep().state == EnvironmentSetStep.EnvironmentSetStepState.showingAd)
+			if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsABNIKMLKJNM().state == EnvironmentSetStep.EnvironmentSetStepState.showingAd)
 			{
-				gameSession.GetCurrentStep().Advance(0f, 1);
+				gameSession.GetLastStep().StartPulse(0f, 1);
 			}
 		}
 

@@ -207,7 +207,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 			// Without an on-demand CDN config the one-button popup is used. Otherwise the
 			// two-button popup is shown, with both buttons routed to OnAvatarClick.
-			if (gameSession.GetLastStep().GetOnDemandCdnConfig() == null)
+			if (gameSession.GetLastStep().AsOEHNCELHPAO() == null)
 			{
 				CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cdnerror"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("retry"), OnAvatarClick, ViewId.popupCdnDownloadFailed, 0f, 28);
 				return;
@@ -280,7 +280,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void FadeInScreen()
 	{
-		gameSession.GetLastStep().Advance(0f, 1);
+		gameSession.GetLastStep().StartPulse(0f, 1);
 	}
 
 	/// <summary>
@@ -345,7 +345,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// The rating is cleared to no stars before the story advances, so a skip is recorded as
 		// zero stars.
 		StarRatingSelector.SelectNoStars();
-		gameSession.GetLastStep().Advance(0f, 1);
+		gameSession.GetLastStep().StartPulse(0f, 1);
 	}
 
 	private void ResumeAllAudio()

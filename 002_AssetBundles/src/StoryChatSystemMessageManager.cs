@@ -18,8 +18,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     /// </summary>
     public void RenderStoryMessage01(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveStringVariableTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         // ThirdText is used only as the asset key. FirstText never affects which icon is chosen.
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
@@ -36,8 +36,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage02(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         // The icon lookup does not depend on the text steps above, so a FirstText that yields
         // empty text still shows an icon if ThirdText resolves.
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
@@ -53,8 +53,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage03(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveStringVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveHeaderTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -64,8 +64,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage04(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveCaretTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -75,8 +75,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage05(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolvePlusTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -86,8 +86,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage06(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveVariableTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -97,7 +97,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage07(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolvePlusTokens(sheet.FirstText);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
         body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
@@ -108,8 +108,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage08(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveHeaderTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -119,8 +119,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage09(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveHeaderTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveHeaderTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -130,8 +130,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage10(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -141,8 +141,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage11(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolvePlusTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -152,8 +152,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage12(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveHeaderTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -163,7 +163,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage14(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolvePlusTokens(sheet.FirstText);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
         body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
@@ -175,7 +175,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     public void RenderStoryMessage15(RewardSheetLoader sheet, StoryChatMessage message) {
 
         body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveZeroTokens(sheet.FirstText), true);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -185,8 +185,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage16(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveVariableTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -196,7 +196,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage17(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
         body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
@@ -207,8 +207,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage18(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -218,8 +218,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage19(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveZeroTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveLayerTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -229,8 +229,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage20(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveStringVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveCaretTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -241,7 +241,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     public void RenderStoryMessage21(RewardSheetLoader sheet, StoryChatMessage message) {
 
         body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveLayerTokens(sheet.FirstText), true);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -251,7 +251,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage13(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveHeaderTokens(sheet.FirstText);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
         body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
@@ -262,8 +262,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage22(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveZeroTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveZeroTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -273,8 +273,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage23(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveStringVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveLayerTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -284,8 +284,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage24(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveStringVariableTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -295,8 +295,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage25(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveStringVariableTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveLayerTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -306,8 +306,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage26(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveZeroTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveHeaderTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -325,8 +325,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage27(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolveLayerTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolveDoubleNewlineTokens(sheet.FirstText), true);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {
@@ -336,8 +336,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
     }
     public void RenderStoryMessage28(RewardSheetLoader sheet, StoryChatMessage message) {
 
-        body.text = StoryVariables.ResolvePlusTokens(sheet.FirstText);
-        body.SetText(StoryVariables.ResolvePlusTokens(sheet.FirstText), false);
+        body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
+        body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), false);
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(sheet.ThirdText);
 
         if (null != storyItem) {

@@ -672,4 +672,30 @@ public class TextParsingUtils {
         lookupKeys = keys;
         lookupValues = values;
     }
+    // Block decoders and their wrappers: they have no table here, so they return the text unchanged.
+    public static string ResolveMarkerBlock(string text) { return text; }
+    public static string ResolveSlotBlock(string text) { return text; }
+    public static string NormalizeBitsText(string text) { return text; }
+    public static string NormalizePostText(string text) { return text; }
+    public static string NormalizeNewlineTokens(string text) { return text; }
+    public static string NormalizeLegacyKey(string text) { return text; }
+    public static string NormalizeUidText(string text) { return text; }
+    public static string NormalizeQuoteTokens(string text) { return text; }
+    public static string NormalizeStoryLoadError(string text) { return text; }
+    public static string NormalizeCardText(string text) { return text; }
+    public static string NormalizeErrorTitle(string text) { return text; }
+    /// <summary>
+    /// "hint2" gives 2: the number after the leading letters. A key without one gives -1, which shows no hint.
+    /// </summary>
+    public static int MapHintKeyToIndex(string key) {
+        int start = 0;
+        while (start < key.Length && !char.IsDigit(key[start])) {
+            start++;
+        }
+        int index;
+        return int.TryParse(key.Substring(start), out index) ? index : -1;
+    }
+    public static int MapStatusKeyToCode(string key) {
+        return MapHintKeyToIndex(key);
+    }
 }
