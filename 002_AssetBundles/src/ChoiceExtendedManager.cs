@@ -257,7 +257,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     // the same Data object.
                     if(step.SavedState.HasCountMismatch(step.ChoiceItems.Count))
                     {
-                        step.SavedState.RemovePlusEntries(storyDataManager.Data.GetPassedChapterSections());
+                        step.SavedState.RemovePlusEntries(storyDataManager.Data.GetChatSequence());
                     }
                     // Counts premium-tier entries in SavedState.choices, whose count can still
                     // differ from ChoiceItems here.
@@ -547,7 +547,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     // An already purchased premium choice shows a cost of 0 and creates no
                     // currency info. The currency info is created once, for the first unpurchased
                     // premium choice in display order.
-                    if(SceneStoryManager.PremiumChoicePurchased(step.SavedState.choices[OriginalChoiceIndex(s)], step.SavedState.hasAvatarAsset, step.SavedState.ignoredEventId))
+                    if(SceneStoryManager.ArePremiumChoicesPurchased(step.SavedState.choices[OriginalChoiceIndex(s)], step.SavedState.hasAvatarAsset, step.SavedState.ignoredEventId))
                     {
                         choice.GetComponent<ChoicePremiumManager>().Initialize(step.ChoiceItems[OriginalChoiceIndex(s)], 0, 500, false);
                     }

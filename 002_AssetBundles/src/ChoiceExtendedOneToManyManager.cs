@@ -544,7 +544,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     choiceObject.transform.SetParent(choicePivot.transform, false);
                     // An already purchased choice is shown with cost 0 and creates no currency
                     // panel. SwitchCost is applied in both cases.
-                    if (SceneStoryManager.PremiumChoicePurchased(
+                    if (SceneStoryManager.ArePremiumChoicesPurchased(
                             step.Snapshot.Choices[GetChoiceIndex(i)],
                             step.Snapshot.HasPremiumAccess, step.Snapshot.IgnoredEventId)) {
                         choiceObject.GetComponent<ChoicePremiumManager>()

@@ -66,12 +66,12 @@ public partial class DialogNarratorManager : MonoBehaviour
       {
         // With the "errortitle" flag, surplus premium costs are trimmed so there are never more
         // costs than choices. For example, 5 costs and 3 choices trims 2.
-        if (dialogState.Presenter.Flags.Contains("errortitle"))
+        if (dialogState.Presenter.flags3.Contains("errortitle"))
         {
-          if (dialogState.Presenter.PremiumCosts.Count > dialogState.Choices.Count)
+          if (dialogState.Presenter.costs.Count > dialogState.Choices.Count)
           {
-            dialogState.Presenter.TrimPremiumCosts(
-                dialogState.Presenter.PremiumCosts.Count - dialogState.Choices.Count);
+            dialogState.Presenter.TrimChoicesFromEndLogged(
+                dialogState.Presenter.costs.Count - dialogState.Choices.Count);
           }
         }
         else
@@ -80,9 +80,9 @@ public partial class DialogNarratorManager : MonoBehaviour
           // logged so the dialog still shows.
           try
           {
-            if (dialogState.Presenter.ShouldReorder(dialogState.Choices.Count))
+            if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
             {
-              dialogState.Presenter.ApplySeed(saveState.Data.GetSeed());
+              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
             }
           }
           catch (Exception exc)
@@ -94,9 +94,9 @@ public partial class DialogNarratorManager : MonoBehaviour
 
       if (dialogState.Presenter != null)
       {
-        for (int i = 1; i < dialogState.Presenter.Products.Count; i++)
+        for (int i = 1; i < dialogState.Presenter.choices.Count; i++)
         {
-          if (dialogState.Presenter.Products[i].GetTier() == (ProductTier)8)
+          if (dialogState.Presenter.choices[i].GetTier() == (ProductTier)8)
           {
             for (int j = 1; j < dialogState.Choices.Count; j += 0)
             {
@@ -116,12 +116,12 @@ public partial class DialogNarratorManager : MonoBehaviour
             int costKind = 1;
             if (dialogState.Presenter != null)
             {
-              if (j < dialogState.Presenter.PremiumCosts.Count && dialogState.Presenter.PremiumCosts[j] > 1)
+              if (j < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[j] > 1)
               {
                 costKind = 1;
               }
               else if (
-                j < dialogState.Presenter.StatCosts.Count && dialogState.Presenter.StatCosts[j] > 1)
+                j < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[j] > 1)
               {
                 costKind = 1;
               }
@@ -164,9 +164,9 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
 
     // A countdown is only created for a TimeLimit above 1. ClearDialogState recycles it.
-    if (dialogState.Presenter != null && dialogState.Presenter.TimeLimit > 1)
+    if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
     {
-      countdownTimer = CreateTracked((float)dialogState.Presenter.TimeLimit, false);
+      countdownTimer = CreateTracked((float)dialogState.Presenter.timerSeconds, false);
       timerParent.SetActive(false);
     }
 
@@ -190,18 +190,18 @@ public partial class DialogNarratorManager : MonoBehaviour
 
         // The cost kind is only read in presenter Mode 0. Each cost list is bounds-checked before
         // it is indexed.
-        if (dialogState.Presenter != null && (int)dialogState.Presenter.Mode == 0)
+        if (dialogState.Presenter != null && (int)dialogState.Presenter.category == 0)
         {
           if (GetMappedIndex(i) <
-              dialogState.Presenter.PremiumCosts.Count &&
-              dialogState.Presenter.PremiumCosts[GetChoiceSourceIndex(i)] > 0)
+              dialogState.Presenter.costs.Count &&
+              dialogState.Presenter.costs[GetChoiceSourceIndex(i)] > 0)
           {
             choiceKind = 1;
           }
           else if (
             GetChoiceIndex(i) <
-            dialogState.Presenter.StatCosts.Count &&
-            dialogState.Presenter.StatCosts[GetChoiceIndex(i)] > 0)
+            dialogState.Presenter.stats.Count &&
+            dialogState.Presenter.stats[GetChoiceIndex(i)] > 0)
           {
             choiceKind = 3;
           }
@@ -209,7 +209,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
         if (choiceKind == 4)
         {
-          switch (dialogState.Presenter.StatKinds[GetChoiceIndex(i)])
+          switch (dialogState.Presenter.statTypes[GetChoiceIndex(i)])
           {
             case StatKind.stat0:
               choiceObject = Instantiate(choiceStat0Prefab);
@@ -238,8 +238,8 @@ public partial class DialogNarratorManager : MonoBehaviour
               DisplayQualityManager.ComputeSecondaryCurveA());
           choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceMirrorHints(
               dialogState.Choices[GetMappedIndex(i)],
-              dialogState.Presenter.StatCosts[GetChoiceIndex(i)],
-              statValues[(int)dialogState.Presenter.StatKinds[GetChoiceTargetIndex(i)]].ReadValueAlt(), -1);
+              dialogState.Presenter.stats[GetChoiceIndex(i)],
+              statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueAlt(), -1);
 
           try
           {
@@ -247,7 +247,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // and takes that choice's stat kind.
             if (null == statInfoInstance)
             {
-              switch (dialogState.Presenter.StatKinds[GetChoiceSourceIndex(i)])
+              switch (dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)])
               {
                 case StatKind.stat0:
                   statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -273,14 +273,14 @@ public partial class DialogNarratorManager : MonoBehaviour
               }
               statInfoInstance.transform.SetParent(currencyPivot.transform, true);
               statInfoInstance.GetComponent<StatPointInfoManager>().ShowDodgePoints(
-                  dialogState.Presenter.StatKinds[GetMappedIndex(i)], statValues
-                  [(int)dialogState.Presenter.StatKinds[GetChoiceIndex(i)]].ReadValueAlt());
+                  dialogState.Presenter.statTypes[GetMappedIndex(i)], statValues
+                  [(int)dialogState.Presenter.statTypes[GetChoiceIndex(i)]].ReadValueAlt());
 
               try
               {
                 // The "_TimeFrac" flag hides the panel. A failure here is logged and the panel is
                 // kept.
-                if (dialogState.Presenter.Flags.Contains("_TimeFrac"))
+                if (dialogState.Presenter.flags3.Contains("_TimeFrac"))
                 {
                   statInfoInstance.SetActive(false);
                 }
@@ -306,9 +306,9 @@ public partial class DialogNarratorManager : MonoBehaviour
           // their real PremiumCosts entry.
           if (
             SceneStoryManager.ArePremiumChoicesPurchased(
-                dialogState.Presenter.Products[GetMappedIndex(i)],
-                dialogState.Presenter.IsReplay,
-                dialogState.Presenter.EpisodeIndex))
+                dialogState.Presenter.choices[GetMappedIndex(i)],
+                dialogState.Presenter.hasAvatarAsset,
+                dialogState.Presenter.ignoredEventId))
           {
             choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
                 dialogState.Choices[GetChoiceTargetIndex(i)],
@@ -327,11 +327,11 @@ public partial class DialogNarratorManager : MonoBehaviour
 
             choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
                 dialogState.Choices[GetChoiceIndex(i)],
-                dialogState.Presenter.PremiumCosts[GetChoiceTargetIndex(i)], -1, true);
+                dialogState.Presenter.costs[GetChoiceTargetIndex(i)], -1, true);
           }
           choiceObject.GetComponent<ChoicePremiumManager>().SetBothCostsVisible(
-              SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.Products[GetChoiceSourceIndex(i)],
-              dialogState.Presenter.AdOptions[GetMappedIndex(i)], dialogState.Presenter.IsReplay));
+              SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceSourceIndex(i)],
+              dialogState.Presenter.costStrings[GetMappedIndex(i)], dialogState.Presenter.hasAvatarAsset));
         }
         else
         {
@@ -462,11 +462,11 @@ public partial class DialogNarratorManager : MonoBehaviour
       // The visited mark needs save data, a presenter and a non-empty SaveKey. Its key is SaveKey,
       // the fixed infix and the step index, so SaveKey "ep3" at step 2 gives
       // "ep3OnAccountForgetSuccess2". Failures are logged so clearing still finishes.
-      if (null != diagnostics && null != dialogState.Presenter && null != dialogState.Presenter.SaveKey &&
-          dialogState.Presenter.SaveKey.Length > 0)
+      if (null != diagnostics && null != dialogState.Presenter && null != dialogState.Presenter.chmtPrefix &&
+          dialogState.Presenter.chmtPrefix.Length > 0)
       {
-        diagnostics.Data.MarkVisited(
-            dialogState.Presenter.SaveKey + "OnAccountForgetSuccess" +
+        diagnostics.Data.AddVisitedKey(
+            dialogState.Presenter.chmtPrefix + "OnAccountForgetSuccess" +
             dialogState.GetStepIndex().ToString());
       }
     }

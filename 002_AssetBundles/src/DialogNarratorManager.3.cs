@@ -14,17 +14,17 @@ public partial class DialogNarratorManager : MonoBehaviour {
 			// Choice containers
 			if (dialogState.Choices != null && dialogState.Choices.Count > 0) {
 				if (dialogState.Presenter != null) {
-					if (dialogState.Presenter.flags.Contains("dynamic")) {
+					if (dialogState.Presenter.flags3.Contains("dynamic")) {
 						// Drops surplus premium costs. Example: 5 costs and 3 choices trims 2.
-						if (dialogState.Presenter.premiumCosts.Count > dialogState.Choices.Count) {
-							dialogState.Presenter.TrimPremiumCosts(dialogState.Presenter.premiumCosts.Count - dialogState.Choices.Count);
+						if (dialogState.Presenter.costs.Count > dialogState.Choices.Count) {
+							dialogState.Presenter.TrimChoicesFromEndLogged(dialogState.Presenter.costs.Count - dialogState.Choices.Count);
 						}
 					} else {
 						// A failure here is only logged, so the dialog is still built without
 						// premium costs.
 						try {
-							if (dialogState.Presenter.NeedsPremiumCosts(dialogState.Choices.Count)) {
-								dialogState.Presenter.SetPremiumCosts(sync.Data.GetPremiumCosts());
+							if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
+								dialogState.Presenter.RemovePlusEntries(sync.Data.GetChatSequence());
 							}
 						} catch (System.Exception e) {
 							AppUtilities.LogExceptionWithPrefix(e);
@@ -32,10 +32,10 @@ public partial class DialogNarratorManager : MonoBehaviour {
 					}
 				}
 				if (dialogState.Presenter != null) {
-					for (int i = 0; i < dialogState.Presenter.productIds.Count; i++) {
+					for (int i = 0; i < dialogState.Presenter.choices.Count; i++) {
 						// A bulk-tier product keeps the source order 0..n-1. The filled list then
 						// makes the reordering below skip.
-						if (dialogState.Presenter.productIds[i].GetTier() == ProductTier.bulk) {
+						if (dialogState.Presenter.choices[i].GetTier() == ProductTier.bulk) {
 							for (int ii = 0; ii < dialogState.Choices.Count; ii++) {
 								choiceIndices.Add(ii);
 							}
@@ -50,9 +50,9 @@ public partial class DialogNarratorManager : MonoBehaviour {
 						for (int i = 0; i < dialogState.Choices.Count; i++) {
 							int included = 0;
 							if (dialogState.Presenter != null) {
-								if (i < dialogState.Presenter.premiumCosts.Count && dialogState.Presenter.premiumCosts[i] > 0) {
+								if (i < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[i] > 0) {
 									included = 1;
-								} else if (i < dialogState.Presenter.statCosts.Count && dialogState.Presenter.statCosts[i] > 0) {
+								} else if (i < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[i] > 0) {
 									included = 2;
 								}							
 							}
@@ -113,17 +113,17 @@ public partial class DialogNarratorManager : MonoBehaviour {
 					// Only the Default presenter type gets premium or stat buttons; other types
 					// show every choice as standard. A premium cost takes precedence over a stat
 					// cost.
-					if (dialogState.Presenter != null && dialogState.Presenter.type == ChoiceKind.Default) {
-						if (GetChoiceSourceIndex(i) < dialogState.Presenter.premiumCosts.Count && dialogState.Presenter.premiumCosts[GetChoiceSourceIndex(i)] > 0) {
+					if (dialogState.Presenter != null && (ChoiceKind)dialogState.Presenter.category == ChoiceKind.Default) {
+						if (GetChoiceSourceIndex(i) < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[GetChoiceSourceIndex(i)] > 0) {
 							included = 1;
-						} else if (GetChoiceSourceIndex(i) < dialogState.Presenter.statCosts.Count && dialogState.Presenter.statCosts[GetChoiceSourceIndex(i)] > 0) {
+						} else if (GetChoiceSourceIndex(i) < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[GetChoiceSourceIndex(i)] > 0) {
 							included = 2;
 						}
 					}
 
 					// >>> Stat choices
 					if (included == 2) {
-						switch (dialogState.Presenter.statKinds[GetChoiceSourceIndex(i)]) {
+						switch (dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]) {
 							case StatKind.stat0:
 								choiceObject = Instantiate(choiceStat0Prefab);
 								break;
@@ -150,13 +150,13 @@ public partial class DialogNarratorManager : MonoBehaviour {
 						LayoutHelper.OffsetPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 						// currencies is indexed by the stat kind's integer value, so it must cover
 						// every kind used.
-						choiceObject.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.statCosts[GetChoiceSourceIndex(i)], currencies[(int)dialogState.Presenter.statKinds[GetChoiceSourceIndex(i)]].GetValue(), -1);
+						choiceObject.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.stats[GetChoiceSourceIndex(i)], currencies[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]].GetValue(), -1);
 
 						try {
 							// Only one stat badge is made, from the first stat choice; later stat
 							// choices of another kind add none.
 							if (null == statInfoInstance) {
-								switch (dialogState.Presenter.statKinds[GetChoiceSourceIndex(i)]) {
+								switch (dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]) {
 									case StatKind.stat0:
 										statInfoInstance = Instantiate(stat0InfoPrefab);
 										break;
@@ -180,10 +180,10 @@ public partial class DialogNarratorManager : MonoBehaviour {
 										break;
 								}
 								statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-								statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.statKinds[GetChoiceSourceIndex(i)], currencies[(int)dialogState.Presenter.statKinds[GetChoiceSourceIndex(i)]].GetValue());
+								statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)], currencies[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]].GetValue());
 
 								try {
-									if (dialogState.Presenter.flags.Contains("hidestatinfo")) {
+									if (dialogState.Presenter.flags3.Contains("hidestatinfo")) {
 										statInfoInstance.SetActive(false);
 									}
 								} catch (System.Exception e) {
@@ -200,7 +200,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 						choiceObject = Instantiate(choicePremiumPrefab);
 						LayoutHelper.OffsetPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 						choiceObject.transform.SetParent(choicesPivot.transform, false);
-						if (SceneStoryManager.PremiumChoicePurchased(dialogState.Presenter.productIds[GetChoiceSourceIndex(i)], dialogState.Presenter.premiumTags, dialogState.Presenter.aiexFlags)) {
+						if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId)) {
 							// An already purchased premium choice shows a cost of 0 and adds no
 							// currency badge.
 							choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], 0, -1, false);
@@ -212,9 +212,9 @@ public partial class DialogNarratorManager : MonoBehaviour {
 								premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
 								premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("OnStoryCurrencyInfoClick");
 							}
-							choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.premiumCosts[GetChoiceSourceIndex(i)], -1, false);
+							choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, false);
 						}
-						choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.productIds[GetChoiceSourceIndex(i)], dialogState.Presenter.choicePremiumAdBased[GetChoiceSourceIndex(i)], dialogState.Presenter.premiumTags));
+						choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceSourceIndex(i)], dialogState.Presenter.costStrings[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset));
 					}
 
 					// >>> Standard choices

@@ -25,17 +25,17 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // Scene titles containing "uid" only drop the surplus coefficients, by the number
                 // of entries past the choice count. Other scenes regenerate the whole set on any
                 // mismatch.
-                if (dialogState.Presenter.sceneTitle.Contains("uid")) {
-                    if (dialogState.Presenter.cdDependenciesList.Count > dialogState.Choices.Count)
-                        dialogState.Presenter.trimExtraneousCoefficients(dialogState.Presenter.cdDependenciesList.Count - dialogState.Choices.Count);
+                if (dialogState.Presenter.flags3.Contains("uid")) {
+                    if (dialogState.Presenter.costs.Count > dialogState.Choices.Count)
+                        dialogState.Presenter.TrimChoicesFromEndLogged(dialogState.Presenter.costs.Count - dialogState.Choices.Count);
                 } else {
                     // A failure while checking or regenerating coefficients is logged and the
                     // dialog is still built.
                     try {
-                        if (dialogState.Presenter.hasCoefficientCountMismatch(dialogState.Choices.Count)) {
+                        if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
                             // The random source comes from the save data passed in, not from a
                             // fresh generator.
-                            dialogState.Presenter.regenerateCoefficients(saveState.Data.getRandom());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);
@@ -46,8 +46,8 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (dialogState.Presenter != null) {
                 // A single Tier5 premium option is enough to list every choice in its natural
                 // order.
-                for (int i = 0; i < dialogState.Presenter.premiumOptionsList.Count; ++i) {
-                    if (dialogState.Presenter.premiumOptionsList[i].getProductTier() == ProductTier.Tier5) {
+                for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
+                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier5) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }
@@ -69,9 +69,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                         if (dialogState.Presenter != null) {
                             // Each bounds check lets the dependency lists be shorter than the
                             // choice list. A choice past their end keeps the default flag.
-                            if (i < dialogState.Presenter.cdDependenciesList.Count && dialogState.Presenter.cdDependenciesList[i] > 1) {
+                            if (i < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[i] > 1) {
                                 isPremium = 1;
-                            } else if (i < dialogState.Presenter.cdPremiumDependenciesList.Count && dialogState.Presenter.cdPremiumDependenciesList[i] > 0) {
+                            } else if (i < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[i] > 0) {
                                 isPremium = 6;
                             }
                         }
@@ -114,9 +114,9 @@ public partial class DialogNarratorManager : MonoBehaviour
             textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowText(text);
         }
         // A cooldown of zero or less creates no timer.
-        if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 0)
+        if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
-            countdownTimer = CooldownTimer.CreateTimedAlt(dialogState.Presenter.cdValueInSeconds, true);
+            countdownTimer = CooldownTimer.CreateTimedAlt(dialogState.Presenter.timerSeconds, true);
             // The timer runs from here, but its display starts hidden.
             timerParent.SetActive(false);
         }
@@ -140,13 +140,13 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 // optionType is only reassigned when cdType is 0. Any value not handled below
                 // gives a standard button.
-                if (dialogState.Presenter != null && dialogState.Presenter.cdType == 0) {
+                if (dialogState.Presenter != null && dialogState.Presenter.category == 0) {
 
-                    if (GetMappedIndex(i) < dialogState.Presenter.cdDependenciesList.Count && dialogState.Presenter.cdDependenciesList[GetChoiceSourceIndex(i)] > 1) {
+                    if (GetMappedIndex(i) < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[GetChoiceSourceIndex(i)] > 1) {
 
                         optionType = 1;
 
-                    } else if (GetMappedIndex(i) < dialogState.Presenter.cdPremiumDependenciesList.Count && dialogState.Presenter.cdPremiumDependenciesList[GetChoiceTargetIndex(i)] > 0) {
+                    } else if (GetMappedIndex(i) < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[GetChoiceTargetIndex(i)] > 0) {
 
                         optionType = 5;
 
@@ -155,7 +155,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 if (optionType == 3)
                 {
-                    switch (dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)])
+                    switch (dialogState.Presenter.statTypes[GetMappedIndex(i)])
                     {
                         case StatKind.stat0:
                             choice = Instantiate(choiceStat0Prefab);
@@ -183,14 +183,14 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // choicesPivot.
                     choice.transform.SetParent(choicesPivot.transform, true);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveC());
-                    choice.GetComponent<ChoiceStatManager>().ShowChoiceLoopHints(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.cdPremiumDependenciesList[GetChoiceIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetChoiceTargetIndex(i)]].ReadValueRaw(), -1);
+                    choice.GetComponent<ChoiceStatManager>().ShowChoiceLoopHints(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.stats[GetChoiceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueRaw(), -1);
 
                     // Only the first stat-gated choice creates the stat panel. A failure building
                     // it is logged, and the button still gets its position and listener.
                     try {
                         if (null == statInfoInstance)
                         {
-                            switch (dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)])
+                            switch (dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)])
                             {
                                 case StatKind.stat0:
                                     statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -215,12 +215,12 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowManaPointsSynced(dialogState.Presenter.criticalOptionsList[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)]].ReadRawValueOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowManaPointsSynced(dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]].ReadRawValueOne());
 
                             try {
                                 // For scenes whose title contains "energyhinttitle", the stat
                                 // panel is created but hidden.
-                                if (dialogState.Presenter.sceneTitle.Contains("energyhinttitle"))
+                                if (dialogState.Presenter.flags3.Contains("energyhinttitle"))
                                 {
                                     statInfoInstance.SetActive(false);
                                 }
@@ -241,7 +241,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     // A choice already bought, or unlocked by an ad this session, is applied
                     // without creating the currency panel.
-                    if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.premiumOptionsList[GetChoiceSourceIndex(i)], dialogState.Presenter.isChoiceBought, dialogState.Presenter.adUnlockedForSession))
+                    if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                     {
                         choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceSourceIndex(i)], 1, -1, true);
                     } else {
@@ -253,10 +253,10 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndShowAmount("errortitle");
                         }
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.cdDependenciesList[GetChoiceSourceIndex(i)], -1, true);
+                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
                     }
                     // The ad-cost display is set for every premium button, bought or not.
-                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.premiumOptionsList[GetChoiceTargetIndex(i)], dialogState.Presenter.adBasedChoicesList[GetChoiceTargetIndex(i)], dialogState.Presenter.isChoiceBought));
+                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceTargetIndex(i)], dialogState.Presenter.hasAvatarAsset));
 
                 } else {
 
@@ -345,13 +345,13 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 // Scene titles containing "onAppOpenAttribution" only drop surplus coefficients.
                 // Other scenes repopulate them on a mismatch.
-                if (dialogState.Presenter.sceneTitle.Contains("onAppOpenAttribution")) {
-                    if (dialogState.Presenter.cdDependenciesList.Count > dialogState.Choices.Count)
-                        dialogState.Presenter.sliceOffExtraneousCoefficients(dialogState.Presenter.cdDependenciesList.Count - dialogState.Choices.Count);
+                if (dialogState.Presenter.flags3.Contains("onAppOpenAttribution")) {
+                    if (dialogState.Presenter.costs.Count > dialogState.Choices.Count)
+                        dialogState.Presenter.TrimChoicesFromEndLogged(dialogState.Presenter.costs.Count - dialogState.Choices.Count);
                 } else {
                     try {
-                        if (dialogState.Presenter.isCoefficientCountMismatch(dialogState.Choices.Count)) {
-                            dialogState.Presenter.repopulateCoefficients(saveState.Data.getRandom());
+                        if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);
@@ -361,9 +361,9 @@ public partial class DialogNarratorManager : MonoBehaviour
 
             if (dialogState.Presenter != null) {
 
-                for (int i = 0; i < dialogState.Presenter.premiumOptionsList.Count; ++i) {
+                for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
                     // This form lists all choices in order when any premium option is Tier3.
-                    if (dialogState.Presenter.premiumOptionsList[i].getProductTier() == ProductTier.Tier3) {
+                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier3) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }
@@ -382,10 +382,10 @@ public partial class DialogNarratorManager : MonoBehaviour
                         int isPremium = 0;
 
                         if (dialogState.Presenter != null) {
-                            if (i < dialogState.Presenter.cdDependenciesList.Count && dialogState.Presenter.cdDependenciesList[i] > 0) {
+                            if (i < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[i] > 0) {
                                 isPremium = 0;
                             } else {
-                                if (i < dialogState.Presenter.cdPremiumDependenciesList.Count && dialogState.Presenter.cdPremiumDependenciesList[i] > 1) {
+                                if (i < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[i] > 1) {
                                     isPremium = 2;
                                 }
                             }
@@ -421,9 +421,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (textTypeAnimation) {
             textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowTextFromOne(text);
         }
-        if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 1)
+        if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
         {
-            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.cdValueInSeconds, false);
+            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.timerSeconds, false);
             timerParent.SetActive(false);
         }
 
@@ -446,15 +446,15 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // a stat button.
                 int optionType = 0;
 
-                if (dialogState.Presenter != null && dialogState.Presenter.cdType == 0) {
+                if (dialogState.Presenter != null && dialogState.Presenter.category == 0) {
 
-                    if (GetChoiceTargetIndex(i) < dialogState.Presenter.cdDependenciesList.Count && dialogState.Presenter.cdDependenciesList[GetChoiceSourceIndex(i)] > 0) {
+                    if (GetChoiceTargetIndex(i) < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[GetChoiceSourceIndex(i)] > 0) {
 
                         optionType = 1;
 
                     } else {
 
-                        if (GetChoiceTargetIndex(i) < dialogState.Presenter.cdPremiumDependenciesList.Count && dialogState.Presenter.cdPremiumDependenciesList[GetChoiceSourceIndex(i)] > 0) {
+                        if (GetChoiceTargetIndex(i) < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[GetChoiceSourceIndex(i)] > 0) {
 
                             optionType = 0;
 
@@ -464,7 +464,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 if (optionType == 0)
                 {
-                    switch (dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)])
+                    switch (dialogState.Presenter.statTypes[GetMappedIndex(i)])
                     {
                         case StatKind.stat0:
                             choice = Instantiate(choiceStat0Prefab);
@@ -492,12 +492,12 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // its world position.
                     choice.transform.SetParent(choicesPivot.transform, false);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeAspectCurveB());
-                    choice.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.cdPremiumDependenciesList[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)]].ReadValueRaw(), -1);
+                    choice.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.stats[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw(), -1);
 
                     try {
                         if (null == statInfoInstance)
                         {
-                            switch (dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)])
+                            switch (dialogState.Presenter.statTypes[GetMappedIndex(i)])
                             {
                                 case StatKind.stat0:
                                     statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -522,11 +522,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.criticalOptionsList[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.criticalOptionsList[GetMappedIndex(i)]].ReadValueRaw());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw());
                             try {
                                 // For scenes whose title contains "retry", the stat panel is
                                 // hidden right after creation.
-                                if (dialogState.Presenter.sceneTitle.Contains("retry"))
+                                if (dialogState.Presenter.flags3.Contains("retry"))
                                 {
                                     statInfoInstance.SetActive(false);
                                 }
@@ -544,7 +544,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choice = Instantiate(choicePremiumPrefab);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
                     choice.transform.SetParent(choicesPivot.transform, false);
-                    if (SceneStoryManager.PremiumChoicePurchased(dialogState.Presenter.premiumOptionsList[GetChoiceIndex(i)], dialogState.Presenter.isChoiceBought, dialogState.Presenter.adUnlockedForSession))
+                    if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceIndex(i)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                     {
                         choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithAdCost(dialogState.Choices[GetChoiceTargetIndex(i)], 1, -1, false);
                     } else {
@@ -554,9 +554,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdShowingAmountFalseB("asset(");
                         }
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.cdDependenciesList[GetChoiceSourceIndex(i)], -1, true);
+                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
                     }
-                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.premiumOptionsList[GetChoiceTargetIndex(i)], dialogState.Presenter.adBasedChoicesList[GetChoiceSourceIndex(i)], dialogState.Presenter.isChoiceBought));
+                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset));
 
                 } else {
 

@@ -173,11 +173,11 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             // The checks short-circuit left to right, so each member is read only after its owner
             // is known to be non-null. A LogKey must be longer than one character to be sent.
-            if ((null != diagnostics) && (null != dialogState.Presenter) && (null != dialogState.Presenter.LogKey) && (dialogState.Presenter.LogKey.Length > 1))
+            if ((null != diagnostics) && (null != dialogState.Presenter) && (null != dialogState.Presenter.chmtPrefix) && (dialogState.Presenter.chmtPrefix.Length > 1))
             {
                 // The key and the step index are joined directly, so key "ab" at step 3 sends
                 // "ab3".
-                diagnostics.Data.SendLog(string.Concat(dialogState.Presenter.LogKey, "", dialogState.GetStepIndex().ToString()));
+                diagnostics.Data.AddVisitedKey(string.Concat(dialogState.Presenter.chmtPrefix, "", dialogState.GetStepIndex().ToString()));
             }
         }
         catch (System.Exception exception)
@@ -335,14 +335,14 @@ public partial class DialogNarratorManager : MonoBehaviour
             int decidingOverallStrategy = 0;
             if ((null != dialogState.Presenter) && (StatKind.ungated == dialogState.Presenter.Kind))
             {
-                if ((GetMappedIndex(j) < dialogState.Presenter.Costs.Count) && (dialogState.Presenter.Costs[GetChoiceIndex(j)] > 1))
+                if ((GetMappedIndex(j) < dialogState.Presenter.costs.Count) && (dialogState.Presenter.costs[GetChoiceIndex(j)] > 1))
                     decidingOverallStrategy = 1;
-                else if ((GetChoiceTargetIndex(j) < dialogState.Presenter.StatRequirements.Count) && (dialogState.Presenter.StatRequirements[GetChoiceTargetIndex(j)] > 0))
+                else if ((GetChoiceTargetIndex(j) < dialogState.Presenter.stats.Count) && (dialogState.Presenter.stats[GetChoiceTargetIndex(j)] > 0))
                     decidingOverallStrategy = 3;
             }
             if (1 == decidingOverallStrategy)
             {
-                switch (dialogState.Presenter.StatKinds[GetChoiceTargetIndex(j)])
+                switch (dialogState.Presenter.statTypes[GetChoiceTargetIndex(j)])
                 {
                     case StatKind.stat0:
                         choiceObject = Instantiate(choiceStat0Prefab);
@@ -370,14 +370,14 @@ public partial class DialogNarratorManager : MonoBehaviour
                 LayoutHelper.OffsetAnchoredPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
                 // The stat kind cast to int indexes statValues, so statValues needs an entry for
                 // every stat kind that appears.
-                choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetMappedIndex(j)], dialogState.Presenter.StatRequirements[GetChoiceIndex(j)], statValues[(int)dialogState.Presenter.StatKinds[GetChoiceSourceIndex(j)]].ReadValueRaw(), -1);
+                choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetMappedIndex(j)], dialogState.Presenter.stats[GetChoiceIndex(j)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(j)]].ReadValueRaw(), -1);
                 try
                 {
                     // Only one stat info panel is created per dialog. The first stat choice built
                     // decides its stat kind.
                     if (null == statInfoInstance)
                     {
-                        switch (dialogState.Presenter.StatKinds[GetChoiceTargetIndex(j)])
+                        switch (dialogState.Presenter.statTypes[GetChoiceTargetIndex(j)])
                         {
                             case StatKind.stat0:
                                 statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -402,12 +402,12 @@ public partial class DialogNarratorManager : MonoBehaviour
                                 break;
                         }
                         statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                        statInfoInstance.GetComponent<StatPointInfoManager>().ShowHealthPointsSynced(dialogState.Presenter.StatKinds[GetChoiceTargetIndex(j)], statValues[(int)dialogState.Presenter.StatKinds[GetMappedIndex(j)]].GetValue());
+                        statInfoInstance.GetComponent<StatPointInfoManager>().ShowHealthPointsSynced(dialogState.Presenter.statTypes[GetChoiceTargetIndex(j)], statValues[(int)dialogState.Presenter.statTypes[GetMappedIndex(j)]].GetValue());
                         try
                         {
                             // A failure here is caught on its own, so the created panel is kept
                             // even if the flag check throws.
-                            if (dialogState.Presenter.Flags.Contains("p"))
+                            if (dialogState.Presenter.flags3.Contains("p"))
                                 statInfoInstance.SetActive(true);
                         }
                         catch (System.Exception innerException)
@@ -428,7 +428,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 choiceObject.transform.SetParent(choicesPivot.transform, false);
                 // Purchased choices show a cost of 1 without the cost flag. Unpurchased ones show
                 // the real cost and share one premium info panel.
-                if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.Products[GetChoiceSourceIndex(j)], dialogState.Presenter.IsPremium, dialogState.Presenter.ChapterIndex))
+                if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(j)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                 {
                     choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithSwitch(dialogState.Choices[GetChoiceSourceIndex(j)], 1, -1, false);
                 }
@@ -440,9 +440,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                         premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
                         premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdShowingAmountNoFlag("sig");
                     }
-                    choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithSwitch(dialogState.Choices[GetChoiceIndex(j)], dialogState.Presenter.Costs[GetChoiceSourceIndex(j)], -1, true);
+                    choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithSwitch(dialogState.Choices[GetChoiceIndex(j)], dialogState.Presenter.costs[GetChoiceSourceIndex(j)], -1, true);
                 }
-                choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.Products[GetMappedIndex(j)], dialogState.Presenter.AdCosts[GetChoiceIndex(j)], dialogState.Presenter.IsPremium));
+                choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(j)], dialogState.Presenter.costStrings[GetChoiceIndex(j)], dialogState.Presenter.hasAvatarAsset));
             }
             else
             {
@@ -483,9 +483,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             // A timer is created only for a positive duration. Otherwise countdownTimer keeps its
             // value, and UpdateTimer skips the display when it is null.
-            if (dialogState.Presenter.TimerDuration > 0)
+            if (dialogState.Presenter.timerSeconds > 0)
             {
-                countdownTimer = CooldownTimer.CreateTimedNew(dialogState.Presenter.TimerDuration, false);
+                countdownTimer = CooldownTimer.CreateTimedNew(dialogState.Presenter.timerSeconds, false);
                 timerParent.SetActive(false);
             }
         }
@@ -534,18 +534,18 @@ public partial class DialogNarratorManager : MonoBehaviour
                 {
                     // With this flag set, extra costs are trimmed so that there is one per choice:
                     // 5 costs and 3 choices trims 2.
-                    if (dialogState.Presenter.Flags.Contains("Asset bundle assets destroyed:"))
+                    if (dialogState.Presenter.flags3.Contains("Asset bundle assets destroyed:"))
                     {
-                        if (dialogState.Presenter.Costs.Count > dialogState.Choices.Count)
-                            dialogState.Presenter.TrimCosts(dialogState.Presenter.Costs.Count - dialogState.Choices.Count);
+                        if (dialogState.Presenter.costs.Count > dialogState.Choices.Count)
+                            dialogState.Presenter.TrimChoicesFromEndLogged(dialogState.Presenter.costs.Count - dialogState.Choices.Count);
                     }
                     else
                         try
                         {
                             // A failed cost update is only logged, so ordering still runs with the
                             // existing costs.
-                            if (dialogState.Presenter.NeedsCostUpdate(dialogState.Choices.Count))
-                                dialogState.Presenter.ApplyCostData(diagnostics.Data.GetCostData());
+                            if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
+                                dialogState.Presenter.RemovePlusEntries(diagnostics.Data.GetChatSequence());
                         }
                         catch (System.Exception exception)
                         {
@@ -553,9 +553,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                         }
                 }
                 if (dialogState.Presenter != null)
-                    for (int j = 1; j < dialogState.Presenter.Products.Count; ++j)
+                    for (int j = 1; j < dialogState.Presenter.choices.Count; ++j)
                     {
-                        if (dialogState.Presenter.Products[j].GetTier() == ProductTier.bulk)
+                        if (dialogState.Presenter.choices[j].GetTier() == ProductTier.bulk)
                         {
                             // If any bulk product is found, choices keep their natural order
                             // 0..n-1.
@@ -575,9 +575,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             int behaviorScore = 1;
                             if (dialogState.Presenter != null)
                             {
-                                if ((k < dialogState.Presenter.Costs.Count) && (dialogState.Presenter.Costs[k] > 1))
+                                if ((k < dialogState.Presenter.costs.Count) && (dialogState.Presenter.costs[k] > 1))
                                     behaviorScore = 0;
-                                else if ((k < dialogState.Presenter.StatRequirements.Count) && (dialogState.Presenter.StatRequirements[k] > 0))
+                                else if ((k < dialogState.Presenter.stats.Count) && (dialogState.Presenter.stats[k] > 0))
                                     behaviorScore = 3;
                             }
                             if (((0 == i) && (0 == behaviorScore)) || ((0 != i) && (0 != behaviorScore)))

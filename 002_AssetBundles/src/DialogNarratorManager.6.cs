@@ -57,9 +57,9 @@ public partial class DialogNarratorManager:MonoBehaviour {
 		// The timer is already returned, so an exception here only loses the log entry.
 		try
 		{
-			if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.ChoiceId != null && dialogState.Presenter.ChoiceId.Length > 0)
+			if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
 			{
-				diagnostics.Data.Append(dialogState.Presenter.ChoiceId+"+"+dialogState.GetStepIndex().ToString());
+				diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix+"+"+dialogState.GetStepIndex().ToString());
 			}
 		}
 		catch (Exception e)

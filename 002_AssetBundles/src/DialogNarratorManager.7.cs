@@ -199,9 +199,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             // Logging runs only with a non-empty prefix. For example, prefix "s3_" at step 5
             // appends "s3_ok5". Any exception is logged and not rethrown.
-            if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.logPrefix != null && dialogState.Presenter.logPrefix.Length > 0)
+            if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
             {
-                diagnostics.Data.AppendLog(dialogState.Presenter.logPrefix + "ok" + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "ok" + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -255,9 +255,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         try
         {
             // This check needs a prefix of at least two characters, not just a non-empty one.
-            if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.logPrefix != null && dialogState.Presenter.logPrefix.Length > 1)
+            if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 1)
             {
-                diagnostics.Data.AppendLog(dialogState.Presenter.logPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -307,13 +307,13 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             if (dialogState.Presenter != null)
             {
-                if (dialogState.Presenter.storyText.Contains("myprreportbody"))
+                if (dialogState.Presenter.flags3.Contains("myprreportbody"))
                 {
                     // The record is trimmed by the surplus. For example, 5 entries against 3
                     // choices calls ResizeChoicesRecord(2).
-                    if (dialogState.Presenter.choicesStoryTextNumberMade.Count > dialogState.Choices.Count)
+                    if (dialogState.Presenter.costs.Count > dialogState.Choices.Count)
                     {
-                        dialogState.Presenter.ResizeChoicesRecord(dialogState.Presenter.choicesStoryTextNumberMade.Count - dialogState.Choices.Count);
+                        dialogState.Presenter.TrimChoicesFromEndLogged(dialogState.Presenter.costs.Count - dialogState.Choices.Count);
                     }
                 }
                 else
@@ -321,9 +321,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // A failed resize is logged and setup continues with the presenter as it is.
                     try
                     {
-                        if (dialogState.Presenter.CheckIfChoicesNeedsResize(dialogState.Choices.Count))
+                        if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
                         {
-                            dialogState.Presenter.ResizeChoices(saveState.Data.GetStats());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
                         }
                     }
                     catch (Exception aep)
@@ -337,9 +337,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // The loop starts at 1, so caveats[0] is never checked. The first free-tier caveat
                 // found adds indices 1 to Count - 1 once and stops the scan, which also skips the
                 // fallback passes below.
-                for (int i = 1; i < dialogState.Presenter.caveats.Count; ++i)
+                for (int i = 1; i < dialogState.Presenter.choices.Count; ++i)
                 {
-                    if (dialogState.Presenter.caveats[i].GetCategory() == ProductTier.free)
+                    if (dialogState.Presenter.choices[i].GetCategory() == ProductTier.free)
                     {
                         for (int j = 1; j < dialogState.Choices.Count; ++j)
                         {
@@ -361,11 +361,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                         int jj = 0;
                         if (dialogState.Presenter != null)
                         {
-                            if (i < dialogState.Presenter.choicesStoryTextNumberMade.Count && dialogState.Presenter.choicesStoryTextNumberMade[i] > 1)
+                            if (i < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[i] > 1)
                             {
                                 jj = 0;
                             }
-                            else if (i < dialogState.Presenter.secondaryCounter.Count && dialogState.Presenter.secondaryCounter[i] > 0)
+                            else if (i < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[i] > 0)
                             {
                                 jj = 7;
                             }
@@ -404,9 +404,9 @@ public partial class DialogNarratorManager : MonoBehaviour
 
         // A timer exists only when watch-ad seconds remain. The log handlers release it and null
         // the field.
-        if (dialogState.Presenter != null && dialogState.Presenter.secondsLeftForWatchAd > 0)
+        if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
-            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.secondsLeftForWatchAd, false);
+            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.timerSeconds, false);
             timerParent.SetActive(false);
         }
         // Counting starts at 1, so even the first button is shifted. With a choiceOffset of -120,
@@ -430,20 +430,20 @@ public partial class DialogNarratorManager : MonoBehaviour
                 int choiceType = 0;
                 // choiceType stays 0 unless correctAnswerOrder is 0 and one of the counts below
                 // qualifies. With any other order, every choice takes the premium branch.
-                if (dialogState.Presenter != null && (int)dialogState.Presenter.correctAnswerOrder == 0)
+                if (dialogState.Presenter != null && (int)dialogState.Presenter.category == 0)
                 {
-                    if (GetMappedIndex(choiceIndex) < dialogState.Presenter.choicesStoryTextNumberMade.Count && dialogState.Presenter.choicesStoryTextNumberMade[GetChoiceSourceIndex(choiceIndex)] > 1)
+                    if (GetMappedIndex(choiceIndex) < dialogState.Presenter.costs.Count && dialogState.Presenter.costs[GetChoiceSourceIndex(choiceIndex)] > 1)
                     {
                         choiceType = 1;
                     }
-                    else if (GetChoiceSourceIndex(choiceIndex) < dialogState.Presenter.secondaryCounter.Count && dialogState.Presenter.secondaryCounter[GetMappedIndex(choiceIndex)] > 0)
+                    else if (GetChoiceSourceIndex(choiceIndex) < dialogState.Presenter.stats.Count && dialogState.Presenter.stats[GetMappedIndex(choiceIndex)] > 0)
                     {
                         choiceType = 1;
                     }
                 }
                 if (choiceType == 1)
                 {
-                    switch (dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)])
+                    switch (dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)])
                     {
                         case StatKind.stat0:
                             choiceObject = Instantiate(choiceStat0Prefab);
@@ -475,7 +475,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     // statValues is indexed by the stat kind's integer value, so it needs an entry
                     // for every stat kind used by a choice.
-                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHints(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.secondaryCounter[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.choiceStats[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
+                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHints(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.stats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
 
                     // A failure while building the info panel is only logged, so the choice button
                     // is still placed and wired below.
@@ -485,7 +485,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         // choices keep that panel and its stat.
                         if (null == statInfoInstance)
                         {
-                            switch (dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)])
+                            switch (dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)])
                             {
                                 case StatKind.stat0:
                                     statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -512,12 +512,12 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.choiceStats[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
                             try
                             {
                                 // The info panel is hidden whenever the story text contains a
                                 // percent sign.
-                                if (dialogState.Presenter.storyText.Contains("%"))
+                                if (dialogState.Presenter.flags3.Contains("%"))
                                 {
                                     statInfoInstance.SetActive(false);
                                 }
@@ -543,7 +543,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     // A purchased premium choice shows a cost of 0 and no currency panel.
                     // Unpurchased ones share a single currency panel created on first need.
-                    if (SceneStoryManager.PremiumChoicePurchased(dialogState.Presenter.caveats[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.displayPremiumUnlockedBml, dialogState.Presenter.gdprStatus))
+                    if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                     {
                         choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetMappedIndex(choiceIndex)], 0, -1, true);
                     }
@@ -557,9 +557,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdKeepingAmount("profilenametitleshort");
                         }
-                        choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.choicesStoryTextNumberMade[GetMappedIndex(choiceIndex)], -1, true);
+                        choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costs[GetMappedIndex(choiceIndex)], -1, true);
                     }
-                    choiceObject.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.caveats[GetMappedIndex(choiceIndex)], dialogState.Presenter.linkedScenes[GetMappedIndex(choiceIndex)], dialogState.Presenter.displayPremiumUnlockedBml));
+                    choiceObject.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costStrings[GetMappedIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset));
                 }
                 else
                 {

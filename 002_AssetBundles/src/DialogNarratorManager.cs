@@ -375,10 +375,10 @@ public partial class DialogNarratorManager : MonoBehaviour
             // are not recorded. An identifier "ab" at step 3 appends "ab$DELAY3".
             if (diagnostics != null)
                 if (dialogState.Presenter != null)
-                    if (dialogState.Presenter.Identifier != null)
-                        if (dialogState.Presenter.Identifier.Length > 1)
+                    if (dialogState.Presenter.chmtPrefix != null)
+                        if (dialogState.Presenter.chmtPrefix.Length > 1)
                         {
-                            diagnostics.Data.AppendEntry(dialogState.Presenter.Identifier + "$DELAY" + dialogState.GetStepIndex().ToString());
+                            diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "$DELAY" + dialogState.GetStepIndex().ToString());
                         }
         }
         catch (Exception ex)

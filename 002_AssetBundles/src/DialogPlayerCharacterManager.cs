@@ -133,9 +133,9 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
         try
         {
-            if (saveState != null && storyStep.LineSettings != null && storyStep.LineSettings.DCOFFFIGOAN != null && storyStep.LineSettings.DCOFFFIGOAN.Length > 0)
+            if (saveState != null && storyStep.LineSettings != null && storyStep.LineSettings.chmtPrefix != null && storyStep.LineSettings.chmtPrefix.Length > 0)
             {
-                saveState.Data.KGPEJKADOLL(storyStep.LineSettings.DCOFFFIGOAN + "+" + storyStep.GetStepIndex().ToString());
+                saveState.Data.AddVisitedKey(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
             }
         }
         catch (System.Exception exception)
@@ -217,20 +217,20 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         {
             if (storyStep.LineSettings != null)
             {
-                if (storyStep.LineSettings.LBKHFIHOCCH.Contains("dynamic"))
+                if (storyStep.LineSettings.flags3.Contains("dynamic"))
                 {
-                    if (storyStep.LineSettings.HDAKGDICJDJ.Count > storyStep.Choices.Count)
+                    if (storyStep.LineSettings.costs.Count > storyStep.Choices.Count)
                     {
-                        storyStep.LineSettings.DMPHIAIGPDF(storyStep.LineSettings.HDAKGDICJDJ.Count - storyStep.Choices.Count);
+                        storyStep.LineSettings.TrimChoicesFromEndLogged(storyStep.LineSettings.costs.Count - storyStep.Choices.Count);
                     }
                 }
                 else
                 {
                     try
                     {
-                        if (storyStep.LineSettings.DCCKEPBLCKG(storyStep.Choices.Count))
+                        if (storyStep.LineSettings.HasCountMismatch(storyStep.Choices.Count))
                         {
-                            storyStep.LineSettings.HDMPANCCJLD(aState.Data.AKFHDFFJOOI());
+                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetChatSequence());
                         }
                     }
                     catch (System.Exception exception)
@@ -244,9 +244,9 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             if (storyStep.LineSettings != null)
             {
-                for (int i = 0; i < storyStep.LineSettings.LLCLAEHPPNH.Count; i++)
+                for (int i = 0; i < storyStep.LineSettings.choices.Count; i++)
                 {
-                    if (storyStep.LineSettings.LLCLAEHPPNH[i].FFIJGKHHOBB() == ProductTier.bulk)
+                    if (storyStep.LineSettings.choices[i].FFIJGKHHOBB() == ProductTier.bulk)
                     {
                         for (int j = 0; j < storyStep.Choices.Count; j++)
                         {
@@ -267,11 +267,11 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                         if (storyStep.LineSettings != null)
                         {
-                            if (j < storyStep.LineSettings.HDAKGDICJDJ.Count && storyStep.LineSettings.HDAKGDICJDJ[j] > 0)
+                            if (j < storyStep.LineSettings.costs.Count && storyStep.LineSettings.costs[j] > 0)
                             {
                                 typeCoef = 1;
                             }
-                            else if (j < storyStep.LineSettings.PHMFKIIGIIJ.Count && storyStep.LineSettings.PHMFKIIGIIJ[j] > 0)
+                            else if (j < storyStep.LineSettings.stats.Count && storyStep.LineSettings.stats[j] > 0)
                             {
                                 typeCoef = 2;
                             }
@@ -299,9 +299,9 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         }
 
 
-        if (storyStep.LineSettings != null && storyStep.LineSettings.GLCKCPMBGJO > 0)
+        if (storyStep.LineSettings != null && storyStep.LineSettings.timerSeconds > 0)
         {
-            timer = CooldownTimer.CreateTracked((float)storyStep.LineSettings.GLCKCPMBGJO, true);
+            timer = CooldownTimer.CreateTracked((float)storyStep.LineSettings.timerSeconds, true);
             timerParent.SetActive(true);
         }
 
@@ -328,13 +328,13 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                     int choiceType = 0;
 
-                    if (storyStep.LineSettings != null && storyStep.LineSettings.PFHLBKDADFJ == MICANIEMHGA.choice)
+                    if (storyStep.LineSettings != null && (MICANIEMHGA)storyStep.LineSettings.category == MICANIEMHGA.choice)
                     {
-                        if (choicesDynamicSequence[i] < storyStep.LineSettings.HDAKGDICJDJ.Count && storyStep.LineSettings.HDAKGDICJDJ[choicesDynamicSequence[i]] > 0)
+                        if (choicesDynamicSequence[i] < storyStep.LineSettings.costs.Count && storyStep.LineSettings.costs[choicesDynamicSequence[i]] > 0)
                         {
                             choiceType = 1;
                         }
-                        else if (choicesDynamicSequence[i] < storyStep.LineSettings.PHMFKIIGIIJ.Count && storyStep.LineSettings.PHMFKIIGIIJ[choicesDynamicSequence[i]] > 0)
+                        else if (choicesDynamicSequence[i] < storyStep.LineSettings.stats.Count && storyStep.LineSettings.stats[choicesDynamicSequence[i]] > 0)
                         {
                             choiceType = 2;
                         }
@@ -342,7 +342,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                     if (choiceType == 2)
                     {
-                        switch (storyStep.LineSettings.ANJJFAGFKIK[choicesDynamicSequence[i]])
+                        switch (storyStep.LineSettings.statTypes[choicesDynamicSequence[i]])
                         {
                         case StatKind.stat0:
                             {
@@ -393,13 +393,13 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                             maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 
                         choicePrefab.GetComponent<ChoiceStatManager>().Initialize(storyStep.Choices[choicesDynamicSequence[i]],
-                            storyStep.LineSettings.PHMFKIIGIIJ[choicesDynamicSequence[i]], aStatsByAnthologyArray[(int)storyStep.LineSettings.ANJJFAGFKIK[choicesDynamicSequence[i]]].GetValue(), -1);
+                            storyStep.LineSettings.stats[choicesDynamicSequence[i]], aStatsByAnthologyArray[(int)storyStep.LineSettings.statTypes[choicesDynamicSequence[i]]].GetValue(), -1);
 
                         try
                         {
                             if (null == statInfoInstance)
                             {
-                                switch (storyStep.LineSettings.ANJJFAGFKIK[choicesDynamicSequence[i]])
+                                switch (storyStep.LineSettings.statTypes[choicesDynamicSequence[i]])
                                 {
                                     case StatKind.stat0:
                                     {
@@ -446,12 +446,12 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                                 statInfoInstance.transform.SetParent(currencyPivot.transform, false);
 
-                                statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(storyStep.LineSettings.ANJJFAGFKIK[choicesDynamicSequence[i]],
-                                    aStatsByAnthologyArray[(int)storyStep.LineSettings.ANJJFAGFKIK[choicesDynamicSequence[i]]].GetValue());
+                                statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(storyStep.LineSettings.statTypes[choicesDynamicSequence[i]],
+                                    aStatsByAnthologyArray[(int)storyStep.LineSettings.statTypes[choicesDynamicSequence[i]]].GetValue());
 
                                 try
                                 {
-                                    if (storyStep.LineSettings.LBKHFIHOCCH.Contains("hidestatinfo"))
+                                    if (storyStep.LineSettings.flags3.Contains("hidestatinfo"))
                                     {
                                         statInfoInstance.SetActive(false);
                                     }
@@ -476,7 +476,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                         LayoutHelper.EGPHJOOFKLF(choicePrefab.GetComponent<RectTransform>(),
                             maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 
-                        if (SceneStoryManager.PremiumChoicePurchased(storyStep.LineSettings.LLCLAEHPPNH[choicesDynamicSequence[i]], storyStep.LineSettings.NFBBMONNLDC, storyStep.LineSettings.JBIAJGDNCHL))
+                        if (SceneStoryManager.ArePremiumChoicesPurchased(storyStep.LineSettings.choices[choicesDynamicSequence[i]], storyStep.LineSettings.hasAvatarAsset, storyStep.LineSettings.ignoredEventId))
                         {
                             choicePrefab.GetComponent<ChoicePremiumManager>().Initialize(storyStep.Choices[choicesDynamicSequence[i]],
                                 0, -1, false);
@@ -493,13 +493,13 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                             }
 
                             choicePrefab.GetComponent<ChoicePremiumManager>().Initialize(storyStep.Choices[choicesDynamicSequence[i]],
-                                storyStep.LineSettings.HDAKGDICJDJ[choicesDynamicSequence[i]],
-                                -1, !Account.Current.IsCompletedFlagSet(0) && Account.Current.FirstTypeGained.GetValue() >= storyStep.LineSettings.HDAKGDICJDJ[choicesDynamicSequence[i]]);
+                                storyStep.LineSettings.costs[choicesDynamicSequence[i]],
+                                -1, !Account.Current.IsCompletedFlagSet(0) && Account.Current.FirstTypeGained.GetValue() >= storyStep.LineSettings.costs[choicesDynamicSequence[i]]);
                         }
 
-                        choicePrefab.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(storyStep.LineSettings.LLCLAEHPPNH[choicesDynamicSequence[i]],
-                            storyStep.LineSettings.CFCFHPNPKKL[choicesDynamicSequence[i]],
-                            storyStep.LineSettings.NFBBMONNLDC));
+                        choicePrefab.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(storyStep.LineSettings.choices[choicesDynamicSequence[i]],
+                            storyStep.LineSettings.costStrings[choicesDynamicSequence[i]],
+                            storyStep.LineSettings.hasAvatarAsset));
 
                         premiumObjects.Add(choicePrefab);
                     }

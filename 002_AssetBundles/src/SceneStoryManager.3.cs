@@ -412,8 +412,8 @@ public partial class SceneStoryManager : MonoBehaviour
     public static bool ArePremiumChoicesPurchased(MessageNode choiceNode, bool logIfValid, int choicePedestalIndex)
     {
         List<string> list = choiceNode.GetAllBodies();
-        // The first body is not checked. A node with one body or none counts as purchased.
-        for (int i = 1; i < list.Count; i++)
+        // Every body must be purchased; a node with no body counts as purchased.
+        for (int i = 0; i < list.Count; i++)
         {
             if (!PremiumChoicePurchased(list[i], logIfValid, choicePedestalIndex))
             {

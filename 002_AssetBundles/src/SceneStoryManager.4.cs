@@ -463,7 +463,7 @@ public partial class SceneStoryManager: MonoBehaviour
                         // bad register never aborts the chapter.
                         try
                         {
-                            if ( environmentController.HasPositiveCostCheck() )
+                            if ( environmentController.HasPositiveCost() )
                             {
                                 ApplicationFocusManager.Activate();
                             }

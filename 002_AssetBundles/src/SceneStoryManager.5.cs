@@ -338,14 +338,14 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (environmentController != null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(194);
-			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.ChoiceIds[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetChoicePrice(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
+			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetAssetNameOrEmpty(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
 		}
 		else
 		{
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(6);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.ChoiceIds[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetChoicePrice(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetAssetOrEmpty(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
 			}
 			else
 			{

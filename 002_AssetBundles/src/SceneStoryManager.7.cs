@@ -136,27 +136,27 @@ using DG.Tweening;
 			int stepIndex = gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex();
 			// Precedence is environmentController before ambientConfig, and within each, a premium
 			// cost before a stat requirement. Only the first match is handled.
-			if (environmentController != null && stepIndex < environmentController.premiumCosts.Count && environmentController.premiumCosts[stepIndex] > 0)
+			if (environmentController != null && stepIndex < environmentController.costs.Count && environmentController.costs[stepIndex] > 0)
 			{
 				// The rewarded ad is used only when not transition-locked and the choice
 				// qualifies; otherwise diamonds are charged through the backend. Progress is saved
 				// before the ad so it survives leaving the app during playback.
-				if (!isTransitionLocked && QualifiesAsAdBasedChoice(environmentController.messages[stepIndex], environmentController.currencies[stepIndex], environmentController.isAdBased))
+				if (!isTransitionLocked && QualifiesAsAdBasedChoice(environmentController.choices[stepIndex], environmentController.costStrings[stepIndex], environmentController.hasAvatarAsset))
 				{
 					Account.Current.SaveProgress();
 					AdsManager.Instance.ShowAdRewarded(onSceneStoryManagerPremiumChoiceAdsProviderAdSuccess, onSceneStoryManagerPremiumChoiceAdsProviderAdFailed, onSceneStoryManagerPremiumChoiceAdsProviderAdFailed);
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.messages[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetChoiceKey(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
-			if (environmentController != null && stepIndex < environmentController.statRequirements.Count && environmentController.statRequirements[stepIndex] > 0)
+			if (environmentController != null && stepIndex < environmentController.stats.Count && environmentController.stats[stepIndex] > 0)
 			{
 				isAdRequestPending = false;
 				// The stat type is cast to an index into GetCachedItems. The check is inclusive: a
 				// requirement of 3 passes with a value of 3.
-				if (GetCachedItems()[(int)environmentController.statTypes[stepIndex]].GetValue() >= environmentController.statRequirements[stepIndex])
+				if (GetCachedItems()[(int)environmentController.statTypes[stepIndex]].GetValue() >= environmentController.stats[stepIndex])
 				{
 					gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 					return;
@@ -164,22 +164,22 @@ using DG.Tweening;
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("holdontitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notenoughstats"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupNotEnoughStats, 0f, 28);
 				return;
 			}
-			if (ambientConfig != null && stepIndex < ambientConfig.premiumCosts.Count && ambientConfig.premiumCosts[stepIndex] > 0)
+			if (ambientConfig != null && stepIndex < ambientConfig.Costs.Count && ambientConfig.Costs[stepIndex] > 0)
 			{
-				if (!isTransitionLocked && QualifiesAsAdBasedChoice(ambientConfig.messages[stepIndex], ambientConfig.currencies[stepIndex], ambientConfig.isAdBased))
+				if (!isTransitionLocked && QualifiesAsAdBasedChoice(ambientConfig.Choices[stepIndex], ambientConfig.CostTexts[stepIndex], ambientConfig.HasPremiumAccess))
 				{
 					Account.Current.SaveProgress();
 					AdsManager.Instance.ShowAdRewarded(onSceneStoryManagerPremiumChoiceAdsProviderAdSuccess, onSceneStoryManagerPremiumChoiceAdsProviderAdFailed, onSceneStoryManagerPremiumChoiceAdsProviderAdFailed);
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.messages[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetChoiceKey(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
-			if (ambientConfig != null && stepIndex < ambientConfig.statRequirements.Count && ambientConfig.statRequirements[stepIndex] > 0)
+			if (ambientConfig != null && stepIndex < ambientConfig.Stats.Count && ambientConfig.Stats[stepIndex] > 0)
 			{
 				isAdRequestPending = false;
-				if (GetCachedItems()[(int)ambientConfig.statTypes[stepIndex]].GetValue() >= ambientConfig.statRequirements[stepIndex])
+				if (GetCachedItems()[(int)ambientConfig.StatTypes[stepIndex]].GetValue() >= ambientConfig.Stats[stepIndex])
 				{
 					gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 					return;
@@ -202,13 +202,13 @@ using DG.Tweening;
 			if (environmentController != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.messages[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetChoiceKey(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.messages[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetChoiceKey(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			AppUtilities.DiscardNoticeJ("OnBackendPremiumChoiceRetry() - invalid situation.");
@@ -264,7 +264,7 @@ using DG.Tweening;
 			// All six conditions must hold: "micro" currency, SyncVersion 0, IAP disabled, a
 			// rewarded ad ready, zero gems, and the choice not already bought. If any one fails,
 			// the caller falls back to the backend request.
-			if (coinCurrency.Equals("micro") && Account.Current.SyncVersion == 0 && DeviceTierUtility.IsIapDisabled() && AdsManager.Instance.IsReadyRewarded() && Account.Current.GemCount == 0 && !PremiumChoicePurchased(exchange, adBased, -1))
+			if (coinCurrency.Equals("micro") && Account.Current.SyncVersion == 0 && DeviceTierUtility.IsIapDisabled() && AdsManager.Instance.IsReadyRewarded() && Account.Current.GemCount == 0 && !ArePremiumChoicesPurchased(exchange, adBased, -1))
 			{
 				return true;
 			}
@@ -326,15 +326,15 @@ using DG.Tweening;
 			int stepIndex = gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex();
 			if (ambientConfig != null)
 			{
-				if (stepIndex < ambientConfig.currencies.Count)
+				if (stepIndex < ambientConfig.CostTexts.Count)
 				{
-					List<string> collection = ambientConfig.messages[stepIndex].GetBodyList();
+					List<string> collection = ambientConfig.Choices[stepIndex].GetBodyList();
 					freePremiumChoicesFallback.AddRange(collection);
 				}
 			}
-			else if (environmentController != null && stepIndex < environmentController.currencies.Count)
+			else if (environmentController != null && stepIndex < environmentController.costStrings.Count)
 			{
-				List<string> collection2 = environmentController.messages[stepIndex].GetBodyList();
+				List<string> collection2 = environmentController.choices[stepIndex].GetBodyList();
 				freePremiumChoicesFallback.AddRange(collection2);
 			}
 			// The id and key lists are paired by index, so choiceSecurityKeyList must be at least

@@ -370,7 +370,7 @@ public partial class SceneStoryManager : MonoBehaviour {
                         // The covering layer is the controller's current photo, or "black" when
                         // there is no controller. It fades in over 0.35 s and the wait lets it
                         // finish before the swap.
-                        FadeToLayer(environmentController.currentPhotoName, 0.35f);
+                        FadeToLayer(environmentController.fadeColor, 0.35f);
                     }
                     else
                     {
@@ -392,7 +392,7 @@ public partial class SceneStoryManager : MonoBehaviour {
                     if (environmentController != null)
                     {
                         // Fades out the same layer that was faded in, again over 0.35 s.
-                        FadeOutLayerByName(environmentController.currentPhotoName, 0.35f);
+                        FadeOutLayerByName(environmentController.fadeColor, 0.35f);
                     }
                     else
                     {

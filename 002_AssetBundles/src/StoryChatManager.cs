@@ -657,13 +657,13 @@ public class StoryChatManager : MonoBehaviour
 
         if (null != _step.Style)
         {
-            if (_step.Style.chatSequence.Contains("dynamic"))
+            if (_step.Style.flags3.Contains("dynamic"))
             {
                 // For a dynamic style with more premium costs than choices, the surplus is added
                 // to the chat sequence. With 5 costs and 3 choices, 2 are added.
-                if (_step.Style.chatMessageInt.Count > _step.choices.Count)
+                if (_step.Style.costs.Count > _step.choices.Count)
                 {
-                    _step.Style.AddChatSequence(_step.Style.chatMessageInt.Count - _step.choices.Count);
+                    _step.Style.TrimChoicesFromEndLogged(_step.Style.costs.Count - _step.choices.Count);
                 }
             }
             else
@@ -672,9 +672,9 @@ public class StoryChatManager : MonoBehaviour
                 // still built.
                 try
                 {
-                    if (_step.Style.SemanticLineForChoiceCountIsSet(_step.choices.Count))
+                    if (_step.Style.HasCountMismatch(_step.choices.Count))
                     {
-                        _step.Style.ImportChatSequence(storySave.Data.GetChatSequence());
+                        _step.Style.RemovePlusEntries(storySave.Data.GetChatSequence());
                     }
                 }
                 catch (Exception e)
@@ -686,9 +686,9 @@ public class StoryChatManager : MonoBehaviour
 
         if (null != _step.Style)
         {
-            for (var i = 0; i < _step.Style.premiumSequence.Count; i++)
+            for (var i = 0; i < _step.Style.choices.Count; i++)
             {
-                if (_step.Style.premiumSequence[i].GetTier() == ProductTier.bulk)
+                if (_step.Style.choices[i].GetTier() == ProductTier.bulk)
                 {
                     for (var j = 0; j < _step.choices.Count; j++)
                     {
@@ -712,11 +712,11 @@ public class StoryChatManager : MonoBehaviour
 
                     if (null != _step.Style)
                     {
-                        if (i < _step.Style.chatMessageInt.Count && _step.Style.chatMessageInt[i] > 0)
+                        if (i < _step.Style.costs.Count && _step.Style.costs[i] > 0)
                         {
                             assetToShowType = 1;
                         }
-                        else if (i < _step.Style.chargeSequence.Count && _step.Style.chargeSequence[i] > 0)
+                        else if (i < _step.Style.stats.Count && _step.Style.stats[i] > 0)
                         {
                             assetToShowType = 2;
                         }
@@ -743,13 +743,13 @@ public class StoryChatManager : MonoBehaviour
                     // stat-gated (positive value in chargeSequence). Premium wins when both are
                     // set. An index past a list's end, a null style or a nonzero chatSequenceType
                     // leaves the choice free.
-                    if ((null != _step.Style) && _step.Style.chatSequenceType == 0)
+                    if ((null != _step.Style) && _step.Style.category == 0)
                     {
-                        if (ChoiceIndex(i) < _step.Style.chatMessageInt.Count && _step.Style.chatMessageInt[ChoiceIndex(i)] > 0)
+                        if (ChoiceIndex(i) < _step.Style.costs.Count && _step.Style.costs[ChoiceIndex(i)] > 0)
                         {
                             assetToShowType = 1;
                         }
-                        else if (ChoiceIndex(i) < _step.Style.chargeSequence.Count && _step.Style.chargeSequence[ChoiceIndex(i)] > 0)
+                        else if (ChoiceIndex(i) < _step.Style.stats.Count && _step.Style.stats[ChoiceIndex(i)] > 0)
                         {
                             assetToShowType = 2;
                         }
@@ -769,7 +769,7 @@ public class StoryChatManager : MonoBehaviour
 
                                 AddVerticalSpace(choicesPivot.transform, verticalSpaceToAddBeforeStatInfo);
 
-                                switch (_step.Style.needs[ChoiceIndex(i)])
+                                switch (_step.Style.statTypes[ChoiceIndex(i)])
                                 {
                                     case StatKind.stat0: _statInfo = Instantiate(stat0InfoPrefab); break;
                                     case StatKind.stat1: _statInfo = Instantiate(stat1InfoPrefab); break;
@@ -783,11 +783,11 @@ public class StoryChatManager : MonoBehaviour
 
                                 // The stats array is indexed by the StatKind value, so it needs an
                                 // entry for every StatKind used by the style.
-                                _statInfo.GetComponent<StatPointInfoManager>().Initialize(_step.Style.needs[ChoiceIndex(i)], stats[(int)_step.Style.needs[ChoiceIndex(i)]].GetValue());
+                                _statInfo.GetComponent<StatPointInfoManager>().Initialize(_step.Style.statTypes[ChoiceIndex(i)], stats[(int)_step.Style.statTypes[ChoiceIndex(i)]].GetValue());
 
                                 try
                                 {
-                                    if (_step.Style.chatSequence.Contains("hidestatinfo"))
+                                    if (_step.Style.flags3.Contains("hidestatinfo"))
                                     {
                                         _statInfo.SetActive(false);
                                     }
@@ -810,8 +810,8 @@ public class StoryChatManager : MonoBehaviour
                         // The currency panel is built once, for the first premium choice not yet
                         // purchased. Already purchased premium choices never bring it up.
                         if (assetToShowType == 1 && null == _premiumInfo &&
-                            false == SceneStoryManager.PremiumChoicePurchased(_step.Style.premiumSequence[ChoiceIndex(i)],
-                            _step.Style.premiumNeeds, _step.Style.premiumActionAtSpecificLocation))
+                            false == SceneStoryManager.ArePremiumChoicesPurchased(_step.Style.choices[ChoiceIndex(i)],
+                            _step.Style.hasAvatarAsset, _step.Style.ignoredEventId))
                         {
                             choicesPivot.SetActive(true);
                             choicesPivot.transform.SetAsLastSibling();
@@ -851,13 +851,13 @@ public class StoryChatManager : MonoBehaviour
 
                 var assetToShowType = 0;
 
-                if (null != _step.Style && _step.Style.chatSequenceType == 0)
+                if (null != _step.Style && _step.Style.category == 0)
                 {
-                    if (ChoiceIndex(i) < _step.Style.chatMessageInt.Count && _step.Style.chatMessageInt[ChoiceIndex(i)] > 0)
+                    if (ChoiceIndex(i) < _step.Style.costs.Count && _step.Style.costs[ChoiceIndex(i)] > 0)
                     {
                         assetToShowType = 1;
                     }
-                    else if (ChoiceIndex(i) < _step.Style.chargeSequence.Count && _step.Style.chargeSequence[ChoiceIndex(i)] > 0)
+                    else if (ChoiceIndex(i) < _step.Style.stats.Count && _step.Style.stats[ChoiceIndex(i)] > 0)
                     {
                         assetToShowType = 2;
                     }
@@ -865,7 +865,7 @@ public class StoryChatManager : MonoBehaviour
 
                 if (assetToShowType == 2)
                 {
-                    switch (_step.Style.needs[ChoiceIndex(i)])
+                    switch (_step.Style.statTypes[ChoiceIndex(i)])
                     {
                         case StatKind.stat0: choice = Instantiate(choiceStat0Prefab); break;
                         case StatKind.stat1: choice = Instantiate(choiceStat1Prefab); break;
@@ -880,7 +880,7 @@ public class StoryChatManager : MonoBehaviour
                     choicesPivot.transform.SetAsLastSibling();
 
                     choice.transform.SetParent(choicesPivot.transform, false);
-                    choice.GetComponent<ChoiceStatManager>().Initialize(_step.choices[ChoiceIndex(i)], _step.Style.chargeSequence[ChoiceIndex(i)], stats[(int)_step.Style.needs[ChoiceIndex(i)]].GetValue(), adPlayedLast);
+                    choice.GetComponent<ChoiceStatManager>().Initialize(_step.choices[ChoiceIndex(i)], _step.Style.stats[ChoiceIndex(i)], stats[(int)_step.Style.statTypes[ChoiceIndex(i)]].GetValue(), adPlayedLast);
 
                     LayoutRebuilder.ForceRebuildLayoutImmediate(choicesPivot.GetComponent<RectTransform>());
                     LayoutRebuilder.ForceRebuildLayoutImmediate(messagesContainer.GetComponent<RectTransform>());
@@ -896,20 +896,20 @@ public class StoryChatManager : MonoBehaviour
                     // A purchased premium choice is shown with a cost of 0. Otherwise the last
                     // argument is true only while completion flag 0 is clear and the account holds
                     // at least the choice's cost.
-                    if (SceneStoryManager.PremiumChoicePurchased(_step.Style.premiumSequence[ChoiceIndex(i)],
-                            _step.Style.premiumNeeds, _step.Style.premiumActionAtSpecificLocation))
+                    if (SceneStoryManager.ArePremiumChoicesPurchased(_step.Style.choices[ChoiceIndex(i)],
+                            _step.Style.hasAvatarAsset, _step.Style.ignoredEventId))
                     {
                         choice.GetComponent<ChoicePremiumManager>().Initialize(_step.choices[ChoiceIndex(i)], 0,
                             adPlayedLast, false);
                     }
                     else
                     {
-                        choice.GetComponent<ChoicePremiumManager>().Initialize(_step.choices[ChoiceIndex(i)], _step.Style.chatMessageInt[ChoiceIndex(i)],
-                        adPlayedLast, (false == Account.Current.IsCompletedFlagSet(0)) && !(Account.Current.FirstTypeGained.GetValue() < _step.Style.chatMessageInt[ChoiceIndex(i)]));
+                        choice.GetComponent<ChoicePremiumManager>().Initialize(_step.choices[ChoiceIndex(i)], _step.Style.costs[ChoiceIndex(i)],
+                        adPlayedLast, (false == Account.Current.IsCompletedFlagSet(0)) && !(Account.Current.FirstTypeGained.GetValue() < _step.Style.costs[ChoiceIndex(i)]));
                     }
 
-                    choice.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(_step.Style.premiumSequence[ChoiceIndex(i)], _step.Style.adBasedChoiceToAddChance[ChoiceIndex(i)],
-                        _step.Style.premiumNeeds));
+                    choice.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(_step.Style.choices[ChoiceIndex(i)], _step.Style.costStrings[ChoiceIndex(i)],
+                        _step.Style.hasAvatarAsset));
                     // Only premium choices go into _choices, because
                     // HandleBackendPremiumChoiceSuccess calls ChoicePremiumManager on each entry.
                     _choices.Add(choice);
@@ -1046,11 +1046,11 @@ public class StoryChatManager : MonoBehaviour
     {
         try
         {
-            if (null != _storySave && null != _step.Style && null != _step.Style.styleId && _step.Style.styleId.Length > 0)
+            if (null != _storySave && null != _step.Style && null != _step.Style.chmtPrefix && _step.Style.chmtPrefix.Length > 0)
             {
                 // The visited key is the style id and the step index joined by "+", for example
                 // "intro+3". An exception here is only logged, and the choices still fade out.
-                _storySave.Data.AddVisitedKey(_step.Style.styleId + "+" + _step.GetStepIndex().ToString());
+                _storySave.Data.AddVisitedKey(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
             }
         }
         catch (Exception e)
