@@ -116,7 +116,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // A cooldown of zero or less creates no timer.
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
-            countdownTimer = CooldownTimer.CreateTimedAlt(dialogState.Presenter.timerSeconds, true);
+            countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, true);
             // The timer runs from here, but its display starts hidden.
             timerParent.SetActive(false);
         }
@@ -423,7 +423,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
         {
-            countdownTimer = CooldownTimer.CreateTimedMid(dialogState.Presenter.timerSeconds, false);
+            countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
             timerParent.SetActive(false);
         }
 
