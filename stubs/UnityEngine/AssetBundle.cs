@@ -25,6 +25,15 @@ namespace UnityEngine
         public Object asset { get; internal set; }
     }
 
+    public class AssetBundleManifest : Object
+    {
+        private AssetBundleManifest() { }
+
+        public string[] GetAllDependencies(string assetBundleName) => new string[0];
+        public string[] GetAllAssetBundlesWithVariant() => new string[0];
+        public Hash128 GetAssetBundleHash(string assetBundleName) => default(Hash128);
+    }
+
     public static class Caching
     {
         public static bool ClearCache() => true;

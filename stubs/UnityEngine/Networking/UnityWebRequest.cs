@@ -33,6 +33,12 @@ namespace UnityEngine.Networking
         public AssetBundle assetBundle => null;
     }
 
+    public static class UnityWebRequestAssetBundle
+    {
+        public static UnityWebRequest GetAssetBundle(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerAssetBundle() };
+        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) => GetAssetBundle(uri);
+    }
+
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { ConnectTimeout = TimeSpan.FromSeconds(5) });
