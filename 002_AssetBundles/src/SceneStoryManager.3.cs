@@ -370,7 +370,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 noteShow = noteShow.Replace(",", "،");
                 noteShow = noteShow.Replace("(", "〈");
                 noteShow = noteShow.Replace(")", "〉");
-                gameSession.ProcessStoryLine("$NOTESHOW body(" + noteShow + ")", new List<string>(), new List<Choice>(), false, false, false, false);
+                gameSession.AddLine("$NOTESHOW body(" + noteShow + ")", new List<string>(), new List<Choice>(), false, false, false, false);
                 FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socCut.ToString(), AnalyticsEvent.socCutSave.ToString(), false, false);
             }
             // Runs whenever the title is non-empty, even when no environment manager was found.
@@ -412,8 +412,8 @@ public partial class SceneStoryManager : MonoBehaviour
     public static bool ArePremiumChoicesPurchased(MessageNode choiceNode, bool logIfValid, int choicePedestalIndex)
     {
         List<string> list = choiceNode.GetAllBodies();
-        // The first body is not checked. A node with one body or none counts as purchased.
-        for (int i = 1; i < list.Count; i++)
+        // Every body must be purchased; a node with no body counts as purchased.
+        for (int i = 0; i < list.Count; i++)
         {
             if (!PremiumChoicePurchased(list[i], logIfValid, choicePedestalIndex))
             {
