@@ -1,8 +1,11 @@
-// Stand-in of the Unity engine: GUIUtility, whose copy buffer is a clipboard kept in the process.
+// Stand-in of the Unity engine: GUIUtility, of which the game calls only the clipboard. The
+// clipboard is a plain value kept in this process: nothing reaches the system clipboard.
 namespace UnityEngine
 {
-    public static class GUIUtility
+    public class GUIUtility
     {
-        public static string systemCopyBuffer { get; set; } = "";
+        static string copyBuffer = "";
+
+        public static string systemCopyBuffer { get => copyBuffer; set => copyBuffer = value ?? ""; }
     }
 }
