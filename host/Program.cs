@@ -24,6 +24,7 @@ internal static class HostProgram
         new[] { "SceneManagerUtils" }, new[] { "PurchaseManagerBridge" }, new[] { "FirebaseAnalyticsManager" },
         new[] { "GalriNixManagerBridge" }, new[] { "NotificationsManager" }, new[] { "PromoCodesManager" },
         new[] { "VideoManager" }, new[] { "DeviceResolutionAndOrientationChangeListener" },
+        new[] { "GooglePlayServicesManager" }, new[] { "UnityEngine.EventSystems.EventSystem" },
     };
 
     // The scenes that the code loads by name, each with the manager that it holds.
@@ -38,6 +39,7 @@ internal static class HostProgram
     };
 
     private static readonly Assembly Game = Assembly.Load("Program");
+    private static readonly Assembly Stubs = typeof(GameObject).Assembly;
 
     private static int Main(string[] args)
     {
@@ -59,7 +61,7 @@ internal static class HostProgram
         go.SetActive(false);
         foreach (string name in components)
         {
-            Type type = Game.GetType(name);
+            Type type = Game.GetType(name) ?? Stubs.GetType(name);
             if (type == null) { Debug.LogError($"host: no component {name} in the game"); continue; }
             Fill(go.GetComponent(type) ?? go.AddComponent(type), 0);
         }
