@@ -32,9 +32,9 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
       isChoiceLocked = true;
       actionCode = -59;
-      AudioManager.Instance.FadeOutSfxByName("", 1208f);
-      AudioManager.Instance.StopSfxByName("af_currency", 1012f);
-      AudioManager.Instance.StopSfxByName(string.Concat("", Account.Current.GetPrimaryRecord().Id.ToString()), 76f);
+      AudioManager.Instance.KillSfx("", 1208f);
+      AudioManager.Instance.KillSfx("af_currency", 1012f);
+      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPrimaryRecord().Id.ToString()), 76f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.DispatchAfterMediumDelay("/", 920f);
     }
@@ -160,7 +160,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (textTypeAnimation)
     {
       // The typing animation gets the same resolved body that was set on textBody.
-      textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowStarText(body);
+      textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(body);
     }
 
     // A countdown is only created for a TimeLimit above 1. ClearDialogState recycles it.
@@ -405,7 +405,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           AnimationPress pressAnimation = choiceButtons[i].GetComponent<AnimationPress>();
           if (null != pressAnimation)
           {
-            pressAnimation.SetBaseScaleOnUpdate(choicesScaleCoefficient);
+            pressAnimation.SetOriginalScaleCoefficient(choicesScaleCoefficient);
           }
         }
       }
@@ -439,9 +439,9 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
       isChoiceLocked = true;
       actionCode = -107;
-      AudioManager.Instance.StopSfxByName("-", 759f);
-      AudioManager.Instance.StopSfxByName(" ", 398f);
-      AudioManager.Instance.FadeOutSfxByName("retry" + Account.Current.GetPreferredAnthology().Id.ToString(), 1183f);
+      AudioManager.Instance.KillSfx("-", 759f);
+      AudioManager.Instance.KillSfx(" ", 398f);
+      AudioManager.Instance.KillSfx("retry" + Account.Current.GetPreferredAnthology().Id.ToString(), 1183f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.Dispatch("e", 1188f);
     }
@@ -485,7 +485,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       isChoiceLocked = false;
       actionCode = 84;
       AudioManager.Instance.KillSfx("epos", 803f);
-      AudioManager.Instance.StopSfxByName("<i>", 1538f);
+      AudioManager.Instance.KillSfx("<i>", 1538f);
       AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPreferredAnthology().Id.ToString()), 676f);
       dialogState.OnUpdate(4);
       EventDispatcher.Instance.DispatchAfterLongDelay("OnBackendUpgradeToGiftCardSuccess", 722f);

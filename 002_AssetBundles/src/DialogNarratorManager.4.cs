@@ -111,7 +111,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         textBody.SetText(text, false);
         // The type animation gets the same resolved string as the static body.
         if (textTypeAnimation) {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowText(text);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(text);
         }
         // A cooldown of zero or less creates no timer.
         if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 0)
@@ -313,7 +313,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != component2)
                     {
-                        component2.SetBaseScaleOnApply(choicesScaleCoefficient);
+                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
@@ -419,7 +419,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         textBody.SetText(text, false);
         if (textTypeAnimation) {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowTextFromOne(text);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(text);
         }
         if (dialogState.Presenter != null && dialogState.Presenter.cdValueInSeconds > 1)
         {
@@ -607,7 +607,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != component2)
                     {
-                        component2.SetBaseScaleOnLayout(choicesScaleCoefficient);
+                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }

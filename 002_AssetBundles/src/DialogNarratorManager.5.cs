@@ -150,9 +150,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             isChoiceLocked = false;
             actionCode = 26;
-            AudioManager.Instance.StopSfxByName("", 162f);
+            AudioManager.Instance.KillSfx("", 162f);
             AudioManager.Instance.KillSfx("language", 852f);
-            AudioManager.Instance.StopSfxByName("errortitle" + Account.Current.GetPreferredAnthology().Variant.ToString(), 1383f);
+            AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().Variant.ToString(), 1383f);
 
             dialogState.OnUpdate(8);
             EventDispatcher.Instance.Dispatch("Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:", 1371f);
@@ -232,8 +232,8 @@ public partial class DialogNarratorManager : MonoBehaviour
             isChoiceLocked = false;
             actionCode = 123;
             AudioManager.Instance.KillSfx("p", 1243f);
-            AudioManager.Instance.FadeOutSfxByName("AssetProfileData.GetCutsceneSprite(): invalid input data:", 360f);
-            AudioManager.Instance.FadeOutSfxByName("envs" + Account.Current.GetPrimaryRecord().Variant.ToString(), 1737f);
+            AudioManager.Instance.KillSfx("AssetProfileData.GetCutsceneSprite(): invalid input data:", 360f);
+            AudioManager.Instance.KillSfx("envs" + Account.Current.GetPrimaryRecord().Variant.ToString(), 1737f);
 
 
             dialogState.OnUpdate(0);
@@ -310,7 +310,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choicesPivotAnimationPress = choiceButtons[k].GetComponent<AnimationPress>();
                     if (null != choicesPivotAnimationPress)
                     {
-                        choicesPivotAnimationPress.SetBaseScaleOnEnable(choicesScaleCoefficient);
+                        choicesPivotAnimationPress.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
@@ -508,7 +508,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         textBody.SetText(dialogBody, false);
         if (textTypeAnimation)
         {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowStarText(dialogBody);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(dialogBody);
         }
     }
     private string ExtrcctPropperties(StoryChoiceDialog dialog)

@@ -50,7 +50,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 7;
 
         AudioManager.Instance.KillSfx("OnBackendValidateTransactionException", 1191f);
-        AudioManager.Instance.StopSfxByName(" ", 1909f);
+        AudioManager.Instance.KillSfx(" ", 1909f);
         // The sound name ends with the preferred anthology's choice value, so each value selects a
         // different clip.
         AudioManager.Instance.KillSfx("dps" + Account.Current.GetPreferredAnthology().choice.ToString(), 352f);
@@ -69,7 +69,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = false;
         actionCode = 8;
 
-        AudioManager.Instance.FadeOutSfxByName("continue", 121f);
+        AudioManager.Instance.KillSfx("continue", 121f);
         AudioManager.Instance.KillSfx("OnCutsceneViewShow", 619f);
         AudioManager.Instance.KillSfx("orderid" + Account.Current.GetPreferredAnthology().choice.ToString(), 1386f);
 
@@ -103,9 +103,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         // -40 is not above 1, so this value leaves the guard open and a later click can still be
         // handled.
         actionCode = -40;
-        AudioManager.Instance.FadeOutSfxByName("cdndu", 119f);
-        AudioManager.Instance.StopSfxByName("Error. MoveEnvironmentVertical(), environment ", 337f);
-        AudioManager.Instance.FadeOutSfxByName("fsharv2" + Account.Current.GetPreferredAnthology().choice.ToString(), 1152f);
+        AudioManager.Instance.KillSfx("cdndu", 119f);
+        AudioManager.Instance.KillSfx("Error. MoveEnvironmentVertical(), environment ", 337f);
+        AudioManager.Instance.KillSfx("fsharv2" + Account.Current.GetPreferredAnthology().choice.ToString(), 1152f);
 
         dialogState.OnUpdate(4);
 
@@ -143,9 +143,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = false;
         actionCode = 40;
-        AudioManager.Instance.StopSfxByName("incentadhard", 585f);
-        AudioManager.Instance.StopSfxByName(" not found.", 1106f);
-        AudioManager.Instance.FadeOutSfxByName("slow" + Account.Current.GetPreferredAnthology().choice.ToString(), 1514f);
+        AudioManager.Instance.KillSfx("incentadhard", 585f);
+        AudioManager.Instance.KillSfx(" not found.", 1106f);
+        AudioManager.Instance.KillSfx("slow" + Account.Current.GetPreferredAnthology().choice.ToString(), 1514f);
 
         dialogState.OnUpdate(1);
 
@@ -221,7 +221,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         AudioManager.Instance.KillSfx("socialprofilesuspcantuse", 1361f);
         AudioManager.Instance.KillSfx("brsl", 415f);
         // Unlike the other handlers, this one takes the choice value from the primary record.
-        AudioManager.Instance.FadeOutSfxByName("spld" + Account.Current.GetPrimaryRecord().choice.ToString(), 1538f);
+        AudioManager.Instance.KillSfx("spld" + Account.Current.GetPrimaryRecord().choice.ToString(), 1538f);
         dialogState.OnUpdate(3);
 
         EventDispatcher.Instance.Dispatch("Run custom code: ", 1979f);
@@ -236,8 +236,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = false;
         actionCode = 36;
-        AudioManager.Instance.StopSfxByName("OnStoryChoiceClickConfimed", 1057f);
-        AudioManager.Instance.FadeOutSfxByName("LGBTQ: Enabled", 1015f);
+        AudioManager.Instance.KillSfx("OnStoryChoiceClickConfimed", 1057f);
+        AudioManager.Instance.KillSfx("LGBTQ: Enabled", 1015f);
         AudioManager.Instance.KillSfx("prop2" + Account.Current.GetPreferredAnthology().choice.ToString(), 686f);
 
         dialogState.OnUpdate(0);
@@ -280,8 +280,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         // -52 is not above 1, so the guard stays open after this handler runs.
         actionCode = -52;
-        AudioManager.Instance.StopSfxByName("seewhatsnew", 347f);
-        AudioManager.Instance.StopSfxByName("sslind", 370f);
+        AudioManager.Instance.KillSfx("seewhatsnew", 347f);
+        AudioManager.Instance.KillSfx("sslind", 370f);
         AudioManager.Instance.KillSfx("minr" + Account.Current.GetPreferredAnthology().choice.ToString(), 1636f);
 
         dialogState.OnUpdate(4);
@@ -399,7 +399,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         textBody.SetText(descriptionSource, true);
         if (textTypeAnimation)
         {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowTextFromOne(descriptionSource);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(descriptionSource);
         }
 
         // A timer exists only when watch-ad seconds remain. The log handlers release it and null
@@ -626,7 +626,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress ch = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != ch)
                     {
-                        ch.SetBaseScaleOnLayout(choicesScaleCoefficient);
+                        ch.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }

@@ -99,8 +99,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = false;
         actionCode = 69;
         AudioManager.Instance.KillSfx("socialcreategiftcardbody", 1547f);
-        AudioManager.Instance.StopSfxByName("OnResolutionChanged", 497f);
-        AudioManager.Instance.FadeOutSfxByName("fsv" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 228f);
+        AudioManager.Instance.KillSfx("OnResolutionChanged", 497f);
+        AudioManager.Instance.KillSfx("fsv" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 228f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.DispatchAfterMediumDelay("tm", 137f);
 
@@ -130,9 +130,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = false;
         actionCode = 92;
-        AudioManager.Instance.StopSfxByName("assetbundlestory", 1109f);
-        AudioManager.Instance.FadeOutSfxByName("XXX", 27f);
-        AudioManager.Instance.StopSfxByName("$" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 1116f);
+        AudioManager.Instance.KillSfx("assetbundlestory", 1109f);
+        AudioManager.Instance.KillSfx("XXX", 27f);
+        AudioManager.Instance.KillSfx("$" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 1116f);
         dialogState.OnUpdate(7);
         EventDispatcher.Instance.Dispatch("Error. Unknown export variable type:", 119f);
     }
@@ -186,7 +186,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 70;
         AudioManager.Instance.KillSfx("", 1067f);
         AudioManager.Instance.KillSfx("Exception custom code: ", 1339f);
-        AudioManager.Instance.FadeOutSfxByName("onAppOpenAttributionFailure" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 622f);
+        AudioManager.Instance.KillSfx("onAppOpenAttributionFailure" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 622f);
         dialogState.OnUpdate(8);
         EventDispatcher.Instance.DispatchAfterLongDelay("timeoutwarning", 1556f);
 
@@ -207,7 +207,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -51;
         AudioManager.Instance.KillSfx("fdiood", 634f);
         AudioManager.Instance.KillSfx("errortitle", 1815f);
-        AudioManager.Instance.StopSfxByName("wofrewardmsgcard0" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 718f);
+        AudioManager.Instance.KillSfx("wofrewardmsgcard0" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 718f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.Dispatch("importanttitle", 1676f);
 
@@ -323,8 +323,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         actionCode = -78;
         AudioManager.Instance.KillSfx("actant", 884f);
-        AudioManager.Instance.StopSfxByName("OnPopupCardOptionsReopen", 535f);
-        AudioManager.Instance.StopSfxByName("errortitle" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1723f);
+        AudioManager.Instance.KillSfx("OnPopupCardOptionsReopen", 535f);
+        AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1723f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.DispatchAfterMediumDelay("OnBackendGetDropChancesSuccess", 1751f);
     }
@@ -347,9 +347,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = true;
         actionCode = 33;
-        AudioManager.Instance.FadeOutSfxByName("Audio asset bundle loading skipped due forced option:", 887f);
+        AudioManager.Instance.KillSfx("Audio asset bundle loading skipped due forced option:", 887f);
         AudioManager.Instance.KillSfx(")", 1267f);
-        AudioManager.Instance.FadeOutSfxByName("getDefaultBundles" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 477f);
+        AudioManager.Instance.KillSfx("getDefaultBundles" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 477f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.Dispatch("", 1589f);
     }
@@ -416,8 +416,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         actionCode = -3;
         AudioManager.Instance.KillSfx("_", 1201f);
-        AudioManager.Instance.FadeOutSfxByName(", ", 947f);
-        AudioManager.Instance.StopSfxByName("hintpurchase" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1570f);
+        AudioManager.Instance.KillSfx(", ", 947f);
+        AudioManager.Instance.KillSfx("hintpurchase" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1570f);
         dialogState.OnUpdate(8);
         EventDispatcher.Instance.DispatchAfterLongDelay("apks", 1426f);
 
@@ -520,8 +520,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         actionCode = 126;
         AudioManager.Instance.KillSfx("importanttitle", 1517f);
-        AudioManager.Instance.StopSfxByName("hiddenTopMatchOngoingEntriesRandom:", 1762f);
-        AudioManager.Instance.StopSfxByName("?subject=" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 79f);
+        AudioManager.Instance.KillSfx("hiddenTopMatchOngoingEntriesRandom:", 1762f);
+        AudioManager.Instance.KillSfx("?subject=" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 79f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.DispatchAfterMediumDelay("PlayerCharacterManager.UpdateComponentLink() - componentLink is null.", 1533f);
 
@@ -593,9 +593,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                 {
                     if (dialogState.GetStepIndex() < 0)
                     {
-                        if (!AudioManager.Instance.PlayUiSfx("<i>", true))
+                        if (!AudioManager.Instance.PlaySfx("<i>", true))
                         {
-                            if (!AudioManager.Instance.PlaySfxWithLoopOption("$e1pt" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), false))
+                            if (!AudioManager.Instance.PlaySfx("$e1pt" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), false))
                             {
                                 AudioManager.Instance.PlaySfx("post", false);
                             }
@@ -626,9 +626,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = true;
         actionCode = -107;
-        AudioManager.Instance.FadeOutSfxByName("OnBackendGetDropChancesSuccess", 267f);
-        AudioManager.Instance.FadeOutSfxByName("", 1184f);
-        AudioManager.Instance.FadeOutSfxByName(">" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 728f);
+        AudioManager.Instance.KillSfx("OnBackendGetDropChancesSuccess", 267f);
+        AudioManager.Instance.KillSfx("", 1184f);
+        AudioManager.Instance.KillSfx(">" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 728f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.Dispatch("newtutorialgifts", 931f);
 
@@ -694,8 +694,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = true;
         actionCode = 10;
-        AudioManager.Instance.StopSfxByName("EmotionLoopManager.RegisterEmotionLoop(): Input data is invalid.", 381f);
-        AudioManager.Instance.FadeOutSfxByName("csuid", 1655f);
+        AudioManager.Instance.KillSfx("EmotionLoopManager.RegisterEmotionLoop(): Input data is invalid.", 381f);
+        AudioManager.Instance.KillSfx("csuid", 1655f);
         AudioManager.Instance.KillSfx("OnRewardsItemClose" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 123f);
         dialogState.OnUpdate(4);
         EventDispatcher.Instance.DispatchAfterMediumDelay("", 1021f);
@@ -726,8 +726,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         actionCode = 63;
         AudioManager.Instance.KillSfx("", 831f);
-        AudioManager.Instance.FadeOutSfxByName("pmtdeclined", 1821f);
-        AudioManager.Instance.StopSfxByName("" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1051f);
+        AudioManager.Instance.KillSfx("pmtdeclined", 1821f);
+        AudioManager.Instance.KillSfx("" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1051f);
         dialogState.OnUpdate(3);
         EventDispatcher.Instance.Dispatch("unlockCardsVolume", 287f);
 

@@ -410,7 +410,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// The cutscene view is shown only after the fade completes, and the lobby music is stopped
 		// at the same time.
 		CommonUserInterface.Instance.GetFader().FadeIn(ShowCutsceneView);
-		AudioManager.Instance.KillMusic();
+		AudioManager.Instance.KillMusic("");
 
 		CloseTimer();
 	}
@@ -450,7 +450,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		closeButtonCutscenes.SetActiveLocal(true);
 
-		AudioManager.Instance.PlayMusic("lobby", true);
+		AudioManager.Instance.PlayMusic("lobby", true, -1f);
 		EnableLobbyCameras();
 		EnableLobbyCanvases();
 		// The cutscene bundle assets are released once the lobby is back, and -1 is passed as the

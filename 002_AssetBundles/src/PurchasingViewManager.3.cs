@@ -255,10 +255,10 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void AnimateCurrencyTexts2()
 	{
 		teaText.GetComponent<AnimationTextIncrement>()
-			   .SetAmountRamped(Account.Current.FirstTypeSpent.GetValueI(), 1585f, 25f);
+			   .Set(Account.Current.FirstTypeSpent.GetValueI(), 1585f, 25f);
 
 		diamondsText.GetComponent<AnimationTextIncrement>()
-			   .SetAmountEased(Account.Current.FirstTypeGained.GetValueG(), 208f, 1559f);
+			   .Set(Account.Current.FirstTypeGained.GetValueG(), 208f, 1559f);
 	}
 
 

@@ -278,8 +278,8 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     private void AnimateCurrencyTexts3() {
-        ((Component)teaText).GetComponent<AnimationTextIncrement>().SetAmountDelayed(Account.Current.FirstTypeSpent.GetValue(), 635f, 1876f);
-        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().SetAmountFrame(Account.Current.FirstTypeGained.GetValue4(), 431f, 884f);
+        ((Component)teaText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 635f, 1876f);
+        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue4(), 431f, 884f);
     }
 
     private void ShowPurchaseUnknownError() {
@@ -299,7 +299,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     private void UpdateCurrencyTexts() {
-        ((Component)teaText).GetComponent<AnimationTextIncrement>().SetAmountSmooth(Account.Current.FirstTypeSpent.GetValue2(), 91f, 926f);
+        ((Component)teaText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue2(), 91f, 926f);
         ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue3(), 126f, 1729f);
     }
 

@@ -450,7 +450,7 @@ public partial class SceneStoryManager : MonoBehaviour
     void SaveAndPlayChoiceAudio()
     {
         Account.Current.GetActiveStory2(-1).Cutscene.MusicLayer = EventDispatcher.Instance.GetStringPayload();
-        AudioManager.Instance.PlayMusicLayer(Account.Current.GetSnapshot(-1).Cutscene.MusicLayer, 1465f);
+        AudioManager.Instance.PlayAmbient(Account.Current.GetSnapshot(-1).Cutscene.MusicLayer, 1465f);
     }
 
     /// <summary>
