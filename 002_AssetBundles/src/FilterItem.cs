@@ -77,7 +77,7 @@ public class FilterItem : MonoBehaviour
 	{
 		// The last entry whose type matches wins. With no match, inactiveColor keeps its previous
 		// value.
-		ThemeManager.CustomThemeProperties[] theme = GetComponentInChildren<ThemeManager>().theme;
+		var theme = GetComponentInChildren<ThemeManager>().theme;
 		foreach (ThemeManager.CustomThemeProperties customThemeProperties in theme)
 		{
 			if (customThemeProperties.themeType == Account.Current.GetInventory())

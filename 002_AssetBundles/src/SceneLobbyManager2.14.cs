@@ -416,9 +416,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			dictionary.Add(i, anthologyOrder[i]);
 		}
-		// Pairs each position with its order value, sorts by that value and drops zero entries, so
-		// anthologies ranked 0 never appear in the carousel.
-		dictionary = dictionary.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value != 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
+		// Pairs each position with its order value, sorts by that value and drops the unplaced
+		// entries (-1), so only ranked anthologies appear in the carousel.
+		dictionary = dictionary.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value >= 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
 		List<int> list = new List<int>();
 		List<int> list2 = new List<int>();
 		List<int> list3 = new List<int>();
