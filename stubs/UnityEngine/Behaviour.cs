@@ -48,16 +48,7 @@ namespace UnityEngine
             Engine.Unregister(this);
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            if (routine == null) throw new NullReferenceException("routine is null");
-            if (gameObject == null || !gameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
-            }
-            return Engine.StartCoroutine(this, routine, null);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
@@ -68,10 +59,18 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
-            Coroutine c = StartCoroutine(routine);
-            if (c != null) c.methodName = methodName;
-            return c;
+            return Begin((IEnumerator)method.Invoke(this, value == null ? null : new[] { value }), methodName);
+        }
+
+        Coroutine Begin(IEnumerator routine, string methodName)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (gameObject == null || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Engine.StartCoroutine(this, routine, methodName);
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }

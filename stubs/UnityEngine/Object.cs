@@ -92,7 +92,7 @@ namespace UnityEngine
         }
 
         static bool Serialized(FieldInfo f) =>
-            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized && SerializedType(f.FieldType);
+            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && SerializedType(f.FieldType);
 
         static bool SerializedType(Type t)
         {
@@ -100,7 +100,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return (t.IsValueType && t.Namespace == "UnityEngine") || (t.IsSerializable && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t));
+            return (t.IsValueType && t.Namespace == "UnityEngine") || (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t));
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
