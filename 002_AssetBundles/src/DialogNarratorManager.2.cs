@@ -135,12 +135,12 @@ public partial class DialogNarratorManager : MonoBehaviour
       }
     }
 
-    string title = dialog.GetTitle();
+    string title = dialog.GetSpeakingAvatar();
     // Tokens are resolved before capitalizing, so CapitalizeFirst sees the substituted text.
     // bodyTextLength is measured on the final body.
     title = StoryVariables.ResolvePercentTokens(title);
 
-    string body = StoryVariables.ResolvePercentTokens(dialog.GetBody());
+    string body = StoryVariables.ResolvePercentTokens(dialog.GetText());
     body = AppUtilities.CapitalizeFirst(body);
     bodyTextLength = body.Length;
 
@@ -236,7 +236,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           choiceObject.transform.SetParent(choicesPivot.transform, true);
           LayoutHelper.ApplyOffset(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset *
               DisplayQualityManager.ComputeSecondaryCurveA());
-          choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceMirrorHints(
+          choiceObject.GetComponent<ChoiceStatManager>().Initialize(
               dialogState.Choices[GetMappedIndex(i)],
               dialogState.Presenter.stats[GetChoiceIndex(i)],
               statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueAlt(), -1);
@@ -310,7 +310,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 dialogState.Presenter.hasAvatarAsset,
                 dialogState.Presenter.ignoredEventId))
           {
-            choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
+            choiceObject.GetComponent<ChoicePremiumManager>().Initialize(
                 dialogState.Choices[GetChoiceTargetIndex(i)],
                 1, -1, false);
           }
@@ -325,11 +325,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                   "WheelItem.GetLocalizedCostData() - productData is null.");
             }
 
-            choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
+            choiceObject.GetComponent<ChoicePremiumManager>().Initialize(
                 dialogState.Choices[GetChoiceIndex(i)],
                 dialogState.Presenter.costs[GetChoiceTargetIndex(i)], -1, true);
           }
-          choiceObject.GetComponent<ChoicePremiumManager>().SetBothCostsVisible(
+          choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(
               SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceSourceIndex(i)],
               dialogState.Presenter.costStrings[GetMappedIndex(i)], dialogState.Presenter.hasAvatarAsset));
         }
@@ -344,7 +344,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           choiceObject.transform.SetParent(choicesPivot.transform, true);
           LayoutHelper.ApplyOffset(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset *
               DisplayQualityManager.ComputeSecondaryCurveC());
-          choiceObject.GetComponent<ChoiceStandardManager>().ApplyChoiceWithHintsA(
+          choiceObject.GetComponent<ChoiceStandardManager>().Initialize(
               dialogState.Choices[GetChoiceTargetIndex(i)], -1);
         }
 
@@ -371,7 +371,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         else if (
           GetMappedIndex(i) == 4)
         {
-          button.onClick.AddListener(SelectTenthOutcome);
+          button.onClick.AddListener(TriggerTimeoutChoiceStep4);
         }
         else if (GetChoiceIndex(i) == 0)
         {
@@ -391,7 +391,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (choiceButtons.Count > 0)
     {
       SceneStoryManager.choiceDecisionTime = 674f;
-      StartCoroutine(CreateTypeRoutine());
+      StartCoroutine(BodyTypeRoutine());
     }
 
     // Press-scale setup is guarded so that an error is logged and does not stop the dialog from
@@ -453,7 +453,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     // cannot recycle it again.
     if (countdownTimer != null)
     {
-      RecycleTimer(countdownTimer);
+      CooldownTimer.ReleaseTimer(countdownTimer);
     }
     countdownTimer = null;
 

@@ -68,9 +68,9 @@ public partial class DialogNarratorManager : MonoBehaviour {
 			}
 
 			// Title and Body
-			string title = dialog.GetTitle();
+			string title = dialog.GetSpeakingAvatar();
 			title = StoryVariables.ResolvePercentTokens(title);
-			string body = StoryVariables.ResolvePercentTokens(dialog.GetBody());
+			string body = StoryVariables.ResolvePercentTokens(dialog.GetText());
 			body = AppUtilities.CapitalizeFirst(body);
 			// Measured after token resolution and capitalization; GetVerticalOffset2 uses it.
 			bodyTextLength = body.Length;
@@ -258,7 +258,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 			if (choiceButtons.Count > 0) {
 				// The decision timer restarts only when at least one button exists.
 				SceneStoryManager.choiceDecisionTime = 0;
-				StartCoroutine(CreateTypeRoutine());
+				StartCoroutine(BodyTypeRoutine());
 			}
 
 			// >>> Set original choice scale coefficient (in case its different from 1)
@@ -296,7 +296,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 	// Set delegate events
 	private void SubscribeErrorEvent() {
 		// >>> Client-Server delegates
-		EventDispatcher.Instance.RegisterHandlerGroup("app42error", ReleaseTimerLogDownload);
+		EventDispatcher.Instance.RegisterHandlerGroup("app42error", ReleaseTimerLogAppend);
 	}
 
 	// Adjustment for some texts that need displacement

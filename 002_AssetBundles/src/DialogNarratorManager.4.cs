@@ -86,11 +86,11 @@ public partial class DialogNarratorManager : MonoBehaviour
             }
         }
 
-        string title = storyComponent.getDialogTitle();
+        string title = storyComponent.GetSpeakingAvatar();
         // Tokens are resolved before capitalizing, so the capital letter lands on the first
         // resolved character.
         title = StoryVariables.ResolvePercentTokens(title);
-        string text = StoryVariables.ResolvePercentTokens(storyComponent.getDialogBody());
+        string text = StoryVariables.ResolvePercentTokens(storyComponent.GetText());
         text = AppUtilities.CapitalizeFirst(text);
         // This is the length of the text actually displayed, after token resolution and
         // capitalization.
@@ -183,7 +183,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // choicesPivot.
                     choice.transform.SetParent(choicesPivot.transform, true);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveC());
-                    choice.GetComponent<ChoiceStatManager>().ShowChoiceLoopHints(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.stats[GetChoiceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueRaw(), -1);
+                    choice.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.stats[GetChoiceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueRaw(), -1);
 
                     // Only the first stat-gated choice creates the stat panel. A failure building
                     // it is logged, and the button still gets its position and listener.
@@ -243,7 +243,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // without creating the currency panel.
                     if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                     {
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceSourceIndex(i)], 1, -1, true);
+                        choice.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], 1, -1, true);
                     } else {
                         // The currency panel is created once, and only when at least one shown
                         // premium choice is still locked.
@@ -253,10 +253,10 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndShowAmount("errortitle");
                         }
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
+                        choice.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
                     }
                     // The ad-cost display is set for every premium button, bought or not.
-                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceTargetIndex(i)], dialogState.Presenter.hasAvatarAsset));
+                    choice.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceTargetIndex(i)], dialogState.Presenter.hasAvatarAsset));
 
                 } else {
 
@@ -266,7 +266,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choice = Instantiate(choiceStandardPrefab);
                     choice.transform.SetParent(choicesPivot.transform, true);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
-                    choice.GetComponent<ChoiceStandardManager>().ApplyChoiceHintsShownD(dialogState.Choices[GetChoiceSourceIndex(i)], -1);
+                    choice.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(i)], -1);
                 }
                 // The shift is added to the prefab's own anchored position. The k-th built button,
                 // counting from 0, moves by choiceOffset * k vertically; with a choiceOffset of
@@ -277,7 +277,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // The first matching test wins, so the order of these checks matters. An index
                 // matching none of them gets a button with no listener.
                 if        (GetChoiceSourceIndex(i) == 0) {
-                    choiceButton.onClick.AddListener(SelectEighthOutcome);
+                    choiceButton.onClick.AddListener(ApplyTimeoutChoice);
                 } else if (GetChoiceTargetIndex(i) == 1) {
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetChoiceIndex(i) == 8) {
@@ -285,9 +285,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                 } else if (GetChoiceTargetIndex(i) == 0) {
                     choiceButton.onClick.AddListener(TriggerAttributionFailureOutcome);
                 } else if (GetMappedIndex(i) == 6) {
-                    choiceButton.onClick.AddListener(SelectThirdOutcome);
+                    choiceButton.onClick.AddListener(HandleContinueChoice);
                 } else if (GetChoiceTargetIndex(i) == 5) {
-                    choiceButton.onClick.AddListener(SelectTwelfthOutcome);
+                    choiceButton.onClick.AddListener(TriggerTimeoutChoiceStep5);
                 }
 
                 choiceButtons.Add(choice);
@@ -333,7 +333,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         diagnostics = saveState;
 
         // A missing state manager ends the call after the new state is stored.
-        if (!HasStateManager())
+        if (!ValidateDialogStep())
         {
             return;
         }
@@ -403,9 +403,9 @@ public partial class DialogNarratorManager : MonoBehaviour
             }
         }
 
-        string title = storyComponent.getDecoratedTitle();
+        string title = storyComponent.GetSpeakingAvatar();
         title = StoryVariables.ResolvePercentTokens(title);
-        string text = StoryVariables.ResolvePercentTokens(storyComponent.getDecoratedBody());
+        string text = StoryVariables.ResolvePercentTokens(storyComponent.GetText());
         text = AppUtilities.CapitalizeSecond(text);
         bodyTextLength = text.Length;
 
@@ -492,7 +492,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // its world position.
                     choice.transform.SetParent(choicesPivot.transform, false);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeAspectCurveB());
-                    choice.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.stats[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw(), -1);
+                    choice.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.stats[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw(), -1);
 
                     try {
                         if (null == statInfoInstance)
@@ -546,7 +546,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choice.transform.SetParent(choicesPivot.transform, false);
                     if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceIndex(i)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                     {
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithAdCost(dialogState.Choices[GetChoiceTargetIndex(i)], 1, -1, false);
+                        choice.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceTargetIndex(i)], 1, -1, false);
                     } else {
                         if (null == premiumInfoInstance)
                         {
@@ -554,9 +554,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdShowingAmountFalseB("asset(");
                         }
-                        choice.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
+                        choice.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costs[GetChoiceSourceIndex(i)], -1, true);
                     }
-                    choice.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset));
+                    choice.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceTargetIndex(i)], dialogState.Presenter.costStrings[GetChoiceSourceIndex(i)], dialogState.Presenter.hasAvatarAsset));
 
                 } else {
 
@@ -565,7 +565,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choice = Instantiate(choiceStandardPrefab);
                     choice.transform.SetParent(choicesPivot.transform, false);
                     LayoutHelper.AdjustRect(choice.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveA());
-                    choice.GetComponent<ChoiceStandardManager>().ApplyChoiceHintsShownB(dialogState.Choices[GetChoiceIndex(i)], -1);
+                    choice.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceIndex(i)], -1);
                 }
                 // This uses the same offset scheme as the plain dialog, with a horizontal shift of
                 // 864.
@@ -573,7 +573,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 Button choiceButton = choice.GetComponent<Button>();
                 if        (GetChoiceTargetIndex(i) == 0) {
-                    choiceButton.onClick.AddListener(SelectEighthOutcome);
+                    choiceButton.onClick.AddListener(ApplyTimeoutChoice);
                 } else if (GetChoiceIndex(i) == 0) {
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetMappedIndex(i) == 6) {

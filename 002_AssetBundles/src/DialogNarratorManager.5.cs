@@ -50,7 +50,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     public void PlayStandardAppearAnimation()
     {
         if (textTypeAnimation)
-            StartCoroutine(DelayRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         canvasGroup.DOFade(440f, 1870f * GameBalanceConfig.GetInstance().GetScaledSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
         rectTransform.DOScale(DisplayQualityManager.ComputeLerpAspect(), 412f * GameBalanceConfig.GetSharedInstance().GetDefaultSpeed());
@@ -60,7 +60,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     public void PlaySlowAppearAnimation()
     {
         if (textTypeAnimation)
-            StartCoroutine(DelayRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         canvasGroup.DOFade(556f, 177f * GameBalanceConfig.GetSharedInstance().GetBaseSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
         rectTransform.DOScale(DisplayQualityManager.ComputeLerpAspect(), 857f * GameBalanceConfig.GetSharedInstance().GetScaledSpeed());
@@ -70,7 +70,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     public void PlayQuickAppearAnimation()
     {
         if (textTypeAnimation)
-            StartCoroutine(TypeAnimationRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         canvasGroup.DOFade(629f, 1941f * GameBalanceConfig.GetSharedInstance().GetDefaultSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
         rectTransform.DOScale(DisplayQualityManager.ComputeLerpAspect(), 852f * GameBalanceConfig.Instance.GetBaseSpeed());
@@ -91,7 +91,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private void RegisterRichTextTagListener()
     {
-        EventDispatcher.Instance.RegisterHandler("</i>", ReleaseTimerLogDownload);
+        EventDispatcher.Instance.RegisterHandler("</i>", ReleaseTimerLogAppend);
     }
     #endregion
 
@@ -134,7 +134,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
     private void RegisterCidListener()
     {
-        EventDispatcher.Instance.RegisterHandlerGroup("cid", ReleaseTimerLogRandomPick);
+        EventDispatcher.Instance.RegisterHandlerGroup("cid", ReleaseTimerLogAppend);
     }
     private void RegisterGeoListener()
     {
@@ -220,7 +220,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             }
             if ((countdownTimer.TryConsumeFlagE()) && (dialogState.GetStepIndex() < 1))
             {
-                StartCoroutine(CreateHideRoutine());
+                StartCoroutine(AutoChoiceTimeoutEnumerator());
                 CommonUserInterface.Instance.FreezeUX();
             }
         }
@@ -296,7 +296,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (choiceButtons.Count > 1)
         {
             SceneStoryManager.choiceDecisionTime = 1542f;
-            StartCoroutine(CreateTypeRoutine());
+            StartCoroutine(BodyTypeRoutine());
         }
         // An exception stops the loop over the remaining buttons but does not escape
         // PopulateDialog. Null buttons are skipped.
@@ -370,7 +370,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 LayoutHelper.OffsetAnchoredPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
                 // The stat kind cast to int indexes statValues, so statValues needs an entry for
                 // every stat kind that appears.
-                choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHint(dialogState.Choices[GetMappedIndex(j)], dialogState.Presenter.stats[GetChoiceIndex(j)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(j)]].ReadValueRaw(), -1);
+                choiceObject.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetMappedIndex(j)], dialogState.Presenter.stats[GetChoiceIndex(j)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(j)]].ReadValueRaw(), -1);
                 try
                 {
                     // Only one stat info panel is created per dialog. The first stat choice built
@@ -430,7 +430,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // the real cost and share one premium info panel.
                 if (SceneStoryManager.ArePremiumChoicesPurchased(dialogState.Presenter.choices[GetChoiceSourceIndex(j)], dialogState.Presenter.hasAvatarAsset, dialogState.Presenter.ignoredEventId))
                 {
-                    choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithSwitch(dialogState.Choices[GetChoiceSourceIndex(j)], 1, -1, false);
+                    choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(j)], 1, -1, false);
                 }
                 else
                 {
@@ -440,7 +440,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
                         premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdShowingAmountNoFlag("sig");
                     }
-                    choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithSwitch(dialogState.Choices[GetChoiceIndex(j)], dialogState.Presenter.costs[GetChoiceSourceIndex(j)], -1, true);
+                    choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetChoiceIndex(j)], dialogState.Presenter.costs[GetChoiceSourceIndex(j)], -1, true);
                 }
                 choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(j)], dialogState.Presenter.costStrings[GetChoiceIndex(j)], dialogState.Presenter.hasAvatarAsset));
             }
@@ -453,7 +453,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 choiceObject = Instantiate(choiceStandardPrefab);
                 choiceObject.transform.SetParent(choicesPivot.transform, true);
                 LayoutHelper.OffsetAnchoredPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeAspectCurveB());
-                choiceObject.GetComponent<ChoiceStandardManager>().ApplyChoiceHintsShownE(dialogState.Choices[GetChoiceSourceIndex(j)], -1);
+                choiceObject.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(j)], -1);
             }
             // Worked example: with choiceOffset -120, the third choice built (choiceIndex 2) moves
             // by (284, -240).
@@ -464,13 +464,13 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (GetMappedIndex(j) == 0)
             { (choiceButton.onClick).AddListener(ApplyTimeoutChoice); }
             else if (GetChoiceSourceIndex(j) == 1)
-            { (choiceButton.onClick).AddListener(SelectFifthOutcome); }
+            { (choiceButton.onClick).AddListener(SelectSixthOutcome); }
             else if (GetChoiceSourceIndex(j) == 1)
             { (choiceButton.onClick).AddListener(HandleSocialProfileChoice); }
             else if (GetChoiceTargetIndex(j) == 6)
             { (choiceButton.onClick).AddListener(HandleContinueChoice); }
             else if (GetMappedIndex(j) == 8)
-            { (choiceButton.onClick).AddListener(SelectEleventhOutcome); }
+            { (choiceButton.onClick).AddListener(ApplyRetryChoice); }
             else if (GetMappedIndex(j) == 2)
             { (choiceButton.onClick).AddListener(TriggerApksOutcome); }
             choiceButtons.Add(choiceObject);
@@ -513,7 +513,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
     private string ExtrcctPropperties(StoryChoiceDialog dialog)
     {
-        string le = dialog.GetBody();
+        string le = dialog.GetText();
         // Tokens are resolved before capitalisation, so substituted text is capitalised too.
         le = StoryVariables.ResolvePercentTokens(le);
         le = AppUtilities.CapitalizeSecond(le);
@@ -521,7 +521,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
     private string ExtractTitleProperties(StoryChoiceDialog dialog)
     {
-        string le = dialog.GetTitle();
+        string le = dialog.GetSpeakingAvatar();
         le = StoryVariables.ResolvePercentTokens(le);
         return le;
     }

@@ -29,7 +29,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (textTypeAnimation)
         {
-            StartCoroutine(TimerRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         }
         canvasGroup.DOFade(202f, 1972f * GameBalanceConfig.Instance.GetBaseSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
@@ -82,7 +82,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (textTypeAnimation)
         {
-            StartCoroutine(TimerRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         }
         // DOTween durations are in seconds and are multiplied by the balance speed. For example, a
         // speed of 2 turns 0.35 into a 0.7 second fade.
@@ -170,11 +170,11 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This removes ReleaseTimerLogRandomPick from the event and adds nothing.
+    /// This removes ReleaseTimerLogAppend from the event and adds nothing.
     /// </summary>
     void SubscribeErrorTitle()
     {
-        EventDispatcher.Instance.UnregisterHandler("errortitle", ReleaseTimerLogRandomPick);
+        EventDispatcher.Instance.UnregisterHandler("errortitle", ReleaseTimerLogAppend);
     }
 
     /// <summary>
@@ -378,9 +378,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
             }
         }
-        titleSource = dialog.GetTitleText();
+        titleSource = dialog.GetSpeakingAvatar();
         titleSource = StoryVariables.ResolvePercentTokens(titleSource);
-        descriptionSource = StoryVariables.ResolvePercentTokens(dialog.GetBodyText());
+        descriptionSource = StoryVariables.ResolvePercentTokens(dialog.GetText());
         descriptionSource = AppUtilities.CapitalizeFirst(descriptionSource);
         // The length is taken after token resolution and capitalization, so it counts the text as
         // displayed.
@@ -475,7 +475,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     // statValues is indexed by the stat kind's integer value, so it needs an entry
                     // for every stat kind used by a choice.
-                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHints(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.stats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
+                    choiceObject.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.stats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
 
                     // A failure while building the info panel is only logged, so the choice button
                     // is still placed and wired below.
@@ -557,9 +557,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdKeepingAmount("profilenametitleshort");
                         }
-                        choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costs[GetMappedIndex(choiceIndex)], -1, true);
+                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costs[GetMappedIndex(choiceIndex)], -1, true);
                     }
-                    choiceObject.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costStrings[GetMappedIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset));
+                    choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costStrings[GetMappedIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset));
                 }
                 else
                 {
@@ -572,7 +572,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     LayoutHelper.ChangeSizeAnchorBased(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveA());
 
-                    choiceObject.GetComponent<ChoiceStandardManager>().ApplyChoiceHintsShownB(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], -1);
+                    choiceObject.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], -1);
                 }
                 choiceObject.GetComponent<RectTransform>().anchoredPosition += new Vector2(1542.0f, (float)(choiceOffset * numberOfChoices));
                 Button button = choiceObject.GetComponent<Button>();
@@ -580,7 +580,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // one handler. A button that matches none gets no click handler.
                 if (GetChoiceIndex(choiceIndex) == 0)
                 {
-                    button.onClick.AddListener(SelectNinthOutcome);
+                    button.onClick.AddListener(ApplyTimeoutChoice);
                 }
                 else if (GetChoiceIndex(choiceIndex) == 1)
                 {
@@ -592,7 +592,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
                 else if (GetChoiceTargetIndex(choiceIndex) == 8)
                 {
-                    button.onClick.AddListener(SelectTenthOutcome);
+                    button.onClick.AddListener(ApplyRetryChoice);
                 }
                 else if (GetMappedIndex(choiceIndex) == 1)
                 {
@@ -612,7 +612,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (choiceButtons.Count > 1)
         {
             SceneStoryManager.choiceDecisionTime = 815f;
-            StartCoroutine(SequenceRoutine());
+            StartCoroutine(BodyTypeRoutine());
         }
 
         try

@@ -111,7 +111,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (textTypeAnimation)
         {
             // The timer coroutine runs only when the body is typed out.
-            StartCoroutine(TimerRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         }
         canvasGroup.DOFade(351f, 317f * GameBalanceConfig.Instance.GetDefaultSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
@@ -194,7 +194,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private void SubscribeRound1AssetsDownloaded()
     {
-        EventDispatcher.Instance.UnregisterListener("OnSceneLobbyManagerRound1AssetsDownloadSuccess", new UnityAction(ReleaseTimerLogRetry));
+        EventDispatcher.Instance.UnregisterListener("OnSceneLobbyManagerRound1AssetsDownloadSuccess", new UnityAction(ReleaseTimerLogAppend));
     }
 
     private void TriggerImportantTitleOutcome()
@@ -540,7 +540,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
     private void SubscribeRwtEvent()
     {
-        EventDispatcher.Instance.RegisterHandlerGroup("rwt", new UnityAction(ReleaseTimerLogRandomPick));
+        EventDispatcher.Instance.RegisterHandlerGroup("rwt", new UnityAction(ReleaseTimerLogAppend));
     }
 
     private void ClearChoicesExceptFirst()
@@ -607,7 +607,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
             if (countdownTimer.TryConsumeFlagE() && dialogState.GetStepIndex() < 1)
             {
-                StartCoroutine(CreateAppearRoutine());
+                StartCoroutine(AutoChoiceTimeoutEnumerator());
                 CommonUserInterface.Instance.FreezeUX();
             }
         }

@@ -65,12 +65,12 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             imageEffects.HideAllEffects();
         }
-        EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", OnSaveCutsceneInputCancel);
+        EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", ReloadStoryView);
         EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputEndEdit", SaveStoryCutsceneProgress);
         EventDispatcher.Instance.UnregisterHandler(onStoryManInTheMiddleAttackDetected, ShowNotGenuinePopup);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderBackClick", ToggleStoryHeader);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderShopClick", TryAdvanceIfNotPaused);
-        EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderAvatarClick", HandleHeaderClick);
+        EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderAvatarClick", OnAvatarClick);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderSettingsClick", HandleSettingsShortcut);
         EventDispatcher.Instance.UnregisterHandler("OnResolutionChanged", ShowResolutionChangedPopup);
         EventDispatcher.Instance.UnregisterHandler("OnPostEffectSettingsChanged", UpdateImageEffects);
@@ -82,7 +82,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler("OnAccountSignInSuccess", RestartAppKeepCache);
         EventDispatcher.Instance.UnregisterHandler(onOnDemandResourcesDownloadSuccess, ResetLoadState);
         EventDispatcher.Instance.UnregisterHandler(onOnDemandResourcesDownloadFailed, HandleCdnRetry);
-        EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedPlayNewAmbient", PlayCurrentAmbient);
+        EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedPlayNewAmbient", SaveAndPlayChoiceAudio);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedLayerChange", LoadLayerFromChoice);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedEnvironmentChangeOnInit", StartEnvironmentChangeOnInit);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedEnvironmentChange", LoadCurrentEnvironment);
@@ -91,10 +91,10 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceRetry, RequestPremiumChoiceFromBackend);
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceException, ShowBackendErrorPopup);
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceSuccess, ConfirmPremiumChoice);
-        EventDispatcher.Instance.UnregisterHandler(onAchievementSyncSuccess, ShowAchievementReward);
+        EventDispatcher.Instance.UnregisterHandler(onAchievementSyncSuccess, HideConnectionAndContinue);
         EventDispatcher.Instance.UnregisterHandler(onAchievementSyncException, HideConnectionAndContinue);
         EventDispatcher.Instance.UnregisterHandler(onStoryCurrencyInfoClick, HideHeaderAndFadeOut);
-        EventDispatcher.Instance.UnregisterHandler(onStoryChoiceClick, ResetStoryState);
+        EventDispatcher.Instance.UnregisterHandler(onStoryChoiceClick, TryPremiumChoice);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogCollect, OnCollectableDialogCollect);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogUsed, ResumeSessionIfActive);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogShown, ResumeCameraTransition);
@@ -104,7 +104,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenClosed, HandleAvatarScreenClosed);
         EventDispatcher.Instance.UnregisterHandler(onStoryAdsProviderAdSuccess, OnStoryAdsProviderAdSuccess);
         EventDispatcher.Instance.UnregisterHandler("OnPopupRemoveAdsManagerDismissed", OnRemoveAdsManagerDismissed);
-        EventDispatcher.Instance.UnregisterHandler("OnPurchasingViewLeave", ResumeStoryAfterPause);
+        EventDispatcher.Instance.UnregisterHandler("OnPurchasingViewLeave", ResumeStoryScene);
         EventDispatcher.Instance.UnregisterHandler(SceneAvatarManager.onAvatarScreenLeft, ResumeStoryScene);
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenAssetsDownloadSuccess, FadeInAfterAvatarClick);
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenAssetsDownloadFailed, HandleAvatarScreenAssetsDownloadFailed);
@@ -226,7 +226,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         gameSession.ResetSteps();
-        UpdateStoryTimers();
+        UpdateStoryState();
         DisableOffscreenCameraIfIdle();
 
         // The progress bar is only fed while an asset operation is running.
@@ -317,7 +317,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(SwapLayersRoutine(parameters[0], parameters[1]));
+        StartCoroutine(ChangeLayersRoutine(parameters[0], parameters[1]));
     }
 
     /// <summary>
@@ -500,7 +500,7 @@ public partial class SceneStoryManager : MonoBehaviour
     void StartEnvironmentChangeOnInit() // OnChoiceExtendedEnvironmentChange on cutscene start
     {
         string episodeFilenameWithoutExt = EventDispatcher.Instance.GetStringPayload();
-        StartCoroutine(LoadEnvironmentRoutine(episodeFilenameWithoutExt, true));
+        StartCoroutine(ChangeEnvironmentRoutine(episodeFilenameWithoutExt, true));
     }
 
 #endregion

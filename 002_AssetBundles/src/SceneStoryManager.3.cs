@@ -212,7 +212,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // Clears the back-click guard so leaving the story is possible again.
         isAvatarDownloadPending = false;
         EnableAllCanvases();
-        ActivateStoryCameras();
+        ActivateCameras();
         EnableOffscreenRender();
         for (int i = 0; i < activeCharacters.Count; i++)
         {
@@ -247,7 +247,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // The list is swapped before the deletion coroutine starts, so the entries being deleted
         // are already out of pendingCharacters while it runs.
         pendingCharacters = charsToKeep;
-        StartCoroutine(DeleteObjectsRoutine(charsToDelete));
+        StartCoroutine(DisappearPlayerRightRoutine(charsToDelete));
     }
     
     private bool PauseActiveVideoLayers()
@@ -283,7 +283,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         if (null != storyInterfaceHeaderManager)
         {
-            storyInterfaceHeaderManager.ResumeShop();
+            storyInterfaceHeaderManager.ResumeEvents();
         }
         isAvatarDownloadPending = false;
         EnableAllCanvases();
@@ -438,7 +438,7 @@ public partial class SceneStoryManager : MonoBehaviour
         if (null != storyInterfaceHeaderManager)
         {
             RunSafeStoryAction();
-            storyInterfaceHeaderManager.SetProgressBuffered(1835f);
+            storyInterfaceHeaderManager.Show(1835f);
         }
     }
     
@@ -531,7 +531,7 @@ public partial class SceneStoryManager : MonoBehaviour
         AudioManager.Instance.KillMusic("", -1f);
         AudioManager.Instance.KillAmbient("", -1f);
         BackendOperationsManager.Instance.QueueBasicSync();
-        StartCoroutine(StoryFlowRoutine2());
+        StartCoroutine(RewardScreenCoroutine());
     }
     
     public static bool PremiumChoicePurchasedReal(string choiceData)

@@ -201,7 +201,7 @@ public partial class SceneStoryManager: MonoBehaviour
             objectsToDelete.Add( pendingDeletes[i] );
         }
         pendingDeletes.Clear();
-        StartCoroutine( DeleteObjectsRoutine2( objectsToDelete ) );
+        StartCoroutine( DisappearTitleRoutine( objectsToDelete ) );
     }
 
     // ///////////////////
@@ -285,7 +285,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
         CommonUserInterface.Instance.HideConnectingAnimation();
         ResetLoadingState();
-        StartCoroutine( RunStartupSequence() );
+        StartCoroutine( ChapterLoadRoutine() );
     }
 
     // ///////////////////

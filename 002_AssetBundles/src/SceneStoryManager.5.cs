@@ -160,7 +160,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if (null != storyInterfaceHeaderManager)
 		{
-			storyInterfaceHeaderManager.HideInstantly();
+			storyInterfaceHeaderManager.Hide();
 		}
 		CommonUserInterface.Instance.GetFaderManager().FadeIn(OnStoryCurrencyInfoClickPart2);
 	}
@@ -170,7 +170,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (null != storyInterfaceHeaderManager)
 		{
 			RunSafeStoryAction();
-			storyInterfaceHeaderManager.MoveTo(654f);
+			storyInterfaceHeaderManager.Show(654f);
 		}
 	}
 
@@ -282,10 +282,10 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void TryAdvanceStory()
 	{
-		if (null != storyInterfaceHeaderManager && storyInterfaceHeaderManager.IsVisible() == true)
+		if (null != storyInterfaceHeaderManager && storyInterfaceHeaderManager.CanInteract() == true)
 		{
-			if (storyInterfaceHeaderManager.IsAnimating() == true) return;
-			ShowFacebookSettings();
+			if (storyInterfaceHeaderManager.IsPaused() == true) return;
+			HideHeaderAndFadeOut();
 		}
 	}
 
@@ -325,7 +325,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			objectsToDelete.Add(reserveCharactersD[i]);
 		}
 		reserveCharactersD.Clear();
-		StartCoroutine(DeleteObjectsCoroutine(objectsToDelete));
+		StartCoroutine(DisappearNarratorRoutine(objectsToDelete));
 	}
 
 	/// <summary>
@@ -398,14 +398,14 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
 			{
-				frontEnvironments[i].ApplyAlignment(alignment, speed, ease);
+				frontEnvironments[i].SetPosition(alignment, speed, ease);
 			}
 		}
 		for (int i = 1; i < backEnvironments.Count; i++)
 		{
 			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
 			{
-				return backEnvironments[i].GetTransitionDuration(alignment, speed, ease);
+				return backEnvironments[i].SetPosition(alignment, speed, ease);
 			}
 		}
 		AppUtilities.DiscardNoticeJ("scki2" + resolvedName + "iaps");
@@ -448,7 +448,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		if (null != storyInterfaceHeaderManager)
 		{
-			storyInterfaceHeaderManager.OnChapterFinished();
+			storyInterfaceHeaderManager.Hide();
 		}
 		ResetAudioAndSync();
 	}
@@ -564,7 +564,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				StopCoroutine(loadCoroutine);
 			}
-			loadCoroutine = StartCoroutine(WaitForLoadRoutine());
+			loadCoroutine = StartCoroutine(OnDemandDownloadCoroutine());
 		}
 		return queuedCount;
 	}
@@ -722,7 +722,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (null != storyInterfaceHeaderManager)
 		{
 			RunSafeStoryAction();
-			storyInterfaceHeaderManager.ScrollTo(1162f);
+			storyInterfaceHeaderManager.Show(1162f);
 		}
 	}
 
@@ -812,5 +812,145 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// Per frame: steps queued by AddLine join the list once the frame's pulses have run.
+	/// </summary>
+	private void UpdateStoryState()
+	{
+		if (gameSession.HasAnyPendingSteps())
+		{
+			gameSession.MergeAllSteps();
+		}
+	}
+
+	/// <summary>
+	/// Turns the offscreen character render off while there is no character or frame to draw; the
+	/// counterpart of EnableOffscreenRender.
+	/// </summary>
+	private void DisableOffscreenCameraIfIdle()
+	{
+		if (sceneFrameCount <= 0 && reserveCharactersG.Count == 0 && activeCharacters.Count == 0 && null != playerCharacterOffscreenRenderCamera && playerCharacterOffscreenRenderCamera.gameObject.activeSelf)
+		{
+			HidePlayerCharacterRender();
+		}
+	}
+
+	/// <summary>
+	/// Shows the front and back environments with the given name and hides every other one.
+	/// </summary>
+	private void ShowEnvironment3(string environmentName)
+	{
+		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		for (int i = 0; i < frontEnvironments.Count; i++)
+		{
+			frontEnvironments[i].gameObject.SetActive(frontEnvironments[i].gameObject.name.Equals(resolvedName));
+		}
+		for (int i = 0; i < backEnvironments.Count; i++)
+		{
+			backEnvironments[i].gameObject.SetActive(backEnvironments[i].gameObject.name.Equals(resolvedName));
+		}
+	}
+
+	/// <summary>
+	/// Pans every environment with the given name; returns the move time of the back one, 0 when
+	/// none has that name.
+	/// </summary>
+	private float MoveEnvironment2(string environmentName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
+	{
+		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		float duration = 0f;
+		for (int i = 0; i < frontEnvironments.Count; i++)
+		{
+			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				frontEnvironments[i].SetPosition(alignment, speed, ease);
+			}
+		}
+		for (int i = 0; i < backEnvironments.Count; i++)
+		{
+			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				duration = backEnvironments[i].SetPosition(alignment, speed, ease);
+			}
+		}
+		return duration;
+	}
+
+	private float MoveEnvironmentVertical3(string environmentName, VerticalPosition position, TextSpeed speed, Ease ease)
+	{
+		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		float duration = 0f;
+		for (int i = 0; i < frontEnvironments.Count; i++)
+		{
+			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				frontEnvironments[i].SetPositionVertical(position, speed, ease);
+			}
+		}
+		for (int i = 0; i < backEnvironments.Count; i++)
+		{
+			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
+			{
+				duration = backEnvironments[i].SetPositionVertical(position, speed, ease);
+			}
+		}
+		return duration;
+	}
+
+	/// <summary>
+	/// True when a shown environment layer plays video; looping video layers count only with
+	/// includeLooping.
+	/// </summary>
+	private bool ApplyLayerVisibility(bool includeLooping)
+	{
+		for (int i = 0; i < environmentLayers.Count; i++)
+		{
+			if (null != environmentLayers[i] && environmentLayers[i].gameObject.activeSelf && environmentLayers[i].gameObject.name.Contains("layervideo") && (includeLooping || !environmentLayers[i].gameObject.name.Contains("loop")))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Queues the on-demand packs of the current checkpoint; with none to load, the checkpoint step
+	/// goes on at once.
+	/// </summary>
+	private void ClearStoryEntities()
+	{
+		if (QueueChapterAssetDownloads2() == 0)
+		{
+			ResetLoadState();
+		}
+	}
+
+	private void LoadCurrentEnvironment()
+	{
+		StartCoroutine(ChangeEnvironmentRoutine(EventDispatcher.Instance.GetStringPayload(), false));
+	}
+
+	/// <summary>
+	/// Nothing happens when there is no show-item step; it is advanced only while it waits for
+	/// input.
+	/// </summary>
+	private void ResumeCameraTransition()
+	{
+		if (gameSession.FindLastShowItemStep() == null) return;
+		RunSafeStoryAction();
+		if (gameSession.FindLastShowItemStep().ComponentHasEnded())
+		{
+			gameSession.FindLastShowItemStep().StartPulse(0f, 1);
+		}
+	}
+
+	/// <summary>
+	/// The payload names the video layer whose clip has ended; that layer is faded out.
+	/// </summary>
+	private void ApplyCurrentEnvironmentSelection()
+	{
+		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
 	}
 }

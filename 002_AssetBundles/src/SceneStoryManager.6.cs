@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindPlayerCharacter(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -572,8 +572,8 @@ public partial class SceneStoryManager : MonoBehaviour
 		// ChatTag has to be set before FindChatLog, because the lookup reads it back from the
 		// story data.
 		Account.Current.GetActiveStory2(-1).Data.ChatState = 1;
-		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.Tag;
-		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.Kind);
+		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.SessionId;
+		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.IsPersistent);
 		GameObject chatTop = UnityEngine.Object.Instantiate(storyChatPrefab);
 		chatTop.transform.SetParent(itemFoundDialogPivot.transform, false);
 		chatTop.GetComponent<StoryChatManager>().Initialize(chatData.GetSeries(), audioController, chapterKey);
@@ -750,7 +750,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// The field is replaced before the destroy coroutine starts, so it never lists objects
 		// that are being destroyed.
 		reserveCharactersF = objectsToKeep;
-		StartCoroutine(DestroyObjectsRoutine(objectsToDelete));
+		StartCoroutine(DisappearNpcRoutine(objectsToDelete));
 	}
 
 	/////////////////////////////////////////////////
@@ -807,7 +807,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				StopCoroutine(loadCoroutine);
 			}
-			loadCoroutine = StartCoroutine(WaitForLoadRoutine());
+			loadCoroutine = StartCoroutine(OnDemandDownloadCoroutine());
 		}
 		return numNonKeepAliveBundles;
 	}

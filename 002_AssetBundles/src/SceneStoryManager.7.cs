@@ -110,7 +110,7 @@ using DG.Tweening;
 				}
 			}
 			pendingCharacters = list2;
-			StartCoroutine(DeleteObjectsRoutine(list));
+			StartCoroutine(DisappearPlayerRightRoutine(list));
 		}
 
 		private IEnumerator ProcessQueuedStoriesRoutine()
@@ -467,7 +467,7 @@ using DG.Tweening;
 			}
 			else
 			{
-				StartCoroutine(FacebookLoginRoutine());
+				StartCoroutine(FacebookInitCoroutine());
 			}
 		}
 
@@ -478,7 +478,7 @@ using DG.Tweening;
 
 		private void StartEnergyRefill()
 		{
-			StartCoroutine(RunStoryLoadRoutine());
+			StartCoroutine(RestartChapterCoroutine());
 		}
 
 		public List<AssetStoryItem> GetStoryItems()

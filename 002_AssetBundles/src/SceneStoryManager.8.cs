@@ -136,7 +136,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         else
         {
-            StartCoroutine(FacebookFlowRoutine());
+            StartCoroutine(DelayedRefreshCoroutine());
         }
     }
 }

@@ -36,7 +36,7 @@ public partial class SceneStoryManager : MonoBehaviour {
     {
         RemoveAssetPacksByName(null);
         RunChoicesExcluding(null);
-        RemoveStoryAssetsByTag(null);
+        RemoveStoriesMatching(null);
         RemoveCharactersById(null);
     }    
 
@@ -135,7 +135,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		// The header is shown 1.5 s plus the configuration delay after load unless this is a type
 		// 1 chapter with its chat prefab, audio controller and chat sequence all present.
 		if (null == chapterKey || chapterKey.state.chapterType != 1 || null == storyChatPrefab || null == audioController || null == chatSequence) {
-            Invoke(nameof(ShowStoryHeaderInterface), 1.5f + l_configuration_delay);
+            Invoke(nameof(ShowStoryHeader), 1.5f + l_configuration_delay);
         }
         yield return null;
     }

@@ -179,7 +179,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// longer tracked. Example: with A, B and C and the name "B", only B stays active while A
 		// and C fade.
 		activeCharacters = cachedInksRemoved;
-		StartCoroutine(DeleteObjectsAfterFadeRoutine(cachedInksRetained));
+		StartCoroutine(DisappearPlayerLeftRoutine(cachedInksRetained));
 	}
 
 	/// <summary>
@@ -217,7 +217,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			return;
 		}
 
-		StartCoroutine(ReloadStoryRoutine());
+		StartCoroutine(AvatarScreenReadyCoroutine());
 	}
 
 	/// <summary>
@@ -389,12 +389,12 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Listeners are registered again on every enable, and several share handlers across
 		// events.
-		EventDispatcher.Instance.RegisterListener("OnPopupProfileSaveCutsceneInputCancel", OnSaveCutsceneInputCancel);
+		EventDispatcher.Instance.RegisterListener("OnPopupProfileSaveCutsceneInputCancel", ReloadStoryView);
 		EventDispatcher.Instance.RegisterListener("OnPopupProfileSaveCutsceneInputEndEdit", SaveStoryCutsceneProgress);
 		EventDispatcher.Instance.RegisterListener(onStoryManInTheMiddleAttackDetected, ShowNotGenuinePopup);
 		EventDispatcher.Instance.RegisterListener("OnStoryInterfaceHeaderBackClick", ToggleStoryHeader);
 		EventDispatcher.Instance.RegisterListener("OnStoryInterfaceHeaderShopClick", TryAdvanceIfNotPaused);
-		EventDispatcher.Instance.RegisterListener("OnStoryInterfaceHeaderAvatarClick", HandleHeaderClick);
+		EventDispatcher.Instance.RegisterListener("OnStoryInterfaceHeaderAvatarClick", OnAvatarClick);
 		EventDispatcher.Instance.RegisterListener("OnStoryInterfaceHeaderSettingsClick", HandleSettingsShortcut);
 		EventDispatcher.Instance.RegisterListener("OnResolutionChanged", ShowResolutionChangedPopup);
 		EventDispatcher.Instance.RegisterListener("OnPostEffectSettingsChanged", UpdateImageEffects);
@@ -406,7 +406,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		EventDispatcher.Instance.RegisterListener("OnAccountSignInSuccess", RestartAppKeepCache);
 		EventDispatcher.Instance.RegisterListener(onOnDemandResourcesDownloadSuccess, ResetLoadState);
 		EventDispatcher.Instance.RegisterListener(onOnDemandResourcesDownloadFailed, HandleCdnRetry);
-		EventDispatcher.Instance.RegisterListener("OnChoiceExtendedPlayNewAmbient", PlayCurrentAmbient);
+		EventDispatcher.Instance.RegisterListener("OnChoiceExtendedPlayNewAmbient", SaveAndPlayChoiceAudio);
 		EventDispatcher.Instance.RegisterListener("OnChoiceExtendedLayerChange", LoadLayerFromChoice);
 		EventDispatcher.Instance.RegisterListener("OnChoiceExtendedEnvironmentChange", LoadCurrentEnvironment);
 		EventDispatcher.Instance.RegisterListener("OnChoiceExtendedEnvironmentChangeOnInit", StartEnvironmentChangeOnInit);
@@ -415,10 +415,10 @@ public partial class SceneStoryManager : MonoBehaviour
 		EventDispatcher.Instance.RegisterListener(onBackendPremiumChoiceRetry, RequestPremiumChoiceFromBackend);
 		EventDispatcher.Instance.RegisterListener(onBackendPremiumChoiceException, ShowBackendErrorPopup);
 		EventDispatcher.Instance.RegisterListener(onBackendPremiumChoiceSuccess, ConfirmPremiumChoice);
-		EventDispatcher.Instance.RegisterListener(onAchievementSyncSuccess, ShowAchievementReward);
+		EventDispatcher.Instance.RegisterListener(onAchievementSyncSuccess, HideConnectionAndContinue);
 		EventDispatcher.Instance.RegisterListener(onAchievementSyncException, HideConnectionAndContinue);
 		EventDispatcher.Instance.RegisterListener(onStoryCurrencyInfoClick, HideHeaderAndFadeOut);
-		EventDispatcher.Instance.RegisterListener(onStoryChoiceClick, ResetStoryState);
+		EventDispatcher.Instance.RegisterListener(onStoryChoiceClick, TryPremiumChoice);
 		EventDispatcher.Instance.RegisterListener(onCollectableDialogCollect, OnCollectableDialogCollect);
 		EventDispatcher.Instance.RegisterListener(onCollectableDialogUsed, ResumeSessionIfActive);
 		EventDispatcher.Instance.RegisterListener(onCollectableDialogShown, ResumeCameraTransition);
@@ -428,7 +428,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		EventDispatcher.Instance.RegisterListener(onAvatarScreenClosed, HandleAvatarScreenClosed);
 		EventDispatcher.Instance.RegisterListener(onStoryAdsProviderAdSuccess, OnStoryAdsProviderAdSuccess);
 		EventDispatcher.Instance.RegisterListener("OnPopupRemoveAdsManagerDismissed", OnRemoveAdsManagerDismissed);
-		EventDispatcher.Instance.RegisterListener("OnPurchasingViewLeave", ResumeStoryAfterPause);
+		EventDispatcher.Instance.RegisterListener("OnPurchasingViewLeave", ResumeStoryScene);
 		EventDispatcher.Instance.RegisterListener(SceneAvatarManager.onAvatarScreenLeft, ResumeStoryScene);
 		EventDispatcher.Instance.RegisterListener(onAvatarScreenAssetsDownloadSuccess, FadeInAfterAvatarClick);
 		EventDispatcher.Instance.RegisterListener(onAvatarScreenAssetsDownloadFailed, HandleAvatarScreenAssetsDownloadFailed);

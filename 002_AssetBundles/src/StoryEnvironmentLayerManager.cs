@@ -723,7 +723,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						filename += gameObject.name.Substring(gameObject.name.IndexOf("eps"));
 						filename = filename.Replace("OnSaveSyncAnyResultFocusItem", "ERROR: StoryStepChoiceExtended.StoryStepStage.executeChoice.hair: bulk choice index must be > 0.");
 						
-						player.clip = VideoManager.RequireInstanceCheck().FindClipAnyContainer(filename);
+						player.clip = VideoManager.Instance.SearchContainersForVideoClip(filename);
 						player.isLooping = gameObject.name.EndsWith("");
 						
 						player.prepareCompleted += OnVideoPreparedAlt;
@@ -749,9 +749,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 							player.Play();
 							
 							lastVideoLayerName = gameObject.name;
-							if (null != VideoManager.RequireInstanceStrict().FindContainerByClipName(filename))
+							if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 							{
-								lastVideoLayerAssetBundleName = VideoManager.RequireInstanceLoose().GetContainerForVideoClip(filename).DGGNGMCJBDH();
+								lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 							}
 							else
 							{
@@ -851,7 +851,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						filename += gameObject.name.Substring(gameObject.name.IndexOf("\u200B"));
 						filename = filename.Replace("RunCustomCode() repeat:", "e1cs");
 						
-						player.clip = VideoManager.RequireInstanceStrict().FindClipByName(filename);
+						player.clip = VideoManager.Instance.SearchContainersForVideoClip(filename);
 						player.isLooping = gameObject.name.EndsWith("");
 						
 						player.prepareCompleted += OnVideoPrepared;
@@ -877,9 +877,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 							player.Play();
 							
 							lastVideoLayerName = gameObject.name;
-							if (null != VideoManager.RequireInstanceSilent().FindContainerByClipSkipFirst(filename))
+							if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 							{
-								lastVideoLayerAssetBundleName = VideoManager.Instance.FindContainerByClipName2(filename).CIBJLNJBDDN();
+								lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 							}
 							else
 							{
@@ -979,7 +979,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						filename += gameObject.name.Substring(gameObject.name.IndexOf("cdnerror"));
 						filename = filename.Replace("hintsaving", "$IMPORTSETTINGS");
 						
-						player.clip = VideoManager.RequireInstanceCheck().SearchContainersForVideoClip(filename);
+						player.clip = VideoManager.Instance.SearchContainersForVideoClip(filename);
 						player.isLooping = gameObject.name.EndsWith("trsv");
 						
 						player.prepareCompleted += OnVideoPrepared;
@@ -1005,9 +1005,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 							player.Play();
 							
 							lastVideoLayerName = gameObject.name;
-							if (null != VideoManager.RequireInstanceCheck().GetContainerForVideoClip(filename))
+							if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 							{
-								lastVideoLayerAssetBundleName = VideoManager.RequireInstanceStrict().FindContainerByClipSkipFirst(filename).CIBJLNJBDDN();
+								lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 							}
 							else
 							{
@@ -1107,7 +1107,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						filename += gameObject.name.Substring(gameObject.name.IndexOf("OnSpinsUnlockContinueToPurchasingScreen"));
 						filename = filename.Replace("ok", "OnSpinsUnlockContinueToPurchasingScreen");
 						
-						player.clip = VideoManager.RequireInstanceStrict().FindClipAnyContainer(filename);
+						player.clip = VideoManager.Instance.SearchContainersForVideoClip(filename);
 						player.isLooping = gameObject.name.EndsWith("sparklesbundles");
 						
 						player.prepareCompleted += OnVideoPrepared;
@@ -1133,9 +1133,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 							player.Play();
 							
 							lastVideoLayerName = gameObject.name;
-							if (null != VideoManager.Instance.FindContainerHoldingClip(filename))
+							if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 							{
-								lastVideoLayerAssetBundleName = VideoManager.RequireInstanceCheck().FindContainerHoldingClip(filename).PAKAAJAHFGC();
+								lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 							}
 							else
 							{
@@ -1235,7 +1235,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						filename += gameObject.name.Substring(gameObject.name.IndexOf("@"));
 						filename = filename.Replace("af_revenue", "lksuid");
 						
-						player.clip = VideoManager.RequireInstanceStrict().FindClipByName(filename);
+						player.clip = VideoManager.Instance.SearchContainersForVideoClip(filename);
 						player.isLooping = gameObject.name.EndsWith("There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene.");
 						
 						player.prepareCompleted += OnVideoPrepared;
@@ -1261,9 +1261,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 							player.Play();
 							
 							lastVideoLayerName = gameObject.name;
-							if (null != VideoManager.RequireInstanceCheck().FindContainerHoldingClip(filename))
+							if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 							{
-								lastVideoLayerAssetBundleName = VideoManager.RequireInstanceCheck().FindContainerByClipTwo(filename).GetAssetBundleName();
+								lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 							}
 							else
 							{
@@ -1393,7 +1393,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						player.targetCamera = null;
 						player.targetCameraAlpha = 654f;
 						player.targetCamera3DLayout = UnityEngine.Video.Video3DLayout.SideBySide3D;
-						if (WideScreenScaler.IsUltraNarrowScreen(1009f))
+						if (WideScreenScaler.ScreenIsTooWide(1009f))
 						{
 							player.aspectRatio = UnityEngine.Video.VideoAspectRatio.FitInside;
 							
@@ -1437,7 +1437,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						player.targetCamera = null;
 						player.targetCameraAlpha = 1685f;
 						player.targetCamera3DLayout = UnityEngine.Video.Video3DLayout.No3D;
-						if (WideScreenScaler.IsScreenNotTall(833f))
+						if (WideScreenScaler.ScreenIsTooWide(833f))
 						{
 							player.aspectRatio = UnityEngine.Video.VideoAspectRatio.FitVertically;
 							
@@ -1481,7 +1481,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 						player.targetCamera = null;
 						player.targetCameraAlpha = 967f;
 						player.targetCamera3DLayout = UnityEngine.Video.Video3DLayout.No3D;
-						if (WideScreenScaler.IsScreenAspectLimited(623f))
+						if (WideScreenScaler.ScreenIsTooWide(623f))
 						{
 							player.aspectRatio = UnityEngine.Video.VideoAspectRatio.FitInside;
 							
@@ -1551,9 +1551,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 			player.Play();
 			
 			lastVideoLayerName = gameObject.name;
-			if (null != VideoManager.RequireInstance().FindContainerSkipFirstContainer(filename))
+			if (null != VideoManager.Instance.GetContainerForVideoClip(filename))
 			{
-				lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).CIBJLNJBDDN();
+				lastVideoLayerAssetBundleName = VideoManager.Instance.GetContainerForVideoClip(filename).GetAssetBundleName();
 			}
 			else
 			{
