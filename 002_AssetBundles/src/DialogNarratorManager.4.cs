@@ -111,7 +111,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         textBody.SetText(text, false);
         // The type animation gets the same resolved string as the static body.
         if (textTypeAnimation) {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowText(text);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(text);
         }
         // A cooldown of zero or less creates no timer.
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
@@ -215,7 +215,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowManaPointsSynced(dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]].ReadRawValueOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)]].ReadRawValueOne());
 
                             try {
                                 // For scenes whose title contains "energyhinttitle", the stat
@@ -313,7 +313,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != component2)
                     {
-                        component2.SetBaseScaleOnApply(choicesScaleCoefficient);
+                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
@@ -419,7 +419,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         textBody.SetText(text, false);
         if (textTypeAnimation) {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowTextFromOne(text);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(text);
         }
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
         {
@@ -522,7 +522,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.statTypes[GetChoiceSourceIndex(i)], criticalDatas[(int) dialogState.Presenter.statTypes[GetMappedIndex(i)]].ReadValueRaw());
                             try {
                                 // For scenes whose title contains "retry", the stat panel is
                                 // hidden right after creation.
@@ -607,7 +607,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != component2)
                     {
-                        component2.SetBaseScaleOnLayout(choicesScaleCoefficient);
+                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
