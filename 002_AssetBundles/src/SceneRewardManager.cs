@@ -1076,7 +1076,7 @@ public class SceneRewardManager : MonoBehaviour
     void Update ()
     {
         // Runs every frame so the connecting animation tracks asset loading while it is visible.
-        CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance.GetLoadingProgressSnapshot().GetProgress());
+        CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB());
 
         UpdateDoubleRewardTimer();
 

@@ -232,7 +232,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // The progress bar is only fed while an asset operation is running.
         if (AssetsManager.GetInstance().GetOperationState() != StoreInitState.Idle)
         {
-            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.GetInstanceOrFail().GetLoadingProgressSnapshot().GetProgress());
+            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.GetInstanceOrFail().GetLoadingProgressSnapshot().LerpValueB());
         }
 
         // While assets are busy, pendingFadeTime grows by each frame's deltaTime, but only while
