@@ -282,7 +282,7 @@ public class AudioManager : MonoBehaviour
 
 
 
-	public bool PlayMusic(string name, bool looping, float fadeTime, bool dontDestroyOnLoad = false)
+	public bool PlayMusic(string name, bool looping, float fadeTime = -1f, bool dontDestroyOnLoad = false)
 	{
 		if (!DisplayQualityManager.IsEnabledByDefaultA())
 		{

@@ -450,7 +450,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		closeButtonCutscenes.SetActiveLocal(true);
 
-		AudioManager.Instance.PlayMusic("lobby", true, -1f);
+		AudioManager.Instance.PlayMusic("lobby", true);
 		EnableLobbyCameras();
 		EnableLobbyCanvases();
 		// The cutscene bundle assets are released once the lobby is back, and -1 is passed as the

@@ -18,7 +18,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             CommonUserInterface.Instance.GetFader().FadeIn(ReturnToOnboarding);
             return;
         }
-        AudioManager.Instance.PlayMusic("lobby", true, -1f);
+        AudioManager.Instance.PlayMusic("lobby", true);
         // The reset or forced path destroys every kind listed below. The else branch always keeps
         // the purchasing, headers, lobby-data and text packs. It keeps the profile, preview,
         // live-event, card and icon kinds too when the rating prompt is enabled.
@@ -283,7 +283,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
     void StartLobbyAnimations()
     {
-        AudioManager.Instance.PlayMusic("lobby", true, -1f);
+        AudioManager.Instance.PlayMusic("lobby", true);
         for (int i = 0; i < lobbyParticles.Count; i++)
         {
             // Null particle entries are skipped. Each remaining one is activated before Play, so
