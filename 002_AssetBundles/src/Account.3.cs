@@ -13,13 +13,13 @@ public partial class Account
 			AssetAnthology assetAnthology = null;
 			if (ActiveShareSlot >= 0)
 			{
-				assetAnthology = AssetQueries.FindAnthology(ActiveShareSlot, false);
+				assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(ActiveShareSlot, false);
 			}
 			else
 			{
 				if (fallbackIndex >= 0)
 				{
-					assetAnthology = AssetQueries.FindAnthologyByStory(fallbackIndex);
+					assetAnthology = AssetQueries.GetAnthologyByStorySafe(fallbackIndex);
 				}
 			}
 			// The anthology being shared is taken out of the hidden queue only while another
@@ -218,9 +218,9 @@ public partial class Account
 				// Only in the non-full save are a story save's avatar components and pack ids
 				// overwritten from the matching anthology state. A save whose mode is 0 also adds
 				// its component count to num.
-				if (!isFull && AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetStoryIndex(AnthologyStates[i].AssetIndex) >= 1)
+				if (!isFull && AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex) >= 1)
 				{
-					SaveStateSync storySave = GetStorySave(AssetQueries.GetStoryIndex(AnthologyStates[i].AssetIndex), 1);
+					SaveStateSync storySave = GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex), 1);
 					if (storySave != null)
 					{
 						// The revision is marked only when the linked asset index actually

@@ -176,7 +176,7 @@ public partial class Account {
 		try{
 			for(int a = 1; a < AssetsManager.GetInstanceOrFail().anthologyAssets.Count; a++) {
 				if(null != AssetsManager.Instance.anthologyAssets[a] && AssetsManager.Instance.anthologyAssets[a].header.maxStories == AssetsManager.GetInstance().anthologyAssets[a].header.availableStories.Count) {
-					AssetStoryHeader lastStoryHeader = AssetQueries.AIGKDFBFNCL(AssetsManager.GetInstance().anthologyAssets[a].header.availableStories[AssetsManager.GetInstanceOrFail().anthologyAssets[a].header.availableStories.Count-1]);
+					AssetStoryHeader lastStoryHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[a].header.availableStories[AssetsManager.GetInstanceOrFail().anthologyAssets[a].header.availableStories.Count-1]);
 					if(null != lastStoryHeader && lastStoryHeader.totalChaptersCount > 1) {
 						bool found = true;
 						for(int b = 0; b < slotRecords.Length; b ++) {
@@ -313,7 +313,7 @@ public partial class Account {
 	/// Falls back to slot 0 both when no anthology owns the story and when it has no saved state.
 	/// </summary>
 	public int GetSaveSlotForStory(int storyId) {
-		AssetAnthology anthology = AssetQueries.AFPKAECEBAC(storyId, true);
+		AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe(storyId, true);
 		if(null != anthology) {
 			SaveSlotData state = FindAnthologyState(anthology.header.index);
 			if(state != null) {

@@ -82,9 +82,9 @@ public partial class Account
 				// In a partial export, avatar data moves from the anthology state into the save of
 				// its first story. When the tracked story index has changed, the status of that
 				// save is reset.
-				if (!fullExport && this.AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstStoryId(this.AnthologyStates[i].AssetIndex) >= 0)
+				if (!fullExport && this.AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex) >= 0)
 				{
-					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstStoryId(this.AnthologyStates[i].AssetIndex), 0);
+					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
 					if (saveState != null)
 					{
 						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.AssetIndex)

@@ -15,7 +15,7 @@ public partial class Account
 		SaveStateSync storySave;
 		if (slotIndex < 0)
 		{
-			AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, true);
+			AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, true);
 			if (null != assetAnthology)
 			{
 				SaveSlotData anthologyState = FindAnthologyState(assetAnthology.header.index);
@@ -125,7 +125,7 @@ public partial class Account
 	public bool HasStorySave(int storyIndex)
 	{
 		int slotIndex = 0;
-		AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, true);
+		AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, true);
 		if (null != assetAnthology)
 		{
 			SaveSlotData anthologyState = FindAnthologyState(assetAnthology.header.index);
@@ -218,9 +218,9 @@ public partial class Account
 	{
 		if (ActiveSlot >= 0)
 		{
-			return GetOrAddStory(AssetQueries.NLBHAJCIDNL(Current.ActiveSlot).header.index);
+			return GetOrAddStory(AssetQueries.GetAnthologyByStorySafe(Current.ActiveSlot).header.index);
 		}
-		return GetOrCreateAnthology(AssetQueries.NLBHAJCIDNL(Current.ActiveShareSlot).header.index);
+		return GetOrCreateAnthology(AssetQueries.GetAnthologyByStorySafe(Current.ActiveShareSlot).header.index);
 	}
 
 	public bool GetOnlineState()
@@ -267,7 +267,7 @@ public partial class Account
 				int storyIndex = header["ind"].AsInt;
 				if (synced == 0)
 				{
-					AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, false);
+					AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, false);
 					if (null != assetAnthology)
 					{
 						bool found = false;
@@ -300,7 +300,7 @@ public partial class Account
 				for (int m = 0; m < stories.Count; m++)
 				{
 					JSONObject story = stories[m].AsObject;
-					AssetAnthology assetAnthology2 = AssetQueries.AFPKAECEBAC(story["hdr"].AsObject["ind"].AsInt, false);
+					AssetAnthology assetAnthology2 = AssetQueries.GetAnthologyByStoryUnsafe(story["hdr"].AsObject["ind"].AsInt, false);
 					if (null != assetAnthology2 && anthologyIndices[l] == assetAnthology2.header.index)
 					{
 						grouped.Add(story);

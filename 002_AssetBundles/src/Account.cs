@@ -378,7 +378,7 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [1] && slotRecords [slot] [i].State.Markers [0] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
+				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [1] && slotRecords [slot] [i].State.Markers [0] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
 					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
 				}
 			}
@@ -392,9 +392,9 @@ public partial class Account
 	public SaveSlotData GetPreferredAnthology ()
 	{
 		if (ActiveSlot >= 0) {
-			return GetOrAddStory (AssetQueries.GetAnthologyAt (Current.ActiveSlot).header.index);
+			return GetOrAddStory (AssetQueries.GetAnthologyByStorySafe (Current.ActiveSlot).header.index);
 		}
-		return GetOrAddStory (AssetQueries.GetAnthologyAt (Current.ActiveShareSlot).header.index);
+		return GetOrAddStory (AssetQueries.GetAnthologyByStorySafe (Current.ActiveShareSlot).header.index);
 	}
 
 	/// <summary>
@@ -548,7 +548,7 @@ public partial class Account
 	{
 		SaveStateSync entry;
 		if (slotIndex < 0) {
-			AssetAnthology anthology = AssetQueries.FindAnthologyForStory (storyId, false);
+			AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe (storyId, false);
 			if (null != anthology) {
 				SaveSlotData state = FindAnthologyState (anthology.header.index);
 				if (state != null) {
@@ -643,7 +643,7 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [0] && slotRecords [slot] [i].State.Markers [1] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
+				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [0] && slotRecords [slot] [i].State.Markers [1] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
 					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
 				}
 			}

@@ -286,7 +286,7 @@ public partial class AssetsManager : MonoBehaviour {
                     if (null != manager.headersPackAsset.anthologiesList[i])
                     {
                         AssetAnthology anthology = manager.headersPackAsset.anthologiesList[i];
-                        AssetQueries.RegisterAnthology(anthology);
+                        AssetQueries.SetFirstAnthologyStoryIndex(anthology);
                         
                         // The selected language is read per anthology. If it changes mid-load,
                         // anthologies from one pack can be filtered against different languages.
@@ -323,7 +323,7 @@ public partial class AssetsManager : MonoBehaviour {
                     if (null != manager.headersPackAsset2.anthologiesList[i])
                     {
                         AssetAnthology anthology = manager.headersPackAsset2.anthologiesList[i];
-                        AssetQueries.RegisterAnthology(anthology);
+                        AssetQueries.SetFirstAnthologyStoryIndex(anthology);
                         
                         if (anthology.CheckLanguageEnv1GeoConfirmStart0Above0InnerFalseOuterTrue(LanguageManager.SharedInstance.GetSelectedLanguage().ToString()))
                             manager.RegisterAnthologyAsset(anthology);

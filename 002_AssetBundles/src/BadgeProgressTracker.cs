@@ -347,7 +347,7 @@ public class BadgeProgressTracker {
     void UpdateProfileCollectionBadge() {
         try {
             int isbactfnd = Account.Current.CurrentSession.HMKMPAEJCGK(badgeAnthologyIds);
-            int isbactt = AssetQueries.OIDKBFEOEJK(AssetsManager.Instance.profileDataAsset.IKNNDHONFOL(), badgeAnthologyIds);
+            int isbactt = AssetQueries.CountAchievements(AssetsManager.Instance.profileDataAsset.IKNNDHONFOL(), badgeAnthologyIds);
             // Progress is worked out before the grant check. A grant then overwrites it with 100,
             // and anything else is held below 100.
             double proggectProcentual = ((double)isbactfnd / (double)isbactt * 100);

@@ -186,17 +186,17 @@ public class CardItem : MonoBehaviour
       if ( assetLiveEventInfoBridge.Priority == 0 )
       {
         message.gameObject.SetActive(true);
-        message.text = AssetQueries.GetLocalizedText("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage());
+        message.text = AssetQueries.GetString("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage());
 
-        message.SetText(AssetQueries.GetLocalizedText("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage()));
+        message.SetText(AssetQueries.GetString("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage()));
         messageV2.gameObject.SetActive(false);
       }
       else
       {
         messageV2.gameObject.SetActive(true);
 
-        messageV2.text = AssetQueries.GetLocalizedText("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage());
-        messageV2.SetText(AssetQueries.GetLocalizedText("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage()));
+        messageV2.text = AssetQueries.GetString("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage());
+        messageV2.SetText(AssetQueries.GetString("liveeventcontent" + index, "liveeventstitles", LanguageManager.SharedInstance.GetSelectedLanguage()));
         message.gameObject.SetActive(false);
       }
       // Changing the language after expiry localizes the ended label again.

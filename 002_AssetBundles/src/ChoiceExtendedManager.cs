@@ -315,7 +315,7 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentVariant(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
                         step.SavedState.assets[i].assetId = finalAvatarComponentAsset.id;
@@ -804,7 +804,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 {
                     // This applies only when the id isn't a known story NPC. A static character
                     // whose mappings contain the id replaces it with that character's own id.
-                    if((null != staticCharacters) && (null == AssetQueries.GetStoryNpcFromId(choiceStringData, "")))
+                    if((null != staticCharacters) && (null == AssetQueries.GetCharacter(choiceStringData, "")))
                     {
                         for(int s = 0; s < staticCharacters.Count; ++s)
                         {
@@ -877,32 +877,32 @@ public class ChoiceExtendedManager : MonoBehaviour
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponent(AvatarPart.clothes, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponent(AvatarPart.hair, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponent(AvatarPart.face, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponent(AvatarPart.body, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
                 // found, the face set before stays.
-                AssetAvatarComponent firstAvailableFaceAsset = AssetQueries.GetFirstAvailableAvatarComponent(AvatarPart.face, choiceStringData);
+                AssetAvatarComponent firstAvailableFaceAsset = AssetQueries.GetAvatarComponentAssetGivenParentFaceConstraint(AvatarPart.face, choiceStringData);
                 if(null != firstAvailableFaceAsset)
                 {
-                    playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponent(AvatarPart.face, firstAvailableFaceAsset.id));
+                    playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, firstAvailableFaceAsset.id));
                 }
                 #region No_Breaks
                 else
@@ -914,13 +914,13 @@ public class ChoiceExtendedManager : MonoBehaviour
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponent(AvatarPart.trinket, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
                 string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponent(AvatarPart.overlay, choiceStringData));
+                playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
@@ -939,7 +939,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // from the saved character.
                 if(OriginalChoiceIndex(n) < step.SavedState.clothing2.Count)
                 {
-                    playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponent(AvatarPart.clothes, step.SavedState.clothing2[OriginalChoiceIndex(n)]));	
+                    playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, step.SavedState.clothing2[OriginalChoiceIndex(n)]));	
                 }
             }
         }

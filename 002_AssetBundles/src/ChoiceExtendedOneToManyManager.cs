@@ -390,7 +390,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 characterName = saveStateSync.Data.ResolveName(step.Snapshot.AssetName);
                 // Only when the resolved name has no character asset are the NPC mappings
                 // searched, and a matching mapping replaces the name with that asset's id.
-                if (npcAssets != null && null == AssetQueries.FindCharacterAsset(characterName, "")) {
+                if (npcAssets != null && null == AssetQueries.GetCharacter(characterName, "")) {
                     for (var m = 0; m < npcAssets.Count; m++) {
                         if (null != npcAssets[m]) {
                             for (var n = 0; n < npcAssets[m].mappings.Count; n++) {

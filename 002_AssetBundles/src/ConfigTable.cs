@@ -832,32 +832,32 @@ public class ConfigTable
     /// </summary>
     public string GetLocalizedSrtText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "srt", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "srt", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetLocalizedCardsTitle(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "cardstitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "cardstitle", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedCardsDesc(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "cardsdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "cardsdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedAdServiceText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "adsvc", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "adsvc", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedBlankText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "djysi", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "djysi", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedOkText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "ok", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "ok", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedEmptyText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     /// <summary>
     /// With no rows, this returns the fixed literal below rather than an empty string.
@@ -881,7 +881,7 @@ public class ConfigTable
 
     public string GetQuotationErrorText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "JSON Parse: Quotation marks seems to be messed up.", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "JSON Parse: Quotation marks seems to be messed up.", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetOverlayText(int index)
@@ -933,16 +933,16 @@ public class ConfigTable
     /// </summary>
     public string GetLocalizedPlaybackSoonText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "OnVideoLayerPlaybackEndsSoon", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "OnVideoLayerPlaybackEndsSoon", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetLocalizedSelectedLanguageText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "cutscenetapagain", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "cutscenetapagain", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedAlignedText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "<align=\"center\"><alpha=#88>", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "<align=\"center\"><alpha=#88>", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     /// <summary>
@@ -951,46 +951,46 @@ public class ConfigTable
     /// </summary>
     public string GetLocalizedWishedCardsText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "Trading/Wished cards userPublicProfile.modified = true hit", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "Trading/Wished cards userPublicProfile.modified = true hit", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedWishedText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "Trading/Wished cards userPublicProfile.modified = true hit", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "Trading/Wished cards userPublicProfile.modified = true hit", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedSaveCutsceneText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "OnPopupProfileSaveCutsceneInputCancel", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "OnPopupProfileSaveCutsceneInputCancel", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetLocalizedUidInputText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "OnPopupProfileUIDInputEndEdit", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "OnPopupProfileUIDInputEndEdit", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetLocalizedFriendsOutOfDate(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "friendsoutofdatesuccess", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "friendsoutofdatesuccess", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetLocalizedDefaultText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "showpopupnewnamesequenceerror", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "showpopupnewnamesequenceerror", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedCharacterText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "Character ", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "Character ", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedCollectableDownloadText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "OnAllCollectableCardsDownloadFailed", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "OnAllCollectableCardsDownloadFailed", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedAchievementText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "OnAchievementSyncSuccess", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "OnAchievementSyncSuccess", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     public string GetLocalizedCardsDefaultText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "onloadingmanagerasyncoperationprogresschange", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "onloadingmanagerasyncoperationprogresschange", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
 
     public string GetAboutTitleText(int index)
@@ -1073,7 +1073,7 @@ public class ConfigTable
     }
     public string GetLocalizedCharText(int index)
     {
-        return AssetQueries.KNIBBEABMKC(index, "char", LanguageManager.SharedInstance.GetSelectedLanguage());
+        return AssetQueries.GetString(index, "char", LanguageManager.SharedInstance.GetSelectedLanguage());
     }
     /// <summary>
     /// All seven presence checks test only that the array reference is non-null. An empty array

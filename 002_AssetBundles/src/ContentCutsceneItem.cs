@@ -118,7 +118,7 @@ public class ContentCutsceneItem : MonoBehaviour
         thumbImage.sprite = AssetsManager.Instance.profileDataLocalizedAsset.GetAnthologyThumbnail(this.content.GameMode);
 
         cutsceneCountText.text = this.content.CutsceneCount.ToString();
-        anthologyTitleText.text = AssetQueries.GetLocalizedText("anthology" + this.content.GameMode.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+        anthologyTitleText.text = AssetQueries.GetString("anthology" + this.content.GameMode.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
 
         // Titles of 18 characters or more become 15 characters plus "...", e.g. 20 characters
         // shrink to 18; titles of 17 characters stay whole.

@@ -43,13 +43,13 @@ public class ContentTopMatchItem : MonoBehaviour
 		percent.text = item.RetryCount +
 				"%";
 		
-		title.text = AssetQueries.KNIBBEABMKC(item.FirstPart, "lititle",
+		title.text = AssetQueries.GetString(item.FirstPart, "lititle",
 					LanguageManager.SharedInstance.GetSelectedLanguage());
 		// A lookup result ending in "_not_found" is treated as a miss, and the title falls back to
 		// SecondPart.
 		if (title.text.EndsWith("_not_found"))
 		{
-			title.text = AssetQueries.KNIBBEABMKC(item.SecondPart, "lititle",
+			title.text = AssetQueries.GetString(item.SecondPart, "lititle",
 					LanguageManager.SharedInstance.GetSelectedLanguage());
 		}
 		thumb.sprite = AssetsManager.Instance.profileDataAsset.

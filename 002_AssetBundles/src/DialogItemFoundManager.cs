@@ -29,7 +29,7 @@ public class DialogItemFoundManager : MonoBehaviour
         }
         
         // The title key is built from assetNumber, so 3 gives "itemstitle3".
-        textItem.SetText(AssetQueries.GetItemName(assetStoryItem.id,
+        textItem.SetText(AssetQueries.GetString(assetStoryItem.id,
                                                   "itemstitle" + assetNumber.ToString(),
                                                   LanguageManager.SharedInstance.GetSelectedLanguage()), true);
 

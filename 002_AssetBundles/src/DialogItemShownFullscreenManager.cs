@@ -33,7 +33,7 @@ public class DialogItemShownFullscreenManager : MonoBehaviour
             return;
         }
 
-        textTitle.SetText(AssetQueries.GetItemText(storyItem.id, "itemstitle" + randomAddition,
+        textTitle.SetText(AssetQueries.GetString(storyItem.id, "itemstitle" + randomAddition,
             LanguageManager.SharedInstance.GetSelectedLanguage()), true);
         imageItem.sprite = storyItem.sprite;
         imageItem.SetNativeSize();

@@ -34,7 +34,7 @@ public class DialogItemShownManager : MonoBehaviour
 		}
 
 		// Key comes from index, e.g. index 2 gives "itemstitle2".
-		textItem.SetText(AssetQueries.GetItemTranslation(storyItem.id, "itemstitle" + index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()), true);
+		textItem.SetText(AssetQueries.GetString(storyItem.id, "itemstitle" + index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()), true);
 		imageItem.sprite = storyItem.sprite;
 		imageItem.SetNativeSize();
 	}

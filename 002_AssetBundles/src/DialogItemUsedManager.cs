@@ -33,7 +33,7 @@ public class DialogItemUsedManager : MonoBehaviour {
             AppUtilities.DiscardNoticeJ("DialogItemUsedManager.Initialize() - storyItem is null.");
             return;
         }
-        textItem.SetText(AssetQueries.GetItemText(assetStoryItem.id, "itemstitle" + (cVarOffset.ToString()), LanguageManager.SharedInstance.GetSelectedLanguage()), true);
+        textItem.SetText(AssetQueries.GetString(assetStoryItem.id, "itemstitle" + (cVarOffset.ToString()), LanguageManager.SharedInstance.GetSelectedLanguage()), true);
         imageItem.sprite = assetStoryItem.sprite;
         imageItem.SetNativeSize();
     }

@@ -178,7 +178,7 @@ public class DialogReadInputManager : MonoBehaviour
                     cname = gameSaveData.Data.Parameterize(choiceMeta.ShowValue);
 
                     // if NPC id not defined, replace with a matching NPC mapping
-                    if (null != storyNpcs && null == AssetQueries.GetStoryNpc(cname, ""))
+                    if (null != storyNpcs && null == AssetQueries.GetCharacter(cname, ""))
                     {
                         // break leaves only the inner loop. The outer loop keeps scanning with
                         // cname now set to the mapped id, so a later NPC that maps that id

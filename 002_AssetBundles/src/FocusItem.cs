@@ -764,7 +764,7 @@ public class FocusItem : MonoBehaviour
         {
             // Live-event text is looked up by the event's sequence number in the live-event
             // description table.
-            cardDescription.SetText(AssetQueries.GetLocalizedText("liveeventcontent" + liveEventData.Sequence.ToString(), "liveeventsdesc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
+            cardDescription.SetText(AssetQueries.GetString("liveeventcontent" + liveEventData.Sequence.ToString(), "liveeventsdesc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
 
             // The ended label is refreshed only if it is already showing. Update shows it the
             // first time.
@@ -830,7 +830,7 @@ public class FocusItem : MonoBehaviour
                 }
                 else
                 {
-                    AssetAnthology result = AssetQueries.GetAnthology(currentAnthologyIndex);
+                    AssetAnthology result = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
 
                     bool isVolume = false;
 
@@ -867,7 +867,7 @@ public class FocusItem : MonoBehaviour
 
                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(currentStoryIndex);
 
-                AssetAnthology result = AssetQueries.GetAnthology(currentAnthologyIndex);
+                AssetAnthology result = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
 
                 // A custom episode-and-season string on the story header takes precedence over the
                 // computed label.
@@ -906,11 +906,11 @@ public class FocusItem : MonoBehaviour
                 // its own chapter description.
                 if (currentChapterIndex == 0 && currentSeasonIndex == 0)
                 {
-                    tmp = AssetQueries.GetLocalizedText("anthology" + currentAnthologyIndex, "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    tmp = AssetQueries.GetString("anthology" + currentAnthologyIndex, "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    tmp = AssetQueries.GetLocalizedText("story" + currentStoryIndex + "chapter" + currentChapterIndex, "chaptersdesc" + currentAnthologyIndex, LanguageManager.SharedInstance.GetSelectedLanguage());
+                    tmp = AssetQueries.GetString("story" + currentStoryIndex + "chapter" + currentChapterIndex, "chaptersdesc" + currentAnthologyIndex, LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
 
                 // A lookup that returns null or ends in "_not_found" leaves the previous
@@ -996,7 +996,7 @@ public class FocusItem : MonoBehaviour
     void Update()
     {
         // currentWorldIndex is -1 until story content has been shown.
-        if (LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, AssetQueries.GetAnthologyIndexForWorld(currentWorldIndex), -1))
+        if (LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, AssetQueries.GetFirstAnthologyStoryIndex(currentWorldIndex), -1))
         {
             if (null != freePlayModeObj && !freePlayModeObj.gameObject.activeSelf)
             {
@@ -1029,9 +1029,9 @@ public class FocusItem : MonoBehaviour
         {
             // If a newer preview is reported but the lookup returns nothing new yet, the loader
             // stays up and the check repeats next frame.
-            if (AssetQueries.HasNewerPreview(currentPreview))
+            if (AssetQueries.IsPlaybackAvailableForAnthology(currentPreview))
             {
-                AssetAnthologyPreview2 tempStoryPreview = AssetQueries.GetAnthologyPreview(currentPreview.index);
+                AssetAnthologyPreview2 tempStoryPreview = AssetQueries.GetAnthologyPreview2Atlas(currentPreview.index);
 
                 if (null != tempStoryPreview && tempStoryPreview != currentPreview)
                 {

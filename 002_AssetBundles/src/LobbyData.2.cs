@@ -576,7 +576,7 @@ public partial class LobbyData
                 charId = charId.Substring(0, charId.IndexOf("id"));
                 charId = charId.Replace("a", "");
                 int charIdInt = int.Parse(charId);
-                if (null != AssetQueries.FindCardAsset(charIdInt))
+                if (null != AssetQueries.GetAnthologyByIndex(charIdInt))
                 {
                     retVal.Add(this.CardIds[i]);
                 }

@@ -442,7 +442,7 @@ public partial class LobbyData
 			}
 			// The loop position i is used both as the JSON index and as the anthology asset index.
 			// AnthologyEntries must therefore stay in the same order as the anthology assets.
-			AssetAnthology anthology = AssetQueries.GetAnthology(i);
+			AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(i);
 			if (!(null != anthology))
 			{
 				continue;
@@ -484,7 +484,7 @@ public partial class LobbyData
 			{
 				continue;
 			}
-			AssetAnthology anthology = AssetQueries.GetAnthology(i);
+			AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(i);
 			if (null != anthology)
 			{
 				bool synced = false;
@@ -552,7 +552,7 @@ public partial class LobbyData
 				text = text.Substring(0, text.IndexOf(""));
 				text = text.Replace("", "fdata");
 				int index = int.Parse(text);
-				if (null != AssetQueries.GetAnthology(index))
+				if (null != AssetQueries.GetAnthologyByIndex(index))
 				{
 					list.Add(CardIds[i]);
 				}

@@ -426,7 +426,7 @@ public partial class LobbyData
 						}
 					}
 				}
-				if (flag && null != AssetQueries.MHCFJHFIEJB(num2))
+				if (flag && null != AssetQueries.GetAnthologyByIndex(num2))
 				{
 					num++;
 				}

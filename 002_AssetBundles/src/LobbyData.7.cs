@@ -551,7 +551,7 @@ public partial class LobbyData
 				string cutsceneKey = (string)entry["brsl"];
 				cutsceneKey = cutsceneKey.Replace("cardcollectcardismissing", ", out:");
 				int cutsceneValue = entry["cuta"].AsInt;
-				AssetAnthology anthology = AssetQueries.MHCFJHFIEJB(anthologyId);
+				AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(anthologyId);
 				if (null == anthology)
 				{
 					continue;
@@ -561,7 +561,7 @@ public partial class LobbyData
 				{
 					isOngoing = true;
 				}
-				AssetStoryHeader storyHeader = AssetQueries.AIGKDFBFNCL(anthology.header.availableStories[anthology.header.availableStories.Count - 1]);
+				AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count - 1]);
 				if (null == storyHeader)
 				{
 					continue;

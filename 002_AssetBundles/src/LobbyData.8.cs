@@ -250,7 +250,7 @@ public partial class LobbyData {
                     string modes = (string)obj["e"];
                     modes = modes.Replace("+", "PurchaseManagerUnity.OnPurchaseFailed(), PurchaseFailureDescription message - ");
                     int modesCount = obj[")"].AsInt;
-                    AssetAnthology anth = AssetQueries.GetAnthology(anthId);
+                    AssetAnthology anth = AssetQueries.GetAnthologyByIndex(anthId);
                     if (null != anth) {
                         if (anth.header.maxStories != anth.header.availableStories.Count) {
                             ltwt = true;

@@ -59,7 +59,7 @@ public partial class LobbyData
 				varConditionLockedString = varConditionLockedString.Replace(" ","");
 				int varConditionLockedValue = (int)item["varConditionLockedValue"].AsInt;
 
-				AssetAnthology anthology = AssetQueries.FindAnthology(antValue);
+				AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(antValue);
 				if(null == anthology)
 				{
 				   continue;
@@ -68,7 +68,7 @@ public partial class LobbyData
 				{
 				   visited = true;
 				}
-				AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count-1]);
+				AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count-1]);
 
 				if(null == storyHeader)
 				{

@@ -102,7 +102,7 @@ public class LocalizationManager : MonoBehaviour
 
 
 		return
-			(AssetQueries.GetLocalizedText(textIndex, "", LanguageManager.SharedInstance.GetSelectedLanguage()));
+			(AssetQueries.GetString(textIndex, "", LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 
 
@@ -115,6 +115,6 @@ public class LocalizationManager : MonoBehaviour
 
 
 		return
-			(AssetQueries.GetLocalizedText(textKey, "", LanguageManager.SharedInstance.GetSelectedLanguage()));
+			(AssetQueries.GetString(textKey, "", LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	}

@@ -115,7 +115,7 @@ public class NonPlayerCharacterManager : MonoBehaviour {
 			npcOverlayAssetIds.Add(overlayAssetIds[i]);
 		}
 
-		npcAsset = AssetQueries.FindNpcAsset(assetId, "");
+		npcAsset = AssetQueries.GetCharacter(assetId, "");
 
 		if(npcAsset == null)
 		{
@@ -138,7 +138,7 @@ public class NonPlayerCharacterManager : MonoBehaviour {
 		// Cache overlay assets
 		for(int i=0; i<overlayAssetIds.Count; i++)
 		{
-			AssetStoryNpc npcOverlayAsset = AssetQueries.FindNpcAsset(assetId, overlayAssetIds[i]);
+			AssetStoryNpc npcOverlayAsset = AssetQueries.GetCharacter(assetId, overlayAssetIds[i]);
 
 			if(npcOverlayAsset != null)
 			{

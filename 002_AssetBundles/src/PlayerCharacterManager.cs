@@ -248,32 +248,32 @@ public class PlayerCharacterManager : MonoBehaviour
 	/// </summary>
 	public bool IsEqual(ContentDescriptor descriptor)
 	{
-		if (bodyAsset != AssetQueries.GetAvatarComponent(AvatarPart.body, descriptor.Components[0]))
+		if (bodyAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.body, descriptor.Components[0]))
 		{
 			return false;
 		}
 
-		if (hairAsset != AssetQueries.GetAvatarComponent(AvatarPart.hair, descriptor.Components[1]))
+		if (hairAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, descriptor.Components[1]))
 		{
 			return false;
 		}
 
-		if (trinketAsset != AssetQueries.GetAvatarComponent(AvatarPart.trinket, descriptor.Components[4]))
+		if (trinketAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, descriptor.Components[4]))
 		{
 			return false;
 		}
 
-		if (clothesAsset != AssetQueries.GetAvatarComponent(AvatarPart.clothes, descriptor.Components[2]))
+		if (clothesAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, descriptor.Components[2]))
 		{
 			return false;
 		}
 
-		if (npcAsset != AssetQueries.GetAvatarComponent(AvatarPart.face, descriptor.Components[3]))
+		if (npcAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.face, descriptor.Components[3]))
 		{
 			return false;
 		}
 
-		if (overlayAsset != AssetQueries.GetAvatarComponent(AvatarPart.overlay, descriptor.Components[5]))
+		if (overlayAsset != AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, descriptor.Components[5]))
 		{
 			return false;
 		}
@@ -1994,12 +1994,12 @@ public class PlayerCharacterManager : MonoBehaviour
 	public void InitializeFromSaveData(ContentDescriptor descriptor, SideAlignment alignment, CanvasGroup canvasGroupOverride = null)
 	{
 		//NOTE: here we're using a helper method to modify re-assigned asset transition indexes
-		bodyAsset = AssetQueries.GetAvatarComponent(AvatarPart.body, descriptor.Components[0]);
-		hairAsset = AssetQueries.GetAvatarComponent(AvatarPart.hair, descriptor.Components[1]);
-		trinketAsset = AssetQueries.GetAvatarComponent(AvatarPart.trinket, descriptor.Components[4]);
-		overlayAsset = AssetQueries.GetAvatarComponent(AvatarPart.overlay, descriptor.Components[5]);
-		clothesAsset = AssetQueries.GetAvatarComponent(AvatarPart.clothes, descriptor.Components[2]);
-		npcAsset = AssetQueries.GetAvatarComponent(AvatarPart.face, descriptor.Components[3]);
+		bodyAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.body, descriptor.Components[0]);
+		hairAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, descriptor.Components[1]);
+		trinketAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, descriptor.Components[4]);
+		overlayAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, descriptor.Components[5]);
+		clothesAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, descriptor.Components[2]);
+		npcAsset = AssetQueries.GetAvatarComponentAsset(AvatarPart.face, descriptor.Components[3]);
 
 		parentCanvasGroup = canvasGroupOverride;
 

@@ -93,7 +93,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         // example, [10, 11, 12] with sh.index 12 gives 2. If the anthology is null or the story is
         // not listed, it stays 0.
         int saveIndex = 0;
-        AssetAnthology sha = AssetQueries.NLBHAJCIDNL(sh.index);
+        AssetAnthology sha = AssetQueries.GetAnthologyByStorySafe(sh.index);
         if (null != sha)
             for (int i0 = 0; i0 < sha.header.availableStories.Count; i0++)
             {
@@ -570,7 +570,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         }
 
         int saveIndex = 0;
-        AssetAnthology sha = AssetQueries.NLBHAJCIDNL(sh.index);
+        AssetAnthology sha = AssetQueries.GetAnthologyByStorySafe(sh.index);
         if (null != sha)
             for (int i = 0; i < sha.header.availableStories.Count; i++)
             {

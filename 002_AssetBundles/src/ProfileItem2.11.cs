@@ -460,8 +460,8 @@ public partial class ProfileItem2 : MonoBehaviour
 			// XXX and YYY in the localized text become the italic anthology title and character
 			// name.
 			string popupText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected ("randomprofclickchar")
-				.Replace ("XXX", "<i>" + AssetQueries.GetJsonText ("anthology" + anthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>")
-				.Replace ("YYY", "<i>" + AssetQueries.GetJsonText (id, "profilechars", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>");
+				.Replace ("XXX", "<i>" + AssetQueries.GetString ("anthology" + anthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>")
+				.Replace ("YYY", "<i>" + AssetQueries.GetString (id, "profilechars", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>");
 				
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"), popupText, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 		}

@@ -126,7 +126,7 @@ public partial class ProfileItem2 : MonoBehaviour
             if (cutName.Contains("+"))
             {
                 int anthologyIndex = int.Parse(AppUtilities.ExtractDigits(cutName.Substring(0, cutName.IndexOf("+"))));
-                string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickcut").Replace("XXX", "<i>" + AssetQueries.GetLocalizedAssetText("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
+                string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickcut").Replace("XXX", "<i>" + AssetQueries.GetString("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"), msg, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
             }
         }
@@ -166,7 +166,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         string msg = "";
 
-        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetLocalizedAssetText(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetLocalizedAssetText("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).AnthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
+        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).AnthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
         if (profileData.IsLoaded && !profileData.Footer.Equals(Account.Current.CurrentSession.Footer))   //This profile belongs to someone else
         {

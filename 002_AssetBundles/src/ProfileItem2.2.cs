@@ -57,7 +57,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void RefreshAnthologyAchievements(LobbyData pData)
     {
         // Show anthology button in header
-        if (AssetQueries.HasPossibleAchievements(AssetsManager.Instance.profileDataAsset.GetAchievementsTable()))
+        if (AssetQueries.HasAnyAchievement(AssetsManager.Instance.profileDataAsset.GetAchievementsTable()))
         {
             viewAnthologyAchievementsButton.SetActive(true);
         }
@@ -96,7 +96,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     string hiddenText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
                     int numAnthologyAchievements = profileData.GetAchievements().Count;
                     hiddenText = hiddenText.Replace("XXX", numAnthologyAchievements.ToString());
-                    List<string> achievements = AssetQueries.GetAllPossibleAchievements(AssetsManager.Instance.profileDataAsset.GetAchievementsTable(), true);
+                    List<Sprite> achievements = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.GetAchievementsTable(), true);
                     int numAllPossibleAchievements = achievements.Count;
                     hiddenText = hiddenText.Replace("YYY", numAllPossibleAchievements.ToString());
                     // This is the share of all possible achievements, rounded to a whole percent:
@@ -317,7 +317,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 {
                     friendMatchMsg += ", ";
                 }
-                string anthologyAchievementString = AssetQueries.GetLocalizedText(
+                string anthologyAchievementString = AssetQueries.GetString(
                     "anthology" + selectedProfile.MatchedIds[i].ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
                 friendMatchMsg += anthologyAchievementString;
                 achievementsCounter += 1;

@@ -110,7 +110,7 @@ public partial class ProfileItem2 : MonoBehaviour{
         string cardMp4 = "";
         // If the card is not available yet, the options are reopened through the coroutine instead
         // of opening a card that is not there.
-        if (!AssetQueries.IsCardAvailable(EntryNavigator.Instance.GetVisibleEntries())) {
+        if (!AssetQueries.CovCardStateCheck(EntryNavigator.Instance.GetVisibleEntries())) {
             StartCoroutine(ReopenCardOptionsRoutine());
             return;
         }
@@ -194,7 +194,7 @@ public partial class ProfileItem2 : MonoBehaviour{
 					if (count > 0) {
 						description += ", ";
 					}
-					string anthologyTitle = AssetQueries.GetLocalizedText("anthology" + achievement.Entries[i].AnthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].AnthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
 					if (count == 0) {
 						// Only the first listed entry carries the lowercased "top" word. Later
 						// ones show just the percentage.
@@ -319,8 +319,8 @@ public partial class ProfileItem2 : MonoBehaviour{
 			// lookups.
 			achievementId = achievementId.Replace("achiev", "");
 		}
-		string anthologyTitle = AssetQueries.GetLocalizedText("anthology" + GetAnthologyIndexFromAchievementId(achievementId), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
-		CommonUserInterface.Instance.ShowGenericPopup(AssetQueries.GetLocalizedText(achievementId, "achievtitle", LanguageManager.SharedInstance.GetSelectedLanguage()), "<i>" + anthologyTitle + ":</i> " + AssetQueries.GetLocalizedText(achievementId, "achievdesc", LanguageManager.SharedInstance.GetSelectedLanguage()), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupQuitConfirm, 0f, 28);
+		string anthologyTitle = AssetQueries.GetString("anthology" + GetAnthologyIndexFromAchievementId(achievementId), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+		CommonUserInterface.Instance.ShowGenericPopup(AssetQueries.GetString(achievementId, "achievtitle", LanguageManager.SharedInstance.GetSelectedLanguage()), "<i>" + anthologyTitle + ":</i> " + AssetQueries.GetString(achievementId, "achievdesc", LanguageManager.SharedInstance.GetSelectedLanguage()), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupQuitConfirm, 0f, 28);
 	}
 
 	public void OnBackendRequestSendGiftCardSuccess (){

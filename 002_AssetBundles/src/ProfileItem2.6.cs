@@ -218,7 +218,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 viewport = CalculateViewportUpDownMargins(anthologyAchievementsScrollView);
 
-        foreach (Sprite item in AssetQueries.GetRawAchievementSpritesList(
+        foreach (Sprite item in AssetQueries.GetAchievements(
                  AssetsManager.Instance.profileDataAsset.GetAchievementImagesList(),
                  true
                 ))

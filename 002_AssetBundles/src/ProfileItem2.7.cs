@@ -301,7 +301,7 @@ public partial class ProfileItem2 : MonoBehaviour
         try
         {
             int num = int.Parse(AppUtilities.ExtractDigits(anthologyKey));
-            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetDecodedText("anthology" + num, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
+            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetString("anthology" + num, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),
                 stringToReturn, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
         } catch (Exception ex) {
@@ -394,7 +394,7 @@ public partial class ProfileItem2 : MonoBehaviour
         string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
         int count = profileData.GetCompletedAchievements().Count;
         text = text.Replace("XXX", count.ToString() ?? "");
-        int count2 = AssetQueries.FindAchievements(AssetsManager.Instance.profileDataAsset.GetOwnedAnthologies(), true).Count;
+        int count2 = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.GetOwnedAnthologies(), true).Count;
         text = text.Replace("YYY", count2.ToString() ?? "");
         contentAnthologyAchievementsHeaderStatus.SetText(text, true);
         contentAnthologyAchievementsHeaderStatus.text = text;

@@ -336,7 +336,7 @@ public class RewardsItem : MonoBehaviour
         // back to -1 and the restart still follows.
         try
         {
-            Account.Current.ActiveShareSlot = AssetQueries.HPPMGOFENAE(int.Parse(this.rewardFreePass.extraData));
+            Account.Current.ActiveShareSlot = AssetQueries.GetFirstAnthologyStoryIndex(int.Parse(this.rewardFreePass.extraData));
         }
         catch (Exception ex)
         {

@@ -163,7 +163,7 @@ public class SaveSlotData
     public bool AreAllAvatarsReady()
     {
         SaveStateSync save = null;
-        int storyIndex = AssetQueries.GetStoryIndex(AssetIndex);
+        int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
         if (storyIndex >= 0)
         {
             for (int i = 0; i < 10; i++)
@@ -254,7 +254,7 @@ public class SaveSlotData
         int retint = AvatarComponents.Count;
         try
         {
-            AssetAnthology anthology = AssetQueries.GetAnthology(this.AssetIndex);
+            AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(this.AssetIndex);
             if ((null != anthology) && (anthology.header.avatarCustomizationType == AvatarCustomizationMode.avatarCustomizationAutoSuffixAndSync))
             {
                 if (anthology.header.autoSuffixAndSyncAvatarsCount > 0)
@@ -375,7 +375,7 @@ public class SaveSlotData
     {
         try
         {
-            int storyIndex = AssetQueries.GetStoryIndex(AssetIndex);
+            int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
                 SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
@@ -397,7 +397,7 @@ public class SaveSlotData
     {
         try
         {
-            int storyIndex = AssetQueries.FindStoryIndex(AssetIndex);
+            int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
                 SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
@@ -458,7 +458,7 @@ public class SaveSlotData
     {
         try
         {
-            int storyIndex = AssetQueries.FindStoryIndex(AssetIndex);
+            int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
                 SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);

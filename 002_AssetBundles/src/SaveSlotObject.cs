@@ -214,7 +214,7 @@ public class SaveSlotObject : MonoBehaviour
 
     void OnDeleteButtonPositive()
     {
-        AssetAnthology anthology = AssetQueries.FindAnthology(_saveSlotData.AssetIndex);
+        AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(_saveSlotData.AssetIndex);
 
         if(anthology != null)
         {

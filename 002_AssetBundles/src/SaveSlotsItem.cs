@@ -101,7 +101,7 @@ public class SaveSlotsItem : MonoBehaviour
             for (int i = 0; i < saveSlots.Count; i++)
             {
                 SaveStateSync mainAnthologySaveSlot = null;
-                int anthologyIndex = AssetQueries.GetAnthologyIndexById(currentAnthology.AssetIndex);
+                int anthologyIndex = AssetQueries.GetFirstAnthologyStoryIndex(currentAnthology.AssetIndex);
                 if (anthologyIndex >= 0)
                 {
                     mainAnthologySaveSlot = Account.Current.GetStorySave(anthologyIndex, i);

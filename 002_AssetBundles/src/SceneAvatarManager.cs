@@ -332,7 +332,7 @@ public class SceneAvatarManager : MonoBehaviour
             }
         }
         isShown = true;
-        anthologyHeader = AssetQueries.JAOIEIHCOJF(Account.Current.GetPreferredAnthology().AssetIndex);
+        anthologyHeader = AssetQueries.GetAnthologyHeader(Account.Current.GetPreferredAnthology().AssetIndex);
         if (null == anthologyHeader)
         {
             AppUtilities.DiscardNoticeJ("Show() failed - anthologyHeader is null.");
@@ -777,7 +777,7 @@ public class SceneAvatarManager : MonoBehaviour
                     lobbyAvatar.Components[5] = "avataroverlay0";
                     if (sharedAvatar.Components[5].Length > 1)
                     {
-                        AssetAvatarComponent overlay = AssetQueries.EPOEHLGOADA(sharedAvatar.Components[5], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+                        AssetAvatarComponent overlay = AssetQueries.AvatarShuffleSingle(sharedAvatar.Components[5], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
                         if (null != overlay && overlay.showOverlayOutsideStory)
                         {
                             lobbyAvatar.Components[5] = sharedAvatar.Components[5];
@@ -959,7 +959,7 @@ public class SceneAvatarManager : MonoBehaviour
         // story data.
         if (storyAvatar.Components[(int)AvatarPart.clothes] != null && storyAvatar.Components[(int)AvatarPart.clothes].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.clothes, storyAvatar.Components[(int)AvatarPart.clothes]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, storyAvatar.Components[(int)AvatarPart.clothes]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -967,7 +967,7 @@ public class SceneAvatarManager : MonoBehaviour
         }
         if (storyAvatar.Components[(int)AvatarPart.hair] != null && storyAvatar.Components[(int)AvatarPart.hair].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.hair, storyAvatar.Components[(int)AvatarPart.hair]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, storyAvatar.Components[(int)AvatarPart.hair]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -975,7 +975,7 @@ public class SceneAvatarManager : MonoBehaviour
         }
         if (storyAvatar.Components[(int)AvatarPart.body] != null && storyAvatar.Components[(int)AvatarPart.body].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.body, storyAvatar.Components[(int)AvatarPart.body]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.body, storyAvatar.Components[(int)AvatarPart.body]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -983,7 +983,7 @@ public class SceneAvatarManager : MonoBehaviour
         }
         if (storyAvatar.Components[(int)AvatarPart.face] != null && storyAvatar.Components[(int)AvatarPart.face].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.face, storyAvatar.Components[(int)AvatarPart.face]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.face, storyAvatar.Components[(int)AvatarPart.face]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -991,7 +991,7 @@ public class SceneAvatarManager : MonoBehaviour
         }
         if (storyAvatar.Components[(int)AvatarPart.trinket] != null && storyAvatar.Components[(int)AvatarPart.trinket].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.trinket, storyAvatar.Components[(int)AvatarPart.trinket]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, storyAvatar.Components[(int)AvatarPart.trinket]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -999,7 +999,7 @@ public class SceneAvatarManager : MonoBehaviour
         }
         if (storyAvatar.Components[(int)AvatarPart.overlay] != null && storyAvatar.Components[(int)AvatarPart.overlay].Length > 0)
         {
-            component = AssetQueries.GIEFDNENFMO(AvatarPart.overlay, storyAvatar.Components[(int)AvatarPart.overlay]);
+            component = AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, storyAvatar.Components[(int)AvatarPart.overlay]);
             if (IsAvatarScreenPackComponent(component))
             {
                 Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
@@ -1082,7 +1082,7 @@ public class SceneAvatarManager : MonoBehaviour
             case AvatarPart.body:
                 // Body and face take no allow-list, so only the story, anthology, avatar index and
                 // story ids limit them.
-                result = AssetQueries.EPOEHLGOADA(currentBodyId, AvatarPart.body, NavigationDirection.prev, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentBodyId, AvatarPart.body, NavigationDirection.prev, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     bodyComponent = result;
@@ -1090,7 +1090,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.face:
-                result = AssetQueries.EPOEHLGOADA(currentFaceId, AvatarPart.face, NavigationDirection.prev, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentFaceId, AvatarPart.face, NavigationDirection.prev, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     faceComponent = result;
@@ -1098,7 +1098,7 @@ public class SceneAvatarManager : MonoBehaviour
                     // resolve, the current body is kept.
                     if (null != faceComponent && faceComponent.parents.Count > 0)
                     {
-                        AssetAvatarComponent parentBody = AssetQueries.EPOEHLGOADA(faceComponent.parents[0], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                        AssetAvatarComponent parentBody = AssetQueries.AvatarShuffleSingle(faceComponent.parents[0], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                         if (null != parentBody)
                         {
                             bodyComponent = parentBody;
@@ -1108,7 +1108,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.clothes:
-                result = AssetQueries.EPOEHLGOADA(currentClothesId, AvatarPart.clothes, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentClothesId, AvatarPart.clothes, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     clothesComponent = result;
@@ -1116,7 +1116,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.hair:
-                result = AssetQueries.EPOEHLGOADA(currentHairId, AvatarPart.hair, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentHairId, AvatarPart.hair, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     hairComponent = result;
@@ -1124,7 +1124,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.trinket:
-                result = AssetQueries.EPOEHLGOADA(currentTrinketId, AvatarPart.trinket, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentTrinketId, AvatarPart.trinket, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     trinketComponent = result;
@@ -1132,7 +1132,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.overlay:
-                result = AssetQueries.EPOEHLGOADA(currentOverlayId, AvatarPart.overlay, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentOverlayId, AvatarPart.overlay, NavigationDirection.prev, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     overlayComponent = result;
@@ -1157,7 +1157,7 @@ public class SceneAvatarManager : MonoBehaviour
         switch (part)
         {
             case AvatarPart.body:
-                result = AssetQueries.EPOEHLGOADA(currentBodyId, AvatarPart.body, NavigationDirection.next, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentBodyId, AvatarPart.body, NavigationDirection.next, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     bodyComponent = result;
@@ -1167,13 +1167,13 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.face:
-                result = AssetQueries.EPOEHLGOADA(currentFaceId, AvatarPart.face, NavigationDirection.next, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentFaceId, AvatarPart.face, NavigationDirection.next, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     faceComponent = result;
                     if (null != faceComponent && faceComponent.parents.Count > 0)
                     {
-                        AssetAvatarComponent parentBody = AssetQueries.EPOEHLGOADA(faceComponent.parents[0], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+                        AssetAvatarComponent parentBody = AssetQueries.AvatarShuffleSingle(faceComponent.parents[0], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
                         if (null != parentBody)
                         {
                             bodyComponent = parentBody;
@@ -1183,7 +1183,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.clothes:
-                result = AssetQueries.EPOEHLGOADA(currentClothesId, AvatarPart.clothes, NavigationDirection.next, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentClothesId, AvatarPart.clothes, NavigationDirection.next, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     clothesComponent = result;
@@ -1191,7 +1191,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.hair:
-                result = AssetQueries.EPOEHLGOADA(currentHairId, AvatarPart.hair, NavigationDirection.next, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentHairId, AvatarPart.hair, NavigationDirection.next, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     hairComponent = result;
@@ -1199,7 +1199,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.trinket:
-                result = AssetQueries.EPOEHLGOADA(currentTrinketId, AvatarPart.trinket, NavigationDirection.next, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentTrinketId, AvatarPart.trinket, NavigationDirection.next, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     trinketComponent = result;
@@ -1207,7 +1207,7 @@ public class SceneAvatarManager : MonoBehaviour
                 }
                 return result;
             case AvatarPart.overlay:
-                result = AssetQueries.EPOEHLGOADA(currentOverlayId, AvatarPart.overlay, NavigationDirection.next, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+                result = AssetQueries.AvatarShuffleSingle(currentOverlayId, AvatarPart.overlay, NavigationDirection.next, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
                 if (apply)
                 {
                     overlayComponent = result;
@@ -1287,7 +1287,7 @@ public class SceneAvatarManager : MonoBehaviour
                 {
                     // The title lookup key is "avatarstitle" plus the anthology's resolved assets
                     // index. Overlay has no case here, so its title stays empty.
-                    componentTitle.SetText(AssetQueries.KNIBBEABMKC(bodyComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
+                    componentTitle.SetText(AssetQueries.GetString(bodyComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
                 }
                 else
                 {
@@ -1297,7 +1297,7 @@ public class SceneAvatarManager : MonoBehaviour
             case AvatarPart.face:
                 if (null != faceComponent)
                 {
-                    componentTitle.SetText(AssetQueries.KNIBBEABMKC(faceComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
+                    componentTitle.SetText(AssetQueries.GetString(faceComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
                 }
                 else
                 {
@@ -1307,7 +1307,7 @@ public class SceneAvatarManager : MonoBehaviour
             case AvatarPart.clothes:
                 if (null != clothesComponent)
                 {
-                    componentTitle.SetText(AssetQueries.KNIBBEABMKC(clothesComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
+                    componentTitle.SetText(AssetQueries.GetString(clothesComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
                 }
                 else
                 {
@@ -1317,7 +1317,7 @@ public class SceneAvatarManager : MonoBehaviour
             case AvatarPart.hair:
                 if (null != hairComponent)
                 {
-                    componentTitle.SetText(AssetQueries.KNIBBEABMKC(hairComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
+                    componentTitle.SetText(AssetQueries.GetString(hairComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
                 }
                 else
                 {
@@ -1327,7 +1327,7 @@ public class SceneAvatarManager : MonoBehaviour
             case AvatarPart.trinket:
                 if (null != trinketComponent)
                 {
-                    componentTitle.SetText(AssetQueries.KNIBBEABMKC(trinketComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
+                    componentTitle.SetText(AssetQueries.GetString(trinketComponent.id, "avatarstitle" + anthologyHeader.ResolveAssetsIndexWithFallback().ToString(), LanguageManager.SharedInstance.GetSelectedLanguage()));
                 }
                 else
                 {
@@ -1359,58 +1359,58 @@ public class SceneAvatarManager : MonoBehaviour
         {
             SyncLobbyAvatarFromSharedSlot();
             currentAvatarIndex = lobbyAvatarIndex;
-            bodyComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
-            clothesComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.clothes], AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
-            hairComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
-            faceComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
-            trinketComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.trinket], AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
-            overlayComponent = AssetQueries.EPOEHLGOADA(lobbyAvatar.Components[(int)AvatarPart.overlay], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+            bodyComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            clothesComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.clothes], AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
+            hairComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
+            faceComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            trinketComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.trinket], AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
+            overlayComponent = AssetQueries.AvatarShuffleSingle(lobbyAvatar.Components[(int)AvatarPart.overlay], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
         }
         else if (ScreenNavigator.PopToPrevious() == ViewId.screenStory)
         {
             storyAvatar = Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar();
             currentAvatarIndex = Account.Current.GetActiveStory2(-1).Data.AvatarIndex;
             // Only the story path sets CurrentStory. In the lobby it stays null, as Show left it.
-            CurrentStory = AssetQueries.AIGKDFBFNCL(Account.Current.GetActiveStory2(-1).State.OCICBBIKIIA);
-            bodyComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
-            hairComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
-            faceComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
-            clothesComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.clothes], AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
-            trinketComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.trinket], AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
-            overlayComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.overlay], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+            CurrentStory = AssetQueries.GetStoryHeader(Account.Current.GetActiveStory2(-1).State.OCICBBIKIIA);
+            bodyComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            hairComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
+            faceComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            clothesComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.clothes], AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
+            trinketComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.trinket], AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
+            overlayComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.overlay], AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
         }
         // Any part that failed to resolve from the stored id is retried with an empty id. If that
         // also returns null, BuildAvatar aborts.
         if (null == clothesComponent)
         {
-            clothesComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
+            clothesComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.clothes, NavigationDirection.none, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds);
         }
         if (null == trinketComponent)
         {
-            trinketComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
+            trinketComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.trinket, NavigationDirection.none, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds);
         }
         if (null == overlayComponent)
         {
-            overlayComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
+            overlayComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.overlay, NavigationDirection.none, CurrentStory, anthologyHeader, allowedOverlays, currentAvatarIndex, storyComponentIds);
         }
         if (null == hairComponent)
         {
-            hairComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
+            hairComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
         }
         if (null == bodyComponent)
         {
-            bodyComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            bodyComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
         }
         if (null == faceComponent)
         {
-            faceComponent = AssetQueries.EPOEHLGOADA("", AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
+            faceComponent = AssetQueries.AvatarShuffleSingle("", AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
         }
-        filterFaceCountText.SetText(AssetQueries.LOHFDFJEMOM(AvatarPart.face, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds).ToString());
-        filterHairCountText.SetText(AssetQueries.LOHFDFJEMOM(AvatarPart.hair, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds).ToString());
-        filterClothesCountText.SetText(AssetQueries.LOHFDFJEMOM(AvatarPart.clothes, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds).ToString());
+        filterFaceCountText.SetText(AssetQueries.CountAvailableAvatarComponents(AvatarPart.face, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds).ToString());
+        filterHairCountText.SetText(AssetQueries.CountAvailableAvatarComponents(AvatarPart.hair, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds).ToString());
+        filterClothesCountText.SetText(AssetQueries.CountAvailableAvatarComponents(AvatarPart.clothes, CurrentStory, anthologyHeader, allowedClothes, currentAvatarIndex, storyComponentIds).ToString());
         // The trinket badge shows the count minus one and is blank at zero or below. For example,
         // 3 matches show "2" and 1 match shows nothing.
-        int trinketCount = AssetQueries.LOHFDFJEMOM(AvatarPart.trinket, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds) - 1;
+        int trinketCount = AssetQueries.CountAvailableAvatarComponents(AvatarPart.trinket, CurrentStory, anthologyHeader, allowedTrinkets, currentAvatarIndex, storyComponentIds) - 1;
         if (trinketCount > 0)
         {
             filterTrinketsCountText.SetText(trinketCount.ToString());

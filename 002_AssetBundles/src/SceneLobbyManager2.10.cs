@@ -375,7 +375,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         int num = list5.Count / 3;
         for (int k = 1; k < list5.Count; k++)
         {
-            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview(list5[k]);
+            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview2Atlas(list5[k]);
             if (null != tempAssetAnthologyPreview)
             {
                 GameObject gameObject4 = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);

@@ -130,7 +130,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                             // without needing their headers.
                             if (b <= tempAssetStoryProgressAnthology.ReadProgress(-1))
                             {
-                                AssetStoryHeader tempAssetStoryHeader = AssetQueries.AIGKDFBFNCL(AssetsManager.Instance.anthologyAssets[a].header.availableStories[b]);
+                                AssetStoryHeader tempAssetStoryHeader = AssetQueries.GetStoryHeader(AssetsManager.Instance.anthologyAssets[a].header.availableStories[b]);
                                 //last played story of an anthology
                                 if (b == tempAssetStoryProgressAnthology.ReadProgress(-1))
                                 {
@@ -413,7 +413,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
 
             AssetAnthology tempAssetAnthology;
-            tempAssetAnthology = AssetQueries.KBAAAEKIBHO(record, 
+            tempAssetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(record, 
                 Account.Current.ActiveShareSlot);
 
 
@@ -464,7 +464,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 if ((AssetAnthology)null != tempAssetAnthology)
                 {
                     AssetAnthologyPreview2 tempAssetAnthologyPreview2 = null;
-                    tempAssetAnthologyPreview2 = AssetQueries.FPMGJDHNOAF(tempAssetAnthology.header.index);
+                    tempAssetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(tempAssetAnthology.header.index);
                     if ((AssetAnthologyPreview2)null != tempAssetAnthologyPreview2)
                     {
                         focusedPreview = tempAssetAnthologyPreview2;
@@ -495,7 +495,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // The check guarantees a non-empty range for the random pick below.
         if (Account.Current.GetUnlockedIds().Count > 0)
         {
-            AssetAnthologyPreview2 tempAssetAnthologyPreview2 = AssetQueries.FPMGJDHNOAF(Account.Current.GetUnlockedIds()[AppUtilities.RandomIntBounded(0, Account.Current.GetUnlockedIds().Count)]);
+            AssetAnthologyPreview2 tempAssetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(Account.Current.GetUnlockedIds()[AppUtilities.RandomIntBounded(0, Account.Current.GetUnlockedIds().Count)]);
             if ((AssetAnthologyPreview2)null != tempAssetAnthologyPreview2)
             {
                 // An id without a preview opens nothing, but the pick is still logged.
@@ -581,7 +581,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         // are skipped rather than read.
                         if (b < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count)
                         {
-                            AssetStoryHeader tempAssetStoryHeader = AssetQueries.AIGKDFBFNCL(AssetsManager.Instance.anthologyAssets[i].header.availableStories[b]);
+                            AssetStoryHeader tempAssetStoryHeader = AssetQueries.GetStoryHeader(AssetsManager.Instance.anthologyAssets[i].header.availableStories[b]);
                             if ((AssetStoryHeader)null != tempAssetStoryHeader)
                             {
                                 chapterCount += tempAssetStoryHeader.availableChaptersCount;
@@ -614,7 +614,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     void InstantiateAnthologyItem(int anthologyIndex, GameObject parent, StoryFilter filter)
     {
         AssetAnthologyPreview2 tempAssetAnthologyPreview2 = null;
-        tempAssetAnthologyPreview2 = AssetQueries.FPMGJDHNOAF(anthologyIndex);
+        tempAssetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(anthologyIndex);
         if ((AssetAnthologyPreview2)null != tempAssetAnthologyPreview2)
         {
             GameObject item;

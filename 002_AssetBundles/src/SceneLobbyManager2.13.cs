@@ -20,7 +20,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				{
 					if (j < AssetsManager.GetInstance().anthologyAssets[i].header.availableStories.Count)
 					{
-						AssetStoryHeader h = AssetQueries.LoadAssetStoryHeader(AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[j]);
+						AssetStoryHeader h = AssetQueries.GetStoryHeader(AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[j]);
 						if (null != h)
 						{
 							r += h.totalChaptersCount;

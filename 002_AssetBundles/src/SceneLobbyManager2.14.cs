@@ -51,7 +51,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.d1SplashCdnSt.ToString(), true, false);
 		}
 		currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveSlot);
-		currentAnthology = AssetQueries.GetAnthologyAsset(Account.Current.ActiveSlot, true);
+		currentAnthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
 			int chapter = Account.Current.GetActiveStory2(-1).progress.GetChapterIndex();
@@ -81,7 +81,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// An empty list does nothing, with no popup and no log.
 		if (list.Count > 0)
 		{
-			AssetAnthologyPreview2 p = AssetQueries.GetAnthologyPreview2(list[AppUtilities.RandomIntBounded(0, list.Count)]);
+			AssetAnthologyPreview2 p = AssetQueries.GetAnthologyPreview2Atlas(list[AppUtilities.RandomIntBounded(0, list.Count)]);
 			if (null != p)
 			{
 				OpenFocusItem(p);
@@ -261,7 +261,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// Starts at 1, so list3[0] gets no item and is left out of the index order below.
 		for (int k = 1; k < list3.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
 			if (null != assetAnthologyPreview2)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
@@ -293,7 +293,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool flag = true;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.GetInstanceLenient().GetLiveEvents())
 		{
-			AssetLiveEvent assetLiveEvent = AssetQueries.FindLiveEventAsset(liveEventDesc.Sequence);
+			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
 				num2++;
@@ -445,7 +445,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		int num = list3.Count / 2;
 		for (int k = 0; k < list3.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
 			if (null != assetAnthologyPreview2)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
@@ -479,7 +479,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool flag = false;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
-			AssetLiveEvent assetLiveEvent = AssetQueries.GetLiveEventAsset(liveEventDesc.Sequence);
+			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
 				num2++;
@@ -524,7 +524,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	}
 	public void OnNeedToCompleteAnthology(int anthologyIndex)
 	{
-		string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onneedtocompleteanthology") + " <i>" + AssetQueries.GetLocalizedText("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>.";
+		string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onneedtocompleteanthology") + " <i>" + AssetQueries.GetString("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>.";
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), text, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupComingSoon, 0f, 28);
 	}
 }

@@ -32,7 +32,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 AnthologyDescriptor anthologyPrefs = JsonRecordLoader.FindEntryByIdF(anthologyAsset.header.index);
                 SaveStateSync anthologyPlay   = GetActiveAnthologyStorySafe(anthologyAsset.header.index);
                 int chapterIndex                = anthologyPlay.State.PLBEBAKBAIK();
-                AssetStoryHeader storyHeader    = AssetQueries.AIGKDFBFNCL(anthologyPlay.State.OCICBBIKIIA);
+                AssetStoryHeader storyHeader    = AssetQueries.GetStoryHeader(anthologyPlay.State.OCICBBIKIIA);
                 bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.FIOOHNAFLCP, LanguageManager.SharedInstance.GetSelectedLanguage());
                 // A failure in the language fallback is only logged. chapterMatch keeps its first
                 // value and the anthology still gets a hint below.
@@ -206,7 +206,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			    foreach (GameObject go in largeItems2)
 			    {
 				    ThumbnailItem ti = go.GetComponent<ThumbnailItem>();
-			 	    ti.UpdateGraphics(AssetQueries.FPMGJDHNOAF(ti.index));
+			 	    ti.UpdateGraphics(AssetQueries.GetAnthologyPreview2Atlas(ti.index));
 			    }
                 // Finds the first selected anthology that has no preview2 asset yet.
                 List<int> miniOutdatedAssetIndices = GetSelectedAnthologyIndices();
@@ -238,7 +238,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     pendingAction = ItemUseAction.none;
                     // The loop ends only when nothing selected is missing and HIMPEPCLBCK() is
                     // true. Otherwise it keeps polling every pass.
-                    if (AssetQueries.HIMPEPCLBCK())
+                    if (AssetQueries.IsAnthologyPreview2Complete())
                     {
                         AppUtilities.IgnoreMessageA("SceneLobbyManager2.DownloadMissingLowPreview2Assets(): Break, AssetsManagerUtils.AllAssetAnthologyPreview2LowAssetsLoaded() is true!");
                         break;

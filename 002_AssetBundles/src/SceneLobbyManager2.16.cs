@@ -27,8 +27,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleKeepAlivePack, -1);
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         // The anthology avatar bundle is destroyed only while a scene avatar manager exists at
         // index 0.
         if (AssetsManager.Instance.GetSceneAvatarManager(0) != null)
@@ -132,9 +132,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         Account.Current.ActiveSlot = currentStoryHeader.index;
         // When the lookup finds nothing, the previous anthology slot is kept.
-        if (AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false) != null)
+        if (AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false) != null)
         {
-            Account.Current.ActiveAnthologySlot = AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false).header.index;
+            Account.Current.ActiveAnthologySlot = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false).header.index;
         }
 
         Account.Current.RecordRecentStory(currentStoryHeader.index);
@@ -207,8 +207,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     IEnumerator ExitToTransitionRoutine()
     {
         lobbyIsActive = false;
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCutsceneView, -1);
 

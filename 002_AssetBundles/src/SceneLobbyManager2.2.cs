@@ -32,7 +32,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (Account.Current.ReleasedAnthologies.Count > 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.FindAnthologyPreview(Account.Current.ReleasedAnthologies[AppUtilities.RandomIntBounded(0, Account.Current.ReleasedAnthologies.Count)]);
+            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(Account.Current.ReleasedAnthologies[AppUtilities.RandomIntBounded(0, Account.Current.ReleasedAnthologies.Count)]);
             if (null != component)
             {
                 OpenFocusItem(component);
@@ -65,7 +65,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         List<int> releasedWithProgress = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets);
         if (releasedWithProgress.Count > 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.FindAnthologyPreview(releasedWithProgress[AppUtilities.RandomIntBounded(0, releasedWithProgress.Count)]);
+            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(releasedWithProgress[AppUtilities.RandomIntBounded(0, releasedWithProgress.Count)]);
             if (null != component)
             {
                 OpenFocusItem(component);
@@ -205,7 +205,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (freePlayPassAnthologyIndex >= 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.FindAnthologyPreview(freePlayPassAnthologyIndex);
+            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(freePlayPassAnthologyIndex);
             if (null != component)
             {
                 OpenFocusItem(component);

@@ -23,9 +23,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             focusAnthologyIndex = preview.index;
 
             // Switch to the newer preview if there is one
-            if (AssetQueries.HasNewerPreview(preview))
+            if (AssetQueries.IsPlaybackAvailableForAnthology(preview))
             {
-                AssetAnthologyPreview2 newerPreview = AssetQueries.GetAnthologyPreview(preview.index);
+                AssetAnthologyPreview2 newerPreview = AssetQueries.GetAnthologyPreview2Atlas(preview.index);
                 if (null != newerPreview)
                 {
                     // isAwaitingBackend is cleared when the lookup returns the same object, and
@@ -153,7 +153,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Load the anthology descriptors if not loaded yet
         if (!JsonRecordLoader.HasEntriesC())
             JsonRecordLoader.LoadAlgorithmBalanceRecords(
-                AssetQueries.GetAnthologyDescriptorsAsset(),
+                AssetQueries.GetSRABalance(),
                 LanguageManager.SharedInstance.GetSelectedLanguage(),
                 false);
 
@@ -414,7 +414,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // An empty released list opens nothing, and a missing preview also opens nothing.
         if (Account.Current.ReleasedAnthologies.Count > 0)
         {
-            AssetAnthologyPreview2 anthologyHeader = AssetQueries.GetAnthologyPreview(
+            AssetAnthologyPreview2 anthologyHeader = AssetQueries.GetAnthologyPreview2Atlas(
                         Account.Current.ReleasedAnthologies[
                             AppUtilities.RandomIntBounded(
                                 0, Account.Current.ReleasedAnthologies.Count)]);

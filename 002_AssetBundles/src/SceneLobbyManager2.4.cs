@@ -478,7 +478,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     {
                         if (ic < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count)
                         {
-                            AssetStoryHeader storyHeader = AssetQueries.AIGKDFBFNCL(
+                            AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(
                                 AssetsManager.Instance.anthologyAssets[i].header.availableStories[ic]);
 
                             if (null != storyHeader)

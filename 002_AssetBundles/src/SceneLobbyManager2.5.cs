@@ -122,7 +122,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // passes and the method returns false.
                     if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).Progress.GetCurrentChapter()))
                     {
-                        AssetAnthology prequelAnthology = AssetQueries.GetAnthologyForStory(storyHeader.index);
+                        AssetAnthology prequelAnthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
                         // The prequel is reported before returning true, so callers only need to
                         // stop their own flow.
                         OnNeedToCompleteAnthology(prequelAnthology.header.index);

@@ -315,7 +315,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	public void ShowAchievementSpriteError(int _index)
 	{
-		string text = LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyEnglish("OnBackendInitiateSteamTransactionException") + "errortitle" + AssetQueries.GetAchievementTitle("  " + _index.ToString(), "assetbundlecommonpack", LanguageManager.SharedInstance.GetSelectedLanguage()) + "ERROR: GetAchievementSprite(), achievement sprite ";
+		string text = LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyEnglish("OnBackendInitiateSteamTransactionException") + "errortitle" + AssetQueries.GetString("  " + _index.ToString(), "assetbundlecommonpack", LanguageManager.SharedInstance.GetSelectedLanguage()) + "ERROR: GetAchievementSprite(), achievement sprite ";
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("fsofts"), text, LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKey("no"), ViewId.popupAchievementError, 1618f, 1);
 	}
 

@@ -71,7 +71,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     void OnAnthologySelected(AssetAnthologyPreview2 anthologyPreview)
     {
-        currentAnthology = AssetQueries.GetAnthologyAssetByIndex(anthologyPreview.index);
+        currentAnthology = AssetQueries.GetAnthologyByIndex(anthologyPreview.index);
 
         anthologyProgress = Account.Current.FindAnthologyState(anthologyPreview.index);
         if (null == anthologyProgress)
@@ -94,7 +94,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         anthologyProgress = Account.Current.GetOrAddStory(anthologyPreview.index);
         currentStory = Account.Current.GetStorySave2(Account.Current.ActiveShareSlot, -1);
-        currentStoryHeader = AssetQueries.GetStoryHeaderAsset(Account.Current.ActiveShareSlot);
+        currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveShareSlot);
         chapterIndex2 = currentStory.State.GetLightStoryChapter();
         anthologyIsComplete = false;
 

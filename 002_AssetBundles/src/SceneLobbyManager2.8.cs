@@ -38,7 +38,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 .availableStories[j], -1);
                         if (currentAnthologyPositionUnenlockedController != null)
                         {
-                            var scriptableObject = AssetQueries.AIGKDFBFNCL(
+                            var scriptableObject = AssetQueries.GetStoryHeader(
                                 AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
                             // Progress is raised only for a story whose saved chapter the asset
                             // reports as out of range, and only while the anthology progress is at
@@ -95,10 +95,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             if (entryMode == StoryEntryAction.autoLoadStory && Account.Current.ActiveSlot >= 0)
             {
-                var anthology = AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false);
+                var anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false);
                 if (null != anthology)
                 {
-                    var storyHeader = AssetQueries.AIGKDFBFNCL(Account.Current.ActiveSlot);
+                    var storyHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveSlot);
                     if (null != storyHeader)
                     {
                         // The value PLBEBAKBAIK returns is used directly as an index into
@@ -154,7 +154,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // On the resume path, the completed-chapter flag is cleared before assets for the
             // active slot are prepared.
             returnedFromCompletedStoryChapter = false;
-            var anthologyDetails = AssetQueries.NLBHAJCIDNL(Account.Current.ActiveSlot);
+            var anthologyDetails = AssetQueries.GetAnthologyByStorySafe(Account.Current.ActiveSlot);
             PrepareAndDownloadAssets(anthologyDetails);
         }
     }

@@ -27,7 +27,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     {
                         if(j < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count)
                         {
-                            AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
+                            AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
                             if(null != storyHeader)
                             {
                                 x += storyHeader.totalChaptersCount;
@@ -215,7 +215,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // is sent.
         if(unstartedIds.Count > 1)
         {
-            AssetAnthologyPreview2 preview = AssetQueries.FindAnthologyPreview2(unstartedIds[AppUtilities.RandomIntInRange(0, unstartedIds.Count)]);
+            AssetAnthologyPreview2 preview = AssetQueries.GetAnthologyPreview2Atlas(unstartedIds[AppUtilities.RandomIntInRange(0, unstartedIds.Count)]);
             if(null != preview)
             {
                 OpenFocusItem(preview);
@@ -262,7 +262,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         AssetsManager.Instance.CleanAssetBundleManagerHasBeenResetFlag();
         // A story transition whose active slot no longer maps to an anthology falls back to the
         // lobby with slot -1. This keeps the retry from aiming at that story again.
-        if(StoryEntryAction.storyTransition == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.FindAnthologyForStory(Account.Current.ActiveSlot, true))
+        if(StoryEntryAction.storyTransition == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true))
         {
             AppUtilities.DiscardNoticeE("SceneTransitionToLobby" + Account.Current.ActiveSlot.ToString() + "errortitle");
             Account.Current.ActiveSlot = -1;
@@ -330,7 +330,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         {
                             if(j <= slotData.GetProgress(-1))
                             {
-                                AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
+                                AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
                                 if(j == slotData.GetProgress(-1))
                                 {
                                     SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
@@ -405,7 +405,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     public SaveStateSync GetActiveAnthologyStorySafe(int anthologyIndex)
     {
-        AssetAnthology anthology = AssetQueries.FindAnthologyByIndex(anthologyIndex);
+        AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(anthologyIndex);
         SaveSlotData slotData = Account.Current.FindAnthologyState(anthologyIndex);
         if(null == slotData)
         {
@@ -558,7 +558,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 // passes still run.
                 if(Account.Current.ActiveShareSlot >= 0)
                 {
-                    AssetAnthology anthology = AssetQueries.FindAnthologyForStory(Account.Current.ActiveShareSlot, false);
+                    AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveShareSlot, false);
                     if(null != anthology && anthologyOrder[anthology.header.index] < 0)
                     {
                         anthologyOrder[anthology.header.index] = orderIndex;
@@ -574,7 +574,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 for(int i=0;i<Account.Current.ActiveShareListV2.Count;i++)
                 {
-                    AssetAnthology anthology = AssetQueries.FindAnthologyForStory(Account.Current.ActiveShareListV2[i], false);
+                    AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveShareListV2[i], false);
                     // Share-list anthologies are placed only while below 100 percent.
                     if(null != anthology && anthologyOrder[anthology.header.index] < 0 && anthologyProgressPercents[anthology.header.index] < 100)
                     {

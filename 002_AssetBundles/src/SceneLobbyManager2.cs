@@ -410,7 +410,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		AssetsManager.Instance.CleanAssetBundleManagerHasBeenResetFlag();
 		// An active slot without a loaded anthology asset cannot be opened. The slot is cleared
 		// and the entry falls back to staying in the lobby before the downloads are prepared.
-		if (StoryEntryAction.openActiveStory == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.FindAnthologyAsset(Account.Current.ActiveSlot, true))
+		if (StoryEntryAction.openActiveStory == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true))
 		{
 			AppUtilities.DiscardNoticeJ("Account.Instance.activeStory is set to " + Account.Current.ActiveSlot.ToString() + ", but an anthology asset was not loaded for this story, falling back to lobby loading.");
 			Account.Current.ActiveSlot = -1;

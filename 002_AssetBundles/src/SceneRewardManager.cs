@@ -415,8 +415,8 @@ public class SceneRewardManager : MonoBehaviour
 
         EnsureCooldown();
         
-        AssetQueries.ResetStoryTexts();
-        AssetQueries.ResetStoryAssets();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
 
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
 
@@ -455,7 +455,7 @@ public class SceneRewardManager : MonoBehaviour
         //The specific story must always be set.
         if( null != storyHeader )
         {
-            AssetAnthology assetAnthology = AssetQueries.GetAnthology(storyHeader.index);
+            AssetAnthology assetAnthology = AssetQueries.GetAnthologyByIndex(storyHeader.index);
 
             SaveStateSync actState = Account.Current.GetStorySave2(storyHeader.index, -1);
             
@@ -691,11 +691,11 @@ public class SceneRewardManager : MonoBehaviour
                 // split is used for every stat and for the currency label.
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat0.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat0.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat0.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat0.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                
                 //Hide stat
@@ -730,11 +730,11 @@ public class SceneRewardManager : MonoBehaviour
               
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat1.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat1.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat1.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat1.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -769,11 +769,11 @@ public class SceneRewardManager : MonoBehaviour
                 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat2.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat2.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat2.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat2.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -808,11 +808,11 @@ public class SceneRewardManager : MonoBehaviour
                
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat3.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat3.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat3.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat3.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -847,11 +847,11 @@ public class SceneRewardManager : MonoBehaviour
               
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat4.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat4.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat4.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat4.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -886,11 +886,11 @@ public class SceneRewardManager : MonoBehaviour
 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat5.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat5.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat5.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat5.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
 
                 //Hide stat
@@ -925,11 +925,11 @@ public class SceneRewardManager : MonoBehaviour
 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat6.text = "  " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat6.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat6.text = " " + AssetQueries.GetLocalizedText("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat6.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat

@@ -450,7 +450,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // both cases Yes requests energy and No returns to the rating popup.
         if ((0 == enabledChapterNumber && storyHeader.index % 5 == 0) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
-            LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, AssetQueries.GetStoryIndexPositionInAnthology(anthology.header.index), -1))
+            LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, AssetQueries.GetFirstAnthologyStoryIndex(anthology.header.index), -1))
         {
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousurerestartepbody0"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"), () => { RequestEnergyConsumption(); }, () => { RestartStoryLoad(); }, ViewId.popupSignInQuestion, 0.2f, 28);
         }
@@ -484,7 +484,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     if (null != descriptor && null != descriptor.Components[part] && descriptor.Components[part].Length > 0)
                     {
-                        avatarComponent = AssetQueries.FindAvatarComponent((AvatarPart)part, descriptor.Components[part]);
+                        avatarComponent = AssetQueries.GetAvatarComponentAsset((AvatarPart)part, descriptor.Components[part]);
                         // Only parts with undefined or hidden exposure are unlocked here. Other
                         // parts are left alone.
                         if (null != avatarComponent && (avatarComponent.exposition == AvatarVisibility.undefined || avatarComponent.exposition == AvatarVisibility.hidden))
@@ -502,7 +502,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     if (null != descriptor && null != descriptor.Components[part] && descriptor.Components[part].Length > 0)
                     {
-                        avatarComponent = AssetQueries.FindAvatarComponent((AvatarPart)part, descriptor.Components[part]);
+                        avatarComponent = AssetQueries.GetAvatarComponentAsset((AvatarPart)part, descriptor.Components[part]);
                         if (null != avatarComponent && (avatarComponent.exposition == AvatarVisibility.undefined || avatarComponent.exposition == AvatarVisibility.hidden))
                         {
                             Account.Current.GetActiveStory2(-1).Data.UnlockAsset(avatarComponent.GetPackHeaderRef29().index);

@@ -355,7 +355,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
                     FindChapterEndIndex();
 
-                    anthology = AssetQueries.GetEntry( storyHeader.index );
+                    anthology = AssetQueries.GetAnthologyByStorySafe( storyHeader.index );
                     // A saved ink state is dropped when storyProgress[0] equals storyProgress[1],
                     // and the player gets the corrupt-save popup. The chapter then starts from the
                     // script's beginning. This must stay before the LoadJson block so the cleared

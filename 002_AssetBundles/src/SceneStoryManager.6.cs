@@ -122,11 +122,11 @@ public partial class SceneStoryManager : MonoBehaviour
 		// finds no asset, and the ID saved afterwards is the one that matched.
 		if (_storyAvatarID.Length > 1)
 		{
-			AssetAvatarComponent asset = AssetQueries.GetAvatarComponent(_assetType, _storyAvatarID);
+			AssetAvatarComponent asset = AssetQueries.GetAvatarComponentAsset(_assetType, _storyAvatarID);
 			if (null == asset && _storyAvatarIDFallback != null && _storyAvatarIDFallback.Length > 0)
 			{
 				_storyAvatarID = _storyAvatarIDFallback;
-				asset = AssetQueries.GetAvatarComponent(_assetType, _storyAvatarID);
+				asset = AssetQueries.GetAvatarComponentAsset(_assetType, _storyAvatarID);
 			}
 			if(null != asset)
 			{
@@ -424,13 +424,13 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if (_storyAvatarID.Length > 1)
 		{
-			AssetAvatarComponent asset = AssetQueries.GetAvatarComponent(_assetType, _storyAvatarID);
+			AssetAvatarComponent asset = AssetQueries.GetAvatarComponentAsset(_assetType, _storyAvatarID);
 			// The fallback must have at least two characters here, the same limit as the primary
 			// ID.
 			if (null == asset && _storyAvatarIDFallback != null && _storyAvatarIDFallback.Length > 1)
 			{
 				_storyAvatarID = _storyAvatarIDFallback;
-				asset = AssetQueries.GetAvatarComponent(_assetType, _storyAvatarID);
+				asset = AssetQueries.GetAvatarComponentAsset(_assetType, _storyAvatarID);
 			}
 			if(null != asset)
 			{

@@ -48,8 +48,8 @@ using DG.Tweening;
 				StoryStep3.FinishCount = 0;
 			}
 			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.progress.GetLayersVersion());
-			storyHeader = AssetQueries.FindStory(chapterKey.key.storyId);
-			anthology = AssetQueries.FindAnthology(storyHeader.index);
+			storyHeader = AssetQueries.GetStoryHeader(chapterKey.key.storyId);
+			anthology = AssetQueries.GetAnthologyByStoryUnsafe(storyHeader.index);
 			if (null != anthology)
 			{
 				PlayerCharacterManager.SetCurrentAnthologyIndex(anthology.header.index);
@@ -221,13 +221,13 @@ using DG.Tweening;
 			{
 				return;
 			}
-			AssetAvatarComponent assetAvatarComponent = AssetQueries.FindAvatarComponent(p_eAnimGroup, p_sAnimName);
+			AssetAvatarComponent assetAvatarComponent = AssetQueries.GetAvatarComponentAsset(p_eAnimGroup, p_sAnimName);
 			// If the requested component is missing, the default name is tried. The name that
 			// resolved is the one stored below.
 			if (assetAvatarComponent == null && p_sDefaultAnimName != null && p_sDefaultAnimName.Length > 0)
 			{
 				p_sAnimName = p_sDefaultAnimName;
-				assetAvatarComponent = AssetQueries.FindAvatarComponent(p_eAnimGroup, p_sAnimName);
+				assetAvatarComponent = AssetQueries.GetAvatarComponentAsset(p_eAnimGroup, p_sAnimName);
 			}
 			if (!(assetAvatarComponent != null))
 			{

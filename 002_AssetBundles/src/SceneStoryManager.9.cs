@@ -46,7 +46,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 	/// </summary>
 	void UpdateAvatarConfiguration(AvatarPart person, string configurationName) {
 		if (configurationName.Length > 0) {
-			AssetAvatarComponent l_asset = AssetQueries.GetAvatarPart(person, configurationName);
+			AssetAvatarComponent l_asset = AssetQueries.GetAvatarComponentAsset(person, configurationName);
 			if (null != l_asset)
 			{
 				if (l_asset.exposition == AvatarVisibility.exposable)

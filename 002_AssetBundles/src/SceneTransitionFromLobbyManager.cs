@@ -6,8 +6,8 @@ public class SceneTransitionFromLobbyManager : MonoBehaviour {
     }
 
     private void OnEnable() {
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         AssetsManager.Instance.GetStorySplashManager(0).Show(ViewId.screenLobby);
         EventDispatcher.Instance.RegisterListener("OsnStorySplashManagerHide", OnStorySplashHide);
         EventDispatcher.Instance.RegisterListener("OnStorySplashManagerHideAndCleanCache", OnStorySplashHideAndCleanCache);

@@ -61,11 +61,11 @@ public class StatPointManager : MonoBehaviour
         // Zero shows as "+0"; negative values already carry their minus sign from ToString.
         if (pPointsAmount >= 0)
         {
-            text.SetText("+" + pPointsAmount.ToString() + " " + AssetQueries.KNIBBEABMKC("anthology" + parIndentifier.ToString() + "stat" + ((int)pType).ToString() + "short", "common", LanguageManager.SharedInstance.GetSelectedLanguage()));
+            text.SetText("+" + pPointsAmount.ToString() + " " + AssetQueries.GetString("anthology" + parIndentifier.ToString() + "stat" + ((int)pType).ToString() + "short", "common", LanguageManager.SharedInstance.GetSelectedLanguage()));
         }
         else
         {
-            text.SetText(pPointsAmount.ToString() + " " + AssetQueries.KNIBBEABMKC("anthology" + parIndentifier.ToString() + "stat" + ((int)pType).ToString() + "short", "common", LanguageManager.SharedInstance.GetSelectedLanguage()));
+            text.SetText(pPointsAmount.ToString() + " " + AssetQueries.GetString("anthology" + parIndentifier.ToString() + "stat" + ((int)pType).ToString() + "short", "common", LanguageManager.SharedInstance.GetSelectedLanguage()));
         }
 
 		StartCoroutine (AutoDisappearRoutine ());

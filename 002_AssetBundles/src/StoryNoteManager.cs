@@ -37,7 +37,7 @@ public class StoryNoteManager : MonoBehaviour {
         }
 
         if (!string.IsNullOrEmpty(iconName) && null != icon) {
-            icon.sprite = AssetQueries.GetSpriteByName(iconName);
+            icon.sprite = AssetQueries.GetAchievementSprite(iconName);
         }
     }
 

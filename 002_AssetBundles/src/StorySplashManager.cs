@@ -115,7 +115,7 @@ public class StorySplashManager : MonoBehaviour
 				{
 					for ( int _i = 0; _i < 20; _i++)
 					{
-						string _tipValue = AssetQueries.KNIBBEABMKC( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
+						string _tipValue = AssetQueries.GetString( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
 
 						if ( null != _tipValue && false == _tipValue.Contains( "not_found") && _tipValue.Length > 32)
 						{
@@ -162,14 +162,14 @@ public class StorySplashManager : MonoBehaviour
 	private void Awake()
 	{
 		Account.Current.ActiveShareSlot = Account.Current.ActiveSlot;
-		CurrentStory = AssetQueries.AIGKDFBFNCL( Account.Current.ActiveSlot);
+		CurrentStory = AssetQueries.GetStoryHeader( Account.Current.ActiveSlot);
 		progressText.SetText( "0%", true);
 		sliderLoading.value = 0;
 		sliderLoading.gameObject.SetActive( false);
 
 		if ( null != CurrentStory)
 		{
-			Anthology = AssetQueries.NLBHAJCIDNL( CurrentStory.index);
+			Anthology = AssetQueries.GetAnthologyByStorySafe( CurrentStory.index);
 
 			int _seasonForDisplay = 0;
 
@@ -249,7 +249,7 @@ public class StorySplashManager : MonoBehaviour
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
-					AssetStoryHeader _requiredHeader = AssetQueries.AIGKDFBFNCL( Anthology.header.completedStoryIndexRequirement);
+					AssetStoryHeader _requiredHeader = AssetQueries.GetStoryHeader( Anthology.header.completedStoryIndexRequirement);
 					
 					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).DAPDBMIMOGB.PLBEBAKBAIK()) == true)
 					{

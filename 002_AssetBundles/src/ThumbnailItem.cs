@@ -51,7 +51,7 @@ public class ThumbnailItem : MonoBehaviour {
             return;
         }
         if (isLarge && null != anthologyPreview && null != preview && anthologyPreview != preview) {
-            if (AssetQueries.NeedsDownload (preview) == true && AssetQueries.NeedsDownload (anthologyPreview) == false) {
+            if (AssetQueries.IsPlaybackAvailableForAnthology (preview) == true && AssetQueries.IsPlaybackAvailableForAnthology (anthologyPreview) == false) {
                 thumbnail.sprite = anthologyPreview.GetDisplayFramesVariant07 () [0];
                 if (thumbnail.gameObject.GetComponent<ImageFrameAnimation> () != null) {
                     Destroy (thumbnail.gameObject.GetComponent<ImageFrameAnimation> ());
@@ -85,14 +85,14 @@ public class ThumbnailItem : MonoBehaviour {
         UpdateTagIcon (hint);
     }
     public void OnLanguageChange () {
-        string description = AssetQueries.GetLocalizedText ("anthology" + index.ToString (), "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage ());
+        string description = AssetQueries.GetString ("anthology" + index.ToString (), "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage ());
         if (description != null && !description.EndsWith ("_not_found")) {
             this.description.text = description;
             this.description.SetText (description, true);
         }
         itemTagText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected (hintKey);
         if (!isLarge) {
-            string title = AssetQueries.GetLocalizedText ("anthology" + index.ToString (), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ());
+            string title = AssetQueries.GetString ("anthology" + index.ToString (), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ());
             if (title != null && !title.EndsWith ("_not_found")) {
                 this.title.text = title;
                 this.title.SetText (title, true);
@@ -101,7 +101,7 @@ public class ThumbnailItem : MonoBehaviour {
         } else {
             this.title.text = "";
             this.title.SetText ("", true);
-            AssetAnthology anthology = AssetQueries.GetAnthology (index);
+            AssetAnthology anthology = AssetQueries.GetAnthologyByIndex (index);
             if (null != anthology && null != genresText) {
                 AnthologyDescriptor header = JsonRecordLoader.FindEntryByIdF (anthology.header.index);
                 if (header != null) {
@@ -151,7 +151,7 @@ public class ThumbnailItem : MonoBehaviour {
         }
     }
     void Update () {
-        if (LiveEventsManager.Instance.LiveEventActive (LiveEventReward.liveEventFreeStory, AssetQueries.GetAnthologyStoryIndex (index), -1) == true) {
+        if (LiveEventsManager.Instance.LiveEventActive (LiveEventReward.liveEventFreeStory, AssetQueries.GetFirstAnthologyStoryIndex (index), -1) == true) {
             if (null != freePlayModeObj && freePlayModeObj.gameObject.activeSelf == false) {
                 freePlayModeObj.gameObject.SetActive (true);
             }
@@ -327,7 +327,7 @@ public class ThumbnailItem : MonoBehaviour {
             autographImage.gameObject.SetActive (false);
         }
         OnLanguageChange ();
-        if (null != anthologyPreview && AssetQueries.NeedsDownload (anthologyPreview) == true) {
+        if (null != anthologyPreview && AssetQueries.IsPlaybackAvailableForAnthology (anthologyPreview) == true) {
             ShowMiniLoadingAnimation ();
         }
     }

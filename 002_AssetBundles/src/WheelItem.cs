@@ -632,7 +632,7 @@ public class WheelItem : MonoBehaviour
 
     public void ShowCardOptionsOrDownload()
     {
-        if(!AssetQueries.IsCollectableCardCached(spinWheelCardIndex))
+        if(!AssetQueries.HasCollectableCard(spinWheelCardIndex))
         {
             StartCoroutine(DownloadCollectableCard());
         }
