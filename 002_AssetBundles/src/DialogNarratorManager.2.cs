@@ -32,9 +32,9 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
       isChoiceLocked = true;
       actionCode = -59;
-      AudioManager.Instance.FadeOutSfxByName("", 1208f);
-      AudioManager.Instance.StopSfxByName("af_currency", 1012f);
-      AudioManager.Instance.StopSfxByName(string.Concat("", Account.Current.GetPrimaryRecord().Id.ToString()), 76f);
+      AudioManager.Instance.KillSfx("", 1208f);
+      AudioManager.Instance.KillSfx("af_currency", 1012f);
+      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPrimaryRecord().Id.ToString()), 76f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.DispatchAfterMediumDelay("/", 920f);
     }
@@ -135,12 +135,12 @@ public partial class DialogNarratorManager : MonoBehaviour
       }
     }
 
-    string title = dialog.GetTitle();
+    string title = dialog.GetSpeakingAvatar();
     // Tokens are resolved before capitalizing, so CapitalizeFirst sees the substituted text.
     // bodyTextLength is measured on the final body.
     title = StoryVariables.ResolvePercentTokens(title);
 
-    string body = StoryVariables.ResolvePercentTokens(dialog.GetBody());
+    string body = StoryVariables.ResolvePercentTokens(dialog.GetText());
     body = AppUtilities.CapitalizeFirst(body);
     bodyTextLength = body.Length;
 
@@ -160,7 +160,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (textTypeAnimation)
     {
       // The typing animation gets the same resolved body that was set on textBody.
-      textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowStarText(body);
+      textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(body);
     }
 
     // A countdown is only created for a TimeLimit above 1. ClearDialogState recycles it.
@@ -236,7 +236,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           choiceObject.transform.SetParent(choicesPivot.transform, true);
           LayoutHelper.ApplyOffset(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset *
               DisplayQualityManager.ComputeSecondaryCurveA());
-          choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceMirrorHints(
+          choiceObject.GetComponent<ChoiceStatManager>().Initialize(
               dialogState.Choices[GetMappedIndex(i)],
               dialogState.Presenter.stats[GetChoiceIndex(i)],
               statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(i)]].ReadValueAlt(), -1);
@@ -272,7 +272,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                   break;
               }
               statInfoInstance.transform.SetParent(currencyPivot.transform, true);
-              statInfoInstance.GetComponent<StatPointInfoManager>().ShowDodgePoints(
+              statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(
                   dialogState.Presenter.statTypes[GetMappedIndex(i)], statValues
                   [(int)dialogState.Presenter.statTypes[GetChoiceIndex(i)]].ReadValueAlt());
 
@@ -310,7 +310,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 dialogState.Presenter.hasAvatarAsset,
                 dialogState.Presenter.ignoredEventId))
           {
-            choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
+            choiceObject.GetComponent<ChoicePremiumManager>().Initialize(
                 dialogState.Choices[GetChoiceTargetIndex(i)],
                 1, -1, false);
           }
@@ -325,11 +325,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                   "WheelItem.GetLocalizedCostData() - productData is null.");
             }
 
-            choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithHints(
+            choiceObject.GetComponent<ChoicePremiumManager>().Initialize(
                 dialogState.Choices[GetChoiceIndex(i)],
                 dialogState.Presenter.costs[GetChoiceTargetIndex(i)], -1, true);
           }
-          choiceObject.GetComponent<ChoicePremiumManager>().SetBothCostsVisible(
+          choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(
               SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetChoiceSourceIndex(i)],
               dialogState.Presenter.costStrings[GetMappedIndex(i)], dialogState.Presenter.hasAvatarAsset));
         }
@@ -344,7 +344,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           choiceObject.transform.SetParent(choicesPivot.transform, true);
           LayoutHelper.ApplyOffset(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset *
               DisplayQualityManager.ComputeSecondaryCurveC());
-          choiceObject.GetComponent<ChoiceStandardManager>().ApplyChoiceWithHintsA(
+          choiceObject.GetComponent<ChoiceStandardManager>().Initialize(
               dialogState.Choices[GetChoiceTargetIndex(i)], -1);
         }
 
@@ -371,7 +371,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         else if (
           GetMappedIndex(i) == 4)
         {
-          button.onClick.AddListener(SelectTenthOutcome);
+          button.onClick.AddListener(TriggerTimeoutChoiceStep4);
         }
         else if (GetChoiceIndex(i) == 0)
         {
@@ -391,7 +391,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (choiceButtons.Count > 0)
     {
       SceneStoryManager.choiceDecisionTime = 674f;
-      StartCoroutine(CreateTypeRoutine());
+      StartCoroutine(BodyTypeRoutine());
     }
 
     // Press-scale setup is guarded so that an error is logged and does not stop the dialog from
@@ -405,7 +405,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           AnimationPress pressAnimation = choiceButtons[i].GetComponent<AnimationPress>();
           if (null != pressAnimation)
           {
-            pressAnimation.SetBaseScaleOnUpdate(choicesScaleCoefficient);
+            pressAnimation.SetOriginalScaleCoefficient(choicesScaleCoefficient);
           }
         }
       }
@@ -439,9 +439,9 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
       isChoiceLocked = true;
       actionCode = -107;
-      AudioManager.Instance.StopSfxByName("-", 759f);
-      AudioManager.Instance.StopSfxByName(" ", 398f);
-      AudioManager.Instance.FadeOutSfxByName("retry" + Account.Current.GetPreferredAnthology().Id.ToString(), 1183f);
+      AudioManager.Instance.KillSfx("-", 759f);
+      AudioManager.Instance.KillSfx(" ", 398f);
+      AudioManager.Instance.KillSfx("retry" + Account.Current.GetPreferredAnthology().Id.ToString(), 1183f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.Dispatch("e", 1188f);
     }
@@ -453,7 +453,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     // cannot recycle it again.
     if (countdownTimer != null)
     {
-      RecycleTimer(countdownTimer);
+      CooldownTimer.ReleaseTimer(countdownTimer);
     }
     countdownTimer = null;
 
@@ -485,7 +485,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       isChoiceLocked = false;
       actionCode = 84;
       AudioManager.Instance.KillSfx("epos", 803f);
-      AudioManager.Instance.StopSfxByName("<i>", 1538f);
+      AudioManager.Instance.KillSfx("<i>", 1538f);
       AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPreferredAnthology().Id.ToString()), 676f);
       dialogState.OnUpdate(4);
       EventDispatcher.Instance.DispatchAfterLongDelay("OnBackendUpgradeToGiftCardSuccess", 722f);
