@@ -35,7 +35,7 @@ public partial class AssetsManager : MonoBehaviour
 		downloader = ProcessingStatus.Idle;
 	}
 
-	IEnumerator DontDestroyRoutine()
+	IEnumerator Start()
 	{
 		// Keeps the manager alive across scene loads before the splash routine starts.
 		DontDestroyOnLoad(gameObject);
