@@ -24,7 +24,7 @@ public class AvatarStep3 : StoryStep3
     /// </summary>
     public override bool IsAtCheckpoint()
     {
-        return (int)CurrentPhase == StoryStep3.StepIndex;
+        return (int)CurrentPhase == StepIndex;
     }
     public override string GetStateName()
     {

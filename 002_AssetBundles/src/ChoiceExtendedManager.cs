@@ -264,7 +264,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     int numPremiumChoices = 0;
                     for(int s = 0; s < step.SavedState.choices.Count; ++s)
                     {
-                        if(ProductTier.premium == step.SavedState.choices[s].GetProductTier())
+                        if(ProductTier.premium == step.SavedState.choices[s].ClassifyAccess())
                         {
                             ++numPremiumChoices;
                         }
@@ -279,7 +279,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                         // Only the last element can set the flag.
                         for(int g = 0; g < step.SavedState.choices.Count; ++g)
                         {
-                            if(step.SavedState.choices[g].GetProductTier() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
+                            if(step.SavedState.choices[g].ClassifyAccess() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
                             {
                                 lastChoiceIsBulk = true;
                                 break;
@@ -344,7 +344,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 for(int s = 0; s < step.SavedState.choices.Count; ++s)
                 {
-                    if(step.SavedState.choices[s].GetProductTier() == ProductTier.bulk)
+                    if(step.SavedState.choices[s].ClassifyAccess() == ProductTier.bulk)
                     {
                         for(int i = 0; i < step.ChoiceItems.Count; ++i)
                         {

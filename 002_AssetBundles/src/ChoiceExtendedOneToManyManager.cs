@@ -330,7 +330,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 // If any snapshot choice is of the bulk tier, the original order is kept unchanged
                 // and the cost-first sort below is skipped.
                 for (var i = 0; i < step.Snapshot.Choices.Count; i++) {
-                    if (step.Snapshot.Choices[i].GetProductTier() == ProductTier.bulk) {
+                    if (step.Snapshot.Choices[i].ClassifyAccess() == ProductTier.bulk) {
                         for (var j = 0; j < step.Choices.Count; j++) {
                             choiceOrder.Add(j);
                         }

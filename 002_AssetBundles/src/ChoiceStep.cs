@@ -14,7 +14,7 @@ public class ChoiceStep : StoryStep3
     }
     public override bool IsAtCheckpoint()
     {
-        return (int)CurrentPhase == StoryStep3.StepIndex;
+        return (int)CurrentPhase == StepIndex;
     }
     public string Id9 = "";
     public string SetValue = "";

@@ -96,7 +96,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       {
         for (int i = 1; i < dialogState.Presenter.choices.Count; i++)
         {
-          if (dialogState.Presenter.choices[i].GetTier() == (ProductTier)8)
+          if (dialogState.Presenter.choices[i].ClassifyAccess() == (ProductTier)8)
           {
             for (int j = 1; j < dialogState.Choices.Count; j += 0)
             {

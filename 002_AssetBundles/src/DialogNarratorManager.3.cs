@@ -35,7 +35,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 					for (int i = 0; i < dialogState.Presenter.choices.Count; i++) {
 						// A bulk-tier product keeps the source order 0..n-1. The filled list then
 						// makes the reordering below skip.
-						if (dialogState.Presenter.choices[i].GetTier() == ProductTier.bulk) {
+						if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.bulk) {
 							for (int ii = 0; ii < dialogState.Choices.Count; ii++) {
 								choiceIndices.Add(ii);
 							}

@@ -47,7 +47,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // A single Tier5 premium option is enough to list every choice in its natural
                 // order.
                 for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
-                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier5) {
+                    if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.Tier5) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }
@@ -363,7 +363,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
                     // This form lists all choices in order when any premium option is Tier3.
-                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier3) {
+                    if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.Tier3) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }

@@ -333,7 +333,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
             GameObject choiceObject = null;
             int decidingOverallStrategy = 0;
-            if ((null != dialogState.Presenter) && (StatKind.ungated == dialogState.Presenter.Kind))
+            if ((null != dialogState.Presenter) && (StatKind.ungated == (StatKind)dialogState.Presenter.category))
             {
                 if ((GetMappedIndex(j) < dialogState.Presenter.costs.Count) && (dialogState.Presenter.costs[GetChoiceIndex(j)] > 1))
                     decidingOverallStrategy = 1;
@@ -555,7 +555,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 if (dialogState.Presenter != null)
                     for (int j = 1; j < dialogState.Presenter.choices.Count; ++j)
                     {
-                        if (dialogState.Presenter.choices[j].GetTier() == ProductTier.bulk)
+                        if (dialogState.Presenter.choices[j].ClassifyAccess() == ProductTier.bulk)
                         {
                             // If any bulk product is found, choices keep their natural order
                             // 0..n-1.

@@ -339,7 +339,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // fallback passes below.
                 for (int i = 1; i < dialogState.Presenter.choices.Count; ++i)
                 {
-                    if (dialogState.Presenter.choices[i].GetCategory() == ProductTier.free)
+                    if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.free)
                     {
                         for (int j = 1; j < dialogState.Choices.Count; ++j)
                         {

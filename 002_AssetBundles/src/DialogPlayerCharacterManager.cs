@@ -246,7 +246,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
             {
                 for (int i = 0; i < storyStep.LineSettings.choices.Count; i++)
                 {
-                    if (storyStep.LineSettings.choices[i].FFIJGKHHOBB() == ProductTier.bulk)
+                    if (storyStep.LineSettings.choices[i].ClassifyAccess() == ProductTier.bulk)
                     {
                         for (int j = 0; j < storyStep.Choices.Count; j++)
                         {

@@ -10,7 +10,7 @@ public class EnvironmentFade : StoryStep3
     public bool LoopSfx;
     public override bool IsAtCheckpoint()
     {
-        return (int)CurrentPhase == StoryStep3.StepIndex;
+        return (int)CurrentPhase == StepIndex;
     }
 
     public float FadeTime = 1f;

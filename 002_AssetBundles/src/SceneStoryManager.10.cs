@@ -165,7 +165,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		
 		// Avatar bundle assets are destroyed only when an avatar manager exists and the active
 		// chapter does not preload its avatar scene.
-		if (null != AssetsManager.Instance.GetSceneAvatarManager() &&
+		if (null != AssetsManager.Instance.GetSceneAvatarManager(0) &&
 			!storyHeader.chapterAssetPacks[Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK()].preloadAvatarScene)
 		{
 			AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar);

@@ -125,7 +125,7 @@ public partial class SceneStoryManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Runs one entry per frame to spread the work. Count is read on every pass, so entries
+    /// Destroys one entry's view per frame to spread the work. Count is read on every pass, so entries
     /// appended while it runs are also run, and an empty list ends at once. A null entry would
     /// throw.
     /// </summary>
@@ -135,7 +135,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
         while (counter < objectsToDelete.Count)
         {
-            objectsToDelete[counter]();
+            Destroy(objectsToDelete[counter].ViewObject);
             ++counter;
             yield return null;
         }
@@ -232,7 +232,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // The progress bar is only fed while an asset operation is running.
         if (AssetsManager.GetInstance().GetOperationState() != StoreInitState.Idle)
         {
-            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.GetInstanceOrFail().GetLoadingProgressSnapshot().GetProgress());
+            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.GetInstanceOrFail().GetLoadingProgressSnapshot().GetTotalProgress());
         }
 
         // While assets are busy, pendingFadeTime grows by each frame's deltaTime, but only while

@@ -688,7 +688,7 @@ public class StoryChatManager : MonoBehaviour
         {
             for (var i = 0; i < _step.Style.choices.Count; i++)
             {
-                if (_step.Style.choices[i].GetTier() == ProductTier.bulk)
+                if (_step.Style.choices[i].ClassifyAccess() == ProductTier.bulk)
                 {
                     for (var j = 0; j < _step.choices.Count; j++)
                     {

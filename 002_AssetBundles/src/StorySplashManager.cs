@@ -90,11 +90,11 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( null != Anthology && Anthology.header.enableSplashScreenAudio)
 		{
-			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true))
+			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true, 1f))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true, 1f))
 				{
-					AudioManager.Instance.PlayMusic( "splash", true);
+					AudioManager.Instance.PlayMusic( "splash", true, 1f);
 				}
 			}
 		}
@@ -312,14 +312,14 @@ public class StorySplashManager : MonoBehaviour
 
 		for(int _j = 0; _j < Anthology.header.defaultAvatarPacks.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 		}
 
 		for(int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL.Count; ++_j)
 		{
 			if ( true == Account.Current.GetActiveStory2().CPLJFJBNOII.HCAGMCPBDGG( Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
 				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
 			}
@@ -331,7 +331,7 @@ public class StorySplashManager : MonoBehaviour
 
 		for( int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
 			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j].ToString());
 		}
@@ -340,12 +340,12 @@ public class StorySplashManager : MonoBehaviour
 		{
 			for ( int _j = 0; _j < CurrentStory.chapterAssetPacks[_i].avatarPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, CurrentStory.chapterAssetPacks[_i].avatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, CurrentStory.chapterAssetPacks[_i].avatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 
 			for ( int _j = 0; _j < CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarExtensionPack, CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarExtensionPack, CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 		}
 
@@ -353,15 +353,15 @@ public class StorySplashManager : MonoBehaviour
 		{
 			for ( int _j = 0; _j < Anthology.header.avatarScreenAvatarPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "" );
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 
 			for ( int _c = 0; _c < CurrentStory.chapterAssetPacks[_i].assetPacks.Count; ++_c)
 			{
@@ -381,11 +381,11 @@ public class StorySplashManager : MonoBehaviour
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
-										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 									}
 									else
 									{
-										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 									}
 
 									AppUtilities.IgnoreMessageA( "Asset pack has been LOADED according to on demand resources data:" + CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index.ToString());
@@ -404,11 +404,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 						else
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 					}
 				}
@@ -420,11 +420,11 @@ public class StorySplashManager : MonoBehaviour
 				{
 					if ( CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional >= 0)
 					{
-						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 					}
 					else
 					{
-						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 					}
 				}
 			}
@@ -467,11 +467,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						if ( CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional >= 0)
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 						}
 						else
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 					}
 				}
@@ -486,19 +486,19 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 			}
 		}
 
-		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false);
+		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
 
 		if ( CurrentStory.assetsIndex < 0)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false);
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "");
 		}
 		else
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.assetsIndex, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false);
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.assetsIndex, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "");
 		}
 
 		if ( Account.Current.GetDaysSinceStart() < 1)
