@@ -27,8 +27,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleKeepAlivePack, -1);
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         // The anthology avatar bundle is destroyed only while a scene avatar manager exists at
         // index 0.
         if (AssetsManager.Instance.GetSceneAvatarManager(0) != null)
@@ -68,7 +68,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Progress restarts at 0 before anything is queued; its 0–1 range is set only after the
         // whole queue is built.
-        AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
         yield return new WaitForSeconds(0.2f);
         // The keep-alive pack goes first and is the only entry here with the fifth argument set to
@@ -92,8 +92,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         // Queued last, and the only bundle in this routine set to finish before proceeding.
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         AssetsManager.Instance.DownloadQueuedAssetBundles(AvatarAssetsDownloadSuccessEvent, AvatarAssetsDownloadFailedEvent, false);
         yield return null;
     }
@@ -132,9 +132,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         Account.Current.ActiveSlot = currentStoryHeader.index;
         // When the lookup finds nothing, the previous anthology slot is kept.
-        if (AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false) != null)
+        if (AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false) != null)
         {
-            Account.Current.ActiveAnthologySlot = AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false).header.index;
+            Account.Current.ActiveAnthologySlot = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false).header.index;
         }
 
         Account.Current.RecordRecentStory(currentStoryHeader.index);
@@ -163,7 +163,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, currentStoryHeader.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
         AssetsManager.Instance.DownloadQueuedAssetBundles(LobbyStoryManagerDownloadSplashScreenSuccess, LobbyStoryManagerDownloadSplashScreenFailed, false);
 
         // Only logs a notice; nothing is reloaded in this routine.
@@ -207,8 +207,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     IEnumerator ExitToTransitionRoutine()
     {
         lobbyIsActive = false;
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCutsceneView, -1);
 
