@@ -593,7 +593,7 @@ public partial class AssetsManager : MonoBehaviour
 
     private void TickAssetBundleManager()
     {
-        loadTracker.DPCGELIJHMN();
+        loadTracker.TickAndProduceReset();
     }
 
     public CutsceneViewManager GetCutsceneViewManager()
@@ -606,7 +606,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     void Update () 
 	{
-        loadTracker.DPCGELIJHMN();
+        loadTracker.TickAndProduceReset();
     }
 
     /// <summary>
@@ -719,7 +719,7 @@ public partial class AssetsManager : MonoBehaviour
 
     private void ResetDownloadTracker()
     {
-        loadTracker.CLCIIEFAIHD();
+        loadTracker.SetBatchSizeClear(0);
     }
 
     public void EnableParallelLoadOperations()

@@ -33,7 +33,7 @@ public partial class AssetsManager : MonoBehaviour
         }
         // Progress is counted by completed steps against this total. Every branch must add exactly
         // its share, including entries it skips because they are already loaded.
-        loadTracker.SetTotalSteps(downloadQueue.Count + extraSteps);
+        loadTracker.SetBatchSizeClear(downloadQueue.Count + extraSteps);
         loadState = StoreInitState.Progress;
         // IsDirty() must be true before any loading starts. If it is false, there is one chance to
         // make it true: the splash routine runs when nothing is downloading, otherwise a single
@@ -205,7 +205,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleCollectableCard)
             {
@@ -240,7 +240,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleLiveEventContent)
             {
@@ -313,7 +313,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleLobbyData)
             {
@@ -352,7 +352,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData)
             {
@@ -388,7 +388,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData2)
             {
@@ -424,7 +424,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData3)
             {
@@ -460,7 +460,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileData4)
             {
@@ -496,7 +496,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfileDataLocalized)
             {
@@ -532,7 +532,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleHeadersPack)
             {
@@ -568,7 +568,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleHeadersPack2)
             {
@@ -604,7 +604,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAvatarPack)
             {
@@ -642,7 +642,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleKeepAlivePack)
             {
@@ -678,7 +678,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleIconsPack)
             {
@@ -716,7 +716,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleProfilePack)
             {
@@ -751,7 +751,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAvatarExtensionPack)
             {
@@ -789,7 +789,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleTextPack)
             {
@@ -825,7 +825,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundlePurchasingView)
             {
@@ -864,7 +864,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleCutsceneView)
             {
@@ -900,7 +900,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAnthologyReward)
             {
@@ -963,7 +963,7 @@ public partial class AssetsManager : MonoBehaviour
                     yield break;
                 }
 
-                loadTracker.AddCompletedSteps(1);
+                loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + bundleName);
                 // The story bundle is released as soon as its load operation completes, before the
                 // scene is confirmed as loaded below.
@@ -1037,7 +1037,7 @@ public partial class AssetsManager : MonoBehaviour
                             SceneManager.MergeScenes(SceneManager.GetSceneByName(packSceneName), SceneManager.GetSceneByName(sceneName));
                             
                             // One step per merged pack. Packs that are missing add no step.
-                            loadTracker.AddCompletedSteps(1);
+                            loadTracker.AddCyclesTimerZero(1);
 
                             // keepLoaded false unloads the pack bundle now, using its
                             // unloadAllLoadedObjects flag. keepLoaded true keeps it and records
@@ -1075,7 +1075,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
                 // The activate entry counts its own step before any pack is attached, even if no
                 // pack is loaded.
-                loadTracker.AddCompletedSteps(1);
+                loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + AssetBundleKind.AssetBundleStoryAssetPackActivate.ToString());
 
                 // Same attach sequence as for a story entry, including the rule that names are
@@ -1123,7 +1123,7 @@ public partial class AssetsManager : MonoBehaviour
                             // and valid.
                             SceneManager.MergeScenes(SceneManager.GetSceneByName(packSceneName), SceneManager.GetActiveScene());
 
-                            loadTracker.AddCompletedSteps(1);
+                            loadTracker.AddCyclesTimerZero(1);
 
                             // Same unload-or-keep rule as for packs attached to a story.
                             if (!downloadQueue[packIndex].IsVisible)
@@ -1222,7 +1222,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
             else if (downloadQueue[index].Mode == AssetBundleKind.AssetBundleAnthologyAvatar)
             {
@@ -1260,7 +1260,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
                 else
-                    loadTracker.AddCompletedSteps(1);
+                    loadTracker.AddCyclesTimerZero(1);
             }
         }
         // Loop-exit failures reach here only when a parallel load sets Failed while the last entry

@@ -126,7 +126,7 @@ public partial class AssetsManager : MonoBehaviour
 					b.pendingFolderIndex--;
 					return false;
 				}
-				b.loadTracker.AddLoaded(1);
+				b.loadTracker.AddCyclesTimerZero(1);
 				AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 				b.purchasingViewManager = Object.FindObjectOfType<PurchasingViewManager>();
 				// Deactivating right after the lookup takes this instance out of
@@ -154,7 +154,7 @@ public partial class AssetsManager : MonoBehaviour
 					b.pendingFolderIndex--;
 					return false;
 				}
-				b.loadTracker.AddLoaded(1);
+				b.loadTracker.AddCyclesTimerZero(1);
 				AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 				b.cutsceneViewManager = Object.FindObjectOfType<CutsceneViewManager>();
 				b.cutsceneViewManager.gameObject.SetActive(false);
@@ -178,7 +178,7 @@ public partial class AssetsManager : MonoBehaviour
 					b.pendingFolderIndex--;
 					return false;
 				}
-				b.loadTracker.AddLoaded(1);
+				b.loadTracker.AddCyclesTimerZero(1);
 				AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 				// Reward bundles are only recorded by name. They are not unloaded here and their
 				// scene is not merged.
@@ -194,7 +194,7 @@ public partial class AssetsManager : MonoBehaviour
 					b.pendingFolderIndex--;
 					return false;
 				}
-				b.loadTracker.AddLoaded(1);
+				b.loadTracker.AddCyclesTimerZero(1);
 				AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 				StorySplashManager component = Object.FindObjectOfType<StorySplashManager>();
 				component.gameObject.SetActive(false);
@@ -222,7 +222,7 @@ public partial class AssetsManager : MonoBehaviour
 					b.pendingFolderIndex--;
 					return false;
 				}
-				b.loadTracker.AddLoaded(1);
+				b.loadTracker.AddCyclesTimerZero(1);
 				AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 				SceneAvatarManager component2 = Object.FindObjectOfType<SceneAvatarManager>();
 				component2.gameObject.SetActive(false);
@@ -353,7 +353,7 @@ public partial class AssetsManager : MonoBehaviour
 				{
 					// A story asset pack counts as 4 units of progress, where a single view bundle
 					// counts as 1.
-					b.loadTracker.AddLoaded(4);
+					b.loadTracker.AddCyclesTimerZero(4);
 					AppUtilities.IgnoreMessageA("Loaded asset bundle:" + this._assetBundleName);
 					b.pendingFolderIndex--;
 				}

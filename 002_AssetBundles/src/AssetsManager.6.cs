@@ -56,7 +56,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.avatarPackAssets.Add(_request.LoadAsset<AssetAvatarPack>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 // The second argument is false, the same as in the other branches that unload
                 // here.
@@ -73,7 +73,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.keepAlivePackAssets.Add(_request.LoadAsset<AssetKeepAlivePack>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 // This is the only kind that is not unloaded after loading. Its bundle name is
                 // instead recorded in persistentBundleNames, so it stays loaded and can be found
@@ -104,7 +104,7 @@ public partial class AssetsManager : MonoBehaviour {
                     manager.anthologyPreview2Assets.Add(_request.LoadAsset<AssetAnthologyPreview2>());
                 }
                 
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -119,7 +119,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.iconsPackAssets.Add(_request.LoadAsset<AssetIconsPack>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -143,7 +143,7 @@ public partial class AssetsManager : MonoBehaviour {
                 if (null != manager.profileDataAsset && null != manager.lobbyDataAsset)
                     manager.profileDataAsset.RegisterProfilePackStrict(profilePack, manager.lobbyDataAsset.maxAnthologyIndex);
                 
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -158,7 +158,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.liveEventContentAssets.Add(_request.LoadAsset<AssetLiveEventContent>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -173,7 +173,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.collectableCardAssets.Add(_request.LoadAsset<AssetCollectableCard>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -188,7 +188,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.lobbyDataAsset = _request.LoadAsset<AssetLobbyData>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -203,7 +203,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.profileDataAsset = _request.LoadAsset<AssetProfileData>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -218,7 +218,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.profileDataAsset2 = _request.LoadAsset<AssetProfileData2>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -233,7 +233,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.profileDataAsset3 = _request.LoadAsset<AssetProfileData3>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -248,7 +248,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.profileDataAsset4 = _request.LoadAsset<AssetProfileData4>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -263,7 +263,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.profileDataLocalizedAsset = _request.LoadAsset<AssetProfileDataLocalized>();
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -302,7 +302,7 @@ public partial class AssetsManager : MonoBehaviour {
                         manager.RegisterStoryHeader(manager.headersPackAsset.storyHeadersList[i]);
                 }
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
             }
@@ -335,7 +335,7 @@ public partial class AssetsManager : MonoBehaviour {
                         manager.RegisterStoryHeader(manager.headersPackAsset2.storyHeadersList[i]);
                 }
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
             }
@@ -349,7 +349,7 @@ public partial class AssetsManager : MonoBehaviour {
                     return false;
                 }
                 manager.avatarExtensionPackAssets.Add(_request.LoadAsset<AssetAvatarExtensionPack>());
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;
@@ -371,7 +371,7 @@ public partial class AssetsManager : MonoBehaviour {
                     for (int j = 0; j < manager.textPackAsset.textAssetsCollection[i].textAssets.Count; j++)
                         AssetQueries.AddScriptEntry(manager.textPackAsset.textAssetsCollection[i].nameHint, manager.textPackAsset.textAssetsCollection[i].textAssets[j]);
                 }
-                manager.loadTracker.AdvanceProgress(1);
+                manager.loadTracker.AddCyclesTimerZero(1);
                 AppUtilities.IgnoreMessageA("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 manager.pendingFolderIndex = manager.pendingFolderIndex - 1;

@@ -12,7 +12,7 @@ public partial class ProfileItem2 : MonoBehaviour
     IEnumerator DownloadViewMissionMethod()
     {
         // Reset first so the bar does not open on the previous download's value.
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgress(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 
 
         if (cardViewMode == GiftCardAction.viewGiftCardAsIncomingGift)
@@ -39,8 +39,8 @@ public partial class ProfileItem2 : MonoBehaviour
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCollectableCard, deckItems[j].Index, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressType(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0.0f, 1.0f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.0f, 1.0f);
 
         // The coroutine ends here. The result arrives only through the success or failure
         // callback.
@@ -63,7 +63,7 @@ public partial class ProfileItem2 : MonoBehaviour
     /// </summary>
     IEnumerator DownloadReceiveMissionMethod()
     {
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgress(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 
 
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
@@ -96,8 +96,8 @@ public partial class ProfileItem2 : MonoBehaviour
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadProceedMode.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressType(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0.0f, 1.0f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.0f, 1.0f);
 
         AssetsManager.Instance.DownloadQueuedAssetBundles(onCutsceneAssetsDownloadSuccess, onCutsceneAssetsDownloadFailed, false);
 

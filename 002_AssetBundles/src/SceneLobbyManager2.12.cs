@@ -312,7 +312,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             LayoutHelper.RectSizeSetter(additionalHeaderSpacing.GetComponent<RectTransform>(), -6f);
         }
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetSpeed(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
 
         notificationFreeDiamonds.SetActive(false);
         notificationFreeDiamondsHidden.SetActive(true);

@@ -390,7 +390,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EnsureTimers();
 		// Incremented on every call.
 		Account.Current.LastSaveCounter++;
-		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetStep(0);
+		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 	}
 	public void OnSetupRecommended()
 	{

@@ -68,7 +68,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Progress restarts at 0 before anything is queued; its 0–1 range is set only after the
         // whole queue is built.
-        AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
         yield return new WaitForSeconds(0.2f);
         // The keep-alive pack goes first and is the only entry here with the fifth argument set to
@@ -92,8 +92,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         // Queued last, and the only bundle in this routine set to finish before proceeding.
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         AssetsManager.Instance.DownloadQueuedAssetBundles(AvatarAssetsDownloadSuccessEvent, AvatarAssetsDownloadFailedEvent, false);
         yield return null;
     }
@@ -163,7 +163,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, currentStoryHeader.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
         AssetsManager.Instance.DownloadQueuedAssetBundles(LobbyStoryManagerDownloadSplashScreenSuccess, LobbyStoryManagerDownloadSplashScreenFailed, false);
 
         // Only logs a notice; nothing is reloaded in this routine.

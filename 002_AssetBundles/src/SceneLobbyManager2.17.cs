@@ -13,7 +13,7 @@ using UnityEngine.Purchasing;
 public partial class SceneLobbyManager2 : MonoBehaviour {
     IEnumerator ChapterLoadRoutine()
     {
-        AssetsManager.Instance.GetLoadingProgressSnapshot().Init(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
         // Lets the connecting animation draw before the wait loop and queueing begin.
         yield return new WaitForEndOfFrame();
@@ -28,8 +28,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfileData4, 0, -1,
             DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetRayCasterBlockMode(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressBarClampType(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         AssetsManager.Instance.DownloadQueuedAssetBundles(onLobbyWheelDataCdnSuccess, onLobbyWheelDataCdnFailed, false);
     }
 	
@@ -37,7 +37,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     {
         ProfileItem2.expandCollectedCardsByDefault = false;
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().Init(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
         yield return new WaitForEndOfFrame();
 
@@ -92,8 +92,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfileData3, 0, -1,
             DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetRayCasterBlockMode(SpeedLevel.Slow);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressBarClampType(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Slow);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
 
         AssetsManager.Instance.DownloadQueuedAssetBundles(onLobbyProfileDataCdnSuccess, onLobbyProfileDataCdnFailed, false);
     }

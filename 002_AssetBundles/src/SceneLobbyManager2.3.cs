@@ -253,20 +253,20 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // Progress range of the shared loading bar. With a first story offering it is 0.25 to
             // 0.8. Otherwise it starts at 0.2 and reaches 1.0 only when an entry action is
             // pending, or 0.9 without one.
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                 0.25f, 0.8f);
         }
         else
         {
             if (entryMode == StoryEntryAction.none)
-                AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+                AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                     0.2f, 0.9f);
             else
-                AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+                AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                     0.2f, 1.0f);
         }
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetSpeed(SpeedLevel.Normal);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
         // Every download must be queued above and the range and speed set before this starts the
         // batch.
         AssetsManager.Instance.DownloadQueuedAssetBundles(DownloadSuccessCallbackName, AssetsDownloadFailedEvent, false);

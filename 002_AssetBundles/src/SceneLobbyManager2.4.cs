@@ -274,7 +274,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			}
 		}
 
-		float progress = AssetsManager.Instance.GetLoadingProgressSnapshot().FOHAOKFECIJ();
+		float progress = AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB();
 		// Progress is a 0..1 fraction shown as a rounded whole percent, so 0.456 displays as
 		// "46%".
 		if (!doNotUpdatePercent)

@@ -61,7 +61,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			headerLayoutGroup.spacing = 1143f;
 			LayoutHelper.RectSizeSetter(additionalHeaderSpacing.GetComponent<RectTransform>(), 1973f);
 		}
-		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetSpeedLevel(SpeedLevel.Normal);
+		AssetsManager.GetInstance().GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
 		notificationFreeDiamonds.SetActive(false);
 		notificationFreeDiamondsHidden.SetActive(false);
 		AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.DecodeSaveSlotTokens("'"));

@@ -132,11 +132,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // A chosen first-story offering takes precedence over the entry mode when choosing the
         // first argument.
         if (selectedFirstStoryOffering >= 0)
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0.8f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.8f, 1f);
         else if (entryMode == StoryEntryAction.autoLoadStory)
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0.9f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.9f, 1f);
         else
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         if (entryMode == StoryEntryAction.stayInLobby)
         {
             TransitionToLobby();
@@ -355,6 +355,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         
         // This is incremented on every Awake of this lobby.
         Account.Current.LastSaveCounter++;
-        AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
     }
 }

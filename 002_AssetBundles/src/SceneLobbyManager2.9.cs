@@ -200,11 +200,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // offering is selected, otherwise 0 to 0.2.
         if (selectedFirstStoryOffering >= 0)
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.25f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.25f);
         }
         else
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.2f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.2f);
         }
         AssetsManager.Instance.DownloadQueuedAssetBundles(Round0AssetsDownloadSuccessEvent, AssetsDownloadFailedEvent, false);
     }

@@ -139,7 +139,7 @@ public partial class SceneStoryManager : MonoBehaviour
 														   false);
 
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
 		pendingFadeTime = 0;
 		AssetsManager.Instance.DownloadQueuedAssetBundles(onRewardScreenAssetsDownloadSuccess, onRewardScreenAssetsDownloadFailed, false);
 	}
@@ -179,7 +179,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			storyInterfaceHeaderManager.Hide();
 		}
 		
-		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 		
 		// The progress overlay is shown only when this lookup returns null.
 		if (gameSession.GetLastStep().AsOEHNCELHPAO() == null)
@@ -258,7 +258,7 @@ public partial class SceneStoryManager : MonoBehaviour
 														   false,
 														   false);
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
 		pendingFadeTime = 0;
 		AssetsManager.Instance.DownloadQueuedAssetBundles(onAvatarScreenAssetsDownloadSuccess, onAvatarScreenAssetsDownloadFailed, false);
 	}
@@ -275,7 +275,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	public IEnumerator OnDemandDownloadCoroutine()
     {
-		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 		
 		yield return new WaitForSeconds(0.20F);
@@ -294,7 +294,7 @@ public partial class SceneStoryManager : MonoBehaviour
 														   false,
 														   false);
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Normal);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
 		pendingFadeTime = 0;
 		AssetsManager.Instance.DownloadQueuedAssetBundles(onOnDemandResourcesDownloadSuccess, onOnDemandResourcesDownloadFailed, false);
 	}

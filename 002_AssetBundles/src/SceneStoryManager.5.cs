@@ -62,7 +62,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		DisableOffscreenCameraIfIdle();
 		if (AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
 		{
-			CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance.GetLoadingProgressSnapshot().GetTotalProgress());
+			CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB());
 		}
 		// The long-download hint appears once downloads have stayed busy for
 		// GameConfig2.SecondsPerMinute seconds. Time spent while any popup is open is not counted.

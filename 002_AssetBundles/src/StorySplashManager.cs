@@ -77,10 +77,10 @@ public class StorySplashManager : MonoBehaviour
 		Account.Current.SwapOutUserProfile();
 
 		AssetsManager.Instance.SetMaxNumberOfParallelDownloads( GameBalanceConfig.Instance.GetMnpdValue() / 2);
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH( 0, 1.0f);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange( 0, 1.0f);
 		ApplicationFocusManager.Deactivate();
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL( SpeedLevel.Slow);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast( SpeedLevel.Slow);
 		downloadFailCount = 0;
 
 		if ( null != Anthology)
@@ -146,7 +146,7 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG( 0);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear( 0);
 
 		CommonUserInterface.Instance.GetFader().FadeOut();
 
@@ -692,7 +692,7 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
 		{
-			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().FOHAOKFECIJ();
+			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB();
 			progressText.SetText( ( _progress * 100.0f).ToString("0") + "%", true);
 			CommonUserInterface.Instance.UpdateConnectionAnimationProgress( _progress);
 			sliderLoading.value = Mathf.Lerp( 0.1f, 1.0f, _progress);

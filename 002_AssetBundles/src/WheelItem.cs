@@ -766,7 +766,7 @@ public class WheelItem : MonoBehaviour
 
     private IEnumerator DownloadCollectableCard()
     {
-        AssetsManager.Instance.GetLoadingProgressSnapshot().ResetCountdown(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 
@@ -774,8 +774,8 @@ public class WheelItem : MonoBehaviour
 
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCollectableCard, spinWheelCardIndex, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetSpeed(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetRange(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
 
         AssetsManager.Instance.DownloadQueuedAssetBundles(onAllCollectableCardsDownloadSuccess, onAllCollectableCardsDownloadFailed, false);
     }
@@ -1065,7 +1065,7 @@ public class WheelItem : MonoBehaviour
 
     private IEnumerator DownloadCutsceneAssets()
     {
-        AssetsManager.Instance.GetLoadingProgressSnapshot().ResetCountdown(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 
@@ -1092,8 +1092,8 @@ public class WheelItem : MonoBehaviour
 
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadProceedMode.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetSpeed(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetRange(0f, 1f);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
 
         AssetsManager.Instance.DownloadQueuedAssetBundles(onCutsceneViewAssetsDownloadSuccess, onCutsceneViewAssetsDownloadFailed, false);
     }
