@@ -318,7 +318,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
-                        step.SavedState.assets[i].assetId = finalAvatarComponentAsset.id;
+                        step.SavedState.assets[i].CurrentLocale = finalAvatarComponentAsset.id;
                     }
                     #region No_Breaks
                     else
@@ -778,7 +778,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         if((StoryStepChoiceMeta.AssetCategory.cue == step.SavedState.category) || (StoryStepChoiceMeta.AssetCategory.item == step.SavedState.category))
         {
-            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             if(ChoiceHasEnhancedUI(OriginalChoiceIndex(n)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetQueries.LoadStoryItem(choiceStringData), true, finalPosition, step.SavedState.flags3.Contains("fullscreen"));
@@ -791,7 +791,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         if(StoryStepChoiceMeta.AssetCategory.npc == step.SavedState.category)
         {
             // For player, add player only. For npc's, add static NPC if he exists - since he is already instantiated in the scene.
-            if(IsForPlayer(step.SavedState.assets[OriginalChoiceIndex(n)].assetId))
+            if(IsForPlayer(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale))
             {
                 // An asset id equal to "player" in any letter case shows the local player instead
                 // of an NPC.
@@ -799,7 +799,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             else
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 try
                 {
                     // This applies only when the id isn't a known story NPC. A static character
@@ -850,11 +850,11 @@ public class ChoiceExtendedManager : MonoBehaviour
         // title stays.
         if(OriginalChoiceIndex(n) < step.SavedState.assets.Count)
         {
-            string outPut = step.SavedState.assets[OriginalChoiceIndex(n)].GetTitle();
+            string outPut = step.SavedState.assets[OriginalChoiceIndex(n)].GetEmptyPrimaryText();
             #region No_Breaks
             try
             {
-                outPut = StoryVariables.ResolvePercentTokens(step.SavedState.assets[OriginalChoiceIndex(n)].GetTitle());
+                outPut = StoryVariables.ResolvePercentTokens(step.SavedState.assets[OriginalChoiceIndex(n)].GetEmptyPrimaryText());
             }
             catch(System.Exception e)
             {
@@ -872,29 +872,29 @@ public class ChoiceExtendedManager : MonoBehaviour
             // playerPanels.
             if(StoryStepChoiceMeta.AssetCategory.emotion == step.SavedState.category)
             {
-                playerPanels[playerPanels.Count-1].SetEmotion(AssetAvatarComponent.ParseEnumValue13(step.SavedState.assets[OriginalChoiceIndex(n)].assetId), AppearAnimation.appearImmediate, EmotionType.neutral);
+                playerPanels[playerPanels.Count-1].SetEmotion(AssetAvatarComponent.ParseEnumValue13(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale), AppearAnimation.appearImmediate, EmotionType.neutral);
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
@@ -913,13 +913,13 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
@@ -949,7 +949,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             if(appearImmediate)
             {
                 // Case when the page was initialized.
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChangeOnInit, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChangeOnInit, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
             // Case when environment changed during normal gameplay.
             else
@@ -958,7 +958,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // OnStoryScreenChoiceExtendedManagerEnvironmentChangeComplete arrives. The first
                 // display from Initialize sends the init event and sets no lock.
                 isPlayingNewChoiceAnimsEnvironment = true;
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
         }
         // Video layer change
@@ -972,14 +972,14 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // The payload is "new,previous" when a layer was shown before. Example: switching
                 // from layer a to layer b sends "b,a", while the first layer sends just its own
                 // id.
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId + "," + currentLayerId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale + "," + currentLayerId);
             }
             else
             {
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
             // Stored after the dispatch so the next switch can send it as the previous layer.
-            currentLayerId = step.SavedState.assets[OriginalChoiceIndex(n)].assetId;
+            currentLayerId = step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale;
         }
         // Play new ambient sound.
         if(OriginalChoiceIndex(n) < step.SavedState.ambientSounds.Count)

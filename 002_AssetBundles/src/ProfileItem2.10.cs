@@ -517,14 +517,14 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKey("splash"),
 				LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKey("nastring"),
-				LocalizedTextProvider.SplashButtonInstance().GetPlainTextByKey("mussplash"),
+				LocalizedTextProvider.Default.GetPlainTextByKey("mussplash"),
 				ViewId.none, 1432f, -46);
 			return;
 		}
 
 		if (Account.Current.CurrentSession.IsAvatarComplete)
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.HeaderInstance().GetSelectedTextByKey("VAR"),
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetSelectedTextByKey("VAR"),
 				LocalizedTextProvider.UidInstance().GetOutlinedTextByKey("ver"),
 				LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("clearfavbody"),
 				ViewId.none, 1244f, -79);
@@ -538,7 +538,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKey("errortitle"),
 				LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("getCardVolumesBalance"), 
-				LocalizedTextProvider.RequestButtonInstance().GetLocalizedTextByKey("newuseraddrequest1"),
+				LocalizedTextProvider.Default.GetLocalizedTextByKey("newuseraddrequest1"),
 				TryOpenFriendProfile,
 				ViewId.generic, 349f, -124);
 

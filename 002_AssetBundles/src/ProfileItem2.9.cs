@@ -146,7 +146,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
 
     private void ShowPremiumChoiceError() {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.PresetInstance().GetOutlinedTextByKey("OnBackendPremiumChoiceException"),
+        CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetOutlinedTextByKey("OnBackendPremiumChoiceException"),
                                                                  LocalizedTextProvider.DeleteSuccessInstance().GetPlainTextByKeySelected("suid"),
                                                                  LocalizedTextProvider.SelectedLanguageInstance().GetRawTextByKeyInPreset(" "),
                                                                  RequestHallOfFame, ViewId.popupPremiumChoice, 702f, 43);

@@ -24,7 +24,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                 LocalizedTextProvider.CommonDsecInstance().GetDecodedTextByKeyDefault(""),
                                 LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKey("errortitle"),
-                                LocalizedTextProvider.AltInstance().GetEncodedTextByKeyInPreset("p"),
+                                LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("p"),
                                 OnQuitConfirmed,
                                 OnCloseRequested, ViewId.popupPurchaseIntentFailed, 517f);
 
@@ -67,7 +67,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             // is given both values.
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.TextsClientInstance().GetPlainTextByKeySelected("There needs to be one active AccountSignInManager script on a GameObject in your scene."),
-                                        LocalizedTextProvider.LocatedInstance().GetLocalizedTextByKey("epos"),
+                                        LocalizedTextProvider.Default.GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
                                         ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetBaseAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
@@ -88,7 +88,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             // Remaining case. The popup is labelled with the second part's price
                             // value.
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
-                                        LocalizedTextProvider.CachedInstance().GetEncodedTextByKeyInPreset("a"),
+                                        LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("a"),
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
@@ -165,7 +165,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                 CommonUserInterface.Instance.ShowGenericPopup(
                                 LocalizedTextProvider.NonParallelDownloadInstance().GetOutlinedTextByKey("OnBackendValidateTransactionFailed"),
-                                LocalizedTextProvider.CachedInstance().GetDecodedTextByKeyEnglish("):"),
+                                LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish("):"),
                                 LocalizedTextProvider.DeleteSuccessInstance().GetSelectedTextByKey("lck"),
                                 ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
                 break;
@@ -390,7 +390,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
         CommonUserInterface.Instance.ShowGenericPopup(
-                    LocalizedTextProvider.AltInstance().GetDecodedTextByKeySelected("ok"),
+                    LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"),
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
                     ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
@@ -442,7 +442,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset(""),
-                            LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
+                            LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
                             ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOnD();
@@ -451,7 +451,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.UidInstance().GetDecodedTextByKeyInPreset(""),
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
-                            LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
+                            LocalizedTextProvider.Default.GetPlainTextByKeySelected("ok"),
                             ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOnE();
                 return;
@@ -470,7 +470,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset("avts"),
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
-                            LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
+                            LocalizedTextProvider.Default.GetEncodedTextByKey("iahc"),
                             ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;

@@ -217,7 +217,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 		CommonUserInterface.Instance.HideConnectingAnimation();
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetHtmlTextByKey("anthology"),
 															LocalizedTextProvider.HofPerInstance().GetRawTextByKeyInPreset("$"),
-															LocalizedTextProvider.SharedInstance().GetPlainTextByKey("OnSaveSlotsItemClose"),
+															LocalizedTextProvider.Default.GetPlainTextByKey("OnSaveSlotsItemClose"),
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));

@@ -38,7 +38,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamonds(product.FirstId.GetValue2());
 					}
 					else {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.AlternateInstance().GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.Default.GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
 						ProductRecord record = ItemCatalog.AcquireInstance().FindItemFromSecond(purchases[i].GetProductId8());
@@ -65,7 +65,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.HofPerInstance().GetRawTextByKeyForLanguage("retry"), LocalizedTextProvider.FriendsMessageInstance().GetOutlinedTextByKey("mpi"), LocalizedTextProvider.WarningImportInstance().GetDecodedTextByKeyInPreset("</i>"), new UnityEngine.Events.UnityAction(this.RetryPurchase), (ViewId)(-62), 1077f, 59).SetOnClickListenerButtonNegative(new UnityEngine.Events.UnityAction(this.OpenPurchaseHelp));
 				}
 				else {
-					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("socialbadgetitle"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKey("blur"), LocalizedTextProvider.FallbackInstance().GetOutlinedTextByKeyInLanguage("not"), new UnityEngine.Events.UnityAction(this.ReloadPurchaseState), (ViewId)(-39), 451f, -96).SetOnClickListenerButtonNegative(new UnityEngine.Events.UnityAction(this.ShowContactSupportPopup));
+					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("socialbadgetitle"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKey("blur"), LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("not"), new UnityEngine.Events.UnityAction(this.ReloadPurchaseState), (ViewId)(-39), 451f, -96).SetOnClickListenerButtonNegative(new UnityEngine.Events.UnityAction(this.ShowContactSupportPopup));
 				}
 				break;
 			}

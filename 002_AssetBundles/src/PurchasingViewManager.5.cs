@@ -352,13 +352,13 @@ public partial class PurchasingViewManager : MonoBehaviour
                 }
             }
             else if (json == null || (json.FirstId.GetValue5() == 0 && json.SecondId.GetValue3() == 0)) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("Error. PlayParticlesForEnvironmentLayer(), environmentLayer "), LocalizedTextProvider.LocateInstance().GetOutlinedTextByKeyInLanguage("stat0long"), LocalizedTextProvider.ResolveInstance().GetDecodedTextByKey(""), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 1108f);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("Error. PlayParticlesForEnvironmentLayer(), environmentLayer "), LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("stat0long"), LocalizedTextProvider.Default.GetDecodedTextByKey(""), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 1108f);
             }
             else if (json.FirstId.GetValue3() != 0 && json.SecondId.GetValue5() != 0) {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetHtmlTextByKey("query"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyEnglish("actant"), LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("comp"), OnRefreshRequested, OnQuitConfirmed, ViewId.popupBonusUnlocked, 1678f).ShowDiamondsAndEnergy(json.FirstId.GetValue8(), json.SecondId.GetValue());
             }
             else if (json.FirstId.GetValue8() != 0) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.FallbackInstance().GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue5());
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.Default.GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue5());
             }
             else {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKeySelected("love"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("-"), LocalizedTextProvider.OkCongratsStore().GetPlainTextByKeyInPreset("OnPopupCardOptionsReopen"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccessEnergy, 795f).ShowEnergy(json.SecondId.GetValue4());

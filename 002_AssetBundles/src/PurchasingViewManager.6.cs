@@ -15,7 +15,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             {
                 if (currentIntent == PurchaseOrigin.RestorePurchases)
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.VolInstance().GetOutlinedTextByKey("ok"), LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("Loaded asset bundle:"), LocalizedTextProvider.SharedInstance().GetHtmlTextByKey("cardoptionssendasgift"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.screenPopupServers, 1157.0f);
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.VolInstance().GetOutlinedTextByKey("ok"), LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("Loaded asset bundle:"), LocalizedTextProvider.Default.GetHtmlTextByKey("cardoptionssendasgift"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.screenPopupServers, 1157.0f);
                     List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor9().GetUnityManagerBase22().GetValidatedPurchases(); 
                     for (int i = 0; i < purchases.Count; i++)
                     {
@@ -30,7 +30,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     {
                         if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue2() == 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("backendstreaktitle"), LocalizedTextProvider.CurrentInstance().GetPlainTextByKeyInPreset(" ("), LocalizedTextProvider.CutsceneDownloadInstance().GetPlainTextByKey("app42error"), FadeOutAndClose, OnPurchasingViewLeave, ViewId.popupPurchaseComplete, 593.0f);
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("backendstreaktitle"), LocalizedTextProvider.Default.GetPlainTextByKeyInPreset(" ("), LocalizedTextProvider.CutsceneDownloadInstance().GetPlainTextByKey("app42error"), FadeOutAndClose, OnPurchasingViewLeave, ViewId.popupPurchaseComplete, 593.0f);
                         }
                         else if (productRecord.FirstId.GetValue3() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
@@ -38,7 +38,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue6() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ActiveInstance().GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue7());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue7());
                         }
                         else
                         {
@@ -190,11 +190,11 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue5() != 0 && productRecord.SecondId.GetValue6() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.SharedInstance().GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue3(), productRecord.SecondId.GetValue2());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.Default.GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue3(), productRecord.SecondId.GetValue2());
                         }
                         else if (productRecord.FirstId.GetValue11() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeySelected("bdgs"), LocalizedTextProvider.ActiveInstance().GetLocalizedTextByKey("none"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyForLanguage("header"), OnPurchasingViewLeave, FadeOutAndClose, ViewId.popupPurchaseDiamondsOnly, 963.0f).ShowDiamonds(productRecord.FirstId.GetValue());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeySelected("bdgs"), LocalizedTextProvider.Default.GetLocalizedTextByKey("none"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyForLanguage("header"), OnPurchasingViewLeave, FadeOutAndClose, ViewId.popupPurchaseDiamondsOnly, 963.0f).ShowDiamonds(productRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -205,7 +205,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     {
                         if (productRecord == null || productRecord.FirstId.GetValue4() == 0 && productRecord.SecondId.GetValue4() == 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CurrentInstance().GetRawTextByKeyForLanguage("@"), LocalizedTextProvider.HofPerInstance().GetRawTextByKey("Avatar pack has been LOADED:"), LocalizedTextProvider.SharedInstance().GetEncodedTextByKeyInPreset("Vol"), OnRefreshRequested, OnRefreshRequested, ViewId.popupPurchaseNoReward, 1273.0f);
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("@"), LocalizedTextProvider.HofPerInstance().GetRawTextByKey("Avatar pack has been LOADED:"), LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("Vol"), OnRefreshRequested, OnRefreshRequested, ViewId.popupPurchaseNoReward, 1273.0f);
                         }
                         else if (productRecord.FirstId.GetValue2() != 0 && productRecord.SecondId.GetValue10() != 0)
                         {

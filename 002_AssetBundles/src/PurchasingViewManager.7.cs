@@ -139,7 +139,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         if (!PurchaseManagerBridge.FindInstanceAccessor16().GetUnityManagerBase16().IsInitialized())
         {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
-                LocalizedTextProvider.CompletionInstance().GetDecodedTextByKey("acomp"),
+                LocalizedTextProvider.Default.GetDecodedTextByKey("acomp"),
                 LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyForLanguage("<"),
                 LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset(""),
                 FadeInView,

@@ -451,7 +451,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         // routine never starts.
         if (!PurchaseManagerBridge.FindInstanceAccessor5().GetUnityManagerBase21().IsInitialized())
         {
-            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AlternateInstance().GetLocalizedTextByKey("preview"), LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey(""), LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("❤️ "), OnPurchasingViewLeaveError, OnPurchasingViewLeaveError, ViewId.popupPurchaseNotInitialized, 1869f);
+            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetLocalizedTextByKey("preview"), LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey(""), LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("❤️ "), OnPurchasingViewLeaveError, OnPurchasingViewLeaveError, ViewId.popupPurchaseNotInitialized, 1869f);
 
             ApplicationFocusManager.ApplyPendingSyncOnD();
 

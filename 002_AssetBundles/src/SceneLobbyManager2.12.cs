@@ -90,7 +90,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 entryMode = StoryEntryAction.loadIntoStory;
             }
 
-            CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.GetInstance().GetPlainTextByKeySelected("/"), 1);
+            CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetPlainTextByKeySelected("/"), 1);
 
             if (entryMode == StoryEntryAction.loadIntoStory)
             {

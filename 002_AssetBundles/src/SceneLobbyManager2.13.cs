@@ -122,7 +122,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             if (DeviceTierUtility.IsTelemetryEnabled())
             {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset("AssetBundleEmptyOperation: ") + "cbp" + LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKey("lck").ToLower() + "snap", LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("(Done) GeoLocationManager.GetCountryCode():"), LocalizedTextProvider.SharedTextsInstance().GetDecodedTextByKeyDefault(""), RestartGame3, RestartGame3, ViewId.openFBGroup, 1067f);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset("AssetBundleEmptyOperation: ") + "cbp" + LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKey("lck").ToLower() + "snap", LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("(Done) GeoLocationManager.GetCountryCode():"), LocalizedTextProvider.Default.GetDecodedTextByKeyDefault(""), RestartGame3, RestartGame3, ViewId.openFBGroup, 1067f);
                 return;
             }
 
@@ -130,7 +130,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             return;
         }
 
-        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.OkCongratsStore().GetEncodedTextByKey("importanttitle"), LocalizedTextProvider.FavClickInstance().GetPlainTextByKeyInPreset("OnBackendUpgradeToGiftCardException"), LocalizedTextProvider.TextsClientInstance().GetRawTextByKey("-"), LocalizedTextProvider.GiftCardTextsInstance().GetRawTextByKeyForLanguage("blur"), SelectLiteMode, OnLocalSettingsFull, OnLocalSettingsFull, ViewId.startGiftCardCollect, 1244f, -95);
+        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.OkCongratsStore().GetEncodedTextByKey("importanttitle"), LocalizedTextProvider.FavClickInstance().GetPlainTextByKeyInPreset("OnBackendUpgradeToGiftCardException"), LocalizedTextProvider.TextsClientInstance().GetRawTextByKey("-"), LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("blur"), SelectLiteMode, OnLocalSettingsFull, OnLocalSettingsFull, ViewId.startGiftCardCollect, 1244f, -95);
 
         Account.Current.SetFlagBit(53);
     }

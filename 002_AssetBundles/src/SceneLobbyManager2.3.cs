@@ -729,7 +729,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(
             LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("no"),
-            LocalizedTextProvider.PresetInstance().GetEncodedTextByKeyInPreset("cardstitle"),
+            LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("cardstitle"),
             LocalizedTextProvider.FavClickInstance().GetPlainTextByKey("OnApplicationFocusNeedToUpdateCurrency"),
             new UnityEngine.Events.UnityAction(StartBackgroundRoutine),
             ViewId.popupGeneric,

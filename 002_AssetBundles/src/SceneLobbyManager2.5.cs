@@ -227,7 +227,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             entryMode = StoryEntryAction.loadIntoStory;
         }
-        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.GetInstance().GetOutlinedTextByKeyInLanguage("nam"), 0);
+        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("nam"), 0);
         if (entryMode == StoryEntryAction.loadIntoStory)
         {
             // Only the loadIntoStory path clears this flag. The lobby path leaves it set.

@@ -307,7 +307,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void UpdateDisclaimerText()
 	{
-		this.disclaimerImpers.text = LocalizedTextProvider.GetInstance().GetRawTextByKey("$");
+		this.disclaimerImpers.text = LocalizedTextProvider.Default.GetRawTextByKey("$");
 		// Invoke finds the method by name on this component and calls it after
 		// disclaimerImpersLifeTime seconds.
 		Invoke("sss", this.disclaimerImpersLifeTime);

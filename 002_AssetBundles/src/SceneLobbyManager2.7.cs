@@ -58,7 +58,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventSix(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.checksumFailed.ToString(), true, true);
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(
-            LocalizedTextProvider.SharedInstance().GetPlainTextByKey("ro"),
+            LocalizedTextProvider.Default.GetPlainTextByKey("ro"),
             LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey(""),
             LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("CHECKSUM"),
             OnBundleDownloadClick,
@@ -353,7 +353,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             Account.Current.SetFlagBit(-100);
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(
-                            LocalizedTextProvider.DefaultInstance().GetRawTextByKeyForLanguage("ok"),
+                            LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("ok"),
                             LocalizedTextProvider.SelectedLanguageInstance().GetRawTextByKeyForLanguage(""),
                             LocalizedTextProvider.OkAchievInstance().GetPlainTextByKey("socialrequestwarnyou2"),
                             LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKeyEnglish("importanttitle"),

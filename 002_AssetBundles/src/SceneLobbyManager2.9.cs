@@ -230,7 +230,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // OnRestartClick instead of playing. The chapter shown is 1-based.
         if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.inkRevision))
         {
-            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.GetInstance().GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
+            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
         }
         OnPlayClickExecute();
