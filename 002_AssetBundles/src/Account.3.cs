@@ -475,7 +475,7 @@ public partial class Account
 			if (!PurchaseLog.ToString().Equals(filtered.ToString()) && null != CurrentSession)
 			{
 				AppUtilities.DiscardNoticeI("");
-				CurrentSession.IsVerified = false;
+				CurrentSession.IsDirty = false;
 			}
 		}
 		catch (Exception e)

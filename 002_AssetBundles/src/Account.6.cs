@@ -368,13 +368,13 @@ public partial class Account
 			// the new sound mode is saved.
 			if (this.CurrentSession != null)
 			{
-				this.CurrentSession.SoundMode = 1;
+				this.CurrentSession.BodyComponents = 1;
 				this.CurrentSession.IsDirty = true;
 			}
 		}
 		else if (this.CurrentSession != null)
 		{
-			this.CurrentSession.SoundMode = 0;
+			this.CurrentSession.BodyComponents = 0;
 			this.CurrentSession.IsDirty = true;
 		}
 	}

@@ -119,7 +119,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                                 if (jsonObject["p"]["profRand"] != (JSONNode)null)
                                 {
                                     Account.Current.PendingSession = new LobbyData();
-                                    Account.Current.PendingSession.LoadAccountEntry(jsonObject["p"]["profRand"].AsObject);
+                                    Account.Current.PendingSession.ParseProfile(jsonObject["p"]["profRand"].AsObject);
                                 }
                                 // A full profile replaces CurrentSession and ends the entry, so
                                 // "modelse" is not read when "prof" is present.
@@ -127,7 +127,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                                 {
                                     Account.Current.IsSwitchingUser = false;
                                     Account.Current.CurrentSession = new LobbyData();
-                                    Account.Current.CurrentSession.LoadAccountEntry(jsonObject["p"]["prof"].AsObject);
+                                    Account.Current.CurrentSession.ParseProfile(jsonObject["p"]["prof"].AsObject);
                                     // Must follow the new LobbyData and LoadAccountEntry, since
                                     // the session object is replaced just above.
                                     if (jsonObject["p"]["cuta"] != (JSONNode)null)

@@ -529,7 +529,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 		if (Account.Current.CurrentSession != null) {
 			// This field is added after encryption, outside spld. It is sent even when encryption
 			// failed and the object was reset.
-			jsonObject ["bdgsspr"] = Account.Current.CurrentSession.potentialHallOfFameEntry;
+			jsonObject ["bdgsspr"] = Account.Current.CurrentSession.BadgeSprites;
 		}
 
 		App42Manager.Instance.RunCustomCode(

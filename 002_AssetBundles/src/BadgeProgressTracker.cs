@@ -63,10 +63,10 @@ public class BadgeProgressTracker {
             // Badge 1's achievement string also carries a session value, so a change in that value
             // counts as a new unlock.
             if (badgeId == 1) {
-                achievementString += Account.Current.CurrentSession.PFGHBHNBNGL.ToString();
+                achievementString += Account.Current.CurrentSession.Level.ToString();
             }
-            for (int i = 0; i < Account.Current.CurrentSession.KPAJONLGGIF.Count; i++) {
-                if (((string)Account.Current.CurrentSession.KPAJONLGGIF[i]).Equals(achievementString)) {
+            for (int i = 0; i < Account.Current.CurrentSession.BadgeSprites.Count; i++) {
+                if (((string)Account.Current.CurrentSession.BadgeSprites[i]).Equals(achievementString)) {
                     isNew = false;
                     break;
                 }
@@ -75,7 +75,7 @@ public class BadgeProgressTracker {
             // again.
             if (isNew) {
                 FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socBadges.ToString(), DiagnosticEvent.bdgUnlock.ToString(), achievementString, false, false);
-                Account.Current.CurrentSession.MFPHGKKIEMG = true;
+                Account.Current.CurrentSession.IsDirty = true;
                 NotificationQueue.Instance.EnqueueCollectibleMessage(ProfileMessageType.profileMessageNewBadge, badgeId, achievementString);
             }
         } catch (Exception ex) {
@@ -136,15 +136,15 @@ public class BadgeProgressTracker {
             countedEventKeys = new List<string>();
             grantedBadges = new List<int>();
             // search for each badge
-            for (int i = 0; i < Account.Current.CurrentSession.IMIKAEELGMO.Count; i++) {
-                if (Account.Current.CurrentSession.IMIKAEELGMO[i].AsInt == 0) {
+            for (int i = 0; i < Account.Current.CurrentSession.OfflineIds.Count; i++) {
+                if (Account.Current.CurrentSession.OfflineIds[i].AsInt == 0) {
                     GrantSocialBadge(0);
                     break;
                 }
             }
             GrantSocialBadge(1);
-            for (int i = 0; i < Account.Current.CurrentSession.IMIKAEELGMO.Count; i++) {
-                if (Account.Current.CurrentSession.IMIKAEELGMO[i].AsInt == 2) {
+            for (int i = 0; i < Account.Current.CurrentSession.OfflineIds.Count; i++) {
+                if (Account.Current.CurrentSession.OfflineIds[i].AsInt == 2) {
                     GrantSocialBadge(2);
                     break;
                 }
@@ -177,12 +177,12 @@ public class BadgeProgressTracker {
             }
             // Badge 9 is granted once the session's DiscountRate reaches the configured threshold
             // for badge 9.
-            if (Account.Current.CurrentSession.DiscountRate >=
+            if (Account.Current.CurrentSession.PlayingCount >=
                 GameBalanceConfig.Instance.GetSbdgValue(9)) {
                 GrantSocialBadge(9);
             }
-            for (int i = 0; i < Account.Current.CurrentSession.IMIKAEELGMO.Count; i++) {
-                if (Account.Current.CurrentSession.IMIKAEELGMO[i].AsInt == 10) {
+            for (int i = 0; i < Account.Current.CurrentSession.OfflineIds.Count; i++) {
+                if (Account.Current.CurrentSession.OfflineIds[i].AsInt == 10) {
                     GrantSocialBadge(10);
                     break;
                 }
@@ -331,8 +331,8 @@ public class BadgeProgressTracker {
     public void FlagIfLockedMismatch() {
         // Entries containing "locked" are left out of the count. Any difference from this
         // session's grants raises the same session flag a new unlock sets.
-        if (CountUnlockedBadges(Account.Current.CurrentSession.KPAJONLGGIF) != grantedBadges.Count) {
-            Account.Current.CurrentSession.MFPHGKKIEMG = true;
+        if (CountUnlockedBadges(Account.Current.CurrentSession.BadgeSprites) != grantedBadges.Count) {
+            Account.Current.CurrentSession.IsDirty = true;
         }
     }
     int CountUnlockedBadges(JSONArray badgeList) {
@@ -346,8 +346,8 @@ public class BadgeProgressTracker {
     }
     void UpdateProfileCollectionBadge() {
         try {
-            int isbactfnd = Account.Current.CurrentSession.HMKMPAEJCGK(badgeAnthologyIds);
-            int isbactt = AssetQueries.CountAchievements(AssetsManager.Instance.profileDataAsset.IKNNDHONFOL(), badgeAnthologyIds);
+            int isbactfnd = Account.Current.CurrentSession.CountOwnedCards(badgeAnthologyIds);
+            int isbactt = AssetQueries.CountAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), badgeAnthologyIds);
             // Progress is worked out before the grant check. A grant then overwrites it with 100,
             // and anything else is held below 100.
             double proggectProcentual = ((double)isbactfnd / (double)isbactt * 100);
@@ -368,7 +368,7 @@ public class BadgeProgressTracker {
         if (badgeAnthologyIds == null) {
             return;
         }
-        List<StepLibrary> myAnthologies = Account.Current.CurrentSession.OAGJAEPDALN();
+        List<StepLibrary> myAnthologies = Account.Current.CurrentSession.GetBadges();
 
         int reachedEpisodesCount = 0;
         for (int aI = 0; aI < myAnthologies.Count; ++aI) {

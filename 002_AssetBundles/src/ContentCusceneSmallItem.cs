@@ -202,7 +202,7 @@ public class ContentCusceneSmallItem : MonoBehaviour
         _cutsceneAnthologyManager = cutsceneAnthologyManager;
         _cutscene = cutscene;
         thumbImage.sprite =
-            AssetsManager.Instance.profileDataAsset.OLEDGDJKKAG(_thumbnailName);
+            AssetsManager.Instance.profileDataAsset.FindCutsceneSpriteByEnv(_thumbnailName);
         anthologyTitleText.SetText("\"" + cutscene.Body + "\"");
         anthologyTitleText.text = "\"" + cutscene.Body + "\"";
         renameButton.onClick.AddListener(() => { renameCutscene(gameObject); });

@@ -45,7 +45,7 @@ public class ContentFriendItem : MonoBehaviour
 
         matchText.SetText(data.Compatibility + "%", true);
 
-        profileImage.sprite = AssetsManager.Instance.profileDataAsset.GetProfileImageByID(data.GetProfileImageId());
+        profileImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(data.GetDecodedAvatarIcon());
 
         string playerName = "ERR_USER_NAME_0";
 

@@ -837,7 +837,7 @@ public class ContentFriendsPage : MonoBehaviour
             DestroyImmediate(cardsParent.GetChild(0).gameObject);
         }
 
-        List<int> unlockedCards = myProfile.GetIndicesOfCollectedOrExchanggedCardsFromFriend();
+        List<int> unlockedCards = myProfile.CollectActiveIds();
 
         if (unlockedCards.Count > 0)
         {
@@ -922,7 +922,7 @@ public class ContentFriendsPage : MonoBehaviour
 
         Transform cardsParent = this.cards.transform;
 
-        List<int> unlockedCards = myProfile.GetIndicesOfCollectedOrExchanggedCardsFromFriend();
+        List<int> unlockedCards = myProfile.CollectActiveIds();
 
         // Appends only the cards the collapsed view skipped, from maxShownItems on.
         for (int i = this.profileItem2.maxShownItems; i < unlockedCards.Count; i++)

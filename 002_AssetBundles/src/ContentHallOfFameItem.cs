@@ -29,7 +29,7 @@ public class ContentHallOfFameItem : MonoBehaviour
             profileButton.gameObject.SetActive(false);
         }
         orderIndexText.text = orderIndex.ToString();
-        profileImage.sprite = AssetsManager.Instance.profileDataAsset.GetProfileSprite(profileData.GetProfileImageId());
+        profileImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(profileData.GetDecodedAvatarIcon());
         if (isMyFriend)
             isFriendProfileImage.SetActive(true);
 

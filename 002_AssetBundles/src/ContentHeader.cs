@@ -176,7 +176,7 @@ public class ContentHeader : MonoBehaviour {
         }
         
         likesText.text = lobbyData.PlayingCount.ToString();
-        avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(lobbyData.GetAvatarIndex());
+        avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(lobbyData.GetDecodedAvatarIcon());
         friendsCountText.text = lobbyData.GetRank().ToString();
         
         int level = profile.Level + 1;

@@ -463,7 +463,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         {
 			// The sprite is looked up from profileDataAsset using their profile. It is cleared
 			// again on disable and destroy.
-			friendImage.sprite = AssetsManager.Instance.profileDataAsset.HDNGKLCHFLA(theirsProfile.FJKEMAOAKLN());
+			friendImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(theirsProfile.GetDecodedAvatarIcon());
             string title = "";
 			// Nickname must not be null. An empty one is replaced by the localized short title in
 			// angle brackets.

@@ -60,7 +60,7 @@ public class FriendsMessagePopupManager : MonoBehaviour
 	{
 		if (null != friend)
 		{
-			friendImage.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(friend.GetAvatarId());
+			friendImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(friend.GetDecodedAvatarIcon());
 
 			string friendName = "";
 			if (0 == friend.Nickname.Length)

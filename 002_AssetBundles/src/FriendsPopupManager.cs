@@ -71,7 +71,7 @@ public class FriendsPopupManager : MonoBehaviour
 		
 		if (friendData != null)
 		{
-			friendImage.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(friendData.GetAvatarId());
+			friendImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(friendData.GetDecodedAvatarIcon());
 
 			string finalTitle = "";
 				if (friendData.Nickname.Length == 0) {

@@ -517,7 +517,7 @@ public partial class LobbyData
 			// Set before the asset read, so the body runs at most once. This holds even when the
 			// data is null or the build throws.
 			avatarBodyLoaded = true;
-			SimpleJSON.JSONArray profileArray = AssetsManager.GetInstanceOrFail().profileDataAsset.ACGLAFPCFBI();
+			SimpleJSON.JSONArray profileArray = AssetsManager.GetInstanceOrFail().profileDataAsset.LoadLoveInterestsArray();
 			if (profileArray == null)
 			{
 				return;

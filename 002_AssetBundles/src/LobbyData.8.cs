@@ -216,7 +216,7 @@ public partial class LobbyData {
             if (avatarBodyLoaded) { return; }
 			AppUtilities.DiscardNoticeH("OnSettingsPopupCloseAndNeedToShowGameModeNotif");
             avatarBodyLoaded = false;
-            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.GetProfileData();
+            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.LoadLoveInterestsArray();
             // Same as above: with no profile data the lists are not reset, and prefs and card
             // lists are not refreshed.
             if (null == profileData) {

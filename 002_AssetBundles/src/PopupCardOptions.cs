@@ -267,7 +267,7 @@ public class PopupCardOptions : MonoBehaviour {
                     profileSection.SetActive(true);
                     if (normalUser != null)
                     {
-                        profileImage.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(normalUser.GetAvatarId());
+                        profileImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(normalUser.GetDecodedAvatarIcon());
 
                         string friendName = "";
                         if (normalUser.Nickname.Length == 0)

@@ -37,7 +37,7 @@ public class ProfanityFilter
                 WordList = new();
             else
             {
-                bad_words_string = AssetsManager.Instance.profileDataAsset.GetOffensiveWordsFile(language).text;
+                bad_words_string = AssetsManager.Instance.profileDataAsset.FindOffensiveWordsByType(language).text;
                 WordList = AppUtilities.SplitLinesTrimmed(bad_words_string, '\n');
                 currentLanguage = language;
             }
@@ -45,7 +45,7 @@ public class ProfanityFilter
             // The English list is loaded only once and is then shared by every language.
             if (SecondaryWordList.Count == 0)
             {
-                bad_words_string = AssetsManager.Instance.profileDataAsset.GetOffensiveWordsFile(Language.en).text;
+                bad_words_string = AssetsManager.Instance.profileDataAsset.FindOffensiveWordsByType(Language.en).text;
                 SecondaryWordList = AppUtilities.SplitLinesTrimmed(bad_words_string, '\n');
             }
         }

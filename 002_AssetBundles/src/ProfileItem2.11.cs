@@ -255,7 +255,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void RemoveCutsceneFromPage(RecordParser cutscene, GameObject cutsceneContentItem, GameObject cutsceneAnthologyAchieveItem)
 	{
-		profileData.RemoveCutscene(cutscene.RecordId);
+		profileData.DeleteCutscene(cutscene.RecordId);
 		profileData.RemoveFavoriteCutscene(cutscene.RecordId);
 
 		if (profileData.GetCutsceneEntries().Count != 0)
@@ -553,7 +553,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 				// The previous runtime sprite is destroyed before being replaced. Dropping the
 				// reference alone would not release it.
-				cachedSprite = AppUtilities.CreateThumbnailSprite(AssetsManager.Instance.profileDataAsset.GetAnthologyNumberByRankNumber(profileData.GetSelectedAnthology()), 2, 16, ref originalBG);
+				cachedSprite = AppUtilities.CreateThumbnailSprite(AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(profileData.GetDecodedAvatarIcon()), 2, 16, ref originalBG);
 
 				for (int idx = 0; idx < blurredPreviews.Count; idx++)
 				{

@@ -57,7 +57,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void RefreshAnthologyAchievements(LobbyData pData)
     {
         // Show anthology button in header
-        if (AssetQueries.HasAnyAchievement(AssetsManager.Instance.profileDataAsset.GetAchievementsTable()))
+        if (AssetQueries.HasAnyAchievement(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames()))
         {
             viewAnthologyAchievementsButton.SetActive(true);
         }
@@ -66,7 +66,7 @@ public partial class ProfileItem2 : MonoBehaviour
             viewAnthologyAchievementsButton.SetActive(false);
         }
 
-        if (pData.GetAchievements().Count > 0)
+        if (pData.GetValidCardIds().Count > 0)
         {
             // Update the UI
             // First, destroy all children:
@@ -85,7 +85,7 @@ public partial class ProfileItem2 : MonoBehaviour
             anthologyAchievementsHidden.SetActive(false);
 
             int counter = 0;
-            List<string> achievementsList = pData.GetAchievements();
+            List<string> achievementsList = pData.GetValidCardIds();
             // Walks the list from the end, so the last stored achievement appears first. At most
             // maxShownItems items are created, and the rest are summed up in the hidden text.
             for (int i = achievementsList.Count - 1; i >= 0; i--)
@@ -94,9 +94,9 @@ public partial class ProfileItem2 : MonoBehaviour
                 {
                     anthologyAchievementsHidden.SetActive(true);
                     string hiddenText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
-                    int numAnthologyAchievements = profileData.GetAchievements().Count;
+                    int numAnthologyAchievements = profileData.GetValidCardIds().Count;
                     hiddenText = hiddenText.Replace("XXX", numAnthologyAchievements.ToString());
-                    List<Sprite> achievements = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.GetAchievementsTable(), true);
+                    List<Sprite> achievements = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), true);
                     int numAllPossibleAchievements = achievements.Count;
                     hiddenText = hiddenText.Replace("YYY", numAllPossibleAchievements.ToString());
                     // This is the share of all possible achievements, rounded to a whole percent:
@@ -159,7 +159,7 @@ public partial class ProfileItem2 : MonoBehaviour
         // Margins are worked out once and passed to every grid item.
         Vector2 upDownMargins = CalculateViewportUpDownMargins(avatarScrollView);
 
-        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetAllAvatarImages())
+        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetThemeListByReady())
         {
             // Add transform from Prefab gridItem to Transform Content
             GameObject go = Instantiate(gridItem, contentAvatarTransform);
@@ -381,7 +381,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 upDownMargins = CalculateViewportUpDownMargins(charactersScrollView);
 
-        foreach (Sprite avatar in AssetsManager.Instance.profileDataAsset.GetAllCharacterImages())
+        foreach (Sprite avatar in AssetsManager.Instance.profileDataAsset.GetCharListOrLoaded())
         {
             // Add transform from Prefab gridItem to Transform Content
             GameObject go = Instantiate(gridItem, contentCharactersTransform);
@@ -547,7 +547,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void ShowProfileData(LobbyData pData)
     {
         // Update UI
-        avatarHeader.avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarAssetByIndex(pData.GetAvatarIndex());
+        avatarHeader.avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(pData.GetDecodedAvatarIcon());
 
         BindAnthology(pData);
         BindFriendFavoriteStories(pData);

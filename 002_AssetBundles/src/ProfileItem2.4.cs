@@ -12,14 +12,14 @@ public partial class ProfileItem2 : MonoBehaviour {
 		// A missing session also lands in the else branch, so it shows the friend-limit popup
 		// rather than an error. The count must be strictly below the limit: with a limit of 50, a
 		// player with 49 friends may send a request but one with 50 may not.
-		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.Friends.GetFriendCount() < maxFriends ) {
-			if ( profileData.Id.Equals(Account.Current.CurrentSession.Id) ) {
+		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.GetFriendCount() < maxFriends ) {
+			if ( profileData.Footer.Equals(Account.Current.CurrentSession.Footer) ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 			} else {
 				string failedMessage;
 				// A pending request in either direction blocks a new one, so two players never
 				// hold crossed requests to each other.
-				if ( Account.Current.CurrentSession.Friends.HasSentRequestTo(profileData) || Account.Current.CurrentSession.Friends.HasRequestFrom(profileData) ) {
+				if ( Account.Current.CurrentSession.DropChanceTable.HasSentRequestTo(profileData) || Account.Current.CurrentSession.DropChanceTable.HasRequestFrom(profileData) ) {
 					failedMessage = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendrequestfailedxxx");
 					string failedName = "";
 					// An empty nickname is shown as a localized placeholder in angle brackets, so
@@ -59,11 +59,11 @@ public partial class ProfileItem2 : MonoBehaviour {
 		JSONObject operationsJson = null;
 		if ( Account.Current.CurrentSession != null ) {
 			// The unsaved flags are cleared as soon as the JSON has been built from the session.
-			if ( Account.Current.CurrentSession.HasUnsavedProfile || Account.Current.CurrentSession.HasUnsavedSettings ) {
-				profileJson = Account.Current.CurrentSession.BuildProfileJson();
+			if ( Account.Current.CurrentSession.IsDirty || Account.Current.CurrentSession.IsDirty ) {
+				profileJson = Account.Current.CurrentSession.ToJsonObject();
 				operationsJson = GetDefaultOperationsJsonObject(1, true);
-				Account.Current.CurrentSession.HasUnsavedProfile = false;
-				Account.Current.CurrentSession.HasUnsavedSettings = false;
+				Account.Current.CurrentSession.IsDirty = false;
+				Account.Current.CurrentSession.IsDirty = false;
 			}
 		}
 		Account.Current.RestorePreviousStory();
@@ -90,14 +90,14 @@ public partial class ProfileItem2 : MonoBehaviour {
 			if ( Account.Current.IsSyncIdle() ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprivatenofriendsuse"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 				return;
-			} else if ( Account.Current.CurrentSession.IsSuspended ) {
+			} else if ( Account.Current.CurrentSession.IsAvatarComplete ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprofilesuspcantuse"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 				return;
 			}
 		}
 		// With no cutscenes a message is shown and the page is never opened.
 		if ( page.name == contentCutscenesPage.name ) {
-			if ( profileData.GetCutsceneCount() == 0 ) {
+			if ( profileData.GetCutCount() == 0 ) {
 				ShowZeroCutscenesMessage();
 				return;
 			}
@@ -264,7 +264,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	public void OnNeedToCheckForEmptyFriendsPage() {
 		// The friends page closes only when all five lists are empty. A single gift, message,
 		// request or active id keeps it open.
-		if ( profileData.Friends.IncomingRequests.Count == 0 && profileData.Friends.OutgoingRequests.Count == 0 && profileData.Friends.GetGiftCount() == 0 && profileData.Friends.GetMessageCount() == 0 && profileData.CollectActiveIds().Count == 0 ) {
+		if ( profileData.DropChanceTable.IncomingRequests.Count == 0 && profileData.DropChanceTable.OutgoingRequests.Count == 0 && profileData.DropChanceTable.GetGiftCount() == 0 && profileData.DropChanceTable.GetMessageCount() == 0 && profileData.CollectActiveIds().Count == 0 ) {
 			activePageType = PageType.MyProfile;
 			FadeOut(contentFriendsPage.gameObject);
 		}

@@ -199,7 +199,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 viewport = CalculateViewportUpDownMargins(charactersScrollView);
 
-        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetProfileImagesList())
+        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetThemeListByReady())
         {
             GameObject spawned = Instantiate(gridItem, contentCharactersTransform);
             spawned.GetComponent<ContentGridItem>().SetContent(
@@ -219,7 +219,7 @@ public partial class ProfileItem2 : MonoBehaviour
         Vector2 viewport = CalculateViewportUpDownMargins(anthologyAchievementsScrollView);
 
         foreach (Sprite item in AssetQueries.GetAchievements(
-                 AssetsManager.Instance.profileDataAsset.GetAchievementImagesList(),
+                 AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(),
                  true
                 ))
         {

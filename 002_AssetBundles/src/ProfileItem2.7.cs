@@ -133,11 +133,11 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         if (profileData.IsLoaded && Account.Current.CurrentSession != null)
         {
-            if (profileData.ProfileId.Equals(Account.Current.CurrentSession.ProfileId))
+            if (profileData.Footer.Equals(Account.Current.CurrentSession.Footer))
             {
                 return true;
             }
-            return profileData.IsLikedBy(Account.Current.CurrentSession.ProfileId);
+            return profileData.HasAnyBlockedUser(Account.Current.CurrentSession.Footer);
         }
         return false;
     }
@@ -278,7 +278,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
             return;
         }
-        if (Account.Current.CurrentSession.IsSuspended)
+        if (Account.Current.CurrentSession.IsAvatarComplete)
         {
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), 
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprofilesuspcantuse"), 
@@ -381,7 +381,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void HandleFriendDeleteSuccess()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        profileData.Friends.RemoveEntry(selectedProfile);
+        profileData.DropChanceTable.RemoveEntry(selectedProfile);
         profileData.IsDirty = true;
         contentFriendsPage.RefreshContentFriendsOnDeleteFriend(friendOptionsAnchor);
         selectedProfile = null;
@@ -392,9 +392,9 @@ public partial class ProfileItem2 : MonoBehaviour
     private void RefreshAnthologyAchievementsHeader()
     {
         string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
-        int count = profileData.GetCompletedAchievements().Count;
+        int count = profileData.GetValidCardIds().Count;
         text = text.Replace("XXX", count.ToString() ?? "");
-        int count2 = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.GetOwnedAnthologies(), true).Count;
+        int count2 = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), true).Count;
         text = text.Replace("YYY", count2.ToString() ?? "");
         contentAnthologyAchievementsHeaderStatus.SetText(text, true);
         contentAnthologyAchievementsHeaderStatus.text = text;

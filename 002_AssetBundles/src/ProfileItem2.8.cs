@@ -572,12 +572,12 @@ public partial class ProfileItem2 : MonoBehaviour
 		}
 
 		// update achievements section
-		if (achievementList.GetAchievements().Count > 0)
+		if (achievementList.GetBadges().Count > 0)
 		{
 			achievementsTitle.SetActive(true);
 			achievements.SetActive(true);
 
-			List<StepLibrary> currentAchievementsList = achievementList.GetAchievements();
+			List<StepLibrary> currentAchievementsList = achievementList.GetBadges();
 
 			for (int i = 0; i < currentAchievementsList.Count; i++)
 			{

@@ -79,19 +79,19 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         // shown again. Ids beyond the slot count are dropped.
         foreach (UnityEngine.Transform transform in favoriteChars.transform)
             transform.gameObject.SetActive(false);
-        if (profile.GetFavoriteCharIds().Count != 0) {
+        if (profile.GetFavoriteCharacters().Count != 0) {
             titleFavoriteChars.SetActive(true);
             favoriteChars.SetActive(true);
             noFavoriteChars.SetActive(false);
-            for (int index = 0; index < profile.GetFavoriteCharIds().Count; ++index) {
+            for (int index = 0; index < profile.GetFavoriteCharacters().Count; ++index) {
                 if (index < favoriteChars.transform.childCount) {
                     UnityEngine.Component component = favoriteChars.transform.GetChild(index);
                     component.gameObject.SetActive(true);
                     // Slots are filled in reverse list order, so the last id lands in the first
                     // slot. With 5 ids and 3 slots, the slots show the ids at positions 4, 3 and
                     // 2, and the first two ids are not shown.
-                    int index1 = profile.GetFavoriteCharIds().Count - 1 - index;
-                    UnityEngine.Sprite charSprite = AssetsManager.Instance.profileDataAsset.GetCharacterSprite(profile.GetFavoriteCharIds()[index1]);
+                    int index1 = profile.GetFavoriteCharacters().Count - 1 - index;
+                    UnityEngine.Sprite charSprite = AssetsManager.Instance.profileDataAsset.FindCharSpriteByIndexChecked(profile.GetFavoriteCharacters()[index1]);
                     component.GetComponent<ContentFavoriteItem>().imageThumb.sprite = charSprite;
                     UnityEngine.UI.Button component2 = component.GetComponent<UnityEngine.UI.Button>();
                     // Listeners are cleared because the slot objects persist across calls and
@@ -100,7 +100,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                     if (!profileData.IsLoaded)
                         component2.onClick.AddListener(ShowCharactersPage);
                     else
-                        component2.onClick.AddListener(() => LobbyUserInterface.Instance.ShowPopupProfileFavoriteChars(charSprite, profileData.NickName));
+                        component2.onClick.AddListener(() => LobbyUserInterface.Instance.ShowPopupProfileFavoriteChars(charSprite, profileData.Nickname));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(favoriteChars.GetComponent<UnityEngine.RectTransform>());
@@ -180,7 +180,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                     // lookup.
                     if (index < favoriteCutscenes.Count)
                         str = favoriteCutscenes[index];
-                    UnityEngine.Sprite cutsceneSprite = AssetsManager.Instance.profileDataAsset.GetCutsceneSprite(str);
+                    UnityEngine.Sprite cutsceneSprite = AssetsManager.Instance.profileDataAsset.FindCutsceneSpriteByEnv(str);
                     transform.GetComponent<ContentFavoriteItem>().imageThumb.sprite = cutsceneSprite;
                     // Find returns null when no entry has this UniqueId, and that null is passed
                     // to the popup as is.
@@ -195,7 +195,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                                  .AddListener(()
                                                   => LobbyUserInterface.Instance
                                                                        .ShowPopupProfileFavoriteCutscene(uniqueId, true,
-                                                                           cutsceneSprite, cutscene, profileData.NickName));
+                                                                           cutsceneSprite, cutscene, profileData.Nickname));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(this.favoriteCutscenes.GetComponent<UnityEngine.RectTransform>());
@@ -252,7 +252,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
 
     private void OnAnthologyAchievementShowMore() {
         UnityEngine.Transform transform = anthologyAchievements.transform;
-        List<string> availableAchievementIds = profileData.GetAchievementIds();
+        List<string> availableAchievementIds = profileData.GetValidCardIds();
         // The last maxShownItems ids count as already shown, and the rest are added from the
         // highest index down. With 10 ids and maxShownItems 4, indices 5 down to 0 add six items.
         // With no more than maxShownItems ids the start index is negative and nothing is added.
@@ -297,7 +297,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         activePageType = pageType;
         // When the icon is dirty or unset, the default avatar sprite name is used instead.
         if (profileData.AvatarIconDirty || profileData.AvatarIcon.Equals(""))
-            profileData.SetAvatarIcon2(AssetsManager.Instance.profileDataAsset.GetDefaultAvatarSprite().name);
+            profileData.SetAvatarIcon2(AssetsManager.Instance.profileDataAsset.PickRandomThemeSpriteBase().name);
         if (Account.Current.IsSyncIdle() || (profile.IsAvatarComplete && !profile.IsLoaded)) {
             mainGradientBottom.SetActive(false);
             mainGradientBottom1.SetActive(true);

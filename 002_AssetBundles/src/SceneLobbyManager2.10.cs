@@ -252,12 +252,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // waiting.
         try
         {
-            AssetsManager.Instance.profileDataAsset.ReinitializeLocations();
+            AssetsManager.Instance.profileDataAsset.MergeShardsIntoLoaded();
             BadgeProgressTracker.Instance.LoadBadgeDataByLanguage();
-            Account.Current.CurrentSession.LoadCustomizationCounters();
+            Account.Current.CurrentSession.InitTopMatchData();
             // Both variants of the unlocked array are built, false first and then true.
-            Account.Current.CurrentSession.ConstructUnlockedCustomizationArray(false);
-            Account.Current.CurrentSession.ConstructUnlockedCustomizationArray(true);
+            Account.Current.CurrentSession.CleanseHiddenTopMatches(false);
+            Account.Current.CurrentSession.CleanseHiddenTopMatches(true);
             BadgeProgressTracker.Instance.GrantFinalBadgeIfReady();
             BadgeProgressTracker.Instance.FlagIfLockedMismatch();
         }

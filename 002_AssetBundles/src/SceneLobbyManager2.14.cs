@@ -17,7 +17,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// The profile asset releases its resources before the bundle it came from is destroyed.
 		if (null != AssetsManager.Instance.profileDataAsset)
 		{
-			AssetsManager.Instance.profileDataAsset.ReleaseResources();
+			AssetsManager.Instance.profileDataAsset.ResetProfileCaches();
 		}
 		AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
 		AssetsManager.Instance.UnloadPersistentAssetBundles();

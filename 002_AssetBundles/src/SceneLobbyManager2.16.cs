@@ -125,7 +125,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         if (AssetsManager.Instance.profileDataAsset != null)
         {
-            AssetsManager.Instance.profileDataAsset.NKFNILIJFCD();
+            AssetsManager.Instance.profileDataAsset.ResetProfileCaches();
         }
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
         AssetsManager.Instance.UnloadPersistentAssetBundles();

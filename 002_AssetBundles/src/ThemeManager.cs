@@ -165,7 +165,7 @@ public class ThemeManager : MonoBehaviour
         {
             foreach (var tempAchievement in achievements)
             {
-                if (tempAchievement.profile.HasAchievement(tempAchievement.spriteName)) continue;
+                if (tempAchievement.profile.EndsWithTutorSuffix(tempAchievement.spriteName)) continue;
 
                 // Locked thumbnails use index 0 for bright and 1 for dark; earned achievements
                 // keep their own sprite.
