@@ -90,11 +90,11 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( null != Anthology && Anthology.header.enableSplashScreenAudio)
 		{
-			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true, 1f))
+			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true, 1f))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true))
 				{
-					AudioManager.Instance.PlayMusic( "splash", true, 1f);
+					AudioManager.Instance.PlayMusic( "splash", true);
 				}
 			}
 		}
