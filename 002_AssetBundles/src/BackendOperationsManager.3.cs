@@ -22,9 +22,9 @@ public partial class BackendOperationsManager : MonoBehaviour
             // dropped without a log.
             for (int index = 0; index < cachedRequests.Count; ++index)
             {
-                if (cachedRequests[index].key.Equals(key))
+                if (cachedRequests[index].FirstText.Equals(key))
                 {
-                    cachedRequests[index].app42Response = app42Response;
+                    cachedRequests[index].JsonBody = app42Response;
                     AppUtilities.IgnoreMessageA("Cached, app42 reponse received, not dispatched:" + app42Response.ToString());
                     break;
                 }

@@ -16,7 +16,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         // The cache is cleared and sync state prepared before the payload is built and before any
         // request is queued.
-        BackendResponseCache.ClearBackendCache();
+        BackendResponseCache.GPMGBPBCHJH();
         PrepareSyncState();
 
         var additionalParams = new JSONObject();
@@ -129,12 +129,12 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         // Pending data is saved before the notice is queued, so the saved state comes first in
         // this call.
-        PendingDataSaveImmediately();
+        PrepareSyncState();
         var additionalParams = new JSONObject();
         additionalParams["OnVideoLayerPlaybackEndsSoon"] = videoLayerId;
         // This chain starts from QueueWheelRequest, not QueueCustomCode, and passes 1, false and
         // "%" where the other requests use the default arguments.
-        App42Manager.Instance.QueueWheelRequest(BackendRequestType.videoLayerSync.ToString(), null).RunCustomCode(BackendRequestType.videoLayerEndNotice.ToString(), additionalParams, 1, null, onSuccess, onError, false, "%");
+        App42Manager.Instance.QueueCustomCode(BackendRequestType.videoLayerSync.ToString(), null).RunCustomCode(BackendRequestType.videoLayerEndNotice.ToString(), additionalParams, 1, null, onSuccess, onError, false, "%");
     }
 
     public OperationResult GetLastOperationCode()
@@ -150,7 +150,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         var additionalParams = new JSONObject();
         additionalParams["lobby"] = lobbyNumber.ToString();
-        App42Manager.Instance.PostponeFavoriteRequest(BackendRequestType.spinWheel.ToString(), additionalParams);
+        App42Manager.Instance.PostponeCustomCode(BackendRequestType.spinWheel.ToString(), additionalParams);
     }
 
     /// <summary>
@@ -201,7 +201,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     /// </summary>
     public void RequestLoadDefaultBundles(string onSuccess, string onError, bool missingBundlesOnly)
     {
-        StartCoroutine(SendRequestCoroutine(onSuccess, onError, missingBundlesOnly));
+        StartCoroutine(SendDDSCallsWithCacheIterator(missingBundlesOnly, onSuccess, onError));
     }
 
     /// <summary>

@@ -108,11 +108,11 @@ public partial class BackendOperationsManager : MonoBehaviour
     }
     public void RequestCardProgressSync()
     {
-        PrepareRequestState();
+        PrepareSyncState();
         JSONObject _getCharacterData = new JSONObject();
         _getCharacterData["card"] = Account.Current.Nickname;
         _getCharacterData["p"] = Account.Current.Region;
-        App42Manager.GetInstance().QueueOdrRequest(BackendRequestType.getCharacter.ToString(), _getCharacterData);
+        App42Manager.Instance.QueueCustomCode(BackendRequestType.getCharacter.ToString(), _getCharacterData);
     }
     public void QueueBasicSync()
     {
@@ -127,7 +127,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         JSONObject _assetBundleGetParams = new JSONObject();
         _assetBundleGetParams["no"] = AssetsManager.GetInstance().ReportDownloadSuccess();
-        App42Manager.Instance.QueueOkRequestIfNew(BackendRequestType.signInOrRegister.ToString(), OptimizeForCachedResponse(BackendRequestType.getDefaultBundles)).QueueOkRequestIfNew(BackendRequestType.none.ToString(), _assetBundleGetParams).QueueWheelRequest(BackendRequestType.getPurchasingData.ToString(), OptimizeForCachedResponse(BackendRequestType.getPurchasingOffers)).QueueDocumentRequest(BackendRequestType.getDropChancesBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getDropChances)).QueueDocumentRequest(BackendRequestType.getPurchasingBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getPurchasingProducts)).QueueOdrRequest(BackendRequestType.getCharacterBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getCharacterData)).QueueOdrRequest(BackendRequestType.getPurchasingBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.none));
+        App42Manager.Instance.QueueCustomCode(BackendRequestType.signInOrRegister.ToString(), OptimizeForCachedResponse(BackendRequestType.getDefaultBundles)).QueueCustomCode(BackendRequestType.none.ToString(), _assetBundleGetParams).QueueCustomCode(BackendRequestType.getPurchasingData.ToString(), OptimizeForCachedResponse(BackendRequestType.getPurchasingOffers)).QueueCustomCode(BackendRequestType.getDropChancesBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getDropChances)).QueueCustomCode(BackendRequestType.getPurchasingBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getPurchasingProducts)).QueueCustomCode(BackendRequestType.getCharacterBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.getCharacterData)).QueueCustomCode(BackendRequestType.getPurchasingBalance.ToString(), OptimizeForCachedResponse(BackendRequestType.none));
         RequestStartPlayChapter(_onSuccessEvent, _onExceptionEvent, _chapterCode, _storyChapterCode, _storyIndex, true);
     }
     /// <summary>
@@ -228,7 +228,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     /// </summary>
     public void SyncFavorites(JSONArray _storyStringFavoriteList, bool _interactable, string _onSuccessEvent, string _onExceptionEvent)
     {
-        PrepareRequestState();
+        PrepareSyncState();
         JSONObject _balanceParams = new JSONObject();
         JSONObject param2 = new JSONObject();
         param2["favstostr2"] = _storyStringFavoriteList;
@@ -265,14 +265,14 @@ public partial class BackendOperationsManager : MonoBehaviour
                 AppUtilities.LogExceptionViaInternal(ex);
             }
         }
-        App42Manager.Instance.RunCustomCodeSilently(BackendRequestType.editFavoriteStories.ToString(), _balanceParams, 1, null, _onSuccessEvent, _onExceptionEvent, false, "contentIndex");
+        App42Manager.Instance.RunCustomCode(BackendRequestType.editFavoriteStories.ToString(), _balanceParams, 1, null, _onSuccessEvent, _onExceptionEvent, false, "contentIndex");
     }
     public void SendSfxOnOffState(string _onSuccessEvent, string _onExceptionEvent, bool _volumeOn)
     {
         ApplySyncState();
         // The last two arguments sit where StartPlayChapterEnumerator passes its cache flag and
         // cache key. Here they are fixed to true and a constant key.
-        App42Manager.Instance.RunCustomCodeSilently(BackendRequestType.updateSfxState.ToString(), BuildSyncOptions(_volumeOn), 0, null, _onSuccessEvent, _onExceptionEvent, true, "UpdateSfxOnOffState");
+        App42Manager.Instance.RunCustomCode(BackendRequestType.updateSfxState.ToString(), BuildSyncOptions(_volumeOn), 0, null, _onSuccessEvent, _onExceptionEvent, true, "UpdateSfxOnOffState");
     }
     /// <summary>
     /// Maps a server code to a request kind. Checks run top to bottom and the first match wins, so

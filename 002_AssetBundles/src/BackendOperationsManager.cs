@@ -51,7 +51,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 
 	// Method responsible for requesting start chapter to cloud
 	public void RequestStartPlayChapter(string _onSuccessEvent, string _onExceptionEvent, int currencyConverted, int dropCurrencyOption, int second_dropCurrencyOption, bool autoStartChapter) {
-		StartCoroutine(RequestStartPlayChapterCoroutine(_onSuccessEvent, _onExceptionEvent, currencyConverted, dropCurrencyOption, second_dropCurrencyOption, autoStartChapter));
+		StartCoroutine(StartPlayChapterEnumerator(currencyConverted, dropCurrencyOption, autoStartChapter, _onSuccessEvent, _onExceptionEvent, second_dropCurrencyOption));
 	}
 
 	// Method responsible for restart chapter or story postpone.
@@ -392,7 +392,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 
 		// The local backend response cache is cleared before the deletion request is built, even
 		// if the request later fails.
-		BackendResponseCache.ClearBackendCache();
+		BackendResponseCache.GPMGBPBCHJH();
 
 		PrepareSyncState();
 
@@ -571,8 +571,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	//Saves progress and applies the pending balances to the account
 	private void ApplySyncState() {
 		Account.Current.SaveProgress ();
-		Account.Current.Coupons.ApplyBalance(Account.Current.FirstTypeSpent.GetPendingBalance());
-		Account.Current.Scrolls.MergeBalance(Account.Current.FirstTypeGained.GetPendingChanges());
+		Account.Current.Coupons.SetValue(Account.Current.FirstTypeSpent.GetValue());
+		Account.Current.Scrolls.SetValue(Account.Current.FirstTypeGained.GetValue());
 	}
 
 	//Clean method used to cleared all cached requests
@@ -584,8 +584,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	private void PrepareSyncState () {
 		Account.Current.SaveProgress ();
 
-		Account.Current.Coupons.SetCache (Account.Current.FirstTypeSpent.GetBalance ());
-		Account.Current.Scrolls.SetCache (Account.Current.FirstTypeGained.GetBalance ());
+		Account.Current.Coupons.SetValue(Account.Current.FirstTypeSpent.GetValue());
+		Account.Current.Scrolls.SetValue(Account.Current.FirstTypeGained.GetValue());
 	}
 
 	// Method that builds the sync options object

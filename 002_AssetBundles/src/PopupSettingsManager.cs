@@ -1159,7 +1159,7 @@ public class PopupSettingsManager : MonoBehaviour
     {
         isLanguageUpdate = true;
 
-        BackendResponseCache.ClearBackendCache();
+        BackendResponseCache.GPMGBPBCHJH();
 
         if(excludeCurrentChapterMissingLanguages)
         {

@@ -55,13 +55,13 @@ public class ProductThumbnailManager : MonoBehaviour
             productTitleText.SetText(unityIapProduct.metadata.localizedDescription, sync: true);
             if (productRecord.FifthId.GetValue() == 1)
             {
-                bannerText.SetText(LocalizedTextProvider.Instance2.GetDecodedTextByKeySelected("uniqueoffer2"));
+                bannerText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("uniqueoffer2"));
                 banner.SetActive(value: true);
             }
             else
             {
                 banner.SetActive(value: true);
-                bannerText.SetText(LocalizedTextProvider.Instance2.GetDecodedTextByKeySelected("bestvalue"));
+                bannerText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("bestvalue"));
             }
 
             thumbnailImage.sprite = productGraphics.spriteWide;
@@ -110,7 +110,7 @@ public class ProductThumbnailManager : MonoBehaviour
 
     public void PurchaseProduct()
     {
-        lastAccessedProductWebLink = productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email;
-        CommonUserInterface.Instance2.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email, -1);
+        lastAccessedProductWebLink = productBalance.GetLocalizedLabel() + "?uid=" + Account.Current.Email;
+        CommonUserInterface.Instance.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Current.Email, -1);
     }
 }

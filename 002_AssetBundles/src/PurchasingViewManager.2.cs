@@ -24,7 +24,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                 LocalizedTextProvider.CommonDsecInstance().GetDecodedTextByKeyDefault(""),
                                 LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKey("errortitle"),
-                                LocalizedTextProvider.AltInstance().GetEncodedTextByKeyInPreset("p"),
+                                LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("p"),
                                 OnQuitConfirmed,
                                 OnCloseRequested, ViewId.popupPurchaseIntentFailed, 517f);
 
@@ -42,7 +42,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     // The record is null when the catalog has no entry with this name. The first
                     // check of both branches below covers that case.
-                    ProductRecord tmpProductRecord = ItemCatalog.RetrieveInstance().FindFromSecondByName(tmpPurchasedListContentEntries[1].GetProductId5());
+                    ProductRecord tmpProductRecord = ItemCatalog.Instance.FindFromSecondByName(tmpPurchasedListContentEntries[1].GetProductId5());
 
                     // The bulk and single flows choose among the same four kinds of popup, but
                     // they read different amount getters and add different labels.
@@ -52,7 +52,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // record, and the || stops before the amount calls when it is null. A
                         // record with both amounts zero also gets the popup that carries no
                         // amounts.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetPrimaryAmount() == 0 && tmpProductRecord.SecondId.GetSecondaryAmount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetDecodedTextByKeyDefault("\""),
@@ -61,18 +61,18 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         ExitToLobby,
                                         FadeOutAndClose, ViewId.popupWatchAdGetFreeEnergy, 1786f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             // Reached only when both parts report a non-zero amount, so the popup
                             // is given both values.
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.TextsClientInstance().GetPlainTextByKeySelected("There needs to be one active AccountSignInManager script on a GameObject in your scene."),
-                                        LocalizedTextProvider.LocatedInstance().GetLocalizedTextByKey("epos"),
+                                        LocalizedTextProvider.Default.GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
-                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetBaseAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetFreeAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             // Reached when the record is not a two-part pack but has a free
                             // amount. The popup gets a free-pack price label instead of amounts.
@@ -81,25 +81,25 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage("Starting non-parallel download:"),
                                         LocalizedTextProvider.Default.GetDecodedTextByKey("OnStoryChoiceClick"),
                                         FadeInAndShow,
-                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetFreeValue());
+                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
                             // Remaining case. The popup is labelled with the second part's price
                             // value.
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
-                                        LocalizedTextProvider.CachedInstance().GetEncodedTextByKeyInPreset("a"),
+                                        LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("a"),
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
-                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetPriceValue());
+                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
                         }
                     }
                     else
                     {
                         // Same order of checks as the bulk branch, using the count getters. Null
                         // must be tested before any getter is called.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetFirstCount() == 0 && tmpProductRecord.SecondId.GetSecondCount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset("id"),
@@ -108,23 +108,23 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         OnCloseRequested,
                                         OnQuitConfirmed, ViewId.popupMapProgressionInProgress, 288f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetPlainTextByKey("Delete Value For {0}"),
                                         LocalizedTextProvider.WarningImportAltInstance().GetRawTextByKeyForLanguage("[ "),
                                         LocalizedTextProvider.OkCongratsStore().GetSelectedTextByKey(""),
                                         OnPurchaseSuccessClosed,
-                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetPrimaryAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetDeletedCount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKey(" / "),
                                         LocalizedTextProvider.UidInstance().GetRawTextByKeyInPreset("h"),
                                         LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("instd"),
                                         OnCloseRequested,
-                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetBaseAmount());
+                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -133,7 +133,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("timeoutwarning"),
                                         LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("saveslotsdeletepos"),
                                         OnCloseRequested,
-                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetBonusAmount());
+                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
                         }
                     }
 
@@ -145,15 +145,15 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // must exist in the catalog here.
                         ProductRecord tmpProductRecordLoop = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[i].GetProductId8());
 
-                        tmpProductRecordLoop.FirstId.GetPrimaryAmount();
-                        tmpProductRecordLoop.SecondId.GetFirstCount();
+                        tmpProductRecordLoop.FirstId.GetValue();
+                        tmpProductRecordLoop.SecondId.GetValue();
 
                         Dictionary<string, object> tmpProperties = new Dictionary<string, object>();
                         tmpProperties.Add("OnFriendsGiftPopulCollectPart2", tmpPurchasedListContentEntries[i].GetLocalizedPrice3().Replace("narrator", "s"));
                         tmpProperties.Add("<i>", tmpPurchasedListContentEntries[i].GetCurrencyCode6());
                         tmpProperties.Add("errortitle", "cleancache");
                         tmpProperties.Add("hintvalidating", tmpPurchasedListContentEntries[i].GetProductId2());
-                        GalriNixManagerBridge.GetBridge10().RelayEvent16("*", tmpProperties);
+                        GalriNixManagerBridge.Instance.RelayEvent16("*", tmpProperties);
 
                         Account.Current.RemoveQueuedAction(tmpPurchasedListContentEntries[i].GetProductId7());
                     }
@@ -165,7 +165,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                 CommonUserInterface.Instance.ShowGenericPopup(
                                 LocalizedTextProvider.NonParallelDownloadInstance().GetOutlinedTextByKey("OnBackendValidateTransactionFailed"),
-                                LocalizedTextProvider.CachedInstance().GetDecodedTextByKeyEnglish("):"),
+                                LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish("):"),
                                 LocalizedTextProvider.DeleteSuccessInstance().GetSelectedTextByKey("lck"),
                                 ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonOK(OpenPurchaseHelp).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
                 break;
@@ -390,7 +390,7 @@ public partial class PurchasingViewManager : MonoBehaviour
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
         CommonUserInterface.Instance.ShowGenericPopup(
-                    LocalizedTextProvider.AltInstance().GetDecodedTextByKeySelected("ok"),
+                    LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"),
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
                     ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
@@ -442,7 +442,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset(""),
-                            LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
+                            LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
                             ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPrimary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOnD();
@@ -451,7 +451,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.UidInstance().GetDecodedTextByKeyInPreset(""),
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
-                            LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
+                            LocalizedTextProvider.Default.GetPlainTextByKeySelected("ok"),
                             ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
                 ApplicationFocusManager.ApplyPendingSyncOnE();
                 return;
@@ -470,7 +470,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset("avts"),
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
-                            LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
+                            LocalizedTextProvider.Default.GetEncodedTextByKey("iahc"),
                             ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
                 ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;

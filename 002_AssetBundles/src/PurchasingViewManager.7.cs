@@ -52,8 +52,8 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void UpdateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetAmount(), -1f, 0f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetAmount(), -1f, 0f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), -1f, 0f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), -1f, 0f);
     }
 
     private void HandlePurchaseState2(PurchaseOrigin origin, string productId)
@@ -75,7 +75,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                     // other than these two start nothing in these states.
                     if (currentIntent == PurchaseOrigin.AutomatedCheck && productId.Length > 1)
                     {
-                        StartCoroutine(ProductPurchaseRoutine2(productId));
+                        StartCoroutine(PurchaseProductRoutine2(productId));
                     }
                     else if (currentIntent == PurchaseOrigin.PurchaseIntent)
                     {
@@ -122,7 +122,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(RunStartupRoutine());
+            StartCoroutine(WaitForFacebookRoutine());
         }
     }
 
@@ -139,7 +139,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         if (!PurchaseManagerBridge.FindInstanceAccessor16().GetUnityManagerBase16().IsInitialized())
         {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
-                LocalizedTextProvider.CompletionInstance().GetDecodedTextByKey("acomp"),
+                LocalizedTextProvider.Default.GetDecodedTextByKey("acomp"),
                 LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyForLanguage("<"),
                 LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset(""),
                 FadeInView,
@@ -259,6 +259,19 @@ public partial class PurchasingViewManager : MonoBehaviour {
         PurchaseManagerBridge.Instance.GetPurchaseManager().StartPurchase(productId);
     }
 
+    private IEnumerator ShowPurchaseRoutine(string productId)
+    {
+        // The view shows first; an empty id only checks for purchases left to validate.
+        yield return null;
+        StartPurchaseFlow(productId.Length > 0 ? PurchaseOrigin.PurchaseIntent : PurchaseOrigin.AutomatedCheck, productId);
+    }
+
+    private IEnumerator RetryRoutine()
+    {
+        ApplicationFocusManager.Deactivate();
+        yield return PurchaseManagerBridge.Instance.GetPurchaseManager().ValidatePendingProducts();
+    }
+
     public void ShowAndPurchaseProduct(string productId, bool enableBulkPurchase)
 	{
         bulkPurchaseEnabled = enableBulkPurchase;
@@ -318,14 +331,14 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void AnimateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountBounded(Account.Current.FirstTypeSpent.GetPreviousAmount(), 1989f, 1871f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetCurrentAmount(), 1219f, 1037f);
+        teaText.GetComponent<AnimationTextIncrement>().SetAmountBounded(Account.Current.FirstTypeSpent.GetValue(), 1989f, 1871f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 1219f, 1037f);
     }
 
     private void ShowCurrencyAnimations()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeSpent.GetRampAmount(), 708f, 1797f);
-        diamondsText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeGained.GetRampAmount(), 237f, 1136f);
+        teaText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeSpent.GetValue(), 708f, 1797f);
+        diamondsText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeGained.GetValue(), 237f, 1136f);
     }
 
     public void SetParentContainer(GameObject parent)

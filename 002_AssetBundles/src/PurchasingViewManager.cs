@@ -273,38 +273,38 @@ public partial class PurchasingViewManager : MonoBehaviour {
 							// amounts. A record with zero diamonds and zero energy gets the plain
 							// success text. For example, FirstId 0 and SecondId 50 falls through
 							// to ShowEnergy(50).
-							if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetAmount() == 0) && (rewardObjectFragment.SecondId.GetAmount() == 0)))
+							if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetValue() == 0) && (rewardObjectFragment.SecondId.GetValue() == 0)))
 							{
 								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f);
 							}
-							else if ((rewardObjectFragment.FirstId.GetAmount() != 0) && (rewardObjectFragment.SecondId.GetAmount() != 0))
+							else if ((rewardObjectFragment.FirstId.GetValue() != 0) && (rewardObjectFragment.SecondId.GetValue() != 0))
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetAmount(), rewardObjectFragment.SecondId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetValue(), rewardObjectFragment.SecondId.GetValue());
 							}
-							else if (rewardObjectFragment.FirstId.GetAmount() != 0)
+							else if (rewardObjectFragment.FirstId.GetValue() != 0)
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetValue());
 							}
 							else
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetValue());
 							}
 						}
-						else if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetAmount() == 0) && (rewardObjectFragment.SecondId.GetAmount() == 0)))
+						else if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetValue() == 0) && (rewardObjectFragment.SecondId.GetValue() == 0)))
 						{
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f);
 						}
-						else if ((rewardObjectFragment.FirstId.GetAmount() != 0) && (rewardObjectFragment.SecondId.GetAmount() != 0))
+						else if ((rewardObjectFragment.FirstId.GetValue() != 0) && (rewardObjectFragment.SecondId.GetValue() != 0))
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetAmount(), rewardObjectFragment.SecondId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetValue(), rewardObjectFragment.SecondId.GetValue());
 						}
-						else if (rewardObjectFragment.FirstId.GetAmount() != 0)
+						else if (rewardObjectFragment.FirstId.GetValue() != 0)
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetValue());
 						}
 						else
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetValue());
 						}
 
 						// Each validated purchase sends one af_purchase event with quantity fixed
@@ -398,7 +398,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
                     if (currentIntent == PurchaseOrigin.PurchaseIntent)
                     {
-                        StartCoroutine(RunCleanupRoutine());
+                        StartCoroutine(PurchaseIntentRoutine());
                         return;
                     }
 
@@ -451,7 +451,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         // routine never starts.
         if (!PurchaseManagerBridge.FindInstanceAccessor5().GetUnityManagerBase21().IsInitialized())
         {
-            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AlternateInstance().GetLocalizedTextByKey("preview"), LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey(""), LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("❤️ "), OnPurchasingViewLeaveError, OnPurchasingViewLeaveError, ViewId.popupPurchaseNotInitialized, 1869f);
+            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetLocalizedTextByKey("preview"), LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey(""), LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("❤️ "), OnPurchasingViewLeaveError, OnPurchasingViewLeaveError, ViewId.popupPurchaseNotInitialized, 1869f);
 
             ApplicationFocusManager.ApplyPendingSyncOnD();
 
