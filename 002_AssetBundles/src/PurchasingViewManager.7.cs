@@ -331,14 +331,14 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void AnimateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountBounded(Account.Current.FirstTypeSpent.GetValue(), 1989f, 1871f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 1989f, 1871f);
         diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 1219f, 1037f);
     }
 
     private void ShowCurrencyAnimations()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeSpent.GetValue(), 708f, 1797f);
-        diamondsText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeGained.GetValue(), 237f, 1136f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 708f, 1797f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 237f, 1136f);
     }
 
     public void SetParentContainer(GameObject parent)
