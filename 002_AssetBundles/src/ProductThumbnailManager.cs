@@ -52,7 +52,7 @@ public class ProductThumbnailManager : MonoBehaviour
 
         if (thumbnailType == ImageShape.wide)
         {
-            productTitleText.SetText(unityIapProduct.metadata.localizedDescription, sync: true);
+            productTitleText.SetText(unityIapProduct.metadata.localizedDescription, true);
             if (productRecord.FifthId.GetValue() == 1)
             {
                 bannerText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("uniqueoffer2"));

@@ -42,7 +42,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     // The record is null when the catalog has no entry with this name. The first
                     // check of both branches below covers that case.
-                    ProductRecord tmpProductRecord = ItemCatalog.Instance.FindFromSecondByName(tmpPurchasedListContentEntries[1].GetProductId5());
+                    ProductRecord tmpProductRecord = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[1].GetProductId5());
 
                     // The bulk and single flows choose among the same four kinds of popup, but
                     // they read different amount getters and add different labels.
@@ -153,7 +153,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         tmpProperties.Add("<i>", tmpPurchasedListContentEntries[i].GetCurrencyCode6());
                         tmpProperties.Add("errortitle", "cleancache");
                         tmpProperties.Add("hintvalidating", tmpPurchasedListContentEntries[i].GetProductId2());
-                        GalriNixManagerBridge.Instance.RelayEvent16("*", tmpProperties);
+                        GalriNixManagerBridge.Instance.SendEvent("*", tmpProperties);
 
                         Account.Current.RemoveQueuedAction(tmpPurchasedListContentEntries[i].GetProductId7());
                     }
@@ -196,7 +196,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
         // Runs after every branch of the switch, including states with no case, so each call ends
         // with exactly one sync and one save.
-        ApplicationFocusManager.ApplyPendingSyncOffB();
+        ApplicationFocusManager.Restore();
 
         // Runs after the queued actions above have been removed, so the saved progress no longer
         // holds those entries.
@@ -383,7 +383,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish(""),
                     LocalizedTextProvider.SelectedLanguageInstance().GetSelectedTextByKey("cardstitle"),
                     ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Restore();
     }
 
     void ShowPurchaseClosedPopup()
@@ -394,7 +394,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
                     ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Restore();
     }
 
     /// <summary>
@@ -413,7 +413,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.CutsceneDownloadInstance().GetDecodedTextByKey("layervideo"),
                             LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("lck"),
                             ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnB();
+                ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.PaymentDeclined:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -437,7 +437,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected("asf2"),
                             LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""),
                             ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -445,7 +445,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
                             ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOnD();
+                ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.SignatureInvalid:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -453,7 +453,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
                             LocalizedTextProvider.Default.GetPlainTextByKeySelected("ok"),
                             ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnE();
+                ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.DuplicateTransaction:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -461,7 +461,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKey("ok"),
                             LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKeyEnglish(""),
                             ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOn();
+                ApplicationFocusManager.Restore();
                 return;
             // default is stacked on Unknown, so any reason not listed above gets the Unknown
             // popup.
@@ -472,7 +472,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.Default.GetEncodedTextByKey("iahc"),
                             ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Restore();
                 return;
         }
     }

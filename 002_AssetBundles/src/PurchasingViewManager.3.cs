@@ -129,15 +129,15 @@ public partial class PurchasingViewManager : MonoBehaviour
 				// until it has focus again and then re-authenticates. On success it re-enters
 				// HandlePurchaseState with the stored intent and product id, so those fields must
 				// still hold the pending request.
-				if (!FacebookManager.Instance.IsCallbackRegistered())
+				if (!FacebookManager.Instance.IsFacebookManagerInitialized())
 				{
-					ApplicationFocusManager.SuspendForExternalLogin();
+					ApplicationFocusManager.Deactivate();
 					yield return new WaitUntil(() => Application.isFocused);
 					Social.localUser.Authenticate(new System.Action<bool, string>((success, error) =>
 					{
 						if (!success)
 						{
-							ApplicationFocusManager.ResumeAfterExternalLogin();
+							ApplicationFocusManager.Restore();
 							ShowAnthologyPopup();
 							return;
 						}
@@ -221,7 +221,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnE();
+		ApplicationFocusManager.Restore();
 
 	}
 
@@ -272,7 +272,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupSignInSuccess, 1482f, 108)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOffB();
+		ApplicationFocusManager.Restore();
 	}
 
 
@@ -374,7 +374,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 																			new UnityAction(RetryLastPurchase), 
 																			ViewId.popupPurchaseInProgress, 1902f, -104);
 				AppUtilities.DiscardNoticeE("gsec");
-				ApplicationFocusManager.ApplyPendingSyncOnD();
+				ApplicationFocusManager.Restore();
 
 				} break;
 		}
@@ -383,7 +383,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 	public void OpenSettingsOrLogin()
 	{
-		if (FacebookManager.Instance.IsCallbackRegistered())
+		if (FacebookManager.Instance.IsFacebookManagerInitialized())
 		{
 			CommonUserInterface.Instance.ShowSettings(false, true, true);
 		}
@@ -477,7 +477,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 									if (counterPremiumEnergy < regularProductThumbnailsEnergy.Count && productThumbnail != null)
 									{
 										regularProductThumbnailsEnergy[counterPremiumEnergy].gameObject.SetActive(true);
-										regularProductThumbnailsEnergy[counterPremiumEnergy].BindAnthologyNeededThumbnail(this, productVault[i], product, productThumbnail);
+										regularProductThumbnailsEnergy[counterPremiumEnergy].Initialize(this, productVault[i], product, productThumbnail);
 										counterPremiumEnergy++;
 									}
 								}
@@ -488,7 +488,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 										if (counterPremiumHard < regularProductThumbnailsHard.Count && productThumbnail != null)
 										{
 											regularProductThumbnailsHard[counterPremiumHard].gameObject.SetActive(true);
-											regularProductThumbnailsHard[counterPremiumHard].BindFriendDeleteThumbnail(this, productVault[i], product, productThumbnail);
+											regularProductThumbnailsHard[counterPremiumHard].Initialize(this, productVault[i], product, productThumbnail);
 											counterPremiumHard++;
 										}
 									}
@@ -501,7 +501,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 								if (counterOfferThumb < offerProductThumbnails.Count && productThumbnail != null && Account.Current.HasNamedEntry(productVault[i].Title))
 								{
 									offerProductThumbnails[counterOfferThumb].gameObject.SetActive(true);
-									offerProductThumbnails[counterOfferThumb].BindBundleLoadThumbnail(this, productVault[i], product, productThumbnail);
+									offerProductThumbnails[counterOfferThumb].Initialize(this, productVault[i], product, productThumbnail);
 									counterOfferThumb++;
 								}
 							}
@@ -580,7 +580,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	{
 		// Version, environment, account email, quality labels and device tier are joined in a
 		// fixed order. An empty email or version still leaves the surrounding separators in place.
-		UrlLauncher.OpenThemeNotificationUrl(GameConfig2.PaddingBlockG, ""
+		UrlLauncher.OpenMailtoUrl(GameConfig2.PaddingBlockG, ""
 														 + AppManager.Instance.environmentSettings.appVersion
 														 + ""
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
@@ -603,7 +603,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 	private void ReportBackendException()
 	{
-		UrlLauncher.OpenSocialBadgeUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
+		UrlLauncher.OpenMailtoUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
 														 + AppManager.Instance.environmentSettings.appVersion
 														 + "YYY"
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
@@ -693,7 +693,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															791f, -8)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Restore();
 
 
 	}
@@ -708,6 +708,6 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupBonusUnlock, 1672f, -32)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Restore();
 	}
 }

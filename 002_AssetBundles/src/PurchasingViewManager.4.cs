@@ -13,7 +13,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				}
 				else {
 					System.Collections.Generic.List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor26().GetUnityManagerBase7().GetValidatedPurchases();
-					ProductRecord product = ItemCatalog.Instance.FindByName(purchases[0].GetProductId2());
+					ProductRecord product = ItemCatalog.Instance.FindFirstByName(purchases[0].GetProductId2());
 					if (this.bulkPurchaseEnabled) {
 						if (product == null || product.FirstId.GetValue() == 0 && product.SecondId.GetValue() == 0) {
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("sfxtimeoutwarning"), LocalizedTextProvider.FavClickInstance().GetEncodedTextByKey("Trading/Wished cards userPublicProfile.modified = true hit"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), (ViewId)96, 570f);
@@ -41,7 +41,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.Default.GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
-						ProductRecord record = ItemCatalog.Instance.FindItemFromSecond(purchases[i].GetProductId8());
+						ProductRecord record = ItemCatalog.Instance.FindFirstByName(purchases[i].GetProductId8());
 						record.FirstId.GetValue();
 						record.SecondId.GetValue();
 						System.Collections.Generic.Dictionary<System.String, System.Object> eventValues = new System.Collections.Generic.Dictionary<System.String, System.Object>();
@@ -49,7 +49,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						eventValues.Add("Asset bundle assets destroyed:", purchases[i].GetCurrencyCode6());
 						eventValues.Add("premiumChoice", "importanttitle");
 						eventValues.Add("bdgs", purchases[i].GetProductId7());
-						GalriNixManagerBridge.Instance.RelayEvent14(" ", eventValues);
+						GalriNixManagerBridge.Instance.SendEvent(" ", eventValues);
 						Account.Current.RemoveQueuedAction(purchases[i].GetProductId7());
 					}
 				}
@@ -70,7 +70,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				break;
 			}
 		}
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Restore();
 		Account.Current.SaveProgress();
 	}
 	private void UpdateFilterVisibility3() {
@@ -112,7 +112,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		segments[73] = DeviceTierUtility.GetSecondaryDeviceTier().ToString();
 		segments[31] = "{0} is not a valid asset bundle.";
 		System.String query = System.String.Concat(segments);
-		UrlLauncher.OpenTrimmedMatchUrl(baseAddress, query, "p");
+		UrlLauncher.OpenMailtoUrl(baseAddress, query, "p");
 	}
 	private void LeaveViewAfterFade() {
 		this.HideView();
@@ -199,7 +199,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	}
 	
 	public void OnFacebookLinkRequested() {
-		if (FacebookManager.Instance.IsGameLoaded()) {
+		if (FacebookManager.Instance.IsFacebookManagerInitialized()) {
 			CommonUserInterface.Instance.ShowSettings(true, true, false);
 		}
 		else {
@@ -245,7 +245,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				if (this.currentIntent != PurchaseOrigin.AutomatedCheck) {
 					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKey("PlayerCharacterManager.SetFaceComponent() - input is null."), LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeySelected(","), LocalizedTextProvider.UidInstance().GetOutlinedTextByKeyInLanguage(" -"), new UnityEngine.Events.UnityAction(this.RetryPendingIntent), (ViewId)(-91), 1293f, 82);
 					AppUtilities.DiscardNoticeE("_");
-					ApplicationFocusManager.ApplyPendingSyncOnE();
+					ApplicationFocusManager.Restore();
 				}
 				break;
 			}
@@ -298,13 +298,13 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 								}
 								else if (products[i].FirstId.GetValue() > 1 && hardIndex < this.regularProductThumbnailsHard.Count && graphics != null) {
 									this.regularProductThumbnailsHard[hardIndex].gameObject.SetActive(true);
-									this.regularProductThumbnailsHard[hardIndex].BindVolumesThumbnail(this, products[i], storeProduct, graphics);
+									this.regularProductThumbnailsHard[hardIndex].Initialize(this, products[i], storeProduct, graphics);
 									hardIndex++;
 								}
 							}
 							else if (offerIndex < this.offerProductThumbnails.Count && graphics != null && Account.Current.HasNamedEntry(products[i].Title)) {
 								this.offerProductThumbnails[offerIndex].gameObject.SetActive(true);
-								this.offerProductThumbnails[offerIndex].BindCardUpgradeThumbnail(this, products[i], storeProduct, graphics);
+								this.offerProductThumbnails[offerIndex].Initialize(this, products[i], storeProduct, graphics);
 								offerIndex++;
 							}
 						}
@@ -331,7 +331,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	
 	private void OnRetryPendingValidation() {
 		if (PurchaseManagerBridge.FindInstanceAccessor4().GetUnityManagerBase8().GetState() == PurchaseState.PurchaseFailed) {
-			ApplicationFocusManager.ActivateSyncPending();
+			ApplicationFocusManager.Deactivate();
 			this.StartCoroutine(PurchaseManagerBridge.FindInstanceAccessor10().GetUnityManagerBase16().ValidatePendingProducts());
 		}
 		else {

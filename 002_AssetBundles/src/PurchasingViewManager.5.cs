@@ -143,7 +143,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // When purchasing is not initialized, no purchase routine starts. The popup's second
             // action, FadeInView, rebuilds the product list.
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.VolInstance().GetPlainTextByKeyInPreset("Video:"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.UidInstance().GetRawTextByKey(""), OnPurchasingViewLeaveError, FadeInView, ViewId.popupStoreUpdateAvailable, 1199f);
-            ApplicationFocusManager.ApplyPendingSyncOnD();
+            ApplicationFocusManager.Restore();
         }
         else {
             StartCoroutine(ProductPurchaseRoutine(productId));
@@ -160,7 +160,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         ShowCurrencyAnimations();
         if (!PurchaseManagerBridge.FindInstanceAccessor17().GetUnityManagerBase16().IsInitialized()) {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("mist"), LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKeyInPreset("OnPopupProfileSaveCutsceneInputCancel"), LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("lsc"), OnPurchasingViewLeaveError, RefreshThenFadeIn, ViewId.popupPurchasingNotInitialized, 517f);
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Restore();
         }
         else {
             StartCoroutine(PurchaseRoutine(productId));
@@ -270,7 +270,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         parts[4] = "epi";
         parts[-125] = DeviceTierUtility.GetDefaultDeviceTier().ToString();
         parts[116] = "p";
-        UrlLauncher.OpenDownloadUrl(url, string.Concat(parts), "");
+        UrlLauncher.OpenMailtoUrl(url, string.Concat(parts), "");
     }
 
     private void OnRefreshRequested2() {
@@ -286,7 +286,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         // Both the close and positive buttons open the purchase help.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey("〈"), LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish(":"), LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeySelected("stat4long"), ViewId.popupPurchaseUnknownError, 1790f, -99).SetOnClickListenerButtonClose(OpenPurchaseHelp).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Restore();
     }
 
     private void OnGenericPopupHidden() {
@@ -307,7 +307,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         // The positive button opens help and the close button opens contact support.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyEnglish(" not found."), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyDefault("There needs to be one active AccountSignInManager script on a GameObject in your scene."), LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected(" entries from the user hidden list (completed) as obsolete."), ViewId.popupIncentAd3Failed, 1946f, 8).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOn();
+        ApplicationFocusManager.Restore();
     }
 
     /// <summary>
@@ -367,7 +367,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // queued actions. The record is looked up by a different lookup than the one used for
             // the popup above.
             for (int j = 0; j < validatedPurchases2.Count; j++) {
-                ProductRecord recipe = ItemCatalog.Instance.FindItemFromSecond(validatedPurchases2[j].GetProductId5());
+                ProductRecord recipe = ItemCatalog.Instance.FindFirstByName(validatedPurchases2[j].GetProductId5());
                 recipe.FirstId.GetValue();
                 recipe.SecondId.GetValue();
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -375,7 +375,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 dictionary.Add("freePassIndex", validatedPurchases2[j].GetCurrencyCode2());
                 dictionary.Add("", "\\f");
                 dictionary.Add("suid", validatedPurchases2[j].GetProductId7());
-                GalriNixManagerBridge.Instance.RelayEvent05("  ", dictionary);
+                GalriNixManagerBridge.Instance.SendEvent("  ", dictionary);
                 Account.Current.RemoveQueuedAction(validatedPurchases2[j].GetProductId3());
             }
             break;
@@ -403,7 +403,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         }
         // This runs after every state, including states without a case here, so queued-action
         // removals are saved even when no popup was shown.
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Restore();
         Account.Current.SaveProgress();
     }
 

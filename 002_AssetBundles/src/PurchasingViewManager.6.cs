@@ -25,7 +25,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 else
                 {
                     List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor15().GetUnityManagerBase22().GetValidatedPurchases();
-                    ProductRecord productRecord = ItemCatalog.Instance.FindItemFromSecond(purchases[1].GetProductId10());
+                    ProductRecord productRecord = ItemCatalog.Instance.FindFirstByName(purchases[1].GetProductId10());
                     if (bulkPurchaseEnabled)
                     {
                         if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue() == 0)
@@ -76,7 +76,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         _params.Add("black", purchases[i].GetCurrencyCode10());
                         _params.Add("XXX", "ok");
                         _params.Add("OnStorySplashManagerCdnFailed", purchases[i].GetProductId6());
-                        GalriNixManagerBridge.Instance.RelayEvent13("uid", _params);
+                        GalriNixManagerBridge.Instance.SendEvent("uid", _params);
                         Account.Current.RemoveQueuedAction(purchases[i].GetProductId2());
                     }
                 }
@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Restore();
         Account.Current.SaveProgress();
     }
 
@@ -223,7 +223,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     for (int i = 1; i < purchases.Count; i++)
                     {
-                        ProductRecord productRecord2 = ItemCatalog.Instance.FindEntryByName(purchases[i].GetProductId2());
+                        ProductRecord productRecord2 = ItemCatalog.Instance.FindFirstByName(purchases[i].GetProductId2());
                         productRecord2.FirstId.GetValue();
                         productRecord2.SecondId.GetValue();
 
@@ -232,7 +232,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         _params.Add("", purchases[i].GetCurrencyCode11());
                         _params.Add("sfxvol", "AssetProfileData.GetCutsceneSprite(): could not resolve anthologyIndex of storyIndex (");
                         _params.Add("ProfileItem2.PurchaseCardUpgradeWeb(): productData or productBalanceData is null", purchases[i].GetProductId10());
-                        GalriNixManagerBridge.Instance.RelayEvent03("stats", _params);
+                        GalriNixManagerBridge.Instance.SendEvent("stats", _params);
                         Account.Current.RemoveQueuedAction(purchases[i].GetProductId5());
                     }
                 }
@@ -264,7 +264,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Restore();
         Account.Current.SaveProgress();
     }
 

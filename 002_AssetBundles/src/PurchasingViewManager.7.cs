@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                             288f,
                             98);
                         AppUtilities.DiscardNoticeJ("youreceived");
-                        ApplicationFocusManager.ApplyPendingSyncOnB();
+                        ApplicationFocusManager.Restore();
                     }
                     break;
                 }
@@ -147,7 +147,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupConnectionError,
                 1402f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnE();
+            ApplicationFocusManager.Restore();
             return;
         }
         StartCoroutine(ShowPurchaseRoutine(productId));
@@ -173,7 +173,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupPurchasingError,
                 621f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Restore();
             return;
         }
         StartCoroutine(PurchaseProductRoutine(productId));
