@@ -144,6 +144,7 @@ public class AdsManager : MonoBehaviour, IUnityAdsInitializationListener
         {
             yield return new WaitForEndOfFrame();
         }
+        Advertisement.Initialize(Application.identifier, AppManager.Instance.environmentSettings.IsDevelopmentAds(), this);
     }
 
     void OnDestroy()

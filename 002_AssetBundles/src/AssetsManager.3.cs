@@ -373,11 +373,10 @@ public partial class AssetsManager : MonoBehaviour
 		}
 		else if (prefabMask == AssetBundleKind.AssetBundleStory)
 		{
-			// PreLeaveView runs before Destroy so the view can leave while its object still
-			// exists.
+			// The view is unparented before Destroy, as in the other view branches.
 			if (null != purchasingViewManager)
 			{
-				purchasingViewManager.PreLeaveView(null);
+				purchasingViewManager.SetParent(null);
 				Destroy(purchasingViewManager.gameObject);
 				AppUtilities.DiscardNoticeG("epos" + prefabMask.ToString());
 				purchasingViewManager = null;

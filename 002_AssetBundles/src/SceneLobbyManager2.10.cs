@@ -277,7 +277,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     public void OnBuyHardCurrencyClick()
     {
         // The filter is set before the purchasing view opens, so it opens on hard currency.
-        CommonUserInterface.Instance.GetPurchasingViewManager().GotoFilter(CurrencyType.hardCurrency);
+        CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType.hardCurrency);
         OnCurrencyClick();
     }
 

@@ -30,7 +30,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (notificationFreeDiamonds.activeSelf == false && DeviceTierUtility.IsRewardedAdDisabled() == true)
         {
-            if (AdsManager.Instance.IsRewardedAdLoaded() == true || AdsManager.Instance.CanShowNonRewarded() == true)
+            if (AdsManager.Instance.IsReadyRewarded() == true || AdsManager.Instance.IsReadyNonRewarded() == true)
             {
                 notificationFreeDiamonds.SetActive(false);
                 notificationFreeDiamondsHidden.SetActive(false);
@@ -56,7 +56,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     void ShowRetryPopup()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventSix(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.checksumFailed.ToString(), true, true);
+        FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.checksumFailed.ToString(), true, true);
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(
             LocalizedTextProvider.SharedInstance().GetPlainTextByKey("ro"),
             LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey(""),
@@ -576,7 +576,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     public void OnFacebookButtonClicked()
     {
-        if(FacebookManager.GetInstanceOrLogCongrats().HasPendingInvite() == true)
+        if(FacebookManager.Instance.IsFacebookManagerInitialized() == true)
         {
             CommonUserInterface.Instance.ShowSettings(false, true, true);
         }

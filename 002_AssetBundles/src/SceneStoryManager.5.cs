@@ -444,7 +444,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// Fires the start-of-story analytics only on the first day, and only for intro number 1.
 		if (Account.Current.GetDaysSinceStart() < 1 && 1 == Account.Current.IntroNumber)
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(false, FeatureEvent.gnrSelect.ToString(), DiagnosticEvent.chpStart.ToString(), AnalyticsEvent.storyStarted.ToString(), false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.gnrSelect.ToString(), DiagnosticEvent.chpStart.ToString(), AnalyticsEvent.storyStarted.ToString(), false, false);
 		}
 		if (null != storyInterfaceHeaderManager)
 		{

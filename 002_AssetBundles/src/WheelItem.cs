@@ -1001,7 +1001,7 @@ public class WheelItem : MonoBehaviour
 
         if (productUnlockRule != null && PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productUnlockRule.ParsedValue) != null)
         {
-            CommonUserInterface.Instance.ShowPopupOffer(productUnlockRule.ParsedValue, CommonUserInterface.Instance.GetPurchasingViewManager().GetOfferGraphics(productUnlockRule.ParsedValue));
+            CommonUserInterface.Instance.ShowPopupOffer(productUnlockRule.ParsedValue, CommonUserInterface.Instance.GetPurchasingViewManager().GetProductThumbnailGraphics(productUnlockRule.ParsedValue));
         }
     }
 

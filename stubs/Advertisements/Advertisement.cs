@@ -1,4 +1,4 @@
-// Stand-in of Unity Ads (UnityEngine.Advertisements): shows nothing; a load reports loaded and a show reports completed, on the next frame.
+// Stand-in of Unity Ads (UnityEngine.Advertisements): shows nothing; an initialize completes, a load reports loaded and a show reports completed, on the next frame.
 namespace UnityEngine.Advertisements
 {
     public enum UnityAdsInitializationError { }
@@ -6,7 +6,11 @@ namespace UnityEngine.Advertisements
     public enum UnityAdsShowError { }
     public enum UnityAdsShowCompletionState { SKIPPED, COMPLETED }
 
-    public interface IUnityAdsInitializationListener { }
+    public interface IUnityAdsInitializationListener
+    {
+        void OnInitializationComplete();
+        void OnInitializationFailed(UnityAdsInitializationError error, string message);
+    }
 
     public interface IUnityAdsLoadListener
     {
@@ -21,6 +25,12 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        public static void Initialize(string gameId, bool testMode, IUnityAdsInitializationListener listener)
+        {
+            Debug.Log("Ads stand-in: initialize " + gameId + (testMode ? " (test mode)" : ""));
+            StandInMainThread.Post(() => listener.OnInitializationComplete());
+        }
+
         public static void Load(string placementId, IUnityAdsLoadListener listener)
         {
             Debug.Log("Ads stand-in: load " + placementId);
