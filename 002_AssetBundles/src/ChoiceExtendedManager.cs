@@ -264,7 +264,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     int numPremiumChoices = 0;
                     for(int s = 0; s < step.SavedState.choices.Count; ++s)
                     {
-                        if(ProductTier.premium == step.SavedState.choices[s].GetProductTier())
+                        if(ProductTier.premium == step.SavedState.choices[s].ClassifyAccess())
                         {
                             ++numPremiumChoices;
                         }
@@ -279,7 +279,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                         // Only the last element can set the flag.
                         for(int g = 0; g < step.SavedState.choices.Count; ++g)
                         {
-                            if(step.SavedState.choices[g].GetProductTier() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
+                            if(step.SavedState.choices[g].ClassifyAccess() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
                             {
                                 lastChoiceIsBulk = true;
                                 break;
@@ -315,10 +315,10 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentVariant(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
-                        step.SavedState.assets[i].assetId = finalAvatarComponentAsset.id;
+                        step.SavedState.assets[i].CurrentLocale = finalAvatarComponentAsset.id;
                     }
                     #region No_Breaks
                     else
@@ -344,7 +344,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 for(int s = 0; s < step.SavedState.choices.Count; ++s)
                 {
-                    if(step.SavedState.choices[s].GetProductTier() == ProductTier.bulk)
+                    if(step.SavedState.choices[s].ClassifyAccess() == ProductTier.bulk)
                     {
                         for(int i = 0; i < step.ChoiceItems.Count; ++i)
                         {
@@ -778,7 +778,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         if((StoryStepChoiceMeta.AssetCategory.cue == step.SavedState.category) || (StoryStepChoiceMeta.AssetCategory.item == step.SavedState.category))
         {
-            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             if(ChoiceHasEnhancedUI(OriginalChoiceIndex(n)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetQueries.LoadStoryItem(choiceStringData), true, finalPosition, step.SavedState.flags3.Contains("fullscreen"));
@@ -791,7 +791,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         if(StoryStepChoiceMeta.AssetCategory.npc == step.SavedState.category)
         {
             // For player, add player only. For npc's, add static NPC if he exists - since he is already instantiated in the scene.
-            if(IsForPlayer(step.SavedState.assets[OriginalChoiceIndex(n)].assetId))
+            if(IsForPlayer(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale))
             {
                 // An asset id equal to "player" in any letter case shows the local player instead
                 // of an NPC.
@@ -799,12 +799,12 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             else
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 try
                 {
                     // This applies only when the id isn't a known story NPC. A static character
                     // whose mappings contain the id replaces it with that character's own id.
-                    if((null != staticCharacters) && (null == AssetQueries.GetStoryNpcFromId(choiceStringData, "")))
+                    if((null != staticCharacters) && (null == AssetQueries.GetCharacter(choiceStringData, "")))
                     {
                         for(int s = 0; s < staticCharacters.Count; ++s)
                         {
@@ -850,11 +850,11 @@ public class ChoiceExtendedManager : MonoBehaviour
         // title stays.
         if(OriginalChoiceIndex(n) < step.SavedState.assets.Count)
         {
-            string outPut = step.SavedState.assets[OriginalChoiceIndex(n)].GetTitle();
+            string outPut = step.SavedState.assets[OriginalChoiceIndex(n)].GetEmptyPrimaryText();
             #region No_Breaks
             try
             {
-                outPut = StoryVariables.ResolvePercentTokens(step.SavedState.assets[OriginalChoiceIndex(n)].GetTitle());
+                outPut = StoryVariables.ResolvePercentTokens(step.SavedState.assets[OriginalChoiceIndex(n)].GetEmptyPrimaryText());
             }
             catch(System.Exception e)
             {
@@ -872,37 +872,37 @@ public class ChoiceExtendedManager : MonoBehaviour
             // playerPanels.
             if(StoryStepChoiceMeta.AssetCategory.emotion == step.SavedState.category)
             {
-                playerPanels[playerPanels.Count-1].SetEmotion(AssetAvatarComponent.ParseEnumValue13(step.SavedState.assets[OriginalChoiceIndex(n)].assetId), AppearAnimation.appearImmediate, EmotionType.neutral);
+                playerPanels[playerPanels.Count-1].SetEmotion(AssetAvatarComponent.ParseEnumValue13(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale), AppearAnimation.appearImmediate, EmotionType.neutral);
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponent(AvatarPart.clothes, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponent(AvatarPart.hair, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponent(AvatarPart.face, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponent(AvatarPart.body, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
                 // found, the face set before stays.
-                AssetAvatarComponent firstAvailableFaceAsset = AssetQueries.GetFirstAvailableAvatarComponent(AvatarPart.face, choiceStringData);
+                AssetAvatarComponent firstAvailableFaceAsset = AssetQueries.GetAvatarComponentAssetGivenParentFaceConstraint(AvatarPart.face, choiceStringData);
                 if(null != firstAvailableFaceAsset)
                 {
-                    playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponent(AvatarPart.face, firstAvailableFaceAsset.id));
+                    playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, firstAvailableFaceAsset.id));
                 }
                 #region No_Breaks
                 else
@@ -913,14 +913,14 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponent(AvatarPart.trinket, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
-                playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponent(AvatarPart.overlay, choiceStringData));
+                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
@@ -939,7 +939,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // from the saved character.
                 if(OriginalChoiceIndex(n) < step.SavedState.clothing2.Count)
                 {
-                    playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponent(AvatarPart.clothes, step.SavedState.clothing2[OriginalChoiceIndex(n)]));	
+                    playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, step.SavedState.clothing2[OriginalChoiceIndex(n)]));	
                 }
             }
         }
@@ -949,7 +949,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             if(appearImmediate)
             {
                 // Case when the page was initialized.
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChangeOnInit, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChangeOnInit, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
             // Case when environment changed during normal gameplay.
             else
@@ -958,7 +958,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // OnStoryScreenChoiceExtendedManagerEnvironmentChangeComplete arrives. The first
                 // display from Initialize sends the init event and sets no lock.
                 isPlayingNewChoiceAnimsEnvironment = true;
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedEnvironmentChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
         }
         // Video layer change
@@ -972,14 +972,14 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // The payload is "new,previous" when a layer was shown before. Example: switching
                 // from layer a to layer b sends "b,a", while the first layer sends just its own
                 // id.
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId + "," + currentLayerId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale + "," + currentLayerId);
             }
             else
             {
-                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                EventDispatcher.Instance.DispatchStringPayload(onChoiceExtendedLayerChange, step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             }
             // Stored after the dispatch so the next switch can send it as the previous layer.
-            currentLayerId = step.SavedState.assets[OriginalChoiceIndex(n)].assetId;
+            currentLayerId = step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale;
         }
         // Play new ambient sound.
         if(OriginalChoiceIndex(n) < step.SavedState.ambientSounds.Count)

@@ -216,7 +216,7 @@ public partial class LobbyData {
             if (avatarBodyLoaded) { return; }
 			AppUtilities.DiscardNoticeH("OnSettingsPopupCloseAndNeedToShowGameModeNotif");
             avatarBodyLoaded = false;
-            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.GetProfileData();
+            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.LoadLoveInterestsArray();
             // Same as above: with no profile data the lists are not reset, and prefs and card
             // lists are not refreshed.
             if (null == profileData) {
@@ -250,7 +250,7 @@ public partial class LobbyData {
                     string modes = (string)obj["e"];
                     modes = modes.Replace("+", "PurchaseManagerUnity.OnPurchaseFailed(), PurchaseFailureDescription message - ");
                     int modesCount = obj[")"].AsInt;
-                    AssetAnthology anth = AssetQueries.GetAnthology(anthId);
+                    AssetAnthology anth = AssetQueries.GetAnthologyByIndex(anthId);
                     if (null != anth) {
                         if (anth.header.maxStories != anth.header.availableStories.Count) {
                             ltwt = true;

@@ -199,7 +199,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 viewport = CalculateViewportUpDownMargins(charactersScrollView);
 
-        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetProfileImagesList())
+        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetThemeListByReady())
         {
             GameObject spawned = Instantiate(gridItem, contentCharactersTransform);
             spawned.GetComponent<ContentGridItem>().SetContent(
@@ -218,8 +218,8 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 viewport = CalculateViewportUpDownMargins(anthologyAchievementsScrollView);
 
-        foreach (Sprite item in AssetQueries.GetRawAchievementSpritesList(
-                 AssetsManager.Instance.profileDataAsset.GetAchievementImagesList(),
+        foreach (Sprite item in AssetQueries.GetAchievements(
+                 AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(),
                  true
                 ))
         {

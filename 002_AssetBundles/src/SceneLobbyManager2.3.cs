@@ -23,9 +23,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             focusAnthologyIndex = preview.index;
 
             // Switch to the newer preview if there is one
-            if (AssetQueries.HasNewerPreview(preview))
+            if (AssetQueries.IsPlaybackAvailableForAnthology(preview))
             {
-                AssetAnthologyPreview2 newerPreview = AssetQueries.GetAnthologyPreview(preview.index);
+                AssetAnthologyPreview2 newerPreview = AssetQueries.GetAnthologyPreview2Atlas(preview.index);
                 if (null != newerPreview)
                 {
                     // isAwaitingBackend is cleared when the lookup returns the same object, and
@@ -153,7 +153,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Load the anthology descriptors if not loaded yet
         if (!JsonRecordLoader.HasEntriesC())
             JsonRecordLoader.LoadAlgorithmBalanceRecords(
-                AssetQueries.GetAnthologyDescriptorsAsset(),
+                AssetQueries.GetSRABalance(),
                 LanguageManager.SharedInstance.GetSelectedLanguage(),
                 false);
 
@@ -253,20 +253,20 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // Progress range of the shared loading bar. With a first story offering it is 0.25 to
             // 0.8. Otherwise it starts at 0.2 and reaches 1.0 only when an entry action is
             // pending, or 0.9 without one.
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                 0.25f, 0.8f);
         }
         else
         {
             if (entryMode == StoryEntryAction.none)
-                AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+                AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                     0.2f, 0.9f);
             else
-                AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(
+                AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(
                     0.2f, 1.0f);
         }
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().SetSpeed(SpeedLevel.Normal);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
         // Every download must be queued above and the range and speed set before this starts the
         // batch.
         AssetsManager.Instance.DownloadQueuedAssetBundles(DownloadSuccessCallbackName, AssetsDownloadFailedEvent, false);
@@ -414,7 +414,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // An empty released list opens nothing, and a missing preview also opens nothing.
         if (Account.Current.ReleasedAnthologies.Count > 0)
         {
-            AssetAnthologyPreview2 anthologyHeader = AssetQueries.GetAnthologyPreview(
+            AssetAnthologyPreview2 anthologyHeader = AssetQueries.GetAnthologyPreview2Atlas(
                         Account.Current.ReleasedAnthologies[
                             AppUtilities.RandomIntBounded(
                                 0, Account.Current.ReleasedAnthologies.Count)]);
@@ -729,7 +729,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(
             LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("no"),
-            LocalizedTextProvider.PresetInstance().GetEncodedTextByKeyInPreset("cardstitle"),
+            LocalizedTextProvider.Default.GetEncodedTextByKeyInPreset("cardstitle"),
             LocalizedTextProvider.FavClickInstance().GetPlainTextByKey("OnApplicationFocusNeedToUpdateCurrency"),
             new UnityEngine.Events.UnityAction(StartBackgroundRoutine),
             ViewId.popupGeneric,

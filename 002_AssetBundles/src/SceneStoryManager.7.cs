@@ -48,8 +48,8 @@ using DG.Tweening;
 				StoryStep3.FinishCount = 0;
 			}
 			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.progress.GetLayersVersion());
-			storyHeader = AssetQueries.FindStory(chapterKey.key.storyId);
-			anthology = AssetQueries.FindAnthology(storyHeader.index);
+			storyHeader = AssetQueries.GetStoryHeader(chapterKey.key.storyId);
+			anthology = AssetQueries.GetAnthologyByStoryUnsafe(storyHeader.index);
 			if (null != anthology)
 			{
 				PlayerCharacterManager.SetCurrentAnthologyIndex(anthology.header.index);
@@ -148,7 +148,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (environmentController != null && stepIndex < environmentController.stats.Count && environmentController.stats[stepIndex] > 0)
@@ -173,7 +173,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null && stepIndex < ambientConfig.Stats.Count && ambientConfig.Stats[stepIndex] > 0)
@@ -202,13 +202,13 @@ using DG.Tweening;
 			if (environmentController != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).key.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			AppUtilities.DiscardNoticeJ("OnBackendPremiumChoiceRetry() - invalid situation.");
@@ -221,13 +221,13 @@ using DG.Tweening;
 			{
 				return;
 			}
-			AssetAvatarComponent assetAvatarComponent = AssetQueries.FindAvatarComponent(p_eAnimGroup, p_sAnimName);
+			AssetAvatarComponent assetAvatarComponent = AssetQueries.GetAvatarComponentAsset(p_eAnimGroup, p_sAnimName);
 			// If the requested component is missing, the default name is tried. The name that
 			// resolved is the one stored below.
 			if (assetAvatarComponent == null && p_sDefaultAnimName != null && p_sDefaultAnimName.Length > 0)
 			{
 				p_sAnimName = p_sDefaultAnimName;
-				assetAvatarComponent = AssetQueries.FindAvatarComponent(p_eAnimGroup, p_sAnimName);
+				assetAvatarComponent = AssetQueries.GetAvatarComponentAsset(p_eAnimGroup, p_sAnimName);
 			}
 			if (!(assetAvatarComponent != null))
 			{

@@ -77,10 +77,10 @@ public class StorySplashManager : MonoBehaviour
 		Account.Current.SwapOutUserProfile();
 
 		AssetsManager.Instance.SetMaxNumberOfParallelDownloads( GameBalanceConfig.Instance.GetMnpdValue() / 2);
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH( 0, 1.0f);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange( 0, 1.0f);
 		ApplicationFocusManager.Deactivate();
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL( SpeedLevel.Slow);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast( SpeedLevel.Slow);
 		downloadFailCount = 0;
 
 		if ( null != Anthology)
@@ -90,11 +90,11 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( null != Anthology && Anthology.header.enableSplashScreenAudio)
 		{
-			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true))
+			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true, 1f))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true, 1f))
 				{
-					AudioManager.Instance.PlayMusic( "splash", true);
+					AudioManager.Instance.PlayMusic( "splash", true, 1f);
 				}
 			}
 		}
@@ -115,7 +115,7 @@ public class StorySplashManager : MonoBehaviour
 				{
 					for ( int _i = 0; _i < 20; _i++)
 					{
-						string _tipValue = AssetQueries.KNIBBEABMKC( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
+						string _tipValue = AssetQueries.GetString( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
 
 						if ( null != _tipValue && false == _tipValue.Contains( "not_found") && _tipValue.Length > 32)
 						{
@@ -146,7 +146,7 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG( 0);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear( 0);
 
 		CommonUserInterface.Instance.GetFader().FadeOut();
 
@@ -162,14 +162,14 @@ public class StorySplashManager : MonoBehaviour
 	private void Awake()
 	{
 		Account.Current.ActiveShareSlot = Account.Current.ActiveSlot;
-		CurrentStory = AssetQueries.AIGKDFBFNCL( Account.Current.ActiveSlot);
+		CurrentStory = AssetQueries.GetStoryHeader( Account.Current.ActiveSlot);
 		progressText.SetText( "0%", true);
 		sliderLoading.value = 0;
 		sliderLoading.gameObject.SetActive( false);
 
 		if ( null != CurrentStory)
 		{
-			Anthology = AssetQueries.NLBHAJCIDNL( CurrentStory.index);
+			Anthology = AssetQueries.GetAnthologyByStorySafe( CurrentStory.index);
 
 			int _seasonForDisplay = 0;
 
@@ -249,7 +249,7 @@ public class StorySplashManager : MonoBehaviour
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
-					AssetStoryHeader _requiredHeader = AssetQueries.AIGKDFBFNCL( Anthology.header.completedStoryIndexRequirement);
+					AssetStoryHeader _requiredHeader = AssetQueries.GetStoryHeader( Anthology.header.completedStoryIndexRequirement);
 					
 					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).DAPDBMIMOGB.PLBEBAKBAIK()) == true)
 					{
@@ -312,14 +312,14 @@ public class StorySplashManager : MonoBehaviour
 
 		for(int _j = 0; _j < Anthology.header.defaultAvatarPacks.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 		}
 
 		for(int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL.Count; ++_j)
 		{
 			if ( true == Account.Current.GetActiveStory2().CPLJFJBNOII.HCAGMCPBDGG( Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
 				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
 			}
@@ -331,7 +331,7 @@ public class StorySplashManager : MonoBehaviour
 
 		for( int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
 			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j].ToString());
 		}
@@ -340,12 +340,12 @@ public class StorySplashManager : MonoBehaviour
 		{
 			for ( int _j = 0; _j < CurrentStory.chapterAssetPacks[_i].avatarPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, CurrentStory.chapterAssetPacks[_i].avatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, CurrentStory.chapterAssetPacks[_i].avatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 
 			for ( int _j = 0; _j < CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarExtensionPack, CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarExtensionPack, CurrentStory.chapterAssetPacks[_i].avatarExtensionPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 		}
 
@@ -353,15 +353,15 @@ public class StorySplashManager : MonoBehaviour
 		{
 			for ( int _j = 0; _j < Anthology.header.avatarScreenAvatarPacks.Count; _j++)
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "" );
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 
 			for ( int _c = 0; _c < CurrentStory.chapterAssetPacks[_i].assetPacks.Count; ++_c)
 			{
@@ -381,11 +381,11 @@ public class StorySplashManager : MonoBehaviour
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
-										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 									}
 									else
 									{
-										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+										AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 									}
 
 									AppUtilities.IgnoreMessageA( "Asset pack has been LOADED according to on demand resources data:" + CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index.ToString());
@@ -404,11 +404,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 						else
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].index, DownloadProceedMode.startDownloadAndProceed, CurrentStory.chapterAssetPacks[_i].assetPacks[_c].keepAlive, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 					}
 				}
@@ -420,11 +420,11 @@ public class StorySplashManager : MonoBehaviour
 				{
 					if ( CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional >= 0)
 					{
-						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 					}
 					else
 					{
-						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+						AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksMusic[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 					}
 				}
 			}
@@ -467,11 +467,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						if ( CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional >= 0)
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].storyIndexOptional, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 						}
 						else
 						{
-							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+							AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, CurrentStory.chapterAssetPacks[_i].assetPacksSfx[_c].index, DownloadProceedMode.startDownloadAndProceed, true, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 						}
 					}
 				}
@@ -486,19 +486,19 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 			}
 		}
 
-		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false);
+		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
 
 		if ( CurrentStory.assetsIndex < 0)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false);
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "");
 		}
 		else
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.assetsIndex, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false);
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStory, CurrentStory.assetsIndex, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "");
 		}
 
 		if ( Account.Current.GetDaysSinceStart() < 1)
@@ -692,7 +692,7 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
 		{
-			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().FOHAOKFECIJ();
+			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB();
 			progressText.SetText( ( _progress * 100.0f).ToString("0") + "%", true);
 			CommonUserInterface.Instance.UpdateConnectionAnimationProgress( _progress);
 			sliderLoading.value = Mathf.Lerp( 0.1f, 1.0f, _progress);
