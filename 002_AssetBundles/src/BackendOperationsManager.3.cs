@@ -177,7 +177,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             // Friends are dropped when no session is loaded yet.
                             if (jsonObject["p"]["frds"] != (JSONNode)null && Account.Current.CurrentSession != null)
                             {
-                                Account.Current.CurrentSession.DropChanceTable.Friends = jsonObject["p"]["frds"].AsArray;
+                                Account.Current.CurrentSession.DropChanceTable.PendingFriendsJson = jsonObject["p"]["frds"].AsArray;
                                 break;
                             }
                             break;
@@ -275,7 +275,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             RecordCatalog.Instance.CommitRecords(jsonObject["p"]["cardVolumesBalance"].AsArray);
                             break;
                         case BackendRequestType.getDropChancesBalance:
-                            StatTable.Instance.SetRows26(jsonObject["p"]["dropChancesBalance"].AsArray);
+                            StatTable.Instance.SetRows(jsonObject["p"]["dropChancesBalance"].AsArray);
                             break;
                         case BackendRequestType.breakCard:
                             ProfileItem2.breakCardsResult = jsonObject["p"]["rsl"].AsInt;
