@@ -515,11 +515,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// plain Facebook sign-in is started.
 		if (DeviceTierUtility.IsGooglePlayCloudSaveReady())
 		{
-			AccountSignInManager.EnsureInstance().BeginAccountLink(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
 		}
 		else
 		{
-			AccountSignInManager.LocateInstance().StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
 		}
 	}
 	public void OnNeedToCompleteAnthology(int anthologyIndex)
