@@ -408,7 +408,7 @@ public partial class Account
 			JSONArray slotArray = new JSONArray();
 			for (int k = 1; k < slotRecords[j].Count; k++)
 			{
-				slotArray.Add(slotRecords[j][k].ExportBackup(isFull));
+				slotArray.Add(slotRecords[j][k].ExportFullState(isFull));
 			}
 			if (j == 0)
 			{

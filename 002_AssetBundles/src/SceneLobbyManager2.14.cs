@@ -54,7 +54,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		currentAnthology = AssetQueries.GetAnthologyAsset(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
-			int chapter = Account.Current.GetActiveStory2(-1).progress.GetChapterIndex();
+			int chapter = Account.Current.GetActiveStory2(-1).State.GetChapterIndex();
 			// A chapter index past the end of the pack list skips the keep-alive download instead
 			// of indexing out of range.
 			if (chapter < currentStoryHeader.chapterAssetPacks.Count)

@@ -223,7 +223,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(currentAnthology.header.availableStories[i]))
                 {
-                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).ResetProgress(true);
+                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).SetFlagBoth(true);
                 }
             }
 

@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// A story missing from the header shows an error popup whose button restarts the chapter.
 		// The label shows chapterIndex2 + 1, so index 0 reads as 1.
-		if (this.currentStoryHeader.FindStory(this.currentStory.Info.storyId) == null)
+		if (this.currentStoryHeader.FindStory(this.currentStory.State.storyId) == null)
 		{
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("inkrevisionmissing"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode") + " " + (this.chapterIndex2 + 1).ToString(), new UnityAction(this.OnRestartClick), ViewId.popupInkRevisionMissing, 0f, 28);
 			return;
@@ -389,7 +389,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void RestartStory()
 	{
 		this.HideStoryRestartPopup();
-		this.currentStory.ResetProgress(true);
+		this.currentStory.SetFlagBoth(true);
 		if (null != this.currentAnthology)
 		{
 			for (int i = 0; i < this.currentAnthology.header.availableStories.Count; i++)
@@ -404,7 +404,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					{
 						if (k < this.currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(this.currentAnthology.header.availableStories[k]))
 						{
-							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).ResetProgress(true);
+							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).SetFlagBoth(true);
 						}
 					}
 					// The play counter is reset from position i, the restarted story, onward.

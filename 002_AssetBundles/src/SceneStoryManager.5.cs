@@ -842,7 +842,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowEnvironment3(string environmentName)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			frontEnvironments[i].gameObject.SetActive(frontEnvironments[i].gameObject.name.Equals(resolvedName));
@@ -859,7 +859,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private float MoveEnvironment2(string environmentName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
@@ -880,7 +880,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private float MoveEnvironmentVertical3(string environmentName, VerticalPosition position, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
