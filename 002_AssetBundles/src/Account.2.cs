@@ -618,7 +618,7 @@ public partial class Account
                                 // Second pass: components in Data are copied only under the size
                                 // rule below. This pass sets newSaveSystemErrorCode2, not
                                 // newSaveSystemErrorCode1.
-                                if (storySave.Data.AvatarComponents.Count > 0)
+                                if (storySave.Data.AccessoryComponents.Count > 0)
                                 {
                                     try
                                     {
@@ -682,12 +682,12 @@ public partial class Account
                                             // components beyond the anthology). Example: with 4 in
                                             // the anthology, a story with 11 copies, since
                                             // 4+6=10<11, and a story with 10 does not.
-                                            if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AvatarComponents.Count > 0
-                                                || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AvatarComponents.Count)
+                                            if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AccessoryComponents.Count > 0
+                                                || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AccessoryComponents.Count)
                                             {
-                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AvatarComponents.Count + " components from body " + storySave.State.AssetIndex + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
-                                                anthologySave.AvatarComponents = new List<string>(storySave.Data.AvatarComponents);
-                                                anthologySave.AvatarPackIds = new List<int>(storySave.Data.AvatarPackIds);
+                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.AssetIndex + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
+                                                anthologySave.AvatarComponents = new List<string>(storySave.Data.AccessoryComponents);
+                                                anthologySave.AvatarPackIds = new List<int>(storySave.Data.AppKeys);
                                                 totalOffloaded += anthologySave.AvatarComponents.Count;
                                                 
                                                     // After the copy, the story progress is applied and

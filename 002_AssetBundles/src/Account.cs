@@ -575,7 +575,7 @@ public partial class Account
 		// tagged with the story id. Later calls then return this entry.
 		entry = new SaveStateSync (slotIndex);
 		entry.State.AssetIndex = storyId;
-		entry.Data.AssetIndex = storyId;
+		entry.Data.Index = storyId;
 		slotRecords [slotIndex].Add (entry);
 		return entry;
 	}
@@ -590,7 +590,7 @@ public partial class Account
 
 	public void SetStoryTitle (int storyId, string title)
 	{
-		GetStorySave2 (storyId, -1).Data.Title = title;
+		GetStorySave2 (storyId, -1).Data.InkName = title;
 	}
 
 	/// <summary>

@@ -82,7 +82,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           {
             if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
             {
-              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
             }
           }
           catch (Exception exc)
@@ -465,7 +465,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       if (null != diagnostics && null != dialogState.Presenter && null != dialogState.Presenter.chmtPrefix &&
           dialogState.Presenter.chmtPrefix.Length > 0)
       {
-        diagnostics.Data.AddVisitedKey(
+        diagnostics.Data.AddCmeEntry(
             dialogState.Presenter.chmtPrefix + "OnAccountForgetSuccess" +
             dialogState.GetStepIndex().ToString());
       }

@@ -177,7 +177,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             {
                 // The key and the step index are joined directly, so key "ab" at step 3 sends
                 // "ab3".
-                diagnostics.Data.AddVisitedKey(string.Concat(dialogState.Presenter.chmtPrefix, "", dialogState.GetStepIndex().ToString()));
+                diagnostics.Data.AddCmeEntry(string.Concat(dialogState.Presenter.chmtPrefix, "", dialogState.GetStepIndex().ToString()));
             }
         }
         catch (System.Exception exception)
@@ -545,7 +545,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                             // A failed cost update is only logged, so ordering still runs with the
                             // existing costs.
                             if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
-                                dialogState.Presenter.RemovePlusEntries(diagnostics.Data.GetChatSequence());
+                                dialogState.Presenter.RemovePlusEntries(diagnostics.Data.GetCmeEntries());
                         }
                         catch (System.Exception exception)
                         {

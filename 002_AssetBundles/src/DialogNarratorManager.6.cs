@@ -59,7 +59,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 		{
 			if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
 			{
-				diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix+"+"+dialogState.GetStepIndex().ToString());
+				diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix+"+"+dialogState.GetStepIndex().ToString());
 			}
 		}
 		catch (Exception e)

@@ -201,7 +201,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // appends "s3_ok5". Any exception is logged and not rethrown.
             if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
             {
-                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "ok" + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "ok" + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -257,7 +257,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // This check needs a prefix of at least two characters, not just a non-empty one.
             if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 1)
             {
-                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -323,7 +323,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     {
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
                         {
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     }
                     catch (Exception aep)

@@ -378,7 +378,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     if (dialogState.Presenter.chmtPrefix != null)
                         if (dialogState.Presenter.chmtPrefix.Length > 1)
                         {
-                            diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "$DELAY" + dialogState.GetStepIndex().ToString());
+                            diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "$DELAY" + dialogState.GetStepIndex().ToString());
                         }
         }
         catch (Exception ex)

@@ -135,7 +135,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         {
             if (saveState != null && storyStep.LineSettings != null && storyStep.LineSettings.chmtPrefix != null && storyStep.LineSettings.chmtPrefix.Length > 0)
             {
-                saveState.Data.AddVisitedKey(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
+                saveState.Data.AddCmeEntry(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
             }
         }
         catch (System.Exception exception)
@@ -230,7 +230,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                     {
                         if (storyStep.LineSettings.HasCountMismatch(storyStep.Choices.Count))
                         {
-                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetChatSequence());
+                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetCmeEntries());
                         }
                     }
                     catch (System.Exception exception)

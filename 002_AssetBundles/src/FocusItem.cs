@@ -464,12 +464,12 @@ public class FocusItem : MonoBehaviour
                     int myNum = 0;
                     if (currentMax != null)
                     {
-                        myOut = currentMax.Data.GetVariable(ref ckey);
+                        myOut = currentMax.Data.FindEventValue(ref ckey);
                        
                     }
                     else
                     {
-                        myOut = last.Data.GetVariable(ref ckey);
+                        myOut = last.Data.FindEventValue(ref ckey);
                     }
                         
                     // A missing variable counts as 0. A value that fails int.Parse is logged and
@@ -496,7 +496,7 @@ public class FocusItem : MonoBehaviour
                         // The index i is cast to StatKind, so the stat order must match that enum.
                         if (last.State.bIsRegularLocalMultiplayer())
                         {
-                            myNum += last.Data.ExtendedChoicesVariableSelectionsAmountGet((StatKind)i);
+                            myNum += last.Data.GetStat((StatKind)i);
                         }
                     }
                     catch (Exception e)

@@ -621,7 +621,7 @@ public partial class LobbyData
 						AppUtilities.LogExceptionPrefixNo(e);
 					}
 					// A save with no data counts as missing and steps back one story.
-					if (save.Data.BJCEBHMEPOM.Count == 0)
+					if (save.Data.EventVariables.Count == 0)
 					{
 						save = null;
 						if (progress > 1)
@@ -640,7 +640,7 @@ public partial class LobbyData
 					if (requiredKey.Length > 0)
 					{
 						lookupKey = requiredKey;
-						stryString = save.Data.KDKCCBKKKKO(ref lookupKey);
+						stryString = save.Data.FindEventValue(ref lookupKey);
 						if (stryString != null && stryString.Length > 1)
 						{
 							try
@@ -671,7 +671,7 @@ public partial class LobbyData
 					if (cutsceneKey.Length > 0)
 					{
 						lookupKey = cutsceneKey;
-						stryString = save.Data.KDKCCBKKKKO(ref lookupKey);
+						stryString = save.Data.FindEventValue(ref lookupKey);
 						if (stryString != null && stryString.Length > 1)
 						{
 							try
@@ -703,7 +703,7 @@ public partial class LobbyData
 						continue;
 					}
 					// A card needs a stored value longer than one character.
-					if ((stryString = save.Data.KDKCCBKKKKO(ref lookupKey)) == null || stryString.Length <= 1)
+					if ((stryString = save.Data.FindEventValue(ref lookupKey)) == null || stryString.Length <= 1)
 					{
 						AppUtilities.DiscardNoticeD("query" + valueKey);
 						continue;

@@ -307,7 +307,7 @@ public partial class LobbyData {
                                             }
                                             // A save with no values counts as missing and triggers
                                             // a further fallback.
-                                            if (story.Data.Values.Count == 0) {
+                                            if (story.Data.EventVariables.Count == 0) {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
@@ -320,7 +320,7 @@ public partial class LobbyData {
                                                 bool wished = true;
                                                 if (wishes.Length > 0) {
                                                     data = wishes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             // A readable value must equal chapterNum to count as
@@ -344,7 +344,7 @@ public partial class LobbyData {
                                                 int modeless = 1;
                                                 if (modes.Length > 0) {
                                                     data = modes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     // Unlike the wished check, any mismatch, short value
                                                     // or parse failure here sets modeless to 0.
                                                     if (null != tEvValue && tEvValue.Length > 1) {
@@ -367,7 +367,7 @@ public partial class LobbyData {
                                                 data = caLastModeChoice;
                                                 tEvValue = "lightmodetitle";
                                                 if (wished) {
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             TextPair new2 = new TextPair();

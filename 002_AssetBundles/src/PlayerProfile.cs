@@ -1894,6 +1894,12 @@ public class PlayerProfile {
     public int GetAvatarCount() {
         return Avatars.Count;
     }
+    public int GetNpcAvatarCount() {
+        return Npcs.Count;
+    }
+    public ContentDescriptor GetNpcAvatarAt(int index) {
+        return Npcs[index];
+    }
     /// <summary>
     /// From load version 2, this always hides the layer. Older saves use UpdateEnvironmentLayer,
     /// which can simply remove a visible layer without recording it as hidden.

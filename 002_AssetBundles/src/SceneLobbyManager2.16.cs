@@ -112,7 +112,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         // A negative index aborts before anything is freed or queued; the spinner is hidden so it
         // does not stay on screen.
-        if (currentStory.Data.OCICBBIKIIA < 0)
+        if (currentStory.Data.Index < 0)
         {
             CommonUserInterface.Instance.HideConnectingAnimation();
             AppUtilities.DiscardNoticeJ("SceneLobbyManager.ShowStorySplash() - Body index is negative.");

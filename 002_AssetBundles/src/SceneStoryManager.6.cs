@@ -135,11 +135,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				if(asset.exposition == AvatarVisibility.exposed)
 				{
 					Account.Current.GetPrimaryRecord().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef19().index);
-					Account.Current.GetActiveStory2(-1).Data.RegisterItem(_storyAvatarID, asset.GetPackHeaderRef24().index);
+					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef24().index);
 				}
 				if(_updateSaveBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetPlayerAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -165,7 +165,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Plain object names are checked first, then each back environment's alternative mappings.
 		// An exception while scanning mappings is logged and the result is false.
-		string objectName = chapterKey.Data.ResolveObjectName(_objectName);
+		string objectName = chapterKey.Data.ResolveAlias(_objectName);
 		for (int i = 0; i < backEnvironments.Count; i++)
 		{
 			if(backEnvironments[i].gameObject.name.Equals(objectName))
@@ -203,9 +203,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		string environmentLayerName = _environmentLayerName;
 		// Object names are resolved through the chapter data only from format version 3. Older
 		// formats use the name as given.
-		if (chapterKey.Data.GetFormatVersion() >= 3)
+		if (chapterKey.Data.GetLoadVersion() >= 3)
 		{
-			environmentLayerName = chapterKey.Data.ResolveObjectName(_environmentLayerName);
+			environmentLayerName = chapterKey.Data.ResolveAlias(_environmentLayerName);
 		}
 		// A "*" anywhere in the name turns on substring matching with the stars removed. Every
 		// layer whose name contains the rest is then shown or hidden, not just one.
@@ -253,7 +253,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				// A missing layer is created on demand only when showing a video layer under all
 				// of these conditions. Any other miss is only reported.
-				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.GetFormatVersion() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
+				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.GetLoadVersion() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
 				{
 					// The layer name is known to contain "layervideo" here, so the ID is its
 					// prefix before "layer": "bg2layervideo" gives "bg2".
@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -438,11 +438,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				if(asset.exposition == AvatarVisibility.exposable)
 				{
 					Account.Current.GetPreferredAnthology().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef03().index);
-					Account.Current.GetActiveStory2(-1).Data.RegisterItem(_storyAvatarID, asset.GetPackHeaderRef28().index);
+					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef28().index);
 				}
 				if(_updateBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetPlayerAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -545,9 +545,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if(IsPostProcessingEnabled() && null != imageEffects)
 		{
-			for(int index = 0; index < Account.Current.GetActiveStory2(-1).Data.ActiveEffects.Count; index++)
+			for(int index = 0; index < Account.Current.GetActiveStory2(-1).Data.VisualEffects.Count; index++)
 			{
-				string effectTag = Account.Current.GetActiveStory2(-1).Data.ActiveEffects[index];
+				string effectTag = Account.Current.GetActiveStory2(-1).Data.VisualEffects[index];
 				if(effectTag.Contains("_"))
 				{
 					// Only the text before the first underscore is the effect tag, so "blur_2"
@@ -571,9 +571,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		AddInteraction(100);
 		// ChatTag has to be set before FindChatLog, because the lookup reads it back from the
 		// story data.
-		Account.Current.GetActiveStory2(-1).Data.ChatState = 1;
-		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.SessionId;
-		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.IsPersistent);
+		Account.Current.GetActiveStory2(-1).Data.ChatAttempt = 1;
+		Account.Current.GetActiveStory2(-1).Data.ChatSetting = chatSequence.SessionId;
+		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.GetOrAddChat(Account.Current.GetActiveStory2(-1).Data.ChatSetting, chatSequence.IsPersistent);
 		GameObject chatTop = UnityEngine.Object.Instantiate(storyChatPrefab);
 		chatTop.transform.SetParent(itemFoundDialogPivot.transform, false);
 		chatTop.GetComponent<StoryChatManager>().Initialize(chatData.GetSeries(), audioController, chapterKey);
@@ -593,7 +593,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		// The chat object is registered under its tag so it can be removed later with the other
 		// chat entries.
-		chatEntries.Add(CreateDeletionEntry(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatTop));
+		chatEntries.Add(CreateDeletionEntry(Account.Current.GetActiveStory2(-1).Data.ChatSetting, chatTop));
 		if(IsPostProcessingEnabled() && null != imageEffects)
 		{
 			imageEffects.ShowAllEffectsWithTag("blur");
@@ -607,7 +607,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Only back environments are checked, only by object name and not by mappings, and only
 		// while the object itself is active.
-		string objectName = chapterKey.Data.ResolveObjectName(_objectName);
+		string objectName = chapterKey.Data.ResolveAlias(_objectName);
 		for (int index = 0; index < backEnvironments.Count; index++)
 		{
 			if(backEnvironments[index].gameObject.name.Equals(objectName) && backEnvironments[index].gameObject.activeSelf)

@@ -31,9 +31,9 @@ using DG.Tweening;
 			Account.Current.ApplyStoryProgress(chapterKey, 0);
 			// LaunchCount is passed on only on the first launch and only when storyChatPrefab is
 			// set; every other case stores 0.
-			if (chapterKey != null && chapterKey.Data.LaunchCount == 1 && null != storyChatPrefab)
+			if (chapterKey != null && chapterKey.Data.ChatAttempt == 1 && null != storyChatPrefab)
 			{
-				StoryStep3.LaunchCount = chapterKey.Data.LaunchCount;
+				StoryStep3.LaunchCount = chapterKey.Data.ChatAttempt;
 			}
 			else
 			{
@@ -41,13 +41,13 @@ using DG.Tweening;
 			}
 			if (chapterKey != null)
 			{
-				StoryStep3.FinishCount = chapterKey.Data.FinishCount;
+				StoryStep3.FinishCount = chapterKey.Data.AvatarIndexSecondary;
 			}
 			else
 			{
 				StoryStep3.FinishCount = 0;
 			}
-			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLayersVersion());
+			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLoadVersion());
 			storyHeader = AssetQueries.FindStory(chapterKey.State.storyId);
 			anthology = AssetQueries.FindAnthology(storyHeader.index);
 			if (null != anthology)
@@ -239,12 +239,12 @@ using DG.Tweening;
 			if (assetAvatarComponent.exposition == AvatarVisibility.exposable)
 			{
 				Account.Current.GetPreferredAnthology().SetComponentIndex(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
-				Account.Current.GetActiveStory2(-1).Data.SetComponentIndex(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
+				Account.Current.GetActiveStory2(-1).Data.AddAccessory(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 			}
 			if (p_bSaveOnPersistent)
 			{
 				// The slot in componentNames is indexed by the AvatarPart value.
-				Account.Current.GetActiveStory2(-1).Data.GetAvatarConfiguration().componentNames[(int)p_eAnimGroup] = p_sAnimName;
+				Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[(int)p_eAnimGroup] = p_sAnimName;
 			}
 		}
 
@@ -341,7 +341,7 @@ using DG.Tweening;
 			// as long as choiceSecurityIdList.
 			for (int i = 0; i < choiceSecurityIdList.Count; i++)
 			{
-				Account.Current.GetActiveStory2(-1).Data.SetSecured(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
+				Account.Current.GetActiveStory2(-1).Data.SetSckValue(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
 			}
 			gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 		}
@@ -413,7 +413,7 @@ using DG.Tweening;
 			ambientConfig = null;
 			// The avatar stays interactable when routineBucket is 1 or an ink state has been
 			// saved.
-			SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.routineBucket == 1 || Account.Current.GetActiveStory2(-1).Data.inkState.Length > 0);
+			SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
 		}
 
 		private void ToggleStoryHeader()

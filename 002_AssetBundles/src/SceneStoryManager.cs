@@ -239,8 +239,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				MoveEnvironment2(_methodCall, (HorizontalAlignment)_chapterIndex, TextSpeed.immediate, Ease.InOutCubic);
 				// The environment id is written to the active story data only after it passes
 				// IsLayerNameMapped, so an unknown id is never persisted.
-				Account.Current.GetActiveStory2(-1).Data.EnvironmentId = _methodCall;
-				Account.Current.GetActiveStory2(-1).Data.EnvironmentChangeType = _chapterIndex;
+				Account.Current.GetActiveStory2(-1).Data.Environment = _methodCall;
+				Account.Current.GetActiveStory2(-1).Data.EpisodePosition = _chapterIndex;
 			}
 			else
 			{
@@ -256,9 +256,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// The resolved name is used for playback, but the raw ambient id is what gets stored
 			// in the story data.
-			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveName(_path01), 1f);
+			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(_path01), 1f);
 
-			Account.Current.GetActiveStory2(-1).Data.AmbientId = _path01;
+			Account.Current.GetActiveStory2(-1).Data.Ambience = _path01;
 			return;
 		}
 

@@ -674,7 +674,7 @@ public class StoryChatManager : MonoBehaviour
                 {
                     if (_step.Style.HasCountMismatch(_step.choices.Count))
                     {
-                        _step.Style.RemovePlusEntries(storySave.Data.GetChatSequence());
+                        _step.Style.RemovePlusEntries(storySave.Data.GetCmeEntries());
                     }
                 }
                 catch (Exception e)
@@ -1050,7 +1050,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 // The visited key is the style id and the step index joined by "+", for example
                 // "intro+3". An exception here is only logged, and the choices still fade out.
-                _storySave.Data.AddVisitedKey(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
+                _storySave.Data.AddCmeEntry(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
             }
         }
         catch (Exception e)
