@@ -517,7 +517,7 @@ public partial class LobbyData
 			// Set before the asset read, so the body runs at most once. This holds even when the
 			// data is null or the build throws.
 			avatarBodyLoaded = true;
-			SimpleJSON.JSONArray profileArray = AssetsManager.GetInstanceOrFail().profileDataAsset.ACGLAFPCFBI();
+			SimpleJSON.JSONArray profileArray = AssetsManager.GetInstanceOrFail().profileDataAsset.LoadLoveInterestsArray();
 			if (profileArray == null)
 			{
 				return;
@@ -551,7 +551,7 @@ public partial class LobbyData
 				string cutsceneKey = (string)entry["brsl"];
 				cutsceneKey = cutsceneKey.Replace("cardcollectcardismissing", ", out:");
 				int cutsceneValue = entry["cuta"].AsInt;
-				AssetAnthology anthology = AssetQueries.MHCFJHFIEJB(anthologyId);
+				AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(anthologyId);
 				if (null == anthology)
 				{
 					continue;
@@ -561,7 +561,7 @@ public partial class LobbyData
 				{
 					isOngoing = true;
 				}
-				AssetStoryHeader storyHeader = AssetQueries.AIGKDFBFNCL(anthology.header.availableStories[anthology.header.availableStories.Count - 1]);
+				AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count - 1]);
 				if (null == storyHeader)
 				{
 					continue;

@@ -216,7 +216,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		string targetMessage = "";
 		// Placeholders in the localized note are filled in: XXX with the card text (null becomes
 		// empty), YYY with the character name, ZZZ with the anthology title.
-		targetMessage = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX",ConfigTable.Shared.GetBdhPlusOneText(targetCardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetStringInLanguage(targetCardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetStringInLanguage("anthology" + EntryNavigator.Instance.LookupEntryById(targetCardId).AnthologyId.ToString(),"anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">" + "\n" + "\n" + "<i>" + ConfigTable.Shared.GetLocalizedCardsDesc(targetCardId) + "</i>";
+		targetMessage = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX",ConfigTable.Shared.GetBdhPlusOneText(targetCardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(targetCardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(targetCardId).AnthologyId.ToString(),"anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">" + "\n" + "\n" + "<i>" + ConfigTable.Shared.GetLocalizedCardsDesc(targetCardId) + "</i>";
 		
 		// For this branch only an information popup is shown and currentCardIndex is left
 		// unchanged. The action popups below are used only when IsLoaded is false.
@@ -450,7 +450,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		closeButtonCutscenes.SetActiveLocal(true);
 
-		AudioManager.Instance.PlayMusic("lobby", true, -1f);
+		AudioManager.Instance.PlayMusic("lobby", true);
 		EnableLobbyCameras();
 		EnableLobbyCanvases();
 		// The cutscene bundle assets are released once the lobby is back, and -1 is passed as the
@@ -517,14 +517,14 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKey("splash"),
 				LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKey("nastring"),
-				LocalizedTextProvider.SplashButtonInstance().GetPlainTextByKey("mussplash"),
+				LocalizedTextProvider.Default.GetPlainTextByKey("mussplash"),
 				ViewId.none, 1432f, -46);
 			return;
 		}
 
 		if (Account.Current.CurrentSession.IsAvatarComplete)
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.HeaderInstance().GetSelectedTextByKey("VAR"),
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetSelectedTextByKey("VAR"),
 				LocalizedTextProvider.UidInstance().GetOutlinedTextByKey("ver"),
 				LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("clearfavbody"),
 				ViewId.none, 1244f, -79);
@@ -538,7 +538,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKey("errortitle"),
 				LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("getCardVolumesBalance"), 
-				LocalizedTextProvider.RequestButtonInstance().GetLocalizedTextByKey("newuseraddrequest1"),
+				LocalizedTextProvider.Default.GetLocalizedTextByKey("newuseraddrequest1"),
 				TryOpenFriendProfile,
 				ViewId.generic, 349f, -124);
 

@@ -122,7 +122,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // passes and the method returns false.
                     if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).State.GetCurrentChapter()))
                     {
-                        AssetAnthology prequelAnthology = AssetQueries.GetAnthologyForStory(storyHeader.index);
+                        AssetAnthology prequelAnthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
                         // The prequel is reported before returning true, so callers only need to
                         // stop their own flow.
                         OnNeedToCompleteAnthology(prequelAnthology.header.index);
@@ -227,7 +227,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             entryMode = StoryEntryAction.loadIntoStory;
         }
-        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.GetInstance().GetOutlinedTextByKeyInLanguage("nam"), 0);
+        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("nam"), 0);
         if (entryMode == StoryEntryAction.loadIntoStory)
         {
             // Only the loadIntoStory path clears this flag. The lobby path leaves it set.

@@ -58,7 +58,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventSix(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.checksumFailed.ToString(), true, true);
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(
-            LocalizedTextProvider.SharedInstance().GetPlainTextByKey("ro"),
+            LocalizedTextProvider.Default.GetPlainTextByKey("ro"),
             LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey(""),
             LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("CHECKSUM"),
             OnBundleDownloadClick,
@@ -71,7 +71,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     void OnAnthologySelected(AssetAnthologyPreview2 anthologyPreview)
     {
-        currentAnthology = AssetQueries.GetAnthologyAssetByIndex(anthologyPreview.index);
+        currentAnthology = AssetQueries.GetAnthologyByIndex(anthologyPreview.index);
 
         anthologyProgress = Account.Current.FindAnthologyState(anthologyPreview.index);
         if (null == anthologyProgress)
@@ -94,7 +94,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         anthologyProgress = Account.Current.GetOrAddStory(anthologyPreview.index);
         currentStory = Account.Current.GetStorySave2(Account.Current.ActiveShareSlot, -1);
-        currentStoryHeader = AssetQueries.GetStoryHeaderAsset(Account.Current.ActiveShareSlot);
+        currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveShareSlot);
         chapterIndex2 = currentStory.State.GetLightStoryChapter();
         anthologyIsComplete = false;
 
@@ -353,7 +353,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             Account.Current.SetFlagBit(-100);
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(
-                            LocalizedTextProvider.DefaultInstance().GetRawTextByKeyForLanguage("ok"),
+                            LocalizedTextProvider.Default.GetRawTextByKeyForLanguage("ok"),
                             LocalizedTextProvider.SelectedLanguageInstance().GetRawTextByKeyForLanguage(""),
                             LocalizedTextProvider.OkAchievInstance().GetPlainTextByKey("socialrequestwarnyou2"),
                             LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKeyEnglish("importanttitle"),

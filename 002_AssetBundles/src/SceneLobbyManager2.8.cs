@@ -38,7 +38,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 .availableStories[j], -1);
                         if (currentAnthologyPositionUnenlockedController != null)
                         {
-                            var scriptableObject = AssetQueries.AIGKDFBFNCL(
+                            var scriptableObject = AssetQueries.GetStoryHeader(
                                 AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
                             // Progress is raised only for a story whose saved chapter the asset
                             // reports as out of range, and only while the anthology progress is at
@@ -95,10 +95,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             if (entryMode == StoryEntryAction.autoLoadStory && Account.Current.ActiveSlot >= 0)
             {
-                var anthology = AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false);
+                var anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false);
                 if (null != anthology)
                 {
-                    var storyHeader = AssetQueries.AIGKDFBFNCL(Account.Current.ActiveSlot);
+                    var storyHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveSlot);
                     if (null != storyHeader)
                     {
                         // The value PLBEBAKBAIK returns is used directly as an index into
@@ -132,11 +132,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // A chosen first-story offering takes precedence over the entry mode when choosing the
         // first argument.
         if (selectedFirstStoryOffering >= 0)
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0.8f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.8f, 1f);
         else if (entryMode == StoryEntryAction.autoLoadStory)
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0.9f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0.9f, 1f);
         else
-            AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0f, 1f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         if (entryMode == StoryEntryAction.stayInLobby)
         {
             TransitionToLobby();
@@ -154,7 +154,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // On the resume path, the completed-chapter flag is cleared before assets for the
             // active slot are prepared.
             returnedFromCompletedStoryChapter = false;
-            var anthologyDetails = AssetQueries.NLBHAJCIDNL(Account.Current.ActiveSlot);
+            var anthologyDetails = AssetQueries.GetAnthologyByStorySafe(Account.Current.ActiveSlot);
             PrepareAndDownloadAssets(anthologyDetails);
         }
     }
@@ -355,6 +355,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         
         // This is incremented on every Awake of this lobby.
         Account.Current.LastSaveCounter++;
-        AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
     }
 }

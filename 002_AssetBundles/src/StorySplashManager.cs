@@ -77,10 +77,10 @@ public class StorySplashManager : MonoBehaviour
 		Account.Current.SwapOutUserProfile();
 
 		AssetsManager.Instance.SetMaxNumberOfParallelDownloads( GameBalanceConfig.Instance.GetMnpdValue() / 2);
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH( 0, 1.0f);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange( 0, 1.0f);
 		ApplicationFocusManager.Deactivate();
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL( SpeedLevel.Slow);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast( SpeedLevel.Slow);
 		downloadFailCount = 0;
 
 		if ( null != Anthology)
@@ -115,7 +115,7 @@ public class StorySplashManager : MonoBehaviour
 				{
 					for ( int _i = 0; _i < 20; _i++)
 					{
-						string _tipValue = AssetQueries.KNIBBEABMKC( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
+						string _tipValue = AssetQueries.GetString( "story" + CurrentStory.index.ToString() + "hint" + _i.ToString(), "loadinghints" + Anthology.header.index.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage());
 
 						if ( null != _tipValue && false == _tipValue.Contains( "not_found") && _tipValue.Length > 32)
 						{
@@ -146,7 +146,7 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG( 0);
+		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear( 0);
 
 		CommonUserInterface.Instance.GetFader().FadeOut();
 
@@ -162,14 +162,14 @@ public class StorySplashManager : MonoBehaviour
 	private void Awake()
 	{
 		Account.Current.ActiveShareSlot = Account.Current.ActiveSlot;
-		CurrentStory = AssetQueries.AIGKDFBFNCL( Account.Current.ActiveSlot);
+		CurrentStory = AssetQueries.GetStoryHeader( Account.Current.ActiveSlot);
 		progressText.SetText( "0%", true);
 		sliderLoading.value = 0;
 		sliderLoading.gameObject.SetActive( false);
 
 		if ( null != CurrentStory)
 		{
-			Anthology = AssetQueries.NLBHAJCIDNL( CurrentStory.index);
+			Anthology = AssetQueries.GetAnthologyByStorySafe( CurrentStory.index);
 
 			int _seasonForDisplay = 0;
 
@@ -249,7 +249,7 @@ public class StorySplashManager : MonoBehaviour
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
-					AssetStoryHeader _requiredHeader = AssetQueries.AIGKDFBFNCL( Anthology.header.completedStoryIndexRequirement);
+					AssetStoryHeader _requiredHeader = AssetQueries.GetStoryHeader( Anthology.header.completedStoryIndexRequirement);
 					
 					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.PLBEBAKBAIK()) == true)
 					{
@@ -692,7 +692,7 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( AssetsManager.Instance.GetOperationState() != StoreInitState.Failed)
 		{
-			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().FOHAOKFECIJ();
+			float _progress = AssetsManager.Instance.GetLoadingProgressSnapshot().LerpValueB();
 			progressText.SetText( ( _progress * 100.0f).ToString("0") + "%", true);
 			CommonUserInterface.Instance.UpdateConnectionAnimationProgress( _progress);
 			sliderLoading.value = Mathf.Lerp( 0.1f, 1.0f, _progress);
