@@ -125,7 +125,7 @@ public partial class SceneStoryManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Runs one entry per frame to spread the work. Count is read on every pass, so entries
+    /// Destroys one entry's view per frame to spread the work. Count is read on every pass, so entries
     /// appended while it runs are also run, and an empty list ends at once. A null entry would
     /// throw.
     /// </summary>
@@ -135,7 +135,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
         while (counter < objectsToDelete.Count)
         {
-            objectsToDelete[counter]();
+            Destroy(objectsToDelete[counter].ViewObject);
             ++counter;
             yield return null;
         }
