@@ -70,7 +70,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.Default.GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
-                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
+                                        ExitToLobby, ViewId.screenLoadingStory, 672f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
                         else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
@@ -471,7 +471,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset("avts"),
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.Default.GetEncodedTextByKey("iahc"),
-                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
+                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.Restore();
                 return;
         }

@@ -220,7 +220,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															LocalizedTextProvider.Default.GetPlainTextByKey("OnSaveSlotsItemClose"),
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
-			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));
+			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
 		ApplicationFocusManager.Restore();
 
 	}
