@@ -521,7 +521,7 @@ public partial class Account
                         SaveStateSync storySave = new SaveStateSync(storyArray[i].AsObject, lightLoad);
                         // Only the first save for an asset index in this slot is kept. Later saves
                         // with the same index are logged, left out, and set foundDuplicate.
-                        if (GetStorySave(storySave.State.AssetIndex, slot) == null)
+                        if (GetStorySave(storySave.State.Index, slot) == null)
                         {
                             // Moving components into anthology saves happens only on a full load
                             // and only for slot 0.
@@ -539,7 +539,7 @@ public partial class Account
                                     // none is found.
                                     for (int k = 0; k < AnthologyStates.Count; k++)
                                     {
-                                        if (AnthologyStates[k].SecondaryIndex == storySave.State.AssetIndex)
+                                        if (AnthologyStates[k].SecondaryIndex == storySave.State.Index)
                                         {
                                             anthologySave = AnthologyStates[k];
                                             break;
@@ -560,7 +560,7 @@ public partial class Account
                                                 int anthologyIndex = -1;
                                                 for (int index = 0; index < lookup.Length; index++)
                                                 {
-                                                    if (lookup[index] == storySave.State.AssetIndex)
+                                                    if (lookup[index] == storySave.State.Index)
                                                     {
                                                         anthologyIndex = index;
                                                         for (int m = 0; m < AnthologyStates.Count; m++)
@@ -583,7 +583,7 @@ public partial class Account
                                                 // created.
                                                 if (anthologySave == null && anthologyIndex >= 0)
                                                 {
-                                                    AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.AssetIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+                                                    AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
                                                     SceneLobbyManager2.newSaveSystemErrorCode1 = 1;
                                                     anthologySave = GetOrAddStory(anthologyIndex);
                                                 }
@@ -610,7 +610,7 @@ public partial class Account
                                     }
                                     else
                                     {
-                                        AppUtilities.DiscardNoticeJ("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.State.AssetIndex + ". Retrieving persistent save data is impossible.");
+                                        AppUtilities.DiscardNoticeJ("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.State.Index + ". Retrieving persistent save data is impossible.");
                                         SceneLobbyManager2.newSaveSystemErrorCode1 = 3;
                                     }
                                 }
@@ -625,7 +625,7 @@ public partial class Account
                                         SaveSlotData anthologySave = null;
                                         for (int k = 0; k < AnthologyStates.Count; k++)
                                         {
-                                            if (AnthologyStates[k].SecondaryIndex == storySave.State.AssetIndex)
+                                            if (AnthologyStates[k].SecondaryIndex == storySave.State.Index)
                                             {
                                                 anthologySave = AnthologyStates[k];
                                                 break;
@@ -642,7 +642,7 @@ public partial class Account
                                                     int anthologyIndex = -1;
                                                     for (int index = 0; index < lookup.Length; index++)
                                                     {
-                                                        if (lookup[index] == storySave.State.AssetIndex)
+                                                        if (lookup[index] == storySave.State.Index)
                                                         {
                                                             anthologyIndex = index;
                                                             for(int m=0;m<AnthologyStates.Count;m++)
@@ -658,7 +658,7 @@ public partial class Account
                                                     }
                                                     if (anthologySave == null && anthologyIndex >= 0)
                                                     {
-                                                        AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.AssetIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+                                                        AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
                                                         SceneLobbyManager2.newSaveSystemErrorCode2 = 1;
                                                         anthologySave = GetOrAddStory(anthologyIndex);
                                                     }
@@ -685,7 +685,7 @@ public partial class Account
                                             if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AccessoryComponents.Count > 0
                                                 || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AccessoryComponents.Count)
                                             {
-                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.AssetIndex + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
+                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.Index + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
                                                 anthologySave.AvatarComponents = new List<string>(storySave.Data.AccessoryComponents);
                                                 anthologySave.AvatarPackIds = new List<int>(storySave.Data.AppKeys);
                                                 totalOffloaded += anthologySave.AvatarComponents.Count;
@@ -710,7 +710,7 @@ public partial class Account
                         }
                         else
                         {
-                            AppUtilities.DiscardNoticeB("Skiped loading duplicate story save with index " + storySave.State.AssetIndex + " and save slot " + storySave.SlotId);
+                            AppUtilities.DiscardNoticeB("Skiped loading duplicate story save with index " + storySave.State.Index + " and save slot " + storySave.SlotId);
                             foundDuplicate = true;
                         }
                     }

@@ -87,15 +87,15 @@ public partial class Account
 					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
 					if (saveState != null)
 					{
-						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.AssetIndex)
+						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.Index)
 						{
-							this.AnthologyStates[i].SecondaryIndex = saveState.State.AssetIndex;
-							saveState.State.SetStatus(0);
+							this.AnthologyStates[i].SecondaryIndex = saveState.State.Index;
+							saveState.State.SetSyncLevelA(0);
 						}
 						saveState.Extra.AvatarComponents = new List<string>(this.AnthologyStates[i].AvatarComponents);
 						saveState.Extra.AvatarPackIds = new List<int>(this.AnthologyStates[i].AvatarPackIds);
 						// Only saves with status 0 add to the logged count.
-						if (saveState.State.GetStatus() == 0)
+						if (saveState.State.GetSyncLevelA() == 0)
 						{
 							num += saveState.Extra.AvatarComponents.Count;
 						}
@@ -331,9 +331,9 @@ public partial class Account
 						// Starts at 1, so entry 0 of each slot list is never matched.
 						for (int k = 1; k < this.slotRecords[j].Count; k++)
 						{
-							if (this.slotRecords[j][k].State.AssetIndex == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[0])
+							if (this.slotRecords[j][k].State.Index == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[0])
 							{
-								if (this.slotRecords[j][k].State.IsFinished())
+								if (this.slotRecords[j][k].State.AreBothSlotsUnset())
 								{
 									break;
 								}
@@ -396,7 +396,7 @@ public partial class Account
 					// Checks flag bits 1 to 69. Bit 0 and entry 0 of each slot are not checked.
 					for (int k = 1; k < 70; k++)
 					{
-						if (AppUtilities.IsBitSet(this.slotRecords[i][j].State.FlagBits, k))
+						if (AppUtilities.IsBitSet(this.slotRecords[i][j].State.Flags, k))
 						{
 							return false;
 						}
@@ -617,7 +617,7 @@ public partial class Account
 						SaveStateSync saveState = this.GetStorySave(anthologies[n].header.availableStories[0], -1);
 						if (saveState != null)
 						{
-							if (!saveState.State.IsFinished())
+							if (!saveState.State.AreBothSlotsUnset())
 							{
 								bool flag = false;
 								try
@@ -633,7 +633,7 @@ public partial class Account
 											// For example, with 5 available chapters, progress 4
 											// and 4 counts, while 3 and 4 does not. A story with
 											// no chapters also counts.
-											if ((null != assetStoryHeader && saveState2.State.ChapterProgress[0] == saveState2.State.ChapterProgress[1] && saveState2.State.ChapterProgress[0] >= assetStoryHeader.availableChaptersCount - 1) || assetStoryHeader.availableChaptersCount == 0)
+											if ((null != assetStoryHeader && saveState2.State.Progress[0] == saveState2.State.Progress[1] && saveState2.State.Progress[0] >= assetStoryHeader.availableChaptersCount - 1) || assetStoryHeader.availableChaptersCount == 0)
 											{
 												flag = true;
 											}

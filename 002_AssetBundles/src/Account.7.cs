@@ -42,14 +42,14 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return slotRecords[slotIndex][i];
 			}
 		}
 		// State and Data both carry the story index so later lookups by State match this entry.
 		storySave = new SaveStateSync(slotIndex);
-		storySave.State.OCICBBIKIIA = storyIndex;
+		storySave.State.Index = storyIndex;
 		storySave.Data.Index = storyIndex;
 		slotRecords[slotIndex].Add(storySave);
 		return storySave;
@@ -86,7 +86,7 @@ public partial class Account
 					// propagating.
 					for (int k = 0; k < 20; k++)
 					{
-						if (AppUtilities.IsBitSet(slotRecords[i][j].State.FBDDKBKFNKM, k))
+						if (AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 						{
 							return true;
 						}
@@ -145,7 +145,7 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return true;
 			}
@@ -159,7 +159,7 @@ public partial class Account
 		{
 			for (int j = 0; j < slotRecords[i].Count; j++)
 			{
-				if (slotRecords[i][j].State.OCICBBIKIIA == storyIndex && slotRecords[i][j].State.NECKEEBABMC(flag))
+				if (slotRecords[i][j].State.Index == storyIndex && slotRecords[i][j].State.HasFlagA(flag))
 				{
 					return true;
 				}

@@ -689,7 +689,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         // ch.State.NKPMDNANOLL() is false, a free chapter leaves only the chapter restart.
         // Otherwise the story button is reused with the episode text and a season cost tag, even
         // while a free event is active.
-        if (sh.totalChaptersCount == 1 && !ch.State.NKPMDNANOLL())
+        if (sh.totalChaptersCount == 1 && !ch.State.AreBothSlotsUnset())
         {
             if (chapterFree)
             {

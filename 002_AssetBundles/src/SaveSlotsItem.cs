@@ -110,7 +110,7 @@ public class SaveSlotsItem : MonoBehaviour
                 bool isItNew = true;
                 if (mainAnthologySaveSlot != null)
                 {
-                    if (!mainAnthologySaveSlot.State.IsEmpty())
+                    if (!mainAnthologySaveSlot.State.AreBothSlotsUnset())
                     {
                         isItNew = false;
                     }

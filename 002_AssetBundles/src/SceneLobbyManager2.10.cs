@@ -188,7 +188,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // story index and that story's save slot. The saved state is applied first so the chapter
         // index comes from it.
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.ComputeNextIndexE());
         AppUtilities.DiscardNoticeJ("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Morgan.");
     }
 

@@ -138,12 +138,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                     if (null != tempAssetStoryProgressStory)
                                     {
                                         //story finished
-                                        if (tempAssetStoryProgressStory.State.NKDEADAKIJF[1] >= 0 && tempAssetStoryProgressStory.State.NKDEADAKIJF[1] < 100)
+                                        if (tempAssetStoryProgressStory.State.Progress[1] >= 0 && tempAssetStoryProgressStory.State.Progress[1] < 100)
                                         {
-                                            playedChapters += tempAssetStoryProgressStory.State.NKDEADAKIJF[1] + 1;
+                                            playedChapters += tempAssetStoryProgressStory.State.Progress[1] + 1;
                                         }
                                         //story not started
-                                        else if (tempAssetStoryProgressStory.State.NKDEADAKIJF[1] < 0)
+                                        else if (tempAssetStoryProgressStory.State.Progress[1] < 0)
                                         {
                                             playedChapters += 0;
                                         }
@@ -155,7 +155,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
                                         // The prologue counts as started only from the first
                                         // story's save and only when its first state value is 0.
-                                        if (0 == b && 0 == tempAssetStoryProgressStory.State.NKDEADAKIJF[0])
+                                        if (0 == b && 0 == tempAssetStoryProgressStory.State.Progress[0])
                                         {
                                             prologueStarted = true;
                                         }

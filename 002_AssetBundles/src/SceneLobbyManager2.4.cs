@@ -308,7 +308,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // A story state with no matching ink revision is not played. The player gets a restart
         // popup instead, and the chapter number is shown 1-based.
-        if (null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.FIOOHNAFLCP))
+        if (null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.Checkpoint))
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(
 				LocalizedTextProvider.VolInstance().GetDecodedTextByKeyDefault("1"),

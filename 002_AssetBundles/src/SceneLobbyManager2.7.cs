@@ -95,7 +95,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         anthologyProgress = Account.Current.GetOrAddStory(anthologyPreview.index);
         currentStory = Account.Current.GetStorySave2(Account.Current.ActiveShareSlot, -1);
         currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveShareSlot);
-        chapterIndex2 = currentStory.State.GetLightStoryChapter();
+        chapterIndex2 = currentStory.State.ComputeNextIndexE();
         anthologyIsComplete = false;
 
         bool lastChapter = false;
@@ -147,13 +147,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 
 
-        if (!currentStory.State.IsCurrentStoryCompleted() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
+        if (!currentStory.State.AreSlotsEqualSetNotUnset() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
         {
-            currentStory.State.InkRevision = currentStoryHeader.GetChapterTailRevision(chapterIndex2);
+            currentStory.State.Checkpoint = currentStoryHeader.GetChapterTailRevision(chapterIndex2);
         }
 
-        PopupSettingsManager.inkRevision = currentStory.State.InkRevision;
-        returnValue = IsLanguageSupported(currentStoryHeader, chapterIndex2, currentStory.State.InkRevision, LanguageManager.SharedInstance.GetSelectedLanguage());
+        PopupSettingsManager.inkRevision = currentStory.State.Checkpoint;
+        returnValue = IsLanguageSupported(currentStoryHeader, chapterIndex2, currentStory.State.Checkpoint, LanguageManager.SharedInstance.GetSelectedLanguage());
 
         if (firstChapterOfSeason)
         {
@@ -222,7 +222,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 playButton.gameObject.GetComponent<AnimationButtonFlash>().RestartFlashAnimation();   // Start flashing.
             }
 
-            if (!Account.Current.IsKeyBlocked(Account.EncodeStoryKey(currentStory.State.AssetIndex, Account.Current.GetSaveSlotForStory(currentStory.State.AssetIndex)), chapterIndex2)
+            if (!Account.Current.IsKeyBlocked(Account.EncodeStoryKey(currentStory.State.Index, Account.Current.GetSaveSlotForStory(currentStory.State.Index)), chapterIndex2)
                 && !LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1)
                 && !LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, currentStoryHeader.index, -1))
             {

@@ -104,7 +104,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         // The value PLBEBAKBAIK returns is used directly as an index into
                         // chapterAssetPacks. An index past the end throws, and the catch below
                         // then keeps the current entry mode.
-                        var chapter = Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK();
+                        var chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
                         // A chapter with zero asset packs is never auto-loaded. The active slot is
                         // cleared and the lobby is shown instead.
                         if (storyHeader.chapterAssetPacks[chapter].assetPacks.Count == 0)

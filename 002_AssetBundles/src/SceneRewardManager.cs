@@ -491,7 +491,7 @@ public class SceneRewardManager : MonoBehaviour
             }
 
             //Is double reward per show per story chapter done, all ads providers included?
-            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.AssetIndex, actState.State.Progress[1]);
+            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.Index, actState.State.Progress[1]);
             
             // If the range check throws, isNewAct keeps its value, which is false on first enable,
             // and the default reward applies.
@@ -516,7 +516,7 @@ public class SceneRewardManager : MonoBehaviour
             textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), -1f, 0.0f);
             
             // First time the chapter reward is collected
-            if(! Account.Current.HasStoryFlag(actState.State.AssetIndex,actState.State.Progress[1]))
+            if(! Account.Current.HasStoryFlag(actState.State.Index,actState.State.Progress[1]))
             {
                 if(doubleRewardDone)
                 {
@@ -548,7 +548,7 @@ public class SceneRewardManager : MonoBehaviour
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
                 // mark always happen together.
-                actState.State.MarkChapterRewarded(actState.State.Progress[1]);
+                actState.State.AddFlag(actState.State.Progress[1]);
 
                 // Only first-time collection increases ChapterCount. Repeats never do.
                 Account.Current.ChapterCount++;
@@ -988,7 +988,7 @@ public class SceneRewardManager : MonoBehaviour
             actState.Data.InitStats();
 
             // Once the current chapter is past the story's range, both flags are cleared.
-            if( storyHeader.IsChapterOutOfRange(actState.State.GetCurrentChapter()) )
+            if( storyHeader.IsChapterOutOfRange(actState.State.ComputeNextIndexE()) )
             {
                 actState.SetFlagBoth(false);
             }

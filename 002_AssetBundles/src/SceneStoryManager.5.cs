@@ -15,25 +15,25 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (isStoryLoaded == false) return;
 		// With no chapter key, or with the flag off, NoneIndex falls back to -1, ResetCount and
 		// LaunchCount to 0, and FinishCount to 0.
-		if (chapterKey != null && chapterKey.State.NoneIndexEnabled == 1)
+		if (chapterKey != null && chapterKey.Data.SceneIndex == 1)
 		{
-			StoryStep3.NoneIndex = chapterKey.State.NoneIndex;
+			StoryStep3.NoneIndex = chapterKey.Data.ResetIndex;
 		}
 		else
 		{
 			StoryStep3.NoneIndex = -1;
 		}
-		if (chapterKey != null && chapterKey.State.ResetCount == 1)
+		if (chapterKey != null && chapterKey.Data.ShotCount == 1)
 		{
-			StoryStep3.ResetCount = chapterKey.State.ResetCount;
+			StoryStep3.ResetCount = chapterKey.Data.ShotCount;
 		}
 		else
 		{
 			StoryStep3.ResetCount = 0;
 		}
-		if (chapterKey != null && chapterKey.State.LaunchCount == 1 && storyChatPrefab != null)
+		if (chapterKey != null && chapterKey.Data.ChatAttempt == 1 && storyChatPrefab != null)
 		{
-			StoryStep3.LaunchCount = chapterKey.State.LaunchCount;
+			StoryStep3.LaunchCount = chapterKey.Data.ChatAttempt;
 		}
 		else
 		{
@@ -41,7 +41,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		if (chapterKey != null)
 		{
-			StoryStep3.FinishCount = chapterKey.State.FinishCount;
+			StoryStep3.FinishCount = chapterKey.Data.AvatarIndexSecondary;
 		}
 		else
 		{
@@ -49,7 +49,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		// Text is frozen only from freeze level 2 upward. It is released as soon as the level
 		// drops or the chapter key is gone.
-		if (chapterKey != null && chapterKey.State.GetFreezeLevel() >= 2)
+		if (chapterKey != null && chapterKey.Data.GetFontVersion() >= 2)
 		{
 			LocalizedTextTable.IsFrozen = true;
 		}
@@ -197,7 +197,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutLayerByName(string layerName, float duration)
 	{
-		if (Account.Current.GetActiveStory2(-1).State.GetFadeVersion() < 2)
+		if (Account.Current.GetActiveStory2(-1).Data.GetLoadVersion() < 2)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)
@@ -310,7 +310,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		environmentController = null;
 		ambientConfig = null;
 		ApplicationFocusManager.Deactivate();
-		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).State.AvatarSelected == 1 || Account.Current.GetActiveStory2(-1).State.AvatarName.Length > 0);
+		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
 	}
 
 	/// <summary>
@@ -338,14 +338,14 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (environmentController != null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(194);
-			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetChapterIndex(), environmentController.GetAssetNameOrEmpty(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
+			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), environmentController.GetAssetNameOrEmpty(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
 		}
 		else
 		{
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(6);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetChapterNumber(), ambientConfig.GetAssetOrEmpty(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), ambientConfig.GetAssetOrEmpty(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
 			}
 			else
 			{
@@ -364,8 +364,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void OnSignInSuccess()
 	{
-		Account.Current.GetActiveStory2(-1).State.RecordEvent("signinsuccess");
-		Account.Current.GetActiveStory2(-1).State.SetAdSuccessCallback(onStoryAdsProviderAdSuccess);
+		Account.Current.GetActiveStory2(-1).Data.SetChatOpening("signinsuccess");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMeta(onStoryAdsProviderAdSuccess);
 	}
 
 	private void TryAdvanceIfNotPaused()
@@ -393,7 +393,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private float GetAnimationDuration(string objectName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		string resolvedName = chapterKey.Data.ResolveAlias(objectName);
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
@@ -423,7 +423,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		ApplicationFocusManager.Deactivate();
 		Account.Current.SetStoryProgress(chapterKey, 0);
 		isEnvironmentChanging = true;
-		Account.Current.GetSnapshot(-1).State.PlayTime = 1038f;
+		Account.Current.GetSnapshot(-1).Data.CompletionRatio = 1038f;
 		Account.Current.ActiveSlot = -1;
 		SceneRewardManager.storyHeader = storyHeader;
 		SaveStoryProgress();
@@ -523,7 +523,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		int queuedCount = 0;
 		int checkpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
-		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.ChapterIndices[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
+		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
 				null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints &&
@@ -536,7 +536,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				for (int slot = storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1;
 					slot >= 0; slot--)
 				{
-					if (Account.Current.GetActiveStory2(-1).State.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].minInkRevision)
+					if (Account.Current.GetActiveStory2(-1).State.Checkpoint >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].minInkRevision)
 					{
 						if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].checkpointIndex != checkpointIndex)
 						{
@@ -582,8 +582,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void ClearUserCredentials()
 	{
-		Account.Current.GetActiveStory2(-1).State.SetLogin("");
-		Account.Current.GetActiveStory2(-1).State.SetPassword("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMetadata("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther("");
 	}
 
 	public List<AssetStoryItem> GetStoryItemsAssets()
@@ -604,7 +604,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FlipObjectByName(string objectName, float flipDuration)
 	{
-		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		string resolvedName = chapterKey.Data.ResolveAlias(objectName);
 		for (int i = 1; i < frontEnvironments.Count; i++)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
@@ -737,7 +737,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutStoryLayer(string layerName, float duration)
 	{
-		if (Account.Current.GetSnapshot(-1).State.GetFadeMode() < 7)
+		if (Account.Current.GetSnapshot(-1).Data.GetLoadVersion() < 7)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)

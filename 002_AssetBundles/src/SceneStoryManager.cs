@@ -364,7 +364,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// The chapter index is captured once per enable and is not refreshed here as the story
 		// advances.
-		enabledChapterNumber = Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based();
+		enabledChapterNumber = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
 
 		// This event is logged only for users in their first day since start whose IntroNumber is
 		// 1.
@@ -375,10 +375,10 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Chapter starts are logged only for story headers whose index is a multiple of 5, and
 		// only for the first three chapters (0-based index below 3).
-		if (!Account.Current.GetActiveStory2(-1).State.IsEmpty() && null != storyHeader && storyHeader.index % 5 == 0 && Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based() < 3)
+		if (!Account.Current.GetActiveStory2(-1).State.AreBothSlotsUnset() && null != storyHeader && storyHeader.index % 5 == 0 && Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE() < 3)
 		{
 			// The label combines the story id and the 0-based chapter, for example "sty12chp0".
-			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.chpStart.ToString(), "sty" + Account.Current.GetActiveStory2(-1).State.StoryId.ToString() + "chp" + Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based().ToString(), false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.chpStart.ToString(), "sty" + Account.Current.GetActiveStory2(-1).State.Index.ToString() + "chp" + Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE().ToString(), false, false);
 		}
 
 		CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType.hardCurrency);
