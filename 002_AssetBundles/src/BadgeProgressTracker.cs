@@ -324,7 +324,7 @@ public class BadgeProgressTracker {
     public void GrantFinalBadgeIfReady() {
         // This compares against the number of badges granted so far, so it has to run after every
         // other grant in the load.
-        if (AssetsManager.Instance.lobbyDataAsset.DMPCHLDIDIG() - 1 == grantedBadges.Count) {
+        if (AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() - 1 == grantedBadges.Count) {
             GrantSocialBadge(499);
         }
     }

@@ -15,7 +15,7 @@ public class ContentAchievementItem : MonoBehaviour
 	/// </summary>
 	public void SetContent(StepLibrary library)
 	{
-		this.imageThumb.sprite = AssetsManager.Instance.lobbyDataAsset.MIJLBHPNPMI(library.Tally);
+		this.imageThumb.sprite = AssetsManager.Instance.lobbyDataAsset.GetSocialStatsLevelSprite2(library.Tally);
 		this.activeNumber.text = library.Entries.Count.ToString();
 	}
 }

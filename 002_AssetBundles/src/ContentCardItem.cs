@@ -128,7 +128,7 @@ public class ContentCardItem : MonoBehaviour
         var rar = ConfigTable.Shared.GetRarValue(id);
         // The rarity value indexes rarityGems directly, so it must fall within the array's bounds
         // or this line throws.
-        rarityGemImage.sprite = AssetsManager.Instance.lobbyDataAsset.rarityGems[rar];
+        rarityGemImage.sprite = AssetsManager.Instance.lobbyDataAsset.collectableCardRaritiesSprites[rar];
         if (isSelectableItem)
         {
             // The stored state must match the border so the first tap toggles correctly.

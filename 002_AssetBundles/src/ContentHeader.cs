@@ -187,7 +187,7 @@ public class ContentHeader : MonoBehaviour {
         levelText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenamelevel") + " " + level.ToString();
         topText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop") + " " + top.ToString() + "%";
         
-        topImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetTopSprite(profile.BaseLevel);
+        topImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetSocialStatsRankSprite5(profile.BaseLevel);
         
         UpdateReportButton(lobbyData);
         UpdateModeButtons(lobbyData);

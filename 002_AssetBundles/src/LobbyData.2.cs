@@ -295,7 +295,7 @@ public partial class LobbyData
                 // This pass runs only when IsLoaded is set and the server sent exactly as many
                 // badge sprites as the local asset defines.
                 if (this.IsLoaded &&
-                    AssetsManager.Instance.lobbyDataAsset.GetBadgeSpriteCount() == this.BadgeSprites.Count)
+                    AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == this.BadgeSprites.Count)
                 {
                     int returnZeroCount = 0;
                     bool returnOne = false;

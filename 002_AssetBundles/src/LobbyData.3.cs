@@ -245,7 +245,7 @@ public partial class LobbyData
 			{
 				// Renaming is only attempted when the local asset reports exactly as many badge
 				// sprites as the payload holds.
-				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.GetBadgeSpriteCount() == ((SimpleJSON.JSONNode)(object)BadgeSprites).Count)
+				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == ((SimpleJSON.JSONNode)(object)BadgeSprites).Count)
 				{
 					int legacyCount = 1;
 					bool hasHeaders = true;

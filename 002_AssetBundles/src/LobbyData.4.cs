@@ -243,7 +243,7 @@ public partial class LobbyData
 			{
 				// GetInstanceOrFail may throw. The surrounding catch then logs the error and
 				// leaves BadgeSprites as read from the reply.
-				if (this.IsLoaded && AssetsManager.GetInstanceOrFail().lobbyDataAsset.GetBadgeCount() == this.BadgeSprites.Count)
+				if (this.IsLoaded && AssetsManager.GetInstanceOrFail().lobbyDataAsset.CountBadgesWithSprites13() == this.BadgeSprites.Count)
 				{
 					int mismatchCount = 0;
 					bool valid = true;

@@ -412,7 +412,7 @@ public partial class LobbyData
             {
                 // The badge-name rewrite only runs for loaded profiles whose stored badge count
                 // equals the lobby asset's count.
-                if (IsLoaded && AssetsManager.GetInstanceOrFail().lobbyDataAsset.OOBEIMHPKPG() == BadgeSprites.Count)
+                if (IsLoaded && AssetsManager.GetInstanceOrFail().lobbyDataAsset.CountBadgesWithSprites13() == BadgeSprites.Count)
                 {
                     int OLDFormat = 0;
                     bool New_version_Preview = false;
@@ -786,7 +786,7 @@ public partial class LobbyData
                 {
                     if (BadgeProgressTracker.GetSharedInstance().grantedBadges.Contains(i))
                     {
-                        Sprite badgeSprite = AssetsManager.Instance.lobbyDataAsset.AGKFHMEDEJN(i, yearOffset, false);
+                        Sprite badgeSprite = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i, yearOffset, false);
                         if (null != badgeSprite)
                         {
                             sprites.Add(badgeSprite);
@@ -794,7 +794,7 @@ public partial class LobbyData
                     }
                     else
                     {
-                        Sprite badgeSprite = AssetsManager.GetInstance().lobbyDataAsset.LBGEEGDPKEO(i, yearOffset, false);
+                        Sprite badgeSprite = AssetsManager.GetInstance().lobbyDataAsset.GetBadgeSprite20(i, yearOffset, false);
                         if (null != badgeSprite)
                         {
                             sprites.Add(badgeSprite);
@@ -819,7 +819,7 @@ public partial class LobbyData
             {
                 string IP = (string)BadgeSprites[i];
 
-                Sprite lobbySprite = AssetsManager.GetInstance().lobbyDataAsset.JCBHBHKIBKF(IP);
+                Sprite lobbySprite = AssetsManager.GetInstance().lobbyDataAsset.FindBadgeSpriteByName21(IP);
                 if (null != lobbySprite)
                 {
                     sprites.Add(lobbySprite);

@@ -559,7 +559,7 @@ public partial class LobbyData
 				{
 					if(BadgeProgressTracker.Instance.grantedBadges.Contains(i))
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,true);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,true);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -567,7 +567,7 @@ public partial class LobbyData
 					}
 					else
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,false);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,false);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -587,7 +587,7 @@ public partial class LobbyData
 			for(int i = 0; i < BadgeSprites.Count; i++)
 			{
 				string hj = BadgeSprites[i];
-				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(hj);
+				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(hj);
 				if(null != hey)
 				{
 					sprites.Add(hey);	

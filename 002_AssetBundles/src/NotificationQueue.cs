@@ -102,7 +102,7 @@ public class NotificationQueue
 
             pushId.SecondaryText = badgeText;
             pushId.TertiaryText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("collect");
-            Sprite s = AssetsManager.Instance.lobbyDataAsset.KBBAMNCEPEK(extraData);
+            Sprite s = AssetsManager.Instance.lobbyDataAsset.FindBadgeSpriteByName21(extraData);
             if (null != s)
             {
                 pushId.Icon = s;

@@ -223,7 +223,7 @@ public class PopupCardOptions : MonoBehaviour {
                 }
 
 
-                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetRaritySprite(ConfigTable.Shared.GetRarValue(card.Index));
+                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetCollectableCardRaritySprite1(ConfigTable.Shared.GetRarValue(card.Index));
 
                 cardTitle.text = "\"" + ConfigTable.Shared.GetLocalizedCardsTitle(card.Index) + "\"";
                 cardTitle.SetText("\"" + ConfigTable.Shared.GetLocalizedCardsTitle(card.Index) + "\"");

@@ -34,7 +34,7 @@ public class PurchaseDetails
 			// back with the invariant culture.
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetLocalizedPrice13()
@@ -130,7 +130,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public LocalizationPayloadBuilder GetFallbackInfo13()
@@ -166,7 +166,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	/// <summary>
@@ -179,7 +179,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetReceipt2()
@@ -199,7 +199,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public bool HasProductReceipt()
@@ -227,7 +227,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetLocalizedPrice2()
@@ -236,7 +236,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetStoreSpecificId4()
@@ -245,7 +245,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetCurrencyCode9()
@@ -264,7 +264,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public LocalizationPayloadBuilder GetFallbackInfo5()
@@ -321,7 +321,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetLocalizedPrice15()
@@ -330,7 +330,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetTransactionId11()
@@ -380,7 +380,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetTransactionId5()
@@ -425,7 +425,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public LocalizationPayloadBuilder GetFallbackInfo11()
@@ -439,7 +439,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetLocalizedPrice7()
@@ -448,7 +448,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetLocalizedPrice8()
@@ -457,7 +457,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetTransactionId17()
@@ -475,7 +475,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetProductId3()
@@ -484,7 +484,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetTransactionId13()
@@ -511,7 +511,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetCurrencyCode5()
@@ -540,7 +540,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public bool IsReceiptOrNoProduct6()
@@ -581,7 +581,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetStoreSpecificId9()
@@ -590,7 +590,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetProductId8()
@@ -599,7 +599,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public LocalizationPayloadBuilder GetFallbackInfo8()
@@ -651,7 +651,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetStoreSpecificId8()
@@ -660,7 +660,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	/// <summary>
@@ -682,7 +682,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public UnityEngine.Purchasing.Product GetProduct()
@@ -750,7 +750,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	/// <summary>
@@ -806,7 +806,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public string GetReceipt5()
@@ -839,7 +839,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public void SetProduct6(UnityEngine.Purchasing.Product product)
@@ -896,7 +896,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public void SetFallbackInfo3(LocalizationPayloadBuilder fallbackInfo)
@@ -939,7 +939,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public void SetFallbackInfo7(LocalizationPayloadBuilder fallbackInfo)
@@ -968,7 +968,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public void SetProduct9(UnityEngine.Purchasing.Product product)
@@ -1064,7 +1064,7 @@ public class PurchaseDetails
 		{
 			return this.product.metadata.localizedPrice.ToString();
 		}
-		return this.fallbackInfo.Host.FAKEAICGJEN;
+		return this.fallbackInfo.Host.Hint;
 	}
 
 	public string GetCurrencyCode12()
@@ -1097,7 +1097,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public bool HasProductReceipt4()
@@ -1121,7 +1121,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.id;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public void SetFallbackInfo13(LocalizationPayloadBuilder fallbackInfo)
@@ -1135,7 +1135,7 @@ public class PurchaseDetails
 		{
 			return this.product.definition.storeSpecificId;
 		}
-		return this.fallbackInfo.Host.LJHGLLJIOFD;
+		return this.fallbackInfo.Host.Title;
 	}
 
 	public UnityEngine.Purchasing.Product GetProduct10()

@@ -370,7 +370,7 @@ public class PurchaseManagerSteam : MonoBehaviour, IDetailedStoreListener
 
 		for (int i = 0; i < ItemCatalog.Instance.GetUnsortedItems().Count; i++)
 		{
-			builder.AddProduct(ItemCatalog.Instance.GetUnsortedItems()[i].ProductId, ItemCatalog.Instance.GetUnsortedItems()[i].ProductType);
+			builder.AddProduct(ItemCatalog.Instance.GetUnsortedItems()[i].Title, ItemCatalog.Instance.GetUnsortedItems()[i].ProductKind);
 		}
 
 		UnityPurchasing.Initialize(this, builder);

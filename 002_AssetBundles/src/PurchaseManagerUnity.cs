@@ -484,7 +484,7 @@ public class PurchaseManagerUnity : MonoBehaviour, IStoreListener, IDetailedStor
 		{
 			// Every catalog item is registered. Products left out here are unknown to the store
 			// controller.
-			builder.AddProduct(ItemCatalog.Instance.GetUnsortedItems()[i].LJHGLLJIOFD, ItemCatalog.Instance.GetUnsortedItems()[i].NCODLJGBLFN);
+			builder.AddProduct(ItemCatalog.Instance.GetUnsortedItems()[i].Title, ItemCatalog.Instance.GetUnsortedItems()[i].ProductKind);
 		}
 		UnityPurchasing.Initialize(this, builder);
 	}

@@ -116,7 +116,7 @@ public class SocialStatsAvatarManager : MonoBehaviour
         currentPercent = percent;
         percentText.SetText(currentPercent.ToString() + "%");
         percentText.text = currentPercent.ToString() + "%";
-        levelImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetLevelSprite(currentPercent);
+        levelImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetSocialStatsLevelSprite16(currentPercent);
     }
 
     public void Show()
