@@ -585,7 +585,7 @@ public partial class Account
 						// An anthology goes into LinkedIds only when it has saved state and its
 						// read progress is out of the header's chapter range. Without state it
 						// stays only in pendingAnthologies.
-						if (anthologyState == null || !anthologies[l].header.IsChapterOutOfRange(anthologyState.ReadProgress(-1)))
+						if (anthologyState == null || !anthologies[l].header.IsStoryCountAtMaximum(anthologyState.ReadProgress(-1)))
 						{
 							break;
 						}

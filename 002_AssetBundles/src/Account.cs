@@ -196,7 +196,7 @@ public partial class Account
 		List<int> result = new List<int> ();
 		for (int i = 0; i < anthologies.Count; i ++) {
 			SaveSlotData state = FindAnthologyState (anthologies [i].header.index);
-			if (state != null && anthologies [i].header.IsChapterOutOfRange (state.ReadProgress ((-1)))) {
+			if (state != null && anthologies [i].header.IsStoryCountAtMaximum (state.ReadProgress ((-1)))) {
 				result.Add (anthologies [i].header.index);
 			}
 		}

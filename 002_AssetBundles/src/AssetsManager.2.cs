@@ -113,7 +113,7 @@ public partial class AssetsManager : MonoBehaviour
 
             if (qab.Mode == AssetBundleKind._deprecated0) // depricated pack type
             {
-                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithBodies(AssetBundleKind.AssetBundleStorySplash, qab.Index, qab.Revision, -1), qab.IsEnabled);
+                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStorySplash, qab.Index, qab.Revision, -1), qab.IsEnabled);
             }
         }
     }
@@ -330,6 +330,16 @@ public partial class AssetsManager : MonoBehaviour
         AssetBundles.AssetBundleManager.PDMNHFAKOMB();
     }
 
+    /// <summary>
+    /// Resets the bundle manager, then frees the assets nothing holds any more; the returned
+    /// operation is done once they are freed.
+    /// </summary>
+    public AsyncOperation AssetBundleManagerReset()
+    {
+        ResetAssetBundleManager();
+        return Resources.UnloadUnusedAssets();
+    }
+
     private void LoadQueuedStoryBundles()
     {
         for (int i = 0; i < downloadQueue.Count; i++)
@@ -340,7 +350,7 @@ public partial class AssetsManager : MonoBehaviour
             // as a story bundle with locale, with -1 as the last argument.
             if (qab.Mode == AssetBundleKind._deprecated1) // depricated pack type
             {
-                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithLocale(AssetBundleKind.AssetBundleStory, qab.Index, qab.Revision, -1), qab.IsEnabled);
+                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStory, qab.Index, qab.Revision, -1), qab.IsEnabled);
             }
         }
     }

@@ -275,7 +275,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             RecordCatalog.Instance.CommitRecords(jsonObject["p"]["cardVolumesBalance"].AsArray);
                             break;
                         case BackendRequestType.getDropChancesBalance:
-                            StatTable.Instance.SetRows26(jsonObject["p"]["dropChancesBalance"].AsArray);
+                            StatTable.Instance.SetRows(jsonObject["p"]["dropChancesBalance"].AsArray);
                             break;
                         case BackendRequestType.breakCard:
                             ProfileItem2.breakCardsResult = jsonObject["p"]["rsl"].AsInt;

@@ -93,7 +93,7 @@ public class ContentCardItem : MonoBehaviour
 
     public void SetContent(int id, bool showItemInfo, Vector2 upDownMargin, bool isSelectableItem = false, bool sIsSelected = false)
     {
-        cardThumb.sprite = AssetsManager.Instance.profileDataAsset2.GetProfileImage(id);
+        cardThumb.sprite = AssetsManager.Instance.profileDataAsset2.GetUserPublicProfileCardSprite(id);
 
         if (!isSelectableItem)
         {

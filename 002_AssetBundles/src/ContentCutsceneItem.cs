@@ -115,7 +115,7 @@ public class ContentCutsceneItem : MonoBehaviour
     {
         this.content = content;
 
-        thumbImage.sprite = AssetsManager.Instance.profileDataLocalizedAsset.GetAnthologyThumbnail(this.content.GameMode);
+        thumbImage.sprite = AssetsManager.Instance.profileDataLocalizedAsset.FindFsvSprite(this.content.GameMode);
 
         cutsceneCountText.text = this.content.CutsceneCount.ToString();
         anthologyTitleText.text = AssetQueries.GetString("anthology" + this.content.GameMode.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());

@@ -53,7 +53,7 @@ public class ContentTopMatchItem : MonoBehaviour
 					LanguageManager.SharedInstance.GetSelectedLanguage());
 		}
 		thumb.sprite = AssetsManager.Instance.profileDataAsset.
-				APDCHAMFNIM(item.SecondPart);
+				FindCharSpriteByIndexChecked(item.SecondPart);
 
 		if (item.ErrorCount == 0)
 		{

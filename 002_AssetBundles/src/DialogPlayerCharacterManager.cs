@@ -322,7 +322,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             for (int i = 0; i < storyStep.Choices.Count; i++)
             {
-                if (storyStep.Choices[i].EMAAHNKCEGC==false)
+                if (storyStep.Choices[i].IsReady==false)
                 {
                     GameObject choicePrefab = null;
 

@@ -315,7 +315,7 @@ public partial class LobbyData
             json.Add("ffavmod", 1);
             if (DropChanceTable != null && DropChanceTable.FavoriteIds.Count > 0)
             {
-                int limit = GameConfig2.SpawnLimit;
+                int limit = GameConfig2.MaxFriends;
                 favorites = AppUtilities.TakeStringsBefore(DropChanceTable.FavoriteIds, limit);
             }
         }

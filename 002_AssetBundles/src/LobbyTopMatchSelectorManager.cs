@@ -122,11 +122,11 @@ public class LobbyTopMatchSelectorManager: MonoBehaviour
                             }
                             if (storySave != null)
                             {
-                                if (storySave.Data.GetCurrentAvatar().avatarIds[0].Length > 0)
+                                if (storySave.Data.GetCurrentAvatar().Components[0].Length > 0)
                                 {
-                                    if (!avatars.Contains(storySave.Data.GetCurrentAvatar().avatarIds[0]))
+                                    if (!avatars.Contains(storySave.Data.GetCurrentAvatar().Components[0]))
                                     {
-                                        avatars.Add(storySave.Data.GetCurrentAvatar().avatarIds[0]);
+                                        avatars.Add(storySave.Data.GetCurrentAvatar().Components[0]);
                                     }
                                 }
                                 else
@@ -147,9 +147,9 @@ public class LobbyTopMatchSelectorManager: MonoBehaviour
                         }
                     }
 
-                    if (useSlotAvatar && slot.GetCurrentAvatar().avatarIds[0].Length > 0 && !avatars.Contains(slot.GetCurrentAvatar().avatarIds[0]))
+                    if (useSlotAvatar && slot.GetCurrentAvatar().Components[0].Length > 0 && !avatars.Contains(slot.GetCurrentAvatar().Components[0]))
                     {
-                        avatars.Add(slot.GetCurrentAvatar().avatarIds[0]);
+                        avatars.Add(slot.GetCurrentAvatar().Components[0]);
                     }
                 }
             }

@@ -106,9 +106,9 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void TryAcceptFriendRequest()
 	{
-		int maxFriends = GameConfig2.SpawnLimit;
+		int maxFriends = GameConfig2.MaxFriends;
 
-		// The current friend count must be below GameConfig2.SpawnLimit. When the session is null,
+		// The current friend count must be below GameConfig2.MaxFriends. When the session is null,
 		// the limit popup is shown as well.
 		if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.GetRank() < maxFriends)
 		{

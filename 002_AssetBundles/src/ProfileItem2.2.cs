@@ -584,7 +584,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     // 0 gets index 2 and child 2 gets index 0. Stories beyond the number of child
                     // slots are not shown.
                     int reversedCounter = pData.GetFavoriteStories().Count - 1 - j;
-                    Sprite thumbSprite = AssetsManager.Instance.profileDataLocalizedAsset.GetAvatarAssetById(pData.GetFavoriteStories()[reversedCounter]);
+                    Sprite thumbSprite = AssetsManager.Instance.profileDataLocalizedAsset.FindSpriteByKey(pData.GetFavoriteStories()[reversedCounter]);
                     child.GetComponent<ContentFavoriteItem>().imageThumb.sprite = thumbSprite;
                     Button b = child.GetComponent<Button>();
                     // Children are reused across refreshes, so old listeners are removed before

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 
 public partial class ProfileItem2 : MonoBehaviour {
 	public void OnFriendRequestClick() {
-		int maxFriends = GameConfig2.SpawnLimit;
+		int maxFriends = GameConfig2.MaxFriends;
 		// A missing session also lands in the else branch, so it shows the friend-limit popup
 		// rather than an error. The count must be strictly below the limit: with a limit of 50, a
 		// player with 49 friends may send a request but one with 50 may not.

@@ -212,10 +212,10 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void ShowFriendLimitPopup()
 	{
-		var friendLimit = GameConfig2.SpawnLimit;
+		var friendLimit = GameConfig2.MaxFriends;
 
 		// A null session falls through to the limit popup. The prompt shows only while the rank is
-		// below SpawnLimit.
+		// below MaxFriends.
 		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.GetRank() < friendLimit))
 		{
 			ShowFriendRequestPrompt();

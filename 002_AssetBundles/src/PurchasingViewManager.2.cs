@@ -42,7 +42,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     // The record is null when the catalog has no entry with this name. The first
                     // check of both branches below covers that case.
-                    ProductRecord tmpProductRecord = ItemCatalog.RetrieveInstance().FindFromSecondByName(tmpPurchasedListContentEntries[1].GetProductId5());
+                    ProductRecord tmpProductRecord = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[1].GetProductId5());
 
                     // The bulk and single flows choose among the same four kinds of popup, but
                     // they read different amount getters and add different labels.

@@ -426,7 +426,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 			return;
 		}
 
-		System.Collections.Generic.List<ProductRecord> productVault = ItemCatalog.FetchInstance().GetSortedItems();
+		System.Collections.Generic.List<ProductRecord> productVault = ItemCatalog.Instance.GetSortedItems();
 
 		// The first pass clears this flag as soon as one eligible offer is found in the store data
 		// and held by the account. The second pass then also admits products whose SeventhId value

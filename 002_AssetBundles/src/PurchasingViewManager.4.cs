@@ -13,7 +13,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				}
 				else {
 					System.Collections.Generic.List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor26().GetUnityManagerBase7().GetValidatedPurchases();
-					ProductRecord product = ItemCatalog.LoadInstance().FindByName(purchases[0].GetProductId2());
+					ProductRecord product = ItemCatalog.Instance.FindFirstByName(purchases[0].GetProductId2());
 					if (this.bulkPurchaseEnabled) {
 						if (product == null || product.FirstId.GetValue1() == 0 && product.SecondId.GetValue2() == 0) {
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("sfxtimeoutwarning"), LocalizedTextProvider.FavClickInstance().GetEncodedTextByKey("Trading/Wished cards userPublicProfile.modified = true hit"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), (ViewId)96, 570f);
@@ -41,7 +41,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.Default.GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
-						ProductRecord record = ItemCatalog.AcquireInstance().FindItemFromSecond(purchases[i].GetProductId8());
+						ProductRecord record = ItemCatalog.Instance.FindFirstByName(purchases[i].GetProductId8());
 						record.FirstId.GetValue2();
 						record.SecondId.GetValue5();
 						System.Collections.Generic.Dictionary<System.String, System.Object> eventValues = new System.Collections.Generic.Dictionary<System.String, System.Object>();

@@ -333,7 +333,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // Index 0 requires at least one validated purchase in the Success state. The popup
             // reflects only the first purchase, while every purchase is reported and dequeued
             // below.
-            ProductRecord json = ItemCatalog.ObtainInstance().FindFirstByName(validatedPurchases2[0].GetProductId4());
+            ProductRecord json = ItemCatalog.Instance.FindFirstByName(validatedPurchases2[0].GetProductId4());
             // bulkPurchaseEnabled is set by StartPurchase3 and StartProductValidation and picks
             // the bulk popup variants. A missing record, or one granting zero of both currencies,
             // gets the plain success popup.
@@ -367,7 +367,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // queued actions. The record is looked up by a different lookup than the one used for
             // the popup above.
             for (int j = 0; j < validatedPurchases2.Count; j++) {
-                ProductRecord recipe = ItemCatalog.ObtainInstance().FindItemFromSecond(validatedPurchases2[j].GetProductId5());
+                ProductRecord recipe = ItemCatalog.Instance.FindFirstByName(validatedPurchases2[j].GetProductId5());
                 recipe.FirstId.GetValue2();
                 recipe.SecondId.GetValue4();
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();

@@ -25,7 +25,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 else
                 {
                     List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor15().GetUnityManagerBase22().GetValidatedPurchases();
-                    ProductRecord productRecord = ItemCatalog.ResolveInstance().FindItemFromSecond(purchases[1].GetProductId10());
+                    ProductRecord productRecord = ItemCatalog.Instance.FindFirstByName(purchases[1].GetProductId10());
                     if (bulkPurchaseEnabled)
                     {
                         if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue2() == 0)
@@ -67,7 +67,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     for (int i = 1; i < purchases.Count; i++)
                     {
-                        ProductRecord productRecord2 = ItemCatalog.ResolveInstance().SearchByName(purchases[i].GetProductId10());
+                        ProductRecord productRecord2 = ItemCatalog.Instance.SearchByName(purchases[i].GetProductId10());
                         productRecord2.FirstId.GetValue4();
                         productRecord2.SecondId.GetValue6();
 
@@ -181,7 +181,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 else
                 {
                     List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor22().GetUnityManagerBase23().GetValidatedPurchases();
-                    ProductRecord productRecord = ItemCatalog.LoadInstance().FindFirstByName(purchases[1].GetProductId3());
+                    ProductRecord productRecord = ItemCatalog.Instance.FindFirstByName(purchases[1].GetProductId3());
                     if (bulkPurchaseEnabled)
                     {
                         if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue8() == 0)
@@ -223,7 +223,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
                     for (int i = 1; i < purchases.Count; i++)
                     {
-                        ProductRecord productRecord2 = ItemCatalog.AcquireInstance().FindEntryByName(purchases[i].GetProductId2());
+                        ProductRecord productRecord2 = ItemCatalog.Instance.FindFirstByName(purchases[i].GetProductId2());
                         productRecord2.FirstId.GetValue9();
                         productRecord2.SecondId.GetValue11();
 

@@ -74,4 +74,14 @@ public class RewardSheetLoader
             return "";
         }
     }
+
+    /// <summary>
+    /// Typing time of the body text in seconds: 0.04 a character at normal speed, twice that when
+    /// slow and half when fast.
+    /// </summary>
+    public float ComputeColumnWidth(AnimationSpeed speed)
+    {
+        float perCharacter = speed == AnimationSpeed.slow ? 0.08f : (speed == AnimationSpeed.fast ? 0.02f : 0.04f);
+        return FirstText.Length * perCharacter;
+    }
 }

@@ -430,7 +430,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         }
         int tempNumberOfLargeItems = list5.Count;
         bool overrideSeasonalEventCutsceneStart = false;
-        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.GetInstanceLenient().EventsSnapshot())
+        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.Instance.GetLiveEvents())
         {
             AssetLiveEventContent liveEventContent = AssetQueries.GetLiveEventContent(singleLiveEventDescription.Sequence);
             if (liveEventContent != null)

@@ -61,14 +61,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				// The skip flag holds when the chapter pack opts out for default compression or
 				// for low-end devices and the device matches.
-				AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetBundleIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
+				AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
 			}
 		}
 		if (null != currentAnthology && currentAnthology.header.enableIconsPack)
 		{
 			// The icons pack starts and proceeds without waiting, while the keep-alive and splash
 			// packs finish before proceeding.
-			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetBundleIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 		}
 		AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, Account.Current.ActiveSlot, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 		// Must run after every bundle is queued. Round 1 success or failure is reported through
@@ -291,7 +291,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		int num2 = list3.Count;
 		bool flag = true;
-		foreach (ConfigRecord liveEventDesc in LiveEventsManager.GetInstanceLenient().GetLiveEvents())
+		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
 			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
@@ -348,9 +348,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	private void InitializeLobbyAnalytics()
 	{
 		downloadRestricted = true;
-		if (GeoLocationManager.ReadTradeWishOption().Equals("notenoughstats"))
+		if (GeoLocationManager.GetCountryCode().Equals("notenoughstats"))
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.ReadSocialMessageSending(), true, true);
+			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.GetCountryCode(), true, true);
 		}
 		FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
 		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);

@@ -60,7 +60,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // The id passed is one more than the header value, e.g. a header value of 2 initializes
         // anthology 3.
-        AssetsManager.Instance.InitializeAssetBundleFolder((AnthologyId)(currentAnthology.header.NCECFDHECNO() + 1), AvatarBundleFolderInitializeSuccessEvent, AvatarAssetsDownloadFailedEvent);
+        AssetsManager.Instance.InitializeAssetBundleFolder((AnthologyId)(currentAnthology.header.GetResolvedAssetsIndex() + 1), AvatarBundleFolderInitializeSuccessEvent, AvatarAssetsDownloadFailedEvent);
         yield return null;
     }
 
@@ -73,7 +73,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
         // The keep-alive pack goes first and is the only entry here with the fifth argument set to
         // true.
-        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, false, "", false, false);
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, false, "", false, false);
         for (int i = 0; i < currentAnthology.header.defaultAvatarPacks.Count; i++)
         {
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, currentAnthology.header.defaultAvatarPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
@@ -91,7 +91,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarExtensionPack, currentAnthology.header.avatarScreenAvatarExtensionPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         // Queued last, and the only bundle in this routine set to finish before proceeding.
-        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
         AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
         AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         AssetsManager.Instance.DownloadQueuedAssetBundles(AvatarAssetsDownloadSuccessEvent, AvatarAssetsDownloadFailedEvent, false);
@@ -154,12 +154,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 // The skip flag is true when the chapter opts out for the default compression key,
                 // or opts out for low-end devices and this device is low-end.
-                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
+                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
             }
         }
         if (currentAnthology != null && currentAnthology.header.enableIconsPack)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, currentStoryHeader.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 

@@ -82,7 +82,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             {
                 if (AssetsManager.Instance.anthologyAssets[i].header.enableIconsPack)
                 {
-                    AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, AssetsManager.Instance.anthologyAssets[i].header.GetFirstAgeIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+                    AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, AssetsManager.Instance.anthologyAssets[i].header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
                 }
             }
         }

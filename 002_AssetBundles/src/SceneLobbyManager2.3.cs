@@ -209,13 +209,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 // Disabled events and events not offered in the current language are skipped.
                 if (
-                    !LiveEventsManager.Instance.liveEvents[i].isDisabled
+                    !LiveEventsManager.Instance.liveEvents[i].IsEnabled
                     &&
-                    LiveEventsManager.Instance.liveEvents[i].IsAvailableForLanguage(LanguageManager.SharedInstance.GetSelectedLanguage()))
+                    LiveEventsManager.Instance.liveEvents[i].AcceptsTag(LanguageManager.SharedInstance.GetSelectedLanguage()))
                 {
                     AssetsManager.Instance.QueueAssetBundleDownload(
                         AssetBundleKind.AssetBundleLiveEventContent,
-                        LiveEventsManager.Instance.liveEvents[i].bundleIndex,
+                        LiveEventsManager.Instance.liveEvents[i].Sequence,
                         -1,
                         DownloadProceedMode.startDownloadAndProceed,
                         false,
@@ -224,7 +224,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         null,
                         -1,
                         false,
-                        LiveEventsManager.Instance.liveEvents[i].eventName,
+                        LiveEventsManager.Instance.liveEvents[i].Title,
                         CanShowAnthology(LiveEventsManager.Instance.liveEvents[i]),
                         false);
                 }
@@ -368,7 +368,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Without an ink revision after the first chapter, play does not start. The popup instead
         // offers OnRestartClick.
         if (
-            currentStoryHeader.FindInkRevisionAfterFirstChapter(
+            currentStoryHeader.FindInkRevisionMatch(
             currentStory.State.InkRevision) == null)
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(

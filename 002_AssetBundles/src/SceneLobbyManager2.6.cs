@@ -64,7 +64,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		AssetsManager.GetInstance().GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
 		notificationFreeDiamonds.SetActive(false);
 		notificationFreeDiamondsHidden.SetActive(false);
-		AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.DecodeSaveSlotTokens("'"));
+		AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.ExpandAssetBundleShortNames("'"));
 		ScreenNavigator.PushPanel(ViewId.lobbyHeader);
 		// Fades in only when this entry is not a scene restart. The flag is cleared right after,
 		// so it applies to one entry only.
@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// A story missing from the header shows an error popup whose button restarts the chapter.
 		// The label shows chapterIndex2 + 1, so index 0 reads as 1.
-		if (this.currentStoryHeader.FindStory(this.currentStory.Info.storyId) == null)
+		if (this.currentStoryHeader.FindInkRevisionMatch(this.currentStory.Info.storyId) == null)
 		{
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("inkrevisionmissing"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode") + " " + (this.chapterIndex2 + 1).ToString(), new UnityAction(this.OnRestartClick), ViewId.popupInkRevisionMissing, 0f, 28);
 			return;
@@ -296,7 +296,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void OnBundleDownloadClick()
 	{
 		this.isAwaitingBackend = true;
-		if (!StatTable.GetInstance13().HasRows16())
+		if (!StatTable.Instance.HasRows())
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(200);
 			BackendOperationsManager.Instance.RequestGetDropChancesBalance(" bundle", "com");

@@ -289,7 +289,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         isAwaitingBackend = true;
         // Drop chances are fetched only while StatTable has no rows. Otherwise the coroutine
         // starts at once, without the connecting animation.
-        if (!StatTable.Instance.HasRows15())
+        if (!StatTable.Instance.HasRows())
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
             BackendOperationsManager.Instance.RequestGetDropChancesBalance(onBackendGetDropChancesSuccess,

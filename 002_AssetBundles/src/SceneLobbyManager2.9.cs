@@ -64,7 +64,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             if(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index) != null)
             {
-                if(AssetsManager.Instance.anthologyAssets[i].header.IsChapterOutOfRange(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index).ReadProgress(-1)))
+                if(AssetsManager.Instance.anthologyAssets[i].header.IsStoryCountAtMaximum(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index).ReadProgress(-1)))
                 {
                     x++;
                 }
@@ -228,7 +228,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // If the saved ink revision is not on the header, the player gets a popup whose action is
         // OnRestartClick instead of playing. The chapter shown is 1-based.
-        if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.inkRevision))
+        if(null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.inkRevision))
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
@@ -277,7 +277,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Cache cleaning is scheduled and properties are rebuilt before the bundle reset is
         // started.
-        AssetsManager.Instance.ScheduleCleanCache();
+        AssetsManager.Instance.RequestReset();
         UpdateAnthologiesPropertiesV2();
         OnPlayClickStart();
         yield return new WaitForEndOfFrame();

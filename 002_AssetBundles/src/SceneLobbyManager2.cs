@@ -567,7 +567,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					}
 					foreach (AssetAnthology assetAnthology2 in AssetsManager.Instance.anthologyAssets)
 					{
-						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].AnthologyIndex)
+						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].Score)
 						{
 							list4.Add(assetAnthology2);
 						}
@@ -654,7 +654,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			// The state is null-checked first, so an anthology with no stored state never appears
 			// under completed. It counts as completed once its stored progress falls outside the
 			// header's chapter range.
-			if (filter == StoryFilter.filterCompleted && Account.Current.FindAnthologyState(assetAnthology4.header.index) != null && assetAnthology4.header.IsChapterOutOfRange(Account.Current.FindAnthologyState(assetAnthology4.header.index).ReadProgress(-1)))
+			if (filter == StoryFilter.filterCompleted && Account.Current.FindAnthologyState(assetAnthology4.header.index) != null && assetAnthology4.header.IsStoryCountAtMaximum(Account.Current.FindAnthologyState(assetAnthology4.header.index).ReadProgress(-1)))
 			{
 				InstantiateAnthologyItem(assetAnthology4.header.index, parent, filter);
 			}

@@ -498,7 +498,7 @@ public class SceneRewardManager : MonoBehaviour
             try    
             {
                 //Is a new Act begining?
-                isNewAct = assetAnthology.header.IsChapterOutOfRange(slotData.ReadProgress(-1));
+                isNewAct = assetAnthology.header.IsStoryCountAtMaximum(slotData.ReadProgress(-1));
                 
                 // A single-chapter story that syncs with its prequel never counts as a new act,
                 // whatever the range check said.
@@ -691,11 +691,11 @@ public class SceneRewardManager : MonoBehaviour
                 // split is used for every stat and for the currency label.
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat0.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat0.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat0.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat0.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat0long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                
                 //Hide stat
@@ -730,11 +730,11 @@ public class SceneRewardManager : MonoBehaviour
               
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat1.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat1.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat1.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat1.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat1long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -769,11 +769,11 @@ public class SceneRewardManager : MonoBehaviour
                 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat2.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat2.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat2.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat2.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat2long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -808,11 +808,11 @@ public class SceneRewardManager : MonoBehaviour
                
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat3.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat3.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat3.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat3.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat3long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -847,11 +847,11 @@ public class SceneRewardManager : MonoBehaviour
               
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat4.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat4.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat4.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat4.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat4long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat
@@ -886,11 +886,11 @@ public class SceneRewardManager : MonoBehaviour
 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat5.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat5.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat5.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat5.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat5long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
 
                 //Hide stat
@@ -925,11 +925,11 @@ public class SceneRewardManager : MonoBehaviour
 
                 if(assetAnthology.header.index < 28)
                 {
-                    textStat6.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat6.text = "  " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    textStat6.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetAnthologyNumber().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    textStat6.text = " " + AssetQueries.GetString("anthology" + assetAnthology.header.GetResolvedAssetsIndex().ToString() + "stat6long", "common", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 
                 //Hide stat

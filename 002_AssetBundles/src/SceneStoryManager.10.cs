@@ -125,7 +125,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 
 		AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyReward,
-														   anthology.header.NCECFDHECNO(),
+														   anthology.header.GetResolvedAssetsIndex(),
 														   rewardSceneIndex,
 														   DownloadProceedMode.finishDownloadAndProceed,
 														   false,
@@ -245,7 +245,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// The anthology avatar bundle is queued last and is the only entry here with
 		// finishDownloadAndProceed. Every pack queued above uses startDownloadAndProceed.
 		AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, 
-														   anthology.header.NCECFDHECNO(),
+														   anthology.header.GetResolvedAssetsIndex(),
 														   -1,
 														   DownloadProceedMode.finishDownloadAndProceed,
 														   false,

@@ -340,12 +340,12 @@ public partial class SceneStoryManager : MonoBehaviour
 
         // Free tea applies to any episode of the story. Free chapter applies only to the parsed
         // episode index.
-        if (LiveEventsManager.Instance.CanRunEvent(LiveEventReward.liveEventFreeTea, -1, storyIndex) || LiveEventsManager.GetInstance().LiveEventActive(LiveEventReward.liveEventFreeChapter, episodeIndex, storyIndex))
+        if (LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, storyIndex) || LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeChapter, episodeIndex, storyIndex))
         {
             return true;
         }
 
-        if ((LiveEventsManager.GetInstanceLenient().LiveEventActive(LiveEventReward.liveEventFreeRomantic, -1, storyIndex) == true) && isRomantic == true)
+        if ((LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeRomantic, -1, storyIndex) == true) && isRomantic == true)
         {
             return false;
         }

@@ -735,7 +735,7 @@ public class StoryChatManager : MonoBehaviour
         {
             for (var i = 0; i < _step.choices.Count; i++)
             {
-                if (false == _step.choices[i].shouldBeHidden)
+                if (false == _step.choices[i].IsReady)
                 {
                     var assetToShowType = 0;
 
@@ -845,7 +845,7 @@ public class StoryChatManager : MonoBehaviour
         // could show without its matching choices.
         for (var i = 0; i < _step.choices.Count; i++)
         {
-            if (false == _step.choices[i].shouldBeHidden)
+            if (false == _step.choices[i].IsReady)
             {
                 GameObject choice = null;
 

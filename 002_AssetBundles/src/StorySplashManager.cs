@@ -356,12 +356,12 @@ public class StorySplashManager : MonoBehaviour
 				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 			}
 
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true );
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd );
 
 			for ( int _c = 0; _c < CurrentStory.chapterAssetPacks[_i].assetPacks.Count; ++_c)
 			{
@@ -661,7 +661,7 @@ public class StorySplashManager : MonoBehaviour
 
 	private void HandleCdnSuccess()
 	{
-		AnthologyId _bundleIndex = (AnthologyId)(Anthology.header.NCECFDHECNO() + 1);
+		AnthologyId _bundleIndex = (AnthologyId)(Anthology.header.GetResolvedAssetsIndex() + 1);
 		AppUtilities.IgnoreMessageA("Initializing folderIndex " + _bundleIndex.ToString());
 		AssetsManager.Instance.InitializeAssetBundleFolder( _bundleIndex, onStorySplashManagerAssetBundleFolderInitializeSuccess, onStorySplashManagerAssetsDownloadFailed);
 	}
