@@ -108,15 +108,15 @@ public class AssetLobbyData : ScriptableObject
         return socialStatsLevelSprites[index];
     }
 
-    public int completedAnthologiesForBadgesEn;
-    public int completedAnthologiesForBadgesRu;
-    public int completedAnthologiesForBadgesTr;
-    public int completedAnthologiesForBadgesPl;
-    public int completedAnthologiesForBadgesRo;
-    public int completedAnthologiesForBadgesEs;
-    public int completedAnthologiesForBadgesCz;
-    public int completedAnthologiesForBadgesDe;
-    public int completedAnthologiesForBadgesFr;
+    public string completedAnthologiesForBadgesEn;
+    public string completedAnthologiesForBadgesRu;
+    public string completedAnthologiesForBadgesTr;
+    public string completedAnthologiesForBadgesPl;
+    public string completedAnthologiesForBadgesRo;
+    public string completedAnthologiesForBadgesEs;
+    public string completedAnthologiesForBadgesCz;
+    public string completedAnthologiesForBadgesDe;
+    public string completedAnthologiesForBadgesFr;
 
     public Sprite GetSocialStatsRankSprite5(int levelIndex)
     {

@@ -658,7 +658,7 @@ public partial class LobbyData
 	{
 		if (!IsLoaded)
 		{
-			LoadBadgeSprites(true);
+			BuildBadgeSprites(true);
 		}
 		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
 		{
