@@ -196,7 +196,7 @@ public partial class Account
 		List<int> result = new List<int> ();
 		for (int i = 0; i < anthologies.Count; i ++) {
 			SaveSlotData state = FindAnthologyState (anthologies [i].header.index);
-			if (state != null && anthologies [i].header.IsChapterOutOfRange (state.ReadProgress ((-1)))) {
+			if (state != null && anthologies [i].header.IsStoryCountAtMaximum (state.ReadProgress ((-1)))) {
 				result.Add (anthologies [i].header.index);
 			}
 		}
@@ -575,7 +575,7 @@ public partial class Account
 		// tagged with the story id. Later calls then return this entry.
 		entry = new SaveStateSync (slotIndex);
 		entry.State.AssetIndex = storyId;
-		entry.Data.AssetIndex = storyId;
+		entry.Data.Index = storyId;
 		slotRecords [slotIndex].Add (entry);
 		return entry;
 	}
@@ -590,7 +590,7 @@ public partial class Account
 
 	public void SetStoryTitle (int storyId, string title)
 	{
-		GetStorySave2 (storyId, -1).Data.Title = title;
+		GetStorySave2 (storyId, -1).Data.InkName = title;
 	}
 
 	/// <summary>

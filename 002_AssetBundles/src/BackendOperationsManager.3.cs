@@ -22,9 +22,9 @@ public partial class BackendOperationsManager : MonoBehaviour
             // dropped without a log.
             for (int index = 0; index < cachedRequests.Count; ++index)
             {
-                if (cachedRequests[index].key.Equals(key))
+                if (cachedRequests[index].FirstText.Equals(key))
                 {
-                    cachedRequests[index].app42Response = app42Response;
+                    cachedRequests[index].JsonBody = app42Response;
                     AppUtilities.IgnoreMessageA("Cached, app42 reponse received, not dispatched:" + app42Response.ToString());
                     break;
                 }
@@ -275,7 +275,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             RecordCatalog.Instance.CommitRecords(jsonObject["p"]["cardVolumesBalance"].AsArray);
                             break;
                         case BackendRequestType.getDropChancesBalance:
-                            StatTable.Instance.SetRows26(jsonObject["p"]["dropChancesBalance"].AsArray);
+                            StatTable.Instance.SetRows(jsonObject["p"]["dropChancesBalance"].AsArray);
                             break;
                         case BackendRequestType.breakCard:
                             ProfileItem2.breakCardsResult = jsonObject["p"]["rsl"].AsInt;

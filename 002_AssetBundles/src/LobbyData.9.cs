@@ -134,7 +134,7 @@ public partial class LobbyData
 								AppUtilities.LogExceptionWithPrefix(e);
 						}
 
-						if(story.Data.Records.Count == 0)
+						if(story.Data.EventVariables.Count == 0)
 						{
 							
 							story = null;
@@ -153,7 +153,7 @@ public partial class LobbyData
 							if(varConditionString.Length > 0)
 							{
 								condition = varConditionString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							
 								if(null != value && value.Length > 0)
 								{
@@ -184,7 +184,7 @@ public partial class LobbyData
 							if(varConditionLockedString.Length > 0)
 							{
 								condition = varConditionLockedString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 
 								if(null != value && value.Length > 0)
 								{
@@ -214,7 +214,7 @@ public partial class LobbyData
 							value = "";
 							if(isAvailable)
 							{
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							}
 							
 							if(null != value && value.Length > 0)
@@ -559,7 +559,7 @@ public partial class LobbyData
 				{
 					if(BadgeProgressTracker.Instance.grantedBadges.Contains(i))
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,true);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,true);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -567,7 +567,7 @@ public partial class LobbyData
 					}
 					else
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,false);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,false);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -587,7 +587,7 @@ public partial class LobbyData
 			for(int i = 0; i < BadgeSprites.Count; i++)
 			{
 				string hj = BadgeSprites[i];
-				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(hj);
+				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(hj);
 				if(null != hey)
 				{
 					sprites.Add(hey);	
