@@ -93,7 +93,7 @@ public class ContentCardItem : MonoBehaviour
 
     public void SetContent(int id, bool showItemInfo, Vector2 upDownMargin, bool isSelectableItem = false, bool sIsSelected = false)
     {
-        cardThumb.sprite = AssetsManager.Instance.profileDataAsset2.GetProfileImage(id);
+        cardThumb.sprite = AssetsManager.Instance.profileDataAsset2.GetUserPublicProfileCardSprite(id);
 
         if (!isSelectableItem)
         {
@@ -128,7 +128,7 @@ public class ContentCardItem : MonoBehaviour
         var rar = ConfigTable.Shared.GetRarValue(id);
         // The rarity value indexes rarityGems directly, so it must fall within the array's bounds
         // or this line throws.
-        rarityGemImage.sprite = AssetsManager.Instance.lobbyDataAsset.rarityGems[rar];
+        rarityGemImage.sprite = AssetsManager.Instance.lobbyDataAsset.collectableCardRaritiesSprites[rar];
         if (isSelectableItem)
         {
             // The stored state must match the border so the first tap toggles correctly.

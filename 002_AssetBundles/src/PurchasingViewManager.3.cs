@@ -129,15 +129,15 @@ public partial class PurchasingViewManager : MonoBehaviour
 				// until it has focus again and then re-authenticates. On success it re-enters
 				// HandlePurchaseState with the stored intent and product id, so those fields must
 				// still hold the pending request.
-				if (!FacebookManager.Instance.IsCallbackRegistered())
+				if (!FacebookManager.Instance.IsFacebookManagerInitialized())
 				{
-					ApplicationFocusManager.SuspendForExternalLogin();
+					ApplicationFocusManager.Deactivate();
 					yield return new WaitUntil(() => Application.isFocused);
 					Social.localUser.Authenticate(new System.Action<bool, string>((success, error) =>
 					{
 						if (!success)
 						{
-							ApplicationFocusManager.ResumeAfterExternalLogin();
+							ApplicationFocusManager.Restore();
 							ShowAnthologyPopup();
 							return;
 						}
@@ -220,8 +220,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 															LocalizedTextProvider.Default.GetPlainTextByKey("OnSaveSlotsItemClose"),
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
-			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnE();
+			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
+		ApplicationFocusManager.Restore();
 
 	}
 
@@ -255,10 +255,10 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void AnimateCurrencyTexts2()
 	{
 		teaText.GetComponent<AnimationTextIncrement>()
-			   .Set(Account.Current.FirstTypeSpent.GetValueI(), 1585f, 25f);
+			   .Set(Account.Current.FirstTypeSpent.GetValue(), 1585f, 25f);
 
 		diamondsText.GetComponent<AnimationTextIncrement>()
-			   .Set(Account.Current.FirstTypeGained.GetValueG(), 208f, 1559f);
+			   .Set(Account.Current.FirstTypeGained.GetValue(), 208f, 1559f);
 	}
 
 
@@ -272,7 +272,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupSignInSuccess, 1482f, 108)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOffB();
+		ApplicationFocusManager.Restore();
 	}
 
 
@@ -374,7 +374,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 																			new UnityAction(RetryLastPurchase), 
 																			ViewId.popupPurchaseInProgress, 1902f, -104);
 				AppUtilities.DiscardNoticeE("gsec");
-				ApplicationFocusManager.ApplyPendingSyncOnD();
+				ApplicationFocusManager.Restore();
 
 				} break;
 		}
@@ -383,7 +383,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 	public void OpenSettingsOrLogin()
 	{
-		if (FacebookManager.GetInstanceOrLogFailure().IsCallbackRegistered())
+		if (FacebookManager.Instance.IsFacebookManagerInitialized())
 		{
 			CommonUserInterface.Instance.ShowSettings(false, true, true);
 		}
@@ -426,7 +426,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 			return;
 		}
 
-		System.Collections.Generic.List<ProductRecord> productVault = ItemCatalog.FetchInstance().GetSortedItems();
+		System.Collections.Generic.List<ProductRecord> productVault = ItemCatalog.Instance.GetSortedItems();
 
 		// The first pass clears this flag as soon as one eligible offer is found in the store data
 		// and held by the account. The second pass then also admits products whose SeventhId value
@@ -435,13 +435,13 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueA() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SecondId.GetValueB() > 0 || productVault[i].FirstId.GetValueC() > 1)
+				if (productVault[i].SecondId.GetValue() > 0 || productVault[i].FirstId.GetValue() > 1)
 				{
 					if (PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productVault[i].Title) != null)
 					{
-						if (productVault[i].FifthId.GetValueD() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
+						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
 						{
 							doNotDisplayValuePointMoreThanOneIsAvailable = false;
 							break;
@@ -453,11 +453,11 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueE() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SeventhId.GetValueF() == 1 || (productVault[i].SeventhId.GetValueA() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
+				if (productVault[i].SeventhId.GetValue() == 1 || (productVault[i].SeventhId.GetValue() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
 				{
-					if (productVault[i].SecondId.GetValueG() > 1 || productVault[i].FirstId.GetValueH() > 0)
+					if (productVault[i].SecondId.GetValue() > 1 || productVault[i].FirstId.GetValue() > 0)
 					{
 						ProducThumbnailGraphics productThumbnail = GetProductThumbnailGraphics2(productVault[i].Title);
 
@@ -470,25 +470,25 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 							// Slots are filled in catalog order. Products beyond the slot count,
 							// or without store data or graphics, are skipped rather than queued.
-							if (productVault[i].FifthId.GetValueD() == 0)
+							if (productVault[i].FifthId.GetValue() == 0)
 							{
-								if (productVault[i].SecondId.GetValueC() > 0)
+								if (productVault[i].SecondId.GetValue() > 0)
 								{
 									if (counterPremiumEnergy < regularProductThumbnailsEnergy.Count && productThumbnail != null)
 									{
 										regularProductThumbnailsEnergy[counterPremiumEnergy].gameObject.SetActive(true);
-										regularProductThumbnailsEnergy[counterPremiumEnergy].BindAnthologyNeededThumbnail(this, productVault[i], product, productThumbnail);
+										regularProductThumbnailsEnergy[counterPremiumEnergy].Initialize(this, productVault[i], product, productThumbnail);
 										counterPremiumEnergy++;
 									}
 								}
 								else
 								{
-									if (productVault[i].FirstId.GetValueC() > 0)
+									if (productVault[i].FirstId.GetValue() > 0)
 									{
 										if (counterPremiumHard < regularProductThumbnailsHard.Count && productThumbnail != null)
 										{
 											regularProductThumbnailsHard[counterPremiumHard].gameObject.SetActive(true);
-											regularProductThumbnailsHard[counterPremiumHard].BindFriendDeleteThumbnail(this, productVault[i], product, productThumbnail);
+											regularProductThumbnailsHard[counterPremiumHard].Initialize(this, productVault[i], product, productThumbnail);
 											counterPremiumHard++;
 										}
 									}
@@ -501,7 +501,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 								if (counterOfferThumb < offerProductThumbnails.Count && productThumbnail != null && Account.Current.HasNamedEntry(productVault[i].Title))
 								{
 									offerProductThumbnails[counterOfferThumb].gameObject.SetActive(true);
-									offerProductThumbnails[counterOfferThumb].BindBundleLoadThumbnail(this, productVault[i], product, productThumbnail);
+									offerProductThumbnails[counterOfferThumb].Initialize(this, productVault[i], product, productThumbnail);
 									counterOfferThumb++;
 								}
 							}
@@ -580,8 +580,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 	{
 		// Version, environment, account email, quality labels and device tier are joined in a
 		// fixed order. An empty email or version still leaves the surrounding separators in place.
-		UrlLauncher.OpenThemeNotificationUrl(GameConfig2.PaddingBlockG, ""
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+		UrlLauncher.OpenMailtoUrl(GameConfig2.PaddingBlockG, ""
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + ""
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "areyousure"
@@ -603,8 +603,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 	private void ReportBackendException()
 	{
-		UrlLauncher.OpenSocialBadgeUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+		UrlLauncher.OpenMailtoUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + "YYY"
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "BackendRequestType.premiumChoice, signature is invalid."
@@ -693,7 +693,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															791f, -8)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Restore();
 
 
 	}
@@ -708,6 +708,6 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupBonusUnlock, 1672f, -32)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Restore();
 	}
 }

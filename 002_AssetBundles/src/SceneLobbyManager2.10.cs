@@ -188,7 +188,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // story index and that story's save slot. The saved state is applied first so the chapter
         // index comes from it.
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.ComputeNextIndexE());
         AppUtilities.DiscardNoticeJ("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Morgan.");
     }
 
@@ -277,7 +277,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     public void OnBuyHardCurrencyClick()
     {
         // The filter is set before the purchasing view opens, so it opens on hard currency.
-        CommonUserInterface.Instance.GetPurchasingViewManager().GotoFilter(CurrencyType.hardCurrency);
+        CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType.hardCurrency);
         OnCurrencyClick();
     }
 
@@ -430,7 +430,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         }
         int tempNumberOfLargeItems = list5.Count;
         bool overrideSeasonalEventCutsceneStart = false;
-        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.GetInstanceLenient().EventsSnapshot())
+        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.Instance.GetLiveEvents())
         {
             AssetLiveEventContent liveEventContent = AssetQueries.GetLiveEventContent(singleLiveEventDescription.Sequence);
             if (liveEventContent != null)

@@ -674,7 +674,7 @@ public class StoryChatManager : MonoBehaviour
                 {
                     if (_step.Style.HasCountMismatch(_step.choices.Count))
                     {
-                        _step.Style.RemovePlusEntries(storySave.Data.GetChatSequence());
+                        _step.Style.RemovePlusEntries(storySave.Data.GetCmeEntries());
                     }
                 }
                 catch (Exception e)
@@ -735,7 +735,7 @@ public class StoryChatManager : MonoBehaviour
         {
             for (var i = 0; i < _step.choices.Count; i++)
             {
-                if (false == _step.choices[i].shouldBeHidden)
+                if (false == _step.choices[i].IsReady)
                 {
                     var assetToShowType = 0;
 
@@ -845,7 +845,7 @@ public class StoryChatManager : MonoBehaviour
         // could show without its matching choices.
         for (var i = 0; i < _step.choices.Count; i++)
         {
-            if (false == _step.choices[i].shouldBeHidden)
+            if (false == _step.choices[i].IsReady)
             {
                 GameObject choice = null;
 
@@ -1050,7 +1050,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 // The visited key is the style id and the step index joined by "+", for example
                 // "intro+3". An exception here is only logged, and the choices still fade out.
-                _storySave.Data.AddVisitedKey(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
+                _storySave.Data.AddCmeEntry(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
             }
         }
         catch (Exception e)

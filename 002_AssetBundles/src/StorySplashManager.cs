@@ -130,7 +130,7 @@ public class StorySplashManager : MonoBehaviour
 
 				if ( loadingTips.Count > 0)
 				{
-					if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true)
+					if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 					{
 						tipSelector.BuildLines3( loadingTips, ShuffleMode.incremental, 12.0f, 175);
 					}
@@ -182,9 +182,9 @@ public class StorySplashManager : MonoBehaviour
 				}
 			}
 
-			Account.Current.GetStorySave2( CurrentStory.index, -1).DAPDBMIMOGB.PLBEBAKBAIK();
+			Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE();
 
-			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).DAPDBMIMOGB.PLBEBAKBAIK() + 1).ToString());
+			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE() + 1).ToString());
 		}
 		else
 		{
@@ -211,7 +211,7 @@ public class StorySplashManager : MonoBehaviour
 
 		yield return new WaitForSeconds( 0.1f);
 
-		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().DAPDBMIMOGB.JMEKIPGDCPD())
+		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
 			Account.Current.LoyaltyPoints++;
 			Account.Current.ChapterScore++;
@@ -233,25 +233,25 @@ public class StorySplashManager : MonoBehaviour
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress();
 		CommonUserInterface.Instance.ShowConnectingAnimationShadow();
 		
-		if ( false == Account.Current.GetActiveStory2().DAPDBMIMOGB.JMEKIPGDCPD())
+		if ( false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
-			Account.Current.GetActiveStory2().CPLJFJBNOII.KNHINMHCKEB();
+			Account.Current.GetActiveStory2().Data.ResetProfile();
 		}		
 		
-		if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
+		if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
 		{
-			Account.Current.GetActiveStory2().CPLJFJBNOII.EKHIBIPILAP( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).CPLJFJBNOII);
+			Account.Current.GetActiveStory2().Data.CopyFrom( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).Data);
 		}
 		
 		try
 		{
-			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true)
+			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
 					AssetStoryHeader _requiredHeader = AssetQueries.GetStoryHeader( Anthology.header.completedStoryIndexRequirement);
 					
-					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).DAPDBMIMOGB.PLBEBAKBAIK()) == true)
+					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.ComputeNextIndexE()) == true)
 					{
 						Account.Current.GetOrAddStory( Anthology.header.index).EKHIBIPILAP( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 					}
@@ -267,12 +267,12 @@ public class StorySplashManager : MonoBehaviour
 			AppUtilities.LogExceptionWithPrefix( _testException);
 		}
 		
-		if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP < 0)
+		if ( Account.Current.GetActiveStory2().State.Checkpoint < 0)
 		{
-			Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK());
+			Account.Current.GetActiveStory2().State.Checkpoint = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().State.ComputeNextIndexE());
 		}
 
-		int _i = Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK();
+		int _i = Account.Current.GetActiveStory2().State.ComputeNextIndexE();
 
 		if ( DisplayQualityManager.IsAssetPackDisabled( CurrentStory.chapterAssetPacks[_i]) == true)
 		{
@@ -315,25 +315,25 @@ public class StorySplashManager : MonoBehaviour
 			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 		}
 
-		for(int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL.Count; ++_j)
+		for(int _j = 0; _j < Account.Current.GetActiveStory2().Data.AppKeys.Count; ++_j)
 		{
-			if ( true == Account.Current.GetActiveStory2().CPLJFJBNOII.HCAGMCPBDGG( Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j]))
+			if ( true == Account.Current.GetActiveStory2().Data.IsAccessoryInUse( Account.Current.GetActiveStory2().Data.AppKeys[_j]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.AppKeys[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
-				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().Data.AppKeys[_j].ToString());
 			}
 			else
 			{
-				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().Data.AppKeys[_j].ToString());
 			}
 		}
 
-		for( int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD.Count; ++_j)
+		for( int _j = 0; _j < Account.Current.GetActiveStory2().Data.AppKeyHidden.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.AppKeyHidden[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 
-			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j].ToString());
+			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().Data.AppKeyHidden[_j].ToString());
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
@@ -356,12 +356,12 @@ public class StorySplashManager : MonoBehaviour
 				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Anthology.header.avatarScreenAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "" );
 			}
 
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "" );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAnthologyAvatar, Anthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "" );
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleKeepAlivePack, Anthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "" );
 
 			for ( int _c = 0; _c < CurrentStory.chapterAssetPacks[_i].assetPacks.Count; ++_c)
 			{
@@ -373,11 +373,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						for ( int _r = CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints.Count - 1; _r >= 0; _r--)
 						{
-							if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
+							if ( Account.Current.GetActiveStory2().State.Checkpoint >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
 							{
 								_downloadFromOnDemandResources = true;
 
-								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().DAPDBMIMOGB.GNGCNKEBDPK)
+								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.OrderCount)
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
@@ -482,15 +482,15 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		for ( int _c = 0; _c < Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ.Count; _c++)
+		for ( int _c = 0; _c < Account.Current.GetActiveStory2().Data.AppSpecialKeys.Count; _c++)
 		{
-			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c]))
+			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().Data.AppSpecialKeys[_c], Account.Current.GetActiveStory2().Data.AppSpecialKeySecondary[_c]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().Data.AppSpecialKeySecondary[_c], Account.Current.GetActiveStory2().Data.AppSpecialKeys[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().Data.AppSpecialKeyThird[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd, "");
 			}
 		}
 
-		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
+		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().State.Checkpoint, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
 
 		if ( CurrentStory.assetsIndex < 0)
 		{
@@ -661,7 +661,7 @@ public class StorySplashManager : MonoBehaviour
 
 	private void HandleCdnSuccess()
 	{
-		AnthologyId _bundleIndex = (AnthologyId)(Anthology.header.NCECFDHECNO() + 1);
+		AnthologyId _bundleIndex = (AnthologyId)(Anthology.header.GetResolvedAssetsIndex() + 1);
 		AppUtilities.IgnoreMessageA("Initializing folderIndex " + _bundleIndex.ToString());
 		AssetsManager.Instance.InitializeAssetBundleFolder( _bundleIndex, onStorySplashManagerAssetBundleFolderInitializeSuccess, onStorySplashManagerAssetsDownloadFailed);
 	}
