@@ -22,9 +22,9 @@ public partial class BackendOperationsManager : MonoBehaviour
             // dropped without a log.
             for (int index = 0; index < cachedRequests.Count; ++index)
             {
-                if (cachedRequests[index].key.Equals(key))
+                if (cachedRequests[index].FirstText.Equals(key))
                 {
-                    cachedRequests[index].app42Response = app42Response;
+                    cachedRequests[index].JsonBody = app42Response;
                     AppUtilities.IgnoreMessageA("Cached, app42 reponse received, not dispatched:" + app42Response.ToString());
                     break;
                 }
@@ -119,7 +119,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                                 if (jsonObject["p"]["profRand"] != (JSONNode)null)
                                 {
                                     Account.Current.PendingSession = new LobbyData();
-                                    Account.Current.PendingSession.LoadAccountEntry(jsonObject["p"]["profRand"].AsObject);
+                                    Account.Current.PendingSession.ParseProfile(jsonObject["p"]["profRand"].AsObject);
                                 }
                                 // A full profile replaces CurrentSession and ends the entry, so
                                 // "modelse" is not read when "prof" is present.
@@ -127,7 +127,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                                 {
                                     Account.Current.IsSwitchingUser = false;
                                     Account.Current.CurrentSession = new LobbyData();
-                                    Account.Current.CurrentSession.LoadAccountEntry(jsonObject["p"]["prof"].AsObject);
+                                    Account.Current.CurrentSession.ParseProfile(jsonObject["p"]["prof"].AsObject);
                                     // Must follow the new LobbyData and LoadAccountEntry, since
                                     // the session object is replaced just above.
                                     if (jsonObject["p"]["cuta"] != (JSONNode)null)
@@ -177,7 +177,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             // Friends are dropped when no session is loaded yet.
                             if (jsonObject["p"]["frds"] != (JSONNode)null && Account.Current.CurrentSession != null)
                             {
-                                Account.Current.CurrentSession.DropChanceTable.Friends = jsonObject["p"]["frds"].AsArray;
+                                Account.Current.CurrentSession.DropChanceTable.PendingFriendsJson = jsonObject["p"]["frds"].AsArray;
                                 break;
                             }
                             break;
@@ -275,7 +275,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             RecordCatalog.Instance.CommitRecords(jsonObject["p"]["cardVolumesBalance"].AsArray);
                             break;
                         case BackendRequestType.getDropChancesBalance:
-                            StatTable.Instance.SetRows26(jsonObject["p"]["dropChancesBalance"].AsArray);
+                            StatTable.Instance.SetRows(jsonObject["p"]["dropChancesBalance"].AsArray);
                             break;
                         case BackendRequestType.breakCard:
                             ProfileItem2.breakCardsResult = jsonObject["p"]["rsl"].AsInt;

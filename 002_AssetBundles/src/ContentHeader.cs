@@ -176,7 +176,7 @@ public class ContentHeader : MonoBehaviour {
         }
         
         likesText.text = lobbyData.PlayingCount.ToString();
-        avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(lobbyData.GetAvatarIndex());
+        avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(lobbyData.GetDecodedAvatarIcon());
         friendsCountText.text = lobbyData.GetRank().ToString();
         
         int level = profile.Level + 1;
@@ -187,7 +187,7 @@ public class ContentHeader : MonoBehaviour {
         levelText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenamelevel") + " " + level.ToString();
         topText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop") + " " + top.ToString() + "%";
         
-        topImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetTopSprite(profile.BaseLevel);
+        topImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetSocialStatsRankSprite5(profile.BaseLevel);
         
         UpdateReportButton(lobbyData);
         UpdateModeButtons(lobbyData);

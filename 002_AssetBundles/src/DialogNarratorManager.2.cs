@@ -82,7 +82,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           {
             if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
             {
-              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
             }
           }
           catch (Exception exc)
@@ -96,7 +96,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       {
         for (int i = 1; i < dialogState.Presenter.choices.Count; i++)
         {
-          if (dialogState.Presenter.choices[i].GetTier() == (ProductTier)8)
+          if (dialogState.Presenter.choices[i].ClassifyAccess() == (ProductTier)8)
           {
             for (int j = 1; j < dialogState.Choices.Count; j += 0)
             {
@@ -465,7 +465,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       if (null != diagnostics && null != dialogState.Presenter && null != dialogState.Presenter.chmtPrefix &&
           dialogState.Presenter.chmtPrefix.Length > 0)
       {
-        diagnostics.Data.AddVisitedKey(
+        diagnostics.Data.AddCmeEntry(
             dialogState.Presenter.chmtPrefix + "OnAccountForgetSuccess" +
             dialogState.GetStepIndex().ToString());
       }

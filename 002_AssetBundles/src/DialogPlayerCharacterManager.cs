@@ -135,7 +135,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         {
             if (saveState != null && storyStep.LineSettings != null && storyStep.LineSettings.chmtPrefix != null && storyStep.LineSettings.chmtPrefix.Length > 0)
             {
-                saveState.Data.AddVisitedKey(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
+                saveState.Data.AddCmeEntry(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
             }
         }
         catch (System.Exception exception)
@@ -230,7 +230,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                     {
                         if (storyStep.LineSettings.HasCountMismatch(storyStep.Choices.Count))
                         {
-                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetChatSequence());
+                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetCmeEntries());
                         }
                     }
                     catch (System.Exception exception)
@@ -246,7 +246,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
             {
                 for (int i = 0; i < storyStep.LineSettings.choices.Count; i++)
                 {
-                    if (storyStep.LineSettings.choices[i].FFIJGKHHOBB() == ProductTier.bulk)
+                    if (storyStep.LineSettings.choices[i].ClassifyAccess() == ProductTier.bulk)
                     {
                         for (int j = 0; j < storyStep.Choices.Count; j++)
                         {
@@ -322,7 +322,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             for (int i = 0; i < storyStep.Choices.Count; i++)
             {
-                if (storyStep.Choices[i].EMAAHNKCEGC==false)
+                if (storyStep.Choices[i].IsReady==false)
                 {
                     GameObject choicePrefab = null;
 

@@ -96,13 +96,13 @@ public class NotificationQueue
                     badgeText = badgeText.Replace("XXX", GameBalanceConfig.Instance.GetSbdgValue(index).ToString() ?? "");
                     break;
                 case 1:
-                    badgeText = badgeText.Replace("XXX", Account.Current.CurrentSession.PFGHBHNBNGL.ToString() ?? "");
+                    badgeText = badgeText.Replace("XXX", Account.Current.CurrentSession.Level.ToString() ?? "");
                     break;
             }
 
             pushId.SecondaryText = badgeText;
             pushId.TertiaryText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("collect");
-            Sprite s = AssetsManager.Instance.lobbyDataAsset.KBBAMNCEPEK(extraData);
+            Sprite s = AssetsManager.Instance.lobbyDataAsset.FindBadgeSpriteByName21(extraData);
             if (null != s)
             {
                 pushId.Icon = s;

@@ -212,10 +212,10 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void ShowFriendLimitPopup()
 	{
-		var friendLimit = GameConfig2.SpawnLimit;
+		var friendLimit = GameConfig2.MaxFriends;
 
 		// A null session falls through to the limit popup. The prompt shows only while the rank is
-		// below SpawnLimit.
+		// below MaxFriends.
 		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.GetRank() < friendLimit))
 		{
 			ShowFriendRequestPrompt();
@@ -572,12 +572,12 @@ public partial class ProfileItem2 : MonoBehaviour
 		}
 
 		// update achievements section
-		if (achievementList.GetAchievements().Count > 0)
+		if (achievementList.GetBadges().Count > 0)
 		{
 			achievementsTitle.SetActive(true);
 			achievements.SetActive(true);
 
-			List<StepLibrary> currentAchievementsList = achievementList.GetAchievements();
+			List<StepLibrary> currentAchievementsList = achievementList.GetBadges();
 
 			for (int i = 0; i < currentAchievementsList.Count; i++)
 			{

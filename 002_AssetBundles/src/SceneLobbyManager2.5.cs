@@ -120,7 +120,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // While the current chapter of the required story is in range, the prequel
                     // counts as unfinished. Once progress passes the last chapter, the check
                     // passes and the method returns false.
-                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).Progress.GetCurrentChapter()))
+                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).State.ComputeNextIndexE()))
                     {
                         AssetAnthology prequelAnthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
                         // The prequel is reported before returning true, so callers only need to
@@ -227,7 +227,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             entryMode = StoryEntryAction.loadIntoStory;
         }
-        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.GetInstance().GetOutlinedTextByKeyInLanguage("nam"), 0);
+        CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("nam"), 0);
         if (entryMode == StoryEntryAction.loadIntoStory)
         {
             // Only the loadIntoStory path clears this flag. The lobby path leaves it set.
