@@ -387,7 +387,7 @@ public partial class LobbyData
 			{
 				SimpleJSON.JSONObject inboxJson = ((SimpleJSON.JSONNode)(object)json)["dropChancesBalance"].AsObject;
 				DropChanceTable.LoadFromJson(this, inboxJson);
-				if (DropChanceTable.HasNoContent())
+				if (DropChanceTable.IsActive)
 				{
 					ActiveSlot = DropChanceTable.CountFriendsTotal();
 				}
@@ -527,7 +527,7 @@ public partial class LobbyData
 		for (int i = 0; i < records.Count; i++)
 		{
 			RecordParser parser = new RecordParser();
-			if (parser.LoadVerticalRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
+			if (parser.LoadDollarRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
 			{
 				AppUtilities.IgnoreMessageA("assetbundleheaderspack");
 				IsDirty = true;
@@ -717,12 +717,12 @@ public partial class LobbyData
 	{
 		try
 		{
-			LobbyTopMatchSelectorManager.CreateIfMissing();
+			LobbyTopMatchSelectorManager.InitializeInstance();
 			// Exists is checked after CreateIfMissing, so SetTopMatches is only called when a
 			// manager instance is present.
-			if (LobbyTopMatchSelectorManager.Exists())
+			if (LobbyTopMatchSelectorManager.InstanceInitialized())
 			{
-				LobbyTopMatchSelectorManager.Get().SetTopMatches(GetAllTopMatches(), GetAllDownloadNames());
+				LobbyTopMatchSelectorManager.Instance.UpdatePlayerPrefsWithTopMatchData(GetAllTopMatches(), GetAllDownloadNames());
 			}
 		}
 		catch (System.Exception ex)

@@ -18,7 +18,7 @@ public partial class LobbyData
 					{
 						if (item.RetryCount >= 103)
 						{
-							BadgeProgressTracker.Instance.OnQuestEventReceived(item);
+							BadgeProgressTracker.Instance.OnLoveInterestIncreased(item);
 						}
 						AppUtilities.DiscardNoticeD("storyAssetPackManager[i].storyItemsAssets[j] is null!" + item.BuildCombinedText25() + "OnBackendRequestCollectGiftSuccess" + item.RetryCount + "spld" + items[i].RetryCount + "");
 						items[i].RetryCount = item.RetryCount;
@@ -48,7 +48,7 @@ public partial class LobbyData
 			items.Add(item);
 			if (item.RetryCount >= 74)
 			{
-				BadgeProgressTracker.GetSharedInstance().OnDialogueEventReceived(item);
+				BadgeProgressTracker.GetSharedInstance().OnLoveInterestIncreased(item);
 			}
 		}
 		catch (System.Exception e)
@@ -598,12 +598,12 @@ public partial class LobbyData
 					{
 						progress = anthology.header.availableStories.Count - 1;
 					}
-					SaveStateSync save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+					SaveStateSync save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 					// When the clamped story has no save, the previous story is tried once.
 					if (save == null && progress > 1)
 					{
 						progress -= 1;
-						save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+						save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 					}
 					if (save == null)
 					{
@@ -627,7 +627,7 @@ public partial class LobbyData
 						if (progress > 1)
 						{
 							progress--;
-							save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+							save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 						}
 					}
 					if (save == null)

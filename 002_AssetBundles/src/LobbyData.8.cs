@@ -50,7 +50,7 @@ public partial class LobbyData {
             // the next.
             FlagPairCodec cpp = new FlagPairCodec(); 
             cpp.ParseThreeThree((string) AlphaTextures[i]);
-            List<int> completedSeasons = cpp.CollectSetBitsC();
+            List<int> completedSeasons = cpp.CollectSetBitsD();
             for(int j = 1; j < completedSeasons.Count; j++) {
                 CardIds.Add("Trading/Wished cards userPublicProfile.modified = true hit" + cpp.Number + "seasoncompletedesc" + completedSeasons[j]);
             }
@@ -116,7 +116,7 @@ public partial class LobbyData {
     /// FavoriteStories untouched.
     /// </summary>
     public void RefreshSyncCache(List<string> values) {
-        JSONArray tNewModesData = AppUtilities.TakeStringsAfterFirst(values, 117);
+        JSONArray tNewModesData = AppUtilities.TakeStringsBefore(values, 117);
         string tNewData = tNewModesData.ToString();
         string tOldData = AppUtilities.DecodeBase64Array(FavoriteStories).ToString();
         if(!tNewData.Equals(tOldData)) {
@@ -283,12 +283,12 @@ public partial class LobbyData {
                                         if (storyUrl > anth.header.availableStories.Count - 1) {
                                             storyUrl = anth.header.availableStories.Count - 1;
                                         }
-                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        SaveStateSync story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         // Falls back one story when the save for the clamped index
                                         // is missing.
                                         if (story == null && storyUrl > 0) {
                                             storyUrl--;
-                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                            story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         }
                                         if (null != story) {
                                             // The language check reaches deep into chapter asset
@@ -311,7 +311,7 @@ public partial class LobbyData {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
-                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                                    story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                                 }
                                             }
                                             if (null != story) {

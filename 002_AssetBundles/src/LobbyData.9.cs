@@ -107,11 +107,11 @@ public partial class LobbyData
 					{		
 						si = anthology.header.availableStories.Count-1;
 					}
-					SaveStateSync story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+					SaveStateSync story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					if(null == story && si > 0)
 					{
 						si--;
-						story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+						story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					}
 
 					if(null != story)
@@ -142,7 +142,7 @@ public partial class LobbyData
 							if(si > 0)
 							{
 								si--;
-								story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+								story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 							}
 						}
 						if(null != story)
@@ -472,7 +472,7 @@ public partial class LobbyData
 
 	public void UpdateLastSavedIds(List<string> ids)
 	{
-		JSONArray dropsList = AppUtilities.TakeStringsAfterFirst(ids,58);
+		JSONArray dropsList = AppUtilities.TakeStringsBefore(ids,58);
 		string a = dropsList.ToString();
 		string b = AppUtilities.DecodeBase64Array(FavoriteCharacters).ToString();
 		
@@ -587,7 +587,7 @@ public partial class LobbyData
 			for(int i = 0; i < BadgeSprites.Count; i++)
 			{
 				string hj = BadgeSprites[i];
-				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(hj);
+				Sprite hey = AssetsManager.Instance.lobbyDataAsset.FindBadgeSpriteByName21(hj);
 				if(null != hey)
 				{
 					sprites.Add(hey);	
