@@ -229,7 +229,7 @@ public class ContentFriendsPage : MonoBehaviour
         // Destroyed immediately so childCount below no longer counts it.
         DestroyImmediate(friendItemGO);
 
-        if (this.myProfile.DropChanceTable.incomingFriends.Count == 0)
+        if (this.myProfile.DropChanceTable.Requests.Count == 0)
         {
             this.contentIncomingFriendsTitle.SetActive(false);
             this.contentIncomingFriendsTransform.gameObject.SetActive(false);
@@ -262,7 +262,7 @@ public class ContentFriendsPage : MonoBehaviour
         int wait = 0;
         // The one second wait happens only when this accept emptied the request list and produced
         // the very first friend, so one section disappears as the other appears.
-        if(this.myProfile.DropChanceTable.incomingFriends.Count == 0 && this.myProfile.DropChanceTable.friends.Count == 1)
+        if(this.myProfile.DropChanceTable.Requests.Count == 0 && this.myProfile.DropChanceTable.Friends.Count == 1)
         {
             wait = 1;
         }
@@ -307,7 +307,7 @@ public class ContentFriendsPage : MonoBehaviour
             DestroyImmediate(newFriendGameObject);
         }
 
-        if (this.myProfile.DropChanceTable.incomingFriends.Count == 0)
+        if (this.myProfile.DropChanceTable.Requests.Count == 0)
         {
             this.contentIncomingFriendsTitle.SetActive(false);
             this.contentIncomingFriendsTransform.gameObject.SetActive(false);
@@ -333,7 +333,7 @@ public class ContentFriendsPage : MonoBehaviour
 
         DestroyImmediate(friendItemGO);
 
-        if (this.myProfile.DropChanceTable.friends.Count == 0)
+        if (this.myProfile.DropChanceTable.Friends.Count == 0)
         {
             this.contentFriendsTitle.SetActive(false);
             this.contentFriendsTransform.gameObject.SetActive(false);
@@ -429,12 +429,12 @@ public class ContentFriendsPage : MonoBehaviour
         /// Clear Receivedfriend list
         ///
 
-        Account.Current.CurrentSession.DropChanceTable.receivedFriends = new JSONArray();
+        Account.Current.CurrentSession.DropChanceTable.PendingFriendsJson = new JSONArray();
 
         // Walks the friends list in batches of GetFubsValue() entries. It sends one request per
         // batch that has titles and waits for that reply before building the next batch. With zero
         // friends the loop never runs and the success popup shows at once.
-        for (int i = 0; i < Account.Current.CurrentSession.DropChanceTable.friends.Count; i = i + GameBalanceConfig.Instance.GetFubsValue())
+        for (int i = 0; i < Account.Current.CurrentSession.DropChanceTable.Friends.Count; i = i + GameBalanceConfig.Instance.GetFubsValue())
         {
             JSONArray friendsPlatformMeta = new JSONArray();
 
@@ -442,7 +442,7 @@ public class ContentFriendsPage : MonoBehaviour
 
             // Progress counts the current batch as done. Example with 23 friends and a batch size
             // of 10: 10/23 shows 43%, 20/23 shows 87%, and 30/23 is clamped to 100%.
-            float percent = (float)(i + GameBalanceConfig.Instance.GetFubsValue()) / (float)Account.Current.CurrentSession.DropChanceTable.friends.Count;
+            float percent = (float)(i + GameBalanceConfig.Instance.GetFubsValue()) / (float)Account.Current.CurrentSession.DropChanceTable.Friends.Count;
             if(percent > 1.0f)
             {
                 percent = 1.0f;
@@ -454,13 +454,13 @@ public class ContentFriendsPage : MonoBehaviour
             // keeps it in range.
             for (int j = i; j < i + GameBalanceConfig.Instance.GetFubsValue(); j++)
             {
-                if (j < Account.Current.CurrentSession.DropChanceTable.friends.Count)
+                if (j < Account.Current.CurrentSession.DropChanceTable.Friends.Count)
                 {
-                    if (Account.Current.CurrentSession.DropChanceTable.friends[j] != null)
+                    if (Account.Current.CurrentSession.DropChanceTable.Friends[j] != null)
                     {
-                        if (Account.Current.CurrentSession.DropChanceTable.friends[j].AcceptTitle.Length > 0)
+                        if (Account.Current.CurrentSession.DropChanceTable.Friends[j].AcceptTitle.Length > 0)
                         {
-                            friendsPlatformMeta.Add(Account.Current.CurrentSession.DropChanceTable.friends[j].AcceptTitle);
+                            friendsPlatformMeta.Add(Account.Current.CurrentSession.DropChanceTable.Friends[j].AcceptTitle);
                         }
                     }
                 }
@@ -470,7 +470,7 @@ public class ContentFriendsPage : MonoBehaviour
             {
                 // isLastPage is true only for the batch that reaches the end of the list. With 23
                 // friends and a batch size of 10, that is the batch starting at 20.
-                this.UpdateMyProfileFriendsData(friendsPlatformMeta, (i + GameBalanceConfig.Instance.GetFubsValue() >= Account.Current.CurrentSession.DropChanceTable.friends.Count));
+                this.UpdateMyProfileFriendsData(friendsPlatformMeta, (i + GameBalanceConfig.Instance.GetFubsValue() >= Account.Current.CurrentSession.DropChanceTable.Friends.Count));
             }
             else
             {
@@ -498,7 +498,7 @@ public class ContentFriendsPage : MonoBehaviour
 
                 SceneLobbyManager2.doNotUpdatePercent = false;
 
-                if (Account.Current.CurrentSession.DropChanceTable.receivedFriends.Count > 0)
+                if (Account.Current.CurrentSession.DropChanceTable.PendingFriendsJson.Count > 0)
                 {
                     this.ApplyFriendsDataUpdate();
                 }
@@ -584,7 +584,7 @@ public class ContentFriendsPage : MonoBehaviour
     private List<LobbyData> SortIncomingFriends(LobbyData myProfile)
     {
         // Highest Compatibility first.
-        List<LobbyData> sortedList = myProfile.DropChanceTable.incomingFriends.OrderByDescending(f => f.Compatibility).ToList();
+        List<LobbyData> sortedList = myProfile.DropChanceTable.Requests.OrderByDescending(f => f.Compatibility).ToList();
 
         return sortedList;
     }
@@ -599,13 +599,13 @@ public class ContentFriendsPage : MonoBehaviour
         }
         else
         {
-            friendsToSort = myProfile.DropChanceTable.friends;
+            friendsToSort = myProfile.DropChanceTable.Friends;
         }
 
-        // Same-region friends come first, because true sorts before false in descending order,
+        // Favourite friends come first, because true sorts before false in descending order,
         // then friends by Compatibility, highest first. LINQ ordering is stable, so ties keep list
         // order and agree with GetSiblingIndexInSortedFriendsList.
-        List<LobbyData> sortedList = friendsToSort.OrderByDescending(f => myProfile.DropChanceTable.SameRegionOnlyFilter(f)).ThenByDescending(f => f.Compatibility).ToList();
+        List<LobbyData> sortedList = friendsToSort.OrderByDescending(f => myProfile.DropChanceTable.IsFavorite(f)).ThenByDescending(f => f.Compatibility).ToList();
 
         return sortedList;
     }
@@ -614,7 +614,7 @@ public class ContentFriendsPage : MonoBehaviour
     {
         // Must use the same ordering as SortFriends on the unfiltered list so the index matches
         // the row order. The result is -1 when friend is not in the list.
-        int index = myProfile.DropChanceTable.friends.OrderByDescending(f => myProfile.DropChanceTable.SameRegionOnlyFilter(f)).ThenByDescending(f => f.Compatibility).ToList().FindIndex(item => item == friend);
+        int index = myProfile.DropChanceTable.Friends.OrderByDescending(f => myProfile.DropChanceTable.IsFavorite(f)).ThenByDescending(f => f.Compatibility).ToList().FindIndex(item => item == friend);
 
         return index;
     }
@@ -740,7 +740,7 @@ public class ContentFriendsPage : MonoBehaviour
     public void UpdateIncommingGifts(LobbyData myProfile)
     {
         // When the count is 0, both the title and the section are hidden.
-        int numberOfAcceptedFriendsWithGifts = myProfile.DropChanceTable.NumberOfAcceptedFriendsWithGift();
+        int numberOfAcceptedFriendsWithGifts = myProfile.DropChanceTable.CountGiftsReceived();
 
         if (numberOfAcceptedFriendsWithGifts > 0)
         {
@@ -764,7 +764,7 @@ public class ContentFriendsPage : MonoBehaviour
 
     public void UpdateReceivedGifts(LobbyData myProfile)
     {
-        int numberOfAcceptedFriendMilestoneGiftsClaimedOfflineAndPurchases = myProfile.DropChanceTable.NumberOfAcceptedFriendMilestoneGiftsClaimedOfflineAndPurchases();
+        int numberOfAcceptedFriendMilestoneGiftsClaimedOfflineAndPurchases = myProfile.DropChanceTable.CountGiftsSent();
 
         if (numberOfAcceptedFriendMilestoneGiftsClaimedOfflineAndPurchases > 0)
         {
@@ -979,7 +979,7 @@ public class ContentFriendsPage : MonoBehaviour
     /// </summary>
     private void ApplyFriendsDataUpdate()
     {
-        Account.Current.CurrentSession.DropChanceTable.ApplyReceivedFriends();
+        Account.Current.CurrentSession.DropChanceTable.LoadPendingFriends();
 
         this.OnFriendsDataUpdateSuccess();
     }

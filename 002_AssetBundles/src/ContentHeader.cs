@@ -51,7 +51,7 @@ public class ContentHeader : MonoBehaviour {
                 
                 if (target.IsLoaded && !target.IsAvatarComplete) {
                     
-                    if (!Account.Current.CurrentSession.DropChanceTable.ContainsPlayer(target)) {
+                    if (!Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
                         reportButton.SetActive(true);
                     }
                     
@@ -307,7 +307,7 @@ public class ContentHeader : MonoBehaviour {
             likeButton.gameObject.SetActive(true);
         }
         
-        if (Account.Current.CurrentSession.DropChanceTable.ContainsPlayer(target)) {
+        if (Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
             addFriendButton.gameObject.SetActive(false);
             isFriendImage.gameObject.SetActive(true);
         }

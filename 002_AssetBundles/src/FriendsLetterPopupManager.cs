@@ -481,7 +481,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 			// It is cleared otherwise so a previous heart does not linger.
 			if (oursProfile != null)
             {
-				if (oursProfile.DropChanceTable.KOJPKHFFIIH (theirsProfile))
+				if (oursProfile.DropChanceTable.IsFavorite (theirsProfile))
                     heartImage.SetActive(true);
                 else
                     heartImage.SetActive(false);

@@ -77,7 +77,7 @@ public class FriendsMessagePopupManager : MonoBehaviour
 
 			if (null != player)
 			{
-				if (player.DropChanceTable.Contains(friend))
+				if (player.DropChanceTable.IsFavorite(friend))
 				{
 					heartImage.SetActive(true);
 				}

@@ -87,7 +87,7 @@ public class FriendsPopupManager : MonoBehaviour
 			// HEART
 			//
 			if (myData != null) {
-				if (myData.DropChanceTable.Contains(friendData)) {
+				if (myData.DropChanceTable.IsFavorite(friendData)) {
 					    heartImage.SetActive(true);
 				} else {
 					heartImage.SetActive(false);

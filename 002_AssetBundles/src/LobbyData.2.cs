@@ -455,11 +455,11 @@ public partial class LobbyData
             if (json["fdata"] != null)
             {
                 JSONObject friendData = json["fdata"].AsObject;
-                this.DropChanceTable.ParseProfile(this, friendData);
+                this.DropChanceTable.LoadFromJson(this, friendData);
 
-                if (this.DropChanceTable.HasData())
+                if (this.DropChanceTable.HasContent())
                 {
-                    this.ActiveSlot = this.DropChanceTable.GetRank();
+                    this.ActiveSlot = this.DropChanceTable.CountFriends();
                 }
             }
         }
@@ -481,9 +481,9 @@ public partial class LobbyData
     {
         if (this.IsLoaded == false)
         {
-            if (this.DropChanceTable.IsReady())
+            if (this.DropChanceTable.HasContent())
             {
-                return this.DropChanceTable.GetRank();
+                return this.DropChanceTable.CountFriends();
             }
         }
         else

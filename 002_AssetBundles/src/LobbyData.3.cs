@@ -387,7 +387,7 @@ public partial class LobbyData
 			{
 				SimpleJSON.JSONObject inboxJson = ((SimpleJSON.JSONNode)(object)json)["dropChancesBalance"].AsObject;
 				DropChanceTable.LoadFromJson(this, inboxJson);
-				if (DropChanceTable.HasNoContent())
+				if (DropChanceTable.HasContent())
 				{
 					ActiveSlot = DropChanceTable.CountFriendsTotal();
 				}
@@ -717,12 +717,12 @@ public partial class LobbyData
 	{
 		try
 		{
-			LobbyTopMatchSelectorManager.CreateIfMissing();
+			LobbyTopMatchSelectorManager.InitializeInstance();
 			// Exists is checked after CreateIfMissing, so SetTopMatches is only called when a
 			// manager instance is present.
-			if (LobbyTopMatchSelectorManager.Exists())
+			if (LobbyTopMatchSelectorManager.InstanceInitialized())
 			{
-				LobbyTopMatchSelectorManager.Get().SetTopMatches(GetAllTopMatches(), GetAllDownloadNames());
+				LobbyTopMatchSelectorManager.Instance.UpdatePlayerPrefsWithTopMatchData(GetAllTopMatches(), GetAllDownloadNames());
 			}
 		}
 		catch (System.Exception ex)

@@ -568,7 +568,7 @@ public partial class LobbyData
                 // when that table reports empty; loaded profiles read it straight from the JSON.
                 JSONObject socialJson = json["svol"].AsObject;
                 DropChanceTable.LoadFromJson(this, socialJson);
-                if (DropChanceTable.IsEmpty())
+                if (DropChanceTable.HasContent())
                 {
                     ActiveSlot = DropChanceTable.GetFriendTotal();
                 }

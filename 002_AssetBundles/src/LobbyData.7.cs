@@ -18,7 +18,7 @@ public partial class LobbyData
 					{
 						if (item.RetryCount >= 103)
 						{
-							BadgeProgressTracker.Instance.OnQuestEventReceived(item);
+							BadgeProgressTracker.Instance.OnLoveInterestIncreased(item);
 						}
 						AppUtilities.DiscardNoticeD("storyAssetPackManager[i].storyItemsAssets[j] is null!" + item.BuildCombinedText25() + "OnBackendRequestCollectGiftSuccess" + item.RetryCount + "spld" + items[i].RetryCount + "");
 						items[i].RetryCount = item.RetryCount;
@@ -48,7 +48,7 @@ public partial class LobbyData
 			items.Add(item);
 			if (item.RetryCount >= 74)
 			{
-				BadgeProgressTracker.GetSharedInstance().OnDialogueEventReceived(item);
+				BadgeProgressTracker.GetSharedInstance().OnLoveInterestIncreased(item);
 			}
 		}
 		catch (System.Exception e)

@@ -446,7 +446,7 @@ public partial class LobbyData
             }
             matches.Add(match);
             if (match.RetryCount >= -59)
-                BadgeProgressTracker.GetInstance().OnStoryProgressEventReceived(match);
+                BadgeProgressTracker.GetInstance().OnLoveInterestIncreased(match);
         }
         catch (Exception e)
         {

@@ -283,7 +283,7 @@ public class PopupCardOptions : MonoBehaviour {
 
                         if (matchingFriend != null)
                         {
-                            if (matchingFriend.DropChanceTable.Contains(normalUser))
+                            if (matchingFriend.DropChanceTable.IsFavorite(normalUser))
                             {
                                 heartIcon.gameObject.SetActive(true);
                             }

@@ -338,7 +338,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// Order matters: the friend is removed from the data first, then the item is redrawn and
 		// re-sorted. The selection is cleared last because the sort call still reads
 		// selectedProfile and friendOptionsAnchor.
-		Account.Current.CurrentSession.DropChanceTable.RemoveFriend(selectedProfile);
+		Account.Current.CurrentSession.DropChanceTable.UnfriendUser(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(false);
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);
 		Account.Current.IsSwitchingUser = true;
@@ -426,7 +426,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			counterHallOfFame++;
 			GameObject thiHallOfFameItem = Instantiate(hallOfFameItem, contentHallOfFameTransform);
-			bool hostIsMyFriend = Account.Current.CurrentSession.DropChanceTable.IsHostAMyFriend(hallOfFameProfile); 
+			bool hostIsMyFriend = Account.Current.CurrentSession.DropChanceTable.HasFriend(hallOfFameProfile); 
 			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().SetContent(counterHallOfFame, hallOfFameProfile, margins, hostIsMyFriend);
 			// Each foreach iteration captures its own profile, so every button opens the matching
 			// entry.

@@ -78,7 +78,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			// The gift data is copied here, before friendGiftData is cleared below.
 			giftCollectProfile = friendGiftData;
-			profileData.DropChanceTable.AddAcceptedFriendData (friendGiftData);
+			profileData.DropChanceTable.OnUserAccepted (friendGiftData);
 
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride (LocalizedTextProvider.Default.GetDecodedTextByKeySelected ("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected ("socialgiftcollectinfodone1"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected ("continue"), new UnityAction (ShowGiftCollectedPopup), new UnityAction (ShowGiftCollectedPopup), ViewId.popupBonusUnlock, 0f);
 		}
@@ -110,7 +110,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// The current friend count must be below GameConfig2.SpawnLimit. When the session is null,
 		// the limit popup is shown as well.
-		if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.GetRank() < maxFriends)
+		if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.CountFriends() < maxFriends)
 		{
 			if (selectedProfile != null && selectedProfile.Footer.Length > 0)
 			{
@@ -151,7 +151,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	void AcceptFriendRequestUI()
 	{
 		// The session is marked dirty so the acceptance is uploaded with the next backend request.
-		Account.Current.CurrentSession.DropChanceTable.MarkFriendAccepted(selectedProfile);
+		Account.Current.CurrentSession.DropChanceTable.AcceptRequest(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(true);
 		// The accepted friend's item is moved to its sorted position in the list.
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);

@@ -178,7 +178,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 name = profileData.Nickname;
             if (Account.Current.GetMatchingIds(profileData).Contains(cardId))
             {
-                if (Account.Current.CurrentSession.DropChanceTable.ContainsProfile(profileData))
+                if (Account.Current.CurrentSession.DropChanceTable.HasFriend(profileData))
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(erroneousPopupMsg, msg + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ontradingcardclickbodymatch").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption2"), new UnityAction(OnSendMessageRequested), new UnityAction(DoNothing), ViewId.popupEnergyHint);
 
                 else
@@ -187,7 +187,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             else
             {
-                if (Account.Current.CurrentSession.DropChanceTable.ContainsProfile(profileData))
+                if (Account.Current.CurrentSession.DropChanceTable.HasFriend(profileData))
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(erroneousPopupMsg, msg + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ontradingcardclickbody").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption2"), new UnityAction(OnSendMessageRequested), new UnityAction(DoNothing), ViewId.popupEnergyHint);
 
                 else
@@ -374,9 +374,9 @@ public partial class ProfileItem2 : MonoBehaviour
         selectedProfile = pp;
         friendOptionsAnchor = b;
         
-        if (Account.Current.CurrentSession.DropChanceTable.ContainsProfile(pp) && !Account.Current.CurrentSession.DropChanceTable.IsPendingProfile(pp))
+        if (Account.Current.CurrentSession.DropChanceTable.HasFriend(pp) && !Account.Current.CurrentSession.DropChanceTable.HasRequest(pp))
         {
-            if (Account.Current.CurrentSession.DropChanceTable.IsStarredProfile(pp))
+            if (Account.Current.CurrentSession.DropChanceTable.IsFavorite(pp))
                 LobbyUserInterface.Instance.ShowFriendsPopup(pp, false, false, true, true, false, true, true, true, true);
             else
                 LobbyUserInterface.Instance.ShowFriendsPopup(pp, false, false, true, true, true, false, true, true, true);

@@ -6,7 +6,7 @@ public partial class ProfileItem2 : MonoBehaviour
 {
     private IEnumerator FriendsLetterCoroutine()
     {
-        while (Account.Current.CurrentSession.DropChanceTable.GetLetterCount() > 0)
+        while (Account.Current.CurrentSession.DropChanceTable.CountMessages() > 0)
         {
             yield return new WaitForSeconds(0.5f);
             // Waits until no popup, letter popup or connection animation is showing, so a letter
@@ -16,7 +16,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 yield return new WaitForSeconds(0.2f);
             }
 
-            friendCompareProfile = Account.Current.CurrentSession.DropChanceTable.DequeueLetter();
+            friendCompareProfile = Account.Current.CurrentSession.DropChanceTable.PopMessage();
             if (friendCompareProfile != null && friendCompareProfile.Message != null && friendCompareProfile.Message.Length > 0)
             {
                 hasPendingFriendAction = true;
@@ -80,7 +80,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private IEnumerator FriendsCurrencyPopupCoroutine()
     {
-        while (Account.Current.CurrentSession.DropChanceTable.GetGiftCount() > 0)
+        while (Account.Current.CurrentSession.DropChanceTable.CountReceivedGifts() > 0)
         {
             // There is no opening half-second delay here, unlike the letter and notification
             // loops.
@@ -89,7 +89,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 yield return new WaitForSeconds(0.2f);
             }
 
-            friendGiftData = Account.Current.CurrentSession.DropChanceTable.DequeueGift();
+            friendGiftData = Account.Current.CurrentSession.DropChanceTable.DequeueReceivedGift();
             if (friendGiftData != null && friendGiftData.Gift != null)
             {
                 isGiftCollectPending = true;

@@ -179,7 +179,7 @@ public partial class ProfileItem2 : MonoBehaviour
             // Otherwise, or with no gift profile, the pending gift flag is cleared and no popup
             // appears.
             if(!Account.Current.CurrentSession.DropChanceTable.HasSentFriendRequestTo(giftCollectProfile) &&
-                !Account.Current.CurrentSession.DropChanceTable.HasFriendRequestFrom(giftCollectProfile))
+                !Account.Current.CurrentSession.DropChanceTable.HasRequest(giftCollectProfile))
             {
                 string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialgiftcollectinfodone2");
                 string friendName = "";
@@ -490,7 +490,7 @@ public partial class ProfileItem2 : MonoBehaviour
         // Read before selectedProfile is cleared below. The coroutine gets these values as
         // arguments when it starts, so clearing the fields afterwards doesn't change what it works
         // with.
-        bool isInFavorites = profileData.DropChanceTable.IsInFavorites(selectedProfile);
+        bool isInFavorites = profileData.DropChanceTable.IsFavorite(selectedProfile);
 
         // Refresh friend data containers
         StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(friendOptionsAnchor, selectedProfile, isInFavorites));
@@ -553,7 +553,7 @@ public partial class ProfileItem2 : MonoBehaviour
         BindFriendFavoriteStories(pData);
         PopulateFavoriteStories(pData);
         BindTroop(pData);
-        Account.Current.CurrentSession.DropChanceTable.ComputeMatchPercent(pData);
+        Account.Current.CurrentSession.DropChanceTable.AssignOwner(pData);
 
         RefreshPreviewColors();
     }

@@ -12,14 +12,14 @@ public partial class ProfileItem2 : MonoBehaviour {
 		// A missing session also lands in the else branch, so it shows the friend-limit popup
 		// rather than an error. The count must be strictly below the limit: with a limit of 50, a
 		// player with 49 friends may send a request but one with 50 may not.
-		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.Friends.GetFriendCount() < maxFriends ) {
+		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.CountFriends() < maxFriends ) {
 			if ( profileData.Id.Equals(Account.Current.CurrentSession.Id) ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 			} else {
 				string failedMessage;
 				// A pending request in either direction blocks a new one, so two players never
 				// hold crossed requests to each other.
-				if ( Account.Current.CurrentSession.Friends.HasSentRequestTo(profileData) || Account.Current.CurrentSession.Friends.HasRequestFrom(profileData) ) {
+				if ( Account.Current.CurrentSession.DropChanceTable.HasSentFriendRequestTo(profileData) || Account.Current.CurrentSession.DropChanceTable.HasRequest(profileData) ) {
 					failedMessage = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendrequestfailedxxx");
 					string failedName = "";
 					// An empty nickname is shown as a localized placeholder in angle brackets, so
@@ -264,7 +264,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	public void OnNeedToCheckForEmptyFriendsPage() {
 		// The friends page closes only when all five lists are empty. A single gift, message,
 		// request or active id keeps it open.
-		if ( profileData.Friends.IncomingRequests.Count == 0 && profileData.Friends.OutgoingRequests.Count == 0 && profileData.Friends.GetGiftCount() == 0 && profileData.Friends.GetMessageCount() == 0 && profileData.CollectActiveIds().Count == 0 ) {
+		if ( profileData.DropChanceTable.Requests.Count == 0 && profileData.DropChanceTable.Friends.Count == 0 && profileData.DropChanceTable.CountReceivedGifts() == 0 && profileData.DropChanceTable.CountMessages() == 0 && profileData.CollectActiveIds().Count == 0 ) {
 			activePageType = PageType.MyProfile;
 			FadeOut(contentFriendsPage.gameObject);
 		}

@@ -78,7 +78,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	private void HandleRejectFriendSuccess()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		profileData.DropChanceTable.LAEGPEJEOII(selectedProfile);
+		profileData.DropChanceTable.RemoveRequestById(selectedProfile);
 		profileData.IsDirty = true;
 		contentFriendsPage.RefreshContentFriendsOnRejectFriend(friendOptionsAnchor);
 		selectedProfile = null;
@@ -181,11 +181,11 @@ public partial class ProfileItem2 : MonoBehaviour {
 			return;
 		}
 		friendsTitle.SetActive(true);
-		if (profile.DropChanceTable.JJMACFBCJHG())
+		if (profile.DropChanceTable.CanShowFriends())
 		{
 			friends.SetActive(true);
 			noFriends.SetActive(false);
-			if (profile.DropChanceTable.GPINODDJEKP() == 0)
+			if (profile.DropChanceTable.CountTotalActivity() == 0)
 			{
 				friendsActivityText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendintro");
 				friendsActivityText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendintro"));
@@ -196,7 +196,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 				friendsActivityText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendevents");
 				friendsActivityText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendevents"));
 				friendsEventsCountText.transform.parent.gameObject.SetActive(true);
-				friendsEventsCountText.text = profile.DropChanceTable.GPINODDJEKP().ToString();
+				friendsEventsCountText.text = profile.DropChanceTable.CountTotalActivity().ToString();
 			}
 		}
 		else

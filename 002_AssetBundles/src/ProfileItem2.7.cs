@@ -381,7 +381,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void HandleFriendDeleteSuccess()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        profileData.Friends.RemoveEntry(selectedProfile);
+        profileData.DropChanceTable.UnfriendUser(selectedProfile);
         profileData.IsDirty = true;
         contentFriendsPage.RefreshContentFriendsOnDeleteFriend(friendOptionsAnchor);
         selectedProfile = null;

@@ -216,7 +216,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// A null session falls through to the limit popup. The prompt shows only while the rank is
 		// below SpawnLimit.
-		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.GetRank() < friendLimit))
+		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.CountFriends() < friendLimit))
 		{
 			ShowFriendRequestPrompt();
 		}

@@ -427,8 +427,8 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     public void ConsumeIncomingFriendLetters() {
         // Pending letters start the routine. Otherwise a one-time popup is shown, with bit 29 set
         // before showing so it appears only once.
-        if (Account.Current.CurrentSession.DropChanceTable.GetPendingCount() > 0) {
-            messageCoroutine = StartCoroutine(BuildProfileRoutine());
+        if (Account.Current.CurrentSession.DropChanceTable.CountMessages() > 0) {
+            messageCoroutine = StartCoroutine(FriendsLetterCoroutine());
         } else if (!Account.Current.IsCompletedFlagSet(29)) {
             Account.Current.SetFlagBit(29);
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),

@@ -519,7 +519,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		// Only on the player's own friends page: with no pending events the friends section is
 		// rebuilt; otherwise the pending count is written to the badge instead.
 		if (target.name == contentFriendsPage.name && activePageType == PageType.FRIENDS_MY) {
-			int pendingEventsCount = profileData.DropChanceTable.CountPending();
+			int pendingEventsCount = profileData.DropChanceTable.CountTotalPending();
 			if (pendingEventsCount == 0) {
 				RefreshFriendsSection(profileData);
 			} else {

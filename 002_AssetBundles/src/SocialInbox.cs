@@ -470,4 +470,27 @@ public class SocialInbox {
     public int CountReceived() {
         return GiftsReceived.Count;
     }
+    /// <summary>
+    /// Friends matched by the friends search; filled by the search and emptied when its filter is
+    /// cleared.
+    /// </summary>
+    public List<LobbyData> searchList = new List<LobbyData>();
+    /// <summary>
+    /// Set when the friends' public data is out of date; cleared once a refresh has run.
+    /// </summary>
+    public bool shouldForceFriendsUpdate = false;
+    public bool NeedsToRefreshProfileFriends() {
+        return shouldForceFriendsUpdate;
+    }
+    /// <summary>
+    /// Pending holds the requests this player has sent and that are not answered yet.
+    /// </summary>
+    public bool HasSentFriendRequestTo(LobbyData user) {
+        for (int i = 0; i < Pending.Count; i ++) {
+            if (Pending[i].AcceptTitle.Equals(user.AcceptTitle) && user.AcceptTitle.Length > 0 && Pending[i].AcceptTitle.Length > 0) {
+                return true;
+            }
+        }
+        return false;
+    }
 }
