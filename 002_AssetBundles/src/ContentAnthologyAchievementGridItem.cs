@@ -43,11 +43,11 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             switch (Account.Current.GetInventory())
             {
                 case ThemeVariant.bright:
-                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[0];
                     break;
                 case ThemeVariant.dark:
-                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[0];
                     break;
             }
@@ -94,11 +94,11 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             switch (Account.Current.GetInventory())
             {
                 case ThemeVariant.bright:
-                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[1];
                     break;
                 case ThemeVariant.dark:
-                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[1];
                     break;
             }
@@ -127,11 +127,11 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             switch (Account.Current.GetInventory())
             {
                 case ThemeVariant.bright:
-                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[0];
                     break;
                 case ThemeVariant.dark:
-                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[1];
                     break;
             }
@@ -159,13 +159,13 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             {
                 case ThemeVariant.dark:
                     {
-                        Sprite[] achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites;
+                        Sprite[] achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites.ToArray();
                         imageThumb.sprite = achievementLockedSprites[1];
                         break;
                     }
                 case ThemeVariant.bright:
                     {
-                        Sprite[] achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites;
+                        Sprite[] achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites.ToArray();
                         imageThumb.sprite = achievementLockedSprites[0];
                         break;
                     }
@@ -194,11 +194,11 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             switch (Account.Current.GetInventory())
             {
                 case ThemeVariant.bright:
-                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[1];
                     break;
                 case ThemeVariant.dark:
-                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[0];
                     break;
             }
@@ -245,11 +245,11 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             switch (Account.Current.GetInventory())
             {
                 case ThemeVariant.bright:
-                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[0];
                     break;
                 case ThemeVariant.dark:
-                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites;
+                    achievementLockedSprites = AssetsManager.GetInstance().lobbyDataAsset.achievementLockedSprites.ToArray();
                     imageThumb.sprite = achievementLockedSprites[1];
                     break;
             }
@@ -295,13 +295,13 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
             {
                 case ThemeVariant.dark:
                     {
-                        Sprite[] achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites;
+                        Sprite[] achievementLockedSprites = AssetsManager.Instance.lobbyDataAsset.achievementLockedSprites.ToArray();
                         imageThumb.sprite = achievementLockedSprites[0];
                         break;
                     }
                 case ThemeVariant.bright:
                     {
-                        Sprite[] achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites;
+                        Sprite[] achievementLockedSprites = AssetsManager.GetInstanceOrFail().lobbyDataAsset.achievementLockedSprites.ToArray();
                         imageThumb.sprite = achievementLockedSprites[0];
                         break;
                     }

@@ -12,7 +12,7 @@ public class ContentGridItem : MonoBehaviour
 		this.contentName = sprite.name;
 		this.imageThumb.sprite = sprite;
 		this.category = category;
-		if (this.category == AssetCategory.Icon && this.contentName == this.lobbyData.GetAvatarIcon())
+		if (this.category == AssetCategory.Icon && this.contentName == this.lobbyData.GetDecodedAvatarIcon())
 		{
 			this.selectedBorder.SetActive(true);
 			this.isSelected = true;
@@ -119,7 +119,7 @@ public class ContentGridItem : MonoBehaviour
 			{
 				List<string> list2 = this.lobbyData.GetFavoriteStories();
 				list2.Remove(this.contentName);
-				this.lobbyData.UpdateFavoriteStories(list2);
+				this.lobbyData.SetFavoriteStories(list2);
 				this.selectedBorder.SetActive(false);
 				this.isSelected = false;
 			}
@@ -128,7 +128,7 @@ public class ContentGridItem : MonoBehaviour
 		{
 			if (this.category == AssetCategory.Icon)
 			{
-				using (IEnumerator enumerator = base.transform.parent.transform.GetEnumerator())
+				if (base.transform.parent.transform.GetEnumerator() is IEnumerator enumerator)
 				{
 					while (enumerator.MoveNext())
 					{
@@ -152,7 +152,7 @@ public class ContentGridItem : MonoBehaviour
 				list4.Add(this.contentName);
 				int maxCount2 = 18;
 				this.TrimSelection(list4, maxCount2);
-				this.lobbyData.UpdateFavoriteStories(list4);
+				this.lobbyData.SetFavoriteStories(list4);
 			}
 			this.selectedBorder.SetActive(true);
 			this.isSelected = true;

@@ -40,7 +40,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					// open the last one.
 					Sprite sprite = badgesInMemory[i];
 					badges.transform.GetChild(i).GetComponent<ContentBadgeItem>().imageThumb.sprite = sprite;
-					badges.transform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => OnBadgesItemClick(sprite));
+					badges.transform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => OnBadgeClick(sprite.name));
 				}
 			}
 		}
@@ -62,7 +62,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	
 	public void CollectIncomingGifts()
 	{
-		fadeCoroutine = StartCoroutine(RunProfileRoutine());
+		fadeCoroutine = StartCoroutine(FriendsCurrencyPopupCoroutine());
 	}
 
 	public void OnReportProfileNegative()
@@ -111,7 +111,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void RefreshBadgesAndProfile()
 	{
 		Account.Current.UpdateWishedCards();
-		LoadSelectedProfileCardFrameInContentCutsceneView(profileData);
+		PopulateTradingCards(profileData);
 	}
 	
 	private void OnEmptyAction()
@@ -153,7 +153,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			UpdateContent(Account.Current.PendingSession, PageType.RandomProfile);
 			
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socShuffle.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socShuffle.ToString(), "");
 		}
 		else if (!isCardDownloadPending && Account.Current.CurrentSession != null)
 		{
@@ -196,7 +196,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			JSONObject parameters = GetDefaultOperationsJsonObject(0, true);
 			parameters.Add("frdelpid", selectedProfile.Footer);
 			
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frDelete.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frDelete.ToString(), "");
 			
 			Account.Current.IsSwitchingUser = true;
 			BackendOperationsManager.Instance.RequestGetUserPublicProfile(false, publicProfileToUpdate, parameters, onBackendRequestFriendDeleteSuccess, onBackendRequestFriendDeleteException, false);	
@@ -410,9 +410,14 @@ public partial class ProfileItem2 : MonoBehaviour
 		// The cutscene view is shown only after the fade completes, and the lobby music is stopped
 		// at the same time.
 		CommonUserInterface.Instance.GetFader().FadeIn(ShowCutsceneView);
-		AudioManager.Instance.KillMusic();
+		AudioManager.Instance.KillMusic("");
 
 		CloseTimer();
+	}
+
+	// Runs as the cutscene view opens; the profile screen keeps no countdown of its own to stop.
+	private void CloseTimer()
+	{
 	}
 
 	private void PopulateHallOfFame()
@@ -430,7 +435,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().SetContent(counterHallOfFame, hallOfFameProfile, margins, hostIsMyFriend);
 			// Each foreach iteration captures its own profile, so every button opens the matching
 			// entry.
-			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().profileButton.onClick.AddListener(() => LoadAnotherPublicProfileFromHallOfFame(hallOfFameProfile));
+			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().profileButton.onClick.AddListener(() => OpenCustomProfileFromHallOfFame(hallOfFameProfile));
 		}
 
 		// Restores the saved scroll offset after the items exist. Setting it earlier would have no
@@ -450,7 +455,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		closeButtonCutscenes.SetActiveLocal(true);
 
-		AudioManager.Instance.PlayMusic("lobby", true);
+		AudioManager.Instance.PlayMusic("lobby", true, -1f);
 		EnableLobbyCameras();
 		EnableLobbyCanvases();
 		// The cutscene bundle assets are released once the lobby is back, and -1 is passed as the
@@ -463,7 +468,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousure"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialwouldyouliketotradecard"),
 			LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"),
-			TradeCardConfirmed, PopupUpgradeCancelFunction,
+			TradeCardConfirmed, ReturnToCardOptions,
 			ViewId.popupQuitConfirm, 0.15f);
 	}
 	
@@ -573,7 +578,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void ShowFriendRequestPrompt(){
 
 		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest0"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest3"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest1"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest2"),
-			ConfirmNewUserAddRequest, ShowUidInputPopup, OnEmptyAction2, ViewId.popupQuitConfirm);
+			ShowProfileUidInput, ShowUidInputPopup, OnEmptyAction2, ViewId.popupQuitConfirm);
 	}
 	
 	private void ResetPendingFriend()

@@ -174,13 +174,13 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			Account.Current.SetFlagBit(32);
 			Account.Current.SetFlagBit(34);
-			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("halloffamecongrats"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), new UnityAction(OnHallOfFameIntroClosed), new UnityAction(OnHallOfFameIntroClosed), ViewId.popupTools, 0.75f);
+			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("halloffamecongrats"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), new UnityAction(HideFireworksEffect), new UnityAction(HideFireworksEffect), ViewId.popupTools, 0.75f);
 			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frReachHof.ToString(), "", false, false);
 		}
 		else if (!Account.Current.IsCompletedFlagSet(34))
 		{
 			Account.Current.SetFlagBit(34);
-			OnHallOfFameIntroClosed();
+			HideFireworksEffect();
 		}
 
 		FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frAccHoff.ToString(), "", false, false);
@@ -276,8 +276,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			// The layout is rebuilt for both the scroll view and the group, because removing a
 			// child changes both heights.
-			StartCoroutine(ForceRebuildLayout(cutscenesScrollView.GetComponent<RectTransform>()));
-			StartCoroutine(ForceRebuildLayout(cutsceneAnthologyAchieveItem.GetComponent<RectTransform>()));
+			StartCoroutine(LayoutRebuildCoroutine(cutscenesScrollView.GetComponent<RectTransform>()));
+			StartCoroutine(LayoutRebuildCoroutine(cutsceneAnthologyAchieveItem.GetComponent<RectTransform>()));
 		}
 		else
 		{

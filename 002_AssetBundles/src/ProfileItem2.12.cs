@@ -304,7 +304,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     cardsExpandButton.GetComponent<Button>().enabled = true;
 
                     cardsExpandButton.onClick.RemoveAllListeners();
-                    cardsExpandButton.onClick.AddListener(() => { OnViewMoreCardsClick(); });
+                    cardsExpandButton.onClick.AddListener(() => { ExpandCollectedCards(profileData); });
                     break;
                 }
 

@@ -109,8 +109,8 @@ public partial class ProfileItem2 : MonoBehaviour
                     anthologyAchievementsExpandButton.GetComponent<Button>().enabled = true;
                     // Removing before adding keeps a single listener on the expand button, however
                     // often this refresh runs.
-                    anthologyAchievementsExpandButton.onClick.RemoveListener(OnShowAllAchievementsClickMethod);
-                    anthologyAchievementsExpandButton.onClick.AddListener(OnShowAllAchievementsClickMethod);
+                    anthologyAchievementsExpandButton.onClick.RemoveListener(OnAnthologyAchievementShowMore);
+                    anthologyAchievementsExpandButton.onClick.AddListener(OnAnthologyAchievementShowMore);
                     break;
                 }
 
@@ -121,13 +121,13 @@ public partial class ProfileItem2 : MonoBehaviour
                 string achievementId = achievementsList[i];
                 go.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
                 go.GetComponent<Button>().onClick.AddListener(
-                    () => OnAchievementClick(achievementId));
+                    () => OnAnthologyAchievementClick(achievementId));
 
                 counter += 1;
             }
             // The inner content is rebuilt before the main container that holds it.
-            StartCoroutine(ForceRebuildLayoutImmediateCoroutine(contentTransform.GetComponent<RectTransform>()));
-            StartCoroutine(ForceRebuildLayoutImmediateCoroutine(contentMainTransform.GetComponent<RectTransform>()));
+            StartCoroutine(LayoutRebuildCoroutine(contentTransform.GetComponent<RectTransform>()));
+            StartCoroutine(LayoutRebuildCoroutine(contentMainTransform.GetComponent<RectTransform>()));
         }
         else
         {
@@ -165,7 +165,7 @@ public partial class ProfileItem2 : MonoBehaviour
             GameObject go = Instantiate(gridItem, contentAvatarTransform);
             go.GetComponent<ContentGridItem>().SetContent(pData, item, AssetCategory.Avatar, upDownMargins);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(
-                OnEditAvatarAvailableGridItemButtonClick);
+                UpdateAvatarSectionHeader);
         }
 
         UpdateSectionHeaderStatus(AssetCategory.Avatar);
@@ -385,7 +385,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             // Add transform from Prefab gridItem to Transform Content
             GameObject go = Instantiate(gridItem, contentCharactersTransform);
-            go.GetComponent<ContentGridItem>().BindContentA(pData, avatar, AssetCategory.Avatar, upDownMargins);
+            go.GetComponent<ContentGridItem>().SetContent(pData, avatar, AssetCategory.Avatar, upDownMargins);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(
                 OnCharacterItemClicked);
         }
@@ -549,10 +549,10 @@ public partial class ProfileItem2 : MonoBehaviour
         // Update UI
         avatarHeader.avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarAssetByIndex(pData.GetAvatarIndex());
 
-        BindAnthology(pData);
-        BindFriendFavoriteStories(pData);
+        PopulateFavoriteCutscenes(pData);
+        PopulateFavoriteChars(pData);
         PopulateFavoriteStories(pData);
-        BindTroop(pData);
+        ShowWishedCards(pData);
         Account.Current.CurrentSession.DropChanceTable.AssignOwner(pData);
 
         RefreshPreviewColors();
@@ -592,13 +592,13 @@ public partial class ProfileItem2 : MonoBehaviour
                     b.onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
                     {
-                        b.onClick.AddListener(OnAddFavoriteStoryClick);
+                        b.onClick.AddListener(FadeInStoriesPage);
                     }
                     else
                     {
                         // Avoid closure by declaring a copy within scope
                         Sprite saveThumbSprite = thumbSprite;
-                        b.onClick.AddListener(() => OnFavoriteStoryClick(saveThumbSprite));
+                        b.onClick.AddListener(() => ShowAnthologyClickPopup(saveThumbSprite.name));
                     }
                 }
             }
@@ -631,7 +631,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             selectedProfile = friendGiftData;
             showingCardGiftAnimation = true;
-            StartCoroutine(DelayedGiftCardCoroutine());
+            StartCoroutine(IncomingCardGiftCoroutine());
         }
     }
 
@@ -681,7 +681,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void StartProfileRefresh()
     {
-        StartCoroutine(StartProfileRefreshRoutine());
+        StartCoroutine(DownloadReceiveMissionMethod());
     }
 
     public void OnSpecialCurrencyClick(int specialCurrencyTypeId)

@@ -111,7 +111,7 @@ public partial class ProfileItem2 : MonoBehaviour{
         // If the card is not available yet, the options are reopened through the coroutine instead
         // of opening a card that is not there.
         if (!AssetQueries.IsCardAvailable(EntryNavigator.Instance.GetVisibleEntries())) {
-            StartCoroutine(ReopenCardOptionsRoutine());
+            StartCoroutine(DownloadViewMissionMethod());
             return;
         }
 
@@ -119,7 +119,7 @@ public partial class ProfileItem2 : MonoBehaviour{
             // While the gift animation is still running, a delayed refresh runs instead, and the
             // options are not shown yet.
             if (showingCardGiftAnimation) {
-                StartCoroutine(RunDelayedRefresh());
+                StartCoroutine(CardGiftDisappearCoroutine());
                 return;
             }
             // A negative gift CardId leaves the current selection unchanged.
@@ -282,7 +282,7 @@ public partial class ProfileItem2 : MonoBehaviour{
                 ContentCardItem contentCardItem = Instantiate(cardItem, parent).GetComponent<ContentCardItem>();
                 contentCardItem.SetContent(cardId, profile.IsLoaded, viewportUpDownMargins, false, false);
                 contentCardItem.onCardPressButton.onClick.AddListener(delegate () {
-                    this.OnCardClickFromOtherProfile(cardId);
+                    this.OnWishedCardClickFromMyProfile(cardId);
                 });
                 if (profile.IsLoaded) {
                     // The trade frame appears only on loaded profiles whose Footer differs from

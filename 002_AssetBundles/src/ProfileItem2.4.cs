@@ -104,7 +104,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		}
 		// Other pages are hidden only after the gates above pass. A blocked page therefore leaves
 		// the current page on screen.
-		HideActivePages();
+		ClearAllSections();
 		page.SetActive(true);
 		// Interactable and blocksRaycasts are set at once rather than when the tween ends, so the
 		// page takes input while it is still fading in.
@@ -175,7 +175,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler(onBackendGetPublicProfileHallOfFameException, new UnityAction(ShowBackendErrorPopup));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", new UnityAction(ReservedHookB));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputEndEdit", new UnityAction(RenameCutsceneFromInput));
-		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputEndEdit", new UnityAction(OnUidInputEndEdit));
+		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputEndEdit", new UnityAction(AddFriendByUID));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputCancel", new UnityAction(ReopenCardOptionsIfUidInputClosed));
 		EventDispatcher.Instance.UnregisterHandler(onBackendAddFriendByUIDSuccess, new UnityAction(ShowFriendRequestResult));
 		EventDispatcher.Instance.UnregisterHandler(onBackendAddFriendByUIDException, new UnityAction(ShowBackendErrorPopup2));
@@ -201,7 +201,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestCollectGiftSuccess, new UnityAction(OnGiftCollectedResult));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestCollectGiftException, new UnityAction(OnBackendRequestCollectGiftException));
 		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadSuccess, new UnityAction(OnCardOptionsClosed));
-		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadFailed, new UnityAction(OnCollectableCardsDownloadFailed));
+		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadFailed, new UnityAction(OnCardDownloadFailed));
 		EventDispatcher.Instance.UnregisterHandler(onProfileMessageClosed, new UnityAction(OnProfileMessageClosed));
 		EventDispatcher.Instance.UnregisterHandler("OnFriendsPopupSendMessageClick", new UnityAction(ShowProfileMessageInput));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileMessageInputEndEdit", new UnityAction(ApplyMessageFromInput));
@@ -226,10 +226,10 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsEditClick", new UnityAction(OpenMessageInputPopup));
 		EventDispatcher.Instance.UnregisterHandler("onPopupCardOptionsCloseClick", new UnityAction(ClearPendingMessage));
 		EventDispatcher.Instance.UnregisterHandler("OnApplicationFocusBasicSyncStart", new UnityAction(OnApplicationFocusBasicSyncStart));
-		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(OnUnlockWithSpContinue));
+		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(RefreshCurrenciesAndFriends));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestBreakCardSuccess, new UnityAction(ShowBreakCardsResultPopup));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestBreakCardException, new UnityAction(HandleBackendErrorResponse));
-		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardSuccess, new UnityAction(OnUpgradeToGiftCardSuccess));
+		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardSuccess, new UnityAction(OnCardUpgradeFinished));
 		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardException, new UnityAction(ShowBackendError));
 	}
 	

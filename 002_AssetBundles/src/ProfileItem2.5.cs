@@ -141,7 +141,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	public void SetCloseButtonByPageType()
 	{
-		if (activePageType == PageType.SelfProfile || activePageType == PageType.RandomProfile)
+		if (activePageType == PageType.MyProfile || activePageType == PageType.RandomProfile)
 		{
 			closeButton.SetActiveLocal(true);
 			closeButton.gameObject.SetActive(true);
@@ -235,7 +235,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 			}
 			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
 			defaultOperationsJsonObject.Add("frsendh", selectedProfile.Footer);
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frSendGems.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frSendGems.ToString(), "");
 			Account.Current.IsSwitchingUser = true;
 			BackendOperationsManager.Instance.QueueBasicSync();
 			BackendOperationsManager.Instance.RequestGetUserPublicProfile(false, postBody, defaultOperationsJsonObject, "OnBackendRequestShareHardSuccess", "OnBackendRequestShareHardException");
@@ -280,7 +280,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	{
 		CommonUserInterface.Instance.HideGenericPopupNoButtons();
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		OFPDCKFPEMH();
+		ResetCdnRetryCount();
 		ShowCardOptionsOrDownload();
 	}
 

@@ -58,7 +58,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void ReloadCutsceneList()
     {
         Account.Current.PruneWishedCards();
-        OnPushShow(profileData);
+        ShowWishedCards(profileData);
     }
 
     private void SavePublicProfileIfModified(bool createBlankTransition)
@@ -231,7 +231,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 viewport
             );
             myContent.gridButton.onClick.AddListener(
-                () => OnAnthologyAchievementGraphClick(PanelContentAnthologyAchievements.achievementSprite)
+                () => OnAnthologyAchievementClick(item.name)
             );
         }
 
@@ -267,7 +267,7 @@ public partial class ProfileItem2 : MonoBehaviour
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest3"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest1"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest2"),
-            ShowProfileUidInput, ShowAddFriendPopup, CloseNewUserAddRequestPopup,
+            ShowProfileUidInput, ShowAddFriendPopup, OnEmptyAction2,
             ViewId.popupQuitConfirm, 0f, 28
         );
     }
@@ -399,11 +399,11 @@ public partial class ProfileItem2 : MonoBehaviour
                     publicProfile,
                     () =>
                     {
-                        onTopMatchHideThumbIndex(newEntry.transform.GetSiblingIndex(), !isOngoing);
+                        HideOtherTopMatchItems(newEntry.transform);
                     },
                     () =>
                     {
-                        onTopMatchFinished(myProfileTopMatchEntry);
+                        OnProfileHintRequested(myProfileTopMatchEntry.SecondPart);
                     }
                 );
 
@@ -423,12 +423,12 @@ public partial class ProfileItem2 : MonoBehaviour
 
                     hideBtn.hide.onClick.AddListener(
                         () => {
-                            OnTopMatchHideMe(myProfileTopMatchEntry, isOngoing);
+                            publicProfile.AddEntryId(myProfileTopMatchEntry, isOngoing);
                         }
                     );
                     hideBtn.hide.onClick.AddListener(
                         () => {
-                            RefreshTopMatchesList();
+                            HideMatchItemAndRebuildLayout(newEntry, publicProfile, isOngoing);
                         }
                     );
 					if (unHide) {

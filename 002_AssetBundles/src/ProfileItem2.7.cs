@@ -53,7 +53,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("clearwishedchardsbody"),
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"),
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"),
-                delegate { wishedCardsStore.ClearAll(); },
+                delegate { Account.Current.ClearWishedCards(); },
                 OnEmptyAction,
                 ViewId.popupQuitConfirm, 0);
             return;
@@ -62,7 +62,7 @@ public partial class ProfileItem2 : MonoBehaviour
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("clearfavbody"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"),
-            delegate { favoritesStore.ClearAll(); },
+            delegate { profileData.ClearFavorites(); },
             OnEmptyAction,
             ViewId.popupQuitConfirm, 0);
     }
@@ -172,7 +172,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         EventDispatcher.Instance.RegisterListener("OnPopupProfileSaveCutsceneInputCancel", ReservedHookB);
         EventDispatcher.Instance.RegisterListener("OnPopupProfileSaveCutsceneInputEndEdit", RenameCutsceneFromInput);
-        EventDispatcher.Instance.RegisterListener("OnPopupProfileUIDInputEndEdit", OnUidInputEndEdit);
+        EventDispatcher.Instance.RegisterListener("OnPopupProfileUIDInputEndEdit", AddFriendByUID);
         EventDispatcher.Instance.RegisterListener("OnPopupProfileUIDInputCancel", ReopenCardOptionsIfUidInputClosed);
         EventDispatcher.Instance.RegisterListener(onBackendAddFriendByUIDSuccess, ShowFriendRequestResult);
         EventDispatcher.Instance.RegisterListener(onBackendAddFriendByUIDException, ShowBackendErrorPopup2);
@@ -198,7 +198,7 @@ public partial class ProfileItem2 : MonoBehaviour
         EventDispatcher.Instance.RegisterListener(onBackendRequestCollectGiftSuccess, OnGiftCollectedResult);
         EventDispatcher.Instance.RegisterListener(onBackendRequestCollectGiftException, OnBackendRequestCollectGiftException);
         EventDispatcher.Instance.RegisterListener(onAllCollectableCardsDownloadSuccess, OnCardOptionsClosed);
-        EventDispatcher.Instance.RegisterListener(onAllCollectableCardsDownloadFailed, OnCollectableCardsDownloadFailed);
+        EventDispatcher.Instance.RegisterListener(onAllCollectableCardsDownloadFailed, OnCardDownloadFailed);
         EventDispatcher.Instance.RegisterListener(onProfileMessageClosed, OnProfileMessageClosed);
         EventDispatcher.Instance.RegisterListener("OnFriendsPopupSendMessageClick", ShowProfileMessageInput);
         EventDispatcher.Instance.RegisterListener("OnPopupProfileMessageInputEndEdit", ApplyMessageFromInput);
@@ -231,12 +231,12 @@ public partial class ProfileItem2 : MonoBehaviour
 
         EventDispatcher.Instance.RegisterListener("OnApplicationFocusBasicSyncStart", OnApplicationFocusBasicSyncStart);
 
-        EventDispatcher.Instance.RegisterListener("OnPopupCardOptionsUnlockWithSpSuccessContinue", OnUnlockWithSpSuccessContinue);
+        EventDispatcher.Instance.RegisterListener("OnPopupCardOptionsUnlockWithSpSuccessContinue", RefreshCurrenciesAndFriends);
 
         EventDispatcher.Instance.RegisterListener(onBackendRequestBreakCardSuccess, ShowBreakCardsResultPopup);
         EventDispatcher.Instance.RegisterListener(onBackendRequestBreakCardException, HandleBackendErrorResponse);
 
-        EventDispatcher.Instance.RegisterListener(onBackendUpgradeToGiftCardSuccess, OnUpgradeToGiftCardSuccess);
+        EventDispatcher.Instance.RegisterListener(onBackendUpgradeToGiftCardSuccess, OnCardUpgradeFinished);
         EventDispatcher.Instance.RegisterListener(onBackendUpgradeToGiftCardException, ShowBackendError);
     }
     
@@ -348,14 +348,14 @@ public partial class ProfileItem2 : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return null;
         yield return new WaitForEndOfFrame();
-        mainScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        storiesScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        charactersScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        cutscenesScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        hallOfFameScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        avatarScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        wishedCardScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
-        contentFriendsPage.friendsScrollView.m_Movement = CustomScrollRect.MovementType.Clamped;
+        mainScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        storiesScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        charactersScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        cutscenesScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        hallOfFameScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        avatarScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        wishedCardScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
+        contentFriendsPage.friendsScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
         List<string> list = new List<string>();
         foreach (string item in backButtonHolder)
         {
@@ -370,11 +370,11 @@ public partial class ProfileItem2 : MonoBehaviour
         }
         if (backButtonHolder.Count > 0)
         {
-            string backSlot = backButtonHolder.Pop();
+            string backSlot = backButtonHolder[backButtonHolder.Count - 1]; backButtonHolder.RemoveAt(backButtonHolder.Count - 1);
             LobbyUserInterface.Instance.MakeCanvasVisible(backSlot);
         }
-        mainScrollView.verticalNormalizedPosition = 1;
-        mainScrollView.horizontalNormalizedPosition = 0;
+        mainScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
+        mainScrollView.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0;
         yield break;
     }
 

@@ -80,7 +80,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	public void DownloadAssetBundleFolder()
 	{
-		StartCoroutine(DownloadAssetBundleFolderRoutine());
+		StartCoroutine(AssetBundleInitCoroutine());
 	}
 
 	void ResetWishedCardSelection()
@@ -135,7 +135,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	void ShowCutsceneView()
 	{
 		DisableLobbyCameras();
-		ToggleGridItemVideo();
+		DisableLobbyCanvases();
 
 		EventDispatcher.Instance.Dispatch(onCutsceneViewShow, 0f);
 
@@ -592,7 +592,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					c.GetComponent<ContentAchievementItem>().SetContent(achievement);
 					c.GetComponent<Button>().onClick.AddListener(() =>
 					{
-						OnHallOfFameItemClick(achievement);
+						OnAchievementClick(achievement);
 					});
 				}
 			}

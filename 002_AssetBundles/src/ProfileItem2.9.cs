@@ -124,7 +124,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         if (NotificationQueue.Instance.GetRemainingCount() > 0) {
             // The routine starts only when notifications remain. The stored handle is replaced on
             // every start.
-            downloadCoroutine = StartCoroutine(ProfileMessagesRoutine());
+            downloadCoroutine = StartCoroutine(ProfileMessagePopupCoroutine());
         }
     }
 
@@ -156,7 +156,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     private void RefreshCurrenciesAndFriends() {
         RefreshSpecialCurrencyTexts();
         RefreshFriendsPage();
-        StartCoroutine(ProfileRoutine());
+        StartCoroutine(BuildProfileRoutine());
     }
 
     private void PopulateFavoriteCutscenes(LobbyData profile) {

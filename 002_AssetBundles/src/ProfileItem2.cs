@@ -254,6 +254,8 @@ public partial class ProfileItem2 : MonoBehaviour {
 	public PageType activePageType          = 0;
 
 	private GameObject activePage           = null;
+	// Canvas names to return to, newest last; BuildProfileRoutine shows and drops the last one.
+	private List<string> backButtonHolder = new List<string>();
 	private LobbyData profileData            = null;
 	private Vector3 cachedPosition        = new Vector3(0f, 0f, 0f);
 
@@ -518,7 +520,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		}
 		// Only on the player's own friends page: with no pending events the friends section is
 		// rebuilt; otherwise the pending count is written to the badge instead.
-		if (target.name == contentFriendsPage.name && activePageType == PageType.FRIENDS_MY) {
+		if (target.name == contentFriendsPage.name && activePageType == PageType.FriendsPage) {
 			int pendingEventsCount = profileData.DropChanceTable.CountTotalPending();
 			if (pendingEventsCount == 0) {
 				RefreshFriendsSection(profileData);

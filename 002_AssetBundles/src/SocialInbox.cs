@@ -25,7 +25,7 @@ public class SocialInbox {
     public bool HasContent() {
         // Messages alone do not count here. The owner must be set by LoadFromJson first, or the
         // call on owner throws a NullReferenceException.
-        if (Requests.Count == 0 && Friends.Count == 0 && CountGiftsInbox() == 0 && CountGiftsSentTotal() == 0 && owner.GetNotifications().Count == 0) { //if there are no notifications
+        if (Requests.Count == 0 && Friends.Count == 0 && CountGiftsInbox() == 0 && CountGiftsSentTotal() == 0 && owner.CollectActiveIds().Count == 0) { //if there are no notifications
             return false;
         }
 		return true;
