@@ -44,9 +44,9 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void OnRemoveAdsManagerDismissed()
     {
-        if (gameSession.GetFlow().GetCurrentStep().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetFlow().GetEnvironmentSetStep().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsABNIKMLKJNM().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
         {
-            gameSession.GetFlow().Advance(0, 1);
+            gameSession.GetLastStep().StartPulse(0, 1);
         }
     }
     private void ApplyAppManagerDefaults()
@@ -65,12 +65,12 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             imageEffects.HideAllEffects();
         }
-        EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", OnSaveCutsceneInputCancel);
+        EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", ReloadStoryView);
         EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputEndEdit", SaveStoryCutsceneProgress);
         EventDispatcher.Instance.UnregisterHandler(onStoryManInTheMiddleAttackDetected, ShowNotGenuinePopup);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderBackClick", ToggleStoryHeader);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderShopClick", TryAdvanceIfNotPaused);
-        EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderAvatarClick", HandleHeaderClick);
+        EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderAvatarClick", OnAvatarClick);
         EventDispatcher.Instance.UnregisterHandler("OnStoryInterfaceHeaderSettingsClick", HandleSettingsShortcut);
         EventDispatcher.Instance.UnregisterHandler("OnResolutionChanged", ShowResolutionChangedPopup);
         EventDispatcher.Instance.UnregisterHandler("OnPostEffectSettingsChanged", UpdateImageEffects);
@@ -82,7 +82,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler("OnAccountSignInSuccess", RestartAppKeepCache);
         EventDispatcher.Instance.UnregisterHandler(onOnDemandResourcesDownloadSuccess, ResetLoadState);
         EventDispatcher.Instance.UnregisterHandler(onOnDemandResourcesDownloadFailed, HandleCdnRetry);
-        EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedPlayNewAmbient", PlayCurrentAmbient);
+        EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedPlayNewAmbient", SaveAndPlayChoiceAudio);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedLayerChange", LoadLayerFromChoice);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedEnvironmentChangeOnInit", StartEnvironmentChangeOnInit);
         EventDispatcher.Instance.UnregisterHandler("OnChoiceExtendedEnvironmentChange", LoadCurrentEnvironment);
@@ -91,10 +91,10 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceRetry, RequestPremiumChoiceFromBackend);
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceException, ShowBackendErrorPopup);
         EventDispatcher.Instance.UnregisterHandler(onBackendPremiumChoiceSuccess, ConfirmPremiumChoice);
-        EventDispatcher.Instance.UnregisterHandler(onAchievementSyncSuccess, ShowAchievementReward);
+        EventDispatcher.Instance.UnregisterHandler(onAchievementSyncSuccess, HideConnectionAndContinue);
         EventDispatcher.Instance.UnregisterHandler(onAchievementSyncException, HideConnectionAndContinue);
         EventDispatcher.Instance.UnregisterHandler(onStoryCurrencyInfoClick, HideHeaderAndFadeOut);
-        EventDispatcher.Instance.UnregisterHandler(onStoryChoiceClick, ResetStoryState);
+        EventDispatcher.Instance.UnregisterHandler(onStoryChoiceClick, TryPremiumChoice);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogCollect, OnCollectableDialogCollect);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogUsed, ResumeSessionIfActive);
         EventDispatcher.Instance.UnregisterHandler(onCollectableDialogShown, ResumeCameraTransition);
@@ -104,7 +104,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenClosed, HandleAvatarScreenClosed);
         EventDispatcher.Instance.UnregisterHandler(onStoryAdsProviderAdSuccess, OnStoryAdsProviderAdSuccess);
         EventDispatcher.Instance.UnregisterHandler("OnPopupRemoveAdsManagerDismissed", OnRemoveAdsManagerDismissed);
-        EventDispatcher.Instance.UnregisterHandler("OnPurchasingViewLeave", ResumeStoryAfterPause);
+        EventDispatcher.Instance.UnregisterHandler("OnPurchasingViewLeave", ResumeStoryScene);
         EventDispatcher.Instance.UnregisterHandler(SceneAvatarManager.onAvatarScreenLeft, ResumeStoryScene);
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenAssetsDownloadSuccess, FadeInAfterAvatarClick);
         EventDispatcher.Instance.UnregisterHandler(onAvatarScreenAssetsDownloadFailed, HandleAvatarScreenAssetsDownloadFailed);
@@ -156,15 +156,15 @@ public partial class SceneStoryManager : MonoBehaviour
     void OnCollectableDialogCollect()
     {
         // Without an active step there is nothing to resume, so the safe action is skipped too.
-        if (gameSession.GetActiveStep() == null) return;
+        if (gameSession.FindLastGiveItemStepQuiet() == null) return;
 
         RunSafeStoryAction();
 
         // The active step is read again after RunSafeStoryAction, so the input check applies to
         // the step as it stands after that action.
-        if (gameSession.GetActiveStep().WaitsForInput())
+        if (gameSession.FindLastGiveItemStepQuiet().ComponentHasEnded())
         {
-            gameSession.GetActiveStep().Advance(0, 1);
+            gameSession.FindLastGiveItemStepQuiet().StartPulse(0, 1);
         }
     }
     /// <summary>
@@ -225,8 +225,8 @@ public partial class SceneStoryManager : MonoBehaviour
             LocalizedTextTable.IsFrozen = true;
         }
 
-        gameSession.Tick();
-        UpdateStoryTimers();
+        gameSession.ResetSteps();
+        UpdateStoryState();
         DisableOffscreenCameraIfIdle();
 
         // The progress bar is only fed while an asset operation is running.
@@ -317,7 +317,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(SwapLayersRoutine(parameters[0], parameters[1]));
+        StartCoroutine(ChangeLayersRoutine(parameters[0], parameters[1]));
     }
 
     /// <summary>
@@ -406,14 +406,14 @@ public partial class SceneStoryManager : MonoBehaviour
     void HandleAvatarScreenClosed()
     {
         // Advances out of avatar setup only when the flow is waiting in avatarConfig.
-        if (gameSession.GetFlow().GetCurrentStep().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetFlow().GetAvatarSetupStep().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetLastStep().AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
         {
-            gameSession.GetFlow().Advance(0, 1);
+            gameSession.GetLastStep().StartPulse(0, 1);
         }
 
         // Kind is read again after the possible Advance, so ambient audio resumes only once the
         // flow has left avatar setup. It also needs a non-empty track and header permission.
-        if (gameSession.GetFlow().GetCurrentStep().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Cutscene.AmbientAudio.Length > 0)
+        if (gameSession.GetLastStep().GetComponentState().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Cutscene.AmbientAudio.Length > 0)
         {
             if (anthology.header.ambientFreeAudio)
             {
@@ -450,7 +450,7 @@ public partial class SceneStoryManager : MonoBehaviour
     void SaveAndPlayChoiceAudio()
     {
         Account.Current.GetActiveStory2(-1).Cutscene.MusicLayer = EventDispatcher.Instance.GetStringPayload();
-        AudioManager.Instance.PlayMusicLayer(Account.Current.GetSnapshot(-1).Cutscene.MusicLayer, 1465f);
+        AudioManager.Instance.PlayAmbient(Account.Current.GetSnapshot(-1).Cutscene.MusicLayer, 1465f);
     }
 
     /// <summary>
@@ -500,7 +500,7 @@ public partial class SceneStoryManager : MonoBehaviour
     void StartEnvironmentChangeOnInit() // OnChoiceExtendedEnvironmentChange on cutscene start
     {
         string episodeFilenameWithoutExt = EventDispatcher.Instance.GetStringPayload();
-        StartCoroutine(LoadEnvironmentRoutine(episodeFilenameWithoutExt, true));
+        StartCoroutine(ChangeEnvironmentRoutine(episodeFilenameWithoutExt, true));
     }
 
 #endregion

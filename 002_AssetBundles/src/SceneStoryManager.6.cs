@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindPlayerCharacter(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -465,47 +465,47 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// A value is written only if the Ink variable already exists. Integer variables go
 			// through ParseIntOrDefaultA, and any other format stores the text.
-			if(currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 			{
-				if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, AppUtilities.ParseIntOrDefaultA(answerText));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(answerText));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = answerText;
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = answerText;
 				}
 			}
 		}
 		else if (DialogReadInputManager.GetPlaceholderText() != null && DialogReadInputManager.GetPlaceholderText().Length > 0)
 		{
-			if(currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 			{
-				if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = DialogReadInputManager.GetPlaceholderText();
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = DialogReadInputManager.GetPlaceholderText();
 				}
 			}
 		}
-		else if (currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] != null)
+		else if (currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
 		{
-			if(gameSession.GetDialog().GetInputVariable().GetNumberFormat() == NumberFormat.integer)
+			if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
 			{
-				StoryVariables.WriteIntVariableSilently(gameSession.GetDialog().GetInputVariable().Name, 123456);
+				StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, 123456);
 			}
 			else
 			{
-				currentStory.variablesState[gameSession.GetDialog().GetInputVariable().Name] = "error";
+				currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = "error";
 			}
 		}
 		// The story action and the dialog continue always run, whether or not a variable was
 		// written.
 		RunSafeStoryAction();
-		gameSession.GetDialog().Continue(0f, 1);
+		gameSession.FindLastReadInputStep().StartPulse(0f, 1);
 	}
 
 	/////////////////////////////////////////////////
@@ -572,8 +572,8 @@ public partial class SceneStoryManager : MonoBehaviour
 		// ChatTag has to be set before FindChatLog, because the lookup reads it back from the
 		// story data.
 		Account.Current.GetActiveStory2(-1).Data.ChatState = 1;
-		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.Tag;
-		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.Kind);
+		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.SessionId;
+		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.IsPersistent);
 		GameObject chatTop = UnityEngine.Object.Instantiate(storyChatPrefab);
 		chatTop.transform.SetParent(itemFoundDialogPivot.transform, false);
 		chatTop.GetComponent<StoryChatManager>().Initialize(chatData.GetSeries(), audioController, chapterKey);
@@ -750,7 +750,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// The field is replaced before the destroy coroutine starts, so it never lists objects
 		// that are being destroyed.
 		reserveCharactersF = objectsToKeep;
-		StartCoroutine(DestroyObjectsRoutine(objectsToDelete));
+		StartCoroutine(DisappearNpcRoutine(objectsToDelete));
 	}
 
 	/////////////////////////////////////////////////
@@ -759,7 +759,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads2()
 	{
 		int numNonKeepAliveBundles = 0;
-		int currentCheckpointIndex = gameSession.GetChapter().GetProgress().CheckpointIndex;
+		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
 		int chapterIndex = Account.Current.GetActiveStory2(-1).Progress.ChapterIndices[0];
@@ -807,7 +807,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				StopCoroutine(loadCoroutine);
 			}
-			loadCoroutine = StartCoroutine(WaitForLoadRoutine());
+			loadCoroutine = StartCoroutine(OnDemandDownloadCoroutine());
 		}
 		return numNonKeepAliveBundles;
 	}
