@@ -15,7 +15,7 @@ public partial class Account
 		SaveStateSync storySave;
 		if (slotIndex < 0)
 		{
-			AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, true);
+			AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, true);
 			if (null != assetAnthology)
 			{
 				SaveSlotData anthologyState = FindAnthologyState(assetAnthology.header.index);
@@ -42,15 +42,15 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return slotRecords[slotIndex][i];
 			}
 		}
 		// State and Data both carry the story index so later lookups by State match this entry.
 		storySave = new SaveStateSync(slotIndex);
-		storySave.State.OCICBBIKIIA = storyIndex;
-		storySave.Data.OCICBBIKIIA = storyIndex;
+		storySave.State.Index = storyIndex;
+		storySave.Data.Index = storyIndex;
 		slotRecords[slotIndex].Add(storySave);
 		return storySave;
 	}
@@ -86,7 +86,7 @@ public partial class Account
 					// propagating.
 					for (int k = 0; k < 20; k++)
 					{
-						if (AppUtilities.IsBitSet(slotRecords[i][j].State.FBDDKBKFNKM, k))
+						if (AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 						{
 							return true;
 						}
@@ -125,7 +125,7 @@ public partial class Account
 	public bool HasStorySave(int storyIndex)
 	{
 		int slotIndex = 0;
-		AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, true);
+		AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, true);
 		if (null != assetAnthology)
 		{
 			SaveSlotData anthologyState = FindAnthologyState(assetAnthology.header.index);
@@ -145,7 +145,7 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return true;
 			}
@@ -159,7 +159,7 @@ public partial class Account
 		{
 			for (int j = 0; j < slotRecords[i].Count; j++)
 			{
-				if (slotRecords[i][j].State.OCICBBIKIIA == storyIndex && slotRecords[i][j].State.NECKEEBABMC(flag))
+				if (slotRecords[i][j].State.Index == storyIndex && slotRecords[i][j].State.HasFlagA(flag))
 				{
 					return true;
 				}
@@ -218,9 +218,9 @@ public partial class Account
 	{
 		if (ActiveSlot >= 0)
 		{
-			return GetOrAddStory(AssetQueries.NLBHAJCIDNL(Current.ActiveSlot).header.index);
+			return GetOrAddStory(AssetQueries.GetAnthologyByStorySafe(Current.ActiveSlot).header.index);
 		}
-		return GetOrCreateAnthology(AssetQueries.NLBHAJCIDNL(Current.ActiveShareSlot).header.index);
+		return GetOrCreateAnthology(AssetQueries.GetAnthologyByStorySafe(Current.ActiveShareSlot).header.index);
 	}
 
 	public bool GetOnlineState()
@@ -267,7 +267,7 @@ public partial class Account
 				int storyIndex = header["ind"].AsInt;
 				if (synced == 0)
 				{
-					AssetAnthology assetAnthology = AssetQueries.AFPKAECEBAC(storyIndex, false);
+					AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, false);
 					if (null != assetAnthology)
 					{
 						bool found = false;
@@ -300,7 +300,7 @@ public partial class Account
 				for (int m = 0; m < stories.Count; m++)
 				{
 					JSONObject story = stories[m].AsObject;
-					AssetAnthology assetAnthology2 = AssetQueries.AFPKAECEBAC(story["hdr"].AsObject["ind"].AsInt, false);
+					AssetAnthology assetAnthology2 = AssetQueries.GetAnthologyByStoryUnsafe(story["hdr"].AsObject["ind"].AsInt, false);
 					if (null != assetAnthology2 && anthologyIndices[l] == assetAnthology2.header.index)
 					{
 						grouped.Add(story);

@@ -15,9 +15,9 @@ public class DialogItemFoundManager : MonoBehaviour
 
         // Only desired version 2 or higher remaps the id; earlier versions load the step id
         // unchanged.
-        if (Account.Current.GetActiveStory2(-1).gameDataSO.GetDesiredVersion() >= 2)
+        if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
         {
-            gameItemID = Account.Current.GetActiveStory2(-1).gameDataSO.VersionMatchingItemID(itemData.stepId);
+            gameItemID = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(itemData.stepId);
         }
         
         AssetStoryItem assetStoryItem = AssetQueries.LoadStoryItem(gameItemID);
@@ -29,7 +29,7 @@ public class DialogItemFoundManager : MonoBehaviour
         }
         
         // The title key is built from assetNumber, so 3 gives "itemstitle3".
-        textItem.SetText(AssetQueries.GetItemName(assetStoryItem.id,
+        textItem.SetText(AssetQueries.GetString(assetStoryItem.id,
                                                   "itemstitle" + assetNumber.ToString(),
                                                   LanguageManager.SharedInstance.GetSelectedLanguage()), true);
 

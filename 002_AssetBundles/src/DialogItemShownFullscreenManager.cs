@@ -20,9 +20,9 @@ public class DialogItemShownFullscreenManager : MonoBehaviour
     public void Initialize(PopupCommand item, int randomAddition)
     {
         string key = item.Id6;
-        if (Account.Current.GetActiveStory2(-1).Progress.GetLevel() >= 2)
+        if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
         {
-            key = Account.Current.GetActiveStory2(-1).Progress.GetVariantKey(item.Id6);
+            key = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(item.Id6);
         }
 
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(key);
@@ -33,7 +33,7 @@ public class DialogItemShownFullscreenManager : MonoBehaviour
             return;
         }
 
-        textTitle.SetText(AssetQueries.GetItemText(storyItem.id, "itemstitle" + randomAddition,
+        textTitle.SetText(AssetQueries.GetString(storyItem.id, "itemstitle" + randomAddition,
             LanguageManager.SharedInstance.GetSelectedLanguage()), true);
         imageItem.sprite = storyItem.sprite;
         imageItem.SetNativeSize();

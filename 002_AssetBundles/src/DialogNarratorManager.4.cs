@@ -35,7 +35,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
                             // The random source comes from the save data passed in, not from a
                             // fresh generator.
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);
@@ -47,7 +47,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // A single Tier5 premium option is enough to list every choice in its natural
                 // order.
                 for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
-                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier5) {
+                    if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.Tier5) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }
@@ -351,7 +351,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 } else {
                     try {
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);
@@ -363,7 +363,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                 for (int i = 0; i < dialogState.Presenter.choices.Count; ++i) {
                     // This form lists all choices in order when any premium option is Tier3.
-                    if (dialogState.Presenter.choices[i].getProductTier() == ProductTier.Tier3) {
+                    if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.Tier3) {
                         for (int first = 0; first < dialogState.Choices.Count; ++first) {
                             choiceIndices.Add(first);
                         }

@@ -295,7 +295,7 @@ public partial class LobbyData
                 // This pass runs only when IsLoaded is set and the server sent exactly as many
                 // badge sprites as the local asset defines.
                 if (this.IsLoaded &&
-                    AssetsManager.Instance.lobbyDataAsset.GetBadgeSpriteCount() == this.BadgeSprites.Count)
+                    AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == this.BadgeSprites.Count)
                 {
                     int returnZeroCount = 0;
                     bool returnOne = false;
@@ -372,7 +372,7 @@ public partial class LobbyData
                         bool exists = false;
                         for (int j = 0; j < this.HiddenTopMatchIds.Count; j++)
                         {
-                            if (((string)this.HiddenTopMatchIds[j]).Equals(this.topMatches[i].GetId()))
+                            if (((string)this.HiddenTopMatchIds[j]).Equals(this.topMatches[i].BuildCombinedText01()))
                             {
                                 exists = true;
                                 break;
@@ -386,7 +386,7 @@ public partial class LobbyData
                             // AddedProfileNames. The list is appended to, not cleared here.
                             if (howMany > 10)
                             {
-                                this.AddedProfileNames.Add(this.topMatches[i].GetId());
+                                this.AddedProfileNames.Add(this.topMatches[i].BuildCombinedText01());
                             }
                         }
                     }
@@ -413,7 +413,7 @@ public partial class LobbyData
                         bool exists = false;
                         for (int j = 0; j < this.HiddenOngoingIds.Count; j++)
                         {
-                            if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].GetId()))
+                            if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].BuildCombinedText01()))
                             {
                                 exists = true;
                                 break;
@@ -426,7 +426,7 @@ public partial class LobbyData
                             // tenth are appended to AddedOngoingNames.
                             if (howMany > 10)
                             {
-                                this.AddedOngoingNames.Add(this.Entries[i].GetId());
+                                this.AddedOngoingNames.Add(this.Entries[i].BuildCombinedText01());
                             }
                         }
                     }
@@ -457,9 +457,9 @@ public partial class LobbyData
                 JSONObject friendData = json["fdata"].AsObject;
                 this.DropChanceTable.LoadFromJson(this, friendData);
 
-                if (this.DropChanceTable.HasContent())
+                if (this.DropChanceTable.IsActive)
                 {
-                    this.ActiveSlot = this.DropChanceTable.CountFriends();
+                    this.ActiveSlot = this.DropChanceTable.GetFriendTotal();
                 }
             }
         }
@@ -481,9 +481,9 @@ public partial class LobbyData
     {
         if (this.IsLoaded == false)
         {
-            if (this.DropChanceTable.HasContent())
+            if (this.DropChanceTable.IsActive)
             {
-                return this.DropChanceTable.CountFriends();
+                return this.DropChanceTable.GetFriendTotal();
             }
         }
         else
@@ -576,7 +576,7 @@ public partial class LobbyData
                 charId = charId.Substring(0, charId.IndexOf("id"));
                 charId = charId.Replace("a", "");
                 int charIdInt = int.Parse(charId);
-                if (null != AssetQueries.FindCardAsset(charIdInt))
+                if (null != AssetQueries.GetAnthologyByIndex(charIdInt))
                 {
                     retVal.Add(this.CardIds[i]);
                 }

@@ -245,7 +245,7 @@ public partial class LobbyData
 			{
 				// Renaming is only attempted when the local asset reports exactly as many badge
 				// sprites as the payload holds.
-				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.GetBadgeSpriteCount() == ((SimpleJSON.JSONNode)(object)BadgeSprites).Count)
+				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == ((SimpleJSON.JSONNode)(object)BadgeSprites).Count)
 				{
 					int legacyCount = 1;
 					bool hasHeaders = true;
@@ -387,7 +387,7 @@ public partial class LobbyData
 			{
 				SimpleJSON.JSONObject inboxJson = ((SimpleJSON.JSONNode)(object)json)["dropChancesBalance"].AsObject;
 				DropChanceTable.LoadFromJson(this, inboxJson);
-				if (DropChanceTable.HasContent())
+				if (DropChanceTable.IsActive)
 				{
 					ActiveSlot = DropChanceTable.CountFriendsTotal();
 				}
@@ -442,7 +442,7 @@ public partial class LobbyData
 			}
 			// The loop position i is used both as the JSON index and as the anthology asset index.
 			// AnthologyEntries must therefore stay in the same order as the anthology assets.
-			AssetAnthology anthology = AssetQueries.GetAnthology(i);
+			AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(i);
 			if (!(null != anthology))
 			{
 				continue;
@@ -484,7 +484,7 @@ public partial class LobbyData
 			{
 				continue;
 			}
-			AssetAnthology anthology = AssetQueries.GetAnthology(i);
+			AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(i);
 			if (null != anthology)
 			{
 				bool synced = false;
@@ -527,7 +527,7 @@ public partial class LobbyData
 		for (int i = 0; i < records.Count; i++)
 		{
 			RecordParser parser = new RecordParser();
-			if (parser.LoadVerticalRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
+			if (parser.LoadDollarRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
 			{
 				AppUtilities.IgnoreMessageA("assetbundleheaderspack");
 				IsDirty = true;
@@ -552,7 +552,7 @@ public partial class LobbyData
 				text = text.Substring(0, text.IndexOf(""));
 				text = text.Replace("", "fdata");
 				int index = int.Parse(text);
-				if (null != AssetQueries.GetAnthology(index))
+				if (null != AssetQueries.GetAnthologyByIndex(index))
 				{
 					list.Add(CardIds[i]);
 				}
@@ -658,7 +658,7 @@ public partial class LobbyData
 	{
 		if (!IsLoaded)
 		{
-			LoadBadgeSprites(true);
+			BuildBadgeSprites(true);
 		}
 		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
 		{

@@ -67,7 +67,7 @@ public partial class LobbyData
 			{
 				JSONObject giftJson = json["frsendhres2"].AsObject;
 				Gift = new ParsedRecord();
-				Gift.ParseBlock22(giftJson);
+				Gift.ParseBlock32(giftJson);
 			}
 		}
 		catch (Exception ex4)
@@ -426,7 +426,7 @@ public partial class LobbyData
 						}
 					}
 				}
-				if (flag && null != AssetQueries.MHCFJHFIEJB(num2))
+				if (flag && null != AssetQueries.GetAnthologyByIndex(num2))
 				{
 					num++;
 				}

@@ -50,7 +50,7 @@ public partial class LobbyData {
             // the next.
             FlagPairCodec cpp = new FlagPairCodec(); 
             cpp.ParseThreeThree((string) AlphaTextures[i]);
-            List<int> completedSeasons = cpp.CollectSetBitsC();
+            List<int> completedSeasons = cpp.CollectSetBitsD();
             for(int j = 1; j < completedSeasons.Count; j++) {
                 CardIds.Add("Trading/Wished cards userPublicProfile.modified = true hit" + cpp.Number + "seasoncompletedesc" + completedSeasons[j]);
             }
@@ -116,7 +116,7 @@ public partial class LobbyData {
     /// FavoriteStories untouched.
     /// </summary>
     public void RefreshSyncCache(List<string> values) {
-        JSONArray tNewModesData = AppUtilities.TakeStringsAfterFirst(values, 117);
+        JSONArray tNewModesData = AppUtilities.TakeStringsBefore(values, 117);
         string tNewData = tNewModesData.ToString();
         string tOldData = AppUtilities.DecodeBase64Array(FavoriteStories).ToString();
         if(!tNewData.Equals(tOldData)) {
@@ -216,7 +216,7 @@ public partial class LobbyData {
             if (avatarBodyLoaded) { return; }
 			AppUtilities.DiscardNoticeH("OnSettingsPopupCloseAndNeedToShowGameModeNotif");
             avatarBodyLoaded = false;
-            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.GetProfileData();
+            JSONArray profileData = AssetsManager.GetInstanceOrFail().profileDataAsset.LoadLoveInterestsArray();
             // Same as above: with no profile data the lists are not reset, and prefs and card
             // lists are not refreshed.
             if (null == profileData) {
@@ -250,7 +250,7 @@ public partial class LobbyData {
                     string modes = (string)obj["e"];
                     modes = modes.Replace("+", "PurchaseManagerUnity.OnPurchaseFailed(), PurchaseFailureDescription message - ");
                     int modesCount = obj[")"].AsInt;
-                    AssetAnthology anth = AssetQueries.GetAnthology(anthId);
+                    AssetAnthology anth = AssetQueries.GetAnthologyByIndex(anthId);
                     if (null != anth) {
                         if (anth.header.maxStories != anth.header.availableStories.Count) {
                             ltwt = true;
@@ -283,12 +283,12 @@ public partial class LobbyData {
                                         if (storyUrl > anth.header.availableStories.Count - 1) {
                                             storyUrl = anth.header.availableStories.Count - 1;
                                         }
-                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        SaveStateSync story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         // Falls back one story when the save for the clamped index
                                         // is missing.
                                         if (story == null && storyUrl > 0) {
                                             storyUrl--;
-                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                            story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         }
                                         if (null != story) {
                                             // The language check reaches deep into chapter asset
@@ -307,11 +307,11 @@ public partial class LobbyData {
                                             }
                                             // A save with no values counts as missing and triggers
                                             // a further fallback.
-                                            if (story.Data.Values.Count == 0) {
+                                            if (story.Data.EventVariables.Count == 0) {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
-                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                                    story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                                 }
                                             }
                                             if (null != story) {
@@ -320,7 +320,7 @@ public partial class LobbyData {
                                                 bool wished = true;
                                                 if (wishes.Length > 0) {
                                                     data = wishes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             // A readable value must equal chapterNum to count as
@@ -344,7 +344,7 @@ public partial class LobbyData {
                                                 int modeless = 1;
                                                 if (modes.Length > 0) {
                                                     data = modes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     // Unlike the wished check, any mismatch, short value
                                                     // or parse failure here sets modeless to 0.
                                                     if (null != tEvValue && tEvValue.Length > 1) {
@@ -367,7 +367,7 @@ public partial class LobbyData {
                                                 data = caLastModeChoice;
                                                 tEvValue = "lightmodetitle";
                                                 if (wished) {
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             TextPair new2 = new TextPair();

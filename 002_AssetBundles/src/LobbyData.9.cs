@@ -59,7 +59,7 @@ public partial class LobbyData
 				varConditionLockedString = varConditionLockedString.Replace(" ","");
 				int varConditionLockedValue = (int)item["varConditionLockedValue"].AsInt;
 
-				AssetAnthology anthology = AssetQueries.FindAnthology(antValue);
+				AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(antValue);
 				if(null == anthology)
 				{
 				   continue;
@@ -68,7 +68,7 @@ public partial class LobbyData
 				{
 				   visited = true;
 				}
-				AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count-1]);
+				AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(anthology.header.availableStories[anthology.header.availableStories.Count-1]);
 
 				if(null == storyHeader)
 				{
@@ -107,11 +107,11 @@ public partial class LobbyData
 					{		
 						si = anthology.header.availableStories.Count-1;
 					}
-					SaveStateSync story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+					SaveStateSync story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					if(null == story && si > 0)
 					{
 						si--;
-						story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+						story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					}
 
 					if(null != story)
@@ -134,7 +134,7 @@ public partial class LobbyData
 								AppUtilities.LogExceptionWithPrefix(e);
 						}
 
-						if(story.Data.Records.Count == 0)
+						if(story.Data.EventVariables.Count == 0)
 						{
 							
 							story = null;
@@ -142,7 +142,7 @@ public partial class LobbyData
 							if(si > 0)
 							{
 								si--;
-								story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+								story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 							}
 						}
 						if(null != story)
@@ -153,7 +153,7 @@ public partial class LobbyData
 							if(varConditionString.Length > 0)
 							{
 								condition = varConditionString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							
 								if(null != value && value.Length > 0)
 								{
@@ -184,7 +184,7 @@ public partial class LobbyData
 							if(varConditionLockedString.Length > 0)
 							{
 								condition = varConditionLockedString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 
 								if(null != value && value.Length > 0)
 								{
@@ -214,7 +214,7 @@ public partial class LobbyData
 							value = "";
 							if(isAvailable)
 							{
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							}
 							
 							if(null != value && value.Length > 0)
@@ -472,7 +472,7 @@ public partial class LobbyData
 
 	public void UpdateLastSavedIds(List<string> ids)
 	{
-		JSONArray dropsList = AppUtilities.TakeStringsAfterFirst(ids,58);
+		JSONArray dropsList = AppUtilities.TakeStringsBefore(ids,58);
 		string a = dropsList.ToString();
 		string b = AppUtilities.DecodeBase64Array(FavoriteCharacters).ToString();
 		
@@ -559,7 +559,7 @@ public partial class LobbyData
 				{
 					if(BadgeProgressTracker.Instance.grantedBadges.Contains(i))
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,true);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,true);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -567,7 +567,7 @@ public partial class LobbyData
 					}
 					else
 					{
-						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(i,cos,false);
+						Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(i,cos,false);
 						if(null != hey)
 						{
 							sprites.Add(hey);	
@@ -587,7 +587,7 @@ public partial class LobbyData
 			for(int i = 0; i < BadgeSprites.Count; i++)
 			{
 				string hj = BadgeSprites[i];
-				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite(hj);
+				Sprite hey = AssetsManager.Instance.lobbyDataAsset.FindBadgeSpriteByName21(hj);
 				if(null != hey)
 				{
 					sprites.Add(hey);	

@@ -223,7 +223,7 @@ public class PopupCardOptions : MonoBehaviour {
                 }
 
 
-                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetRaritySprite(ConfigTable.Shared.GetRarValue(card.Index));
+                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetCollectableCardRaritySprite1(ConfigTable.Shared.GetRarValue(card.Index));
 
                 cardTitle.text = "\"" + ConfigTable.Shared.GetLocalizedCardsTitle(card.Index) + "\"";
                 cardTitle.SetText("\"" + ConfigTable.Shared.GetLocalizedCardsTitle(card.Index) + "\"");
@@ -267,7 +267,7 @@ public class PopupCardOptions : MonoBehaviour {
                     profileSection.SetActive(true);
                     if (normalUser != null)
                     {
-                        profileImage.sprite = AssetsManager.Instance.profileDataAsset.GetAvatarSprite(normalUser.GetAvatarId());
+                        profileImage.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(normalUser.GetDecodedAvatarIcon());
 
                         string friendName = "";
                         if (normalUser.Nickname.Length == 0)

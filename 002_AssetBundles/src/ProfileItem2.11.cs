@@ -106,9 +106,9 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void TryAcceptFriendRequest()
 	{
-		int maxFriends = GameConfig2.SpawnLimit;
+		int maxFriends = GameConfig2.MaxFriends;
 
-		// The current friend count must be below GameConfig2.SpawnLimit. When the session is null,
+		// The current friend count must be below GameConfig2.MaxFriends. When the session is null,
 		// the limit popup is shown as well.
 		if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.CountFriends() < maxFriends)
 		{
@@ -255,7 +255,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void RemoveCutsceneFromPage(RecordParser cutscene, GameObject cutsceneContentItem, GameObject cutsceneAnthologyAchieveItem)
 	{
-		profileData.RemoveCutscene(cutscene.RecordId);
+		profileData.DeleteCutscene(cutscene.RecordId);
 		profileData.RemoveFavoriteCutscene(cutscene.RecordId);
 
 		if (profileData.GetCutsceneEntries().Count != 0)
@@ -460,8 +460,8 @@ public partial class ProfileItem2 : MonoBehaviour
 			// XXX and YYY in the localized text become the italic anthology title and character
 			// name.
 			string popupText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected ("randomprofclickchar")
-				.Replace ("XXX", "<i>" + AssetQueries.GetJsonText ("anthology" + anthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>")
-				.Replace ("YYY", "<i>" + AssetQueries.GetJsonText (id, "profilechars", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>");
+				.Replace ("XXX", "<i>" + AssetQueries.GetString ("anthology" + anthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>")
+				.Replace ("YYY", "<i>" + AssetQueries.GetString (id, "profilechars", LanguageManager.SharedInstance.GetSelectedLanguage ()) + "</i>");
 				
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"), popupText, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 		}
@@ -553,7 +553,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 				// The previous runtime sprite is destroyed before being replaced. Dropping the
 				// reference alone would not release it.
-				cachedSprite = AppUtilities.CreateThumbnailSprite(AssetsManager.Instance.profileDataAsset.GetAnthologyNumberByRankNumber(profileData.GetSelectedAnthology()), 2, 16, ref originalBG);
+				cachedSprite = AppUtilities.CreateThumbnailSprite(AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(profileData.GetDecodedAvatarIcon()), 2, 16, ref originalBG);
 
 				for (int idx = 0; idx < blurredPreviews.Count; idx++)
 				{

@@ -8,12 +8,12 @@ using UnityEngine.Purchasing;
 
 public partial class ProfileItem2 : MonoBehaviour {
 	public void OnFriendRequestClick() {
-		int maxFriends = GameConfig2.SpawnLimit;
+		int maxFriends = GameConfig2.MaxFriends;
 		// A missing session also lands in the else branch, so it shows the friend-limit popup
 		// rather than an error. The count must be strictly below the limit: with a limit of 50, a
 		// player with 49 friends may send a request but one with 50 may not.
 		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.CountFriends() < maxFriends ) {
-			if ( profileData.Id.Equals(Account.Current.CurrentSession.Id) ) {
+			if ( profileData.Footer.Equals(Account.Current.CurrentSession.Footer) ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 			} else {
 				string failedMessage;
@@ -59,11 +59,11 @@ public partial class ProfileItem2 : MonoBehaviour {
 		JSONObject operationsJson = null;
 		if ( Account.Current.CurrentSession != null ) {
 			// The unsaved flags are cleared as soon as the JSON has been built from the session.
-			if ( Account.Current.CurrentSession.HasUnsavedProfile || Account.Current.CurrentSession.HasUnsavedSettings ) {
-				profileJson = Account.Current.CurrentSession.BuildProfileJson();
+			if ( Account.Current.CurrentSession.IsDirty || Account.Current.CurrentSession.IsDirty ) {
+				profileJson = Account.Current.CurrentSession.ToJsonObject();
 				operationsJson = GetDefaultOperationsJsonObject(1, true);
-				Account.Current.CurrentSession.HasUnsavedProfile = false;
-				Account.Current.CurrentSession.HasUnsavedSettings = false;
+				Account.Current.CurrentSession.IsDirty = false;
+				Account.Current.CurrentSession.IsDirty = false;
 			}
 		}
 		Account.Current.RestorePreviousStory();
@@ -90,14 +90,14 @@ public partial class ProfileItem2 : MonoBehaviour {
 			if ( Account.Current.IsSyncIdle() ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprivatenofriendsuse"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 				return;
-			} else if ( Account.Current.CurrentSession.IsSuspended ) {
+			} else if ( Account.Current.CurrentSession.IsAvatarComplete ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprofilesuspcantuse"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 				return;
 			}
 		}
 		// With no cutscenes a message is shown and the page is never opened.
 		if ( page.name == contentCutscenesPage.name ) {
-			if ( profileData.GetCutsceneCount() == 0 ) {
+			if ( profileData.GetCutCount() == 0 ) {
 				ShowZeroCutscenesMessage();
 				return;
 			}

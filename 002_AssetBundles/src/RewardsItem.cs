@@ -336,7 +336,7 @@ public class RewardsItem : MonoBehaviour
         // back to -1 and the restart still follows.
         try
         {
-            Account.Current.ActiveShareSlot = AssetQueries.HPPMGOFENAE(int.Parse(this.rewardFreePass.extraData));
+            Account.Current.ActiveShareSlot = AssetQueries.GetFirstAnthologyStoryIndex(int.Parse(this.rewardFreePass.extraData));
         }
         catch (Exception ex)
         {
@@ -344,7 +344,7 @@ public class RewardsItem : MonoBehaviour
             AppUtilities.LogExceptionWithPrefix(ex);
         }
         SceneLobbyManager2.returnedFromCompletedStoryChapter = true;
-        BackendResponseCache.ClearBackendCache();
+        BackendResponseCache.GPMGBPBCHJH();
         // Both popup actions restart the app, so dismissing the popup cannot skip the restart.
         CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("freepasssuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), new UnityAction(this.RestartApp), new UnityAction(this.RestartApp), ViewId.popupSignInSuccess, 0f);
     }

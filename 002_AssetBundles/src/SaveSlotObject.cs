@@ -214,7 +214,7 @@ public class SaveSlotObject : MonoBehaviour
 
     void OnDeleteButtonPositive()
     {
-        AssetAnthology anthology = AssetQueries.FindAnthology(_saveSlotData.AssetIndex);
+        AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(_saveSlotData.AssetIndex);
 
         if(anthology != null)
         {
@@ -225,7 +225,7 @@ public class SaveSlotObject : MonoBehaviour
                 if(storySave != null)
                 {
                     storySave.SetFlagBoth(true);
-                    storySave.State.ResetProgress(0);
+                    storySave.State.SetSyncLevelA(0);
                 }
             }
             _saveSlotData.SetProgressAt(0,slotIndex);

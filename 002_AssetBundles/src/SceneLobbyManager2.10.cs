@@ -18,7 +18,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             CommonUserInterface.Instance.GetFader().FadeIn(ReturnToOnboarding);
             return;
         }
-        AudioManager.Instance.PlayMusic("lobby", true, -1f);
+        AudioManager.Instance.PlayMusic("lobby", true);
         // The reset or forced path destroys every kind listed below. The else branch always keeps
         // the purchasing, headers, lobby-data and text packs. It keeps the profile, preview,
         // live-event, card and icon kinds too when the rating prompt is enabled.
@@ -188,7 +188,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // story index and that story's save slot. The saved state is applied first so the chapter
         // index comes from it.
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.ComputeNextIndexE());
         AppUtilities.DiscardNoticeJ("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Morgan.");
     }
 
@@ -252,12 +252,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // waiting.
         try
         {
-            AssetsManager.Instance.profileDataAsset.ReinitializeLocations();
+            AssetsManager.Instance.profileDataAsset.MergeShardsIntoLoaded();
             BadgeProgressTracker.Instance.LoadBadgeDataByLanguage();
-            Account.Current.CurrentSession.LoadCustomizationCounters();
+            Account.Current.CurrentSession.InitTopMatchData();
             // Both variants of the unlocked array are built, false first and then true.
-            Account.Current.CurrentSession.ConstructUnlockedCustomizationArray(false);
-            Account.Current.CurrentSession.ConstructUnlockedCustomizationArray(true);
+            Account.Current.CurrentSession.CleanseHiddenTopMatches(false);
+            Account.Current.CurrentSession.CleanseHiddenTopMatches(true);
             BadgeProgressTracker.Instance.GrantFinalBadgeIfReady();
             BadgeProgressTracker.Instance.FlagIfLockedMismatch();
         }
@@ -277,13 +277,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     public void OnBuyHardCurrencyClick()
     {
         // The filter is set before the purchasing view opens, so it opens on hard currency.
-        CommonUserInterface.Instance.GetPurchasingViewManager().GotoFilter(CurrencyType.hardCurrency);
+        CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType.hardCurrency);
         OnCurrencyClick();
     }
 
     void StartLobbyAnimations()
     {
-        AudioManager.Instance.PlayMusic("lobby", true, -1f);
+        AudioManager.Instance.PlayMusic("lobby", true);
         for (int i = 0; i < lobbyParticles.Count; i++)
         {
             // Null particle entries are skipped. Each remaining one is activated before Play, so
@@ -396,7 +396,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         int num = list5.Count / 3;
         for (int k = 1; k < list5.Count; k++)
         {
-            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview(list5[k]);
+            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview2Atlas(list5[k]);
             if (null != tempAssetAnthologyPreview)
             {
                 GameObject gameObject4 = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
@@ -430,7 +430,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         }
         int tempNumberOfLargeItems = list5.Count;
         bool overrideSeasonalEventCutsceneStart = false;
-        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.GetInstanceLenient().EventsSnapshot())
+        foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.Instance.GetLiveEvents())
         {
             AssetLiveEventContent liveEventContent = AssetQueries.GetLiveEventContent(singleLiveEventDescription.Sequence);
             if (liveEventContent != null)

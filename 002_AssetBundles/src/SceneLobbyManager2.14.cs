@@ -17,7 +17,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// The profile asset releases its resources before the bundle it came from is destroyed.
 		if (null != AssetsManager.Instance.profileDataAsset)
 		{
-			AssetsManager.Instance.profileDataAsset.ReleaseResources();
+			AssetsManager.Instance.profileDataAsset.ResetProfileCaches();
 		}
 		AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
 		AssetsManager.Instance.UnloadPersistentAssetBundles();
@@ -51,24 +51,24 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.d1SplashCdnSt.ToString(), true, false);
 		}
 		currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveSlot);
-		currentAnthology = AssetQueries.GetAnthologyAsset(Account.Current.ActiveSlot, true);
+		currentAnthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
-			int chapter = Account.Current.GetActiveStory2(-1).progress.GetChapterIndex();
+			int chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
 			// A chapter index past the end of the pack list skips the keep-alive download instead
 			// of indexing out of range.
 			if (chapter < currentStoryHeader.chapterAssetPacks.Count)
 			{
 				// The skip flag holds when the chapter pack opts out for default compression or
 				// for low-end devices and the device matches.
-				AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetBundleIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
+				AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[chapter].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
 			}
 		}
 		if (null != currentAnthology && currentAnthology.header.enableIconsPack)
 		{
 			// The icons pack starts and proceeds without waiting, while the keep-alive and splash
 			// packs finish before proceeding.
-			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetBundleIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
 		}
 		AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, Account.Current.ActiveSlot, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 		// Must run after every bundle is queued. Round 1 success or failure is reported through
@@ -81,7 +81,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// An empty list does nothing, with no popup and no log.
 		if (list.Count > 0)
 		{
-			AssetAnthologyPreview2 p = AssetQueries.GetAnthologyPreview2(list[AppUtilities.RandomIntBounded(0, list.Count)]);
+			AssetAnthologyPreview2 p = AssetQueries.GetAnthologyPreview2Atlas(list[AppUtilities.RandomIntBounded(0, list.Count)]);
 			if (null != p)
 			{
 				OpenFocusItem(p);
@@ -261,7 +261,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// Starts at 1, so list3[0] gets no item and is left out of the index order below.
 		for (int k = 1; k < list3.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
 			if (null != assetAnthologyPreview2)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
@@ -291,7 +291,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		int num2 = list3.Count;
 		bool flag = true;
-		foreach (ConfigRecord liveEventDesc in LiveEventsManager.GetInstanceLenient().GetLiveEvents())
+		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
 			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
@@ -348,9 +348,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	private void InitializeLobbyAnalytics()
 	{
 		downloadRestricted = true;
-		if (GeoLocationManager.ReadTradeWishOption().Equals("notenoughstats"))
+		if (GeoLocationManager.GetCountryCode().Equals("notenoughstats"))
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.ReadSocialMessageSending(), true, true);
+			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.GetCountryCode(), true, true);
 		}
 		FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
 		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);
@@ -390,7 +390,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EnsureTimers();
 		// Incremented on every call.
 		Account.Current.LastSaveCounter++;
-		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetStep(0);
+		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 	}
 	public void OnSetupRecommended()
 	{
@@ -445,7 +445,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		int num = list3.Count / 2;
 		for (int k = 0; k < list3.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
 			if (null != assetAnthologyPreview2)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
@@ -515,16 +515,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// plain Facebook sign-in is started.
 		if (DeviceTierUtility.IsGooglePlayCloudSaveReady())
 		{
-			AccountSignInManager.EnsureInstance().BeginAccountLink(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
 		}
 		else
 		{
-			AccountSignInManager.LocateInstance().StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
 		}
 	}
 	public void OnNeedToCompleteAnthology(int anthologyIndex)
 	{
-		string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onneedtocompleteanthology") + " <i>" + AssetQueries.GetLocalizedText("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>.";
+		string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onneedtocompleteanthology") + " <i>" + AssetQueries.GetString("anthology" + anthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>.";
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), text, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupComingSoon, 0f, 28);
 	}
 }

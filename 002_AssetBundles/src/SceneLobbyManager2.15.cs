@@ -31,9 +31,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 AssetAnthology anthologyAsset   = AssetsManager.Instance.anthologyAssets[i];
                 AnthologyDescriptor anthologyPrefs = JsonRecordLoader.FindEntryByIdF(anthologyAsset.header.index);
                 SaveStateSync anthologyPlay   = GetActiveAnthologyStorySafe(anthologyAsset.header.index);
-                int chapterIndex                = anthologyPlay.State.PLBEBAKBAIK();
-                AssetStoryHeader storyHeader    = AssetQueries.AIGKDFBFNCL(anthologyPlay.State.OCICBBIKIIA);
-                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.FIOOHNAFLCP, LanguageManager.SharedInstance.GetSelectedLanguage());
+                int chapterIndex                = anthologyPlay.State.ComputeNextIndexE();
+                AssetStoryHeader storyHeader    = AssetQueries.GetStoryHeader(anthologyPlay.State.Index);
+                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.Checkpoint, LanguageManager.SharedInstance.GetSelectedLanguage());
                 // A failure in the language fallback is only logged. chapterMatch keeps its first
                 // value and the anthology still gets a hint below.
                 try
@@ -50,7 +50,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                             // saved state moves to the revision that supports the language.
                             RestartChapterSilent(storyHeader, anthologyPlay);
                             chapterMatch = true;
-                            anthologyPlay.State.FIOOHNAFLCP = name0;
+                            anthologyPlay.State.Checkpoint = name0;
                         }
                     }
                 }
@@ -206,7 +206,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			    foreach (GameObject go in largeItems2)
 			    {
 				    ThumbnailItem ti = go.GetComponent<ThumbnailItem>();
-			 	    ti.UpdateGraphics(AssetQueries.FPMGJDHNOAF(ti.index));
+			 	    ti.UpdateGraphics(AssetQueries.GetAnthologyPreview2Atlas(ti.index));
 			    }
                 // Finds the first selected anthology that has no preview2 asset yet.
                 List<int> miniOutdatedAssetIndices = GetSelectedAnthologyIndices();
@@ -238,7 +238,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     pendingAction = ItemUseAction.none;
                     // The loop ends only when nothing selected is missing and HIMPEPCLBCK() is
                     // true. Otherwise it keeps polling every pass.
-                    if (AssetQueries.HIMPEPCLBCK())
+                    if (AssetQueries.IsAnthologyPreview2Complete())
                     {
                         AppUtilities.IgnoreMessageA("SceneLobbyManager2.DownloadMissingLowPreview2Assets(): Break, AssetsManagerUtils.AllAssetAnthologyPreview2LowAssetsLoaded() is true!");
                         break;

@@ -27,8 +27,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleKeepAlivePack, -1);
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         // The anthology avatar bundle is destroyed only while a scene avatar manager exists at
         // index 0.
         if (AssetsManager.Instance.GetSceneAvatarManager(0) != null)
@@ -60,7 +60,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // The id passed is one more than the header value, e.g. a header value of 2 initializes
         // anthology 3.
-        AssetsManager.Instance.InitializeAssetBundleFolder((AnthologyId)(currentAnthology.header.NCECFDHECNO() + 1), AvatarBundleFolderInitializeSuccessEvent, AvatarAssetsDownloadFailedEvent);
+        AssetsManager.Instance.InitializeAssetBundleFolder((AnthologyId)(currentAnthology.header.GetResolvedAssetsIndex() + 1), AvatarBundleFolderInitializeSuccessEvent, AvatarAssetsDownloadFailedEvent);
         yield return null;
     }
 
@@ -68,12 +68,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Progress restarts at 0 before anything is queued; its 0–1 range is set only after the
         // whole queue is built.
-        AssetsManager.Instance.GetLoadingProgressSnapshot().PCPBJFPKBKG(0);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
         CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
         yield return new WaitForSeconds(0.2f);
         // The keep-alive pack goes first and is the only entry here with the fifth argument set to
         // true.
-        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, false, "", false, false);
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, true, false, false, null, -1, false, "", false, false);
         for (int i = 0; i < currentAnthology.header.defaultAvatarPacks.Count; i++)
         {
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, currentAnthology.header.defaultAvatarPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
@@ -91,16 +91,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarExtensionPack, currentAnthology.header.avatarScreenAvatarExtensionPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         // Queued last, and the only bundle in this routine set to finish before proceeding.
-        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JEGELAPGPGH(0f, 1f);
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyAvatar, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0f, 1f);
         AssetsManager.Instance.DownloadQueuedAssetBundles(AvatarAssetsDownloadSuccessEvent, AvatarAssetsDownloadFailedEvent, false);
         yield return null;
     }
 
     IEnumerator ShowStorySplashRoutine()
     {
-        currentStory.DAPDBMIMOGB.AKEBPHKPAPL = 1;
+        currentStory.State.Phase = 1;
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
         yield return new WaitForEndOfFrame();
         // The splash queue is built only after earlier operations have finished.
@@ -112,7 +112,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         // A negative index aborts before anything is freed or queued; the spinner is hidden so it
         // does not stay on screen.
-        if (currentStory.CPLJFJBNOII.OCICBBIKIIA < 0)
+        if (currentStory.Data.Index < 0)
         {
             CommonUserInterface.Instance.HideConnectingAnimation();
             AppUtilities.DiscardNoticeJ("SceneLobbyManager.ShowStorySplash() - Body index is negative.");
@@ -125,16 +125,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         if (AssetsManager.Instance.profileDataAsset != null)
         {
-            AssetsManager.Instance.profileDataAsset.NKFNILIJFCD();
+            AssetsManager.Instance.profileDataAsset.ResetProfileCaches();
         }
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
         AssetsManager.Instance.UnloadPersistentAssetBundles();
 
         Account.Current.ActiveSlot = currentStoryHeader.index;
         // When the lookup finds nothing, the previous anthology slot is kept.
-        if (AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false) != null)
+        if (AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false) != null)
         {
-            Account.Current.ActiveAnthologySlot = AssetQueries.AFPKAECEBAC(Account.Current.ActiveSlot, false).header.index;
+            Account.Current.ActiveAnthologySlot = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, false).header.index;
         }
 
         Account.Current.RecordRecentStory(currentStoryHeader.index);
@@ -147,23 +147,23 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (currentAnthology != null && currentAnthology.header.enableSplashScreenAudio)
         {
-            int num = Account.Current.GetActiveStory2(-1).DAPDBMIMOGB.PLBEBAKBAIK();
+            int num = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
             // Only a chapter index below the pack count queues the keep-alive pack; past the last
             // chapter nothing is queued here.
             if (num < currentStoryHeader.chapterAssetPacks.Count)
             {
                 // The skip flag is true when the chapter opts out for the default compression key,
                 // or opts out for low-end devices and this device is low-end.
-                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
+                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
             }
         }
         if (currentAnthology != null && currentAnthology.header.enableIconsPack)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.NCECFDHECNO(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleIconsPack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStorySplash, currentStoryHeader.index, -1, DownloadProceedMode.finishDownloadAndProceed, false, false, true, null, -1, false, "", CanShowAnthologySplash(currentAnthology), false);
 
-        AssetsManager.Instance.GetLoadingProgressSnapshot().JGEINDMEFOL(SpeedLevel.Fast);
+        AssetsManager.Instance.GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Fast);
         AssetsManager.Instance.DownloadQueuedAssetBundles(LobbyStoryManagerDownloadSplashScreenSuccess, LobbyStoryManagerDownloadSplashScreenFailed, false);
 
         // Only logs a notice; nothing is reloaded in this routine.
@@ -207,8 +207,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     IEnumerator ExitToTransitionRoutine()
     {
         lobbyIsActive = false;
-        AssetQueries.PNOICPNADIO();
-        AssetQueries.JGMMFAFCPAM();
+        AssetQueries.UnloadAvatarPacks();
+        AssetQueries.UnloadAvatarExtensionPacks();
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
         AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCutsceneView, -1);
 

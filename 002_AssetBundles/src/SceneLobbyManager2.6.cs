@@ -61,10 +61,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			headerLayoutGroup.spacing = 1143f;
 			LayoutHelper.RectSizeSetter(additionalHeaderSpacing.GetComponent<RectTransform>(), 1973f);
 		}
-		AssetsManager.GetInstance().GetLoadingProgressSnapshot().SetSpeedLevel(SpeedLevel.Normal);
+		AssetsManager.GetInstance().GetLoadingProgressSnapshot().ApplyRatePresetFast(SpeedLevel.Normal);
 		notificationFreeDiamonds.SetActive(false);
 		notificationFreeDiamondsHidden.SetActive(false);
-		AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.DecodeSaveSlotTokens("'"));
+		AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.ExpandAssetBundleShortNames("'"));
 		ScreenNavigator.PushPanel(ViewId.lobbyHeader);
 		// Fades in only when this entry is not a scene restart. The flag is cleared right after,
 		// so it applies to one entry only.
@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// A story missing from the header shows an error popup whose button restarts the chapter.
 		// The label shows chapterIndex2 + 1, so index 0 reads as 1.
-		if (this.currentStoryHeader.FindStory(this.currentStory.Info.storyId) == null)
+		if (this.currentStoryHeader.FindInkRevisionMatch(this.currentStory.State.Checkpoint) == null)
 		{
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("inkrevisionmissing"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode") + " " + (this.chapterIndex2 + 1).ToString(), new UnityAction(this.OnRestartClick), ViewId.popupInkRevisionMissing, 0f, 28);
 			return;
@@ -296,7 +296,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void OnBundleDownloadClick()
 	{
 		this.isAwaitingBackend = true;
-		if (!StatTable.GetInstance13().HasRows16())
+		if (!StatTable.Instance.HasRows())
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(200);
 			BackendOperationsManager.Instance.RequestGetDropChancesBalance(" bundle", "com");
@@ -307,7 +307,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void UpdateDisclaimerText()
 	{
-		this.disclaimerImpers.text = LocalizedTextProvider.GetInstance().GetRawTextByKey("$");
+		this.disclaimerImpers.text = LocalizedTextProvider.Default.GetRawTextByKey("$");
 		// Invoke finds the method by name on this component and calls it after
 		// disclaimerImpersLifeTime seconds.
 		Invoke("sss", this.disclaimerImpersLifeTime);
@@ -315,7 +315,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	public void ShowAchievementSpriteError(int _index)
 	{
-		string text = LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyEnglish("OnBackendInitiateSteamTransactionException") + "errortitle" + AssetQueries.GetAchievementTitle("  " + _index.ToString(), "assetbundlecommonpack", LanguageManager.SharedInstance.GetSelectedLanguage()) + "ERROR: GetAchievementSprite(), achievement sprite ";
+		string text = LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyEnglish("OnBackendInitiateSteamTransactionException") + "errortitle" + AssetQueries.GetString("  " + _index.ToString(), "assetbundlecommonpack", LanguageManager.SharedInstance.GetSelectedLanguage()) + "ERROR: GetAchievementSprite(), achievement sprite ";
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("fsofts"), text, LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKey("no"), ViewId.popupAchievementError, 1618f, 1);
 	}
 
@@ -389,7 +389,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void RestartStory()
 	{
 		this.HideStoryRestartPopup();
-		this.currentStory.ResetProgress(true);
+		this.currentStory.SetFlagBoth(true);
 		if (null != this.currentAnthology)
 		{
 			for (int i = 0; i < this.currentAnthology.header.availableStories.Count; i++)
@@ -404,7 +404,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					{
 						if (k < this.currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(this.currentAnthology.header.availableStories[k]))
 						{
-							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).ResetProgress(true);
+							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).SetFlagBoth(true);
 						}
 					}
 					// The play counter is reset from position i, the restarted story, onward.

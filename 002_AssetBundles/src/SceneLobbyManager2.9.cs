@@ -27,7 +27,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     {
                         if(j < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count)
                         {
-                            AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
+                            AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.Instance.anthologyAssets[i].header.availableStories[j]);
                             if(null != storyHeader)
                             {
                                 x += storyHeader.totalChaptersCount;
@@ -64,7 +64,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             if(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index) != null)
             {
-                if(AssetsManager.Instance.anthologyAssets[i].header.IsChapterOutOfRange(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index).ReadProgress(-1)))
+                if(AssetsManager.Instance.anthologyAssets[i].header.IsStoryCountAtMaximum(Account.Current.FindAnthologyState(AssetsManager.Instance.anthologyAssets[i].header.index).ReadProgress(-1)))
                 {
                     x++;
                 }
@@ -200,11 +200,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // offering is selected, otherwise 0 to 0.2.
         if (selectedFirstStoryOffering >= 0)
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.25f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.25f);
         }
         else
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.2f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.2f);
         }
         AssetsManager.Instance.DownloadQueuedAssetBundles(Round0AssetsDownloadSuccessEvent, AssetsDownloadFailedEvent, false);
     }
@@ -215,7 +215,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // is sent.
         if(unstartedIds.Count > 1)
         {
-            AssetAnthologyPreview2 preview = AssetQueries.FindAnthologyPreview2(unstartedIds[AppUtilities.RandomIntInRange(0, unstartedIds.Count)]);
+            AssetAnthologyPreview2 preview = AssetQueries.GetAnthologyPreview2Atlas(unstartedIds[AppUtilities.RandomIntInRange(0, unstartedIds.Count)]);
             if(null != preview)
             {
                 OpenFocusItem(preview);
@@ -228,9 +228,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // If the saved ink revision is not on the header, the player gets a popup whose action is
         // OnRestartClick instead of playing. The chapter shown is 1-based.
-        if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.inkRevision))
+        if(null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.Checkpoint))
         {
-            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.GetInstance().GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
+            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
         }
         OnPlayClickExecute();
@@ -262,7 +262,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         AssetsManager.Instance.CleanAssetBundleManagerHasBeenResetFlag();
         // A story transition whose active slot no longer maps to an anthology falls back to the
         // lobby with slot -1. This keeps the retry from aiming at that story again.
-        if(StoryEntryAction.storyTransition == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.FindAnthologyForStory(Account.Current.ActiveSlot, true))
+        if(StoryEntryAction.storyTransition == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true))
         {
             AppUtilities.DiscardNoticeE("SceneTransitionToLobby" + Account.Current.ActiveSlot.ToString() + "errortitle");
             Account.Current.ActiveSlot = -1;
@@ -277,7 +277,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Cache cleaning is scheduled and properties are rebuilt before the bundle reset is
         // started.
-        AssetsManager.Instance.ScheduleCleanCache();
+        AssetsManager.Instance.RequestReset();
         UpdateAnthologiesPropertiesV2();
         OnPlayClickStart();
         yield return new WaitForEndOfFrame();
@@ -330,17 +330,17 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         {
                             if(j <= slotData.GetProgress(-1))
                             {
-                                AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
+                                AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
                                 if(j == slotData.GetProgress(-1))
                                 {
                                     SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
                                     if(null != storySave)
                                     {
-                                        if(storySave.State.chapterProgress[1] >= 0 && storySave.State.chapterProgress[0] < 30)
+                                        if(storySave.State.Progress[1] >= 0 && storySave.State.Progress[0] < 30)
                                         {
-                                            playedChapters += storySave.State.chapterProgress[1];
+                                            playedChapters += storySave.State.Progress[1];
                                         }
-                                        else if(storySave.State.chapterProgress[0] < 1)
+                                        else if(storySave.State.Progress[0] < 1)
                                         {
                                             playedChapters += 196;
                                         }
@@ -349,7 +349,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                             playedChapters += storyHeader.availableChaptersCount;
                                         }
                                         
-                                        if(j == 0 && storySave.State.chapterProgress[0] == 0)
+                                        if(j == 0 && storySave.State.Progress[0] == 0)
                                         {
                                             firstStoryStarted = false;
                                         }
@@ -405,7 +405,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     public SaveStateSync GetActiveAnthologyStorySafe(int anthologyIndex)
     {
-        AssetAnthology anthology = AssetQueries.FindAnthologyByIndex(anthologyIndex);
+        AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(anthologyIndex);
         SaveSlotData slotData = Account.Current.FindAnthologyState(anthologyIndex);
         if(null == slotData)
         {
@@ -558,7 +558,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 // passes still run.
                 if(Account.Current.ActiveShareSlot >= 0)
                 {
-                    AssetAnthology anthology = AssetQueries.FindAnthologyForStory(Account.Current.ActiveShareSlot, false);
+                    AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveShareSlot, false);
                     if(null != anthology && anthologyOrder[anthology.header.index] < 0)
                     {
                         anthologyOrder[anthology.header.index] = orderIndex;
@@ -574,7 +574,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 for(int i=0;i<Account.Current.ActiveShareListV2.Count;i++)
                 {
-                    AssetAnthology anthology = AssetQueries.FindAnthologyForStory(Account.Current.ActiveShareListV2[i], false);
+                    AssetAnthology anthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveShareListV2[i], false);
                     // Share-list anthologies are placed only while below 100 percent.
                     if(null != anthology && anthologyOrder[anthology.header.index] < 0 && anthologyProgressPercents[anthology.header.index] < 100)
                     {
@@ -789,7 +789,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         HideStoryRestartPopup();
         currentStory.ApplyActiveStateQuiet();
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), currentStory.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), currentStory.State.ComputeNextIndexE());
         // Focus is refreshed before play starts, so the play flow sees the updated anthology.
         UpdateFocusedAnthology(focusedPreview);
         OnPlayClickStart();

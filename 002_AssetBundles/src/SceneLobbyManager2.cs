@@ -410,7 +410,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		AssetsManager.Instance.CleanAssetBundleManagerHasBeenResetFlag();
 		// An active slot without a loaded anthology asset cannot be opened. The slot is cleared
 		// and the entry falls back to staying in the lobby before the downloads are prepared.
-		if (StoryEntryAction.openActiveStory == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.FindAnthologyAsset(Account.Current.ActiveSlot, true))
+		if (StoryEntryAction.openActiveStory == entryMode && Account.Current.ActiveSlot >= 0 && null == AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true))
 		{
 			AppUtilities.DiscardNoticeJ("Account.Instance.activeStory is set to " + Account.Current.ActiveSlot.ToString() + ", but an anthology asset was not loaded for this story, falling back to lobby loading.");
 			Account.Current.ActiveSlot = -1;
@@ -567,7 +567,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					}
 					foreach (AssetAnthology assetAnthology2 in AssetsManager.Instance.anthologyAssets)
 					{
-						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].AnthologyIndex)
+						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].Score)
 						{
 							list4.Add(assetAnthology2);
 						}
@@ -654,7 +654,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			// The state is null-checked first, so an anthology with no stored state never appears
 			// under completed. It counts as completed once its stored progress falls outside the
 			// header's chapter range.
-			if (filter == StoryFilter.filterCompleted && Account.Current.FindAnthologyState(assetAnthology4.header.index) != null && assetAnthology4.header.IsChapterOutOfRange(Account.Current.FindAnthologyState(assetAnthology4.header.index).ReadProgress(-1)))
+			if (filter == StoryFilter.filterCompleted && Account.Current.FindAnthologyState(assetAnthology4.header.index) != null && assetAnthology4.header.IsStoryCountAtMaximum(Account.Current.FindAnthologyState(assetAnthology4.header.index).ReadProgress(-1)))
 			{
 				InstantiateAnthologyItem(assetAnthology4.header.index, parent, filter);
 			}
