@@ -705,7 +705,7 @@ public partial class AssetsManager : MonoBehaviour
 
         // The coroutine runs on this MonoBehaviour, so it stops if this object is disabled or
         // destroyed.
-        StartCoroutine(DownloadQueuedBundlesRoutine());
+        StartCoroutine(CleanupCoroutine());
     }
     public string GetCdnDepot()
     {

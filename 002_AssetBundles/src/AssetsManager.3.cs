@@ -39,14 +39,14 @@ public partial class AssetsManager : MonoBehaviour
 	{
 		// Keeps the manager alive across scene loads before the splash routine starts.
 		DontDestroyOnLoad(gameObject);
-		yield return StartCoroutine(StorySplashRoutine());
+		yield return StartCoroutine(ManifestInitRoutine());
 	}
 
 	IEnumerator CleanupCoroutine()
 	{
 		// Scene activation stays off while bundle tasks finish.
 		SceneLoadOperation.DisableActivation();
-		yield return StartCoroutine(ProcessAssetBundleTasksRoutine());
+		yield return StartCoroutine(ProcessDownloadQueueRoutine());
 
 		// Waits until no folder is pending and the bundle manager is idle, so nothing below
 		// unloads or clears while a load is still running.
@@ -66,11 +66,11 @@ public partial class AssetsManager : MonoBehaviour
 		pendingFolderIndex = 0;
 		CleanupDownloadQueue();
 
-		// On success the queue keeps going. Otherwise pending requests are dropped and the routine
-		// goes back to waiting for the manifest.
+		// On success the success event goes out. Otherwise pending requests are dropped and the
+		// failure event goes out.
 		if (loadState == StoreInitState.Success)
 		{
-			StartCoroutine(ProcessDownloadQueueRoutine());
+			StartCoroutine(DownloadSuccessRoutine());
 		}
 		else
 		{
@@ -86,7 +86,7 @@ public partial class AssetsManager : MonoBehaviour
 				isLoadingInProgress = true;
 			}
 			AssetBundleManager.CleanPendingRequests();
-			StartCoroutine(WaitForManifestRoutine());
+			StartCoroutine(DownloadFailureRoutine());
 		}
 	}
 

@@ -41,7 +41,7 @@ public partial class AssetsManager : MonoBehaviour
         if (!IsDirty())
         {
             if (!isDownloading)
-                yield return StartCoroutine(StorySplashRoutine());
+                yield return StartCoroutine(ManifestInitRoutine());
             else
                 yield return new WaitForSeconds(retryIntervalSeconds);
         }

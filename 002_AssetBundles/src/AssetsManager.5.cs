@@ -417,4 +417,48 @@ public partial class AssetsManager : MonoBehaviour
 		{
 		}
 	}
+	IEnumerator DownloadAssetBundleRoutine(AvatarState operation, AssetBundles.AssetLoader request, string assetBundleName)
+	{
+		LoadAssetBundleEnumerator routine = new LoadAssetBundleEnumerator(0);
+		routine.Manager = this;
+		routine._operation = operation;
+		routine._request = request;
+		routine._assetBundleName = assetBundleName;
+		return routine;
+	}
+
+	IEnumerator LoadSceneBundleRoutine(AvatarState operation, AssetBundles.SceneLoadOperation request, string assetBundleName, string sceneName)
+	{
+		LoadLevelCoroutine routine = new LoadLevelCoroutine(0);
+		routine.Manager = this;
+		routine._operation = operation;
+		routine._request = request;
+		routine._assetBundleName = assetBundleName;
+		routine._sceneName = sceneName;
+		return routine;
+	}
+
+	IEnumerator LoadAssetBundleCoroutine(AvatarState operation, AssetBundles.SceneLoadOperation request, string assetBundleName)
+	{
+		PreloadCoroutine routine = new PreloadCoroutine(0);
+		routine.Manager = this;
+		routine._operation = operation;
+		routine._request = request;
+		routine._assetBundleName = assetBundleName;
+		return routine;
+	}
+
+	IEnumerator DownloadSuccessRoutine()
+	{
+		DownloadSuccessEnumerator routine = new DownloadSuccessEnumerator(0);
+		routine.Owner = this;
+		return routine;
+	}
+
+	IEnumerator DownloadFailureRoutine()
+	{
+		DownloadFailureEnumerator routine = new DownloadFailureEnumerator(0);
+		routine.Owner = this;
+		return routine;
+	}
 }

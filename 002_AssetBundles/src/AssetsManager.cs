@@ -513,7 +513,7 @@ public partial class AssetsManager : MonoBehaviour
             return;
         }
         // Headers that need a newer revision than the running app are dropped without notice.
-        if (AppManager.GetInstance().IsRevisionBehind(header.minRevision))
+        if (AppManager.Instance.UnsupportedRevision(header.minRevision))
         {
             return;
         }
@@ -606,7 +606,7 @@ public partial class AssetsManager : MonoBehaviour
         AssetBundleManager.SetFolderIndexHint((int)assetFolder);
         // The coroutine runs on this MonoBehaviour and stops if its GameObject is disabled or
         // destroyed.
-        StartCoroutine(DownloadEventRoutine(successEvent, failedEvent));
+        StartCoroutine(DownloadEventRoutine2(failedEvent, successEvent));
     }
 
     public static AssetsManager GetInstance()

@@ -119,7 +119,7 @@ public class ConfigTable
             for (int i = 0; i < rows.Count; i++)
             {
                 JSONObject row = rows[i].AsObject;
-                if (!AppManager.Instance.IsRevisionBehind(row["wshcds"].AsInt)
+                if (!AppManager.Instance.UnsupportedRevision(row["wshcds"].AsInt)
                  && row["OnRestorePurchasesZeroResult"].AsInt == filter)
                 {
                     result.Add(row["prof"].AsInt);
