@@ -328,11 +328,11 @@ public partial class HDTrigger : MonoBehaviour
 	{
 		if (DisplayQualityManager.IsHeightAbove40())
 		{
-			ReplaceSpritesByLanguage("ok");
+			ReloadLocalizedSprites3("ok");
 		}
 		else
 		{
-			ApplyLocalizedSprites("");
+			ApplyLocalizedSprites2("");
 		}
 	}
 

@@ -226,25 +226,25 @@ public partial class HDTrigger : MonoBehaviour
             return;
         }
 
-        ReplaceSpritesByLanguage("abpd3");
+        ReloadLocalizedSprites3("abpd3");
     }
 
     private void UpdateLanguageOption()
     {
         if (DisplayQualityManager.IsHeightAboveMinus79())
         {
-            ApplyLocalizedSprites("");
+            ApplyLocalizedSprites2("");
             return;
         }
 
-        ApplyLocalizedSpritesAlternate("");
+        ApplyAlternateSprites("");
     }
 
     private void UpdateStatusMessage()
     {
         if (DisplayQualityManager.IsHeightAboveMinus79())
         {
-            ApplySpriteLocalization("Asset bundle assets destroyed:");
+            ApplyLocalizedSprites5("Asset bundle assets destroyed:");
             return;
         }
 

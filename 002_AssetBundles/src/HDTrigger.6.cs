@@ -242,11 +242,11 @@ public partial class HDTrigger : MonoBehaviour
     {
         if (DisplayQualityManager.IsHeightAboveMinus79())
         {
-            LocalizeSpritesWithFallback("OnBackendRequestSpinWheelSuccess");
+            LocalizeSpritesWithSuffix("OnBackendRequestSpinWheelSuccess");
         }
         else
         {
-            ApplyLocalizedSpritesAlternate("ok");
+            ApplyAlternateSprites("ok");
         }
     }
 
@@ -254,11 +254,11 @@ public partial class HDTrigger : MonoBehaviour
     {
         if (DisplayQualityManager.IsHeightAbove40())
         {
-            ReplaceSpritesByLanguage("app42error");
+            ReloadLocalizedSprites3("app42error");
         }
         else
         {
-            ApplyLocalizedSprites("misc");
+            ApplyLocalizedSprites2("misc");
         }
     }
 
@@ -266,11 +266,11 @@ public partial class HDTrigger : MonoBehaviour
     {
         if (DisplayQualityManager.IsHeightAboveMinus79())
         {
-            ApplyLocalizedSprites("");
+            ApplyLocalizedSprites2("");
         }
         else
         {
-            ReplaceSpritesByLanguage("XXX");
+            ReloadLocalizedSprites3("XXX");
         }
     }
 

@@ -328,7 +328,7 @@ public partial class HDTrigger : MonoBehaviour {
     /// </summary>
     void ApplyAlternateSetting() {
 		if (DisplayQualityManager.IsHeightAbove1200 ()) {
-			ReloadLocalizedSprites (" ");
+			ReloadLocalizedSprites2 (" ");
 		} else {
 			ReloadLocalizedSpritesSkipFirst ("ok");
 		}

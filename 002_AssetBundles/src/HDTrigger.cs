@@ -278,11 +278,11 @@ public partial class HDTrigger : MonoBehaviour
 	{
 		if (DisplayQualityManager.IsHeightAboveMinus185())
 		{
-			ApplySpriteLocalization("woftutorial1");
+			ApplyLocalizedSprites5("woftutorial1");
 		}
 		else
 		{
-			ApplyLocalizedSpritesAlternate("");
+			ApplyAlternateSprites("");
 		}
 	}
 	/// <summary>
