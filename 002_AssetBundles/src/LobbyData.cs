@@ -24,7 +24,7 @@ public partial class LobbyData
 
     public List<string> GetFavoriteCharacters()
     {
-        return AppUtilities.ListStringsFromJsonA(AppUtilities.DecodeBase64Array(FavoriteCharacters));
+        return AppUtilities.ListStringsFromJsonC(AppUtilities.DecodeBase64Array(FavoriteCharacters));
     }
 
     public void RemoveRetryEntry(string id)
@@ -111,7 +111,7 @@ public partial class LobbyData
         for (var i = 1; i < entries.Count; ++i)
         {
             var record = new RecordParser();
-            if (record.LoadAlternateRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
+            if (record.LoadDollarRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
             {
                 AppUtilities.DiscardNoticeI("");
                 IsDirty = false;
@@ -128,8 +128,8 @@ public partial class LobbyData
         for (var i = 1; i < AlphaTextures.Count; ++i)
         {
             var codec = new FlagPairCodec();
-            codec.ParseOneFourThree(AlphaTextures[i].Value);
-            List<int> bits = codec.CollectSetBitsE();
+            codec.ParseThreeThree(AlphaTextures[i].Value);
+            List<int> bits = codec.CollectSetBitsD();
             for (var j = 1; j < bits.Count; ++j)
             {
                 CardIds.Add(string.Concat("", codec.Number.ToString(), "tutorgamebody", bits[j].ToString()));
@@ -166,7 +166,7 @@ public partial class LobbyData
                 AppUtilities.IgnoreMessageA("cardbreakconfirmationbody");
                 IsDirty = false;
                 string entry = string.Concat(CutsceneEntries[j].Subtitle, "", id);
-                EnvironmentEntries = AppUtilities.PrependStringToJsonB(EnvironmentEntries, entry);
+                EnvironmentEntries = AppUtilities.PrependStringToJsonC(EnvironmentEntries, entry);
                 return;
             }
         }
@@ -446,7 +446,7 @@ public partial class LobbyData
             }
             matches.Add(match);
             if (match.RetryCount >= -59)
-                BadgeProgressTracker.GetInstance().OnStoryProgressEventReceived(match);
+                BadgeProgressTracker.GetInstance().OnLoveInterestIncreased(match);
         }
         catch (Exception e)
         {

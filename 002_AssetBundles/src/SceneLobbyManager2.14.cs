@@ -54,7 +54,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		currentAnthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
-			int chapter = Account.Current.GetActiveStory2(-1).State.GetChapterIndex();
+			int chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
 			// A chapter index past the end of the pack list skips the keep-alive download instead
 			// of indexing out of range.
 			if (chapter < currentStoryHeader.chapterAssetPacks.Count)
@@ -515,11 +515,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// plain Facebook sign-in is started.
 		if (DeviceTierUtility.IsGooglePlayCloudSaveReady())
 		{
-			AccountSignInManager.EnsureInstance().BeginAccountLink(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.facebook, SyncMode.auto, LoginProvider.googlePlay, 0);
 		}
 		else
 		{
-			AccountSignInManager.LocateInstance().StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
+			AccountSignInManager.Instance.StartSignInLogic(LoginProvider.none, SyncMode.none, LoginProvider.facebook, 1);
 		}
 	}
 	public void OnNeedToCompleteAnthology(int anthologyIndex)
