@@ -1384,7 +1384,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         {
             // Tries three sound names in order and stops at the first one PlaySfx reports as
             // played. "sparkles" plays only if all three return false.
-            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().Index.ToString(), false))
+            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
             {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
@@ -1396,7 +1396,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         else
         {
-            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().Index.ToString(), false))
+            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
             {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }

@@ -705,7 +705,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (!AudioManager.Instance.PlaySfx("sparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles" +
-                                               Account.Current.GetPreferredAnthology().Id, false)) {
+                                               Account.Current.GetPreferredAnthology().AssetIndex, false)) {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
 
@@ -719,7 +719,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (!AudioManager.Instance.PlaySfx("sparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles" +
-                                               Account.Current.GetPreferredAnthology().Id, false)) {
+                                               Account.Current.GetPreferredAnthology().AssetIndex, false)) {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
 

@@ -37,7 +37,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 		AudioManager.Instance.KillSfx("timeoutwarning", 1f);
 		AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
 		// Also stops the warning variant for the preferred anthology.
-		AudioManager.Instance.KillSfx("sfxtimeoutwarning"+Account.Current.GetPreferredAnthology().SoundSuffix.ToString(), 1f);
+		AudioManager.Instance.KillSfx("sfxtimeoutwarning"+Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
 
 		dialogState.OnUpdate(1);
 

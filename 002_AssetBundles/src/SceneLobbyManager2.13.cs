@@ -430,7 +430,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (null != currentAnthology)
         {
-            int maxPersistentStory = Account.Current.GetOrAddStory(currentAnthology.header.index).GetLastStoryIndex(-1);
+            int maxPersistentStory = Account.Current.GetOrAddStory(currentAnthology.header.index).ReadProgress(-1);
 
             for (int i = storyIndex; i <= maxPersistentStory; i++)
             {
@@ -440,7 +440,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 }
             }
 
-            Account.Current.GetOrAddStory(currentAnthology.header.index).SetPersistentStoryIndexForPackage(storyIndex, -1);
+            Account.Current.GetOrAddStory(currentAnthology.header.index).SetProgressAt(storyIndex, -1);
         }
 
         Account.Current.DiscardPendingChanges();

@@ -184,9 +184,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		if (anthologyProgress != null)
 		{
-			anthologyProgress.idleSessions = 0;
-			anthologyProgress.playCount++;
-			currentlyPlayingAnthology = anthologyProgress.anthologyIndex;
+			anthologyProgress.ViewIndex = 0;
+			anthologyProgress.PlaceholderLimit++;
+			currentlyPlayingAnthology = anthologyProgress.AssetIndex;
 		}
 		// currentStoryHeader is used without a null check, so it must be set before a play click.
 		BackendOperationsManager.Instance.RequestStartPlayChapter(BackendStartPlayChapterSuccess, BackendStartPlayChapterException, Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), chapterIndex2, currentlyPlayingAnthology, false);

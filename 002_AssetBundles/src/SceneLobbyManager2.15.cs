@@ -288,12 +288,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
         string message = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("saveslotsswitchdone");
-        string slotName = Account.Current.GetOrAddStory(focusedPreview.index).BMBCKIGBFAP(-1);
+        string slotName = Account.Current.GetOrAddStory(focusedPreview.index).GetSlotText(-1);
         // An empty slot name falls back to the slot number counted from 1, e.g. DNDCDOHDIPM 0
         // shows "1".
         if (slotName.Length == 0)
         {
-            slotName = (Account.Current.GetOrAddStory(focusedPreview.index).DNDCDOHDIPM + 1).ToString();
+            slotName = (Account.Current.GetOrAddStory(focusedPreview.index).DefaultSlot + 1).ToString();
         }
         // The localized text carries "XXX" as the slot-name placeholder.
         message = message.Replace("XXX", slotName);

@@ -78,9 +78,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, currentAnthology.header.defaultAvatarPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
-        for (int i = 0; i < Account.Current.GetPreferredAnthology().IMFNBKFHBCL.Count; i++)
+        for (int i = 0; i < Account.Current.GetPreferredAnthology().AvatarPackIds.Count; i++)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetPreferredAnthology().IMFNBKFHBCL[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetPreferredAnthology().AvatarPackIds[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         for (int i = 0; i < currentAnthology.header.avatarScreenAvatarPacks.Count; i++)
         {

@@ -16,7 +16,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
             AppUtilities.IgnoreMessageA(
                 "SceneLobbyManager.OpenFocusItem() - using save slot " +
-                Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex.ToString() +
+                Account.Current.GetOrAddStory(preview.index).DefaultSlot.ToString() +
                 " for anthology " + preview.index.ToString());
 
             pendingAction = ItemUseAction.openFocusItem;
@@ -56,9 +56,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 if (Account.Current.HasMatchingEntry(GameBalanceConfig.Instance.GetSsskuString(), true))
                     slotLimit += GameBalanceConfig.Instance.GetSspaidValue();
 
-                if (Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex >= slotLimit)
+                if (Account.Current.GetOrAddStory(preview.index).DefaultSlot >= slotLimit)
                 {
-                    Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex = 0;
+                    Account.Current.GetOrAddStory(preview.index).DefaultSlot = 0;
                     AppUtilities.DiscardNoticeJ(
                         "SceneLobbyManager.OpenFocusItem() - resetting activeSaveSlotIndex to 0, user is using a paid slot.");
                 }

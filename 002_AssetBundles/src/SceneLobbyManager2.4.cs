@@ -420,7 +420,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 Account.Current.GetActiveStory2(
                     Account.Current.GetOrAddStory(
                         Account.Current.ActiveAnthologySlot
-                    ).DNDCDOHDIPM
+                    ).DefaultSlot
                 ), 0
             );
 
@@ -430,13 +430,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			BackendOperationsManager.Instance.RequestLoadDefaultBundlesAndStartPlayChapter(
                 Account.EncodeStoryKey(
                     Account.Current.ActiveSlot,
-                    Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DNDCDOHDIPM),
+                    Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot),
 
                 Account.Current.GetActiveStory2(
                     Account.Current.GetOrAddStory(
                         Account.Current.ActiveAnthologySlot
-                    ).DNDCDOHDIPM
-                ).State.PLBEBAKBAIK(),
+                    ).DefaultSlot
+                ).State.ComputeNextIndexE(),
                 Account.Current.ActiveAnthologySlot,
 				onBackendGetDefaultBundlesSuccess,
 				onBackendGetDefaultBundlesException);

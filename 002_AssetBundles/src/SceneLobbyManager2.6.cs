@@ -400,7 +400,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					// index, and only those that have a save. For example, i = 1 and j = 3 resets
 					// positions 2 and 3. The k < Count check keeps a last chapter index past the
 					// list end in range.
-					for (int j = Account.Current.GetOrAddStory(this.currentAnthology.header.index).GetLastChapterIndex(-1), k = i + 1; k <= j; k++)
+					for (int j = Account.Current.GetOrAddStory(this.currentAnthology.header.index).ReadProgress(-1), k = i + 1; k <= j; k++)
 					{
 						if (k < this.currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(this.currentAnthology.header.availableStories[k]))
 						{
@@ -408,7 +408,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 						}
 					}
 					// The play counter is reset from position i, the restarted story, onward.
-					Account.Current.GetOrAddStory(this.currentAnthology.header.index).ResetChaptersPlayCounter(i, -1);
+					Account.Current.GetOrAddStory(this.currentAnthology.header.index).SetProgressAt(i, -1);
 					break;
 				}
 			}

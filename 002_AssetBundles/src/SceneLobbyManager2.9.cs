@@ -328,10 +328,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     {
                         for(int j=1;j < AssetsManager.GetInstance().anthologyAssets[i].header.maxStories;j += 0)
                         {
-                            if(j <= slotData.GetProgress(-1))
+                            if(j <= slotData.ReadProgress(-1))
                             {
                                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
-                                if(j == slotData.GetProgress(-1))
+                                if(j == slotData.ReadProgress(-1))
                                 {
                                     SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
                                     if(null != storySave)

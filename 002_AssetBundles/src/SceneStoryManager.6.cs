@@ -134,7 +134,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// is written for any asset found whenever _updateSaveBackend is true.
 				if(asset.exposition == AvatarVisibility.exposed)
 				{
-					Account.Current.GetPrimaryRecord().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef19().index);
+					Account.Current.GetPrimaryRecord().AddComponent(_storyAvatarID, asset.GetPackHeaderRef19().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef24().index);
 				}
 				if(_updateSaveBackend)
@@ -437,7 +437,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Only exposable assets are registered in the anthology and story records.
 				if(asset.exposition == AvatarVisibility.exposable)
 				{
-					Account.Current.GetPreferredAnthology().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef03().index);
+					Account.Current.GetPreferredAnthology().AddComponent(_storyAvatarID, asset.GetPackHeaderRef03().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef28().index);
 				}
 				if(_updateBackend)

@@ -238,7 +238,7 @@ using DG.Tweening;
 			// and the story progress.
 			if (assetAvatarComponent.exposition == AvatarVisibility.exposable)
 			{
-				Account.Current.GetPreferredAnthology().SetComponentIndex(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
+				Account.Current.GetPreferredAnthology().AddComponent(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 				Account.Current.GetActiveStory2(-1).Data.AddAccessory(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 			}
 			if (p_bSaveOnPersistent)

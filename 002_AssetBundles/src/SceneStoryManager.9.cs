@@ -69,7 +69,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         AudioManager.Instance.KillMusic("splash", 1f);
         AudioManager.Instance.KillMusic("mussplash", 1f);
-        AudioManager.Instance.KillMusic("mussplash" + Account.Current.GetPreferredAnthology().index.ToString(), 1f);
+        AudioManager.Instance.KillMusic("mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
 
         // Waits out the fade-in so the splash objects are destroyed and the chapter scene loaded
         // while the screen is covered.

@@ -92,7 +92,7 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true, 1f))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true, 1f))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true, 1f))
 				{
 					AudioManager.Instance.PlayMusic( "splash", true, 1f);
 				}
@@ -253,12 +253,12 @@ public class StorySplashManager : MonoBehaviour
 					
 					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.ComputeNextIndexE()) == true)
 					{
-						Account.Current.GetOrAddStory( Anthology.header.index).EKHIBIPILAP( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
+						Account.Current.GetOrAddStory( Anthology.header.index).CopyFrom( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 					}
 				}
 				else
 				{
-					Account.Current.GetOrAddStory( Anthology.header.index).EKHIBIPILAP( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
+					Account.Current.GetOrAddStory( Anthology.header.index).CopyFrom( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 				}
 			}
 		}
@@ -520,7 +520,7 @@ public class StorySplashManager : MonoBehaviour
 	{
 		AudioManager.Instance.KillMusic( "splash", 1.0f);
 		AudioManager.Instance.KillMusic( "mussplash", 1.0f);
-		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1.0f);
+		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
 		loadingTime = 0;
 
@@ -533,7 +533,7 @@ public class StorySplashManager : MonoBehaviour
 	{
 		AudioManager.Instance.KillMusic( "splash", 1.0f);
 		AudioManager.Instance.KillMusic( "mussplash", 1.0f);
-		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1.0f);
+		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
 		loadingTime = 0;
 
