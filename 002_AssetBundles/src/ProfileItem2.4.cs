@@ -12,14 +12,14 @@ public partial class ProfileItem2 : MonoBehaviour {
 		// A missing session also lands in the else branch, so it shows the friend-limit popup
 		// rather than an error. The count must be strictly below the limit: with a limit of 50, a
 		// player with 49 friends may send a request but one with 50 may not.
-		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.GetFriendCount() < maxFriends ) {
+		if ( Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.CountFriends() < maxFriends ) {
 			if ( profileData.Footer.Equals(Account.Current.CurrentSession.Footer) ) {
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
 			} else {
 				string failedMessage;
 				// A pending request in either direction blocks a new one, so two players never
 				// hold crossed requests to each other.
-				if ( Account.Current.CurrentSession.DropChanceTable.HasSentRequestTo(profileData) || Account.Current.CurrentSession.DropChanceTable.HasRequestFrom(profileData) ) {
+				if ( Account.Current.CurrentSession.DropChanceTable.HasSentFriendRequestTo(profileData) || Account.Current.CurrentSession.DropChanceTable.HasRequest(profileData) ) {
 					failedMessage = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendrequestfailedxxx");
 					string failedName = "";
 					// An empty nickname is shown as a localized placeholder in angle brackets, so
@@ -104,7 +104,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		}
 		// Other pages are hidden only after the gates above pass. A blocked page therefore leaves
 		// the current page on screen.
-		HideActivePages();
+		ClearAllSections();
 		page.SetActive(true);
 		// Interactable and blocksRaycasts are set at once rather than when the tween ends, so the
 		// page takes input while it is still fading in.
@@ -175,7 +175,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler(onBackendGetPublicProfileHallOfFameException, new UnityAction(ShowBackendErrorPopup));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputCancel", new UnityAction(ReservedHookB));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileSaveCutsceneInputEndEdit", new UnityAction(RenameCutsceneFromInput));
-		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputEndEdit", new UnityAction(OnUidInputEndEdit));
+		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputEndEdit", new UnityAction(AddFriendByUID));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileUIDInputCancel", new UnityAction(ReopenCardOptionsIfUidInputClosed));
 		EventDispatcher.Instance.UnregisterHandler(onBackendAddFriendByUIDSuccess, new UnityAction(ShowFriendRequestResult));
 		EventDispatcher.Instance.UnregisterHandler(onBackendAddFriendByUIDException, new UnityAction(ShowBackendErrorPopup2));
@@ -201,7 +201,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestCollectGiftSuccess, new UnityAction(OnGiftCollectedResult));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestCollectGiftException, new UnityAction(OnBackendRequestCollectGiftException));
 		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadSuccess, new UnityAction(OnCardOptionsClosed));
-		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadFailed, new UnityAction(OnCollectableCardsDownloadFailed));
+		EventDispatcher.Instance.UnregisterHandler(onAllCollectableCardsDownloadFailed, new UnityAction(OnCardDownloadFailed));
 		EventDispatcher.Instance.UnregisterHandler(onProfileMessageClosed, new UnityAction(OnProfileMessageClosed));
 		EventDispatcher.Instance.UnregisterHandler("OnFriendsPopupSendMessageClick", new UnityAction(ShowProfileMessageInput));
 		EventDispatcher.Instance.UnregisterHandler("OnPopupProfileMessageInputEndEdit", new UnityAction(ApplyMessageFromInput));
@@ -226,10 +226,10 @@ public partial class ProfileItem2 : MonoBehaviour {
 		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsEditClick", new UnityAction(OpenMessageInputPopup));
 		EventDispatcher.Instance.UnregisterHandler("onPopupCardOptionsCloseClick", new UnityAction(ClearPendingMessage));
 		EventDispatcher.Instance.UnregisterHandler("OnApplicationFocusBasicSyncStart", new UnityAction(OnApplicationFocusBasicSyncStart));
-		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(OnUnlockWithSpContinue));
+		EventDispatcher.Instance.UnregisterHandler("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(RefreshCurrenciesAndFriends));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestBreakCardSuccess, new UnityAction(ShowBreakCardsResultPopup));
 		EventDispatcher.Instance.UnregisterHandler(onBackendRequestBreakCardException, new UnityAction(HandleBackendErrorResponse));
-		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardSuccess, new UnityAction(OnUpgradeToGiftCardSuccess));
+		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardSuccess, new UnityAction(OnCardUpgradeFinished));
 		EventDispatcher.Instance.UnregisterHandler(onBackendUpgradeToGiftCardException, new UnityAction(ShowBackendError));
 	}
 	
@@ -264,7 +264,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	public void OnNeedToCheckForEmptyFriendsPage() {
 		// The friends page closes only when all five lists are empty. A single gift, message,
 		// request or active id keeps it open.
-		if ( profileData.DropChanceTable.IncomingRequests.Count == 0 && profileData.DropChanceTable.OutgoingRequests.Count == 0 && profileData.DropChanceTable.GetGiftCount() == 0 && profileData.DropChanceTable.GetMessageCount() == 0 && profileData.CollectActiveIds().Count == 0 ) {
+		if ( profileData.DropChanceTable.Requests.Count == 0 && profileData.DropChanceTable.Friends.Count == 0 && profileData.DropChanceTable.CountReceivedGifts() == 0 && profileData.DropChanceTable.CountMessages() == 0 && profileData.CollectActiveIds().Count == 0 ) {
 			activePageType = PageType.MyProfile;
 			FadeOut(contentFriendsPage.gameObject);
 		}

@@ -124,7 +124,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         if (NotificationQueue.Instance.GetRemainingCount() > 0) {
             // The routine starts only when notifications remain. The stored handle is replaced on
             // every start.
-            downloadCoroutine = StartCoroutine(ProfileMessagesRoutine());
+            downloadCoroutine = StartCoroutine(ProfileMessagePopupCoroutine());
         }
     }
 
@@ -156,7 +156,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     private void RefreshCurrenciesAndFriends() {
         RefreshSpecialCurrencyTexts();
         RefreshFriendsPage();
-        StartCoroutine(ProfileRoutine());
+        StartCoroutine(BuildProfileRoutine());
     }
 
     private void PopulateFavoriteCutscenes(LobbyData profile) {
@@ -427,8 +427,8 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     public void ConsumeIncomingFriendLetters() {
         // Pending letters start the routine. Otherwise a one-time popup is shown, with bit 29 set
         // before showing so it appears only once.
-        if (Account.Current.CurrentSession.DropChanceTable.GetPendingCount() > 0) {
-            messageCoroutine = StartCoroutine(BuildProfileRoutine());
+        if (Account.Current.CurrentSession.DropChanceTable.CountMessages() > 0) {
+            messageCoroutine = StartCoroutine(FriendsLetterCoroutine());
         } else if (!Account.Current.IsCompletedFlagSet(29)) {
             Account.Current.SetFlagBit(29);
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),
