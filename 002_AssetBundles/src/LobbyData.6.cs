@@ -568,7 +568,7 @@ public partial class LobbyData
                 // when that table reports empty; loaded profiles read it straight from the JSON.
                 JSONObject socialJson = json["svol"].AsObject;
                 DropChanceTable.LoadFromJson(this, socialJson);
-                if (DropChanceTable.IsEmpty())
+                if (DropChanceTable.IsActive)
                 {
                     ActiveSlot = DropChanceTable.GetFriendTotal();
                 }
@@ -768,7 +768,7 @@ public partial class LobbyData
                     int recordIndex = i + 125;
                     if (recordIndex < bundleCount)
                     {
-                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.Instance.GetHotfixVersion()) ||
+                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.Instance.GetRevision()) ||
                             !RecordCatalog.FetchInstance().IsPrimaryAt(recordIndex))
                         {
                             isVisible = false;
