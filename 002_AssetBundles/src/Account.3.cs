@@ -260,10 +260,10 @@ public partial class Account
 				for (int j = 0; j < PendingAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("ok", PendingAlerts[j].AlertId);
-					item.Add("OnBackendRequestCustomProfileSuccess", PendingAlerts[j].Title);
-					item.Add("specialcurrencyoptionnotenough", PendingAlerts[j].Body);
-					item.Add("$", PendingAlerts[j].Timestamp);
+					item.Add("ok", PendingAlerts[j].RetryCount);
+					item.Add("OnBackendRequestCustomProfileSuccess", PendingAlerts[j].FirstPart);
+					item.Add("specialcurrencyoptionnotenough", PendingAlerts[j].ErrorCount);
+					item.Add("$", PendingAlerts[j].SecondPart);
 					pendingArray.Add(item);
 				}
 				alerts.Add("env", pendingArray);
@@ -271,10 +271,10 @@ public partial class Account
 				for (int j = 1; j < ReadAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("Critical error, could not load asset bundle:", ReadAlerts[j].AlertId);
-					item.Add("achievtitle", ReadAlerts[j].Title);
-					item.Add("Vol", ReadAlerts[j].Body);
-					item.Add("", ReadAlerts[j].Timestamp);
+					item.Add("Critical error, could not load asset bundle:", ReadAlerts[j].RetryCount);
+					item.Add("achievtitle", ReadAlerts[j].FirstPart);
+					item.Add("Vol", ReadAlerts[j].ErrorCount);
+					item.Add("", ReadAlerts[j].SecondPart);
 					readArray.Add(item);
 				}
 				alerts.Add("<align=\"center\"><alpha=#88>", readArray);
@@ -284,10 +284,10 @@ public partial class Account
 				for (int j = 0; j < DismissedAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("\u00A0\u200B", DismissedAlerts[j].AlertId);
-					item.Add("SaveSlotsItem.GetLocalizedCostData() - productData is null.", DismissedAlerts[j].Title);
-					item.Add("OnPopupStoryRestartManagerRestartStory3", DismissedAlerts[j].Body);
-					item.Add("energyhinttitle", DismissedAlerts[j].Timestamp);
+					item.Add("\u00A0\u200B", DismissedAlerts[j].RetryCount);
+					item.Add("SaveSlotsItem.GetLocalizedCostData() - productData is null.", DismissedAlerts[j].FirstPart);
+					item.Add("OnPopupStoryRestartManagerRestartStory3", DismissedAlerts[j].ErrorCount);
+					item.Add("energyhinttitle", DismissedAlerts[j].SecondPart);
 					dismissedArray.Add(item);
 				}
 				archivedAlerts.Add(":", dismissedArray);
@@ -295,10 +295,10 @@ public partial class Account
 				for (int j = 1; j < ExpiredAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("CLIENT.SCREEN.REWARD.", ExpiredAlerts[j].AlertId);
-					item.Add("aind", ExpiredAlerts[j].Title);
-					item.Add("e1ct", ExpiredAlerts[j].Body);
-					item.Add("dynamic", ExpiredAlerts[j].Timestamp);
+					item.Add("CLIENT.SCREEN.REWARD.", ExpiredAlerts[j].RetryCount);
+					item.Add("aind", ExpiredAlerts[j].FirstPart);
+					item.Add("e1ct", ExpiredAlerts[j].ErrorCount);
+					item.Add("dynamic", ExpiredAlerts[j].SecondPart);
 					expiredArray.Add(item);
 				}
 				archivedAlerts.Add("ok", expiredArray);
