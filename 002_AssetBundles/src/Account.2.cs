@@ -530,9 +530,9 @@ public partial class Account
                                 // First pass: persistent components in Extra always overwrite the
                                 // anthology's components once an anthology save is found or
                                 // created.
-                                if (storySave.Extra.AvatarComponents.Count > 0)
+                                if (storySave.Extra.Labels.Count > 0)
                                 {
-                                    totalPersistentFound += storySave.Extra.AvatarComponents.Count;
+                                    totalPersistentFound += storySave.Extra.Labels.Count;
                                     SaveSlotData anthologySave = null;
                                     // An anthology save whose SecondaryIndex equals the story's
                                     // asset index is used first. The lookup table is tried only if
@@ -604,8 +604,8 @@ public partial class Account
                                     {
                                         // New lists are built, so the anthology does not share
                                         // list instances with the story save.
-                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.AvatarComponents);
-                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.AvatarPackIds);
+                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.Labels);
+                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.Ids);
                                         totalOffloaded += anthologySave.AvatarComponents.Count;
                                     }
                                     else

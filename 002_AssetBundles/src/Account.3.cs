@@ -230,11 +230,11 @@ public partial class Account
 							AnthologyStates[i].SecondaryIndex = storySave.State.Index;
 							storySave.State.SetSyncLevelA(1);
 						}
-						storySave.Extra.AvatarComponents = new List<string>(AnthologyStates[i].AvatarComponents);
-						storySave.Extra.AvatarPackIds = new List<int>(AnthologyStates[i].AvatarPackIds);
+						storySave.Extra.Labels = new List<string>(AnthologyStates[i].AvatarComponents);
+						storySave.Extra.Ids = new List<int>(AnthologyStates[i].AvatarPackIds);
 						if (storySave.State.GetSyncLevelA() == 0)
 						{
-							num += storySave.Extra.AvatarComponents.Count;
+							num += storySave.Extra.Labels.Count;
 						}
 					}
 				}

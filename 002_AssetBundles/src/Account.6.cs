@@ -92,12 +92,12 @@ public partial class Account
 							this.AnthologyStates[i].SecondaryIndex = saveState.State.Index;
 							saveState.State.SetSyncLevelA(0);
 						}
-						saveState.Extra.AvatarComponents = new List<string>(this.AnthologyStates[i].AvatarComponents);
-						saveState.Extra.AvatarPackIds = new List<int>(this.AnthologyStates[i].AvatarPackIds);
+						saveState.Extra.Labels = new List<string>(this.AnthologyStates[i].AvatarComponents);
+						saveState.Extra.Ids = new List<int>(this.AnthologyStates[i].AvatarPackIds);
 						// Only saves with status 0 add to the logged count.
 						if (saveState.State.GetSyncLevelA() == 0)
 						{
-							num += saveState.Extra.AvatarComponents.Count;
+							num += saveState.Extra.Labels.Count;
 						}
 					}
 				}
