@@ -571,8 +571,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	//Saves progress and applies the pending balances to the account
 	private void ApplySyncState() {
 		Account.Current.SaveProgress ();
-		Account.Current.Coupons.ApplyBalance(Account.Current.FirstTypeSpent.GetPendingBalance());
-		Account.Current.Scrolls.MergeBalance(Account.Current.FirstTypeGained.GetPendingChanges());
+		Account.Current.Coupons.SetValue(Account.Current.FirstTypeSpent.GetValue());
+		Account.Current.Scrolls.SetValue(Account.Current.FirstTypeGained.GetValue());
 	}
 
 	//Clean method used to cleared all cached requests
@@ -584,8 +584,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	private void PrepareSyncState () {
 		Account.Current.SaveProgress ();
 
-		Account.Current.Coupons.SetCache (Account.Current.FirstTypeSpent.GetBalance ());
-		Account.Current.Scrolls.SetCache (Account.Current.FirstTypeGained.GetBalance ());
+		Account.Current.Coupons.SetValue (Account.Current.FirstTypeSpent.GetValue ());
+		Account.Current.Scrolls.SetValue (Account.Current.FirstTypeGained.GetValue ());
 	}
 
 	// Method that builds the sync options object

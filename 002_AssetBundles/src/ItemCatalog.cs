@@ -46,7 +46,7 @@ public class ItemCatalog
         int[] array = new int[items.Count];
         for (int j = 0; j < items.Count; j++)
         {
-            array[j] = items[j].EighthId.NMNHIMAKJJO();
+            array[j] = items[j].EighthId.GetValue();
         }
 
         sortedItems = new List<ProductRecord>();

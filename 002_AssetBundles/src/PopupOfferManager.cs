@@ -40,14 +40,14 @@ public class PopupOfferManager : MonoBehaviour
             string pricingString = productBalanceData.Hint + " US$";
             pricingText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("offertitle2") + " - " + pricingString + "!", true);
 
-            if (productBalanceData.SecondId.NMNHIMAKJJO() > 0)
+            if (productBalanceData.SecondId.GetValue() > 0)
             {
                 teaText.gameObject.SetActive(true);
                 teaText.SetText("+" + productBalanceData.SecondId.ToString(), true);
                 teaImage.SetActive(true);
             }
 
-            if (productBalanceData.FirstId.NMNHIMAKJJO() > 0)
+            if (productBalanceData.FirstId.GetValue() > 0)
             {
                 diamondsText.gameObject.SetActive(true);
                 diamondsText.SetText("+" + productBalanceData.FirstId.ToString(), true);

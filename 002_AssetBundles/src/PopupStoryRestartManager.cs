@@ -444,7 +444,7 @@ public class PopupStoryRestartManager : MonoBehaviour
     /// </summary>
     public void NewRestartStory1Tea()
     {
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+        if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                 currentChapter, -1))
@@ -460,7 +460,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
     public void NewRestartChapterTea()
     {
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+        if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                 currentChapter, -1))
@@ -480,7 +480,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         // tag rules in Initialize therefore changes when a restart is charged or refused.
         if (currencyInfoEpisode.gameObject.activeSelf)
         {
-            if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+            if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
                 LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
                 LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                     currentChapter, -1))
@@ -504,7 +504,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         // check runs.
         if (currencyInfoSeason.gameObject.activeSelf)
         {
-            if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+            if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
                 LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
                 LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                     currentChapter, -1))
@@ -540,7 +540,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
     public void NewRestartStory3Tea()
     {
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+        if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                 currentChapter, -1))
@@ -714,7 +714,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
     public void NewRestartStory4Tea()
     {
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+        if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                 currentChapter, -1))
@@ -770,7 +770,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
     public void NewRestartStory2Tea()
     {
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() > 0 ||
+        if (Account.Current.FirstTypeSpent.GetValue() > 0 ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1) ||
             LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory,
                 currentChapter, -1))

@@ -52,7 +52,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // record, and the || stops before the amount calls when it is null. A
                         // record with both amounts zero also gets the popup that carries no
                         // amounts.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetPrimaryAmount() == 0 && tmpProductRecord.SecondId.GetSecondaryAmount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetDecodedTextByKeyDefault("\""),
@@ -61,7 +61,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         ExitToLobby,
                                         FadeOutAndClose, ViewId.popupWatchAdGetFreeEnergy, 1786f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             // Reached only when both parts report a non-zero amount, so the popup
                             // is given both values.
@@ -70,9 +70,9 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.LocatedInstance().GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
-                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetBaseAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetFreeAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             // Reached when the record is not a two-part pack but has a free
                             // amount. The popup gets a free-pack price label instead of amounts.
@@ -81,7 +81,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage("Starting non-parallel download:"),
                                         LocalizedTextProvider.Default.GetDecodedTextByKey("OnStoryChoiceClick"),
                                         FadeInAndShow,
-                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetFreeValue());
+                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -92,14 +92,14 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
-                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetPriceValue());
+                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
                         }
                     }
                     else
                     {
                         // Same order of checks as the bulk branch, using the count getters. Null
                         // must be tested before any getter is called.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetFirstCount() == 0 && tmpProductRecord.SecondId.GetSecondCount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset("id"),
@@ -108,23 +108,23 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         OnCloseRequested,
                                         OnQuitConfirmed, ViewId.popupMapProgressionInProgress, 288f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetPlainTextByKey("Delete Value For {0}"),
                                         LocalizedTextProvider.WarningImportAltInstance().GetRawTextByKeyForLanguage("[ "),
                                         LocalizedTextProvider.OkCongratsStore().GetSelectedTextByKey(""),
                                         OnPurchaseSuccessClosed,
-                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetPrimaryAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetDeletedCount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKey(" / "),
                                         LocalizedTextProvider.UidInstance().GetRawTextByKeyInPreset("h"),
                                         LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("instd"),
                                         OnCloseRequested,
-                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetBaseAmount());
+                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -133,7 +133,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("timeoutwarning"),
                                         LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("saveslotsdeletepos"),
                                         OnCloseRequested,
-                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetBonusAmount());
+                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
                         }
                     }
 
@@ -145,8 +145,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // must exist in the catalog here.
                         ProductRecord tmpProductRecordLoop = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[i].GetProductId8());
 
-                        tmpProductRecordLoop.FirstId.GetPrimaryAmount();
-                        tmpProductRecordLoop.SecondId.GetFirstCount();
+                        tmpProductRecordLoop.FirstId.GetValue();
+                        tmpProductRecordLoop.SecondId.GetValue();
 
                         Dictionary<string, object> tmpProperties = new Dictionary<string, object>();
                         tmpProperties.Add("OnFriendsGiftPopulCollectPart2", tmpPurchasedListContentEntries[i].GetLocalizedPrice3().Replace("narrator", "s"));

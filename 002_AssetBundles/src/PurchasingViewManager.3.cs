@@ -255,10 +255,10 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void AnimateCurrencyTexts2()
 	{
 		teaText.GetComponent<AnimationTextIncrement>()
-			   .SetAmountRamped(Account.Current.FirstTypeSpent.GetValueI(), 1585f, 25f);
+			   .SetAmountRamped(Account.Current.FirstTypeSpent.GetValue(), 1585f, 25f);
 
 		diamondsText.GetComponent<AnimationTextIncrement>()
-			   .SetAmountEased(Account.Current.FirstTypeGained.GetValueG(), 208f, 1559f);
+			   .SetAmountEased(Account.Current.FirstTypeGained.GetValue(), 208f, 1559f);
 	}
 
 
@@ -435,13 +435,13 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueA() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SecondId.GetValueB() > 0 || productVault[i].FirstId.GetValueC() > 1)
+				if (productVault[i].SecondId.GetValue() > 0 || productVault[i].FirstId.GetValue() > 1)
 				{
 					if (PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productVault[i].Title) != null)
 					{
-						if (productVault[i].FifthId.GetValueD() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
+						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
 						{
 							doNotDisplayValuePointMoreThanOneIsAvailable = false;
 							break;
@@ -453,11 +453,11 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueE() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SeventhId.GetValueF() == 1 || (productVault[i].SeventhId.GetValueA() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
+				if (productVault[i].SeventhId.GetValue() == 1 || (productVault[i].SeventhId.GetValue() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
 				{
-					if (productVault[i].SecondId.GetValueG() > 1 || productVault[i].FirstId.GetValueH() > 0)
+					if (productVault[i].SecondId.GetValue() > 1 || productVault[i].FirstId.GetValue() > 0)
 					{
 						ProducThumbnailGraphics productThumbnail = GetProductThumbnailGraphics2(productVault[i].Title);
 
@@ -470,9 +470,9 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 							// Slots are filled in catalog order. Products beyond the slot count,
 							// or without store data or graphics, are skipped rather than queued.
-							if (productVault[i].FifthId.GetValueD() == 0)
+							if (productVault[i].FifthId.GetValue() == 0)
 							{
-								if (productVault[i].SecondId.GetValueC() > 0)
+								if (productVault[i].SecondId.GetValue() > 0)
 								{
 									if (counterPremiumEnergy < regularProductThumbnailsEnergy.Count && productThumbnail != null)
 									{
@@ -483,7 +483,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 								}
 								else
 								{
-									if (productVault[i].FirstId.GetValueC() > 0)
+									if (productVault[i].FirstId.GetValue() > 0)
 									{
 										if (counterPremiumHard < regularProductThumbnailsHard.Count && productThumbnail != null)
 										{

@@ -52,8 +52,8 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void UpdateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetAmount(), -1f, 0f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetAmount(), -1f, 0f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), -1f, 0f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), -1f, 0f);
     }
 
     private void HandlePurchaseState2(PurchaseOrigin origin, string productId)
@@ -318,14 +318,14 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void AnimateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountBounded(Account.Current.FirstTypeSpent.GetPreviousAmount(), 1989f, 1871f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetCurrentAmount(), 1219f, 1037f);
+        teaText.GetComponent<AnimationTextIncrement>().SetAmountBounded(Account.Current.FirstTypeSpent.GetValue(), 1989f, 1871f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 1219f, 1037f);
     }
 
     private void ShowCurrencyAnimations()
     {
-        teaText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeSpent.GetRampAmount(), 708f, 1797f);
-        diamondsText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeGained.GetRampAmount(), 237f, 1136f);
+        teaText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeSpent.GetValue(), 708f, 1797f);
+        diamondsText.GetComponent<AnimationTextIncrement>().SetAmountRamped(Account.Current.FirstTypeGained.GetValue(), 237f, 1136f);
     }
 
     public void SetParentContainer(GameObject parent)

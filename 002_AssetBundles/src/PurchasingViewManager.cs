@@ -273,38 +273,38 @@ public partial class PurchasingViewManager : MonoBehaviour {
 							// amounts. A record with zero diamonds and zero energy gets the plain
 							// success text. For example, FirstId 0 and SecondId 50 falls through
 							// to ShowEnergy(50).
-							if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetAmount() == 0) && (rewardObjectFragment.SecondId.GetAmount() == 0)))
+							if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetValue() == 0) && (rewardObjectFragment.SecondId.GetValue() == 0)))
 							{
 								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f);
 							}
-							else if ((rewardObjectFragment.FirstId.GetAmount() != 0) && (rewardObjectFragment.SecondId.GetAmount() != 0))
+							else if ((rewardObjectFragment.FirstId.GetValue() != 0) && (rewardObjectFragment.SecondId.GetValue() != 0))
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetAmount(), rewardObjectFragment.SecondId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetValue(), rewardObjectFragment.SecondId.GetValue());
 							}
-							else if (rewardObjectFragment.FirstId.GetAmount() != 0)
+							else if (rewardObjectFragment.FirstId.GetValue() != 0)
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetValue());
 							}
 							else
 							{
-								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetAmount());
+								CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetValue());
 							}
 						}
-						else if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetAmount() == 0) && (rewardObjectFragment.SecondId.GetAmount() == 0)))
+						else if ((rewardObjectFragment == null) || ((rewardObjectFragment.FirstId.GetValue() == 0) && (rewardObjectFragment.SecondId.GetValue() == 0)))
 						{
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f);
 						}
-						else if ((rewardObjectFragment.FirstId.GetAmount() != 0) && (rewardObjectFragment.SecondId.GetAmount() != 0))
+						else if ((rewardObjectFragment.FirstId.GetValue() != 0) && (rewardObjectFragment.SecondId.GetValue() != 0))
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetAmount(), rewardObjectFragment.SecondId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(rewardObjectFragment.FirstId.GetValue(), rewardObjectFragment.SecondId.GetValue());
 						}
-						else if (rewardObjectFragment.FirstId.GetAmount() != 0)
+						else if (rewardObjectFragment.FirstId.GetValue() != 0)
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(rewardObjectFragment.FirstId.GetValue());
 						}
 						else
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetAmount());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("pmtsuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(rewardObjectFragment.SecondId.GetValue());
 						}
 
 						// Each validated purchase sends one af_purchase event with quantity fixed

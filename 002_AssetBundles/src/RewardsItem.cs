@@ -238,7 +238,7 @@ public class RewardsItem : MonoBehaviour
     {
         // Shown with its timer while the count is below 3, e.g. at 2 but not at 3. The hidden
         // branch leaves the timer block untouched.
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() < 3)
+        if (Account.Current.FirstTypeSpent.GetValue() < 3)
         {
             this.rewardFreeTea.gameObject.SetActive(true);
             this.rewardFreeTea.timerBlock.gameObject.SetActive(true);

@@ -527,7 +527,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetFacrValue(), 0.5f, statAnimationDelay);
 
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetFacrValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetFacrValue());
                 }
                 else if(isNewAct) // Act milestone
                 {
@@ -535,7 +535,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetLacrValue(), 0.5f, statAnimationDelay);
                     
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetLacrValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetLacrValue());
                 }
                 else
                 {
@@ -543,7 +543,7 @@ public class SceneRewardManager : MonoBehaviour
                     
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetHcfcValue(), 0.5f, statAnimationDelay);
                     
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetHcfcValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetHcfcValue());
                 }
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
@@ -609,7 +609,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetBlankKeyValue(), 0.5f, statAnimationDelay);
                         
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetBlankKeyValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetBlankKeyValue());
 
                     bool doubleRewardButtonHandled = false;
 

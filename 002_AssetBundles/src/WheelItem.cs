@@ -737,7 +737,7 @@ public class WheelItem : MonoBehaviour
 
             if (spinTimer.ConsumeFinishPending())
             {
-                Account.Current.Tokens.Increase(1);
+                Account.Current.Tokens.AddToValue(1);
 
                 UpdateSpinsText();
 
@@ -927,7 +927,7 @@ public class WheelItem : MonoBehaviour
         {
             doubleOddsRequested = true;
 
-            Account.Current.Hearts2.Add(GameBalanceConfig.Instance.GetWofdcoiValue());
+            Account.Current.Hearts2.AddToValue(GameBalanceConfig.Instance.GetWofdcoiValue());
 
             RefreshDoubleOdds();
 
