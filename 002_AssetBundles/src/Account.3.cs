@@ -260,10 +260,10 @@ public partial class Account
 				for (int j = 0; j < PendingAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("ok", PendingAlerts[j].AlertId);
-					item.Add("OnBackendRequestCustomProfileSuccess", PendingAlerts[j].Title);
-					item.Add("specialcurrencyoptionnotenough", PendingAlerts[j].Body);
-					item.Add("$", PendingAlerts[j].Timestamp);
+					item.Add("ok", PendingAlerts[j].RetryCount);
+					item.Add("OnBackendRequestCustomProfileSuccess", PendingAlerts[j].FirstPart);
+					item.Add("specialcurrencyoptionnotenough", PendingAlerts[j].SecondPart);
+					item.Add("$", PendingAlerts[j].ErrorCount);
 					pendingArray.Add(item);
 				}
 				alerts.Add("env", pendingArray);
@@ -271,10 +271,10 @@ public partial class Account
 				for (int j = 1; j < ReadAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("Critical error, could not load asset bundle:", ReadAlerts[j].AlertId);
-					item.Add("achievtitle", ReadAlerts[j].Title);
-					item.Add("Vol", ReadAlerts[j].Body);
-					item.Add("", ReadAlerts[j].Timestamp);
+					item.Add("Critical error, could not load asset bundle:", ReadAlerts[j].RetryCount);
+					item.Add("achievtitle", ReadAlerts[j].FirstPart);
+					item.Add("Vol", ReadAlerts[j].SecondPart);
+					item.Add("", ReadAlerts[j].ErrorCount);
 					readArray.Add(item);
 				}
 				alerts.Add("<align=\"center\"><alpha=#88>", readArray);
@@ -284,10 +284,10 @@ public partial class Account
 				for (int j = 0; j < DismissedAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("\u00A0\u200B", DismissedAlerts[j].AlertId);
-					item.Add("SaveSlotsItem.GetLocalizedCostData() - productData is null.", DismissedAlerts[j].Title);
-					item.Add("OnPopupStoryRestartManagerRestartStory3", DismissedAlerts[j].Body);
-					item.Add("energyhinttitle", DismissedAlerts[j].Timestamp);
+					item.Add("\u00A0\u200B", DismissedAlerts[j].RetryCount);
+					item.Add("SaveSlotsItem.GetLocalizedCostData() - productData is null.", DismissedAlerts[j].FirstPart);
+					item.Add("OnPopupStoryRestartManagerRestartStory3", DismissedAlerts[j].SecondPart);
+					item.Add("energyhinttitle", DismissedAlerts[j].ErrorCount);
 					dismissedArray.Add(item);
 				}
 				archivedAlerts.Add(":", dismissedArray);
@@ -295,10 +295,10 @@ public partial class Account
 				for (int j = 1; j < ExpiredAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
-					item.Add("CLIENT.SCREEN.REWARD.", ExpiredAlerts[j].AlertId);
-					item.Add("aind", ExpiredAlerts[j].Title);
-					item.Add("e1ct", ExpiredAlerts[j].Body);
-					item.Add("dynamic", ExpiredAlerts[j].Timestamp);
+					item.Add("CLIENT.SCREEN.REWARD.", ExpiredAlerts[j].RetryCount);
+					item.Add("aind", ExpiredAlerts[j].FirstPart);
+					item.Add("e1ct", ExpiredAlerts[j].SecondPart);
+					item.Add("dynamic", ExpiredAlerts[j].ErrorCount);
 					expiredArray.Add(item);
 				}
 				archivedAlerts.Add("ok", expiredArray);
@@ -309,7 +309,7 @@ public partial class Account
 				AppUtilities.LogExceptionPrefixNo(e);
 			}
 		}
-		json["nam"] = AppUtilities.DeviceIdOrGeneratedB();
+		json["nam"] = AppUtilities.DeviceIdOrGeneratedA();
 		json["errortitle"] = GetCachedSessionKey();
 		json["bestvalue"] = ActiveSlot.ToString();
 		json["restartseason"] = ActiveShareSlot.ToString();
@@ -448,7 +448,7 @@ public partial class Account
 
 	public void LoadExcludedStoryIds(JSONArray storyIds)
 	{
-		UnlockedChapters = AppUtilities.ParseIntsAfterFirst(storyIds);
+		UnlockedChapters = AppUtilities.ParseIntsAll(storyIds);
 		PruneWishedCards();
 	}
 
@@ -562,7 +562,7 @@ public partial class Account
 
 	public void ReloadExcludedStoryIds(JSONArray storyIds)
 	{
-		UnlockedChapters = AppUtilities.ParseIntsAfterFirst(storyIds);
+		UnlockedChapters = AppUtilities.ParseIntsAll(storyIds);
 		PruneWishedCards();
 	}
 
@@ -591,7 +591,7 @@ public partial class Account
 						}
 						else if (!AppUtilities.IsBitSet(slotRecords[i][j].State.ChapterFlags, k))
 						{
-							AppUtilities.ClearBitHighLimit(ref slotRecords[i][j].State.ChapterFlags, k);
+							AppUtilities.ClearBitViaArray(ref slotRecords[i][j].State.ChapterFlags, k);
 							string[] array = new string[6] { "OnPromoCodeConsumeException", null, null, null, null, null };
 							array[0] = k.ToString();
 							array[4] = "envlhrw";
@@ -627,7 +627,7 @@ public partial class Account
 						{
 							// The bit is cleared before reporting, so the same record is not
 							// reported again on the next run.
-							AppUtilities.ClearBitHighLimit(ref slotRecords[n][r].State.ChapterFlags, m);
+							AppUtilities.ClearBitViaArray(ref slotRecords[n][r].State.ChapterFlags, m);
 							string[] parts = new string[9]
 							{
 								"body", m.ToString(), null, null, null, null, null, null, null

@@ -123,10 +123,10 @@ public partial class Account
 				for (int j = 0; j < this.PendingAlerts.Count; j++)
 				{
 					JSONObject @object = new JSONObject();
-					@object.Add("per", this.PendingAlerts[j].Period);
-					@object.Add("nam", this.PendingAlerts[j].Name);
-					@object.Add("lck", this.PendingAlerts[j].IsLocked);
-					@object.Add("spr", this.PendingAlerts[j].Sprite);
+					@object.Add("per", this.PendingAlerts[j].RetryCount);
+					@object.Add("nam", this.PendingAlerts[j].FirstPart);
+					@object.Add("lck", this.PendingAlerts[j].ErrorCount);
+					@object.Add("spr", this.PendingAlerts[j].SecondPart);
 					jsonarray2.Add(@object);
 				}
 				jsonobject.Add("tm", jsonarray2);
@@ -134,10 +134,10 @@ public partial class Account
 				for (int k = 0; k < this.ReadAlerts.Count; k++)
 				{
 					JSONObject object2 = new JSONObject();
-					object2.Add("per", this.ReadAlerts[k].Period);
-					object2.Add("nam", this.ReadAlerts[k].Name);
-					object2.Add("lck", this.ReadAlerts[k].IsLocked);
-					object2.Add("spr", this.ReadAlerts[k].Sprite);
+					object2.Add("per", this.ReadAlerts[k].RetryCount);
+					object2.Add("nam", this.ReadAlerts[k].FirstPart);
+					object2.Add("lck", this.ReadAlerts[k].ErrorCount);
+					object2.Add("spr", this.ReadAlerts[k].SecondPart);
 					jsonarray3.Add(object2);
 				}
 				jsonobject.Add("tmo", jsonarray3);
@@ -147,10 +147,10 @@ public partial class Account
 				for (int l = 0; l < this.DismissedAlerts.Count; l++)
 				{
 					JSONObject object3 = new JSONObject();
-					object3.Add("per", this.DismissedAlerts[l].Period);
-					object3.Add("nam", this.DismissedAlerts[l].Name);
-					object3.Add("lck", this.DismissedAlerts[l].IsLocked);
-					object3.Add("spr", this.DismissedAlerts[l].Sprite);
+					object3.Add("per", this.DismissedAlerts[l].RetryCount);
+					object3.Add("nam", this.DismissedAlerts[l].FirstPart);
+					object3.Add("lck", this.DismissedAlerts[l].ErrorCount);
+					object3.Add("spr", this.DismissedAlerts[l].SecondPart);
 					jsonarray4.Add(object3);
 				}
 				jsonobject2.Add("tmp", jsonarray4);
@@ -158,10 +158,10 @@ public partial class Account
 				for (int m = 0; m < this.ExpiredAlerts.Count; m++)
 				{
 					JSONObject object4 = new JSONObject();
-					object4.Add("per", this.ExpiredAlerts[m].Period);
-					object4.Add("nam", this.ExpiredAlerts[m].Name);
-					object4.Add("lck", this.ExpiredAlerts[m].IsLocked);
-					object4.Add("spr", this.ExpiredAlerts[m].Sprite);
+					object4.Add("per", this.ExpiredAlerts[m].RetryCount);
+					object4.Add("nam", this.ExpiredAlerts[m].FirstPart);
+					object4.Add("lck", this.ExpiredAlerts[m].ErrorCount);
+					object4.Add("spr", this.ExpiredAlerts[m].SecondPart);
 					jsonarray5.Add(object4);
 				}
 				jsonobject2.Add("tmop", jsonarray5);

@@ -64,7 +64,7 @@ public partial class Account
 	{
 		// Only records whose value is below 1 are kept. The list is capped at 25: at 25 entries
 		// the oldest is dropped before the new title is added.
-		if (record.SecondaryRange.NGOHCMBINIH() < 1f)
+		if (record.SecondaryRange.GetRemaining() < 1f)
 		{
 			if (FlaggedEntries.Count > 24)
 			{
@@ -366,7 +366,7 @@ public partial class Account
 
 	public void LoadOwnedCards(JSONArray cards)
 	{
-		BlockedIds = AppUtilities.ParseIntsAfterFirst(cards);
+		BlockedIds = AppUtilities.ParseIntsAll(cards);
 	}
 
 	public ResponseParser FindActiveCardEntry()

@@ -57,7 +57,7 @@ public class AssetAnthologyPreview2 : ScriptableObject
             // The color filled in by the helpers is not used after the call.
             Color color = default(Color);
             blurredSprite = boxBlur
-                ? AppUtilities.CreateFitSpriteThreshold(thumbnailLargeFrames[frameIndex], radius, offset, ref color)
+                ? AppUtilities.CreateThumbnailSprite(thumbnailLargeFrames[frameIndex], radius, offset, ref color)
                 : AppUtilities.CreateThumbnailSprite(thumbnailLargeFrames[frameIndex], radius, offset, ref color);
             // A null result leaves the list empty, so GetDisplayFrames keeps returning the source
             // frames.

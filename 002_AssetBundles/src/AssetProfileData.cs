@@ -538,7 +538,7 @@ public class AssetProfileData : ScriptableObject
             {
                 // int.Parse throws FormatException when no number is left, or OverflowException
                 // past int range. Both are caught below, logged, and end in null.
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 // The range check and null-slot check keep an unregistered or out-of-range index
                 // from throwing. They log instead.
                 if (numSpriteIndex >= 0 && numSpriteIndex < _publicProfileCharsSharded.Length && null != _publicProfileCharsSharded[numSpriteIndex])
@@ -623,7 +623,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileCharsSharded.Length && null != _publicProfileCharsSharded[numSpriteIndex])
                 {
                     return _publicProfileCharsSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -744,7 +744,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 0 && numSpriteIndex < _publicProfileThemesSharded.Length && null != _publicProfileThemesSharded[numSpriteIndex])
                 {
                     spriteIWant = _publicProfileThemesSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -778,7 +778,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileCharsSharded.Length && null != _publicProfileCharsSharded[numSpriteIndex])
                 {
                     return _publicProfileCharsSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -804,7 +804,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileThemesSharded.Length && null != _publicProfileThemesSharded[numSpriteIndex])
                 {
                     spriteIWant = _publicProfileThemesSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -944,7 +944,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileCharsSharded.Length && null != _publicProfileCharsSharded[numSpriteIndex])
                 {
                     return _publicProfileCharsSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -1075,7 +1075,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileThemesSharded.Length && null != _publicProfileThemesSharded[numSpriteIndex])
                 {
                     spriteIWant = _publicProfileThemesSharded[numSpriteIndex].Find(n => n.name == _name);
@@ -1110,7 +1110,7 @@ public class AssetProfileData : ScriptableObject
         {
             try
             {
-                int numSpriteIndex = int.Parse(AppUtilities.ExtractLettersWithPrefix(_name));
+                int numSpriteIndex = int.Parse(AppUtilities.ExtractDigits(_name));
                 if (numSpriteIndex >= 1 && numSpriteIndex < _publicProfileThemesSharded.Length && null != _publicProfileThemesSharded[numSpriteIndex])
                 {
                     spriteIWant = _publicProfileThemesSharded[numSpriteIndex].Find(n => n.name == _name);

@@ -26,7 +26,7 @@ ScriptTables[i].Items = new List<JsonColumnStore>();
 } 
 // remove potential duplicate from list 
 for (int i = 0; i < ScriptTables[ (int)_category ].Items.Count; i++) { 
-if(ScriptTables[ (int)_category ].Items[i].GetSuffix().Equals(_text.name)) { 
+if(ScriptTables[ (int)_category ].Items[i].GetPrefix().Equals(_text.name)) { 
 ScriptTables[ (int)_category ].Items.RemoveAt(i); 
 // Entries stay unique by name, so one removal is enough when an asset is added again.
 break; 
@@ -371,7 +371,7 @@ break;
 } 
 } 
 for (int i = 0; i < ScriptTables[(int)_kind].Items.Count; i++) { 
-if(ScriptTables[(int)_kind].Items[i].GetSuffix().Equals( _id )) { 
+if(ScriptTables[(int)_kind].Items[i].GetPrefix().Equals( _id )) { 
 return ScriptTables[(int)_kind].Items[i]; 
 } 
 } 

@@ -513,7 +513,7 @@ public partial class AssetsManager : MonoBehaviour
             return;
         }
         // Headers that need a newer revision than the running app are dropped without notice.
-        if (AppManager.GetInstance().IsRevisionBehind(header.minRevision))
+        if (AppManager.Instance.UnsupportedRevision(header.minRevision))
         {
             return;
         }

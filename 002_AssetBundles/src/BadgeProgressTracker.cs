@@ -95,23 +95,23 @@ public class BadgeProgressTracker {
             // setup input data
             try {
                 if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ru) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesRu, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesRu, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.tr) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesTr, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesTr, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.es) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesEs, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesEs, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.pl) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesPl, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesPl, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.ro) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesRo, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesRo, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cz) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesCz, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesCz, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.de) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesDe, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesDe, (char)44);
                 } else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.fr) {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesFr, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesFr, (char)44);
                 } else {
-                    badgeAnthologyIds = AppUtilities.HDCCMOIDLEJ(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesEn, (char)44);
+                    badgeAnthologyIds = AppUtilities.ParseDelimitedInts(AssetsManager.Instance.lobbyDataAsset.completedAnthologiesForBadgesEn, (char)44);
                 }
 
                 // An empty list sets both arrays to null, the same state as a failed load, and

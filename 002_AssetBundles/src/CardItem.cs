@@ -113,13 +113,13 @@ public class CardItem : MonoBehaviour
         // A positive SecondaryRange means the event is still locked. Returning here leaves
         // _isUnlockEventActive false, so Update keeps counting down and calls UnlockEvent when
         // time runs out.
-        if (aelib.SecondaryRange.GetRemainingTime() > 0f) // events unlock timer
+        if (aelib.SecondaryRange.GetRemaining() > 0f) // events unlock timer
         {
             if(null != liveEventLocked) {
                 liveEventLocked.gameObject.SetActive(true);
                 if (null != liveEventLockedTimerText)
                 {
-                    liveEventLockedTimerText.SetText(AppUtilities.FormatClockSeconds((int)aelib.SecondaryRange.GetRemainingTime()));
+                    liveEventLockedTimerText.SetText(AppUtilities.FormatClockSeconds((int)aelib.SecondaryRange.GetRemaining()));
                 }
                 // The flag makes the -70 shift happen only once. UnlockEvent reverses it with +70
                 // only while the flag is set, so every shift and unshift stay paired.
@@ -134,7 +134,7 @@ public class CardItem : MonoBehaviour
 
             // This is written even when the locked button is used, so openPopUpTimerText always
             // has a value.
-            openPopUpTimerText.SetText(AppUtilities.FormatClockSeconds((int)aelib.SecondaryRange.GetRemainingTime()));
+            openPopUpTimerText.SetText(AppUtilities.FormatClockSeconds((int)aelib.SecondaryRange.GetRemaining()));
 
             return;
         }
@@ -213,7 +213,7 @@ public class CardItem : MonoBehaviour
                 // The event ends once under one second remains. The (int) cast would already show
                 // zero then, so zero is never displayed; at 0.6 s left the card switches to the
                 // ended label.
-                if(!b_UnlockCommonEventTimerExpired && assetLiveEventInfoBridge.PrimaryRange.GetRemainingTime() < 1f)
+                if(!b_UnlockCommonEventTimerExpired && assetLiveEventInfoBridge.PrimaryRange.GetRemaining() < 1f)
                 {
                     b_UnlockCommonEventTimerExpired = true;
                     tagTimerCurrentValue.gameObject.SetActive(false);
@@ -225,7 +225,7 @@ public class CardItem : MonoBehaviour
                 // countdown again.
                 if(!b_UnlockCommonEventTimerExpired && assetLiveEventInfoBridge != null && assetLiveEventInfoBridge.PrimaryRange != null)
                 {
-                    tagTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.PrimaryRange.GetRemainingTime()));
+                    tagTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.PrimaryRange.GetRemaining()));
 
                     if(assetLiveEventInfoBridge.IsVisible)
                     {
@@ -242,12 +242,12 @@ public class CardItem : MonoBehaviour
         {
             // The >= 1 check matches the < 1 threshold used for the end timer. With 0.4 s left the
             // card unlocks instead of showing zero.
-            if(assetLiveEventInfoBridge.SecondaryRange.GetRemainingTime() >= 1f)
+            if(assetLiveEventInfoBridge.SecondaryRange.GetRemaining() >= 1f)
             {
-                openPopUpTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.SecondaryRange.GetRemainingTime()));
+                openPopUpTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.SecondaryRange.GetRemaining()));
                 if (null != liveEventLockedTimerText)
                 {
-                    liveEventLockedTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.SecondaryRange.GetRemainingTime()));
+                    liveEventLockedTimerText.SetText(AppUtilities.FormatClockSeconds((int)assetLiveEventInfoBridge.SecondaryRange.GetRemaining()));
                 }
             }
             else

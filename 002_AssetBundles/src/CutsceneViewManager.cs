@@ -296,16 +296,16 @@ public class CutsceneViewManager : MonoBehaviour
             else
             {
                 cardInfo.gameObject.SetActive(true);
-                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetRaritySprite(ConfigTable.Shared.GetRarValue(cutsceneViewData.Options.CardId));
+                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetRaritySprite(ConfigTable.Shared.GetRarValue(cutsceneViewData.Options.Index));
                 rarityImage.SetNativeSize();
-                cardTitle.text = "\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.CardId) + "\"";
-                cardTitle.SetText("\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.CardId) + "\"", true);
-                volumeTitle.text = ConfigTable.Shared.GetBdhPlusOneText(cutsceneViewData.Options.CardId) ?? "";
-                volumeTitle.SetText(ConfigTable.Shared.GetBdhPlusOneText(cutsceneViewData.Options.CardId) ?? "", true);
-                cardCopiesTitle.text = cutsceneViewData.Options.CardCopies.ToString() ?? "";
-                cardCopiesTitle.SetText(cutsceneViewData.Options.CardCopies.ToString() ?? "", true);
-                giftCopiesTitle.text = cutsceneViewData.Options.GiftCopies.ToString() ?? "";
-                giftCopiesTitle.SetText(cutsceneViewData.Options.GiftCopies.ToString() ?? "", true);
+                cardTitle.text = "\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.Index) + "\"";
+                cardTitle.SetText("\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.Index) + "\"", true);
+                volumeTitle.text = ConfigTable.Shared.GetBdhPlusOneText(cutsceneViewData.Options.Index) ?? "";
+                volumeTitle.SetText(ConfigTable.Shared.GetBdhPlusOneText(cutsceneViewData.Options.Index) ?? "", true);
+                cardCopiesTitle.text = cutsceneViewData.Options.Width.ToString() ?? "";
+                cardCopiesTitle.SetText(cutsceneViewData.Options.Width.ToString() ?? "", true);
+                giftCopiesTitle.text = cutsceneViewData.Options.OffsetX.ToString() ?? "";
+                giftCopiesTitle.SetText(cutsceneViewData.Options.OffsetX.ToString() ?? "", true);
                 // Forces the card layout to resize for the new texts in this frame instead of the
                 // next layout pass.
                 LayoutRebuilder.ForceRebuildLayoutImmediate(cardInfo.GetComponent<RectTransform>());

@@ -1009,7 +1009,7 @@ public class FocusItem : MonoBehaviour
         }
 
         // Shown once per opening. eventEndedShown blocks repeats and is cleared in CloseFocus.
-        if (isLiveEventCard && !hideEventTimer && !eventEndedShown && liveEventData.PrimaryRange.GetClippedRealSecondsPassedFromStart() < 1)
+        if (isLiveEventCard && !hideEventTimer && !eventEndedShown && liveEventData.PrimaryRange.GetRemaining() < 1)
         {
             eventEndedShown = true;
 

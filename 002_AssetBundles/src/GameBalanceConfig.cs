@@ -244,7 +244,7 @@ public class GameBalanceConfig
 			AppUtilities.DiscardNoticeE("" + key);
 			return 1;
 		}
-		int[] values = AppUtilities.ParseDelimitedIntsSkipPrefix(rawValue, '\uffe2');
+		int[] values = AppUtilities.ParseDelimitedInts(rawValue, '\uffe2');
 		if (values == null || values.Length == 0)
 		{
 			AppUtilities.DiscardNoticeJ("YYY" + key);
@@ -614,7 +614,7 @@ public class GameBalanceConfig
 			AppUtilities.DiscardNoticeJ("GeneralBalance.SearchKeyArray() - could not find key:" + key);
 			return 1;
 		}
-		int[] values = AppUtilities.HDCCMOIDLEJ(rawValue, ',');
+		int[] values = AppUtilities.ParseDelimitedInts(rawValue, ',');
 		if (values == null || values.Length == 0)
 		{
 			AppUtilities.DiscardNoticeJ("GeneralBalance.SearchKeyArray() - tempArray is null/length0 for key:" + key);

@@ -65,8 +65,8 @@ public class LiveEventsManager : MonoBehaviour {
         if (levelStage < 0) {
             for (int i = 0; i < liveEvents.Count; i++) {
                 if (liveEvents[i].Kind == eventType) {
-                    if (!liveEvents[i].PrimaryRange.IsEmpty() || liveEvents[i].PrimaryRange.GetElapsedTime() > 1f) {
-                        if (liveEvents[i].SecondaryRange.IsEmpty() || liveEvents[i].SecondaryRange.GetElapsedTime() <= 1f) {
+                    if (!liveEvents[i].PrimaryRange.IsFinished() || liveEvents[i].PrimaryRange.GetRemaining() > 1f) {
+                        if (liveEvents[i].SecondaryRange.IsFinished() || liveEvents[i].SecondaryRange.GetRemaining() <= 1f) {
                             return true;
                         }
                     }
@@ -76,8 +76,8 @@ public class LiveEventsManager : MonoBehaviour {
         else {
             for (int i = 0; i < liveEvents.Count; i++) {
                 if (liveEvents[i].Kind == eventType) {
-                    if (!liveEvents[i].PrimaryRange.IsEmpty() || liveEvents[i].PrimaryRange.GetElapsedTime() > 1f) {
-                        if (liveEvents[i].SecondaryRange.IsEmpty() || liveEvents[i].SecondaryRange.GetElapsedTime() <= 1f) {
+                    if (!liveEvents[i].PrimaryRange.IsFinished() || liveEvents[i].PrimaryRange.GetRemaining() > 1f) {
+                        if (liveEvents[i].SecondaryRange.IsFinished() || liveEvents[i].SecondaryRange.GetRemaining() <= 1f) {
                             if (liveEvents[i].ContainsIdCsv(levelStage)) {
                                 return true;
                             }

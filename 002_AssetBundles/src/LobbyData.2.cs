@@ -372,7 +372,7 @@ public partial class LobbyData
                         bool exists = false;
                         for (int j = 0; j < this.HiddenTopMatchIds.Count; j++)
                         {
-                            if (((string)this.HiddenTopMatchIds[j]).Equals(this.topMatches[i].GetId()))
+                            if (((string)this.HiddenTopMatchIds[j]).Equals(this.topMatches[i].BuildCombinedText01()))
                             {
                                 exists = true;
                                 break;
@@ -386,7 +386,7 @@ public partial class LobbyData
                             // AddedProfileNames. The list is appended to, not cleared here.
                             if (howMany > 10)
                             {
-                                this.AddedProfileNames.Add(this.topMatches[i].GetId());
+                                this.AddedProfileNames.Add(this.topMatches[i].BuildCombinedText01());
                             }
                         }
                     }
@@ -413,7 +413,7 @@ public partial class LobbyData
                         bool exists = false;
                         for (int j = 0; j < this.HiddenOngoingIds.Count; j++)
                         {
-                            if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].GetId()))
+                            if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].BuildCombinedText01()))
                             {
                                 exists = true;
                                 break;
@@ -426,7 +426,7 @@ public partial class LobbyData
                             // tenth are appended to AddedOngoingNames.
                             if (howMany > 10)
                             {
-                                this.AddedOngoingNames.Add(this.Entries[i].GetId());
+                                this.AddedOngoingNames.Add(this.Entries[i].BuildCombinedText01());
                             }
                         }
                     }

@@ -201,7 +201,7 @@ public partial class LobbyData
 		}
 		if (json["congratstitle"] != null)
 		{
-			this.CharacterIds = AppUtilities.ParseIntsAfterFirst(json["psk"].AsArray);
+			this.CharacterIds = AppUtilities.ParseIntsAll(json["psk"].AsArray);
 		}
 		if (json["XXX"] != null)
 		{

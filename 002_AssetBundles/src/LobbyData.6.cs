@@ -591,7 +591,7 @@ public partial class LobbyData
     public List<string> GetSaveSlotTitles()
     {
         // FavoriteStories holds the titles base64-encoded; this returns them decoded.
-        return AppUtilities.ListStringsFromJsonD(AppUtilities.DecodeBase64Array(FavoriteStories));
+        return AppUtilities.ListStringsFromJsonC(AppUtilities.DecodeBase64Array(FavoriteStories));
     }
 
     public void UpdateSaveSlotTitles(List<string> titles)
@@ -612,8 +612,8 @@ public partial class LobbyData
     public List<string> GetAllDownloadNames()
     {
         List<string> allNames = new();
-        List<string> topMatchNames = AppUtilities.ListStringsFromJsonD(HiddenTopMatchIds);
-        List<string> ongoingNames = AppUtilities.ListStringsFromJsonB(HiddenOngoingIds);
+        List<string> topMatchNames = AppUtilities.ListStringsFromJsonC(HiddenTopMatchIds);
+        List<string> ongoingNames = AppUtilities.ListStringsFromJsonC(HiddenOngoingIds);
         // Top-match names come before ongoing names. Duplicates across the two lists are kept.
         allNames.AddRange(topMatchNames);
         allNames.AddRange(ongoingNames);
@@ -768,7 +768,7 @@ public partial class LobbyData
                     int recordIndex = i + 125;
                     if (recordIndex < bundleCount)
                     {
-                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.GetInstanceChecked().GetHotfixVersion()) ||
+                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.Instance.GetRevision()) ||
                             !RecordCatalog.FetchInstance().IsPrimaryAt(recordIndex))
                         {
                             isVisible = false;

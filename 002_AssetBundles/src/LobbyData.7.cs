@@ -502,7 +502,7 @@ public partial class LobbyData
 	/// </summary>
 	public System.Collections.Generic.List<string> GetFavoriteStories2()
 	{
-		return AppUtilities.ListStringsFromJsonA(AppUtilities.DecodeBase64Array(FavoriteStories));
+		return AppUtilities.ListStringsFromJsonC(AppUtilities.DecodeBase64Array(FavoriteStories));
 	}
 
 	public void LoadProfileItems()

@@ -116,7 +116,7 @@ public partial class LobbyData {
     /// FavoriteStories untouched.
     /// </summary>
     public void RefreshSyncCache(List<string> values) {
-        JSONArray tNewModesData = AppUtilities.TakeStringsAfterFirst(values, 117);
+        JSONArray tNewModesData = AppUtilities.TakeStringsBefore(values, 117);
         string tNewData = tNewModesData.ToString();
         string tOldData = AppUtilities.DecodeBase64Array(FavoriteStories).ToString();
         if(!tNewData.Equals(tOldData)) {

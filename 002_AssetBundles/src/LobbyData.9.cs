@@ -472,7 +472,7 @@ public partial class LobbyData
 
 	public void UpdateLastSavedIds(List<string> ids)
 	{
-		JSONArray dropsList = AppUtilities.TakeStringsAfterFirst(ids,58);
+		JSONArray dropsList = AppUtilities.TakeStringsBefore(ids,58);
 		string a = dropsList.ToString();
 		string b = AppUtilities.DecodeBase64Array(FavoriteCharacters).ToString();
 		

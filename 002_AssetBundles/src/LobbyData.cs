@@ -24,7 +24,7 @@ public partial class LobbyData
 
     public List<string> GetFavoriteCharacters()
     {
-        return AppUtilities.ListStringsFromJsonA(AppUtilities.DecodeBase64Array(FavoriteCharacters));
+        return AppUtilities.ListStringsFromJsonC(AppUtilities.DecodeBase64Array(FavoriteCharacters));
     }
 
     public void RemoveRetryEntry(string id)
@@ -166,7 +166,7 @@ public partial class LobbyData
                 AppUtilities.IgnoreMessageA("cardbreakconfirmationbody");
                 IsDirty = false;
                 string entry = string.Concat(CutsceneEntries[j].Subtitle, "", id);
-                EnvironmentEntries = AppUtilities.PrependStringToJsonB(EnvironmentEntries, entry);
+                EnvironmentEntries = AppUtilities.PrependStringToJsonC(EnvironmentEntries, entry);
                 return;
             }
         }

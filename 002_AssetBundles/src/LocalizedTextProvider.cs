@@ -3,7 +3,7 @@ using UnityEngine;
 public class LocalizedTextProvider {
 	private static LocalizedTextProvider instance;
 	private void LoadFriendsMessage() {
-		store.LoadFilteredList(TextFileHelper.ReadStreamingAssetTextOrDefault("ok"), "OnFriendsMessageConsume", "assetbundlepurchasingview");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("ok"), "OnFriendsMessageConsume", "assetbundlepurchasingview");
 	}
 	public static LocalizedTextProvider AppOpenAttributionInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -22,13 +22,13 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetLocalizedTextById(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetLocalizedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider OkCongratsInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -88,7 +88,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetHtmlTextByKey(string key) {
 		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
@@ -102,19 +102,19 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetRawTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadPercentEvents() {
-		store.LoadFromJson(TextFileHelper.ReadStreamingAssetText(" having a percent of "), "OnUpdateSocialEventsCounter", "face");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(" having a percent of "), "OnUpdateSocialEventsCounter", "face");
 	}
 	public string GetSelectedTextByKey(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadHofPer() {
-		store.LoadWithEmptyKeys(TextFileHelper.ReadStreamingAssetTextOrDefault("hof"), "h", "per");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("hof"), "h", "per");
 	}
 	public static LocalizedTextProvider VolInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -125,16 +125,16 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetOutlinedTextByKey(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextById(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadNotTimeout() {
-		store.LoadCuts(TextFileHelper.ReadStreamingFileText(""), "not", "sfxtimeoutwarning");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(""), "not", "sfxtimeoutwarning");
 	}
 	public string GetRawTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider AppOpenAttributionAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -148,7 +148,7 @@ public class LocalizedTextProvider {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(""), "ok", "achiev");
 	}
 	private void LoadCutsceneDownload() {
-		store.LoadFromJson(TextFileHelper.ReadStreamingAssetTextOrDefault("OnCutsceneViewShow"), "Starting non-parallel download:", "");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("OnCutsceneViewShow"), "Starting non-parallel download:", "");
 	}
 	public static LocalizedTextProvider ChassInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -167,10 +167,10 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextById(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetEncodedTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider PercentEventsInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -181,10 +181,10 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	private void LoadAppOpenAttribution() {
-		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("onAppOpenAttribution"), "frnick", "$");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("onAppOpenAttribution"), "frnick", "$");
 	}
 	public string GetPlainTextById(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider UidInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -195,13 +195,13 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	private void LoadContinueCenter() {
-		store.LoadFixedColumns(TextFileHelper.ReadStreamingTextOrOnEmail("continue"), "", "center");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("continue"), "", "center");
 	}
 	public string GetEncodedTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKeyInPreset(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider FavClickInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -212,13 +212,13 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetRawTextById(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetRawTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetOutlinedTextByKeyInLanguage(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider ContinueCenterInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -232,7 +232,7 @@ public class LocalizedTextProvider {
 		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadOkCongrats() {
-		store.LoadCuts(TextFileHelper.ReadStreamingFileText(""), "ok", "congratstitle");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(""), "ok", "congratstitle");
 	}
 	public static LocalizedTextProvider NonParallelDownloadInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -243,19 +243,19 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	private void LoadChass() {
-		store.LoadFilteredList(TextFileHelper.ReadStreamingAssetText("Warning. Import variable not found in save data:"), "chass", "YYY");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("Warning. Import variable not found in save data:"), "chass", "YYY");
 	}
 	private void LoadFavClick() {
-		store.LoadFromJson(TextFileHelper.ReadStreamingTextOrOnEmail("OnFriendsPopupAddToFavClick"), "", "′");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("OnFriendsPopupAddToFavClick"), "", "′");
 	}
 	private void LoadSelectedLanguage() {
-		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileTextRaw("low"), "p", "selectedLanguage");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("low"), "p", "selectedLanguage");
 	}
 	public string GetRawTextByKeyForLanguage(string key) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadWarningImport() {
-		store.LoadQuantityColumn(TextFileHelper.ReadStreamingFileText(""), "Warning. Import variable not found in save data:", "p");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw(""), "Warning. Import variable not found in save data:", "p");
 	}
 	private void LoadVol() {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("Vol"), "", "ok");
@@ -269,7 +269,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetOutlinedTextById(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider Default {
 		get {
@@ -282,16 +282,16 @@ public class LocalizedTextProvider {
 		}
 	}
 	public string GetEncodedTextByKeyEnglish(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryByNameFallback(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByKeyEnglish(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNullMessage(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByKeyInPreset(string key) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadUid() {
-		store.LoadQuantityColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("uid"), "", "anthology");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("uid"), "", "anthology");
 	}
 	public static LocalizedTextProvider NotTimeoutInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -302,7 +302,7 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextByKeyDefault(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider WarningImportAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -313,19 +313,19 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetDecodedTextByIdEnglish(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByIdSelected(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrDefaultText(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByIdDefault(int id) {
-		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadTextsClient() {
 		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("textsClientPC.json"), "textsClient", "");
 	}
 	public string GetPlainTextByIdInPreset(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetAt(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider FriendsMessageInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -336,19 +336,19 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	private void LoadCommonDsec() {
-		store.LoadFilteredList(TextFileHelper.ReadStreamingTextOrOnEmail("common"), "dsec", ", index:");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("common"), "dsec", ", index:");
 	}
 	public string GetDecodedTextByIdSelected(int id) {
 		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByKeySelected(string key) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryWithHint(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryByName(key, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetDecodedTextByIdSelectedAlt(int id) {
 		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public string GetPlainTextByIdPreset(int id) {
-		return AppUtilities.TrimSuffixesB(store.GetEntryOrBackend(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	public static LocalizedTextProvider NotTimeoutAltInstance() {
 		if (LocalizedTextProvider.instance == null)
@@ -359,10 +359,10 @@ public class LocalizedTextProvider {
 		return LocalizedTextProvider.instance;
 	}
 	public string GetPlainTextByIdDefault(int id) {
-		return AppUtilities.TrimSuffixesA(store.GetEntryOrDefaultText(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
+		return AppUtilities.TrimTrailingNewlines(store.GetEntryOrNotFound(id, LanguageManager.SharedInstance.GetSelectedLanguage()));
 	}
 	private void LoadDeleteSuccess() {
-		store.LoadByIdColumn(TextFileHelper.ReadStreamingAssetTextOrDefault("%"), "OnBackendRequestFriendDeleteSuccess", "OnLobbyWheelDataDataCdnFailed");
+		store.LoadByIdColumn(TextFileHelper.ReadStreamingFileTextRaw("%"), "OnBackendRequestFriendDeleteSuccess", "OnLobbyWheelDataDataCdnFailed");
 	}
 	public static LocalizedTextProvider OkCongratsAltInstance() {
 		if (LocalizedTextProvider.instance == null)

@@ -341,7 +341,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// CardBarValue. Otherwise nothing happens and no popup is shown.
 		if (selectedCardIndex >= 0 &&
 			EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null &&
-			EntryNavigator.Instance.LookupEntryById(selectedCardIndex).CardBarValue > 0)
+			EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width > 0)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation (96);
 			BackendOperationsManager.Instance.RequestBreakCard(onBackendRequestBreakCardSuccess, onBackendRequestBreakCardException, selectedCardIndex);

@@ -69,7 +69,7 @@ public class ProgressTracker {
         syncLevel = level;
     }
     public void AddFlag(int flag) {
-        AppUtilities.ClearBitWithFallback(ref Flags, flag);
+        AppUtilities.ClearBitViaArray(ref Flags, flag);
     }
     public bool HasFlagA(int flag) {
         return AppUtilities.IsBitSet(Flags, flag);
@@ -78,7 +78,7 @@ public class ProgressTracker {
         return AppUtilities.IsBitSet(Flags, flag);
     }
     public void RemoveFlag(int flag) {
-        AppUtilities.ClearBitLogged(ref Flags, flag);
+        AppUtilities.ClearBitViaArray(ref Flags, flag);
     }
     public bool AreBothSlotsUnset() {
         return Progress[0] == Progress[1] && Progress[0] == -1;
@@ -123,7 +123,7 @@ public class ProgressTracker {
         return Progress[1] == Progress[0] && Progress[1] == -1;
     }
     public void ToggleFlagA(int flag) {
-        AppUtilities.ClearBitChecked(ref Flags, flag);
+        AppUtilities.ClearBitViaArray(ref Flags, flag);
     }
     public bool SlotsDifferAlt() {
         return !(Progress[0] == Progress[1]);

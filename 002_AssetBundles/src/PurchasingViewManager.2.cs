@@ -196,7 +196,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
         // Runs after every branch of the switch, including states with no case, so each call ends
         // with exactly one sync and one save.
-        ApplicationFocusManager.ApplyPendingSyncOffB();
+        ApplicationFocusManager.Deactivate();
 
         // Runs after the queued actions above have been removed, so the saved progress no longer
         // holds those entries.
@@ -383,7 +383,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish(""),
                     LocalizedTextProvider.SelectedLanguageInstance().GetSelectedTextByKey("cardstitle"),
                     ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonAccept(OpenPurchaseHelp).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
     }
 
     void ShowPurchaseClosedPopup()
@@ -394,7 +394,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
                     ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Activate();
     }
 
     /// <summary>
@@ -413,7 +413,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.CutsceneDownloadInstance().GetDecodedTextByKey("layervideo"),
                             LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("lck"),
                             ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnB();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.PaymentDeclined:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -437,7 +437,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected("asf2"),
                             LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""),
                             ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Deactivate();
                 return;
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -445,7 +445,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
                             ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPrimary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOnD();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.SignatureInvalid:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -453,7 +453,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
                             LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
                             ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnE();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.DuplicateTransaction:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -461,7 +461,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKey("ok"),
                             LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKeyEnglish(""),
                             ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonConfirm(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOn();
+                ApplicationFocusManager.Activate();
                 return;
             // default is stacked on Unknown, so any reason not listed above gets the Unknown
             // popup.
@@ -472,7 +472,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
                             ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Deactivate();
                 return;
         }
     }

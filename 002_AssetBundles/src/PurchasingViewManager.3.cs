@@ -131,13 +131,13 @@ public partial class PurchasingViewManager : MonoBehaviour
 				// still hold the pending request.
 				if (!FacebookManager.Instance.IsCallbackRegistered())
 				{
-					ApplicationFocusManager.SuspendForExternalLogin();
+					ApplicationFocusManager.Deactivate();
 					yield return new WaitUntil(() => Application.isFocused);
 					Social.localUser.Authenticate(new System.Action<bool, string>((success, error) =>
 					{
 						if (!success)
 						{
-							ApplicationFocusManager.ResumeAfterExternalLogin();
+							ApplicationFocusManager.Restore();
 							ShowAnthologyPopup();
 							return;
 						}
@@ -221,7 +221,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnE();
+		ApplicationFocusManager.Activate();
 
 	}
 
@@ -272,7 +272,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupSignInSuccess, 1482f, 108)
 			.SetCloseListener(new UnityAction(ShowContactSupportPopup))
 			.SetPositiveListener(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOffB();
+		ApplicationFocusManager.Deactivate();
 	}
 
 
@@ -374,7 +374,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 																			new UnityAction(RetryLastPurchase), 
 																			ViewId.popupPurchaseInProgress, 1902f, -104);
 				AppUtilities.DiscardNoticeE("gsec");
-				ApplicationFocusManager.ApplyPendingSyncOnD();
+				ApplicationFocusManager.Activate();
 
 				} break;
 		}
@@ -581,7 +581,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 		// Version, environment, account email, quality labels and device tier are joined in a
 		// fixed order. An empty email or version still leaves the surrounding separators in place.
 		UrlLauncher.OpenThemeNotificationUrl(GameConfig2.PaddingBlockG, ""
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + ""
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "areyousure"
@@ -604,7 +604,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void ReportBackendException()
 	{
 		UrlLauncher.OpenSocialBadgeUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + "YYY"
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "BackendRequestType.premiumChoice, signature is invalid."
@@ -693,7 +693,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															791f, -8)
 			.SetCloseListener(new UnityAction(ShowContactSupportPopup))
 			.SetPositiveListener(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 
 
 	}
@@ -708,6 +708,6 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupBonusUnlock, 1672f, -32)
 			.SetCloseCallback(new UnityAction(OpenPurchaseHelp))
 			.SetPositiveListener(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 	}
 }

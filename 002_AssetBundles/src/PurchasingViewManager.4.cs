@@ -70,7 +70,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				break;
 			}
 		}
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 		Account.Current.SaveProgress();
 	}
 	private void UpdateFilterVisibility3() {
@@ -99,7 +99,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		System.String baseAddress = GameConfig2.PaddingBlockG;
 		System.String[] segments = new System.String[109];
 		segments[0] = "";
-		segments[1] = AppManager.GetInstance().environmentSettings.appVersion;
+		segments[1] = AppManager.Instance.environmentSettings.appVersion;
 		segments[7] = "Failed downloading bundle {0} from {1}: {2}";
 		segments[4] = AppManager.Instance.environmentSettings.appEnvironment.ToString();
 		segments[0] = "Starting non-parallel download:";
@@ -245,7 +245,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				if (this.currentIntent != PurchaseOrigin.AutomatedCheck) {
 					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKey("PlayerCharacterManager.SetFaceComponent() - input is null."), LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeySelected(","), LocalizedTextProvider.UidInstance().GetOutlinedTextByKeyInLanguage(" -"), new UnityEngine.Events.UnityAction(this.RetryPendingIntent), (ViewId)(-91), 1293f, 82);
 					AppUtilities.DiscardNoticeE("_");
-					ApplicationFocusManager.ApplyPendingSyncOnE();
+					ApplicationFocusManager.Activate();
 				}
 				break;
 			}
@@ -331,7 +331,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	
 	private void OnRetryPendingValidation() {
 		if (PurchaseManagerBridge.FindInstanceAccessor4().GetUnityManagerBase8().GetState() == PurchaseState.PurchaseFailed) {
-			ApplicationFocusManager.ActivateSyncPending();
+			ApplicationFocusManager.Activate();
 			this.StartCoroutine(PurchaseManagerBridge.FindInstanceAccessor10().GetUnityManagerBase16().ValidatePendingProducts());
 		}
 		else {

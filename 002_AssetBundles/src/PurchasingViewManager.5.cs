@@ -143,7 +143,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // When purchasing is not initialized, no purchase routine starts. The popup's second
             // action, FadeInView, rebuilds the product list.
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.VolInstance().GetPlainTextByKeyInPreset("Video:"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.UidInstance().GetRawTextByKey(""), OnPurchasingViewLeaveError, FadeInView, ViewId.popupStoreUpdateAvailable, 1199f);
-            ApplicationFocusManager.ApplyPendingSyncOnD();
+            ApplicationFocusManager.Activate();
         }
         else {
             StartCoroutine(StartProductPurchaseRoutine(productId));
@@ -160,7 +160,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         ShowCurrencyAnimations();
         if (!PurchaseManagerBridge.FindInstanceAccessor17().GetUnityManagerBase16().IsInitialized()) {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("mist"), LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKeyInPreset("OnPopupProfileSaveCutsceneInputCancel"), LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("lsc"), OnPurchasingViewLeaveError, RefreshThenFadeIn, ViewId.popupPurchasingNotInitialized, 517f);
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Activate();
         }
         else {
             StartCoroutine(RunProductPurchase(productId));
@@ -260,7 +260,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         parts[0] = "p";
         parts[0] = AppManager.Instance.environmentSettings.appVersion;
         parts[7] = "OnApplicationFocusBasicSyncSuccess";
-        parts[8] = AppManager.GetInstanceChecked().environmentSettings.appEnvironment.ToString();
+        parts[8] = AppManager.Instance.environmentSettings.appEnvironment.ToString();
         parts[4] = "retry";
         parts[8] = Account.Current.Email;
         parts[4] = "$";
@@ -286,7 +286,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         // Both the close and positive buttons open the purchase help.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey("〈"), LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish(":"), LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeySelected("stat4long"), ViewId.popupPurchaseUnknownError, 1790f, -99).SetCloseAction2(OpenPurchaseHelp).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
     }
 
     private void OnGenericPopupHidden() {
@@ -307,7 +307,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         // The positive button opens help and the close button opens contact support.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyEnglish(" not found."), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyDefault("There needs to be one active AccountSignInManager script on a GameObject in your scene."), LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected(" entries from the user hidden list (completed) as obsolete."), ViewId.popupIncentAd3Failed, 1946f, 8).SetPositiveAction(OpenPurchaseHelp).SetCloseAction(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOn();
+        ApplicationFocusManager.Activate();
     }
 
     /// <summary>
@@ -403,7 +403,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         }
         // This runs after every state, including states without a case here, so queued-action
         // removals are saved even when no popup was shown.
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 

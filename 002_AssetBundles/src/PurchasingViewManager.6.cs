@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 
@@ -264,7 +264,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 

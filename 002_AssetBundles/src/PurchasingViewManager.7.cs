@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                             288f,
                             98);
                         AppUtilities.DiscardNoticeJ("youreceived");
-                        ApplicationFocusManager.ApplyPendingSyncOnB();
+                        ApplicationFocusManager.Activate();
                     }
                     break;
                 }
@@ -147,7 +147,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupConnectionError,
                 1402f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnE();
+            ApplicationFocusManager.Activate();
             return;
         }
         StartCoroutine(ShowPurchaseRoutine(productId));
@@ -173,7 +173,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupPurchasingError,
                 621f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Activate();
             return;
         }
         StartCoroutine(PurchaseProductRoutine(productId));

@@ -208,7 +208,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
 		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.WarningImportAltInstance().GetPlainTextByKeySelected("OnCutsceneViewAssetBundleFolderInitializeSuccess"), LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("trsv"), LocalizedTextProvider.PercentEventsInstance().GetLocalizedTextByKey("congratstitle"), ViewId.popupStoryLanguageSelect, 1345f, 3).SetCloseButtonListener(ShowContactSupportPopup).SetPositiveButtonListener(ShowContactSupportPopup);
 
-		ApplicationFocusManager.ApplyPendingSyncOffB();
+		ApplicationFocusManager.Deactivate();
 	}
 
 	public void OnPurchasingViewEmpty()
@@ -423,7 +423,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
                         AppUtilities.DiscardNoticeJ("FIREBASE");
 
-                        ApplicationFocusManager.ApplyPendingSyncOffB();
+                        ApplicationFocusManager.Deactivate();
                     }
 
                     break;
@@ -453,7 +453,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AlternateInstance().GetLocalizedTextByKey("preview"), LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey(""), LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("❤️ "), OnPurchasingViewLeaveError, OnPurchasingViewLeaveError, ViewId.popupPurchaseNotInitialized, 1869f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnD();
+            ApplicationFocusManager.Activate();
 
             return;
         }

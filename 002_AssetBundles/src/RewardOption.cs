@@ -86,7 +86,7 @@ public class RewardOption : MonoBehaviour
 				{
 					_currentLiveEvent = LiveEventsManager.Instance.GetLiveEvent(extraData);
 					if (_currentLiveEvent != null)
-						textTimer.SetText(AppUtilities.FormatClockSeconds((int)_currentLiveEvent.PrimaryRange.NGOHCMBINIH()), true);
+						textTimer.SetText(AppUtilities.FormatClockSeconds((int)_currentLiveEvent.PrimaryRange.GetRemaining()), true);
 				}
 			}
 			else if (rewardType == RewardSource.rewardFreeEnergy && timerBlock.gameObject.activeSelf)

@@ -111,31 +111,31 @@ public class RewardsItem : MonoBehaviour
     /// </summary>
     public void CloseFocusWithHide()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         this.HidePanelSoft();
     }
 
     public void CloseFocusPanel()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         this.PreCloseFocus();
     }
 
     public void CloseFocusImmediately()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         this.PreCloseFocus();
     }
 
     public void ClosePanelImmediately()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         this.HidePanelFully();
     }
 
     public void CloseAndHidePanel()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnD();
+        ApplicationFocusManager.Activate();
         this.HidePanelFully();
     }
 

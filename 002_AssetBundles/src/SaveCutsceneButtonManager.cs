@@ -17,7 +17,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	public bool IsPointerOverCanvas()
 	{
-		return AppUtilities.IsTouchMovedOver(base.gameObject);
+		return AppUtilities.IsTouchEndedOverObject(base.gameObject);
 	}
 
 	private void Update()
@@ -109,7 +109,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	public bool IsPointerOverGroup()
 	{
-		return AppUtilities.IsTouchMovedOver(base.gameObject);
+		return AppUtilities.IsTouchEndedOverObject(base.gameObject);
 	}
 
 	public void Hide()
@@ -146,7 +146,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	public bool IsPointerOverButton()
 	{
-		return AppUtilities.IsTouchMovedOver(base.gameObject);
+		return AppUtilities.IsTouchEndedOverObject(base.gameObject);
 	}
 
 	private void OnDestroy()
@@ -193,7 +193,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	public bool IsPointerOverTarget()
 	{
-		return AppUtilities.IsTouchMovedOver(base.gameObject);
+		return AppUtilities.IsTouchEndedOverObject(base.gameObject);
 	}
 
 	public float GetRemainingTime()
@@ -279,7 +279,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	public bool IsPointerOverPanel()
 	{
-		return AppUtilities.IsTouchMovedOver(base.gameObject);
+		return AppUtilities.IsTouchEndedOverObject(base.gameObject);
 	}
 
 	public float GetTimeSinceStart()

@@ -810,16 +810,16 @@ public class SceneAvatarManager : MonoBehaviour
                 // The outgoing character fades, scales to its animation coefficient and drifts 50
                 // units along the direction. The incoming one starts at that scale and at alpha 0.
                 // Both take 0.4 s times the debug multiplier.
-                characters[characters.Count - 1].GetComponent<CanvasGroup>().DOFade(0f, 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI()).OnComplete(HideFadedCharacters);
-                characters[characters.Count - 1].GetComponent<RectTransform>().DOScale(characters[characters.Count - 1].GetAnimationScaleCoefficient(), 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI()).SetEase(Ease.OutQuad);
-                characters[characters.Count - 1].GetComponent<RectTransform>().DOAnchorPos(characters[characters.Count - 1].GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI(), false).SetEase(Ease.OutQuad);
+                characters[characters.Count - 1].GetComponent<CanvasGroup>().DOFade(0f, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).OnComplete(HideFadedCharacters);
+                characters[characters.Count - 1].GetComponent<RectTransform>().DOScale(characters[characters.Count - 1].GetAnimationScaleCoefficient(), 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);
+                characters[characters.Count - 1].GetComponent<RectTransform>().DOAnchorPos(characters[characters.Count - 1].GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             }
             LayoutHelper.EGPHJOOFKLF(characterObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * direction);
-            characterObject.GetComponent<RectTransform>().DOAnchorPos(characterObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI(), false).SetEase(Ease.OutQuad);
+            characterObject.GetComponent<RectTransform>().DOAnchorPos(characterObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             characterObject.GetComponent<RectTransform>().localScale = new Vector3(character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient());
-            characterObject.GetComponent<RectTransform>().DOScale(1f, 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI()).SetEase(Ease.OutQuad);
+            characterObject.GetComponent<RectTransform>().DOScale(1f, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);
             character.GetComponent<CanvasGroup>().alpha = 0f;
-            character.GetComponent<CanvasGroup>().DOFade(1f, 0.4f * AppManager.Instance.debugSettings.GABBIOIBHDI()).SetEase(Ease.OutQuad);
+            character.GetComponent<CanvasGroup>().DOFade(1f, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);
         }
         // Characters stay in the list after fading out and are only deactivated. DestroyCharacters
         // is what removes them.

@@ -306,7 +306,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
 				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanShowOffer(liveEventDesc))
 				{
-					if (liveEventDesc.SecondaryRange.IsOpenEnded() || liveEventDesc.SecondaryRange.GetRemainingHours() <= 614f)
+					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 614f)
 					{
 						Account.Current.RecordDeckEntry(liveEventDesc);
 						num = num2 - 1;
@@ -494,7 +494,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				// after all anthology items, replaces the middle focus.
 				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(liveEventDesc))
 				{
-					if (liveEventDesc.SecondaryRange.IsOpenEnded() || liveEventDesc.SecondaryRange.GetRemainingHours() <= 1f)
+					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 1f)
 					{
 						Account.Current.RecordEvent(liveEventDesc);
 						num = num2 - 1;

@@ -532,7 +532,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		quitButtonHidden.SetActive(false);
 		quitButtonAvailable.SetActive(true);
 
-		ApplicationFocusManager.ResetPendingToSyncOnB();
+		ApplicationFocusManager.Activate();
 
 		ResetSelectionIndices();
 

@@ -50,7 +50,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		PlayerCharacterManager.SetCurrentAnthologyIndex(-1);
 		PopupSettingsManager.forceHideSoundOption = false;
 		EmotionLoopManager.ClearLoopDictionary();
-		ApplicationFocusManager.ActivateSyncPending();
+		ApplicationFocusManager.Activate();
 		if (DisplayQualityManager.GetAspectRatioAlt() > 1179f)
 		{
 			headerLayoutGroup.spacing = 1006f;
@@ -383,7 +383,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void OnSceneExitRequested()
 	{
-		AppManager.GetInstance().BeginRestart(true, false);
+		AppManager.Instance.RestartApp(true, false);
 	}
 
 	public void RestartStory()

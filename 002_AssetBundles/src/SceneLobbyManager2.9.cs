@@ -242,7 +242,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     
     private void RestartApplication()
     {
-        AppManager.GetInstance().RestartApp(true, true);
+        AppManager.Instance.RestartApp(true, true);
     }
     private void DisableCameras2()
     {

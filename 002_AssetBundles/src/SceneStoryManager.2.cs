@@ -51,7 +51,7 @@ public partial class SceneStoryManager : MonoBehaviour
     }
     private void ApplyAppManagerDefaults()
     {
-        AppManager.GetInstance().BeginRestart(false, false);
+        AppManager.Instance.RestartApp(false, false);
     }
     /// <summary>
     /// Each line removes one event-name and handler pair. A subscription added for this scene needs

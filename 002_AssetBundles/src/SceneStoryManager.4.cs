@@ -250,9 +250,9 @@ public partial class SceneStoryManager: MonoBehaviour
             }
             else
             {
-                ShortcutExtensions46.DOAnchorPosX( dialogContainerRect, posX, baseScrollDistance * AppManager.Instance.debugSettings.EnvAppAnimationSpeed()*GameBalanceConfig.Instance.GetCachedFloat1(), false ).SetEase( Ease.InOutCubic );
-                ShortcutExtensions46.DOAnchorPosX( choiceContainerRect, posX, baseScrollDistance * AppManager.Instance.debugSettings.EnvAppAnimationSpeed() * GameBalanceConfig.Instance.GetCachedFloat1(), false).SetEase( Ease.InOutCubic );
-                return baseScrollDistance * AppManager.Instance.debugSettings.EnvAppAnimationSpeed()*GameBalanceConfig.Instance.GetCachedFloat1();
+                ShortcutExtensions46.DOAnchorPosX( dialogContainerRect, posX, baseScrollDistance * AppManager.Instance.debugSettings.GetPresetValue1()*GameBalanceConfig.Instance.GetCachedFloat1(), false ).SetEase( Ease.InOutCubic );
+                ShortcutExtensions46.DOAnchorPosX( choiceContainerRect, posX, baseScrollDistance * AppManager.Instance.debugSettings.GetPresetValue1() * GameBalanceConfig.Instance.GetCachedFloat1(), false).SetEase( Ease.InOutCubic );
+                return baseScrollDistance * AppManager.Instance.debugSettings.GetPresetValue1()*GameBalanceConfig.Instance.GetCachedFloat1();
             }
         }
         return 0.0f;

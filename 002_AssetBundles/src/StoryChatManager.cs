@@ -325,7 +325,7 @@ public class StoryChatManager : MonoBehaviour
                 // The returned wait is the typing time plus the half-time pause after posting.
                 // With ComputeColumnWidth = 2 and a time scale of 1, that is 2 + 1 = 3 seconds.
                 // Waits for scrolling and the 0.35 s indicator fade are not included.
-                return (message.ComputeColumnWidth(chatMeta.Speed) + message.ComputeColumnWidth(chatMeta.Speed) / 2.0f) * AppManager.Instance.debugSettings.GetChatTimeScale();
+                return (message.ComputeColumnWidth(chatMeta.Speed) + message.ComputeColumnWidth(chatMeta.Speed) / 2.0f) * AppManager.Instance.debugSettings.GetPresetValue1();
             }
             return 0.0f;
         }
@@ -336,7 +336,7 @@ public class StoryChatManager : MonoBehaviour
 
             if (enableTimings)
             {
-                return (message.ComputeColumnWidth(chatMeta.Speed) + message.ComputeColumnWidth(chatMeta.Speed) / 2.0f) * AppManager.Instance.debugSettings.GetChatTimeScale();
+                return (message.ComputeColumnWidth(chatMeta.Speed) + message.ComputeColumnWidth(chatMeta.Speed) / 2.0f) * AppManager.Instance.debugSettings.GetPresetValue1();
             }
             return 0.0f;
         }
@@ -349,7 +349,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 // System messages wait 0.5 s before posting and 0.5 s after, so the caller is
                 // given 1.0 s at a time scale of 1.
-                return 1.0f * AppManager.Instance.debugSettings.GetChatTimeScale();
+                return 1.0f * AppManager.Instance.debugSettings.GetPresetValue1();
             }
             return 0.0f;
         }
@@ -371,7 +371,7 @@ public class StoryChatManager : MonoBehaviour
                     yield return new WaitForSeconds(0.1f);
                 }
 
-                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
             else if (!chatMeta.IsAutomatic && enableTimings)
             {
@@ -444,7 +444,7 @@ public class StoryChatManager : MonoBehaviour
 
                 // The typing indicator stays for one ComputeColumnWidth. A further half of it is
                 // waited after the message is posted.
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) * AppManager.Instance.debugSettings.GetPresetValue1());
 
                 while (IsInScrollState() || SceneStoryManager.inkInterpretingIsPaused)
                 {
@@ -452,7 +452,7 @@ public class StoryChatManager : MonoBehaviour
                 }
 
                 typeAnimation.GetComponent<StoryChatDelayManager>().FadeOut();
-                yield return new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetPresetValue1());
 
                 while (IsInScrollState() || SceneStoryManager.inkInterpretingIsPaused)
                 {
@@ -482,7 +482,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else if (message.Level == 1)
@@ -507,7 +507,7 @@ public class StoryChatManager : MonoBehaviour
                 typeAnimation.GetComponent<StoryChatDelayManager>().SetScaleX(1);
                 LayoutRebuilder.ForceRebuildLayoutImmediate(messagesContainer.GetComponent<RectTransform>());
 
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) * AppManager.Instance.debugSettings.GetPresetValue1());
 
                 while (IsInScrollState() || SceneStoryManager.inkInterpretingIsPaused)
                 {
@@ -515,7 +515,7 @@ public class StoryChatManager : MonoBehaviour
                 }
 
                 typeAnimation.GetComponent<StoryChatDelayManager>().FadeOut();
-                yield return new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetPresetValue1());
 
                 while (IsInScrollState() || SceneStoryManager.inkInterpretingIsPaused)
                 {
@@ -541,7 +541,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else if (message.Level == 2)
@@ -555,7 +555,7 @@ public class StoryChatManager : MonoBehaviour
             // on.
             if (enableTimings)
             {
-                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
 
             var systemMessage = Instantiate(systemMessagePrefab);
@@ -567,7 +567,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
-                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else
