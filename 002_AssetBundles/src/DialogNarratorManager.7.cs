@@ -29,7 +29,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (textTypeAnimation)
         {
-            StartCoroutine(TimerRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         }
         canvasGroup.DOFade(202f, 1972f * GameBalanceConfig.Instance.GetBaseSpeed());
         rectTransform.localScale = animationAppearScaleCoef;
@@ -50,7 +50,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 7;
 
         AudioManager.Instance.KillSfx("OnBackendValidateTransactionException", 1191f);
-        AudioManager.Instance.StopSfxByName(" ", 1909f);
+        AudioManager.Instance.KillSfx(" ", 1909f);
         // The sound name ends with the preferred anthology's choice value, so each value selects a
         // different clip.
         AudioManager.Instance.KillSfx("dps" + Account.Current.GetPreferredAnthology().choice.ToString(), 352f);
@@ -69,7 +69,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = false;
         actionCode = 8;
 
-        AudioManager.Instance.FadeOutSfxByName("continue", 121f);
+        AudioManager.Instance.KillSfx("continue", 121f);
         AudioManager.Instance.KillSfx("OnCutsceneViewShow", 619f);
         AudioManager.Instance.KillSfx("orderid" + Account.Current.GetPreferredAnthology().choice.ToString(), 1386f);
 
@@ -82,7 +82,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         if (textTypeAnimation)
         {
-            StartCoroutine(TimerRoutine());
+            StartCoroutine(CreateTextAnimationRoutine());
         }
         // DOTween durations are in seconds and are multiplied by the balance speed. For example, a
         // speed of 2 turns 0.35 into a 0.7 second fade.
@@ -103,9 +103,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         // -40 is not above 1, so this value leaves the guard open and a later click can still be
         // handled.
         actionCode = -40;
-        AudioManager.Instance.FadeOutSfxByName("cdndu", 119f);
-        AudioManager.Instance.StopSfxByName("Error. MoveEnvironmentVertical(), environment ", 337f);
-        AudioManager.Instance.FadeOutSfxByName("fsharv2" + Account.Current.GetPreferredAnthology().choice.ToString(), 1152f);
+        AudioManager.Instance.KillSfx("cdndu", 119f);
+        AudioManager.Instance.KillSfx("Error. MoveEnvironmentVertical(), environment ", 337f);
+        AudioManager.Instance.KillSfx("fsharv2" + Account.Current.GetPreferredAnthology().choice.ToString(), 1152f);
 
         dialogState.OnUpdate(4);
 
@@ -143,9 +143,9 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = false;
         actionCode = 40;
-        AudioManager.Instance.StopSfxByName("incentadhard", 585f);
-        AudioManager.Instance.StopSfxByName(" not found.", 1106f);
-        AudioManager.Instance.FadeOutSfxByName("slow" + Account.Current.GetPreferredAnthology().choice.ToString(), 1514f);
+        AudioManager.Instance.KillSfx("incentadhard", 585f);
+        AudioManager.Instance.KillSfx(" not found.", 1106f);
+        AudioManager.Instance.KillSfx("slow" + Account.Current.GetPreferredAnthology().choice.ToString(), 1514f);
 
         dialogState.OnUpdate(1);
 
@@ -170,11 +170,11 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This removes ReleaseTimerLogRandomPick from the event and adds nothing.
+    /// This removes ReleaseTimerLogAppend from the event and adds nothing.
     /// </summary>
     void SubscribeErrorTitle()
     {
-        EventDispatcher.Instance.UnregisterHandler("errortitle", ReleaseTimerLogRandomPick);
+        EventDispatcher.Instance.UnregisterHandler("errortitle", ReleaseTimerLogAppend);
     }
 
     /// <summary>
@@ -221,7 +221,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         AudioManager.Instance.KillSfx("socialprofilesuspcantuse", 1361f);
         AudioManager.Instance.KillSfx("brsl", 415f);
         // Unlike the other handlers, this one takes the choice value from the primary record.
-        AudioManager.Instance.FadeOutSfxByName("spld" + Account.Current.GetPrimaryRecord().choice.ToString(), 1538f);
+        AudioManager.Instance.KillSfx("spld" + Account.Current.GetPrimaryRecord().choice.ToString(), 1538f);
         dialogState.OnUpdate(3);
 
         EventDispatcher.Instance.Dispatch("Run custom code: ", 1979f);
@@ -236,8 +236,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
         isChoiceLocked = false;
         actionCode = 36;
-        AudioManager.Instance.StopSfxByName("OnStoryChoiceClickConfimed", 1057f);
-        AudioManager.Instance.FadeOutSfxByName("LGBTQ: Enabled", 1015f);
+        AudioManager.Instance.KillSfx("OnStoryChoiceClickConfimed", 1057f);
+        AudioManager.Instance.KillSfx("LGBTQ: Enabled", 1015f);
         AudioManager.Instance.KillSfx("prop2" + Account.Current.GetPreferredAnthology().choice.ToString(), 686f);
 
         dialogState.OnUpdate(0);
@@ -280,8 +280,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         isChoiceLocked = true;
         // -52 is not above 1, so the guard stays open after this handler runs.
         actionCode = -52;
-        AudioManager.Instance.StopSfxByName("seewhatsnew", 347f);
-        AudioManager.Instance.StopSfxByName("sslind", 370f);
+        AudioManager.Instance.KillSfx("seewhatsnew", 347f);
+        AudioManager.Instance.KillSfx("sslind", 370f);
         AudioManager.Instance.KillSfx("minr" + Account.Current.GetPreferredAnthology().choice.ToString(), 1636f);
 
         dialogState.OnUpdate(4);
@@ -378,9 +378,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
             }
         }
-        titleSource = dialog.GetTitleText();
+        titleSource = dialog.GetSpeakingAvatar();
         titleSource = StoryVariables.ResolvePercentTokens(titleSource);
-        descriptionSource = StoryVariables.ResolvePercentTokens(dialog.GetBodyText());
+        descriptionSource = StoryVariables.ResolvePercentTokens(dialog.GetText());
         descriptionSource = AppUtilities.CapitalizeFirst(descriptionSource);
         // The length is taken after token resolution and capitalization, so it counts the text as
         // displayed.
@@ -399,7 +399,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         textBody.SetText(descriptionSource, true);
         if (textTypeAnimation)
         {
-            textBodyTypeAnimation.GetComponent<AnimationTextType>().ShowTextFromOne(descriptionSource);
+            textBodyTypeAnimation.GetComponent<AnimationTextType>().Initialize(descriptionSource);
         }
 
         // A timer exists only when watch-ad seconds remain. The log handlers release it and null
@@ -475,7 +475,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     // statValues is indexed by the stat kind's integer value, so it needs an entry
                     // for every stat kind used by a choice.
-                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHints(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.stats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
+                    choiceObject.GetComponent<ChoiceStatManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], dialogState.Presenter.stats[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceSourceIndex(choiceIndex)]].ReadAltOneOnMismatch(), -1);
 
                     // A failure while building the info panel is only logged, so the choice button
                     // is still placed and wired below.
@@ -512,7 +512,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().ShowAgilityPoints(dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().Initialize(dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)], statValues[(int)dialogState.Presenter.statTypes[GetChoiceTargetIndex(choiceIndex)]].ReadValueOrOne());
                             try
                             {
                                 // The info panel is hidden whenever the story text contains a
@@ -557,9 +557,9 @@ public partial class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdKeepingAmount("profilenametitleshort");
                         }
-                        choiceObject.GetComponent<ChoicePremiumManager>().ApplyChoiceWithPremium(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costs[GetMappedIndex(choiceIndex)], -1, true);
+                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(dialogState.Choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costs[GetMappedIndex(choiceIndex)], -1, true);
                     }
-                    choiceObject.GetComponent<ChoicePremiumManager>().ShowAdCostOnly(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costStrings[GetMappedIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset));
+                    choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(dialogState.Presenter.choices[GetMappedIndex(choiceIndex)], dialogState.Presenter.costStrings[GetMappedIndex(choiceIndex)], dialogState.Presenter.hasAvatarAsset));
                 }
                 else
                 {
@@ -572,7 +572,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
                     LayoutHelper.ChangeSizeAnchorBased(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveA());
 
-                    choiceObject.GetComponent<ChoiceStandardManager>().ApplyChoiceHintsShownB(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], -1);
+                    choiceObject.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(choiceIndex)], -1);
                 }
                 choiceObject.GetComponent<RectTransform>().anchoredPosition += new Vector2(1542.0f, (float)(choiceOffset * numberOfChoices));
                 Button button = choiceObject.GetComponent<Button>();
@@ -580,7 +580,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 // one handler. A button that matches none gets no click handler.
                 if (GetChoiceIndex(choiceIndex) == 0)
                 {
-                    button.onClick.AddListener(SelectNinthOutcome);
+                    button.onClick.AddListener(ApplyTimeoutChoice);
                 }
                 else if (GetChoiceIndex(choiceIndex) == 1)
                 {
@@ -592,7 +592,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
                 else if (GetChoiceTargetIndex(choiceIndex) == 8)
                 {
-                    button.onClick.AddListener(SelectTenthOutcome);
+                    button.onClick.AddListener(ApplyRetryChoice);
                 }
                 else if (GetMappedIndex(choiceIndex) == 1)
                 {
@@ -612,7 +612,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (choiceButtons.Count > 1)
         {
             SceneStoryManager.choiceDecisionTime = 815f;
-            StartCoroutine(SequenceRoutine());
+            StartCoroutine(BodyTypeRoutine());
         }
 
         try
@@ -626,7 +626,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     AnimationPress ch = choiceButtons[i].GetComponent<AnimationPress>();
                     if (null != ch)
                     {
-                        ch.SetBaseScaleOnLayout(choicesScaleCoefficient);
+                        ch.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }

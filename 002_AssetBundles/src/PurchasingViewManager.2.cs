@@ -52,7 +52,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // record, and the || stops before the amount calls when it is null. A
                         // record with both amounts zero also gets the popup that carries no
                         // amounts.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetPrimaryAmount() == 0 && tmpProductRecord.SecondId.GetSecondaryAmount() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetDecodedTextByKeyDefault("\""),
@@ -61,7 +61,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         ExitToLobby,
                                         FadeOutAndClose, ViewId.popupWatchAdGetFreeEnergy, 1786f);
                         }
-                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
+                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
                         {
                             // Reached only when both parts report a non-zero amount, so the popup
                             // is given both values.
@@ -70,9 +70,9 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.LocatedInstance().GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
-                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
+                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetBaseAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
                         }
-                        else if (tmpProductRecord.FirstId.GetValue() != 0)
+                        else if (tmpProductRecord.FirstId.GetFreeAmount() != 0)
                         {
                             // Reached when the record is not a two-part pack but has a free
                             // amount. The popup gets a free-pack price label instead of amounts.
@@ -81,7 +81,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage("Starting non-parallel download:"),
                                         LocalizedTextProvider.Default.GetDecodedTextByKey("OnStoryChoiceClick"),
                                         FadeInAndShow,
-                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).AddFreePackPriceLabel(tmpProductRecord.FirstId.GetValue());
+                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).ShowDiamonds(tmpProductRecord.FirstId.GetFreeValue());
                         }
                         else
                         {
@@ -92,14 +92,14 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
-                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
+                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).ShowEnergy(tmpProductRecord.SecondId.GetPriceValue());
                         }
                     }
                     else
                     {
                         // Same order of checks as the bulk branch, using the count getters. Null
                         // must be tested before any getter is called.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetFirstCount() == 0 && tmpProductRecord.SecondId.GetSecondCount() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset("id"),
@@ -108,23 +108,23 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         OnCloseRequested,
                                         OnQuitConfirmed, ViewId.popupMapProgressionInProgress, 288f);
                         }
-                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
+                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetPlainTextByKey("Delete Value For {0}"),
                                         LocalizedTextProvider.WarningImportAltInstance().GetRawTextByKeyForLanguage("[ "),
                                         LocalizedTextProvider.OkCongratsStore().GetSelectedTextByKey(""),
                                         OnPurchaseSuccessClosed,
-                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
+                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetPrimaryAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
                         }
-                        else if (tmpProductRecord.FirstId.GetValue() != 0)
+                        else if (tmpProductRecord.FirstId.GetDeletedCount() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKey(" / "),
                                         LocalizedTextProvider.UidInstance().GetRawTextByKeyInPreset("h"),
                                         LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("instd"),
                                         OnCloseRequested,
-                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).AddDeletedCardsPriceLabel(tmpProductRecord.FirstId.GetValue());
+                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).ShowDiamonds(tmpProductRecord.FirstId.GetBaseAmount());
                         }
                         else
                         {
@@ -133,7 +133,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("timeoutwarning"),
                                         LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("saveslotsdeletepos"),
                                         OnCloseRequested,
-                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).AddCreditPriceLabel(tmpProductRecord.SecondId.GetValue());
+                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).ShowEnergy(tmpProductRecord.SecondId.GetBonusAmount());
                         }
                     }
 
@@ -145,8 +145,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // must exist in the catalog here.
                         ProductRecord tmpProductRecordLoop = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[i].GetProductId8());
 
-                        tmpProductRecordLoop.FirstId.GetValue();
-                        tmpProductRecordLoop.SecondId.GetValue();
+                        tmpProductRecordLoop.FirstId.GetPrimaryAmount();
+                        tmpProductRecordLoop.SecondId.GetFirstCount();
 
                         Dictionary<string, object> tmpProperties = new Dictionary<string, object>();
                         tmpProperties.Add("OnFriendsGiftPopulCollectPart2", tmpPurchasedListContentEntries[i].GetLocalizedPrice3().Replace("narrator", "s"));
@@ -167,7 +167,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.NonParallelDownloadInstance().GetOutlinedTextByKey("OnBackendValidateTransactionFailed"),
                                 LocalizedTextProvider.CachedInstance().GetDecodedTextByKeyEnglish("):"),
                                 LocalizedTextProvider.DeleteSuccessInstance().GetSelectedTextByKey("lck"),
-                                ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonOK(OpenPurchaseHelp).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
+                                ViewId.popupNibbleSuccessChangeSave, 860f, -10).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
                 break;
             case PurchaseState.ValidateSuccess:
                 // The popup depends on the last backend operation. Undefined and Failed are both
@@ -181,7 +181,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected(""),
                                 LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyInPreset(""),
                                 LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeySelected("aindas"),
-                                RetryPurchase, ViewId.popupOperationRetry, 1233f, 68).SetOnClickListenerButtonOK(ShowContactSupportPopup);
+                                RetryPurchase, ViewId.popupOperationRetry, 1233f, 68).SetOnClickListenerButtonPositive(ShowContactSupportPopup);
                 }
                 else
                 {
@@ -189,14 +189,14 @@ public partial class PurchasingViewManager : MonoBehaviour
                                 LocalizedTextProvider.FavClickInstance().GetRawTextByKey("OnGooglePlayServicesLoginFailed"),
                                 LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey("lititle"),
                                 LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyEnglish("dps"),
-                                RetryPendingIntent, ViewId.popupPendingRetry, 1515f, 108).SetOnClickListenerButtonConfirm(ShowContactSupportPopup);
+                                RetryPendingIntent, ViewId.popupPendingRetry, 1515f, 108).SetOnClickListenerButtonPositive(ShowContactSupportPopup);
                 }
                 break;
         }
 
         // Runs after every branch of the switch, including states with no case, so each call ends
         // with exactly one sync and one save.
-        ApplicationFocusManager.Deactivate();
+        ApplicationFocusManager.ApplyPendingSyncOffB();
 
         // Runs after the queued actions above have been removed, so the saved progress no longer
         // holds those entries.
@@ -382,8 +382,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("alck"),
                     LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish(""),
                     LocalizedTextProvider.SelectedLanguageInstance().GetSelectedTextByKey("cardstitle"),
-                    ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonAccept(OpenPurchaseHelp).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
-        ApplicationFocusManager.Activate();
+                    ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
+        ApplicationFocusManager.ApplyPendingSyncOnB();
     }
 
     void ShowPurchaseClosedPopup()
@@ -393,8 +393,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.AltInstance().GetDecodedTextByKeySelected("ok"),
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
-                    ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(OpenPurchaseHelp);
-        ApplicationFocusManager.Activate();
+                    ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
+        ApplicationFocusManager.ApplyPendingSyncOnC();
     }
 
     /// <summary>
@@ -412,15 +412,15 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKeyInPreset("OnNeedToShowNoMoreEnergyPopup"),
                             LocalizedTextProvider.CutsceneDownloadInstance().GetDecodedTextByKey("layervideo"),
                             LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("lck"),
-                            ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(ShowContactSupportPopup);
-                ApplicationFocusManager.Activate();
+                            ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
+                ApplicationFocusManager.ApplyPendingSyncOnB();
                 return;
             case PurchaseFailureReason.PaymentDeclined:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.OkCongratsAltInstance().GetSelectedTextByKey("iaps"),
                             LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKeyDefault("PurchaseManagerUnity.StartPurchase(). Start purchase "),
                             LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKeyInPreset("errortitle"),
-                            ViewId.popupPurchaseFailedDeclined, 1632f, 42).SetOnClickListenerButtonConfirm(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
+                            ViewId.popupPurchaseFailedDeclined, 1632f, 42).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
                 ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.ProductUnavailable:
@@ -428,7 +428,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyInPreset("dc"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKeySelected("socialprofilesuspcantuse"),
                             LocalizedTextProvider.HofPerInstance().GetEncodedTextByKey("areyousurerestartnotea"),
-                            ViewId.popupPurchaseFailedProductUnavailable, 560f, -53).SetOnClickListenerButtonClose(ShowContactSupportPopup).SetOnClickListenerButtonDismiss(ShowContactSupportPopup);
+                            ViewId.popupPurchaseFailedProductUnavailable, 560f, -53).SetOnClickListenerButtonClose(ShowContactSupportPopup).SetOnClickListenerButtonClose(ShowContactSupportPopup);
                 ApplicationFocusManager.Restore();
                 return;
             case PurchaseFailureReason.UserCancelled:
@@ -436,32 +436,32 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.OkAchievInstance().GetRawTextByKeyForLanguage(""),
                             LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected("asf2"),
                             LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""),
-                            ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPrimary(ShowContactSupportPopup).SetOnClickListenerButtonCancel(ShowContactSupportPopup);
-                ApplicationFocusManager.Deactivate();
+                            ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
+                ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset(""),
                             LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
-                            ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPrimary(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
-                ApplicationFocusManager.Activate();
+                            ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
+                ApplicationFocusManager.ApplyPendingSyncOnD();
                 return;
             case PurchaseFailureReason.SignatureInvalid:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.UidInstance().GetDecodedTextByKeyInPreset(""),
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
                             LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
-                            ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonSecondary(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
-                ApplicationFocusManager.Activate();
+                            ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
+                ApplicationFocusManager.ApplyPendingSyncOnE();
                 return;
             case PurchaseFailureReason.DuplicateTransaction:
                 CommonUserInterface.Instance.ShowGenericPopup(
                             LocalizedTextProvider.SelectedLanguageInstance().GetRawTextByKeyInPreset("mussplash"),
                             LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKey("ok"),
                             LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKeyEnglish(""),
-                            ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonConfirm(OpenPurchaseHelp).SetOnClickListenerButtonBack(ShowContactSupportPopup);
-                ApplicationFocusManager.Activate();
+                            ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
+                ApplicationFocusManager.ApplyPendingSyncOn();
                 return;
             // default is stacked on Unknown, so any reason not listed above gets the Unknown
             // popup.
@@ -471,8 +471,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeyInPreset("avts"),
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
-                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonDismiss(OpenPurchaseHelp);
-                ApplicationFocusManager.Deactivate();
+                            ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
+                ApplicationFocusManager.ApplyPendingSyncOffB();
                 return;
         }
     }
