@@ -52,7 +52,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // record, and the || stops before the amount calls when it is null. A
                         // record with both amounts zero also gets the popup that carries no
                         // amounts.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetPrimaryAmount() == 0 && tmpProductRecord.SecondId.GetSecondaryAmount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetDecodedTextByKeyDefault("\""),
@@ -61,7 +61,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         ExitToLobby,
                                         FadeOutAndClose, ViewId.popupWatchAdGetFreeEnergy, 1786f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             // Reached only when both parts report a non-zero amount, so the popup
                             // is given both values.
@@ -70,9 +70,9 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.LocatedInstance().GetLocalizedTextByKey("epos"),
                                         LocalizedTextProvider.UidInstance().GetSelectedTextByKey("nastring"),
                                         OnPurchasingViewLeave,
-                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetBaseAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        ExitToLobby, ViewId.screenLoadingStory, 672f).SetValues(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetFreeAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             // Reached when the record is not a two-part pack but has a free
                             // amount. The popup gets a free-pack price label instead of amounts.
@@ -81,7 +81,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage("Starting non-parallel download:"),
                                         LocalizedTextProvider.Default.GetDecodedTextByKey("OnStoryChoiceClick"),
                                         FadeInAndShow,
-                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).ShowDiamonds(tmpProductRecord.FirstId.GetFreeValue());
+                                        FadeOutAndClose, ViewId.popupBonusUnlock, 716f).ShowDiamonds(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -92,14 +92,14 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.OkCongratsInstance().GetHtmlTextByKey("bits"),
                                         LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeyInPreset("vsv"),
                                         FadeInAndShow,
-                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).ShowEnergy(tmpProductRecord.SecondId.GetPriceValue());
+                                        OnPurchasingViewLeave, ViewId.popupCallFailed, 583f).ShowEnergy(tmpProductRecord.SecondId.GetValue());
                         }
                     }
                     else
                     {
                         // Same order of checks as the bulk branch, using the count getters. Null
                         // must be tested before any getter is called.
-                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetFirstCount() == 0 && tmpProductRecord.SecondId.GetSecondCount() == 0))
+                        if (tmpProductRecord == null || (tmpProductRecord.FirstId.GetValue() == 0 && tmpProductRecord.SecondId.GetValue() == 0))
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKeyInPreset("id"),
@@ -108,23 +108,23 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         OnCloseRequested,
                                         OnQuitConfirmed, ViewId.popupMapProgressionInProgress, 288f);
                         }
-                        else if (tmpProductRecord.FirstId.GetBaseAmount() != 0 && tmpProductRecord.SecondId.GetBonusAmount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0 && tmpProductRecord.SecondId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.UidInstance().GetPlainTextByKey("Delete Value For {0}"),
                                         LocalizedTextProvider.WarningImportAltInstance().GetRawTextByKeyForLanguage("[ "),
                                         LocalizedTextProvider.OkCongratsStore().GetSelectedTextByKey(""),
                                         OnPurchaseSuccessClosed,
-                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetPrimaryAmount(), tmpProductRecord.SecondId.GetSecondaryAmount());
+                                        CloseAndReload, ViewId.popupWardrobePieces, 1f).ShowDiamondsAndEnergy(tmpProductRecord.FirstId.GetValue(), tmpProductRecord.SecondId.GetValue());
                         }
-                        else if (tmpProductRecord.FirstId.GetDeletedCount() != 0)
+                        else if (tmpProductRecord.FirstId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
                                         LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKey(" / "),
                                         LocalizedTextProvider.UidInstance().GetRawTextByKeyInPreset("h"),
                                         LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("instd"),
                                         OnCloseRequested,
-                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).ShowDiamonds(tmpProductRecord.FirstId.GetBaseAmount());
+                                        OnRefreshRequested, ViewId.popupRestorePieces, 994f).ShowDiamonds(tmpProductRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -133,7 +133,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                                         LocalizedTextProvider.SelectedLanguageInstance().GetLocalizedTextByKey("timeoutwarning"),
                                         LocalizedTextProvider.NonParallelDownloadInstance().GetHtmlTextByKey("saveslotsdeletepos"),
                                         OnCloseRequested,
-                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).ShowEnergy(tmpProductRecord.SecondId.GetBonusAmount());
+                                        OnPurchaseSuccessClosed, ViewId.popupDeletedPieces, 1664f).ShowEnergy(tmpProductRecord.SecondId.GetValue());
                         }
                     }
 
@@ -145,8 +145,8 @@ public partial class PurchasingViewManager : MonoBehaviour
                         // must exist in the catalog here.
                         ProductRecord tmpProductRecordLoop = ItemCatalog.Instance.FindFirstByName(tmpPurchasedListContentEntries[i].GetProductId8());
 
-                        tmpProductRecordLoop.FirstId.GetPrimaryAmount();
-                        tmpProductRecordLoop.SecondId.GetFirstCount();
+                        tmpProductRecordLoop.FirstId.GetValue();
+                        tmpProductRecordLoop.SecondId.GetValue();
 
                         Dictionary<string, object> tmpProperties = new Dictionary<string, object>();
                         tmpProperties.Add("OnFriendsGiftPopulCollectPart2", tmpPurchasedListContentEntries[i].GetLocalizedPrice3().Replace("narrator", "s"));
@@ -196,7 +196,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 
         // Runs after every branch of the switch, including states with no case, so each call ends
         // with exactly one sync and one save.
-        ApplicationFocusManager.ApplyPendingSyncOffB();
+        ApplicationFocusManager.Deactivate();
 
         // Runs after the queued actions above have been removed, so the saved progress no longer
         // holds those entries.
@@ -383,7 +383,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish(""),
                     LocalizedTextProvider.SelectedLanguageInstance().GetSelectedTextByKey("cardstitle"),
                     ViewId.popupSocialJoinRequestFacebook, 1813f, 63).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
     }
 
     void ShowPurchaseClosedPopup()
@@ -394,7 +394,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                     LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeyDefault(""),
                     LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKeySelected(""),
                     ViewId.popupProductThumbnailAchievement, 365f, -35).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Activate();
     }
 
     /// <summary>
@@ -413,7 +413,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.CutsceneDownloadInstance().GetDecodedTextByKey("layervideo"),
                             LocalizedTextProvider.OkCongratsStore().GetOutlinedTextByKeyInLanguage("lck"),
                             ViewId.popupPurchaseFailedPending, 1455f, 12).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnB();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.PaymentDeclined:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -437,7 +437,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetPlainTextByKeySelected("asf2"),
                             LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""),
                             ViewId.popupPurchaseFailedCancelled, 918f, -21).SetOnClickListenerButtonPositive(ShowContactSupportPopup).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Deactivate();
                 return;
             case PurchaseFailureReason.PurchasingUnavailable:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -445,7 +445,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.LocatedInstance().GetRawTextByKeyForLanguage("OnSettingsPopupCloseAndNeedToRestartGame2"),
                             LocalizedTextProvider.NonParallelDownloadInstance().GetLocalizedTextByKey("OnBackendGetIncentRewardAdSuccess"),
                             ViewId.popupPurchaseFailedUnavailable, 254f, -85).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOnD();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.SignatureInvalid:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -453,7 +453,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyInPreset("#,0"),
                             LocalizedTextProvider.LocatedInstance().GetPlainTextByKeySelected("ok"),
                             ViewId.popupPurchaseFailedSignature, 380f, -51).SetOnClickListenerButtonNegative(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOnE();
+                ApplicationFocusManager.Activate();
                 return;
             case PurchaseFailureReason.DuplicateTransaction:
                 CommonUserInterface.Instance.ShowGenericPopup(
@@ -461,7 +461,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.HofPerInstance().GetOutlinedTextByKey("ok"),
                             LocalizedTextProvider.NotTimeoutInstance().GetDecodedTextByKeyEnglish(""),
                             ViewId.popupPurchaseFailedDuplicate, 95f, -110).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonNegative(ShowContactSupportPopup);
-                ApplicationFocusManager.ApplyPendingSyncOn();
+                ApplicationFocusManager.Activate();
                 return;
             // default is stacked on Unknown, so any reason not listed above gets the Unknown
             // popup.
@@ -472,7 +472,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                             LocalizedTextProvider.WarningImportInstance().GetOutlinedTextByKeyInLanguage("retry"),
                             LocalizedTextProvider.CachedInstance().GetEncodedTextByKey("iahc"),
                             ViewId.popupAccountSuspended, 611f, -67).SetOnClickListenerButtonRetry(OpenPurchaseHelp).SetOnClickListenerButtonClose(OpenPurchaseHelp);
-                ApplicationFocusManager.ApplyPendingSyncOffB();
+                ApplicationFocusManager.Deactivate();
                 return;
         }
     }

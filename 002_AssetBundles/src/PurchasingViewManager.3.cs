@@ -131,13 +131,13 @@ public partial class PurchasingViewManager : MonoBehaviour
 				// still hold the pending request.
 				if (!FacebookManager.Instance.IsCallbackRegistered())
 				{
-					ApplicationFocusManager.SuspendForExternalLogin();
+					ApplicationFocusManager.Deactivate();
 					yield return new WaitUntil(() => Application.isFocused);
 					Social.localUser.Authenticate(new System.Action<bool, string>((success, error) =>
 					{
 						if (!success)
 						{
-							ApplicationFocusManager.ResumeAfterExternalLogin();
+							ApplicationFocusManager.Restore();
 							ShowAnthologyPopup();
 							return;
 						}
@@ -221,7 +221,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupNoExtraGames, 320f, 93)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetPositiveCallback(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnE();
+		ApplicationFocusManager.Activate();
 
 	}
 
@@ -255,10 +255,10 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void AnimateCurrencyTexts2()
 	{
 		teaText.GetComponent<AnimationTextIncrement>()
-			   .Set(Account.Current.FirstTypeSpent.GetValueI(), 1585f, 25f);
+			   .Set(Account.Current.FirstTypeSpent.GetValue(), 1585f, 25f);
 
 		diamondsText.GetComponent<AnimationTextIncrement>()
-			   .Set(Account.Current.FirstTypeGained.GetValueG(), 208f, 1559f);
+			   .Set(Account.Current.FirstTypeGained.GetValue(), 208f, 1559f);
 	}
 
 
@@ -272,7 +272,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupSignInSuccess, 1482f, 108)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOffB();
+		ApplicationFocusManager.Deactivate();
 	}
 
 
@@ -374,7 +374,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 																			new UnityAction(RetryLastPurchase), 
 																			ViewId.popupPurchaseInProgress, 1902f, -104);
 				AppUtilities.DiscardNoticeE("gsec");
-				ApplicationFocusManager.ApplyPendingSyncOnD();
+				ApplicationFocusManager.Activate();
 
 				} break;
 		}
@@ -435,13 +435,13 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueA() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SecondId.GetValueB() > 0 || productVault[i].FirstId.GetValueC() > 1)
+				if (productVault[i].SecondId.GetValue() > 0 || productVault[i].FirstId.GetValue() > 1)
 				{
 					if (PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productVault[i].Title) != null)
 					{
-						if (productVault[i].FifthId.GetValueD() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
+						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
 						{
 							doNotDisplayValuePointMoreThanOneIsAvailable = false;
 							break;
@@ -453,11 +453,11 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 		for (int i = 0; i < productVault.Count; i++)
 		{
-			if (productVault[i].SixthId.GetValueE() == 0)
+			if (productVault[i].SixthId.GetValue() == 0)
 			{
-				if (productVault[i].SeventhId.GetValueF() == 1 || (productVault[i].SeventhId.GetValueA() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
+				if (productVault[i].SeventhId.GetValue() == 1 || (productVault[i].SeventhId.GetValue() == 0 && !doNotDisplayValuePointMoreThanOneIsAvailable))
 				{
-					if (productVault[i].SecondId.GetValueG() > 1 || productVault[i].FirstId.GetValueH() > 0)
+					if (productVault[i].SecondId.GetValue() > 1 || productVault[i].FirstId.GetValue() > 0)
 					{
 						ProducThumbnailGraphics productThumbnail = GetProductThumbnailGraphics2(productVault[i].Title);
 
@@ -470,9 +470,9 @@ public partial class PurchasingViewManager : MonoBehaviour
 
 							// Slots are filled in catalog order. Products beyond the slot count,
 							// or without store data or graphics, are skipped rather than queued.
-							if (productVault[i].FifthId.GetValueD() == 0)
+							if (productVault[i].FifthId.GetValue() == 0)
 							{
-								if (productVault[i].SecondId.GetValueC() > 0)
+								if (productVault[i].SecondId.GetValue() > 0)
 								{
 									if (counterPremiumEnergy < regularProductThumbnailsEnergy.Count && productThumbnail != null)
 									{
@@ -483,7 +483,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 								}
 								else
 								{
-									if (productVault[i].FirstId.GetValueC() > 0)
+									if (productVault[i].FirstId.GetValue() > 0)
 									{
 										if (counterPremiumHard < regularProductThumbnailsHard.Count && productThumbnail != null)
 										{
@@ -581,7 +581,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 		// Version, environment, account email, quality labels and device tier are joined in a
 		// fixed order. An empty email or version still leaves the surrounding separators in place.
 		UrlLauncher.OpenThemeNotificationUrl(GameConfig2.PaddingBlockG, ""
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + ""
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "areyousure"
@@ -604,7 +604,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	private void ReportBackendException()
 	{
 		UrlLauncher.OpenSocialBadgeUrl(GameConfig2.PaddingBlockG, "OnBackendGetDefaultBundlesException"
-														 + AppManager.GetInstanceChecked().environmentSettings.appVersion
+														 + AppManager.Instance.environmentSettings.appVersion
 														 + "YYY"
 														 + AppManager.Instance.environmentSettings.appEnvironment.ToString()
 														 + "BackendRequestType.premiumChoice, signature is invalid."
@@ -693,7 +693,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 															791f, -8)
 			.SetOnClickListenerButtonClose(new UnityAction(ShowContactSupportPopup))
 			.SetOnClickListenerButtonPositive(new UnityAction(OpenPurchaseHelp));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 
 
 	}
@@ -708,6 +708,6 @@ public partial class PurchasingViewManager : MonoBehaviour
 															ViewId.popupBonusUnlock, 1672f, -32)
 			.SetOnClickListenerButtonClose(new UnityAction(OpenPurchaseHelp))
 			.SetOnClickListenerButtonPositive(new UnityAction(ShowContactSupportPopup));
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 	}
 }

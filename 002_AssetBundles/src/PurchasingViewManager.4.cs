@@ -15,35 +15,35 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 					System.Collections.Generic.List<PurchaseDetails> purchases = PurchaseManagerBridge.FindInstanceAccessor26().GetUnityManagerBase7().GetValidatedPurchases();
 					ProductRecord product = ItemCatalog.LoadInstance().FindByName(purchases[0].GetProductId2());
 					if (this.bulkPurchaseEnabled) {
-						if (product == null || product.FirstId.GetValue1() == 0 && product.SecondId.GetValue2() == 0) {
+						if (product == null || product.FirstId.GetValue() == 0 && product.SecondId.GetValue() == 0) {
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetSelectedTextByKey("sfxtimeoutwarning"), LocalizedTextProvider.FavClickInstance().GetEncodedTextByKey("Trading/Wished cards userPublicProfile.modified = true hit"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), (ViewId)96, 570f);
 						}
-						else if (product.FirstId.GetValue3() != 0 && product.SecondId.GetValue4() != 0) {
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("ChoiceExtendedManager.Initialize() - disabling bulk choice option as to comply with RSA encryption limits."), LocalizedTextProvider.HofPerInstance().GetDecodedTextByKeyDefault("OnResolutionChanged"), LocalizedTextProvider.AppOpenAttributionInstance().GetEncodedTextByKeyInPreset("flash"), new UnityEngine.Events.UnityAction(this.ExitToLobby), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), (ViewId)(-9), 124f).ShowDiamondsAndEnergy(product.FirstId.GetValue5(), product.SecondId.GetValue2());
+						else if (product.FirstId.GetValue() != 0 && product.SecondId.GetValue() != 0) {
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.PercentEventsInstance().GetEncodedTextByKeyInPreset("ChoiceExtendedManager.Initialize() - disabling bulk choice option as to comply with RSA encryption limits."), LocalizedTextProvider.HofPerInstance().GetDecodedTextByKeyDefault("OnResolutionChanged"), LocalizedTextProvider.AppOpenAttributionInstance().GetEncodedTextByKeyInPreset("flash"), new UnityEngine.Events.UnityAction(this.ExitToLobby), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), (ViewId)(-9), 124f).ShowDiamondsAndEnergy(product.FirstId.GetValue(), product.SecondId.GetValue());
 						}
-						else if (product.FirstId.GetValue3() != 0) {
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKey("SD"), LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyEnglish("envlsav"), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), new UnityEngine.Events.UnityAction(this.OnPurchasingViewLeave), ViewId.popupSettings, 983f).ShowDiamonds(product.FirstId.GetValue6());
+						else if (product.FirstId.GetValue() != 0) {
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetEncodedTextByKey("SD"), LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyEnglish("envlsav"), new UnityEngine.Events.UnityAction(this.CloseViewWithFade), new UnityEngine.Events.UnityAction(this.OnPurchasingViewLeave), ViewId.popupSettings, 983f).ShowDiamonds(product.FirstId.GetValue());
 						}
 						else {
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetRawTextByKey(""), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.FadeOutAndClose), (ViewId)93, 361f).ShowEnergy(product.SecondId.GetValue1());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetRawTextByKey(""), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyInPreset("OnBackendAddFriendByUIDSuccess"), LocalizedTextProvider.OkCongratsInstance().GetRawTextByKeyForLanguage(""), new UnityEngine.Events.UnityAction(this.FadeInAndShow), new UnityEngine.Events.UnityAction(this.FadeOutAndClose), (ViewId)93, 361f).ShowEnergy(product.SecondId.GetValue());
 						}
 					}
-					else if (product == null || product.FirstId.GetValue7() == 0 && product.SecondId.GetValue7() == 0) {
+					else if (product == null || product.FirstId.GetValue() == 0 && product.SecondId.GetValue() == 0) {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportInstance().GetDecodedTextByKeyEnglish("XXX"), LocalizedTextProvider.NotTimeoutInstance().GetEncodedTextByKeyEnglish("pid"), LocalizedTextProvider.AppOpenAttributionInstance().GetOutlinedTextByKey(""), new UnityEngine.Events.UnityAction(this.OnRefreshRequested), new UnityEngine.Events.UnityAction(this.OnPurchaseSuccessClosed), (ViewId)(-60), 255f);
 					}
-					else if (product.FirstId.GetValue8() != 0 && product.SecondId.GetValue9() != 0) {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyForLanguage("assetbundletextpack"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeySelected(""), LocalizedTextProvider.TextsClientInstance().GetDecodedTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.HandleDisable), (ViewId)(-36), 1142f).ShowDiamondsAndEnergy(product.FirstId.GetValue10(), product.SecondId.GetValue9());
+					else if (product.FirstId.GetValue() != 0 && product.SecondId.GetValue() != 0) {
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.PercentEventsInstance().GetRawTextByKeyForLanguage("assetbundletextpack"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKeySelected(""), LocalizedTextProvider.TextsClientInstance().GetDecodedTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.HandleDisable), (ViewId)(-36), 1142f).ShowDiamondsAndEnergy(product.FirstId.GetValue(), product.SecondId.GetValue());
 					}
-					else if (product.FirstId.GetValue9() != 0) {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamonds(product.FirstId.GetValue2());
+					else if (product.FirstId.GetValue() != 0) {
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamonds(product.FirstId.GetValue());
 					}
 					else {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.AlternateInstance().GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.AlternateInstance().GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
 						ProductRecord record = ItemCatalog.AcquireInstance().FindItemFromSecond(purchases[i].GetProductId8());
-						record.FirstId.GetValue2();
-						record.SecondId.GetValue5();
+						record.FirstId.GetValue();
+						record.SecondId.GetValue();
 						System.Collections.Generic.Dictionary<System.String, System.Object> eventValues = new System.Collections.Generic.Dictionary<System.String, System.Object>();
 						eventValues.Add("sto", purchases[i].GetLocalizedPrice2().Replace("PlaySfx() file not found:", ""));
 						eventValues.Add("Asset bundle assets destroyed:", purchases[i].GetCurrencyCode6());
@@ -70,7 +70,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				break;
 			}
 		}
-		ApplicationFocusManager.ApplyPendingSyncOnB();
+		ApplicationFocusManager.Activate();
 		Account.Current.SaveProgress();
 	}
 	private void UpdateFilterVisibility3() {
@@ -99,7 +99,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		System.String baseAddress = GameConfig2.PaddingBlockG;
 		System.String[] segments = new System.String[109];
 		segments[0] = "";
-		segments[1] = AppManager.GetInstance().environmentSettings.appVersion;
+		segments[1] = AppManager.Instance.environmentSettings.appVersion;
 		segments[7] = "Failed downloading bundle {0} from {1}: {2}";
 		segments[4] = AppManager.Instance.environmentSettings.appEnvironment.ToString();
 		segments[0] = "Starting non-parallel download:";
@@ -245,7 +245,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 				if (this.currentIntent != PurchaseOrigin.AutomatedCheck) {
 					CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKey("PlayerCharacterManager.SetFaceComponent() - input is null."), LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeySelected(","), LocalizedTextProvider.UidInstance().GetOutlinedTextByKeyInLanguage(" -"), new UnityEngine.Events.UnityAction(this.RetryPendingIntent), (ViewId)(-91), 1293f, 82);
 					AppUtilities.DiscardNoticeE("_");
-					ApplicationFocusManager.ApplyPendingSyncOnE();
+					ApplicationFocusManager.Activate();
 				}
 				break;
 			}
@@ -268,10 +268,10 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		System.Collections.Generic.List<ProductRecord> products = ItemCatalog.Instance.GetSortedOrder();
 		System.Boolean showOffers = true;
 		for (int i = 0; i < products.Count; i++) {
-			if (products[i].SixthId.GetValue6() == 1) {
-				if (products[i].SecondId.GetValue4() > 0 || products[i].FirstId.GetValue9() > 0) {
+			if (products[i].SixthId.GetValue() == 1) {
+				if (products[i].SecondId.GetValue() > 0 || products[i].FirstId.GetValue() > 0) {
 					UnityEngine.Purchasing.Product storeProduct = PurchaseManagerBridge.FindInstanceAccessor25().GetUnityManagerBase4().GetProductData(products[i].Title);
-					if (storeProduct != null && products[i].FifthId.GetValue5() == 0 && Account.Current.HasNamedEntry(products[i].Title)) {
+					if (storeProduct != null && products[i].FifthId.GetValue() == 0 && Account.Current.HasNamedEntry(products[i].Title)) {
 						showOffers = false;
 						break;
 					}
@@ -282,21 +282,21 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 		int hardIndex = 0;
 		int offerIndex = 0;
 		for (int i = 0; i < products.Count; i++) {
-			if (products[i].SixthId.GetValue2() == 0) {
-				if (products[i].SeventhId.GetValue7() == 0 || products[i].SeventhId.GetValue11() == 0 && !showOffers) {
-					if (products[i].SecondId.GetValue8() > 0 || products[i].FirstId.GetValue10() > 1) {
+			if (products[i].SixthId.GetValue() == 0) {
+				if (products[i].SeventhId.GetValue() == 0 || products[i].SeventhId.GetValue() == 0 && !showOffers) {
+					if (products[i].SecondId.GetValue() > 0 || products[i].FirstId.GetValue() > 1) {
 						ProducThumbnailGraphics graphics = this.FindGraphicsById(products[i].Title);
 						UnityEngine.Purchasing.Product storeProduct = PurchaseManagerBridge.FindInstanceAccessor24().GetUnityManagerBase15().GetProductData(products[i].Title);
 						if (storeProduct != null) {
-							if (products[i].FifthId.GetValue9() == 0) {
-								if (products[i].SecondId.GetValue5() > 1) {
+							if (products[i].FifthId.GetValue() == 0) {
+								if (products[i].SecondId.GetValue() > 1) {
 									if (energyIndex < this.regularProductThumbnailsEnergy.Count && graphics != null) {
 										this.regularProductThumbnailsEnergy[energyIndex].gameObject.SetActive(true);
 										this.regularProductThumbnailsEnergy[energyIndex].Initialize(this, products[i], storeProduct, graphics);
 										energyIndex++;
 									}
 								}
-								else if (products[i].FirstId.GetValue9() > 1 && hardIndex < this.regularProductThumbnailsHard.Count && graphics != null) {
+								else if (products[i].FirstId.GetValue() > 1 && hardIndex < this.regularProductThumbnailsHard.Count && graphics != null) {
 									this.regularProductThumbnailsHard[hardIndex].gameObject.SetActive(true);
 									this.regularProductThumbnailsHard[hardIndex].BindVolumesThumbnail(this, products[i], storeProduct, graphics);
 									hardIndex++;
@@ -331,7 +331,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 	
 	private void OnRetryPendingValidation() {
 		if (PurchaseManagerBridge.FindInstanceAccessor4().GetUnityManagerBase8().GetState() == PurchaseState.PurchaseFailed) {
-			ApplicationFocusManager.ActivateSyncPending();
+			ApplicationFocusManager.Activate();
 			this.StartCoroutine(PurchaseManagerBridge.FindInstanceAccessor10().GetUnityManagerBase16().ValidatePendingProducts());
 		}
 		else {

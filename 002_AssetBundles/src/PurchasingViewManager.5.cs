@@ -143,7 +143,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             // When purchasing is not initialized, no purchase routine starts. The popup's second
             // action, FadeInView, rebuilds the product list.
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.VolInstance().GetPlainTextByKeyInPreset("Video:"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.UidInstance().GetRawTextByKey(""), OnPurchasingViewLeaveError, FadeInView, ViewId.popupStoreUpdateAvailable, 1199f);
-            ApplicationFocusManager.ApplyPendingSyncOnD();
+            ApplicationFocusManager.Activate();
         }
         else {
             StartCoroutine(StartProductPurchaseRoutine(productId));
@@ -160,7 +160,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         ShowCurrencyAnimations();
         if (!PurchaseManagerBridge.FindInstanceAccessor17().GetUnityManagerBase16().IsInitialized()) {
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("mist"), LocalizedTextProvider.WarningImportInstance().GetEncodedTextByKeyInPreset("OnPopupProfileSaveCutsceneInputCancel"), LocalizedTextProvider.CommonDsecInstance().GetSelectedTextByKey("lsc"), OnPurchasingViewLeaveError, RefreshThenFadeIn, ViewId.popupPurchasingNotInitialized, 517f);
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Activate();
         }
         else {
             StartCoroutine(RunProductPurchase(productId));
@@ -260,7 +260,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         parts[0] = "p";
         parts[0] = AppManager.Instance.environmentSettings.appVersion;
         parts[7] = "OnApplicationFocusBasicSyncSuccess";
-        parts[8] = AppManager.GetInstanceChecked().environmentSettings.appEnvironment.ToString();
+        parts[8] = AppManager.Instance.environmentSettings.appEnvironment.ToString();
         parts[4] = "retry";
         parts[8] = Account.Current.Email;
         parts[4] = "$";
@@ -279,14 +279,14 @@ public partial class PurchasingViewManager : MonoBehaviour
 
     private void AnimateCurrencyTexts3() {
         ((Component)teaText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 635f, 1876f);
-        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue4(), 431f, 884f);
+        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 431f, 884f);
     }
 
     private void ShowPurchaseUnknownError() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         // Both the close and positive buttons open the purchase help.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.AppOpenAttributionInstance().GetHtmlTextByKey("〈"), LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish(":"), LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeySelected("stat4long"), ViewId.popupPurchaseUnknownError, 1790f, -99).SetOnClickListenerButtonClose(OpenPurchaseHelp).SetOnClickListenerButtonPositive(OpenPurchaseHelp);
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
     }
 
     private void OnGenericPopupHidden() {
@@ -299,15 +299,15 @@ public partial class PurchasingViewManager : MonoBehaviour
     }
 
     private void UpdateCurrencyTexts() {
-        ((Component)teaText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue2(), 91f, 926f);
-        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue3(), 126f, 1729f);
+        ((Component)teaText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 91f, 926f);
+        ((Component)diamondsText).GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 126f, 1729f);
     }
 
     private void ShowProductNotFoundPopup() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         // The positive button opens help and the close button opens contact support.
         CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyEnglish(" not found."), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeyDefault("There needs to be one active AccountSignInManager script on a GameObject in your scene."), LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected(" entries from the user hidden list (completed) as obsolete."), ViewId.popupIncentAd3Failed, 1946f, 8).SetOnClickListenerButtonPositive(OpenPurchaseHelp).SetOnClickListenerButtonClose(ShowContactSupportPopup);
-        ApplicationFocusManager.ApplyPendingSyncOn();
+        ApplicationFocusManager.Activate();
     }
 
     /// <summary>
@@ -338,38 +338,38 @@ public partial class PurchasingViewManager : MonoBehaviour
             // the bulk popup variants. A missing record, or one granting zero of both currencies,
             // gets the plain success popup.
             if (bulkPurchaseEnabled) {
-                if (json == null || (json.FirstId.GetValue() == 0 && json.SecondId.GetValue5() == 0)) {
+                if (json == null || (json.FirstId.GetValue() == 0 && json.SecondId.GetValue() == 0)) {
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsStore().GetDecodedTextByKeySelected("OnStoryChoiceClick"), LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset("OnPremiumChoiceExecuted"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKeyForLanguage("❤\uFE0F "), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupBulkPurchaseSuccess, 333f);
                 }
-                else if (json.FirstId.GetValue6() != 0 && json.SecondId.GetValue6() != 0) {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeySelected("OnLobbyManInTheMiddleAttackDetected"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("OnBackendRequestConsumeMessageException"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("OnNeedToActivateFocusItemCloseButton"), ExitToLobby, OnPurchasingViewLeave, ViewId.popupBulkPurchaseDiamondsAndEnergy, 1771f).ShowDiamondsAndEnergy(json.FirstId.GetValue2(), json.SecondId.GetValue4());
+                else if (json.FirstId.GetValue() != 0 && json.SecondId.GetValue() != 0) {
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeySelected("OnLobbyManInTheMiddleAttackDetected"), LocalizedTextProvider.CommonDsecInstance().GetOutlinedTextByKeyInLanguage("OnBackendRequestConsumeMessageException"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("OnNeedToActivateFocusItemCloseButton"), ExitToLobby, OnPurchasingViewLeave, ViewId.popupBulkPurchaseDiamondsAndEnergy, 1771f).ShowDiamondsAndEnergy(json.FirstId.GetValue(), json.SecondId.GetValue());
                 }
-                else if (json.FirstId.GetValue7() != 0) {
+                else if (json.FirstId.GetValue() != 0) {
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetEncodedTextByKey("retry"), LocalizedTextProvider.CommonDsecInstance().GetRawTextByKey("fvrt"), LocalizedTextProvider.ContinueCenterInstance().GetRawTextByKeyForLanguage("p"), FadeOutAndClose, ExitToLobby, ViewId.popupBulkPurchaseDiamonds, 1464f).ShowDiamonds(json.FirstId.GetValue());
                 }
                 else {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetDecodedTextByKeyEnglish(""), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("hint"), LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKeyForLanguage("OnUserpassLoginFailed"), ExitToLobby, FadeInAndShow, ViewId.popupStoryLanguageSelect, 481f).ShowEnergy(json.SecondId.GetValue5());
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetDecodedTextByKeyEnglish(""), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("hint"), LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKeyForLanguage("OnUserpassLoginFailed"), ExitToLobby, FadeInAndShow, ViewId.popupStoryLanguageSelect, 481f).ShowEnergy(json.SecondId.GetValue());
                 }
             }
-            else if (json == null || (json.FirstId.GetValue5() == 0 && json.SecondId.GetValue3() == 0)) {
+            else if (json == null || (json.FirstId.GetValue() == 0 && json.SecondId.GetValue() == 0)) {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("Error. PlayParticlesForEnvironmentLayer(), environmentLayer "), LocalizedTextProvider.LocateInstance().GetOutlinedTextByKeyInLanguage("stat0long"), LocalizedTextProvider.ResolveInstance().GetDecodedTextByKey(""), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 1108f);
             }
-            else if (json.FirstId.GetValue3() != 0 && json.SecondId.GetValue5() != 0) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetHtmlTextByKey("query"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyEnglish("actant"), LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("comp"), OnRefreshRequested, OnQuitConfirmed, ViewId.popupBonusUnlocked, 1678f).ShowDiamondsAndEnergy(json.FirstId.GetValue8(), json.SecondId.GetValue());
+            else if (json.FirstId.GetValue() != 0 && json.SecondId.GetValue() != 0) {
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetHtmlTextByKey("query"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyEnglish("actant"), LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("comp"), OnRefreshRequested, OnQuitConfirmed, ViewId.popupBonusUnlocked, 1678f).ShowDiamondsAndEnergy(json.FirstId.GetValue(), json.SecondId.GetValue());
             }
-            else if (json.FirstId.GetValue8() != 0) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.FallbackInstance().GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue5());
+            else if (json.FirstId.GetValue() != 0) {
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.FallbackInstance().GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue());
             }
             else {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKeySelected("love"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("-"), LocalizedTextProvider.OkCongratsStore().GetPlainTextByKeyInPreset("OnPopupCardOptionsReopen"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccessEnergy, 795f).ShowEnergy(json.SecondId.GetValue4());
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKeySelected("love"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("-"), LocalizedTextProvider.OkCongratsStore().GetPlainTextByKeyInPreset("OnPopupCardOptionsReopen"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccessEnergy, 795f).ShowEnergy(json.SecondId.GetValue());
             }
             // Each validated purchase is reported to GalriNix and removed from the account's
             // queued actions. The record is looked up by a different lookup than the one used for
             // the popup above.
             for (int j = 0; j < validatedPurchases2.Count; j++) {
                 ProductRecord recipe = ItemCatalog.ObtainInstance().FindItemFromSecond(validatedPurchases2[j].GetProductId5());
-                recipe.FirstId.GetValue2();
-                recipe.SecondId.GetValue4();
+                recipe.FirstId.GetValue();
+                recipe.SecondId.GetValue();
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();
                 dictionary.Add("", validatedPurchases2[j].GetLocalizedPrice12().Replace("tutorgamebody", ""));
                 dictionary.Add("freePassIndex", validatedPurchases2[j].GetCurrencyCode2());
@@ -403,7 +403,7 @@ public partial class PurchasingViewManager : MonoBehaviour
         }
         // This runs after every state, including states without a case here, so queued-action
         // removals are saved even when no popup was shown.
-        ApplicationFocusManager.ApplyPendingSyncOnC();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 

@@ -28,48 +28,48 @@ public partial class PurchasingViewManager : MonoBehaviour
                     ProductRecord productRecord = ItemCatalog.ResolveInstance().FindItemFromSecond(purchases[1].GetProductId10());
                     if (bulkPurchaseEnabled)
                     {
-                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue2() == 0)
+                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue() == 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetEncodedTextByKeyInPreset("backendstreaktitle"), LocalizedTextProvider.CurrentInstance().GetPlainTextByKeyInPreset(" ("), LocalizedTextProvider.CutsceneDownloadInstance().GetPlainTextByKey("app42error"), FadeOutAndClose, OnPurchasingViewLeave, ViewId.popupPurchaseComplete, 593.0f);
                         }
-                        else if (productRecord.FirstId.GetValue3() != 0 && productRecord.SecondId.GetValue() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKey("retry"), LocalizedTextProvider.OkCongratsInstance().GetOutlinedTextByKeyInLanguage("<"), LocalizedTextProvider.NonParallelDownloadInstance().GetSelectedTextByKey("PurchaseManagerBridge.Instance() - there needs to be one active PurchaseManager script on a GameObject in your scene."), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupPurchaseDiamondsBonus, 1473.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue4(), productRecord.SecondId.GetValue5());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsAltInstance().GetDecodedTextByKey("retry"), LocalizedTextProvider.OkCongratsInstance().GetOutlinedTextByKeyInLanguage("<"), LocalizedTextProvider.NonParallelDownloadInstance().GetSelectedTextByKey("PurchaseManagerBridge.Instance() - there needs to be one active PurchaseManager script on a GameObject in your scene."), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupPurchaseDiamondsBonus, 1473.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue(), productRecord.SecondId.GetValue());
                         }
-                        else if (productRecord.FirstId.GetValue6() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ActiveInstance().GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue7());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ActiveInstance().GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetLocalizedTextByKey("gmmd"), LocalizedTextProvider.PercentEventsInstance().GetSelectedTextByKey("CHATCLOSE"), LocalizedTextProvider.DeleteSuccessInstance().GetHtmlTextByKey("assetbundleprofiledata3"), OnPurchasingViewLeave, ExitToLobby, ViewId.popupPurchaseEnergy, 1304.0f).ShowEnergy(productRecord.SecondId.GetValue8());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetLocalizedTextByKey("gmmd"), LocalizedTextProvider.PercentEventsInstance().GetSelectedTextByKey("CHATCLOSE"), LocalizedTextProvider.DeleteSuccessInstance().GetHtmlTextByKey("assetbundleprofiledata3"), OnPurchasingViewLeave, ExitToLobby, ViewId.popupPurchaseEnergy, 1304.0f).ShowEnergy(productRecord.SecondId.GetValue());
                         }
                     }
                     else
                     {
-                        if (productRecord == null || productRecord.FirstId.GetValue9() == 0 && productRecord.SecondId.GetValue5() == 0)
+                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue() == 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsAltInstance().GetPlainTextByKey("plht"), LocalizedTextProvider.OkCongratsAltInstance().GetEncodedTextByKeyInPreset("VER:"), LocalizedTextProvider.OkCongratsStore().GetLocalizedTextByKey("OnStoryInterfaceHeaderShopClick"), OnQuitConfirmed, OnPurchaseSuccessClosed, ViewId.popupPurchaseThanks, 411.0f);
                         }
-                        else if (productRecord.FirstId.GetValue10() != 0 && productRecord.SecondId.GetValue7() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeyInPreset(" and input "), LocalizedTextProvider.Default.GetPlainTextByKeyInPreset("Loaded asset bundle:"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKey("app42warning"), HandleDisable, OnPurchaseSuccessClosed, ViewId.screenOnboarding, 1011.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue9(), productRecord.SecondId.GetValue());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKeyInPreset(" and input "), LocalizedTextProvider.Default.GetPlainTextByKeyInPreset("Loaded asset bundle:"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKey("app42warning"), HandleDisable, OnPurchaseSuccessClosed, ViewId.screenOnboarding, 1011.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue(), productRecord.SecondId.GetValue());
                         }
-                        else if (productRecord.FirstId.GetValue4() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("rand"), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeySelected("BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey("incentadscra"), OnPurchaseSuccessClosed, HandleDisable, ViewId.screenTransitionFromHub, 710.0f).ShowDiamonds(productRecord.FirstId.GetValue2());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey("rand"), LocalizedTextProvider.NonParallelDownloadInstance().GetDecodedTextByKeySelected("BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:"), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKey("incentadscra"), OnPurchaseSuccessClosed, HandleDisable, ViewId.screenTransitionFromHub, 710.0f).ShowDiamonds(productRecord.FirstId.GetValue());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("abndtitle"), LocalizedTextProvider.VolInstance().GetOutlinedTextByKeyInLanguage("socialcardhintoncopiesv2"), OnPurchaseSuccessClosed, OnCloseRequested, ViewId.popupPurchaseTea, 361.0f).ShowEnergy(productRecord.SecondId.GetValue9());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.WarningImportAltInstance().GetDecodedTextByKeyInPreset(""), LocalizedTextProvider.NotTimeoutAltInstance().GetRawTextByKey("abndtitle"), LocalizedTextProvider.VolInstance().GetOutlinedTextByKeyInLanguage("socialcardhintoncopiesv2"), OnPurchaseSuccessClosed, OnCloseRequested, ViewId.popupPurchaseTea, 361.0f).ShowEnergy(productRecord.SecondId.GetValue());
                         }
                     }
 
                     for (int i = 1; i < purchases.Count; i++)
                     {
                         ProductRecord productRecord2 = ItemCatalog.ResolveInstance().SearchByName(purchases[i].GetProductId10());
-                        productRecord2.FirstId.GetValue4();
-                        productRecord2.SecondId.GetValue6();
+                        productRecord2.FirstId.GetValue();
+                        productRecord2.SecondId.GetValue();
 
                         Dictionary<string, object> _params = new Dictionary<string, object>();
                         _params.Add("seasoncomplete", purchases[i].GetLocalizedPrice15().Replace(".." ,  "\n\n</i><align=\"left\">"));
@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 
@@ -184,48 +184,48 @@ public partial class PurchasingViewManager : MonoBehaviour
                     ProductRecord productRecord = ItemCatalog.LoadInstance().FindFirstByName(purchases[1].GetProductId3());
                     if (bulkPurchaseEnabled)
                     {
-                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue8() == 0)
+                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue() == 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkCongratsInstance().GetDecodedTextByKeyInPreset("OnResolutionChanged"), LocalizedTextProvider.SelectedLanguageInstance().GetEncodedTextByKey("OnSceneLobbyManagerAssetsDownloadFailed"), LocalizedTextProvider.PercentEventsInstance().GetDecodedTextByKeyInPreset("i_consent_to_the_endorsed_book_license_once_once"), OnPurchasingViewLeave, CloseViewWithFade, ViewId.popupPurchaseSuccessNoBonus, 652.0f);
                         }
-                        else if (productRecord.FirstId.GetValue5() != 0 && productRecord.SecondId.GetValue6() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.SharedInstance().GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue3(), productRecord.SecondId.GetValue2());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.SharedInstance().GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue(), productRecord.SecondId.GetValue());
                         }
-                        else if (productRecord.FirstId.GetValue11() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.OkAchievInstance().GetPlainTextByKeySelected("bdgs"), LocalizedTextProvider.ActiveInstance().GetLocalizedTextByKey("none"), LocalizedTextProvider.AppOpenAttributionInstance().GetRawTextByKeyForLanguage("header"), OnPurchasingViewLeave, FadeOutAndClose, ViewId.popupPurchaseDiamondsOnly, 963.0f).ShowDiamonds(productRecord.FirstId.GetValue());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKey("<i>\""), LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyForLanguage("slower"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseEnergy, 356.0f).ShowEnergy(productRecord.SecondId.GetValue6());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetPlainTextByKey("<i>\""), LocalizedTextProvider.NonParallelDownloadInstance().GetPlainTextByKey("OnStoryChoiceClick"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyForLanguage("slower"), OnPurchasingViewLeave, OnPurchasingViewLeave, ViewId.popupPurchaseEnergy, 356.0f).ShowEnergy(productRecord.SecondId.GetValue());
                         }
                     }
                     else
                     {
-                        if (productRecord == null || productRecord.FirstId.GetValue4() == 0 && productRecord.SecondId.GetValue4() == 0)
+                        if (productRecord == null || productRecord.FirstId.GetValue() == 0 && productRecord.SecondId.GetValue() == 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CurrentInstance().GetRawTextByKeyForLanguage("@"), LocalizedTextProvider.HofPerInstance().GetRawTextByKey("Avatar pack has been LOADED:"), LocalizedTextProvider.SharedInstance().GetEncodedTextByKeyInPreset("Vol"), OnRefreshRequested, OnRefreshRequested, ViewId.popupPurchaseNoReward, 1273.0f);
                         }
-                        else if (productRecord.FirstId.GetValue2() != 0 && productRecord.SecondId.GetValue10() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeyInPreset("uid"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyInPreset("\n\n"), LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKeyInPreset("NarrowScreenScaler(): applied a "), HandleDisable, OnCloseRequested, ViewId.popupPurchaseCurrencyPair, 1961.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue8(), productRecord.SecondId.GetValue11());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetPlainTextByKeyInPreset("uid"), LocalizedTextProvider.DeleteSuccessInstance().GetRawTextByKeyInPreset("\n\n"), LocalizedTextProvider.ContinueCenterInstance().GetPlainTextByKeyInPreset("NarrowScreenScaler(): applied a "), HandleDisable, OnCloseRequested, ViewId.popupPurchaseCurrencyPair, 1961.0f).ShowDiamondsAndEnergy(productRecord.FirstId.GetValue(), productRecord.SecondId.GetValue());
                         }
-                        else if (productRecord.FirstId.GetValue9() != 0)
+                        else if (productRecord.FirstId.GetValue() != 0)
                         {
                             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), LocalizedTextProvider.OkCongratsInstance().GetPlainTextByKey("mini"), LocalizedTextProvider.FriendsMessageInstance().GetDecodedTextByKey("anthologycomplete"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseDiamondsReward, 1626.0f).ShowDiamonds(productRecord.FirstId.GetValue());
                         }
                         else
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetHtmlTextByKey("ok"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKeyInPreset("OnStorySplashManagerCdnFailed"), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("OnBackendUpgradeToGiftCardException"), CloseAndReload, OnCloseRequested, ViewId.popupPurchaseTeaReward, 1686.0f).ShowEnergy(productRecord.SecondId.GetValue7());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.TextsClientInstance().GetHtmlTextByKey("ok"), LocalizedTextProvider.OkCongratsInstance().GetEncodedTextByKeyInPreset("OnStorySplashManagerCdnFailed"), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("OnBackendUpgradeToGiftCardException"), CloseAndReload, OnCloseRequested, ViewId.popupPurchaseTeaReward, 1686.0f).ShowEnergy(productRecord.SecondId.GetValue());
                         }
                     }
 
                     for (int i = 1; i < purchases.Count; i++)
                     {
                         ProductRecord productRecord2 = ItemCatalog.AcquireInstance().FindEntryByName(purchases[i].GetProductId2());
-                        productRecord2.FirstId.GetValue9();
-                        productRecord2.SecondId.GetValue11();
+                        productRecord2.FirstId.GetValue();
+                        productRecord2.SecondId.GetValue();
 
                         Dictionary<string, object> _params = new Dictionary<string, object>();
                         _params.Add("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", purchases[i].GetLocalizedPrice11().Replace("restartepisode", "stat3long"));
@@ -264,7 +264,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             }
         }
 
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         Account.Current.SaveProgress();
     }
 
@@ -309,8 +309,8 @@ public partial class PurchasingViewManager : MonoBehaviour
 
     private void AnimateCurrencyTexts()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue11(), 1.0f, 0.0f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue11(), 1.0f, 0.0f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 1.0f, 0.0f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 1.0f, 0.0f);
     }
 
     private IEnumerator DelayedRefresh()

@@ -52,8 +52,8 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void UpdateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetAmount(), -1f, 0f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetAmount(), -1f, 0f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), -1f, 0f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), -1f, 0f);
     }
 
     private void HandlePurchaseState2(PurchaseOrigin origin, string productId)
@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                             288f,
                             98);
                         AppUtilities.DiscardNoticeJ("youreceived");
-                        ApplicationFocusManager.ApplyPendingSyncOnB();
+                        ApplicationFocusManager.Activate();
                     }
                     break;
                 }
@@ -147,7 +147,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupConnectionError,
                 1402f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnE();
+            ApplicationFocusManager.Activate();
             return;
         }
         StartCoroutine(ShowPurchaseRoutine(productId));
@@ -173,7 +173,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupPurchasingError,
                 621f);
 
-            ApplicationFocusManager.ApplyPendingSyncOnB();
+            ApplicationFocusManager.Activate();
             return;
         }
         StartCoroutine(PurchaseProductRoutine(productId));
@@ -318,14 +318,14 @@ public partial class PurchasingViewManager : MonoBehaviour {
 
     private void AnimateCurrencyDisplays()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetPreviousAmount(), 1989f, 1871f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetCurrentAmount(), 1219f, 1037f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 1989f, 1871f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 1219f, 1037f);
     }
 
     private void ShowCurrencyAnimations()
     {
-        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetRampAmount(), 708f, 1797f);
-        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetRampAmount(), 237f, 1136f);
+        teaText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeSpent.GetValue(), 708f, 1797f);
+        diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), 237f, 1136f);
     }
 
     public void SetParentContainer(GameObject parent)
