@@ -364,7 +364,7 @@ public partial class Account
             authToken = json["oid"];
             if (authToken == null || authToken.Length == 0)
             {
-                authToken = GetCachedSessionKey();
+                authToken = GetCachedIdentifier();
             }
 
             // -1 means no active slot. GetSnapshot returns null in that case.
@@ -521,7 +521,7 @@ public partial class Account
                         SaveStateSync storySave = new SaveStateSync(storyArray[i].AsObject, lightLoad);
                         // Only the first save for an asset index in this slot is kept. Later saves
                         // with the same index are logged, left out, and set foundDuplicate.
-                        if (GetStorySave(storySave.State.AssetIndex, slot) == null)
+                        if (GetStorySave2(storySave.State.Index, slot) == null)
                         {
                             // Moving components into anthology saves happens only on a full load
                             // and only for slot 0.
@@ -530,16 +530,16 @@ public partial class Account
                                 // First pass: persistent components in Extra always overwrite the
                                 // anthology's components once an anthology save is found or
                                 // created.
-                                if (storySave.Extra.AvatarComponents.Count > 0)
+                                if (storySave.Extra.Labels.Count > 0)
                                 {
-                                    totalPersistentFound += storySave.Extra.AvatarComponents.Count;
+                                    totalPersistentFound += storySave.Extra.Labels.Count;
                                     SaveSlotData anthologySave = null;
                                     // An anthology save whose SecondaryIndex equals the story's
                                     // asset index is used first. The lookup table is tried only if
                                     // none is found.
                                     for (int k = 0; k < AnthologyStates.Count; k++)
                                     {
-                                        if (AnthologyStates[k].SecondaryIndex == storySave.State.AssetIndex)
+                                        if (AnthologyStates[k].SecondaryIndex == storySave.State.Index)
                                         {
                                             anthologySave = AnthologyStates[k];
                                             break;
@@ -560,7 +560,7 @@ public partial class Account
                                                 int anthologyIndex = -1;
                                                 for (int index = 0; index < lookup.Length; index++)
                                                 {
-                                                    if (lookup[index] == storySave.State.AssetIndex)
+                                                    if (lookup[index] == storySave.State.Index)
                                                     {
                                                         anthologyIndex = index;
                                                         for (int m = 0; m < AnthologyStates.Count; m++)
@@ -583,7 +583,7 @@ public partial class Account
                                                 // created.
                                                 if (anthologySave == null && anthologyIndex >= 0)
                                                 {
-                                                    AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.AssetIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+                                                    AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
                                                     SceneLobbyManager2.newSaveSystemErrorCode1 = 1;
                                                     anthologySave = GetOrAddStory(anthologyIndex);
                                                 }
@@ -604,13 +604,13 @@ public partial class Account
                                     {
                                         // New lists are built, so the anthology does not share
                                         // list instances with the story save.
-                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.AvatarComponents);
-                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.AvatarPackIds);
+                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.Labels);
+                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.Ids);
                                         totalOffloaded += anthologySave.AvatarComponents.Count;
                                     }
                                     else
                                     {
-                                        AppUtilities.DiscardNoticeJ("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.State.AssetIndex + ". Retrieving persistent save data is impossible.");
+                                        AppUtilities.DiscardNoticeJ("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.State.Index + ". Retrieving persistent save data is impossible.");
                                         SceneLobbyManager2.newSaveSystemErrorCode1 = 3;
                                     }
                                 }
@@ -618,14 +618,14 @@ public partial class Account
                                 // Second pass: components in Data are copied only under the size
                                 // rule below. This pass sets newSaveSystemErrorCode2, not
                                 // newSaveSystemErrorCode1.
-                                if (storySave.Data.AvatarComponents.Count > 0)
+                                if (storySave.Data.AccessoryComponents.Count > 0)
                                 {
                                     try
                                     {
                                         SaveSlotData anthologySave = null;
                                         for (int k = 0; k < AnthologyStates.Count; k++)
                                         {
-                                            if (AnthologyStates[k].SecondaryIndex == storySave.State.AssetIndex)
+                                            if (AnthologyStates[k].SecondaryIndex == storySave.State.Index)
                                             {
                                                 anthologySave = AnthologyStates[k];
                                                 break;
@@ -642,7 +642,7 @@ public partial class Account
                                                     int anthologyIndex = -1;
                                                     for (int index = 0; index < lookup.Length; index++)
                                                     {
-                                                        if (lookup[index] == storySave.State.AssetIndex)
+                                                        if (lookup[index] == storySave.State.Index)
                                                         {
                                                             anthologyIndex = index;
                                                             for(int m=0;m<AnthologyStates.Count;m++)
@@ -658,7 +658,7 @@ public partial class Account
                                                     }
                                                     if (anthologySave == null && anthologyIndex >= 0)
                                                     {
-                                                        AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.AssetIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+                                                        AppUtilities.DiscardNoticeB("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.State.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
                                                         SceneLobbyManager2.newSaveSystemErrorCode2 = 1;
                                                         anthologySave = GetOrAddStory(anthologyIndex);
                                                     }
@@ -682,12 +682,12 @@ public partial class Account
                                             // components beyond the anthology). Example: with 4 in
                                             // the anthology, a story with 11 copies, since
                                             // 4+6=10<11, and a story with 10 does not.
-                                            if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AvatarComponents.Count > 0
-                                                || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AvatarComponents.Count)
+                                            if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AccessoryComponents.Count > 0
+                                                || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AccessoryComponents.Count)
                                             {
-                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AvatarComponents.Count + " components from body " + storySave.State.AssetIndex + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
-                                                anthologySave.AvatarComponents = new List<string>(storySave.Data.AvatarComponents);
-                                                anthologySave.AvatarPackIds = new List<int>(storySave.Data.AvatarPackIds);
+                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.Index + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
+                                                anthologySave.AvatarComponents = new List<string>(storySave.Data.AccessoryComponents);
+                                                anthologySave.AvatarPackIds = new List<int>(storySave.Data.AppKeys);
                                                 totalOffloaded += anthologySave.AvatarComponents.Count;
                                                 
                                                     // After the copy, the story progress is applied and
@@ -710,7 +710,7 @@ public partial class Account
                         }
                         else
                         {
-                            AppUtilities.DiscardNoticeB("Skiped loading duplicate story save with index " + storySave.State.AssetIndex + " and save slot " + storySave.SlotId);
+                            AppUtilities.DiscardNoticeB("Skiped loading duplicate story save with index " + storySave.State.Index + " and save slot " + storySave.SlotId);
                             foundDuplicate = true;
                         }
                     }
@@ -741,7 +741,7 @@ public partial class Account
                 {
                     FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.bugRep.ToString(), DiagnosticEvent.handBfix.ToString(), AnalyticsEvent.bugDupStr.ToString(), false, false);
                     AppUtilities.DiscardNoticeB("All stories will be synced with server due to duplicate save system error.");
-                    ResetStoryProgress();
+                    UnlockAllStories();
                 }
             }
 

@@ -220,21 +220,21 @@ public partial class Account
 				// its component count to num.
 				if (!isFull && AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetStoryIndex(AnthologyStates[i].AssetIndex) >= 1)
 				{
-					SaveStateSync storySave = GetStorySave(AssetQueries.GetStoryIndex(AnthologyStates[i].AssetIndex), 1);
+					SaveStateSync storySave = GetStorySave2(AssetQueries.GetStoryIndex(AnthologyStates[i].AssetIndex), 1);
 					if (storySave != null)
 					{
 						// The revision is marked only when the linked asset index actually
 						// changes.
-						if (AnthologyStates[i].SecondaryIndex != storySave.State.AssetIndex)
+						if (AnthologyStates[i].SecondaryIndex != storySave.State.Index)
 						{
-							AnthologyStates[i].SecondaryIndex = storySave.State.AssetIndex;
-							storySave.State.MarkRevision(1);
+							AnthologyStates[i].SecondaryIndex = storySave.State.Index;
+							storySave.State.SetSyncLevelA(1);
 						}
-						storySave.Extra.AvatarComponents = new List<string>(AnthologyStates[i].AvatarComponents);
-						storySave.Extra.AvatarPackIds = new List<int>(AnthologyStates[i].AvatarPackIds);
-						if (storySave.State.GetMode() == 0)
+						storySave.Extra.Labels = new List<string>(AnthologyStates[i].AvatarComponents);
+						storySave.Extra.Ids = new List<int>(AnthologyStates[i].AvatarPackIds);
+						if (storySave.State.GetSyncLevelA() == 0)
 						{
-							num += storySave.Extra.AvatarComponents.Count;
+							num += storySave.Extra.Labels.Count;
 						}
 					}
 				}
@@ -310,7 +310,7 @@ public partial class Account
 			}
 		}
 		json["nam"] = AppUtilities.DeviceIdOrGeneratedA();
-		json["errortitle"] = GetCachedSessionKey();
+		json["errortitle"] = GetCachedIdentifier();
 		json["bestvalue"] = ActiveSlot.ToString();
 		json["restartseason"] = ActiveShareSlot.ToString();
 		json["OnBackendRequestSendMessageException"] = ActiveAnthologySlot.ToString();
@@ -408,7 +408,7 @@ public partial class Account
 			JSONArray slotArray = new JSONArray();
 			for (int k = 1; k < slotRecords[j].Count; k++)
 			{
-				slotArray.Add(slotRecords[j][k].ExportBackup(isFull));
+				slotArray.Add(slotRecords[j][k].ExportFullState(isFull));
 			}
 			if (j == 0)
 			{
@@ -584,14 +584,14 @@ public partial class Account
 					{
 						if (!flag)
 						{
-							if (AppUtilities.IsBitSet(slotRecords[i][j].State.ChapterFlags, k))
+							if (AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 							{
 								flag = true;
 							}
 						}
-						else if (!AppUtilities.IsBitSet(slotRecords[i][j].State.ChapterFlags, k))
+						else if (!AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 						{
-							AppUtilities.ClearBitViaArray(ref slotRecords[i][j].State.ChapterFlags, k);
+							AppUtilities.ClearBitViaArray(ref slotRecords[i][j].State.Flags, k);
 							string[] array = new string[6] { "OnPromoCodeConsumeException", null, null, null, null, null };
 							array[0] = k.ToString();
 							array[4] = "envlhrw";
@@ -599,7 +599,7 @@ public partial class Account
 							array[5] = "<i>";
 							array[4] = j.ToString();
 							array[3] = "OnPopupSaveSlotInputCancel";
-							array[5] = slotRecords[i][j].State.AssetIndex.ToString();
+							array[5] = slotRecords[i][j].State.Index.ToString();
 							AppUtilities.DiscardNoticeE(string.Concat(array));
 							FirebaseAnalyticsManager.GetSharedInstanceSilent().TrackGatedEventFour(true, ((FeatureEvent)42).ToString(), ((DiagnosticEvent)82).ToString(), "ched", false, true);
 						}
@@ -618,16 +618,16 @@ public partial class Account
 					{
 						if (!flag)
 						{
-							if (AppUtilities.IsBitSet(slotRecords[n][r].State.ChapterFlags, m) && !AppUtilities.IsBitSet(slotRecords[n][r].State.ChapterFlags, m + 1))
+							if (AppUtilities.IsBitSet(slotRecords[n][r].State.Flags, m) && !AppUtilities.IsBitSet(slotRecords[n][r].State.Flags, m + 1))
 							{
 								flag = true;
 							}
 						}
-						else if (!AppUtilities.IsBitSet(slotRecords[n][r].State.ChapterFlags, m) && slotRecords[n][r].State.ChapterRange[1] == slotRecords[n][r].State.ChapterRange[0] && m <= slotRecords[n][r].State.ChapterRange[0])
+						else if (!AppUtilities.IsBitSet(slotRecords[n][r].State.Flags, m) && slotRecords[n][r].State.Progress[1] == slotRecords[n][r].State.Progress[0] && m <= slotRecords[n][r].State.Progress[0])
 						{
 							// The bit is cleared before reporting, so the same record is not
 							// reported again on the next run.
-							AppUtilities.ClearBitViaArray(ref slotRecords[n][r].State.ChapterFlags, m);
+							AppUtilities.ClearBitViaArray(ref slotRecords[n][r].State.Flags, m);
 							string[] parts = new string[9]
 							{
 								"body", m.ToString(), null, null, null, null, null, null, null
@@ -637,7 +637,7 @@ public partial class Account
 							parts[2] = "OnApplicationFocusNeedToUpdateCurrency";
 							parts[8] = r.ToString();
 							parts[8] = "OnCutsceneViewAssetsDownloadSuccess";
-							parts[5] = slotRecords[n][r].State.AssetIndex.ToString();
+							parts[5] = slotRecords[n][r].State.Index.ToString();
 							AppUtilities.DiscardNoticeE(string.Concat(parts));
 							FirebaseAnalyticsManager.GetSharedInstanceChecked().LogEvent(false, ((FeatureEvent)28).ToString(), ((DiagnosticEvent)(-19)).ToString(), "ok", false, true);
 						}
@@ -673,9 +673,9 @@ public partial class Account
 						{
 							for (int k = 0; k < slotRecords[j].Count; k++)
 							{
-								if (slotRecords[j][k].State.AssetIndex == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[AssetsManager.GetInstance().anthologyAssets[i].header.availableStories.Count - 1])
+								if (slotRecords[j][k].State.Index == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[AssetsManager.GetInstance().anthologyAssets[i].header.availableStories.Count - 1])
 								{
-									if (!AppUtilities.IsBitSet(slotRecords[j][k].State.ChapterFlags, storyHeader.totalChaptersCount - 1))
+									if (!AppUtilities.IsBitSet(slotRecords[j][k].State.Flags, storyHeader.totalChaptersCount - 1))
 									{
 										break;
 									}

@@ -16,17 +16,17 @@ public partial class Account
             for (int story = 0; story < slotRecords[0].Count; story += 1) {
                 int completed = 0;
                 for (int chapter = 0; chapter < 20; chapter += 1) {
-                    if (AppUtilities.IsBitSet(slotRecords[0][story].State.CompletedChapters, chapter)) {
+                    if (AppUtilities.IsBitSet(slotRecords[0][story].State.Flags, chapter)) {
                         completed += 1;
                     }
                 }
                 try {
                     for (int slot = 1; slot < slotRecords.Length; slot += 1) {
                         for (int entry = 0; entry < slotRecords[slot].Count; entry += 1) {
-                            if (slotRecords[slot][entry].State.AssetIndex == slotRecords[0][story].State.AssetIndex) {
+                            if (slotRecords[slot][entry].State.Index == slotRecords[0][story].State.Index) {
                                 int slotCompleted = 0;
                                 for (int slotChapter = 0; slotChapter < 20; slotChapter += 1) {
-                                    if (AppUtilities.IsBitSet(slotRecords[slot][entry].State.CompletedChapters, slotChapter)) {
+                                    if (AppUtilities.IsBitSet(slotRecords[slot][entry].State.Flags, slotChapter)) {
                                         slotCompleted += 1;
                                         // Because this check runs while the bits are still being
                                         // counted, completed ends up as the maximum over slots.
@@ -58,7 +58,7 @@ public partial class Account
     /// </summary>
     public SaveStateSync FindLatestAvailableStory(AssetAnthologyHeader header) {
         for (int i = header.availableStories.Count - 1; i >= 1; i -= 1) {
-            SaveStateSync save = GetStorySave(header.availableStories[i], -1);
+            SaveStateSync save = GetStorySave2(header.availableStories[i], -1);
             if (save != null) {
                 return save;
             }
@@ -147,11 +147,11 @@ public partial class Account
             for (int slot = 0; slot < slotRecords.Length; slot += 1) {
                 for (int entry = 0; entry < slotRecords[slot].Count; entry += 1) {
                     if (!slotRecords[slot][entry].State.IsUnlockValid()) {
-                        slotRecords[slot][entry].State.SetUnlocked(0);
+                        slotRecords[slot][entry].State.SetSyncLevelA(0);
                         if (slot != 0) {
                             for (int defaultEntry = 0; defaultEntry < slotRecords[0].Count; defaultEntry += 1) {
-                                if (slotRecords[0][defaultEntry].State.AssetIndex == slotRecords[slot][entry].State.AssetIndex) {
-                                    slotRecords[0][defaultEntry].State.SetUnlocked(0);
+                                if (slotRecords[0][defaultEntry].State.Index == slotRecords[slot][entry].State.Index) {
+                                    slotRecords[0][defaultEntry].State.SetSyncLevelA(0);
                                 }
                             }
                         }
@@ -240,8 +240,8 @@ public partial class Account
                         bool found = false;
                         for (int slot = 0; slot < slotRecords.Length; slot += 1) {
                             for (int entry = 0; entry < slotRecords[slot].Count; entry += 1) {
-                                if (slotRecords[slot][entry].State.AssetIndex == AssetsManager.Instance.anthologyAssets[i].header.availableStories[AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count - 1]) {
-                                    if (!AppUtilities.IsBitSet(slotRecords[slot][entry].State.CompletedChapters, lastStory.totalChaptersCount - 1)) {
+                                if (slotRecords[slot][entry].State.Index == AssetsManager.Instance.anthologyAssets[i].header.availableStories[AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count - 1]) {
+                                    if (!AppUtilities.IsBitSet(slotRecords[slot][entry].State.Flags, lastStory.totalChaptersCount - 1)) {
                                         // Leaves only this slot; the remaining slots are still
                                         // searched.
                                         break;
@@ -295,9 +295,9 @@ public partial class Account
         SaveSlotData anthologySave = FindAnthologyState(anthologyIndex);
         if (anthologySave != null) {
             for (int slot = anthologySave.DefaultSlot, i = 0; i < slotRecords[slot].Count; i += 1) {
-                if (AssetQueries.IsStoryInAnthology(slotRecords[slot][i].State.AssetIndex, anthologyIndex) && slotRecords[slot][i].State.Checkpoints[0] == slotRecords[slot][i].State.Checkpoints[1] && slotRecords[slot][i].State.Checkpoints[0] == -1 && slotRecords[slot][i].State.ProgressCount == 0) {
+                if (AssetQueries.IsStoryInAnthology(slotRecords[slot][i].State.Index, anthologyIndex) && slotRecords[slot][i].State.Progress[0] == slotRecords[slot][i].State.Progress[1] && slotRecords[slot][i].State.Progress[0] == -1 && slotRecords[slot][i].State.Phase == 0) {
                     // The story's AssetIndex goes into the anthologyId position of the key.
-                    result.Add(EncodeStoryKey(slotRecords[slot][i].State.AssetIndex, slot));
+                    result.Add(EncodeStoryKey(slotRecords[slot][i].State.Index, slot));
                 }
             }
         } else {
@@ -413,7 +413,7 @@ public partial class Account
     public void UnlockAllStories() {
         for (int slot = 0; slot < slotRecords.Length; slot += 1) {
             for (int entry = 0; entry < slotRecords[slot].Count; entry += 1) {
-                slotRecords[slot][entry].State.SetUnlocked(1);
+                slotRecords[slot][entry].State.SetSyncLevelA(1);
             }
         }
     }

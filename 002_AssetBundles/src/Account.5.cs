@@ -181,8 +181,8 @@ public partial class Account {
 						bool found = true;
 						for(int b = 0; b < slotRecords.Length; b ++) {
 							for(int c = 0; c < slotRecords[b].Count; c ++) {
-								if(slotRecords[b][c].State.AssetIndex == AssetsManager.Instance.anthologyAssets[a].header.availableStories[(AssetsManager.Instance.anthologyAssets[a].header.availableStories.Count-1)]) {
-									if(!AppUtilities.IsBitSet(slotRecords[b][c].State.FBDDKBKFNKM, lastStoryHeader.totalChaptersCount - 1)) {
+								if(slotRecords[b][c].State.Index == AssetsManager.Instance.anthologyAssets[a].header.availableStories[(AssetsManager.Instance.anthologyAssets[a].header.availableStories.Count-1)]) {
+									if(!AppUtilities.IsBitSet(slotRecords[b][c].State.Flags, lastStoryHeader.totalChaptersCount - 1)) {
 										break;
 									}
 									else {
@@ -273,8 +273,8 @@ public partial class Account {
                         for (int c = 0; c < slotRecords[b].Count; c++) {
                             // An empty availableStories list throws here, and the method returns
                             // only the ids collected before it.
-                            if (slotRecords[b][c].State.AssetIndex == AssetsManager.Instance.anthologyAssets[i].header.availableStories[0]) {
-                                if (slotRecords[b][c].State.NKPMDNANOLL()) {
+                            if (slotRecords[b][c].State.Index == AssetsManager.Instance.anthologyAssets[i].header.availableStories[0]) {
+                                if (slotRecords[b][c].State.AreBothSlotsUnset()) {
                                     break;
                                 }
                                 started = true;

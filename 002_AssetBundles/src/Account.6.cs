@@ -84,20 +84,20 @@ public partial class Account
 				// save is reset.
 				if (!fullExport && this.AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstStoryId(this.AnthologyStates[i].AssetIndex) >= 0)
 				{
-					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstStoryId(this.AnthologyStates[i].AssetIndex), 0);
+					SaveStateSync saveState = this.GetStorySave2(AssetQueries.GetFirstStoryId(this.AnthologyStates[i].AssetIndex), 0);
 					if (saveState != null)
 					{
-						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.AssetIndex)
+						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.Index)
 						{
-							this.AnthologyStates[i].SecondaryIndex = saveState.State.AssetIndex;
-							saveState.State.SetStatus(0);
+							this.AnthologyStates[i].SecondaryIndex = saveState.State.Index;
+							saveState.State.SetSyncLevelA(0);
 						}
-						saveState.Extra.AvatarComponents = new List<string>(this.AnthologyStates[i].AvatarComponents);
-						saveState.Extra.AvatarPackIds = new List<int>(this.AnthologyStates[i].AvatarPackIds);
+						saveState.Extra.Labels = new List<string>(this.AnthologyStates[i].AvatarComponents);
+						saveState.Extra.Ids = new List<int>(this.AnthologyStates[i].AvatarPackIds);
 						// Only saves with status 0 add to the logged count.
-						if (saveState.State.GetStatus() == 0)
+						if (saveState.State.GetSyncLevelA() == 0)
 						{
-							num += saveState.Extra.AvatarComponents.Count;
+							num += saveState.Extra.Labels.Count;
 						}
 					}
 				}
@@ -173,7 +173,7 @@ public partial class Account
 			}
 		}
 		result["did"] = AppUtilities.DeviceIdOrGeneratedA();
-		result["oid"] = this.GetCachedSessionKey();
+		result["oid"] = this.GetCachedIdentifier();
 		result["acts"] = this.ActiveSlot.ToString();
 		result["actsh"] = this.ActiveShareSlot.ToString();
 		result["actant"] = this.ActiveAnthologySlot.ToString();
@@ -331,9 +331,9 @@ public partial class Account
 						// Starts at 1, so entry 0 of each slot list is never matched.
 						for (int k = 1; k < this.slotRecords[j].Count; k++)
 						{
-							if (this.slotRecords[j][k].State.AssetIndex == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[0])
+							if (this.slotRecords[j][k].State.Index == AssetsManager.GetInstanceOrFail().anthologyAssets[i].header.availableStories[0])
 							{
-								if (this.slotRecords[j][k].State.IsFinished())
+								if (this.slotRecords[j][k].State.AreBothSlotsUnset())
 								{
 									break;
 								}
@@ -368,13 +368,13 @@ public partial class Account
 			// the new sound mode is saved.
 			if (this.CurrentSession != null)
 			{
-				this.CurrentSession.SoundMode = 1;
+				this.CurrentSession.BodyComponents = 1;
 				this.CurrentSession.IsDirty = true;
 			}
 		}
 		else if (this.CurrentSession != null)
 		{
-			this.CurrentSession.SoundMode = 0;
+			this.CurrentSession.BodyComponents = 0;
 			this.CurrentSession.IsDirty = true;
 		}
 	}
@@ -396,7 +396,7 @@ public partial class Account
 					// Checks flag bits 1 to 69. Bit 0 and entry 0 of each slot are not checked.
 					for (int k = 1; k < 70; k++)
 					{
-						if (AppUtilities.IsBitSet(this.slotRecords[i][j].State.FlagBits, k))
+						if (AppUtilities.IsBitSet(this.slotRecords[i][j].State.Flags, k))
 						{
 							return false;
 						}
@@ -567,7 +567,7 @@ public partial class Account
 			}
 		}
 		List<AnthologyDescriptor> listOfDecodedSchedules = JsonRecordLoader.GetRankedEntriesE();
-		this.ClearStoryLists();
+		this.ClearAnthologyQueues();
 		for (int k = 0; k < listOfDecodedSchedules.Count; k++)
 		{
 			if (!listOfDecodedSchedules[k].IsEligible)
@@ -614,17 +614,17 @@ public partial class Account
 						{
 							break;
 						}
-						SaveStateSync saveState = this.GetStorySave(anthologies[n].header.availableStories[0], -1);
+						SaveStateSync saveState = this.GetStorySave2(anthologies[n].header.availableStories[0], -1);
 						if (saveState != null)
 						{
-							if (!saveState.State.IsFinished())
+							if (!saveState.State.AreBothSlotsUnset())
 							{
 								bool flag = false;
 								try
 								{
 									if (anthologyState2 != null && anthologyState2.ReadProgress(-1) < anthologies[n].header.availableStories.Count)
 									{
-										SaveStateSync saveState2 = this.GetStorySave(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)], -1);
+										SaveStateSync saveState2 = this.GetStorySave2(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)], -1);
 										if (saveState2 != null)
 										{
 											AssetStoryHeader assetStoryHeader = AssetQueries.GetStoryHeader(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)]);
@@ -633,7 +633,7 @@ public partial class Account
 											// For example, with 5 available chapters, progress 4
 											// and 4 counts, while 3 and 4 does not. A story with
 											// no chapters also counts.
-											if ((null != assetStoryHeader && saveState2.State.ChapterProgress[0] == saveState2.State.ChapterProgress[1] && saveState2.State.ChapterProgress[0] >= assetStoryHeader.availableChaptersCount - 1) || assetStoryHeader.availableChaptersCount == 0)
+											if ((null != assetStoryHeader && saveState2.State.Progress[0] == saveState2.State.Progress[1] && saveState2.State.Progress[0] >= assetStoryHeader.availableChaptersCount - 1) || assetStoryHeader.availableChaptersCount == 0)
 											{
 												flag = true;
 											}

@@ -42,15 +42,15 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return slotRecords[slotIndex][i];
 			}
 		}
 		// State and Data both carry the story index so later lookups by State match this entry.
 		storySave = new SaveStateSync(slotIndex);
-		storySave.State.OCICBBIKIIA = storyIndex;
-		storySave.Data.OCICBBIKIIA = storyIndex;
+		storySave.State.Index = storyIndex;
+		storySave.Data.Index = storyIndex;
 		slotRecords[slotIndex].Add(storySave);
 		return storySave;
 	}
@@ -86,7 +86,7 @@ public partial class Account
 					// propagating.
 					for (int k = 0; k < 20; k++)
 					{
-						if (AppUtilities.IsBitSet(slotRecords[i][j].State.FBDDKBKFNKM, k))
+						if (AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 						{
 							return true;
 						}
@@ -145,7 +145,7 @@ public partial class Account
 		}
 		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
 		{
-			if (slotRecords[slotIndex][i].State.OCICBBIKIIA == storyIndex)
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
 			{
 				return true;
 			}
@@ -159,7 +159,7 @@ public partial class Account
 		{
 			for (int j = 0; j < slotRecords[i].Count; j++)
 			{
-				if (slotRecords[i][j].State.OCICBBIKIIA == storyIndex && slotRecords[i][j].State.NECKEEBABMC(flag))
+				if (slotRecords[i][j].State.Index == storyIndex && slotRecords[i][j].State.HasFlagA(flag))
 				{
 					return true;
 				}
@@ -220,7 +220,7 @@ public partial class Account
 		{
 			return GetOrAddStory(AssetQueries.NLBHAJCIDNL(Current.ActiveSlot).header.index);
 		}
-		return GetOrCreateAnthology(AssetQueries.NLBHAJCIDNL(Current.ActiveShareSlot).header.index);
+		return GetOrAddStory(AssetQueries.NLBHAJCIDNL(Current.ActiveShareSlot).header.index);
 	}
 
 	public bool GetOnlineState()
@@ -409,5 +409,184 @@ public partial class Account
 	public List<int> GetHiddenIds()
 	{
 		return UnlockedIds;
+	}
+
+	/// <summary>
+	/// Reads a one-time flag set by SetFlagBit: bits 0 to 29 in FlagsPrimary, higher bits in
+	/// BonusPoints shifted down by 30.
+	/// </summary>
+	public bool IsCompletedFlagSet(int bit)
+	{
+		if (bit < 30)
+		{
+			return AppUtilities.IsBitSet(FlagsPrimary, bit);
+		}
+		return AppUtilities.IsBitSet(BonusPoints, bit - 30);
+	}
+
+	/// <summary>
+	/// The social do-not-disturb state that SetSoundMuted writes on the current session.
+	/// </summary>
+	public bool IsProfileLoaded()
+	{
+		return CurrentSession != null && CurrentSession.BodyComponents == 1;
+	}
+
+	/// <summary>
+	/// Sound effects are off when their volume is zero, as IsFogCleared tells for the sound volume.
+	/// </summary>
+	public bool IsNearZeroFraction()
+	{
+		return ScrollOffset < 0.001f;
+	}
+
+	/// <summary>
+	/// Keeps the save data a server reply carries; ApplyPendingSave loads it.
+	/// </summary>
+	public void SetProfileData(JSONObject data)
+	{
+		savedJson = data;
+	}
+
+	public bool HasNoProfileData()
+	{
+		return null == savedJson || savedJson.Count == 0;
+	}
+
+	/// <summary>
+	/// Records an anthology opened from the new-story pass; CanReplayStory counts these entries.
+	/// </summary>
+	public void AddToRecentHistory(int anthologyIndex)
+	{
+		FavoriteIds.Add(anthologyIndex);
+	}
+
+	public void RemoveWishedCard(int cardId)
+	{
+		for (int i = 0; i < PurchaseLog.Count; i++)
+		{
+			if (PurchaseLog[i].AsInt == cardId)
+			{
+				PurchaseLog.Remove(i);
+				if (CurrentSession != null)
+				{
+					CurrentSession.IsDirty = true;
+				}
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Drops wished cards that are already collected (UnlockedChapters) and repeats. The session is
+	/// marked dirty only when the list changed.
+	/// </summary>
+	public void PruneWishedCards()
+	{
+		if (PurchaseLog.Count == 0)
+		{
+			return;
+		}
+		JSONArray wished = new JSONArray();
+		for (int i = 0; i < PurchaseLog.Count; i++)
+		{
+			if (!UnlockedChapters.Contains(PurchaseLog[i].AsInt) && !AppUtilities.JsonArrayContainsIntLogged(wished, PurchaseLog[i].AsInt))
+			{
+				wished.Add(PurchaseLog[i].AsInt);
+			}
+		}
+		if (!PurchaseLog.ToString().Equals(wished.ToString()) && CurrentSession != null)
+		{
+			CurrentSession.IsDirty = true;
+		}
+		PurchaseLog = wished;
+	}
+
+	/// <summary>
+	/// True when a purchase record (CardEntries, "pid") holds the product id.
+	/// </summary>
+	public bool HasMatchingEntry(string productId, bool ignoreCase = false)
+	{
+		for (int i = 0; i < CardEntries.Count; i++)
+		{
+			if (CardEntries[i].ParsedValue != null && string.Equals(CardEntries[i].ParsedValue, productId, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void SetPendingCardLists(List<TextPair> pending, List<TextPair> read)
+	{
+		DismissedAlerts = new List<TextPair>(pending);
+		ExpiredAlerts = new List<TextPair>(read);
+	}
+
+	/// <summary>
+	/// The started-chapter keys (see LoadStartedChapters) sent with a chapter start.
+	/// </summary>
+	public JSONArray GetRecentStoriesJson()
+	{
+		JSONArray result = new JSONArray();
+		for (int i = 0; i < BlockedKeys.Count; i++)
+		{
+			result.Add(BlockedKeys[i]);
+		}
+		return result;
+	}
+
+	public bool IsFirstStoryFinished(AssetAnthologyHeader header)
+	{
+		if (header == null || header.availableStories.Count == 0 || !HasStorySave(header.availableStories[0]))
+		{
+			return false;
+		}
+		return !GetStorySave2(header.availableStories[0], -1).State.AreBothSlotsUnset();
+	}
+
+	/// <summary>
+	/// Recommended anthologies (top rated): the ranked eligible ones, linked ones left out.
+	/// </summary>
+	private void BuildRecommendedStories()
+	{
+		seenAnthologies.Clear();
+		bookmarkedAnthologies.Clear();
+		for (int i = 0; i < pendingAnthologies.Count; i++)
+		{
+			if (!LinkedIds.Contains(pendingAnthologies[i]))
+			{
+				seenAnthologies.Add(pendingAnthologies[i]);
+			}
+			if (ReleasedAnthologies.Contains(pendingAnthologies[i]) && !neverFinishedAnthologies.Contains(pendingAnthologies[i]))
+			{
+				bookmarkedAnthologies.Add(pendingAnthologies[i]);
+			}
+		}
+	}
+
+	public List<int> GetRecommendedStories()
+	{
+		return seenAnthologies;
+	}
+
+	public List<int> GetQueuedStories()
+	{
+		return bookmarkedAnthologies;
+	}
+
+	/// <summary>
+	/// Refills the queue PickNextStoryIds takes from with ranked anthologies not queued and not
+	/// among the recent picks, up to three entries.
+	/// </summary>
+	private void BuildStoryQueue()
+	{
+		for (int i = 0; i < pendingAnthologies.Count && hiddenAnthologies.Count < 3; i++)
+		{
+			if (!hiddenAnthologies.Contains(pendingAnthologies[i]) && !archivedAnthologies.Contains(pendingAnthologies[i]))
+			{
+				hiddenAnthologies.Add(pendingAnthologies[i]);
+			}
+		}
 	}
 }

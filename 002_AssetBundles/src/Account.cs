@@ -222,7 +222,7 @@ public partial class Account
 	{
 		for (int slot = 1; slot < slotRecords.Length; slot++) {
 			for (int i = 1; i < slotRecords [slot].Count; i++) {
-				slotRecords [slot] [i].State.Advance (1);
+				slotRecords [slot] [i].State.SetSyncLevelA (1);
 			}
 		}
 	}
@@ -378,8 +378,8 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [1] && slotRecords [slot] [i].State.Markers [0] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
-					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
+				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [1] && slotRecords [slot] [i].State.Progress [0] == -1 && slotRecords [slot] [i].State.Phase == 0) {
+					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.Index, slot));
 				}
 			}
 		} else {
@@ -533,9 +533,9 @@ public partial class Account
 	/// </summary>
 	public void ApplyStoryProgress (SaveStateSync entry, int value)
 	{
-		entry.State.SetProgress (value);
+		entry.State.SetSyncLevelA (value);
 		if (entry.SlotId > 0) {
-			GetStorySave2 (entry.State.AssetIndex, 0).State.SetProgress (0);
+			GetStorySave2 (entry.State.Index, 0).State.SetSyncLevelA (0);
 		}
 	}
 
@@ -567,15 +567,15 @@ public partial class Account
 			AppUtilities.DiscardNoticeE ("_");
 		}
 		for (int i = 0; i < slotRecords [slotIndex].Count; i ++) {
-			if (slotRecords [slotIndex] [i].State.AssetIndex == storyId) {
+			if (slotRecords [slotIndex] [i].State.Index == storyId) {
 				return slotRecords [slotIndex] [i];
 			}
 		}
 		// No entry for storyId exists in the chosen slot, so append one with State and Data both
 		// tagged with the story id. Later calls then return this entry.
 		entry = new SaveStateSync (slotIndex);
-		entry.State.AssetIndex = storyId;
-		entry.Data.AssetIndex = storyId;
+		entry.State.Index = storyId;
+		entry.Data.Index = storyId;
 		slotRecords [slotIndex].Add (entry);
 		return entry;
 	}
@@ -590,7 +590,7 @@ public partial class Account
 
 	public void SetStoryTitle (int storyId, string title)
 	{
-		GetStorySave2 (storyId, -1).Data.Title = title;
+		GetStorySave2 (storyId, -1).Data.PointOfView = title;
 	}
 
 	/// <summary>
@@ -643,8 +643,8 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [0] && slotRecords [slot] [i].State.Markers [1] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
-					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
+				if (AssetQueries.IsStoryInAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [0] && slotRecords [slot] [i].State.Progress [1] == -1 && slotRecords [slot] [i].State.Phase == 0) {
+					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.Index, slot));
 				}
 			}
 		} else {
@@ -734,11 +734,11 @@ public partial class Account
 						bool found = false;
 						for (int slot = 0; slot < slotRecords.Length; slot++) {
 							for (int j = 1; j < slotRecords [slot].Count; j++) {
-								if (slotRecords [slot] [j].State.AssetIndex == AssetsManager.GetInstance ().anthologyAssets [i].header.availableStories [AssetsManager.Instance.anthologyAssets [i].header.availableStories.Count - 1]) {
+								if (slotRecords [slot] [j].State.Index == AssetsManager.GetInstance ().anthologyAssets [i].header.availableStories [AssetsManager.Instance.anthologyAssets [i].header.availableStories.Count - 1]) {
 									// The first entry for the story in a slot settles that slot.
 									// An unset bit skips to the next slot rather than checking
 									// further entries.
-									if (!AppUtilities.IsBitSet (slotRecords [slot] [j].State.ChapterFlags, lastStory.totalChaptersCount)) {
+									if (!AppUtilities.IsBitSet (slotRecords [slot] [j].State.Flags, lastStory.totalChaptersCount)) {
 										break;
 									}
 									if (!result.Contains (AssetsManager.Instance.anthologyAssets [i].header.index)) {

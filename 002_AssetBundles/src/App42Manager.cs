@@ -410,7 +410,7 @@ public class App42Manager : MonoBehaviour
         requestContent["ver"] = AppManager.Instance.environmentSettings.appVersion;
         requestContent["uid"] = Account.Current.Email;
         requestContent["psk"] = Account.Current.CurrentLocale;
-        requestContent["oid"] = Account.Current.GetCachedSessionKey();
+        requestContent["oid"] = Account.Current.GetCachedIdentifier();
         requestContent["os"] = GetOsName().ToString();
         requestContent["bsec"] = GameConfig2.TokenSeedA;
         requestContent["lang"] = LanguageManager.SharedInstance.GetSelectedLanguage().ToString();

@@ -463,7 +463,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             if (jsonObject["p"]["iaps"] != (JSONNode)null)
                                 Account.Current.Notes = AppUtilities.ListStringsFromJsonC(jsonObject["p"]["iaps"].AsArray);
                             if (jsonObject["p"]["colcds"] != (JSONNode)null)
-                                Account.Current.LoadWishedCards(jsonObject["p"]["colcds"].AsArray);
+                                Account.Current.LoadExcludedStoryIds(jsonObject["p"]["colcds"].AsArray);
                             if (jsonObject["p"]["gftcds"] != (JSONNode)null)
                                 Account.Current.ImportAccountData(jsonObject["p"]["gftcds"].AsArray);
                             if (jsonObject["p"]["upgcds"] != (JSONNode)null)

@@ -61,7 +61,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         }
         // The local story entry is updated before the request is sent, so it changes whether or
         // not the server call succeeds.
-        Account.Current.GetOrAddStory(_socialProfileIndex).AvatarCollectionIndex = _socialAvatarCollectionIndex;
+        Account.Current.GetOrAddStory(_socialProfileIndex).AltAvatarIndex = _socialAvatarCollectionIndex;
         App42Manager.Instance.RunCustomCode(BackendRequestType.getSocialStatsAvatar.ToString(), avatarParams, 0, null, _onSuccessEvent, _onExceptionEvent, false, "");
     }
     /// <summary>

@@ -257,7 +257,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     // the same Data object.
                     if(step.SavedState.HasCountMismatch(step.ChoiceItems.Count))
                     {
-                        step.SavedState.RemovePlusEntries(storyDataManager.Data.GetChatSequence());
+                        step.SavedState.RemovePlusEntries(storyDataManager.Data.GetCmeEntries());
                     }
                     // Counts premium-tier entries in SavedState.choices, whose count can still
                     // differ from ChoiceItems here.
@@ -315,7 +315,7 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentVariant(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentVariant(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetCurrentAvatar().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
                         step.SavedState.assets[i].assetId = finalAvatarComponentAsset.id;
@@ -778,7 +778,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         if((StoryStepChoiceMeta.AssetCategory.cue == step.SavedState.category) || (StoryStepChoiceMeta.AssetCategory.item == step.SavedState.category))
         {
-            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+            string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
             if(ChoiceHasEnhancedUI(OriginalChoiceIndex(n)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetQueries.LoadStoryItem(choiceStringData), true, finalPosition, step.SavedState.flags3.Contains("fullscreen"));
@@ -795,11 +795,11 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 // An asset id equal to "player" in any letter case shows the local player instead
                 // of an NPC.
-                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetLocalCharacter(), SideAlignment.center);
+                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
             }
             else
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 try
                 {
                     // This applies only when the id isn't a known story NPC. A static character
@@ -837,7 +837,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                 }
                 else
                 {
-                    AddNonPlayerCharacterComponent(choiceStringData, storyDataManager.Data.GetDefaultSkinIds(), true, finalPosition);
+                    AddNonPlayerCharacterComponent(choiceStringData, storyDataManager.Data.FilterNpcPool(), true, finalPosition);
                 }
                 if(OriginalChoiceIndex(n) < step.SavedState.emotions.Count)
                 {
@@ -866,7 +866,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         if(StoryStepChoiceMeta.AssetCategory.emotion == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
         {
             // Always show the master playable character (the player). Context-dependent display of NonPlayer.
-            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetLocalCharacter(), SideAlignment.center);
+            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
 
             // Each change below targets the player panel just added, which is the last entry of
             // playerPanels.
@@ -876,25 +876,25 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponent(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponent(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponent(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponent(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
@@ -913,13 +913,13 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponent(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponent(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
@@ -1384,7 +1384,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         {
             // Tries three sound names in order and stops at the first one PlaySfx reports as
             // played. "sparkles" plays only if all three return false.
-            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().Index.ToString(), false))
+            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
             {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
@@ -1396,7 +1396,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         else
         {
-            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().Index.ToString(), false))
+            if(!AudioManager.Instance.PlaySfx("sparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.Instance.PlaySfx("sfxsparklesbundles" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
             {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
@@ -1410,7 +1410,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 // Records the choice as prefix + "+" + index, so prefix "ch1" with index 2 gives
                 // "ch1+2". Nothing is recorded when the prefix is empty.
-                storyDataManager.Data.PassChapterSection(step.SavedState.chmtPrefix + "+" + step.GetStepIndex().ToString());
+                storyDataManager.Data.AddCmeEntry(step.SavedState.chmtPrefix + "+" + step.GetStepIndex().ToString());
             }
         }
         catch(System.Exception e)

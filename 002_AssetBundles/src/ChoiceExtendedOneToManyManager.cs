@@ -317,7 +317,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
         if (version >= 2 && step.Choices != null && step.Choices.Count > 0 && step.Snapshot != null) {
             try {
                 if (step.Snapshot.HasAnyListMismatch(step.Choices.Count)) {
-                    step.Snapshot.RemoveMarkedChoices(saveStateSync.Data.GetMarkers());
+                    step.Snapshot.RemoveMarkedChoices(saveStateSync.Data.GetCmeEntries());
                 }
             }
             catch (Exception ex) {
@@ -373,8 +373,8 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             var itemName = step.Snapshot.AssetName;
             // An item name is resolved only for save data of version 2 or higher. Otherwise the
             // raw asset name is used.
-            if (saveStateSync.Data.GetVersion() >= 2) {
-                itemName = saveStateSync.Data.ResolveName(step.Snapshot.AssetName);
+            if (saveStateSync.Data.GetMaterialVersion() >= 2) {
+                itemName = saveStateSync.Data.ResolveAlias(step.Snapshot.AssetName);
             }
 
             var storyItemObject = Instantiate(storyItemPrefab);
@@ -387,7 +387,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             storyItemPivot.SetActive(false);
             var characterName = step.Snapshot.AssetName;
             try {
-                characterName = saveStateSync.Data.ResolveName(step.Snapshot.AssetName);
+                characterName = saveStateSync.Data.ResolveAlias(step.Snapshot.AssetName);
                 // Only when the resolved name has no character asset are the NPC mappings
                 // searched, and a matching mapping replaces the name with that asset's id.
                 if (npcAssets != null && null == AssetQueries.FindCharacterAsset(characterName, "")) {
@@ -415,7 +415,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             LayoutHelper.SetAnchor(npcObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
             npcObject.transform.SetParent(characterPivot.transform, false);
             nonPlayerCharacterManager = npcObject.GetComponent<NonPlayerCharacterManager>();
-            nonPlayerCharacterManager.Initialize(characterName, saveStateSync.Data.GetCharacterCustomizations(), SlideDirection.center);
+            nonPlayerCharacterManager.Initialize(characterName, saveStateSync.Data.FilterNpcPool(), SlideDirection.center);
             nonPlayerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromRight);
         }
         else if (step.Snapshot.Speaker == StoryStepChoice.ChoiceSpeaker.player) {
@@ -424,7 +424,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             LayoutHelper.SetAnchor(playerObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
             playerObject.transform.SetParent(characterPivot.transform, false);
             playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
-            playerCharacterManager.InitializeFromSaveData(saveStateSync.Data.GetAvatar(), SideAlignment.center, null);
+            playerCharacterManager.InitializeFromSaveData(saveStateSync.Data.GetCurrentAvatar(), SideAlignment.center, null);
             playerCharacterManager.AnimateAppearance(StoryAnimationVariant.animationChoiceMetaAppearFromLeft);
         }
         else if (step.Snapshot.Speaker == StoryStepChoice.ChoiceSpeaker.none) {
@@ -705,7 +705,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (!AudioManager.Instance.PlaySfx("sparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles" +
-                                               Account.Current.GetPreferredAnthology().Id, false)) {
+                                               Account.Current.GetPreferredAnthology().AssetIndex, false)) {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
 
@@ -719,7 +719,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (!AudioManager.Instance.PlaySfx("sparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles", false) &&
                 !AudioManager.Instance.PlaySfx("sfxsparklesbundles" +
-                                               Account.Current.GetPreferredAnthology().Id, false)) {
+                                               Account.Current.GetPreferredAnthology().AssetIndex, false)) {
                 AudioManager.Instance.PlaySfx("sparkles", false);
             }
 
@@ -734,7 +734,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             // version 2.
             if (version >= 2 && saveState != null && step.Snapshot != null &&
                 step.Snapshot.MarkerPrefix != null && step.Snapshot.MarkerPrefix.Length > 0) {
-                saveState.Data.AddMarker(step.Snapshot.MarkerPrefix + "+" +
+                saveState.Data.AddCmeEntry(step.Snapshot.MarkerPrefix + "+" +
                                          step.GetStepIndex());
             }
         }

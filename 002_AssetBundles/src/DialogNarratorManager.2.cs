@@ -34,7 +34,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       actionCode = -59;
       AudioManager.Instance.KillSfx("", 1208f);
       AudioManager.Instance.KillSfx("af_currency", 1012f);
-      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPrimaryRecord().Id.ToString()), 76f);
+      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPrimaryRecord().AssetIndex.ToString()), 76f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.DispatchAfterMediumDelay("/", 920f);
     }
@@ -82,7 +82,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           {
             if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
             {
-              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+              dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
             }
           }
           catch (Exception exc)
@@ -427,7 +427,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       // The per-anthology sound name is the base name plus the preferred anthology Id.
       AudioManager.Instance.KillSfx("timeoutwarning", 1f);
       AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-      AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().Id.ToString(), 1f);
+      AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
       dialogState.OnUpdate(0);
       EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -441,7 +441,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       actionCode = -107;
       AudioManager.Instance.KillSfx("-", 759f);
       AudioManager.Instance.KillSfx(" ", 398f);
-      AudioManager.Instance.KillSfx("retry" + Account.Current.GetPreferredAnthology().Id.ToString(), 1183f);
+      AudioManager.Instance.KillSfx("retry" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1183f);
       dialogState.OnUpdate(8);
       EventDispatcher.Instance.Dispatch("e", 1188f);
     }
@@ -465,7 +465,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       if (null != diagnostics && null != dialogState.Presenter && null != dialogState.Presenter.chmtPrefix &&
           dialogState.Presenter.chmtPrefix.Length > 0)
       {
-        diagnostics.Data.AddVisitedKey(
+        diagnostics.Data.AddCmeEntry(
             dialogState.Presenter.chmtPrefix + "OnAccountForgetSuccess" +
             dialogState.GetStepIndex().ToString());
       }
@@ -486,7 +486,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       actionCode = 84;
       AudioManager.Instance.KillSfx("epos", 803f);
       AudioManager.Instance.KillSfx("<i>", 1538f);
-      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPreferredAnthology().Id.ToString()), 676f);
+      AudioManager.Instance.KillSfx(string.Concat("", Account.Current.GetPreferredAnthology().AssetIndex.ToString()), 676f);
       dialogState.OnUpdate(4);
       EventDispatcher.Instance.DispatchAfterLongDelay("OnBackendUpgradeToGiftCardSuccess", 722f);
     }

@@ -24,7 +24,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 						// premium costs.
 						try {
 							if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
-								dialogState.Presenter.RemovePlusEntries(sync.Data.GetChatSequence());
+								dialogState.Presenter.RemovePlusEntries(sync.Data.GetCmeEntries());
 							}
 						} catch (System.Exception e) {
 							AppUtilities.LogExceptionWithPrefix(e);

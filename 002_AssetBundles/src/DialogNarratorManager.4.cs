@@ -35,7 +35,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
                             // The random source comes from the save data passed in, not from a
                             // fresh generator.
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);
@@ -351,7 +351,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 } else {
                     try {
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count)) {
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     } catch (System.Exception e1) {
                         AppUtilities.LogExceptionWithPrefix(e1);

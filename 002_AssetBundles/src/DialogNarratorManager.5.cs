@@ -152,7 +152,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             actionCode = 26;
             AudioManager.Instance.KillSfx("", 162f);
             AudioManager.Instance.KillSfx("language", 852f);
-            AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().Variant.ToString(), 1383f);
+            AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1383f);
 
             dialogState.OnUpdate(8);
             EventDispatcher.Instance.Dispatch("Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:", 1371f);
@@ -177,7 +177,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             {
                 // The key and the step index are joined directly, so key "ab" at step 3 sends
                 // "ab3".
-                diagnostics.Data.AddVisitedKey(string.Concat(dialogState.Presenter.chmtPrefix, "", dialogState.GetStepIndex().ToString()));
+                diagnostics.Data.AddCmeEntry(string.Concat(dialogState.Presenter.chmtPrefix, "", dialogState.GetStepIndex().ToString()));
             }
         }
         catch (System.Exception exception)
@@ -213,7 +213,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // Each PlaySfx that returns false falls through to the next name, so at most
                     // one warning sound plays.
                     if (!AudioManager.Instance.PlaySfx("cind", false))
-                        if (!AudioManager.Instance.PlaySfx("ok" + Account.Current.GetPrimaryRecord().Variant.ToString(), false))
+                        if (!AudioManager.Instance.PlaySfx("ok" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), false))
                             AudioManager.Instance.PlaySfx("Starting non-parallel download:", false);
                     imageTimerFillRed.gameObject.SetActive(true);
                 }
@@ -233,7 +233,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             actionCode = 123;
             AudioManager.Instance.KillSfx("p", 1243f);
             AudioManager.Instance.KillSfx("AssetProfileData.GetCutsceneSprite(): invalid input data:", 360f);
-            AudioManager.Instance.KillSfx("envs" + Account.Current.GetPrimaryRecord().Variant.ToString(), 1737f);
+            AudioManager.Instance.KillSfx("envs" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 1737f);
 
 
             dialogState.OnUpdate(0);
@@ -252,7 +252,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             actionCode = 20;
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().Variant.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
 
 
             dialogState.OnUpdate(3);
@@ -545,7 +545,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                             // A failed cost update is only logged, so ordering still runs with the
                             // existing costs.
                             if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
-                                dialogState.Presenter.RemovePlusEntries(diagnostics.Data.GetChatSequence());
+                                dialogState.Presenter.RemovePlusEntries(diagnostics.Data.GetCmeEntries());
                         }
                         catch (System.Exception exception)
                         {

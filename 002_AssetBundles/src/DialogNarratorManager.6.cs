@@ -37,7 +37,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 		AudioManager.Instance.KillSfx("timeoutwarning", 1f);
 		AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
 		// Also stops the warning variant for the preferred anthology.
-		AudioManager.Instance.KillSfx("sfxtimeoutwarning"+Account.Current.GetPreferredAnthology().SoundSuffix.ToString(), 1f);
+		AudioManager.Instance.KillSfx("sfxtimeoutwarning"+Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
 
 		dialogState.OnUpdate(1);
 
@@ -59,7 +59,7 @@ public partial class DialogNarratorManager:MonoBehaviour {
 		{
 			if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
 			{
-				diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix+"+"+dialogState.GetStepIndex().ToString());
+				diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix+"+"+dialogState.GetStepIndex().ToString());
 			}
 		}
 		catch (Exception e)

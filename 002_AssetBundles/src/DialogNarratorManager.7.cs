@@ -53,7 +53,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         AudioManager.Instance.KillSfx(" ", 1909f);
         // The sound name ends with the preferred anthology's choice value, so each value selects a
         // different clip.
-        AudioManager.Instance.KillSfx("dps" + Account.Current.GetPreferredAnthology().choice.ToString(), 352f);
+        AudioManager.Instance.KillSfx("dps" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 352f);
 
         dialogState.OnUpdate(8);
 
@@ -71,7 +71,7 @@ public partial class DialogNarratorManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("continue", 121f);
         AudioManager.Instance.KillSfx("OnCutsceneViewShow", 619f);
-        AudioManager.Instance.KillSfx("orderid" + Account.Current.GetPreferredAnthology().choice.ToString(), 1386f);
+        AudioManager.Instance.KillSfx("orderid" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1386f);
 
         dialogState.OnUpdate(5);
 
@@ -105,7 +105,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -40;
         AudioManager.Instance.KillSfx("cdndu", 119f);
         AudioManager.Instance.KillSfx("Error. MoveEnvironmentVertical(), environment ", 337f);
-        AudioManager.Instance.KillSfx("fsharv2" + Account.Current.GetPreferredAnthology().choice.ToString(), 1152f);
+        AudioManager.Instance.KillSfx("fsharv2" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1152f);
 
         dialogState.OnUpdate(4);
 
@@ -145,7 +145,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 40;
         AudioManager.Instance.KillSfx("incentadhard", 585f);
         AudioManager.Instance.KillSfx(" not found.", 1106f);
-        AudioManager.Instance.KillSfx("slow" + Account.Current.GetPreferredAnthology().choice.ToString(), 1514f);
+        AudioManager.Instance.KillSfx("slow" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1514f);
 
         dialogState.OnUpdate(1);
 
@@ -201,7 +201,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // appends "s3_ok5". Any exception is logged and not rethrown.
             if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 0)
             {
-                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "ok" + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "ok" + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -221,7 +221,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         AudioManager.Instance.KillSfx("socialprofilesuspcantuse", 1361f);
         AudioManager.Instance.KillSfx("brsl", 415f);
         // Unlike the other handlers, this one takes the choice value from the primary record.
-        AudioManager.Instance.KillSfx("spld" + Account.Current.GetPrimaryRecord().choice.ToString(), 1538f);
+        AudioManager.Instance.KillSfx("spld" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 1538f);
         dialogState.OnUpdate(3);
 
         EventDispatcher.Instance.Dispatch("Run custom code: ", 1979f);
@@ -238,7 +238,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 36;
         AudioManager.Instance.KillSfx("OnStoryChoiceClickConfimed", 1057f);
         AudioManager.Instance.KillSfx("LGBTQ: Enabled", 1015f);
-        AudioManager.Instance.KillSfx("prop2" + Account.Current.GetPreferredAnthology().choice.ToString(), 686f);
+        AudioManager.Instance.KillSfx("prop2" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 686f);
 
         dialogState.OnUpdate(0);
 
@@ -257,7 +257,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             // This check needs a prefix of at least two characters, not just a non-empty one.
             if (diagnostics != null && dialogState.Presenter != null && dialogState.Presenter.chmtPrefix != null && dialogState.Presenter.chmtPrefix.Length > 1)
             {
-                diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
+                diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene." + dialogState.GetStepIndex().ToString());
             }
         }
         catch (Exception ex)
@@ -282,7 +282,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -52;
         AudioManager.Instance.KillSfx("seewhatsnew", 347f);
         AudioManager.Instance.KillSfx("sslind", 370f);
-        AudioManager.Instance.KillSfx("minr" + Account.Current.GetPreferredAnthology().choice.ToString(), 1636f);
+        AudioManager.Instance.KillSfx("minr" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1636f);
 
         dialogState.OnUpdate(4);
 
@@ -323,7 +323,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     {
                         if (dialogState.Presenter.HasCountMismatch(dialogState.Choices.Count))
                         {
-                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetChatSequence());
+                            dialogState.Presenter.RemovePlusEntries(saveState.Data.GetCmeEntries());
                         }
                     }
                     catch (Exception aep)

@@ -45,7 +45,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     {
         AudioManager.Instance.KillSfx("timeoutwarning", 1f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA, 1f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex, 1f);
 
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().SetDirection(true);
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().PlayAnimation(false);

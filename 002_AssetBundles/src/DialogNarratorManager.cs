@@ -100,7 +100,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 69;
         AudioManager.Instance.KillSfx("socialcreategiftcardbody", 1547f);
         AudioManager.Instance.KillSfx("OnResolutionChanged", 497f);
-        AudioManager.Instance.KillSfx("fsv" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 228f);
+        AudioManager.Instance.KillSfx("fsv" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 228f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.DispatchAfterMediumDelay("tm", 137f);
 
@@ -132,7 +132,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 92;
         AudioManager.Instance.KillSfx("assetbundlestory", 1109f);
         AudioManager.Instance.KillSfx("XXX", 27f);
-        AudioManager.Instance.KillSfx("$" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 1116f);
+        AudioManager.Instance.KillSfx("$" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 1116f);
         dialogState.OnUpdate(7);
         EventDispatcher.Instance.Dispatch("Error. Unknown export variable type:", 119f);
     }
@@ -154,7 +154,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         // Whichever one is playing is stopped.
         AudioManager.Instance.KillSfx("timeoutwarning", 1f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
         dialogState.OnUpdate(4);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 
@@ -170,7 +170,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 20;
         AudioManager.Instance.KillSfx("timeoutwarning", 1f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 
@@ -186,7 +186,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 70;
         AudioManager.Instance.KillSfx("", 1067f);
         AudioManager.Instance.KillSfx("Exception custom code: ", 1339f);
-        AudioManager.Instance.KillSfx("onAppOpenAttributionFailure" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 622f);
+        AudioManager.Instance.KillSfx("onAppOpenAttributionFailure" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 622f);
         dialogState.OnUpdate(8);
         EventDispatcher.Instance.DispatchAfterLongDelay("timeoutwarning", 1556f);
 
@@ -207,7 +207,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -51;
         AudioManager.Instance.KillSfx("fdiood", 634f);
         AudioManager.Instance.KillSfx("errortitle", 1815f);
-        AudioManager.Instance.KillSfx("wofrewardmsgcard0" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 718f);
+        AudioManager.Instance.KillSfx("wofrewardmsgcard0" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 718f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.Dispatch("importanttitle", 1676f);
 
@@ -309,7 +309,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 20;
         AudioManager.Instance.KillSfx("timeoutwarning", 1f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
         dialogState.OnUpdate(5);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -324,7 +324,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -78;
         AudioManager.Instance.KillSfx("actant", 884f);
         AudioManager.Instance.KillSfx("OnPopupCardOptionsReopen", 535f);
-        AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1723f);
+        AudioManager.Instance.KillSfx("errortitle" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1723f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.DispatchAfterMediumDelay("OnBackendGetDropChancesSuccess", 1751f);
     }
@@ -349,7 +349,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 33;
         AudioManager.Instance.KillSfx("Audio asset bundle loading skipped due forced option:", 887f);
         AudioManager.Instance.KillSfx(")", 1267f);
-        AudioManager.Instance.KillSfx("getDefaultBundles" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 477f);
+        AudioManager.Instance.KillSfx("getDefaultBundles" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 477f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.Dispatch("", 1589f);
     }
@@ -378,7 +378,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     if (dialogState.Presenter.chmtPrefix != null)
                         if (dialogState.Presenter.chmtPrefix.Length > 1)
                         {
-                            diagnostics.Data.AddVisitedKey(dialogState.Presenter.chmtPrefix + "$DELAY" + dialogState.GetStepIndex().ToString());
+                            diagnostics.Data.AddCmeEntry(dialogState.Presenter.chmtPrefix + "$DELAY" + dialogState.GetStepIndex().ToString());
                         }
         }
         catch (Exception ex)
@@ -417,7 +417,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -3;
         AudioManager.Instance.KillSfx("_", 1201f);
         AudioManager.Instance.KillSfx(", ", 947f);
-        AudioManager.Instance.KillSfx("hintpurchase" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1570f);
+        AudioManager.Instance.KillSfx("hintpurchase" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1570f);
         dialogState.OnUpdate(8);
         EventDispatcher.Instance.DispatchAfterLongDelay("apks", 1426f);
 
@@ -490,7 +490,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     // heard.
                     if (!AudioManager.Instance.PlaySfx("sfxtimeoutwarning", false))
                     {
-                        if (!AudioManager.Instance.PlaySfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), false))
+                        if (!AudioManager.Instance.PlaySfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
                         {
                             AudioManager.Instance.PlaySfx("timeoutwarning", false);
                         }
@@ -521,7 +521,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 126;
         AudioManager.Instance.KillSfx("importanttitle", 1517f);
         AudioManager.Instance.KillSfx("hiddenTopMatchOngoingEntriesRandom:", 1762f);
-        AudioManager.Instance.KillSfx("?subject=" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 79f);
+        AudioManager.Instance.KillSfx("?subject=" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 79f);
         dialogState.OnUpdate(2);
         EventDispatcher.Instance.DispatchAfterMediumDelay("PlayerCharacterManager.UpdateComponentLink() - componentLink is null.", 1533f);
 
@@ -595,7 +595,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     {
                         if (!AudioManager.Instance.PlaySfx("<i>", true))
                         {
-                            if (!AudioManager.Instance.PlaySfx("$e1pt" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), false))
+                            if (!AudioManager.Instance.PlaySfx("$e1pt" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
                             {
                                 AudioManager.Instance.PlaySfx("post", false);
                             }
@@ -628,7 +628,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = -107;
         AudioManager.Instance.KillSfx("OnBackendGetDropChancesSuccess", 267f);
         AudioManager.Instance.KillSfx("", 1184f);
-        AudioManager.Instance.KillSfx(">" + Account.Current.GetPrimaryRecord().VariantIndex.ToString(), 728f);
+        AudioManager.Instance.KillSfx(">" + Account.Current.GetPrimaryRecord().AssetIndex.ToString(), 728f);
         dialogState.OnUpdate(1);
         EventDispatcher.Instance.Dispatch("newtutorialgifts", 931f);
 
@@ -696,7 +696,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 10;
         AudioManager.Instance.KillSfx("EmotionLoopManager.RegisterEmotionLoop(): Input data is invalid.", 381f);
         AudioManager.Instance.KillSfx("csuid", 1655f);
-        AudioManager.Instance.KillSfx("OnRewardsItemClose" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 123f);
+        AudioManager.Instance.KillSfx("OnRewardsItemClose" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 123f);
         dialogState.OnUpdate(4);
         EventDispatcher.Instance.DispatchAfterMediumDelay("", 1021f);
 
@@ -727,7 +727,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         actionCode = 63;
         AudioManager.Instance.KillSfx("", 831f);
         AudioManager.Instance.KillSfx("pmtdeclined", 1821f);
-        AudioManager.Instance.KillSfx("" + Account.Current.GetPreferredAnthology().VariantIndex.ToString(), 1051f);
+        AudioManager.Instance.KillSfx("" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1051f);
         dialogState.OnUpdate(3);
         EventDispatcher.Instance.Dispatch("unlockCardsVolume", 287f);
 

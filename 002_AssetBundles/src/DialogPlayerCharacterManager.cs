@@ -135,7 +135,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
         {
             if (saveState != null && storyStep.LineSettings != null && storyStep.LineSettings.chmtPrefix != null && storyStep.LineSettings.chmtPrefix.Length > 0)
             {
-                saveState.Data.AddVisitedKey(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
+                saveState.Data.AddCmeEntry(storyStep.LineSettings.chmtPrefix + "+" + storyStep.GetStepIndex().ToString());
             }
         }
         catch (System.Exception exception)
@@ -230,7 +230,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
                     {
                         if (storyStep.LineSettings.HasCountMismatch(storyStep.Choices.Count))
                         {
-                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetChatSequence());
+                            storyStep.LineSettings.RemovePlusEntries(aState.Data.GetCmeEntries());
                         }
                     }
                     catch (System.Exception exception)
@@ -621,7 +621,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             if (counter < 5 && !imageTimerFillRed.gameObject.activeSelf && storyStep.GetStepIndex() < 0)
             {
-                if (!AudioManager.Instance.PlaySfx("sfxtimeoutwarning", false) && !AudioManager.Instance.PlaySfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), false))
+                if (!AudioManager.Instance.PlaySfx("sfxtimeoutwarning", false) && !AudioManager.Instance.PlaySfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false))
                 {
                     AudioManager.Instance.PlaySfx("timeoutwarning", false);
                 }
@@ -641,7 +641,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
     {
         AudioManager.Instance.KillSfx("timeoutwarning", 1f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().SetDirection(true);
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().PlayAnimation(false);
 
@@ -736,7 +736,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(0);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }
@@ -752,7 +752,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(1);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }
@@ -768,7 +768,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(2);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }
@@ -784,7 +784,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(3);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }
@@ -800,7 +800,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(4);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }
@@ -816,7 +816,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
             AudioManager.Instance.KillSfx("timeoutwarning", 1f);
             AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1f);
-            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1f);
+            AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1f);
             storyStep.OnUpdate(5);
             EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
         }

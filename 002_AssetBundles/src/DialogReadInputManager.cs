@@ -165,7 +165,7 @@ public class DialogReadInputManager : MonoBehaviour
                 LayoutHelper.ForceAnchor(pcmanager.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
                 pcmanager.transform.SetParent(characterPivot.transform, false);
                 playerCharacterManager = pcmanager.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeFromSaveData(gameSaveData.Data.GetPlayerInfo(), SideAlignment.center, null);
+                playerCharacterManager.InitializeFromSaveData(gameSaveData.Data.GetCurrentAvatar(), SideAlignment.center, null);
                 playerCharacterManager.AnimateAppearance(StoryAnimationVariant.animationChoiceMetaAppearFromLeft);
             }
             else
@@ -175,7 +175,7 @@ public class DialogReadInputManager : MonoBehaviour
                 // the raw ShowValue.
                 try
                 {
-                    cname = gameSaveData.Data.Parameterize(choiceMeta.ShowValue);
+                    cname = gameSaveData.Data.ResolveAlias(choiceMeta.ShowValue);
 
                     // if NPC id not defined, replace with a matching NPC mapping
                     if (null != storyNpcs && null == AssetQueries.GetStoryNpc(cname, ""))
@@ -210,7 +210,7 @@ public class DialogReadInputManager : MonoBehaviour
                 LayoutHelper.ForceAnchor(npcmanager.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
                 npcmanager.transform.SetParent(characterPivot.transform, false);
                 nonPlayerCharacterManager = npcmanager.GetComponent<NonPlayerCharacterManager>();
-                nonPlayerCharacterManager.Initialize(cname, gameSaveData.Data.GetPlayerSex(), SlideDirection.center);
+                nonPlayerCharacterManager.Initialize(cname, gameSaveData.Data.FilterNpcPool(), SlideDirection.center);
                 nonPlayerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromRight);
                 
             }

@@ -421,7 +421,7 @@ public class FocusItem : MonoBehaviour
                 // from last.
                 if ((SaveSeasonIndex % 5 != 0) && (tempCurrentEpisodeIndex == 0))
                 {
-                    currentMax = Account.Current.GetStorySave(SaveSeasonIndex - 1, -1);
+                    currentMax = Account.Current.GetStorySave2(SaveSeasonIndex - 1, -1);
                 }
 
                 int total = 0;
@@ -464,12 +464,12 @@ public class FocusItem : MonoBehaviour
                     int myNum = 0;
                     if (currentMax != null)
                     {
-                        myOut = currentMax.Data.GetVariable(ref ckey);
+                        myOut = currentMax.Data.FindEventValue(ref ckey);
                        
                     }
                     else
                     {
-                        myOut = last.Data.GetVariable(ref ckey);
+                        myOut = last.Data.FindEventValue(ref ckey);
                     }
                         
                     // A missing variable counts as 0. A value that fails int.Parse is logged and
@@ -494,9 +494,9 @@ public class FocusItem : MonoBehaviour
                     {
                         // In local multiplayer the extended choice count for the stat is added.
                         // The index i is cast to StatKind, so the stat order must match that enum.
-                        if (last.State.bIsRegularLocalMultiplayer())
+                        if (last.State.SlotsDiffer())
                         {
-                            myNum += last.Data.ExtendedChoicesVariableSelectionsAmountGet((StatKind)i);
+                            myNum += last.Data.GetStat((StatKind)i);
                         }
                     }
                     catch (Exception e)
@@ -516,7 +516,7 @@ public class FocusItem : MonoBehaviour
                 // genres take their place.
                 if ((tempCurrentEpisodeIndex == 0 && cloudSeasonIndex == 0) && isSpinOffAndPrequelIsBeingSynced)
                 {
-                    if (total == 0 || last.State.isGestureListening())
+                    if (total == 0 || last.State.AreBothSlotsUnset())
                     {
                         statsParent.SetActive(false);
 
@@ -543,7 +543,7 @@ public class FocusItem : MonoBehaviour
             tagEpisodeCount.SetActive(true);
         }
 
-        if (last.State.isGestureListening() && (cloudSeasonIndex % 5) == 0)
+        if (last.State.AreBothSlotsUnset() && (cloudSeasonIndex % 5) == 0)
         {
             tagEpisodeCount.SetActive(false);
         }
@@ -1168,7 +1168,7 @@ public class FocusItem : MonoBehaviour
                     // At the first episode of a season index that is a multiple of 5, with gesture
                     // listening on, the avatar and save-slot buttons are hidden. The check below
                     // can turn the save-slot button back on.
-                    if (storySave != null && seasonIndex % 5 == 0 && chapterIndex == 0 && storySave.State.isGestureListening())
+                    if (storySave != null && seasonIndex % 5 == 0 && chapterIndex == 0 && storySave.State.AreBothSlotsUnset())
                     {
                         avatarButton.SetActive(false);
                         saveSlotsButton.SetActive(false);

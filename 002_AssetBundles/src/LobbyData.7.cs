@@ -598,12 +598,12 @@ public partial class LobbyData
 					{
 						progress = anthology.header.availableStories.Count - 1;
 					}
-					SaveStateSync save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+					SaveStateSync save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 					// When the clamped story has no save, the previous story is tried once.
 					if (save == null && progress > 1)
 					{
 						progress -= 1;
-						save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+						save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 					}
 					if (save == null)
 					{
@@ -621,13 +621,13 @@ public partial class LobbyData
 						AppUtilities.LogExceptionPrefixNo(e);
 					}
 					// A save with no data counts as missing and steps back one story.
-					if (save.Data.BJCEBHMEPOM.Count == 0)
+					if (save.Data.EventVariables.Count == 0)
 					{
 						save = null;
 						if (progress > 1)
 						{
 							progress--;
-							save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
+							save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
 						}
 					}
 					if (save == null)
@@ -640,7 +640,7 @@ public partial class LobbyData
 					if (requiredKey.Length > 0)
 					{
 						lookupKey = requiredKey;
-						stryString = save.Data.KDKCCBKKKKO(ref lookupKey);
+						stryString = save.Data.FindEventValue(ref lookupKey);
 						if (stryString != null && stryString.Length > 1)
 						{
 							try
@@ -671,7 +671,7 @@ public partial class LobbyData
 					if (cutsceneKey.Length > 0)
 					{
 						lookupKey = cutsceneKey;
-						stryString = save.Data.KDKCCBKKKKO(ref lookupKey);
+						stryString = save.Data.FindEventValue(ref lookupKey);
 						if (stryString != null && stryString.Length > 1)
 						{
 							try
@@ -703,7 +703,7 @@ public partial class LobbyData
 						continue;
 					}
 					// A card needs a stored value longer than one character.
-					if ((stryString = save.Data.KDKCCBKKKKO(ref lookupKey)) == null || stryString.Length <= 1)
+					if ((stryString = save.Data.FindEventValue(ref lookupKey)) == null || stryString.Length <= 1)
 					{
 						AppUtilities.DiscardNoticeD("query" + valueKey);
 						continue;

@@ -283,12 +283,12 @@ public partial class LobbyData {
                                         if (storyUrl > anth.header.availableStories.Count - 1) {
                                             storyUrl = anth.header.availableStories.Count - 1;
                                         }
-                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        SaveStateSync story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         // Falls back one story when the save for the clamped index
                                         // is missing.
                                         if (story == null && storyUrl > 0) {
                                             storyUrl--;
-                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                            story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                         }
                                         if (null != story) {
                                             // The language check reaches deep into chapter asset
@@ -307,11 +307,11 @@ public partial class LobbyData {
                                             }
                                             // A save with no values counts as missing and triggers
                                             // a further fallback.
-                                            if (story.Data.Values.Count == 0) {
+                                            if (story.Data.EventVariables.Count == 0) {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
-                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                                    story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
                                                 }
                                             }
                                             if (null != story) {
@@ -320,7 +320,7 @@ public partial class LobbyData {
                                                 bool wished = true;
                                                 if (wishes.Length > 0) {
                                                     data = wishes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             // A readable value must equal chapterNum to count as
@@ -344,7 +344,7 @@ public partial class LobbyData {
                                                 int modeless = 1;
                                                 if (modes.Length > 0) {
                                                     data = modes;
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     // Unlike the wished check, any mismatch, short value
                                                     // or parse failure here sets modeless to 0.
                                                     if (null != tEvValue && tEvValue.Length > 1) {
@@ -367,7 +367,7 @@ public partial class LobbyData {
                                                 data = caLastModeChoice;
                                                 tEvValue = "lightmodetitle";
                                                 if (wished) {
-                                                    tEvValue = story.Data.ReadValue(ref data);
+                                                    tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
                                                             TextPair new2 = new TextPair();
@@ -378,7 +378,7 @@ public partial class LobbyData {
                                                             new2.FirstPart = caLastModeChoice + anthId.ToString();
                                                             new2.SecondPart = cdCompChapter;
                                                             new2.ErrorCount = modeless;
-                                                            new2.TotalCount = Account.Current.CompareTrade(new2);
+                                                            new2.TotalCount = Account.Current.CompareEntryPriority(new2);
                                                             new2.PendingCount = anthId;
                                                             new2.ItemCount = k2;
                                                             // Only candidates scoring above 1 are kept. ltwt

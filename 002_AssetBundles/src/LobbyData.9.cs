@@ -107,11 +107,11 @@ public partial class LobbyData
 					{		
 						si = anthology.header.availableStories.Count-1;
 					}
-					SaveStateSync story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+					SaveStateSync story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					if(null == story && si > 0)
 					{
 						si--;
-						story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+						story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 					}
 
 					if(null != story)
@@ -134,7 +134,7 @@ public partial class LobbyData
 								AppUtilities.LogExceptionWithPrefix(e);
 						}
 
-						if(story.Data.Records.Count == 0)
+						if(story.Data.EventVariables.Count == 0)
 						{
 							
 							story = null;
@@ -142,7 +142,7 @@ public partial class LobbyData
 							if(si > 0)
 							{
 								si--;
-								story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
+								story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
 							}
 						}
 						if(null != story)
@@ -153,7 +153,7 @@ public partial class LobbyData
 							if(varConditionString.Length > 0)
 							{
 								condition = varConditionString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							
 								if(null != value && value.Length > 0)
 								{
@@ -184,7 +184,7 @@ public partial class LobbyData
 							if(varConditionLockedString.Length > 0)
 							{
 								condition = varConditionLockedString;
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 
 								if(null != value && value.Length > 0)
 								{
@@ -214,7 +214,7 @@ public partial class LobbyData
 							value = "";
 							if(isAvailable)
 							{
-								value = story.Data.GetVariableValue(ref condition);
+								value = story.Data.FindEventValue(ref condition);
 							}
 							
 							if(null != value && value.Length > 0)

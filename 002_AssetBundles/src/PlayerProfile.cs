@@ -2259,40 +2259,40 @@ public class PlayerProfile {
             // are prefix matches, so anything after the slot name is ignored. For example,
             // "CLIENT.AVATAR.HAIR2" still returns slot 1.
             if (alias.StartsWith("CLIENT.AVATAR.CLOTHES")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[2];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[2];
             }
             if (alias.StartsWith("CLIENT.AVATAR.TRINKET")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[4];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[4];
             }
             if (alias.StartsWith("CLIENT.AVATAR.HAIR")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[1];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[1];
             }
             if (alias.StartsWith("CLIENT.AVATAR.FACE")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[3];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[3];
             }
             if (alias.StartsWith("CLIENT.AVATAR.BODY")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[0];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[0];
             }
             if (alias.StartsWith("CLIENT.AVATAR.OVERLAY")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[5];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[5];
             }
             if (alias.StartsWith("AVATAR.CLIENT.CLOTHES")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[2];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[2];
             }
             if (alias.StartsWith("AVATAR.CLIENT.TRINKET")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[4];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[4];
             }
             if (alias.StartsWith("AVATAR.CLIENT.HAIR")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[1];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[1];
             }
             if (alias.StartsWith("AVATAR.CLIENT.FACE")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[3];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[3];
             }
             if (alias.StartsWith("AVATAR.CLIENT.BODY")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[0];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[0];
             }
             if (alias.StartsWith("AVATAR.CLIENT.OVERLAY")) {
-                return Account.Current.GetActiveStory2(-1).Profile.GetDefaultAvatar().Components[5];
+                return Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[5];
             }
             // found stays true once any hop has happened, so the result of a partial chain is
             // still returned.

@@ -245,7 +245,7 @@ public class PopupSettingsManager : MonoBehaviour
         // so listeners already see the emptied state.
         if(isLanguageUpdate)
         {
-            Account.Current.ClearStoryLists();
+            Account.Current.ClearAnthologyQueues();
             Account.Current.ClearPendingList();
             Account.Current.ResetStoryCounters();
             Account.Current.ActiveShareSlot = -1;
@@ -1181,7 +1181,7 @@ public class PopupSettingsManager : MonoBehaviour
 
     public              void                OnNextThemeClick()
     {
-        Account.Current.CycleDisplayMode();
+        Account.Current.CycleMode();
 
         OnThemeChange();
         

@@ -600,7 +600,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         if (ch.IsStateActiveB() && currentChapterAvailableForSelectedLanguage)
         {
             chapterFree = true;
-            if (Account.Current.IsEveryFifthStory(chapterIndex, maxStories))
+            if (Account.Current.HasStoryFlag(chapterIndex, maxStories))
             {
                 currencyInfoEpisode.SetActive(false);
             }
@@ -621,7 +621,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
         // The season cost tag is hidden when IsEveryFifthStory(chapterIndex, 0) is true. Later
         // steps can still turn it back on.
-        if (Account.Current.IsEveryFifthStory(chapterIndex, 0))
+        if (Account.Current.HasStoryFlag(chapterIndex, 0))
         {
             currencyInfoSeason.SetActive(false);
         }
@@ -689,7 +689,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         // ch.State.NKPMDNANOLL() is false, a free chapter leaves only the chapter restart.
         // Otherwise the story button is reused with the episode text and a season cost tag, even
         // while a free event is active.
-        if (sh.totalChaptersCount == 1 && !ch.State.NKPMDNANOLL())
+        if (sh.totalChaptersCount == 1 && !ch.State.AreBothSlotsUnset())
         {
             if (chapterFree)
             {

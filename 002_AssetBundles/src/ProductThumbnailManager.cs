@@ -110,7 +110,7 @@ public class ProductThumbnailManager : MonoBehaviour
 
     public void PurchaseProduct()
     {
-        lastAccessedProductWebLink = productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email;
-        CommonUserInterface.Instance.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Instance2.Email, -1);
+        lastAccessedProductWebLink = productBalance.GetLocalizedLabel() + "?uid=" + Account.Current.Email;
+        CommonUserInterface.Instance.ShowPopupOnlineResources(productBalance.GetLocalizedLabel() + "?uid=" + Account.Current.Email, -1);
     }
 }

@@ -220,7 +220,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// An owned anthology is upgraded through the backend directly. Otherwise the player is
 		// sent to the web shop.
-		if (Account.Current.HasOwnedAnthology(productId))
+		if (Account.Current.OwnsCard(productId))
 		{
 			ExecuteCardUpgradeBackendRequest();
 		}

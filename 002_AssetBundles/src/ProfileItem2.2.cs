@@ -454,7 +454,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         int rarValue = ConfigTable.Shared.GetRarValue(cardIndex);
         // Owning this anthology replaces the whole button text, dropping the cost inserted above.
-        if (Account.Current.HasOwnedAnthology(rarValue))
+        if (Account.Current.OwnsCard(rarValue))
         {
             buttonText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcreategiftcardbuttonv2");
         }

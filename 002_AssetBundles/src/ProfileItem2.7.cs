@@ -88,7 +88,7 @@ public partial class ProfileItem2 : MonoBehaviour
             isCardOptionsOpen = false;
             int loveRequiredForUpgrade = selectedCardIndex;
             int cardId = ConfigTable.Shared.GetRarValue(loveRequiredForUpgrade);
-            if (Account.Current.HasOwnedAnthology(cardId))
+            if (Account.Current.OwnsCard(cardId))
             {
                 CommonUserInterface.Instance.ShowConnectingAnimation(32);
                 BackendOperationsManager.Instance.RequestUpgradeToGiftCard(

@@ -284,7 +284,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else if (Account.Current.CurrentSession.DropChanceTable.HasFriend(profileData))
 			{
-				if (Account.Current.IsLockedCard(cardIndex))
+				if (Account.Current.HasTradedCard(cardIndex))
 				{
 					CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(title, textInfo + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onwishcardclickbody").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption1"), new UnityEngine.Events.UnityAction(this.OnSendMessageRequested), new UnityEngine.Events.UnityAction(this.SelectCardAndSendGift), new UnityEngine.Events.UnityAction(this.DoNothing), ViewId.popupEnergyHint, 0f, 28);
 				}
@@ -295,7 +295,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else
 			{
-				if (Account.Current.IsLockedCard(cardIndex))
+				if (Account.Current.HasTradedCard(cardIndex))
 				{
 					CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(title, textInfo + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onwishcardclickbody").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption0"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption1"), new UnityEngine.Events.UnityAction(this.OnFriendRequestPopupOption), new UnityEngine.Events.UnityAction(this.SelectCardAndSendGift), new UnityEngine.Events.UnityAction(this.DoNothing), ViewId.popupEnergyHint, 0f, 28);
 				}

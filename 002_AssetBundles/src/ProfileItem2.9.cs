@@ -315,10 +315,10 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             // The stats stored on the profile are compared with the account's counts. On any
             // difference all three are overwritten and the profile is marked dirty.
             if (profile.CommentCount != Account.Current.GetCompletedAnthologyIds().Count
-                || profile.ItemIndex != Account.Current.GetUnlockableAnthologyIds().Count
+                || profile.ItemIndex != Account.Current.GetPlayableAnthologyIds().Count
                 || profile.FlipCount != Account.Current.FindUnstartedAnthologies().Count) {
                 profileData.CommentCount = Account.Current.GetCompletedAnthologyIds().Count;
-                profileData.ItemIndex = Account.Current.GetUnlockableAnthologyIds().Count;
+                profileData.ItemIndex = Account.Current.GetPlayableAnthologyIds().Count;
                 profileData.FlipCount = Account.Current.FindUnstartedAnthologies().Count;
                 AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, UpdateContent()");
                 profileData.IsDirty = true;

@@ -441,7 +441,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 				{
 					if (PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productVault[i].Title) != null)
 					{
-						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
+						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasMatchingEntry(productVault[i].Title))
 						{
 							doNotDisplayValuePointMoreThanOneIsAvailable = false;
 							break;
@@ -498,7 +498,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 							{
 								// Offers additionally require a matching named entry on the
 								// account.
-								if (counterOfferThumb < offerProductThumbnails.Count && productThumbnail != null && Account.Current.HasNamedEntry(productVault[i].Title))
+								if (counterOfferThumb < offerProductThumbnails.Count && productThumbnail != null && Account.Current.HasMatchingEntry(productVault[i].Title))
 								{
 									offerProductThumbnails[counterOfferThumb].gameObject.SetActive(true);
 									offerProductThumbnails[counterOfferThumb].BindBundleLoadThumbnail(this, productVault[i], product, productThumbnail);

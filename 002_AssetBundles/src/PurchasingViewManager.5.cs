@@ -49,7 +49,7 @@ public partial class PurchasingViewManager : MonoBehaviour
             if (productData != null) {
                 // An offer entry (FifthId 1) that the account holds and the store returned data
                 // for sets flag. That hides every SeventhId 0 entry in the next loop.
-                if (people[l].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(people[l].Title)) {
+                if (people[l].FifthId.GetValue() == 1 && Account.Current.HasMatchingEntry(people[l].Title)) {
                     flag = true;
                     break;
                 }
@@ -85,7 +85,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         num2++;
                     }
                 }
-                else if (num3 < offerProductThumbnails.Count && productThumbnailGraphics != null && Account.Current.HasNamedEntry(people[m].Title)) {
+                else if (num3 < offerProductThumbnails.Count && productThumbnailGraphics != null && Account.Current.HasMatchingEntry(people[m].Title)) {
                     offerProductThumbnails[num3].gameObject.SetActive(value: true);
                     offerProductThumbnails[num3].Initialize(this, people[m], productData2, productThumbnailGraphics);
                     num3++;

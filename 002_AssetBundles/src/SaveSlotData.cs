@@ -168,7 +168,7 @@ public class SaveSlotData
         {
             for (int i = 0; i < 10; i++)
             {
-                save = Account.Current.GetStorySave(storyIndex, i);
+                save = Account.Current.GetStorySave2(storyIndex, i);
                 if ((save != null) && !save.State.IsReady())
                 {
                     return false;
@@ -378,7 +378,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.GetStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;
@@ -400,7 +400,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.FindStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;
@@ -461,7 +461,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.FindStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;

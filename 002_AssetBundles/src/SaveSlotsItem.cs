@@ -104,13 +104,13 @@ public class SaveSlotsItem : MonoBehaviour
                 int anthologyIndex = AssetQueries.GetAnthologyIndexById(currentAnthology.AssetIndex);
                 if (anthologyIndex >= 0)
                 {
-                    mainAnthologySaveSlot = Account.Current.GetStorySave(anthologyIndex, i);
+                    mainAnthologySaveSlot = Account.Current.GetStorySave2(anthologyIndex, i);
                 }
 
                 bool isItNew = true;
                 if (mainAnthologySaveSlot != null)
                 {
-                    if (!mainAnthologySaveSlot.State.IsEmpty())
+                    if (!mainAnthologySaveSlot.State.AreBothSlotsUnset())
                     {
                         isItNew = false;
                     }

@@ -24,7 +24,7 @@ public class SaveStateSync
 
     public void ResetAndFlush()
     {
-        State.SetPhaseFourth();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -121,7 +121,7 @@ public class SaveStateSync
 
     public void ResetIdleState()
     {
-        State.SetPhaseFourth();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -147,7 +147,7 @@ public class SaveStateSync
 
     public void ResetStateBlock()
     {
-        State.SetPhaseAllOneAlt();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -184,7 +184,7 @@ public class SaveStateSync
 
     public void SetFlagNotified(bool flag)
     {
-        State.ResetWithPhaseSix(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
@@ -198,7 +198,7 @@ public class SaveStateSync
 
     public void ResetStateAlt()
     {
-        State.SetPhaseFourth();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -222,7 +222,7 @@ public class SaveStateSync
 
     public void SetFlagRetry(bool flag)
     {
-        State.ResetWithFirstSlot(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
@@ -245,14 +245,14 @@ public class SaveStateSync
 
     public void SetFlagDeferred(bool flag)
     {
-        State.ResetWithSecondSlot(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
 
     public void ResetStateNow()
     {
-        State.ClearPhaseOne();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -302,7 +302,7 @@ public class SaveStateSync
 
     public void ResetStateBasic()
     {
-        State.SetPhaseFifth();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 
@@ -319,7 +319,7 @@ public class SaveStateSync
 
     public void SetFlagQueued(bool flag)
     {
-        State.ResetWithSecondSlot(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
@@ -346,21 +346,21 @@ public class SaveStateSync
 
     public void SetFlagSilently(bool flag)
     {
-        State.ResetWithPhaseSix(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
 
     public void SetFlagLogged(bool flag)
     {
-        State.ResetWithPhaseSix(flag);
+        State.ResetProgressAndPhase(flag);
         Data.CopyFromSnapshot(State, flag);
     }
 
 
     public void ResetStateDeep()
     {
-        State.SetPhaseAllOneAlt();
+        State.ClearPhaseTwo();
         Data.ResetProfile();
     }
 }

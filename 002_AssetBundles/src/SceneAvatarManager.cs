@@ -415,7 +415,7 @@ public class SceneAvatarManager : MonoBehaviour
         {
             try
             {
-                storyComponentIds = Account.Current.GetActiveStory2(-1).Data.DDNDMNDKFNN;
+                storyComponentIds = Account.Current.GetActiveStory2(-1).Data.AccessoryComponents;
             }
             catch (System.Exception exception)
             {
@@ -485,16 +485,16 @@ public class SceneAvatarManager : MonoBehaviour
                     {
                         ShowHideLayer(anthologyState.EnvHistoryTokens[i], 0f, 0f, 0f, false);
                     }
-                    SaveStateSync latestSave = Account.Current.GetLatestStorySave(anthologyHeader);
+                    SaveStateSync latestSave = Account.Current.FindLatestAvailableStory(anthologyHeader);
                     if (latestSave != null)
                     {
-                        for (int i = 0; i < latestSave.Data.EnvSavedTokens.Count; i++)
+                        for (int i = 0; i < latestSave.Data.SavedLayers.Count; i++)
                         {
-                            ShowHideLayer(latestSave.Data.EnvSavedTokens[i], 1f, 1f, 0f, true);
+                            ShowHideLayer(latestSave.Data.SavedLayers[i], 1f, 1f, 0f, true);
                         }
-                        for (int i = 0; i < latestSave.Data.EnvHistoryTokens.Count; i++)
+                        for (int i = 0; i < latestSave.Data.HiddenSavedLayers.Count; i++)
                         {
-                            ShowHideLayer(latestSave.Data.EnvHistoryTokens[i], 0f, 0f, 0f, false);
+                            ShowHideLayer(latestSave.Data.HiddenSavedLayers[i], 0f, 0f, 0f, false);
                         }
                     }
                 }
@@ -678,29 +678,29 @@ public class SceneAvatarManager : MonoBehaviour
                 // In a story, a screen pack is freed only when all three checks fail, one of them
                 // being that the current chapter has no entry for it. The story branch reads
                 // CurrentStory, which only the story path of LoadComponents sets.
-                if (!Account.Current.GetActiveStory2(-1).Data.LNFIBDKLHPA(anthologyHeader.avatarScreenAvatarPacks[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK(), anthologyHeader.avatarScreenAvatarPacks[i]) && !Account.Current.GetActiveStory2(-1).Data.HCAGMCPBDGG(anthologyHeader.avatarScreenAvatarPacks[i]))
+                if (!Account.Current.GetActiveStory2(-1).Data.AppKeyHidden.Contains(anthologyHeader.avatarScreenAvatarPacks[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), anthologyHeader.avatarScreenAvatarPacks[i]) && !Account.Current.GetActiveStory2(-1).Data.HasAppKey(anthologyHeader.avatarScreenAvatarPacks[i]))
                 {
                     AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, anthologyHeader.avatarScreenAvatarPacks[i]);
                 }
             }
-            for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.AvatarPackIds.Count; i++)
+            for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.AppKeys.Count; i++)
             {
                 // Each pack listed in story data is kept if any check holds, including its being a
                 // screen pack or a default pack of the anthology. The keep or destroy decision is
                 // logged either way.
-                if (!Account.Current.GetActiveStory2(-1).Data.HCAGMCPBDGG(Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK(), Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i]) && !anthologyHeader.ScreenPackListMatchesFromZero(Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i]) && !anthologyHeader.HasDefaultPack(Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i]))
+                if (!Account.Current.GetActiveStory2(-1).Data.HasAppKey(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.ScreenPackListMatchesFromZero(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.HasDefaultPack(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]))
                 {
-                    AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i]);
-                    AppUtilities.IgnoreMessageA("Avatar pack has been destroyed:" + Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i].ToString());
+                    AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2(-1).Data.AppKeys[i]);
+                    AppUtilities.IgnoreMessageA("Avatar pack has been destroyed:" + Account.Current.GetActiveStory2(-1).Data.AppKeys[i].ToString());
                 }
                 else
                 {
-                    AppUtilities.DiscardNoticeB("Avatar pack has been kept:" + Account.Current.GetActiveStory2(-1).Data.AvatarPackIds[i].ToString());
+                    AppUtilities.DiscardNoticeB("Avatar pack has been kept:" + Account.Current.GetActiveStory2(-1).Data.AppKeys[i].ToString());
                 }
             }
             for (int i = 0; i < anthologyHeader.avatarScreenAvatarExtensionPacks.Count; i++)
             {
-                if (!CurrentStory.ChapterExtensionLookup(Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK(), anthologyHeader.avatarScreenAvatarExtensionPacks[i]))
+                if (!CurrentStory.ChapterExtensionLookup(Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), anthologyHeader.avatarScreenAvatarExtensionPacks[i]))
                 {
                     AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, anthologyHeader.avatarScreenAvatarExtensionPacks[i]);
                 }
@@ -962,7 +962,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.clothes, storyAvatar.Components[(int)AvatarPart.clothes]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
         if (storyAvatar.Components[(int)AvatarPart.hair] != null && storyAvatar.Components[(int)AvatarPart.hair].Length > 0)
@@ -970,7 +970,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.hair, storyAvatar.Components[(int)AvatarPart.hair]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
         if (storyAvatar.Components[(int)AvatarPart.body] != null && storyAvatar.Components[(int)AvatarPart.body].Length > 0)
@@ -978,7 +978,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.body, storyAvatar.Components[(int)AvatarPart.body]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
         if (storyAvatar.Components[(int)AvatarPart.face] != null && storyAvatar.Components[(int)AvatarPart.face].Length > 0)
@@ -986,7 +986,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.face, storyAvatar.Components[(int)AvatarPart.face]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
         if (storyAvatar.Components[(int)AvatarPart.trinket] != null && storyAvatar.Components[(int)AvatarPart.trinket].Length > 0)
@@ -994,7 +994,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.trinket, storyAvatar.Components[(int)AvatarPart.trinket]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
         if (storyAvatar.Components[(int)AvatarPart.overlay] != null && storyAvatar.Components[(int)AvatarPart.overlay].Length > 0)
@@ -1002,7 +1002,7 @@ public class SceneAvatarManager : MonoBehaviour
             component = AssetQueries.GIEFDNENFMO(AvatarPart.overlay, storyAvatar.Components[(int)AvatarPart.overlay]);
             if (IsAvatarScreenPackComponent(component))
             {
-                Account.Current.GetActiveStory2(-1).Data.AddComponent(component.id, component.GetPackHeaderRef29().index);
+                Account.Current.GetActiveStory2(-1).Data.AddAccessory(component.id, component.GetPackHeaderRef29().index);
             }
         }
     }
@@ -1371,7 +1371,7 @@ public class SceneAvatarManager : MonoBehaviour
             storyAvatar = Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar();
             currentAvatarIndex = Account.Current.GetActiveStory2(-1).Data.AvatarIndex;
             // Only the story path sets CurrentStory. In the lobby it stays null, as Show left it.
-            CurrentStory = AssetQueries.AIGKDFBFNCL(Account.Current.GetActiveStory2(-1).State.OCICBBIKIIA);
+            CurrentStory = AssetQueries.AIGKDFBFNCL(Account.Current.GetActiveStory2(-1).State.Index);
             bodyComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
             hairComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
             faceComponent = AssetQueries.EPOEHLGOADA(storyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
@@ -1466,7 +1466,7 @@ public class SceneAvatarManager : MonoBehaviour
     {
         for (int i = 0; i < anthologyHeader.avatarScreenAvatarPacks.Count; i++)
         {
-            Account.Current.GetActiveStory2(-1).Data.OEJLGNMHBGM(anthologyHeader.avatarScreenAvatarPacks[i]);
+            Account.Current.GetActiveStory2(-1).Data.AddAppKeyHidden(anthologyHeader.avatarScreenAvatarPacks[i]);
         }
     }
 

@@ -188,7 +188,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // story index and that story's save slot. The saved state is applied first so the chapter
         // index comes from it.
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(storyHeader.index, Account.Current.GetSaveSlotForStory(storyHeader.index)), saveState.State.ComputeNextIndexE());
         AppUtilities.DiscardNoticeJ("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Morgan.");
     }
 
@@ -446,9 +446,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
                 // Only the first qualifying live event takes the focus, because of the flag. It
                 // also needs auto-open not disabled, a counter of exactly 1, an allowed offer, and
                 // its secondary range finished or within 288 seconds of finishing.
-                if (!overrideSeasonalEventCutsceneStart && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanShowOffer(singleLiveEventDescription) && (singleLiveEventDescription.SecondaryRange.IsFinished() || singleLiveEventDescription.SecondaryRange.GetRemainingSeconds() <= 288f))
+                if (!overrideSeasonalEventCutsceneStart && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(singleLiveEventDescription) && (singleLiveEventDescription.SecondaryRange.IsFinished() || singleLiveEventDescription.SecondaryRange.GetRemainingSeconds() <= 288f))
                 {
-                    Account.Current.RecordDeckEntry(singleLiveEventDescription);
+                    Account.Current.RecordEvent(singleLiveEventDescription);
                     // The card just added is the last carousel item, so the start position moves
                     // to it, overriding the anthology chosen above.
                     num = tempNumberOfLargeItems - 1;

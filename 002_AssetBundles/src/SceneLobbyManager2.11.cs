@@ -134,16 +134,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 //last played story of an anthology
                                 if (b == tempAssetStoryProgressAnthology.ReadProgress(-1))
                                 {
-                                    SaveStateSync tempAssetStoryProgressStory = Account.Current.GetStorySave(tempAssetStoryHeader.index, -1);
+                                    SaveStateSync tempAssetStoryProgressStory = Account.Current.GetStorySave2(tempAssetStoryHeader.index, -1);
                                     if (null != tempAssetStoryProgressStory)
                                     {
                                         //story finished
-                                        if (tempAssetStoryProgressStory.State.NKDEADAKIJF[1] >= 0 && tempAssetStoryProgressStory.State.NKDEADAKIJF[1] < 100)
+                                        if (tempAssetStoryProgressStory.State.Progress[1] >= 0 && tempAssetStoryProgressStory.State.Progress[1] < 100)
                                         {
-                                            playedChapters += tempAssetStoryProgressStory.State.NKDEADAKIJF[1] + 1;
+                                            playedChapters += tempAssetStoryProgressStory.State.Progress[1] + 1;
                                         }
                                         //story not started
-                                        else if (tempAssetStoryProgressStory.State.NKDEADAKIJF[1] < 0)
+                                        else if (tempAssetStoryProgressStory.State.Progress[1] < 0)
                                         {
                                             playedChapters += 0;
                                         }
@@ -155,7 +155,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
                                         // The prologue counts as started only from the first
                                         // story's save and only when its first state value is 0.
-                                        if (0 == b && 0 == tempAssetStoryProgressStory.State.NKDEADAKIJF[0])
+                                        if (0 == b && 0 == tempAssetStoryProgressStory.State.Progress[0])
                                         {
                                             prologueStarted = true;
                                         }
@@ -741,7 +741,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     continue;
                 }
 
-                if (filter == StoryFilter.filterFavorites && Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets).Count == 0)
+                if (filter == StoryFilter.filterFavorites && Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets).Count == 0)
                 {
                     continue;
                 }

@@ -96,14 +96,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 hasPendingChapterStart = true;
                         
-                Account.Current.SetStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).StoryIndex), 0);
+                Account.Current.ApplyStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
 
                 BackendOperationsManager.Instance.CleanCachedRequestsData();
 
                 BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, 
-                        Account.Current.GetOrCreateAnthology(Account.Current.ActiveAnthologySlot).StoryIndex),
+                        Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot),
                     Account.Current.GetSnapshot(
-                        Account.Current.GetOrCreateAnthology(Account.Current.ActiveAnthologySlot).StoryIndex).ChapterData.GetChapterIndex(),
+                        Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).ChapterData.GetChapterIndex(),
                         Account.Current.ActiveAnthologySlot,
                         "p",
                         "<size=28px>");

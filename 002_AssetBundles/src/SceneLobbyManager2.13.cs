@@ -118,7 +118,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     void ShowRestartOrUpgradePopup()
     {
-        if (GameBalanceConfig.GetInstance().IsEgssSet() || Account.Current.IsStoryFlagSet(-12))
+        if (GameBalanceConfig.GetInstance().IsEgssSet() || Account.Current.IsCompletedFlagSet(-12))
         {
             if (DeviceTierUtility.IsTelemetryEnabled())
             {
@@ -407,7 +407,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     public void OnSetupRecommendedCheck()
     {
-        if (true == Account.Current.IsFlagSet(121))
+        if (true == Account.Current.IsCompletedFlagSet(121))
         {
             StartOnboardingTutorial();
         }
@@ -430,17 +430,17 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (null != currentAnthology)
         {
-            int maxPersistentStory = Account.Current.GetOrAddStory(currentAnthology.header.index).GetLastStoryIndex(-1);
+            int maxPersistentStory = Account.Current.GetOrAddStory(currentAnthology.header.index).ReadProgress(-1);
 
             for (int i = storyIndex; i <= maxPersistentStory; i++)
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(currentAnthology.header.availableStories[i]))
                 {
-                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).ResetProgress(true);
+                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).SetFlagPending(true);
                 }
             }
 
-            Account.Current.GetOrAddStory(currentAnthology.header.index).SetPersistentStoryIndexForPackage(storyIndex, -1);
+            Account.Current.GetOrAddStory(currentAnthology.header.index).SetProgressAt(storyIndex, -1);
         }
 
         Account.Current.DiscardPendingChanges();

@@ -54,7 +54,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		currentAnthology = AssetQueries.GetAnthologyAsset(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
-			int chapter = Account.Current.GetActiveStory2(-1).progress.GetChapterIndex();
+			int chapter = Account.Current.GetActiveStory2(-1).Data.EpisodePosition;
 			// A chapter index past the end of the pack list skips the keep-alive download instead
 			// of indexing out of range.
 			if (chapter < currentStoryHeader.chapterAssetPacks.Count)
@@ -141,7 +141,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				continue;
 			}
-			if (storyFilter == StoryFilter.filterFavorites && Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets).Count == 0)
+			if (storyFilter == StoryFilter.filterFavorites && Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets).Count == 0)
 			{
 				continue;
 			}
@@ -184,9 +184,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		if (anthologyProgress != null)
 		{
-			anthologyProgress.idleSessions = 0;
-			anthologyProgress.playCount++;
-			currentlyPlayingAnthology = anthologyProgress.anthologyIndex;
+			anthologyProgress.ViewIndex = 0;
+			anthologyProgress.PlaceholderLimit++;
+			currentlyPlayingAnthology = anthologyProgress.AssetIndex;
 		}
 		// currentStoryHeader is used without a null check, so it must be set before a play click.
 		BackendOperationsManager.Instance.RequestStartPlayChapter(BackendStartPlayChapterSuccess, BackendStartPlayChapterException, Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), chapterIndex2, currentlyPlayingAnthology, false);
@@ -304,11 +304,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
-				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanShowOffer(liveEventDesc))
+				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanClaimReward(liveEventDesc))
 				{
 					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 614f)
 					{
-						Account.Current.RecordDeckEntry(liveEventDesc);
+						Account.Current.RecordEvent(liveEventDesc);
 						num = num2 - 1;
 						flag = true;
 					}

@@ -31,9 +31,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 AssetAnthology anthologyAsset   = AssetsManager.Instance.anthologyAssets[i];
                 AnthologyDescriptor anthologyPrefs = JsonRecordLoader.FindEntryByIdF(anthologyAsset.header.index);
                 SaveStateSync anthologyPlay   = GetActiveAnthologyStorySafe(anthologyAsset.header.index);
-                int chapterIndex                = anthologyPlay.State.PLBEBAKBAIK();
-                AssetStoryHeader storyHeader    = AssetQueries.AIGKDFBFNCL(anthologyPlay.State.OCICBBIKIIA);
-                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.FIOOHNAFLCP, LanguageManager.SharedInstance.GetSelectedLanguage());
+                int chapterIndex                = anthologyPlay.State.ComputeNextIndexE();
+                AssetStoryHeader storyHeader    = AssetQueries.AIGKDFBFNCL(anthologyPlay.State.Index);
+                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.Checkpoint, LanguageManager.SharedInstance.GetSelectedLanguage());
                 // A failure in the language fallback is only logged. chapterMatch keeps its first
                 // value and the anthology still gets a hint below.
                 try
@@ -50,7 +50,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                             // saved state moves to the revision that supports the language.
                             RestartChapterSilent(storyHeader, anthologyPlay);
                             chapterMatch = true;
-                            anthologyPlay.State.FIOOHNAFLCP = name0;
+                            anthologyPlay.State.Checkpoint = name0;
                         }
                     }
                 }
@@ -288,12 +288,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
         string message = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("saveslotsswitchdone");
-        string slotName = Account.Current.GetOrAddStory(focusedPreview.index).BMBCKIGBFAP(-1);
+        string slotName = Account.Current.GetOrAddStory(focusedPreview.index).GetSlotText(-1);
         // An empty slot name falls back to the slot number counted from 1, e.g. DNDCDOHDIPM 0
         // shows "1".
         if (slotName.Length == 0)
         {
-            slotName = (Account.Current.GetOrAddStory(focusedPreview.index).DNDCDOHDIPM + 1).ToString();
+            slotName = (Account.Current.GetOrAddStory(focusedPreview.index).DefaultSlot + 1).ToString();
         }
         // The localized text carries "XXX" as the slot-name placeholder.
         message = message.Replace("XXX", slotName);
@@ -496,7 +496,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 // public profile is requested. With a session, the lobby coroutine runs instead.
                 if (Account.Current.CurrentSession == null)
                 {
-                    Account.Current.FixCompletedChapters();
+                    Account.Current.ValidateAndReportSlots();
                     CommonUserInterface.Instance.ShowConnectingAnimation(96);
                     BackendOperationsManager.Instance.QueueBasicSync();
                     BackendOperationsManager.Instance.RequestGetUserPublicProfile(false, null, null, onBackendGetPublicProfileSuccess, onBackendGetPublicProfileException);

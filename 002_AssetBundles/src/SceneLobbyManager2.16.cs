@@ -78,9 +78,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, currentAnthology.header.defaultAvatarPacks[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
-        for (int i = 0; i < Account.Current.GetPreferredAnthology().IMFNBKFHBCL.Count; i++)
+        for (int i = 0; i < Account.Current.GetPreferredAnthology().AvatarPackIds.Count; i++)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetPreferredAnthology().IMFNBKFHBCL[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetPreferredAnthology().AvatarPackIds[i], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
         }
         for (int i = 0; i < currentAnthology.header.avatarScreenAvatarPacks.Count; i++)
         {
@@ -100,7 +100,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator ShowStorySplashRoutine()
     {
-        currentStory.DAPDBMIMOGB.AKEBPHKPAPL = 1;
+        currentStory.State.AKEBPHKPAPL = 1;
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
         yield return new WaitForEndOfFrame();
         // The splash queue is built only after earlier operations have finished.
@@ -112,7 +112,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         // A negative index aborts before anything is freed or queued; the spinner is hidden so it
         // does not stay on screen.
-        if (currentStory.CPLJFJBNOII.OCICBBIKIIA < 0)
+        if (currentStory.Data.Index < 0)
         {
             CommonUserInterface.Instance.HideConnectingAnimation();
             AppUtilities.DiscardNoticeJ("SceneLobbyManager.ShowStorySplash() - Body index is negative.");
@@ -147,7 +147,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (currentAnthology != null && currentAnthology.header.enableSplashScreenAudio)
         {
-            int num = Account.Current.GetActiveStory2(-1).DAPDBMIMOGB.PLBEBAKBAIK();
+            int num = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
             // Only a chapter index below the pack count queues the keep-alive pack; past the last
             // chapter nothing is queued here.
             if (num < currentStoryHeader.chapterAssetPacks.Count)

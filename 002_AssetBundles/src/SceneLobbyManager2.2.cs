@@ -218,16 +218,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         HideStoryRestartPopup();
         if (null != currentAnthology)
         {
-            int num = Account.Current.GetOrAddStory(currentAnthology.header.index).GetLastEpisodeIndex(-1);
+            int num = Account.Current.GetOrAddStory(currentAnthology.header.index).ReadProgress(-1);
             for (int i = 0; i <= num; i++)
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(currentAnthology.header.availableStories[i]))
                 {
-                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).ResetProgress(true);
+                    Account.Current.GetStorySave2(currentAnthology.header.availableStories[i], -1).SetFlagPending(true);
                 }
             }
 
-            Account.Current.GetOrAddStory(currentAnthology.header.index).SetEpisodeIndex(0, -1);
+            Account.Current.GetOrAddStory(currentAnthology.header.index).SetProgressAt(0, -1);
         }
 
         Account.Current.DiscardPendingChanges();

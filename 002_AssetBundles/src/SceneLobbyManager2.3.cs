@@ -16,7 +16,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
             AppUtilities.IgnoreMessageA(
                 "SceneLobbyManager.OpenFocusItem() - using save slot " +
-                Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex.ToString() +
+                Account.Current.GetOrAddStory(preview.index).DefaultSlot.ToString() +
                 " for anthology " + preview.index.ToString());
 
             pendingAction = ItemUseAction.openFocusItem;
@@ -56,9 +56,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 if (Account.Current.HasMatchingEntry(GameBalanceConfig.Instance.GetSsskuString(), true))
                     slotLimit += GameBalanceConfig.Instance.GetSspaidValue();
 
-                if (Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex >= slotLimit)
+                if (Account.Current.GetOrAddStory(preview.index).DefaultSlot >= slotLimit)
                 {
-                    Account.Current.GetOrAddStory(preview.index).activeSaveSlotIndex = 0;
+                    Account.Current.GetOrAddStory(preview.index).DefaultSlot = 0;
                     AppUtilities.DiscardNoticeJ(
                         "SceneLobbyManager.OpenFocusItem() - resetting activeSaveSlotIndex to 0, user is using a paid slot.");
                 }
@@ -92,7 +92,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 if (header.syncWithPrequel &&
                     header.prequelIndex >= 0 &&
                     header.availableStories.Count > 0 &&
-                    Account.Current.GetStorySave2(header.availableStories[0], -1).State.IsNewGame())
+                    Account.Current.GetStorySave2(header.availableStories[0], -1).State.AreBothSlotsUnset())
                 {
                     bool copyPrequel = true;
                     // With a required story set, the copy also needs that story finished. Here
@@ -104,7 +104,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         copyPrequel =
                             null != requiredStory &&
                             requiredStory.IsChapterOutOfRange(
-                                Account.Current.GetStorySave2(requiredStory.index, -1).State.GetCurrentChapter());
+                                Account.Current.GetStorySave2(requiredStory.index, -1).State.ComputeNextIndexE());
                     }
 
                     if (copyPrequel)
@@ -369,7 +369,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // offers OnRestartClick.
         if (
             currentStoryHeader.FindInkRevisionAfterFirstChapter(
-            currentStory.State.InkRevision) == null)
+            currentStory.State.Checkpoint) == null)
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(
                 LocalizedTextProvider.NotTimeoutInstance().GetEncodedTextByKeyEnglish("socialfriendevents"),

@@ -308,7 +308,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // A story state with no matching ink revision is not played. The player gets a restart
         // popup instead, and the chapter number is shown 1-based.
-        if (null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.FIOOHNAFLCP))
+        if (null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.Checkpoint))
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(
 				LocalizedTextProvider.VolInstance().GetDecodedTextByKeyDefault("1"),
@@ -420,7 +420,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 Account.Current.GetActiveStory2(
                     Account.Current.GetOrAddStory(
                         Account.Current.ActiveAnthologySlot
-                    ).DNDCDOHDIPM
+                    ).DefaultSlot
                 ), 0
             );
 
@@ -430,13 +430,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			BackendOperationsManager.Instance.RequestLoadDefaultBundlesAndStartPlayChapter(
                 Account.EncodeStoryKey(
                     Account.Current.ActiveSlot,
-                    Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DNDCDOHDIPM),
+                    Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot),
 
                 Account.Current.GetActiveStory2(
                     Account.Current.GetOrAddStory(
                         Account.Current.ActiveAnthologySlot
-                    ).DNDCDOHDIPM
-                ).State.PLBEBAKBAIK(),
+                    ).DefaultSlot
+                ).State.ComputeNextIndexE(),
                 Account.Current.ActiveAnthologySlot,
 				onBackendGetDefaultBundlesSuccess,
 				onBackendGetDefaultBundlesException);

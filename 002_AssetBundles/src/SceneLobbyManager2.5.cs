@@ -120,7 +120,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // While the current chapter of the required story is in range, the prequel
                     // counts as unfinished. Once progress passes the last chapter, the check
                     // passes and the method returns false.
-                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).Progress.GetCurrentChapter()))
+                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).State.ComputeNextIndexE()))
                     {
                         AssetAnthology prequelAnthology = AssetQueries.GetAnthologyForStory(storyHeader.index);
                         // The prequel is reported before returning true, so callers only need to
@@ -234,9 +234,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             hasPendingChapterStart = false;
             // Progress is set here, before the request below reads the chapter number from the
             // same story save.
-            Account.Current.SetStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).StoryIndex), 0);
+            Account.Current.ApplyStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
             BackendOperationsManager.Instance.CleanCachedRequestsData();
-            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrCreateAnthology(Account.Current.ActiveAnthologySlot).StoryIndex), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).StoryIndex).Progress.GetChapterNumber(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
+            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).Progress.GetChapterNumber(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
         }
         else
         {

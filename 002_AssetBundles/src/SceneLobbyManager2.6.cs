@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// A story missing from the header shows an error popup whose button restarts the chapter.
 		// The label shows chapterIndex2 + 1, so index 0 reads as 1.
-		if (this.currentStoryHeader.FindStory(this.currentStory.Info.storyId) == null)
+		if (this.currentStoryHeader.FindStory(this.currentStory.State.storyId) == null)
 		{
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("inkrevisionmissing"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode") + " " + (this.chapterIndex2 + 1).ToString(), new UnityAction(this.OnRestartClick), ViewId.popupInkRevisionMissing, 0f, 28);
 			return;
@@ -389,7 +389,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void RestartStory()
 	{
 		this.HideStoryRestartPopup();
-		this.currentStory.ResetProgress(true);
+		this.currentStory.SetFlagPending(true);
 		if (null != this.currentAnthology)
 		{
 			for (int i = 0; i < this.currentAnthology.header.availableStories.Count; i++)
@@ -400,15 +400,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					// index, and only those that have a save. For example, i = 1 and j = 3 resets
 					// positions 2 and 3. The k < Count check keeps a last chapter index past the
 					// list end in range.
-					for (int j = Account.Current.GetOrAddStory(this.currentAnthology.header.index).GetLastChapterIndex(-1), k = i + 1; k <= j; k++)
+					for (int j = Account.Current.GetOrAddStory(this.currentAnthology.header.index).ReadProgress(-1), k = i + 1; k <= j; k++)
 					{
 						if (k < this.currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(this.currentAnthology.header.availableStories[k]))
 						{
-							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).ResetProgress(true);
+							Account.Current.GetStorySave2(this.currentAnthology.header.availableStories[k], -1).SetFlagPending(true);
 						}
 					}
 					// The play counter is reset from position i, the restarted story, onward.
-					Account.Current.GetOrAddStory(this.currentAnthology.header.index).ResetChaptersPlayCounter(i, -1);
+					Account.Current.GetOrAddStory(this.currentAnthology.header.index).SetProgressAt(i, -1);
 					break;
 				}
 			}

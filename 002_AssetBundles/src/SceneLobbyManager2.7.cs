@@ -95,7 +95,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         anthologyProgress = Account.Current.GetOrAddStory(anthologyPreview.index);
         currentStory = Account.Current.GetStorySave2(Account.Current.ActiveShareSlot, -1);
         currentStoryHeader = AssetQueries.GetStoryHeaderAsset(Account.Current.ActiveShareSlot);
-        chapterIndex2 = currentStory.State.GetLightStoryChapter();
+        chapterIndex2 = currentStory.State.ComputeNextIndexE();
         anthologyIsComplete = false;
 
         bool lastChapter = false;
@@ -147,13 +147,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 
 
-        if (!currentStory.State.IsCurrentStoryCompleted() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
+        if (!currentStory.State.SlotsDiffer() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
         {
-            currentStory.State.InkRevision = currentStoryHeader.GetChapterTailRevision(chapterIndex2);
+            currentStory.State.Checkpoint = currentStoryHeader.GetChapterTailRevision(chapterIndex2);
         }
 
-        PopupSettingsManager.inkRevision = currentStory.State.InkRevision;
-        returnValue = IsLanguageSupported(currentStoryHeader, chapterIndex2, currentStory.State.InkRevision, LanguageManager.SharedInstance.GetSelectedLanguage());
+        PopupSettingsManager.inkRevision = currentStory.State.Checkpoint;
+        returnValue = IsLanguageSupported(currentStoryHeader, chapterIndex2, currentStory.State.Checkpoint, LanguageManager.SharedInstance.GetSelectedLanguage());
 
         if (firstChapterOfSeason)
         {
@@ -222,7 +222,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 playButton.gameObject.GetComponent<AnimationButtonFlash>().RestartFlashAnimation();   // Start flashing.
             }
 
-            if (!Account.Current.IsKeyBlocked(Account.EncodeStoryKey(currentStory.State.AssetIndex, Account.Current.GetSaveSlotForStory(currentStory.State.AssetIndex)), chapterIndex2)
+            if (!Account.Current.IsKeyBlocked(Account.EncodeStoryKey(currentStory.State.Index, Account.Current.GetSaveSlotForStory(currentStory.State.Index)), chapterIndex2)
                 && !LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeTea, -1, -1)
                 && !LiveEventsManager.Instance.LiveEventActive(LiveEventReward.liveEventFreeStory, currentStoryHeader.index, -1))
             {
@@ -329,27 +329,27 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             return;
         }
 
-        if (!Account.Current.IsStoryFlagSet(-68))
+        if (!Account.Current.IsCompletedFlagSet(-68))
         {
             Account.Current.SetFlagBit(-9);
         }
-        else if (!Account.Current.IsFlagSet(-100))
+        else if (!Account.Current.IsCompletedFlagSet(-100))
         {
             Account.Current.SetFlagBit(73);
         }
-        else if (!Account.Current.IsFlagSet(-120))
+        else if (!Account.Current.IsCompletedFlagSet(-120))
         {
             Account.Current.SetFlagBit(89);
         }
-        else if (!Account.Current.IsFlagSet(57))
+        else if (!Account.Current.IsCompletedFlagSet(57))
         {
             Account.Current.SetFlagBit(121);
         }
-        else if (!Account.Current.IsFlagSet(70))
+        else if (!Account.Current.IsCompletedFlagSet(70))
         {
             Account.Current.SetFlagBit(123);
         }
-        else if (!Account.Current.IsFlagSet(-51))
+        else if (!Account.Current.IsCompletedFlagSet(-51))
         {
             Account.Current.SetFlagBit(-100);
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(
@@ -435,7 +435,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         StoryFilter filterDesactivado = StoryFilter.filterFavorites;
 
-        bool anyFavoriteStory = Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets).Count > 0;
+        bool anyFavoriteStory = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets).Count > 0;
 
         if (!anyFavoriteStory)
         {

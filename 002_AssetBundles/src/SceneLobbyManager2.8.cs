@@ -16,9 +16,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // The save is restored only for an automatic load that follows a chapter restart, and only
         // when a save exists for the active slot.
-        if (entryMode == StoryEntryAction.autoLoadStory && SceneTransitionToLobbyManager.isRestartingChapter && Account.Current.GetStorySave(Account.Current.ActiveSlot, -1) != null)
+        if (entryMode == StoryEntryAction.autoLoadStory && SceneTransitionToLobbyManager.isRestartingChapter && Account.Current.GetStorySave2(Account.Current.ActiveSlot, -1) != null)
         {
-            currentStory = Account.Current.GetStorySave(Account.Current.ActiveSlot, -1);
+            currentStory = Account.Current.GetStorySave2(Account.Current.ActiveSlot, -1);
             currentStory.ApplyActiveStateQuiet();
         }
         // This is cleared on every load, so one restart request affects at most one lobby load.
@@ -34,7 +34,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     for (var j = 0; j < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count; j++)
                     {
                         var currentAnthologyPositionUnenlockedController =
-                            Account.Current.GetStorySave(AssetsManager.Instance.anthologyAssets[i].header
+                            Account.Current.GetStorySave2(AssetsManager.Instance.anthologyAssets[i].header
                                 .availableStories[j], -1);
                         if (currentAnthologyPositionUnenlockedController != null)
                         {
@@ -46,7 +46,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                             // lowered. For example, progress 1 with a finished story at j = 2
                             // becomes 3.
                             if (null != scriptableObject && scriptableObject.IsChapterOutOfRange(currentAnthologyPositionUnenlockedController
-                                    .State.PLBEBAKBAIK()) && preview.ReadProgress(-1) <= j)
+                                    .State.ComputeNextIndexE()) && preview.ReadProgress(-1) <= j)
                             {
                                 preview.SetProgressAt(j + 1, -1);
                                 Debug.LogError(
@@ -104,7 +104,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         // The value PLBEBAKBAIK returns is used directly as an index into
                         // chapterAssetPacks. An index past the end throws, and the catch below
                         // then keeps the current entry mode.
-                        var chapter = Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK();
+                        var chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
                         // A chapter with zero asset packs is never auto-loaded. The active slot is
                         // cleared and the lobby is shown instead.
                         if (storyHeader.chapterAssetPacks[chapter].assetPacks.Count == 0)

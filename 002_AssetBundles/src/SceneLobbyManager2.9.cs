@@ -228,7 +228,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // If the saved ink revision is not on the header, the player gets a popup whose action is
         // OnRestartClick instead of playing. The chapter shown is 1-based.
-        if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.inkRevision))
+        if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.Checkpoint))
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.GetInstance().GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
@@ -328,19 +328,19 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     {
                         for(int j=1;j < AssetsManager.GetInstance().anthologyAssets[i].header.maxStories;j += 0)
                         {
-                            if(j <= slotData.GetProgress(-1))
+                            if(j <= slotData.ReadProgress(-1))
                             {
                                 AssetStoryHeader storyHeader = AssetQueries.FindStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
-                                if(j == slotData.GetProgress(-1))
+                                if(j == slotData.ReadProgress(-1))
                                 {
-                                    SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
+                                    SaveStateSync storySave = Account.Current.GetStorySave2(storyHeader.index, -1);
                                     if(null != storySave)
                                     {
-                                        if(storySave.State.chapterProgress[1] >= 0 && storySave.State.chapterProgress[0] < 30)
+                                        if(storySave.State.Progress[1] >= 0 && storySave.State.Progress[0] < 30)
                                         {
-                                            playedChapters += storySave.State.chapterProgress[1];
+                                            playedChapters += storySave.State.Progress[1];
                                         }
-                                        else if(storySave.State.chapterProgress[0] < 1)
+                                        else if(storySave.State.Progress[0] < 1)
                                         {
                                             playedChapters += 196;
                                         }
@@ -349,7 +349,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                             playedChapters += storyHeader.availableChaptersCount;
                                         }
                                         
-                                        if(j == 0 && storySave.State.chapterProgress[0] == 0)
+                                        if(j == 0 && storySave.State.Progress[0] == 0)
                                         {
                                             firstStoryStarted = false;
                                         }
@@ -789,7 +789,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         HideStoryRestartPopup();
         currentStory.ApplyActiveStateQuiet();
         BackendOperationsManager.Instance.PostponeRequestRestartChapterOrStory(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)));
-        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), currentStory.State.GetChapterIndex());
+        Account.Current.RemoveChapterKey(Account.EncodeStoryKey(currentStoryHeader.index, Account.Current.GetSaveSlotForStory(currentStoryHeader.index)), currentStory.State.ComputeNextIndexE());
         // Focus is refreshed before play starts, so the play flow sees the updated anthology.
         UpdateFocusedAnthology(focusedPreview);
         OnPlayClickStart();

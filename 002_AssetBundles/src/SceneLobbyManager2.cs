@@ -610,7 +610,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		// Favourites are the anthologies this account has already started, taken from the full
 		// asset list and not from the bucketed list.
-		List<int> list7 = Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets);
+		List<int> list7 = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets);
 		foreach (AssetAnthology assetAnthology4 in list4)
 		{
 			AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdF(assetAnthology4.header.index);

@@ -102,7 +102,7 @@ public class SceneOnboardingManager : MonoBehaviour
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onboardingthankyoutitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onboardingthankyoubody1"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("continue"), FinishOnboarding, FinishOnboarding, ViewId.popupTools, 0f);
 		}
 		Account.Current.ClearUnlockedIds();
-		Account.Current.ClearStoryLists();
+		Account.Current.ClearAnthologyQueues();
 		Account.Current.ActiveShareSlot = -1;
 		Account.Current.ActiveSlot = -1;
 		Account.Current.ClearPendingList();

@@ -411,7 +411,7 @@ public class SceneRewardManager : MonoBehaviour
         LobbyTopMatchSelectorManager.updatePlayerPrefsWithAvatarDataOnAwake = true;
 
         Account.Current.SwapOutUserProfile();
-        Account.Current.CopyPendingCardLists();
+        Account.Current.RebuildTradeLists();
 
         EnsureCooldown();
         
@@ -491,7 +491,7 @@ public class SceneRewardManager : MonoBehaviour
             }
 
             //Is double reward per show per story chapter done, all ads providers included?
-            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.AssetIndex, actState.State.Progress[1]);
+            doubleRewardDone = Account.Current.HasStoryFlag(actState.State.Index, actState.State.Progress[1]);
             
             // If the range check throws, isNewAct keeps its value, which is false on first enable,
             // and the default reward applies.
@@ -516,7 +516,7 @@ public class SceneRewardManager : MonoBehaviour
             textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Current.FirstTypeGained.GetValue(), -1f, 0.0f);
             
             // First time the chapter reward is collected
-            if(! Account.Current.HasStoryFlag(actState.State.AssetIndex,actState.State.Progress[1]))
+            if(! Account.Current.HasStoryFlag(actState.State.Index,actState.State.Progress[1]))
             {
                 if(doubleRewardDone)
                 {
@@ -548,7 +548,7 @@ public class SceneRewardManager : MonoBehaviour
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
                 // mark always happen together.
-                actState.State.MarkChapterRewarded(actState.State.Progress[1]);
+                actState.State.ToggleFlagB(actState.State.Progress[1]);
 
                 // Only first-time collection increases ChapterCount. Repeats never do.
                 Account.Current.ChapterCount++;
@@ -655,24 +655,24 @@ public class SceneRewardManager : MonoBehaviour
             }
             
             //Enable background on story layers
-            for( int i = 0; i < actState.Data.EnvSlotRewrites.Count; i++ )
+            for( int i = 0; i < actState.Data.RewritableLayers.Count; i++ )
             {
-                ShowHideLayer( actState.Data.EnvSlotRewrites[i], 1f, 1f, 0f, true );
+                ShowHideLayer( actState.Data.RewritableLayers[i], 1f, 1f, 0f, true );
             }
             
             //Disable foreground on story layers
-            for ( int i = 0; i < actState.Data.EnvHeaderRewrites.Count; i++ )
+            for ( int i = 0; i < actState.Data.HiddenRewritableLayers.Count; i++ )
             {
-                ShowHideLayer( actState.Data.EnvHeaderRewrites[i], 0f, 0f, 0f, false );
+                ShowHideLayer( actState.Data.HiddenRewritableLayers[i], 0f, 0f, 0f, false );
             }
 
             //Stat 0
             if(null != textStat0Increment && 0 < assetAnthology.header.inkStatVariables.Count)
             {
                 // A zero delta leaves the increment blank instead of showing a zero.
-                if(0 != actState.Data.StatDeltas[0].GetValue())
+                if(0 != actState.Data.Stats[0].GetValue())
                 {
-                    textStat0Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[0].GetValue(), 0.5f, statAnimationDelay);
+                    textStat0Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[0].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
@@ -683,9 +683,9 @@ public class SceneRewardManager : MonoBehaviour
                 // then counts up by the delta to reach stats. For example, stats[0] = 12 and a
                 // delta of 3 shows 9 and counts to 12. The same pattern repeats for stats 1 to 6
                 // below.
-                textStat0Amount.GetComponent<AnimationTextIncrement>().Set(stats[0] - actState.Data.StatDeltas[0].GetValue(), -1f, 0);
+                textStat0Amount.GetComponent<AnimationTextIncrement>().Set(stats[0] - actState.Data.Stats[0].GetValue(), -1f, 0);
                 
-                textStat0Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[0].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat0Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[0].GetValue(), 0.5f, statAnimationDelay * 1.5f);
 
                 // Story index below 28 gets two leading spaces and the rest get one. The same
                 // split is used for every stat and for the currency label.
@@ -715,18 +715,18 @@ public class SceneRewardManager : MonoBehaviour
             //Stat 1
             if(null != textStat1Increment && 1 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[1].GetValue())
+                if(0 != actState.Data.Stats[1].GetValue())
                 {
-                    textStat1Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[1].GetValue(), 0.5f, statAnimationDelay);
+                    textStat1Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[1].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat1Increment.text = "";
                 }
 
-                textStat1Amount.GetComponent<AnimationTextIncrement>().Set(stats[1] - actState.Data.StatDeltas[1].GetValue(), -1f, 0);
+                textStat1Amount.GetComponent<AnimationTextIncrement>().Set(stats[1] - actState.Data.Stats[1].GetValue(), -1f, 0);
 
-                textStat1Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[1].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat1Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[1].GetValue(), 0.5f, statAnimationDelay * 1.5f);
               
                 if(assetAnthology.header.index < 28)
                 {
@@ -754,18 +754,18 @@ public class SceneRewardManager : MonoBehaviour
             // Stat 2
             if(null != textStat2Increment && 2 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[2].GetValue())
+                if(0 != actState.Data.Stats[2].GetValue())
                 {
-                    textStat2Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[2].GetValue(), 0.5f, statAnimationDelay);
+                    textStat2Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[2].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat2Increment.text = "";
                 }
                
-                textStat2Amount.GetComponent<AnimationTextIncrement>().Set(stats[2] - actState.Data.StatDeltas[2].GetValue(), -1f, 0);
+                textStat2Amount.GetComponent<AnimationTextIncrement>().Set(stats[2] - actState.Data.Stats[2].GetValue(), -1f, 0);
               
-                textStat2Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[2].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat2Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[2].GetValue(), 0.5f, statAnimationDelay * 1.5f);
                 
                 if(assetAnthology.header.index < 28)
                 {
@@ -793,18 +793,18 @@ public class SceneRewardManager : MonoBehaviour
             //Stat 3
             if(null != textStat3Increment && 3 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[3].GetValue())
+                if(0 != actState.Data.Stats[3].GetValue())
                 {
-                    textStat3Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[3].GetValue(), 0.5f, statAnimationDelay);
+                    textStat3Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[3].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat3Increment.text = "";
                 }
                
-                textStat3Amount.GetComponent<AnimationTextIncrement>().Set(stats[3] - actState.Data.StatDeltas[3].GetValue(), -1f, 0);
+                textStat3Amount.GetComponent<AnimationTextIncrement>().Set(stats[3] - actState.Data.Stats[3].GetValue(), -1f, 0);
 
-                textStat3Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[3].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat3Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[3].GetValue(), 0.5f, statAnimationDelay * 1.5f);
                
                 if(assetAnthology.header.index < 28)
                 {
@@ -832,18 +832,18 @@ public class SceneRewardManager : MonoBehaviour
             //Stat 4
             if(null != textStat4Increment && 4 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[4].GetValue())
+                if(0 != actState.Data.Stats[4].GetValue())
                 {
-                    textStat4Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[4].GetValue(), 0.5f, statAnimationDelay);
+                    textStat4Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[4].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat4Increment.text = "";
                 }
               
-                textStat4Amount.GetComponent<AnimationTextIncrement>().Set(stats[4] - actState.Data.StatDeltas[4].GetValue(), -1f, 0);
+                textStat4Amount.GetComponent<AnimationTextIncrement>().Set(stats[4] - actState.Data.Stats[4].GetValue(), -1f, 0);
               
-                textStat4Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[4].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat4Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[4].GetValue(), 0.5f, statAnimationDelay * 1.5f);
               
                 if(assetAnthology.header.index < 28)
                 {
@@ -871,18 +871,18 @@ public class SceneRewardManager : MonoBehaviour
             //Stat 5
             if(null != textStat5Increment && 5 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[5].GetValue())
+                if(0 != actState.Data.Stats[5].GetValue())
                 {
-                    textStat5Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[5].GetValue(), 0.5f, statAnimationDelay);
+                    textStat5Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[5].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat5Increment.text = "";
                 }
               
-                textStat5Amount.GetComponent<AnimationTextIncrement>().Set(stats[5] - actState.Data.StatDeltas[5].GetValue(), -1f, 0);
+                textStat5Amount.GetComponent<AnimationTextIncrement>().Set(stats[5] - actState.Data.Stats[5].GetValue(), -1f, 0);
                 
-                textStat5Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[5].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat5Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[5].GetValue(), 0.5f, statAnimationDelay * 1.5f);
 
                 if(assetAnthology.header.index < 28)
                 {
@@ -910,18 +910,18 @@ public class SceneRewardManager : MonoBehaviour
             //Stat 6
             if(null != textStat6Increment && 6 < assetAnthology.header.inkStatVariables.Count)
             {
-                if(0 != actState.Data.StatDeltas[6].GetValue())
+                if(0 != actState.Data.Stats[6].GetValue())
                 {
-                    textStat6Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.StatDeltas[6].GetValue(), 0.5f, statAnimationDelay);
+                    textStat6Increment.GetComponent<AnimationTextIncrement>().Set(actState.Data.Stats[6].GetValue(), 0.5f, statAnimationDelay);
                 }
                 else
                 {
                     textStat6Increment.text = "";
                 }
             
-                textStat6Amount.GetComponent<AnimationTextIncrement>().Set(stats[6] - actState.Data.StatDeltas[6].GetValue(), -1f, 0);
+                textStat6Amount.GetComponent<AnimationTextIncrement>().Set(stats[6] - actState.Data.Stats[6].GetValue(), -1f, 0);
 
-                textStat6Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.StatDeltas[6].GetValue(), 0.5f, statAnimationDelay * 1.5f);
+                textStat6Amount.GetComponent<AnimationTextIncrement>().Increment(actState.Data.Stats[6].GetValue(), 0.5f, statAnimationDelay * 1.5f);
 
                 if(assetAnthology.header.index < 28)
                 {
@@ -985,10 +985,10 @@ public class SceneRewardManager : MonoBehaviour
 
             // Must stay after every stat block, because those blocks read StatDeltas. Resetting
             // earlier would show blank increments and amounts that do not count up.
-            actState.Data.ResetStatDeltas();
+            actState.Data.InitStats();
 
             // Once the current chapter is past the story's range, both flags are cleared.
-            if( storyHeader.IsChapterOutOfRange(actState.State.GetCurrentChapter()) )
+            if( storyHeader.IsChapterOutOfRange(actState.State.ComputeNextIndexE()) )
             {
                 actState.SetFlagBoth(false);
             }

@@ -84,7 +84,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			int storyIndex = -1;
 			for (int i = 0; i < anthology.header.availableStories.Count; i++)
 			{
-				if (anthology.header.availableStories[i] == chapterKey.DAPDBMIMOGB.OCICBBIKIIA)
+				if (anthology.header.availableStories[i] == chapterKey.State.Index)
 				{
 					storyIndex = i;
 					break;
@@ -166,7 +166,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// Avatar bundle assets are destroyed only when an avatar manager exists and the active
 		// chapter does not preload its avatar scene.
 		if (null != AssetsManager.Instance.GetSceneAvatarManager() &&
-			!storyHeader.chapterAssetPacks[Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK()].preloadAvatarScene)
+			!storyHeader.chapterAssetPacks[Account.Current.GetActiveStory2().State.ComputeNextIndexE()].preloadAvatarScene)
 		{
 			AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar);
 		}
@@ -208,10 +208,10 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Packs from the active story are queued after the anthology's avatar screen packs and
 		// before the extension packs.
-		for (int i = 0; i < Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL.Count; i++)
+		for (int i = 0; i < Account.Current.GetActiveStory2().Data.IMFNBKFHBCL.Count; i++)
 		{
 			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack,
-															   Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[i],
+															   Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[i],
 															   -1,
 															   DownloadProceedMode.startDownloadAndProceed,
 															   false,

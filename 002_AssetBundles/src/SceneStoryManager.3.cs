@@ -326,17 +326,17 @@ public partial class SceneStoryManager : MonoBehaviour
             StoryEnvironmentManager storyEnvironmentManager = FindEnvironmentObject2(interactionCounter.Id11).GetComponent<StoryEnvironmentManager>();
             if (null != storyEnvironmentManager)
             {
-                List<string> environmentNames = Account.Current.GetActiveStory2(-1).Data.TryGetEnvironmentNamesAlphabetical(storyEnvironmentManager.name);
-                List<string> environmentOnlyShows = Account.Current.GetActiveStory2(-1).Data.TryGetEnvironmentOnlyShow(storyEnvironmentManager.name);
+                List<string> environmentNames = Account.Current.GetActiveStory2(-1).Data.GetEnvironmentsWithPrefix(storyEnvironmentManager.name);
+                List<string> environmentOnlyShows = Account.Current.GetActiveStory2(-1).Data.GetNonVideoEnvironments(storyEnvironmentManager.name);
                 string storyLayerVideoAssetBundleName = "";
                 if (StoryEnvironmentLayerManager.lastVideoLayerName.Length > 0 && StoryEnvironmentLayerManager.lastVideoLayerAssetBundleName.Length > 0)
                 {
                     string pnme = StoryEnvironmentLayerManager.lastVideoLayerName;
                     // At localization strategy 3 and above, the video layer name gets the
                     // localized suffix before it is compared with the environment's name.
-                    if (chapterKey.Data.GetLocalizationStrategy() >= 3)
+                    if (chapterKey.Data.GetMaterialVersion() >= 3)
                     {
-                        pnme = chapterKey.Data.GetLocalizedAppendedName(pnme);
+                        pnme = chapterKey.Data.ResolveAlias(pnme);
                     }
                     // The last video layer is recorded only when it belongs to this environment
                     // and is not yet in its name list, so it is never added twice.
@@ -358,7 +358,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     storySfxAssetBundleName = audioContainerForStorySfx.GetAssetBundleName();
                 }
-                Account.Current.QueueSignedRequest(storyEnvironmentManager.name, interactionCounter.AppendVariantPlus(storyEnvironmentManager.name), CollectActiveLayerNames(storyEnvironmentManager, environmentNames, environmentOnlyShows), environmentOnlyShows, chapterKey.Data.GetLocalizationStrategy(), optionTitle, interactionCounter.Position, interactionCounter.MoveToPosition, storyEnvironmentManager.GetAssetBundleName(), interactionCounter.MusicName, storyMusicAssetBundleName, interactionCounter.SfxName, storySfxAssetBundleName, storyLayerVideoAssetBundleName, interactionCounter.VerticalPosition, interactionCounter.MoveToVerticalPosition, storyEnvironmentManager.GetAssetBundleFolderIndex());
+                Account.Current.QueueSignedRequest(storyEnvironmentManager.name, interactionCounter.AppendVariantPlus(storyEnvironmentManager.name), CollectActiveLayerNames(storyEnvironmentManager, environmentNames, environmentOnlyShows), environmentOnlyShows, chapterKey.Data.GetMaterialVersion(), optionTitle, interactionCounter.Position, interactionCounter.MoveToPosition, storyEnvironmentManager.GetAssetBundleName(), interactionCounter.MusicName, storyMusicAssetBundleName, interactionCounter.SfxName, storySfxAssetBundleName, storyLayerVideoAssetBundleName, interactionCounter.VerticalPosition, interactionCounter.MoveToVerticalPosition, storyEnvironmentManager.GetAssetBundleFolderIndex());
                 string noteShow = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("savecutscenedone");
                 // The (X) placeholder must be replaced before the bracket swaps below, or its
                 // parentheses would already be gone and the title never inserted. The title itself
@@ -470,14 +470,14 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         // Unlocks are cleared first, so afterwards only parts currently worn by a player or NPC
         // avatar remain unlocked.
-        Account.Current.GetActiveStory2(-1).Data.ResetUnlockedAssets();
+        Account.Current.GetActiveStory2(-1).Data.ClearAppKeyHidden();
         try
         {
             AssetAvatarComponent avatarComponent;
-            int playerAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatarCount();
+            int playerAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetAvatarCount();
             for (int i = 0; i < playerAvatarCount; i++)
             {
-                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatarAt(i);
+                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetAvatarAt(i);
                 // Component slots 0 to 5 are cast straight to AvatarPart, so Components must hold
                 // at least six entries.
                 for (int part = 0; part < 6; part++)
@@ -489,15 +489,15 @@ public partial class SceneStoryManager : MonoBehaviour
                         // parts are left alone.
                         if (null != avatarComponent && (avatarComponent.exposition == AvatarVisibility.undefined || avatarComponent.exposition == AvatarVisibility.hidden))
                         {
-                            Account.Current.GetActiveStory2(-1).Data.UnlockAsset(avatarComponent.GetPackHeaderRef29().index);
+                            Account.Current.GetActiveStory2(-1).Data.AddAppKeyHidden(avatarComponent.GetPackHeaderRef29().index);
                         }
                     }
                 }
             }
-            int npcAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetNpcAvatarCount();
+            int npcAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetAvatarSnapshotCount();
             for (int i = 0; i < npcAvatarCount; i++)
             {
-                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetNpcAvatarAt(i);
+                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetAvatarSnapshot(i);
                 for (int part = 0; part < 6; part++)
                 {
                     if (null != descriptor && null != descriptor.Components[part] && descriptor.Components[part].Length > 0)
@@ -505,7 +505,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         avatarComponent = AssetQueries.FindAvatarComponent((AvatarPart)part, descriptor.Components[part]);
                         if (null != avatarComponent && (avatarComponent.exposition == AvatarVisibility.undefined || avatarComponent.exposition == AvatarVisibility.hidden))
                         {
-                            Account.Current.GetActiveStory2(-1).Data.UnlockAsset(avatarComponent.GetPackHeaderRef29().index);
+                            Account.Current.GetActiveStory2(-1).Data.AddAppKeyHidden(avatarComponent.GetPackHeaderRef29().index);
                         }
                     }
                 }
@@ -576,7 +576,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         // Names are compared after the localized suffix is appended. The match must be exact, and
         // the first one wins; the result is null when none matches.
-        string localizedName = chapterKey.Data.GetLocalizedAppendedName(environmentName);
+        string localizedName = chapterKey.Data.ResolveAlias(environmentName);
         for (int i = 0; i < backEnvironments.Count; i++)
         {
             if (backEnvironments[i].gameObject.name.Equals(localizedName))

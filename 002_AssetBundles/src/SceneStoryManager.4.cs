@@ -12,7 +12,7 @@ public partial class SceneStoryManager: MonoBehaviour
     {
         // Database type below 2 always restarts the fade from the beginning. From 2 up, an already
         // active layer continues from its current state.
-        if ( Account.Current.GetActiveStory2( -1 ).Data.GetCurrentDatabaseTypeValue() < 2 )
+        if ( Account.Current.GetActiveStory2( -1 ).Data.GetDataVersion() < 2 )
         {
             bool fadeInDone = false;
             // Every layer other than the target is Reset, so at most one layer stays faded in.
@@ -325,7 +325,7 @@ public partial class SceneStoryManager: MonoBehaviour
             }
             else
             {
-                TextParsingUtils.AssignLookupTables( Account.Current.GetActiveStory2( -1 ).Data.textLookupKeys, Account.Current.GetActiveStory2( -1 ).Data.textLookupValues );
+                TextParsingUtils.AssignLookupTables( Account.Current.GetActiveStory2( -1 ).Data.EventVariables, Account.Current.GetActiveStory2( -1 ).Data.EventValues );
                 try
                 {
                     decryptedStoryJson = AppUtilities.DecryptAesBase64( chapterInk.text, chapterSecurityKey );
@@ -360,17 +360,17 @@ public partial class SceneStoryManager: MonoBehaviour
                     // and the player gets the corrupt-save popup. The chapter then starts from the
                     // script's beginning. This must stay before the LoadJson block so the cleared
                     // state skips loading.
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.inkStoryState != null && Account.Current.GetActiveStory2( -1 ).Data.inkStoryState.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.storyProgress[0] == Account.Current.GetActiveStory2( -1 ).State.storyProgress[1] )
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.Progress[0] == Account.Current.GetActiveStory2( -1 ).State.Progress[1] )
                     {
-                        Account.Current.GetActiveStory2( -1 ).Data.inkStoryState = "";
+                        Account.Current.GetActiveStory2( -1 ).Data.InkName = "";
                         CommonUserInterface.Instance.ShowGenericPopup( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("savecorrupterr"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupStoryLoadError, 0.0f, 28 );
                     }
 
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.inkStoryState != null && Account.Current.GetActiveStory2( -1 ).Data.inkStoryState.Length > 0)
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0)
                     {
                         try
                         {
-                            currentStory.state.LoadJson( Account.Current.GetActiveStory2( -1 ).Data.inkStoryState );
+                            currentStory.state.LoadJson( Account.Current.GetActiveStory2( -1 ).Data.InkName );
                         }
                         catch ( Exception e )
                         {
@@ -383,11 +383,11 @@ public partial class SceneStoryManager: MonoBehaviour
                     // A mapped saved environment is shown and placed immediately and the pre-warm
                     // fader is hidden. Otherwise the fader stays active to cover the empty
                     // background.
-                    if ( IsLayerNameMapped( Account.Current.GetActiveStory2( -1 ).Data.environmentName ) )
+                    if ( IsLayerNameMapped( Account.Current.GetActiveStory2( -1 ).Data.Environment ) )
                     {
-                        ShowEnvironment3( Account.Current.GetActiveStory2( -1 ).Data.environmentName );
-                        MoveEnvironment2( Account.Current.GetActiveStory2( -1 ).Data.environmentName, (HorizontalAlignment)Account.Current.GetActiveStory2( -1 ).Data.horizontalAlignment, TextSpeed.immediate, Ease.InOutCubic );
-                        MoveEnvironmentVertical3( Account.Current.GetActiveStory2( -1 ).Data.environmentName, (VerticalPosition)Account.Current.GetActiveStory2( -1 ).Data.verticalPosition, TextSpeed.immediate, Ease.InOutCubic );
+                        ShowEnvironment3( Account.Current.GetActiveStory2( -1 ).Data.Environment );
+                        MoveEnvironment2( Account.Current.GetActiveStory2( -1 ).Data.Environment, (HorizontalAlignment)Account.Current.GetActiveStory2( -1 ).Data.EpisodePosition, TextSpeed.immediate, Ease.InOutCubic );
+                        MoveEnvironmentVertical3( Account.Current.GetActiveStory2( -1 ).Data.Environment, (VerticalPosition)Account.Current.GetActiveStory2( -1 ).Data.EpisodePositionVersion, TextSpeed.immediate, Ease.InOutCubic );
                         preWarmFader.gameObject.SetActive( false );
                     }
                     else
@@ -398,45 +398,45 @@ public partial class SceneStoryManager: MonoBehaviour
                     // ApplyLayerVisibility(false) is evaluated first, so it always runs. The
                     // remaining checks only matter for returning a nonzero wait for the
                     // high-quality background.
-                    if ( ApplyLayerVisibility( false ) && chapterKey.Data.GetDatabaseTypeValue() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet() )
+                    if ( ApplyLayerVisibility( false ) && chapterKey.Data.VideoVersion >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet() )
                     {
                         waitTimeForHighQualityBackgroundImgAproxRemaining = DeviceTierUtility.GetTierScaleFactor();
                     }
 
-                    AudioManager.Instance.FadeMusic( Account.Current.GetActiveStory2( -1 ).Data.musicVolume, 1.0f );
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.ambientId.Length > 0 )
+                    AudioManager.Instance.FadeMusic( Account.Current.GetActiveStory2( -1 ).Data.MusicVolume, 1.0f );
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.Ambience.Length > 0 )
                     {
-                        AudioManager.Instance.PlayAmbient( chapterKey.Data.GetClipFromCategory( Account.Current.GetActiveStory2( -1 ).Data.ambientId ), -1.0f );
+                        AudioManager.Instance.PlayAmbient( chapterKey.Data.ResolveAlias( Account.Current.GetActiveStory2( -1 ).Data.Ambience ), -1.0f );
                     }
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.musicAssetName.Length > 0 )
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.Music.Length > 0 )
                     {
                         if( anthology.header.ambientFreeAudio )
                         {
-                            AudioManager.Instance.PlayMusic( Account.Current.GetActiveStory2( -1 ).Data.musicAssetName, true, 1.0f, false );
+                            AudioManager.Instance.PlayMusic( Account.Current.GetActiveStory2( -1 ).Data.Music, true, 1.0f, false );
                         }
                         else
                         {
-                            AudioManager.Instance.PlayMusic( Account.Current.GetActiveStory2( -1 ).Data.musicAssetName, false, 1.0f, false );
+                            AudioManager.Instance.PlayMusic( Account.Current.GetActiveStory2( -1 ).Data.Music, false, 1.0f, false );
                         }
                     }
-                    LanguageCondition.ActiveLanguage = LanguageManager.FromString( Account.Current.GetActiveStory2( -1 ).Data.storyLanguageSelect );
+                    LanguageCondition.ActiveLanguage = LanguageManager.FromString( Account.Current.GetActiveStory2( -1 ).Data.Language );
 
                     // Chat state is restored only when the prefab exists. Each field is set to
                     // null when its saved string is empty, so state from an earlier load is not
                     // reused.
                     if ( null != storyChatPrefab )
                     {
-                        if ( Account.Current.GetActiveStory2( -1 ).Data.chatBubbleIdsText != null && Account.Current.GetActiveStory2( -1 ).Data.chatBubbleIdsText.Length > 0)
+                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
                         {
-                            audioController = new StoryChatMessage( Account.Current.GetActiveStory2( -1 ).Data.chatBubbleIdsText );
+                            audioController = new StoryChatMessage( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening );
                         }
                         else
                         {
                             audioController = null;
                         }
-                        if ( Account.Current.GetActiveStory2( -1 ).Data.chatBubbleReadStatus != null && Account.Current.GetActiveStory2( -1 ).Data.chatBubbleReadStatus.Length > 0)
+                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
                         {
-                            chatSequence = new ChatOpenCommand( Account.Current.GetActiveStory2( -1 ).Data.chatBubbleReadStatus );
+                            chatSequence = new ChatOpenCommand( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta );
                             ShowStoryChat( 0 );
                         }
                         else
@@ -446,19 +446,19 @@ public partial class SceneStoryManager: MonoBehaviour
                     }
                     else
                     {
-                        if (Account.Current.GetActiveStory2( -1 ).Data.chatBubbleIdsText != null && Account.Current.GetActiveStory2( -1 ).Data.chatBubbleIdsText.Length > 0)
+                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
                         {
                             AppUtilities.DiscardNoticeJ("storyChatPrefab is null!");
                         }
-                        if (Account.Current.GetActiveStory2( -1 ).Data.chatBubbleReadStatus != null && Account.Current.GetActiveStory2( -1 ).Data.chatBubbleReadStatus.Length > 0)
+                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
                         {
                             AppUtilities.DiscardNoticeJ("storyChatPrefab is null!");
                         }
                     }
 
-                    if (Account.Current.GetActiveStory2( -1 ).Data.variableRegister != null && Account.Current.GetActiveStory2( -1 ).Data.variableRegister.Length > 0)
+                    if (Account.Current.GetActiveStory2( -1 ).Data.ChatMetadata != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMetadata.Length > 0)
                     {
-                        environmentController = new StoryStepChoiceMeta( Account.Current.GetActiveStory2( -1 ).Data.variableRegister );
+                        environmentController = new StoryStepChoiceMeta( Account.Current.GetActiveStory2( -1 ).Data.ChatMetadata );
                         // An exception from the cost check is logged and loading continues, so a
                         // bad register never aborts the chapter.
                         try
@@ -478,9 +478,9 @@ public partial class SceneStoryManager: MonoBehaviour
                         environmentController = null;
                     }
 
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.storyHintsOverride != null && Account.Current.GetActiveStory2( -1 ).Data.storyHintsOverride.Length > 0 )
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.ChatMetaOther != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMetaOther.Length > 0 )
                     {
-                        ambientConfig = new StoryStepChoice( Account.Current.GetActiveStory2( -1 ).Data.storyHintsOverride );
+                        ambientConfig = new StoryStepChoice( Account.Current.GetActiveStory2( -1 ).Data.ChatMetaOther );
                     }
                     else
                     {
@@ -489,17 +489,17 @@ public partial class SceneStoryManager: MonoBehaviour
 
                     // The avatar is disabled when the chapter completion status is 1 or an
                     // interaction lock string is set.
-                    SetAvatarInteractable( (Account.Current.GetActiveStory2( -1 ).Data.chapterCompletionStatus == 1 || Account.Current.GetActiveStory2( -1 ).Data.preventInteractionsUntilCompleteStr.Length > 0) ? true : false );
+                    SetAvatarInteractable( (Account.Current.GetActiveStory2( -1 ).Data.ChatAttempt == 1 || Account.Current.GetActiveStory2( -1 ).Data.ChatSetting.Length > 0) ? true : false );
                     // This is set only on the full success path; every error path above returns or
                     // skips it.
                     isStoryLoaded = true;
 
                     UpdateImageEffects();
 
-                    NonPlayerCharacterManager.SetEmotionsSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetProtagonistEmotionsSystemVersion() );
-                    PlayerCharacterManager.SetEmotionsSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetProtagonistEmotionsSystemVersion() );
-                    ImageFrameAnimation.SetAnimationSystemVersionOverride( Account.Current.GetActiveStory2( -1 ).Data.GetImageAnimationSystemVersion() );
-                    AnimationTranslation.SetTranslationSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetTranslationAnimationSystemVersion() );
+                    NonPlayerCharacterManager.SetEmotionsSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetEmoteVersion() );
+                    PlayerCharacterManager.SetEmotionsSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetEmoteVersion() );
+                    ImageFrameAnimation.SetAnimationSystemVersionOverride( Account.Current.GetActiveStory2( -1 ).Data.GetAudioVersion() );
+                    AnimationTranslation.SetTranslationSystemVersion( Account.Current.GetActiveStory2( -1 ).Data.GetTransitionVersion() );
 
                     ResetLoadingState();
                 }

@@ -15,25 +15,25 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (isStoryLoaded == false) return;
 		// With no chapter key, or with the flag off, NoneIndex falls back to -1, ResetCount and
 		// LaunchCount to 0, and FinishCount to 0.
-		if (chapterKey != null && chapterKey.State.NoneIndexEnabled == 1)
+		if (chapterKey != null && chapterKey.State.Snapshots == 1)
 		{
-			StoryStep3.NoneIndex = chapterKey.State.NoneIndex;
+			StoryStep3.NoneIndex = chapterKey.State.Snapshots;
 		}
 		else
 		{
 			StoryStep3.NoneIndex = -1;
 		}
-		if (chapterKey != null && chapterKey.State.ResetCount == 1)
+		if (chapterKey != null && chapterKey.State.Phase == 1)
 		{
-			StoryStep3.ResetCount = chapterKey.State.ResetCount;
+			StoryStep3.ResetCount = chapterKey.State.Phase;
 		}
 		else
 		{
 			StoryStep3.ResetCount = 0;
 		}
-		if (chapterKey != null && chapterKey.State.LaunchCount == 1 && storyChatPrefab != null)
+		if (chapterKey != null && chapterKey.State.OrderCount == 1 && storyChatPrefab != null)
 		{
-			StoryStep3.LaunchCount = chapterKey.State.LaunchCount;
+			StoryStep3.LaunchCount = chapterKey.State.OrderCount;
 		}
 		else
 		{
@@ -41,7 +41,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		if (chapterKey != null)
 		{
-			StoryStep3.FinishCount = chapterKey.State.FinishCount;
+			StoryStep3.FinishCount = chapterKey.State.OrderCount;
 		}
 		else
 		{
@@ -49,7 +49,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		// Text is frozen only from freeze level 2 upward. It is released as soon as the level
 		// drops or the chapter key is gone.
-		if (chapterKey != null && chapterKey.State.GetFreezeLevel() >= 2)
+		if (chapterKey != null && chapterKey.State.GetSyncLevelA() >= 2)
 		{
 			LocalizedTextTable.IsFrozen = true;
 		}
@@ -197,7 +197,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutLayerByName(string layerName, float duration)
 	{
-		if (Account.Current.GetActiveStory2(-1).State.GetFadeVersion() < 2)
+		if (Account.Current.GetActiveStory2(-1).State.GetSyncLevelA() < 2)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)
@@ -338,14 +338,14 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (environmentController != null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(194);
-			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterIndex(), environmentController.GetAssetNameOrEmpty(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
+			BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.EpisodePosition, environmentController.GetAssetNameOrEmpty(gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()), isTransitionLocked, "$FADEMUS", "BackendOperationsManager.RequestGetSocialStatsAvatar, exception while initializing RSACryptoServiceProvider:");
 		}
 		else
 		{
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(6);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.GetChapterNumber(), ambientConfig.GetAssetOrEmpty(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[gameSession.FindLastChoiceStep().GetComponentState().GetStepIndex()], storyHeader.index, Account.Current.GetActiveStory2(-1).Data.EpisodePosition, ambientConfig.GetAssetOrEmpty(gameSession.FindLastChoiceStepOrFail().GetComponentState().GetStepIndex()), isTransitionLocked, "areyousurerestartnotea", "");
 			}
 			else
 			{
@@ -421,7 +421,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		anyChapterCompleted = true;
 		AdsManager.Instance.RefreshAdUnits();
 		ApplicationFocusManager.Deactivate();
-		Account.Current.SetStoryProgress(chapterKey, 0);
+		Account.Current.ApplyStoryProgress(chapterKey, 0);
 		isEnvironmentChanging = true;
 		Account.Current.GetSnapshot(-1).State.PlayTime = 1038f;
 		Account.Current.ActiveSlot = -1;
@@ -737,7 +737,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutStoryLayer(string layerName, float duration)
 	{
-		if (Account.Current.GetSnapshot(-1).State.GetFadeMode() < 7)
+		if (Account.Current.GetSnapshot(-1).State.GetSyncLevelA() < 7)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)
@@ -842,7 +842,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowEnvironment3(string environmentName)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			frontEnvironments[i].gameObject.SetActive(frontEnvironments[i].gameObject.name.Equals(resolvedName));
@@ -859,7 +859,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private float MoveEnvironment2(string environmentName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
@@ -880,7 +880,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private float MoveEnvironmentVertical3(string environmentName, VerticalPosition position, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Cutscene.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{

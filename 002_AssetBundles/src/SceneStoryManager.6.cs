@@ -134,12 +134,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				// is written for any asset found whenever _updateSaveBackend is true.
 				if(asset.exposition == AvatarVisibility.exposed)
 				{
-					Account.Current.GetPrimaryRecord().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef19().index);
-					Account.Current.GetActiveStory2(-1).Data.RegisterItem(_storyAvatarID, asset.GetPackHeaderRef24().index);
+					Account.Current.GetPrimaryRecord().AddComponent(_storyAvatarID, asset.GetPackHeaderRef19().index);
+					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef24().index);
 				}
 				if(_updateSaveBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetPlayerAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().PartIds[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -165,7 +165,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Plain object names are checked first, then each back environment's alternative mappings.
 		// An exception while scanning mappings is logged and the result is false.
-		string objectName = chapterKey.Data.ResolveObjectName(_objectName);
+		string objectName = chapterKey.Data.ResolveAlias(_objectName);
 		for (int i = 0; i < backEnvironments.Count; i++)
 		{
 			if(backEnvironments[i].gameObject.name.Equals(objectName))
@@ -203,9 +203,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		string environmentLayerName = _environmentLayerName;
 		// Object names are resolved through the chapter data only from format version 3. Older
 		// formats use the name as given.
-		if (chapterKey.Data.GetFormatVersion() >= 3)
+		if (chapterKey.Data.VideoVersion >= 3)
 		{
-			environmentLayerName = chapterKey.Data.ResolveObjectName(_environmentLayerName);
+			environmentLayerName = chapterKey.Data.ResolveAlias(_environmentLayerName);
 		}
 		// A "*" anywhere in the name turns on substring matching with the stars removed. Every
 		// layer whose name contains the rest is then shown or hidden, not just one.
@@ -253,7 +253,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				// A missing layer is created on demand only when showing a video layer under all
 				// of these conditions. Any other miss is only reported.
-				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.GetFormatVersion() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
+				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.VideoVersion >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
 				{
 					// The layer name is known to contain "layervideo" here, so the ID is its
 					// prefix before "layer": "bg2layervideo" gives "bg2".
@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetPlayerAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -437,12 +437,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Only exposable assets are registered in the anthology and story records.
 				if(asset.exposition == AvatarVisibility.exposable)
 				{
-					Account.Current.GetPreferredAnthology().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef03().index);
-					Account.Current.GetActiveStory2(-1).Data.RegisterItem(_storyAvatarID, asset.GetPackHeaderRef28().index);
+					Account.Current.GetPreferredAnthology().AddComponent(_storyAvatarID, asset.GetPackHeaderRef03().index);
+					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef28().index);
 				}
 				if(_updateBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetPlayerAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().PartIds[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -545,9 +545,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if(IsPostProcessingEnabled() && null != imageEffects)
 		{
-			for(int index = 0; index < Account.Current.GetActiveStory2(-1).Data.ActiveEffects.Count; index++)
+			for(int index = 0; index < Account.Current.GetActiveStory2(-1).Data.VisualEffects.Count; index++)
 			{
-				string effectTag = Account.Current.GetActiveStory2(-1).Data.ActiveEffects[index];
+				string effectTag = Account.Current.GetActiveStory2(-1).Data.VisualEffects[index];
 				if(effectTag.Contains("_"))
 				{
 					// Only the text before the first underscore is the effect tag, so "blur_2"
@@ -571,9 +571,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		AddInteraction(100);
 		// ChatTag has to be set before FindChatLog, because the lookup reads it back from the
 		// story data.
-		Account.Current.GetActiveStory2(-1).Data.ChatState = 1;
-		Account.Current.GetActiveStory2(-1).Data.ChatTag = chatSequence.SessionId;
-		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.FindChatLog(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatSequence.IsPersistent);
+		Account.Current.GetActiveStory2(-1).Data.ChatAttempt = 1;
+		Account.Current.GetActiveStory2(-1).Data.ChatSetting = chatSequence.SessionId;
+		EventLog chatData = Account.Current.GetActiveStory2(-1).Data.GetOrAddChat(Account.Current.GetActiveStory2(-1).Data.ChatSetting, chatSequence.IsPersistent);
 		GameObject chatTop = UnityEngine.Object.Instantiate(storyChatPrefab);
 		chatTop.transform.SetParent(itemFoundDialogPivot.transform, false);
 		chatTop.GetComponent<StoryChatManager>().Initialize(chatData.GetSeries(), audioController, chapterKey);
@@ -593,7 +593,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		// The chat object is registered under its tag so it can be removed later with the other
 		// chat entries.
-		chatEntries.Add(CreateDeletionEntry(Account.Current.GetActiveStory2(-1).Data.ChatTag, chatTop));
+		chatEntries.Add(CreateDeletionEntry(Account.Current.GetActiveStory2(-1).Data.ChatSetting, chatTop));
 		if(IsPostProcessingEnabled() && null != imageEffects)
 		{
 			imageEffects.ShowAllEffectsWithTag("blur");
@@ -607,7 +607,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Only back environments are checked, only by object name and not by mappings, and only
 		// while the object itself is active.
-		string objectName = chapterKey.Data.ResolveObjectName(_objectName);
+		string objectName = chapterKey.Data.ResolveAlias(_objectName);
 		for (int index = 0; index < backEnvironments.Count; index++)
 		{
 			if(backEnvironments[index].gameObject.name.Equals(objectName) && backEnvironments[index].gameObject.activeSelf)
@@ -762,7 +762,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
-		int chapterIndex = Account.Current.GetActiveStory2(-1).Progress.ChapterIndices[0];
+		int chapterIndex = Account.Current.GetActiveStory2(-1).State.ChapterIndices[0];
 		for (int packIndex = 0; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) && null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints && storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count > 0)
@@ -772,7 +772,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// and 9 and revision 7, the entry with 5 is picked.
 				for (int stepIndex = (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1); stepIndex >= 0; stepIndex--)
 				{
-					if (Account.Current.GetActiveStory2(-1).Progress.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
+					if (Account.Current.GetActiveStory2(-1).State.Checkpoint >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
 					{
 						// If that checkpoint is not the current one, this pack is skipped, and
 						// earlier checkpoints are not tried.

@@ -19,7 +19,7 @@ public partial class SceneStoryManager : MonoBehaviour
         Account.Current.ApplyStoryProgress(chapterKey, 0);
 
         isEnvironmentChanging = true;
-        Account.Current.GetActiveStory2(-1).Data.Progress = 1f;
+        Account.Current.GetActiveStory2(-1).Data.CompletionRatio = 1f;
         Account.Current.ActiveSlot = -1;
         SceneRewardManager.storyHeader = storyHeader;
 
@@ -58,7 +58,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         for (int i = 0; i < chatEntries.Count; i++)
         {
-            if (chatEntries[i].Title.Equals(Account.Current.GetActiveStory2(-1).Data.CurrentChatName))
+            if (chatEntries[i].Title.Equals(Account.Current.GetActiveStory2(-1).Data.ChatSetting))
             {
                 return chatEntries[i].ViewObject.GetComponent<StoryChatManager>();
             }
@@ -109,11 +109,11 @@ public partial class SceneStoryManager : MonoBehaviour
 
     bool HasStoryFlag(string flagName)
     {
-        for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.Flags.Count; i++)
+        for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.EventVariables.Count; i++)
         {
             // Matches only the prefix flagName + "_": a flag equal to flagName alone doesn't
             // count, and "gold" won't match "golden_1".
-            if (Account.Current.GetActiveStory2(-1).Data.Flags[i].StartsWith(flagName + "_"))
+            if (Account.Current.GetActiveStory2(-1).Data.EventVariables[i].StartsWith(flagName + "_"))
             {
                 return true;
             }

@@ -239,8 +239,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				MoveEnvironment2(_methodCall, (HorizontalAlignment)_chapterIndex, TextSpeed.immediate, Ease.InOutCubic);
 				// The environment id is written to the active story data only after it passes
 				// IsLayerNameMapped, so an unknown id is never persisted.
-				Account.Current.GetActiveStory2(-1).Data.EnvironmentId = _methodCall;
-				Account.Current.GetActiveStory2(-1).Data.EnvironmentChangeType = _chapterIndex;
+				Account.Current.GetActiveStory2(-1).Data.Environment = _methodCall;
+				Account.Current.GetActiveStory2(-1).Data.EpisodePosition = _chapterIndex;
 			}
 			else
 			{
@@ -256,9 +256,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// The resolved name is used for playback, but the raw ambient id is what gets stored
 			// in the story data.
-			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveName(_path01), 1f);
+			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(_path01), 1f);
 
-			Account.Current.GetActiveStory2(-1).Data.AmbientId = _path01;
+			Account.Current.GetActiveStory2(-1).Data.Ambience = _path01;
 			return;
 		}
 
@@ -364,7 +364,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// The chapter index is captured once per enable and is not refreshed here as the story
 		// advances.
-		enabledChapterNumber = Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based();
+		enabledChapterNumber = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
 
 		// This event is logged only for users in their first day since start whose IntroNumber is
 		// 1.
@@ -375,10 +375,10 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Chapter starts are logged only for story headers whose index is a multiple of 5, and
 		// only for the first three chapters (0-based index below 3).
-		if (!Account.Current.GetActiveStory2(-1).State.IsEmpty() && null != storyHeader && storyHeader.index % 5 == 0 && Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based() < 3)
+		if (!Account.Current.GetActiveStory2(-1).State.AreBothSlotsUnset() && null != storyHeader && storyHeader.index % 5 == 0 && Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE() < 3)
 		{
 			// The label combines the story id and the 0-based chapter, for example "sty12chp0".
-			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.chpStart.ToString(), "sty" + Account.Current.GetActiveStory2(-1).State.StoryId.ToString() + "chp" + Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based().ToString(), false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.chpStart.ToString(), "sty" + Account.Current.GetActiveStory2(-1).State.Index.ToString() + "chp" + Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE().ToString(), false, false);
 		}
 
 		CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType.hardCurrency);

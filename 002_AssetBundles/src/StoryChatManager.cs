@@ -481,7 +481,7 @@ public class StoryChatManager : MonoBehaviour
             // Replayed history posts silently and without delay.
             if (enableTimings)
             {
-                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
+                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
                 yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
@@ -540,7 +540,7 @@ public class StoryChatManager : MonoBehaviour
 
             if (enableTimings)
             {
-                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
+                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
                 yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
@@ -566,7 +566,7 @@ public class StoryChatManager : MonoBehaviour
 
             if (enableTimings)
             {
-                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().soundSet.ToString(), false);
+                AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
                 yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
@@ -674,7 +674,7 @@ public class StoryChatManager : MonoBehaviour
                 {
                     if (_step.Style.HasCountMismatch(_step.choices.Count))
                     {
-                        _step.Style.RemovePlusEntries(storySave.Data.GetChatSequence());
+                        _step.Style.RemovePlusEntries(storySave.Data.GetCmeEntries());
                     }
                 }
                 catch (Exception e)
@@ -1050,7 +1050,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 // The visited key is the style id and the step index joined by "+", for example
                 // "intro+3". An exception here is only logged, and the choices still fade out.
-                _storySave.Data.AddVisitedKey(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
+                _storySave.Data.AddCmeEntry(_step.Style.chmtPrefix + "+" + _step.GetStepIndex().ToString());
             }
         }
         catch (Exception e)
@@ -1090,7 +1090,7 @@ public class StoryChatManager : MonoBehaviour
         // one-second fade.
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         // The step is updated before the click is announced, so listeners see the chosen index.
         _step.OnUpdate(0);
@@ -1106,7 +1106,7 @@ public class StoryChatManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         _step.OnUpdate(1);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0.0f);
@@ -1121,7 +1121,7 @@ public class StoryChatManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         _step.OnUpdate(2);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0.0f);
@@ -1136,7 +1136,7 @@ public class StoryChatManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         _step.OnUpdate(3);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0.0f);
@@ -1151,7 +1151,7 @@ public class StoryChatManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         _step.OnUpdate(4);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0.0f);
@@ -1166,7 +1166,7 @@ public class StoryChatManager : MonoBehaviour
 
         AudioManager.Instance.KillSfx("timeoutwarning", 1.0f);
         AudioManager.Instance.KillSfx("sfxtimeoutwarning", 1.0f);
-        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().soundSet.ToString(), 1.0f);
+        AudioManager.Instance.KillSfx("sfxtimeoutwarning" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
         _step.OnUpdate(5);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0.0f);

@@ -34,7 +34,7 @@ public class StoryChatNonPlayerMessageManager : MonoBehaviour
 		}
 		body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
 		body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText));
-		storyItem = AssetQueries.LoadStoryItem(saveState.Data.ResolveAssetName(sheet.ThirdText));
+		storyItem = AssetQueries.LoadStoryItem(saveState.Data.ResolveAlias(sheet.ThirdText));
 		if (storyItem != null)
 		{
 			icon.sprite = storyItem.sprite;
@@ -52,7 +52,7 @@ public class StoryChatNonPlayerMessageManager : MonoBehaviour
 			{
 				return;
 			}
-			storyItem = AssetQueries.LoadStoryItem(saveState.Data.ResolveAssetName(sheet.FourthText));
+			storyItem = AssetQueries.LoadStoryItem(saveState.Data.ResolveAlias(sheet.FourthText));
 			if (storyItem != null)
 			{
 				if (bubbleVerticalLayout != null)

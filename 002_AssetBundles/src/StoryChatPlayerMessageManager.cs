@@ -37,7 +37,7 @@ public class StoryChatPlayerMessageManager : MonoBehaviour
         body.text = StoryVariables.ResolvePercentTokens(sheet.FirstText);
         body.SetText(StoryVariables.ResolvePercentTokens(sheet.FirstText), true);
         
-        AssetStoryItem asi = AssetQueries.LoadStoryItem(saveState.Data.GPBOENDCLEG(sheet.ThirdText));
+        AssetStoryItem asi = AssetQueries.LoadStoryItem(saveState.Data.ResolveAlias(sheet.ThirdText));
         if(null != asi)
         {
             icon.sprite = asi.sprite;
@@ -54,7 +54,7 @@ public class StoryChatPlayerMessageManager : MonoBehaviour
 				// An empty fourth field means no picture, and img keeps its prefab state.
 				if(sheet.FourthText.Length > 0 && null != img)
 				{
-					asi = AssetQueries.LoadStoryItem(saveState.Data.GPBOENDCLEG(sheet.FourthText));
+					asi = AssetQueries.LoadStoryItem(saveState.Data.ResolveAlias(sheet.FourthText));
 					if(null != asi)
 					{
 						// Copied field by field from the inspector offset, so the bubble widens

@@ -92,7 +92,7 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true))
 				{
 					AudioManager.Instance.PlayMusic( "splash", true);
 				}
@@ -130,7 +130,7 @@ public class StorySplashManager : MonoBehaviour
 
 				if ( loadingTips.Count > 0)
 				{
-					if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true)
+					if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 					{
 						tipSelector.BuildLines3( loadingTips, ShuffleMode.incremental, 12.0f, 175);
 					}
@@ -182,9 +182,9 @@ public class StorySplashManager : MonoBehaviour
 				}
 			}
 
-			Account.Current.GetStorySave2( CurrentStory.index, -1).DAPDBMIMOGB.PLBEBAKBAIK();
+			Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE();
 
-			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).DAPDBMIMOGB.PLBEBAKBAIK() + 1).ToString());
+			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE() + 1).ToString());
 		}
 		else
 		{
@@ -211,7 +211,7 @@ public class StorySplashManager : MonoBehaviour
 
 		yield return new WaitForSeconds( 0.1f);
 
-		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().DAPDBMIMOGB.JMEKIPGDCPD())
+		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
 		{
 			Account.Current.LoyaltyPoints++;
 			Account.Current.ChapterScore++;
@@ -233,32 +233,32 @@ public class StorySplashManager : MonoBehaviour
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress();
 		CommonUserInterface.Instance.ShowConnectingAnimationShadow();
 		
-		if ( false == Account.Current.GetActiveStory2().DAPDBMIMOGB.JMEKIPGDCPD())
+		if ( false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
 		{
-			Account.Current.GetActiveStory2().CPLJFJBNOII.KNHINMHCKEB();
+			Account.Current.GetActiveStory2().Data.KNHINMHCKEB();
 		}		
 		
-		if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
+		if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
 		{
-			Account.Current.GetActiveStory2().CPLJFJBNOII.EKHIBIPILAP( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).CPLJFJBNOII);
+			Account.Current.GetActiveStory2().Data.EKHIBIPILAP( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).Data);
 		}
 		
 		try
 		{
-			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().DAPDBMIMOGB.NKPMDNANOLL() == true)
+			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
 					AssetStoryHeader _requiredHeader = AssetQueries.AIGKDFBFNCL( Anthology.header.completedStoryIndexRequirement);
 					
-					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).DAPDBMIMOGB.PLBEBAKBAIK()) == true)
+					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.ComputeNextIndexE()) == true)
 					{
-						Account.Current.GetOrAddStory( Anthology.header.index).EKHIBIPILAP( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
+						Account.Current.GetOrAddStory( Anthology.header.index).CopyFrom( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 					}
 				}
 				else
 				{
-					Account.Current.GetOrAddStory( Anthology.header.index).EKHIBIPILAP( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
+					Account.Current.GetOrAddStory( Anthology.header.index).CopyFrom( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 				}
 			}
 		}
@@ -267,12 +267,12 @@ public class StorySplashManager : MonoBehaviour
 			AppUtilities.LogExceptionWithPrefix( _testException);
 		}
 		
-		if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP < 0)
+		if ( Account.Current.GetActiveStory2().State.Checkpoint < 0)
 		{
-			Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK());
+			Account.Current.GetActiveStory2().State.Checkpoint = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().State.ComputeNextIndexE());
 		}
 
-		int _i = Account.Current.GetActiveStory2().DAPDBMIMOGB.PLBEBAKBAIK();
+		int _i = Account.Current.GetActiveStory2().State.ComputeNextIndexE();
 
 		if ( DisplayQualityManager.IsAssetPackDisabled( CurrentStory.chapterAssetPacks[_i]) == true)
 		{
@@ -315,25 +315,25 @@ public class StorySplashManager : MonoBehaviour
 			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 		}
 
-		for(int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL.Count; ++_j)
+		for(int _j = 0; _j < Account.Current.GetActiveStory2().Data.IMFNBKFHBCL.Count; ++_j)
 		{
-			if ( true == Account.Current.GetActiveStory2().CPLJFJBNOII.HCAGMCPBDGG( Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j]))
+			if ( true == Account.Current.GetActiveStory2().Data.HasAppKey( Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 
-				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j].ToString());
 			}
 			else
 			{
-				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j].ToString());
 			}
 		}
 
-		for( int _j = 0; _j < Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD.Count; ++_j)
+		for( int _j = 0; _j < Account.Current.GetActiveStory2().Data.MIMDFPJOLBD.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 
-			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().CPLJFJBNOII.MIMDFPJOLBD[_j].ToString());
+			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().Data.MIMDFPJOLBD[_j].ToString());
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
@@ -373,11 +373,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						for ( int _r = CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints.Count - 1; _r >= 0; _r--)
 						{
-							if ( Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
+							if ( Account.Current.GetActiveStory2().State.Checkpoint >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
 							{
 								_downloadFromOnDemandResources = true;
 
-								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().DAPDBMIMOGB.GNGCNKEBDPK)
+								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.GNGCNKEBDPK)
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
@@ -482,15 +482,15 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		for ( int _c = 0; _c < Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ.Count; _c++)
+		for ( int _c = 0; _c < Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ.Count; _c++)
 		{
-			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c]))
+			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().Data.EINENHLLAKK[_c]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().CPLJFJBNOII.EINENHLLAKK[_c], Account.Current.GetActiveStory2().CPLJFJBNOII.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().CPLJFJBNOII.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().Data.EINENHLLAKK[_c], Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().Data.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
 			}
 		}
 
-		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().DAPDBMIMOGB.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false);
+		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().State.Checkpoint, DownloadProceedMode.startDownloadAndProceed, false, true, false);
 
 		if ( CurrentStory.assetsIndex < 0)
 		{
@@ -520,7 +520,7 @@ public class StorySplashManager : MonoBehaviour
 	{
 		AudioManager.Instance.KillMusic( "splash", 1.0f);
 		AudioManager.Instance.KillMusic( "mussplash", 1.0f);
-		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1.0f);
+		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
 		loadingTime = 0;
 
@@ -533,7 +533,7 @@ public class StorySplashManager : MonoBehaviour
 	{
 		AudioManager.Instance.KillMusic( "splash", 1.0f);
 		AudioManager.Instance.KillMusic( "mussplash", 1.0f);
-		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), 1.0f);
+		AudioManager.Instance.KillMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), 1.0f);
 
 		loadingTime = 0;
 
