@@ -15,9 +15,9 @@ public class DialogItemFoundManager : MonoBehaviour
 
         // Only desired version 2 or higher remaps the id; earlier versions load the step id
         // unchanged.
-        if (Account.Current.GetActiveStory2(-1).Data.GetDesiredVersion() >= 2)
+        if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
         {
-            gameItemID = Account.Current.GetActiveStory2(-1).Data.VersionMatchingItemID(itemData.stepId);
+            gameItemID = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(itemData.stepId);
         }
         
         AssetStoryItem assetStoryItem = AssetQueries.LoadStoryItem(gameItemID);

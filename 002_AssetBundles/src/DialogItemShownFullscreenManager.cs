@@ -20,9 +20,9 @@ public class DialogItemShownFullscreenManager : MonoBehaviour
     public void Initialize(PopupCommand item, int randomAddition)
     {
         string key = item.Id6;
-        if (Account.Current.GetActiveStory2(-1).State.GetLevel() >= 2)
+        if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
         {
-            key = Account.Current.GetActiveStory2(-1).State.GetVariantKey(item.Id6);
+            key = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(item.Id6);
         }
 
         AssetStoryItem storyItem = AssetQueries.LoadStoryItem(key);

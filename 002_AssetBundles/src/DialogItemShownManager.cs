@@ -23,7 +23,7 @@ public class DialogItemShownManager : MonoBehaviour
 		// Stories with config version 2 or later map Id6 to their own item id before lookup; older
 		// ones use Id6 as is.
 		if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
-			additional = Account.Current.GetActiveStory2(-1).Data.MapItemId(id.Id6);
+			additional = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(id.Id6);
 
 		AssetStoryItem storyItem = AssetQueries.LoadStoryItem(additional);
 		// A missing item leaves text and image unchanged.

@@ -21,10 +21,10 @@ public class DialogItemUsedManager : MonoBehaviour {
 
     public void Initialize(ItemUseAction2 cVarStoryAssetData, int cVarOffset) {
         string id = cVarStoryAssetData.Id10;
-        if (Account.Current.GetActiveStory2(-1).Data.GetCount() >= 2)
+        if (Account.Current.GetActiveStory2(-1).Data.GetMaterialVersion() >= 2)
         {
             // Get alias of supplied item:
-            id = Account.Current.GetActiveStory2(-1).Data.GetAlias(cVarStoryAssetData.Id10);
+            id = Account.Current.GetActiveStory2(-1).Data.ResolveAlias(cVarStoryAssetData.Id10);
         }
 
         AssetStoryItem assetStoryItem = AssetQueries.LoadStoryItem(id);

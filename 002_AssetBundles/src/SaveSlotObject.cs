@@ -225,7 +225,7 @@ public class SaveSlotObject : MonoBehaviour
                 if(storySave != null)
                 {
                     storySave.SetFlagBoth(true);
-                    storySave.State.ResetProgress(0);
+                    storySave.State.SetSyncLevelA(0);
                 }
             }
             _saveSlotData.SetProgressAt(0,slotIndex);

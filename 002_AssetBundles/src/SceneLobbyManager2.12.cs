@@ -103,7 +103,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, 
                         Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot),
                     Account.Current.GetSnapshot(
-                        Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).ChapterData.GetChapterIndex(),
+                        Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).State.ComputeNextIndexE(),
                         Account.Current.ActiveAnthologySlot,
                         "p",
                         "<size=28px>");

@@ -100,7 +100,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator ShowStorySplashRoutine()
     {
-        currentStory.State.AKEBPHKPAPL = 1;
+        currentStory.State.Phase = 1;
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
         yield return new WaitForEndOfFrame();
         // The splash queue is built only after earlier operations have finished.

@@ -236,7 +236,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // same story save.
             Account.Current.ApplyStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
             BackendOperationsManager.Instance.CleanCachedRequestsData();
-            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).Progress.GetChapterNumber(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
+            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).State.ComputeNextIndexE(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
         }
         else
         {

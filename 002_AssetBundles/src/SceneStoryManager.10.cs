@@ -208,10 +208,10 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Packs from the active story are queued after the anthology's avatar screen packs and
 		// before the extension packs.
-		for (int i = 0; i < Account.Current.GetActiveStory2().Data.IMFNBKFHBCL.Count; i++)
+		for (int i = 0; i < Account.Current.GetActiveStory2().Data.AppKeys.Count; i++)
 		{
 			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack,
-															   Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[i],
+															   Account.Current.GetActiveStory2().Data.AppKeys[i],
 															   -1,
 															   DownloadProceedMode.startDownloadAndProceed,
 															   false,

@@ -179,9 +179,9 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         // NoneIndex is the cutscene's start index only for format version 1. Otherwise it is -1.
-        if (chapterKey != null && chapterKey.Data.FormatVersion == 1)
+        if (chapterKey != null && chapterKey.Data.LockState == 1)
         {
-            StoryStep3.NoneIndex = chapterKey.Data.StartIndex;
+            StoryStep3.NoneIndex = chapterKey.Data.ResetIndex;
         }
         else
         {
@@ -190,18 +190,18 @@ public partial class SceneStoryManager : MonoBehaviour
 
         // ResetCount ends as 0 or 1: a stored 0 is kept, and any other value, or no chapter,
         // becomes 1.
-        if (chapterKey != null && chapterKey.Data.ResetCount == 0)
+        if (chapterKey != null && chapterKey.Data.ShotCount == 0)
         {
-            StoryStep3.ResetCount = chapterKey.Data.ResetCount;
+            StoryStep3.ResetCount = chapterKey.Data.ShotCount;
         }
         else
         {
             StoryStep3.ResetCount = 1;
         }
 
-        if (chapterKey != null && chapterKey.Data.LaunchCount == 1 && null != storyChatPrefab)
+        if (chapterKey != null && chapterKey.Data.ChatAttempt == 1 && null != storyChatPrefab)
         {
-            StoryStep3.LaunchCount = chapterKey.Data.LaunchCount;
+            StoryStep3.LaunchCount = chapterKey.Data.ChatAttempt;
         }
         else
         {
@@ -211,7 +211,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // With no chapter, FinishCount is 0.
         if (chapterKey != null)
         {
-            StoryStep3.FinishCount = chapterKey.Data.FinishCount;
+            StoryStep3.FinishCount = chapterKey.Data.SceneIndex;
         }
         else
         {
@@ -269,8 +269,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
     void ClearStoryTexts()
     {
-        Account.Current.GetActiveStory2(-1).Data.SetMainText("");
-        Account.Current.GetActiveStory2(-1).Data.SetSubText("");
+        Account.Current.GetActiveStory2(-1).Data.SetChatOpening("");
+        Account.Current.GetActiveStory2(-1).Data.SetChatMeta("");
     }
 
     private void DisableCanvases()
@@ -413,11 +413,11 @@ public partial class SceneStoryManager : MonoBehaviour
 
         // Kind is read again after the possible Advance, so ambient audio resumes only once the
         // flow has left avatar setup. It also needs a non-empty track and header permission.
-        if (gameSession.GetLastStep().GetComponentState().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Data.AmbientAudio.Length > 0)
+        if (gameSession.GetLastStep().GetComponentState().Kind != StoryStep3.StepKind.avatarSetup && Account.Current.GetActiveStory2(-1).Data.Music.Length > 0)
         {
             if (anthology.header.ambientFreeAudio)
             {
-                AudioManager.Instance.PlayMusic(Account.Current.GetActiveStory2(-1).Data.AmbientAudio, true, 1, false);
+                AudioManager.Instance.PlayMusic(Account.Current.GetActiveStory2(-1).Data.Music, true, 1, false);
             }
         }
 
@@ -443,14 +443,14 @@ public partial class SceneStoryManager : MonoBehaviour
         if (StoryStep3.LaunchCount == 1 && null != storyChatPrefab)
         {
             // The chat can be null, so it is checked before Open.
-            if (Account.Current.GetActiveStory2(-1).Data.GetChat() != null) Account.Current.GetActiveStory2(-1).Data.GetChat().Open();
+            if (Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel() != null) Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel().Open();
         }
     }
 
     void SaveAndPlayChoiceAudio()
     {
-        Account.Current.GetActiveStory2(-1).Data.MusicLayer = EventDispatcher.Instance.GetStringPayload();
-        AudioManager.Instance.PlayAmbient(Account.Current.GetSnapshot(-1).Data.MusicLayer, 1465f);
+        Account.Current.GetActiveStory2(-1).Data.Ambience = EventDispatcher.Instance.GetStringPayload();
+        AudioManager.Instance.PlayAmbient(Account.Current.GetSnapshot(-1).Data.Ambience, 1465f);
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     void FlipEnvironmentByName(string environmentName, float flipTime)
     {
-        string flipTypeStr = chapterKey.Data.ResolveEnvironmentName(environmentName);
+        string flipTypeStr = chapterKey.Data.ResolveAlias(environmentName);
         for (int i = 0; i < frontEnvironments.Count; ++i)
         {
             if (frontEnvironments[i].gameObject.name.Equals(flipTypeStr))
@@ -509,7 +509,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private GameObject FindEnvironmentObject2(string environmentName)
     {
-        string flipTypeStr = chapterKey.Data.ResolveEnvironmentName(environmentName);
+        string flipTypeStr = chapterKey.Data.ResolveAlias(environmentName);
         for (int i = 0; i < backEnvironments.Count; ++i)
         {
             if (backEnvironments[i].gameObject.name.Equals(flipTypeStr))
@@ -528,7 +528,7 @@ public partial class SceneStoryManager : MonoBehaviour
     private void ZoomToEnvironment(string environmentName, float zoomScale, float zoomDuration)
     {
         bool found = false;
-        string flipTypeStr = chapterKey.Data.ResolveEnvironmentName(environmentName);
+        string flipTypeStr = chapterKey.Data.ResolveAlias(environmentName);
         
         for (int i = 0; i < frontEnvironments.Count; ++i)
         {

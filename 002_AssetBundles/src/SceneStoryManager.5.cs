@@ -310,7 +310,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		environmentController = null;
 		ambientConfig = null;
 		ApplicationFocusManager.Deactivate();
-		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).State.AvatarSelected == 1 || Account.Current.GetActiveStory2(-1).State.AvatarName.Length > 0);
+		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.ChatAttempt == 1 || Account.Current.GetActiveStory2(-1).Data.ChatSetting.Length > 0);
 	}
 
 	/// <summary>
@@ -364,8 +364,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void OnSignInSuccess()
 	{
-		Account.Current.GetActiveStory2(-1).State.RecordEvent("signinsuccess");
-		Account.Current.GetActiveStory2(-1).State.SetAdSuccessCallback(onStoryAdsProviderAdSuccess);
+		Account.Current.GetActiveStory2(-1).Data.AddCmeEntry("signinsuccess");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(onStoryAdsProviderAdSuccess);
 	}
 
 	private void TryAdvanceIfNotPaused()
@@ -393,7 +393,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private float GetAnimationDuration(string objectName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		string resolvedName = chapterKey.Data.ResolveAlias(objectName);
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
@@ -423,7 +423,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		ApplicationFocusManager.Deactivate();
 		Account.Current.ApplyStoryProgress(chapterKey, 0);
 		isEnvironmentChanging = true;
-		Account.Current.GetSnapshot(-1).State.PlayTime = 1038f;
+		Account.Current.GetSnapshot(-1).Data.CompletionRatio = 1038f;
 		Account.Current.ActiveSlot = -1;
 		SceneRewardManager.storyHeader = storyHeader;
 		SaveStoryProgress();
@@ -523,7 +523,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		int queuedCount = 0;
 		int checkpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
-		for (int chapterIndex = Account.Current.GetActiveStory2(-1).Data.ChapterIndices[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
+		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
 				null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints &&
@@ -536,7 +536,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				for (int slot = storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1;
 					slot >= 0; slot--)
 				{
-					if (Account.Current.GetActiveStory2(-1).Data.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].minInkRevision)
+					if (Account.Current.GetActiveStory2(-1).State.Checkpoint >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].minInkRevision)
 					{
 						if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[slot].checkpointIndex != checkpointIndex)
 						{
@@ -582,8 +582,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void ClearUserCredentials()
 	{
-		Account.Current.GetActiveStory2(-1).State.SetLogin("");
-		Account.Current.GetActiveStory2(-1).State.SetPassword("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMeta("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatOpening("");
 	}
 
 	public List<AssetStoryItem> GetStoryItemsAssets()
@@ -604,7 +604,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FlipObjectByName(string objectName, float flipDuration)
 	{
-		string resolvedName = chapterKey.State.ResolveObjectName(objectName);
+		string resolvedName = chapterKey.Data.ResolveAlias(objectName);
 		for (int i = 1; i < frontEnvironments.Count; i++)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
@@ -842,7 +842,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowEnvironment3(string environmentName)
 	{
-		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveAlias(environmentName);
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			frontEnvironments[i].gameObject.SetActive(frontEnvironments[i].gameObject.name.Equals(resolvedName));
@@ -859,7 +859,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private float MoveEnvironment2(string environmentName, HorizontalAlignment alignment, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveAlias(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
@@ -880,7 +880,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private float MoveEnvironmentVertical3(string environmentName, VerticalPosition position, TextSpeed speed, Ease ease)
 	{
-		string resolvedName = chapterKey.Data.ResolveEnvironmentName(environmentName);
+		string resolvedName = chapterKey.Data.ResolveAlias(environmentName);
 		float duration = 0f;
 		for (int i = 0; i < frontEnvironments.Count; i++)
 		{

@@ -762,7 +762,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
-		int chapterIndex = Account.Current.GetActiveStory2(-1).State.ChapterIndices[0];
+		int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0];
 		for (int packIndex = 0; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) && null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints && storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count > 0)

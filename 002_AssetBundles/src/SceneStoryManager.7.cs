@@ -31,9 +31,9 @@ using DG.Tweening;
 			Account.Current.ApplyStoryProgress(chapterKey, 0);
 			// LaunchCount is passed on only on the first launch and only when storyChatPrefab is
 			// set; every other case stores 0.
-			if (chapterKey != null && chapterKey.Data.LaunchCount == 1 && null != storyChatPrefab)
+			if (chapterKey != null && chapterKey.Data.ChatAttempt == 1 && null != storyChatPrefab)
 			{
-				StoryStep3.LaunchCount = chapterKey.Data.LaunchCount;
+				StoryStep3.LaunchCount = chapterKey.Data.ChatAttempt;
 			}
 			else
 			{
@@ -41,14 +41,14 @@ using DG.Tweening;
 			}
 			if (chapterKey != null)
 			{
-				StoryStep3.FinishCount = chapterKey.Data.FinishCount;
+				StoryStep3.FinishCount = chapterKey.Data.SceneIndex;
 			}
 			else
 			{
 				StoryStep3.FinishCount = 0;
 			}
-			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLayersVersion());
-			storyHeader = AssetQueries.FindStory(chapterKey.State.storyId);
+			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLoadVersion());
+			storyHeader = AssetQueries.FindStory(chapterKey.State.Index);
 			anthology = AssetQueries.FindAnthology(storyHeader.index);
 			if (null != anthology)
 			{
@@ -148,7 +148,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (environmentController != null && stepIndex < environmentController.stats.Count && environmentController.stats[stepIndex] > 0)
@@ -173,7 +173,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null && stepIndex < ambientConfig.Stats.Count && ambientConfig.Stats[stepIndex] > 0)
@@ -202,13 +202,13 @@ using DG.Tweening;
 			if (environmentController != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToKeyString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToString(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToKeyString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ToString(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			AppUtilities.DiscardNoticeJ("OnBackendPremiumChoiceRetry() - invalid situation.");
@@ -239,12 +239,12 @@ using DG.Tweening;
 			if (assetAvatarComponent.exposition == AvatarVisibility.exposable)
 			{
 				Account.Current.GetPreferredAnthology().AddComponent(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
-				Account.Current.GetActiveStory2(-1).Data.SetComponentIndex(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
+				Account.Current.GetActiveStory2(-1).Data.AddAccessory(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 			}
 			if (p_bSaveOnPersistent)
 			{
 				// The slot in componentNames is indexed by the AvatarPart value.
-				Account.Current.GetActiveStory2(-1).Data.GetAvatarConfiguration().componentNames[(int)p_eAnimGroup] = p_sAnimName;
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().componentNames[(int)p_eAnimGroup] = p_sAnimName;
 			}
 		}
 
@@ -341,7 +341,7 @@ using DG.Tweening;
 			// as long as choiceSecurityIdList.
 			for (int i = 0; i < choiceSecurityIdList.Count; i++)
 			{
-				Account.Current.GetActiveStory2(-1).Data.SetSecured(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
+				Account.Current.GetActiveStory2(-1).Data.SetSckValue(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
 			}
 			gameSession.FindLastChoiceStep().StartPulse(0f, 1);
 		}
@@ -413,7 +413,7 @@ using DG.Tweening;
 			ambientConfig = null;
 			// The avatar stays interactable when routineBucket is 1 or an ink state has been
 			// saved.
-			SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.routineBucket == 1 || Account.Current.GetActiveStory2(-1).Data.inkState.Length > 0);
+			SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.ChatAttempt == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
 		}
 
 		private void ToggleStoryHeader()

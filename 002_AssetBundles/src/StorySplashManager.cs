@@ -211,7 +211,7 @@ public class StorySplashManager : MonoBehaviour
 
 		yield return new WaitForSeconds( 0.1f);
 
-		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
+		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
 			Account.Current.LoyaltyPoints++;
 			Account.Current.ChapterScore++;
@@ -233,14 +233,14 @@ public class StorySplashManager : MonoBehaviour
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress();
 		CommonUserInterface.Instance.ShowConnectingAnimationShadow();
 		
-		if ( false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
+		if ( false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
-			Account.Current.GetActiveStory2().Data.KNHINMHCKEB();
+			Account.Current.GetActiveStory2().Data.BuildEnvironmentSummary();
 		}		
 		
 		if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
 		{
-			Account.Current.GetActiveStory2().Data.EKHIBIPILAP( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).Data);
+			Account.Current.GetActiveStory2().Data.CopyFrom( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).Data);
 		}
 		
 		try
@@ -315,25 +315,25 @@ public class StorySplashManager : MonoBehaviour
 			AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Anthology.header.defaultAvatarPacks[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 		}
 
-		for(int _j = 0; _j < Account.Current.GetActiveStory2().Data.IMFNBKFHBCL.Count; ++_j)
+		for(int _j = 0; _j < Account.Current.GetActiveStory2().Data.AppKeys.Count; ++_j)
 		{
-			if ( true == Account.Current.GetActiveStory2().Data.HasAppKey( Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j]))
+			if ( true == Account.Current.GetActiveStory2().Data.HasAppKey( Account.Current.GetActiveStory2().Data.AppKeys[_j]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.AppKeys[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 
-				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.IgnoreMessageA( "Avatar pack has been LOADED:" + Account.Current.GetActiveStory2().Data.AppKeys[_j].ToString());
 			}
 			else
 			{
-				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().Data.IMFNBKFHBCL[_j].ToString());
+				AppUtilities.DiscardNoticeB("Avatar pack has been SKIPPED:" + Account.Current.GetActiveStory2().Data.AppKeys[_j].ToString());
 			}
 		}
 
-		for( int _j = 0; _j < Account.Current.GetActiveStory2().Data.MIMDFPJOLBD.Count; ++_j)
+		for( int _j = 0; _j < Account.Current.GetActiveStory2().Data.AppKeyHidden.Count; ++_j)
 		{
-			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.MIMDFPJOLBD[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
+			AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2().Data.AppKeyHidden[_j], -1, DownloadProceedMode.startDownloadAndProceed, false, false, false );
 
-			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().Data.MIMDFPJOLBD[_j].ToString());
+			AppUtilities.IgnoreMessageA("Avatar pack (hidden or exposed) has been LOADED:" + Account.Current.GetActiveStory2().Data.AppKeyHidden[_j].ToString());
 		}
 
 		if ( _i < CurrentStory.chapterAssetPacks.Count)
@@ -377,7 +377,7 @@ public class StorySplashManager : MonoBehaviour
 							{
 								_downloadFromOnDemandResources = true;
 
-								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.GNGCNKEBDPK)
+								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.OrderCount)
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
@@ -482,11 +482,11 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		for ( int _c = 0; _c < Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ.Count; _c++)
+		for ( int _c = 0; _c < Account.Current.GetActiveStory2().Data.AppSpecialKeys.Count; _c++)
 		{
-			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ[_c], Account.Current.GetActiveStory2().Data.EINENHLLAKK[_c]))
+			if ( false == IsExcludedResource( Account.Current.GetActiveStory2().Data.AppSpecialKeys[_c], Account.Current.GetActiveStory2().Data.AppSpecialKeySecondary[_c]))
 			{
-				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().Data.EINENHLLAKK[_c], Account.Current.GetActiveStory2().Data.GHGFNAIEAGJ[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().Data.JGFFGMIEJEM[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
+				AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, Account.Current.GetActiveStory2().Data.AppSpecialKeySecondary[_c], Account.Current.GetActiveStory2().Data.AppSpecialKeys[_c], DownloadProceedMode.startDownloadAndProceed, Account.Current.GetActiveStory2().Data.AppSpecialKeyThird[_c] == 1, true, false, null, -1, CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForDefaultCompression == true && DisplayQualityManager.IsDefaultKey() == true || CurrentStory.chapterAssetPacks[_i].skipLoadKeepAliveBundlesForLowEndDevices == true && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd);
 			}
 		}
 
