@@ -601,7 +601,7 @@ public partial class Account
 							array[3] = "OnPopupSaveSlotInputCancel";
 							array[5] = slotRecords[i][j].State.Index.ToString();
 							AppUtilities.DiscardNoticeE(string.Concat(array));
-							FirebaseAnalyticsManager.GetSharedInstanceSilent().TrackGatedEventFour(true, ((FeatureEvent)42).ToString(), ((DiagnosticEvent)82).ToString(), "ched", false, true);
+							FirebaseAnalyticsManager.Instance.LogEvent(true, ((FeatureEvent)42).ToString(), ((DiagnosticEvent)82).ToString(), "ched", false, true);
 						}
 					}
 				}
@@ -639,7 +639,7 @@ public partial class Account
 							parts[8] = "OnCutsceneViewAssetsDownloadSuccess";
 							parts[5] = slotRecords[n][r].State.Index.ToString();
 							AppUtilities.DiscardNoticeE(string.Concat(parts));
-							FirebaseAnalyticsManager.GetSharedInstanceChecked().LogEvent(false, ((FeatureEvent)28).ToString(), ((DiagnosticEvent)(-19)).ToString(), "ok", false, true);
+							FirebaseAnalyticsManager.Instance.LogEvent(false, ((FeatureEvent)28).ToString(), ((DiagnosticEvent)(-19)).ToString(), "ok", false, true);
 						}
 					}
 				}

@@ -167,12 +167,12 @@ public class AppManager : MonoBehaviour
 
 		// Either flag clears the backend cache.
 		if(_invalidateAssetBundleManager) {
-			BackendResponseCache.ClearBackendCache();
+			BackendResponseCache.GPMGBPBCHJH();
 			AssetsManager.Instance.SetDirty();
 		}
 
 		if(_cleanAssetBundleCache) {
-			BackendResponseCache.ClearBackendCache();
+			BackendResponseCache.GPMGBPBCHJH();
 			AssetsManager.Instance.SetCacheDirty();
 		}
 

@@ -225,7 +225,7 @@ public class DeviceTierUtility
 
     public static bool IsUserpassAvailable()
     {
-        return UserpassSignInManager.IsLegacyDisabled();
+        return UserpassSignInManager.FeatureAvailable();
     }
 
     public static bool IsHapticsEnabled()
@@ -287,7 +287,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamAchievementsReady()
     {
-        return SteamSignInManager.IsOfflineModeC();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static GraphicsQualityTier GetAlternateDeviceTier()
@@ -317,7 +317,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamLoggedIn()
     {
-        return SteamSignInManager.IsReadyB();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static bool IsGooglePlayCloudSaveReady()
@@ -349,7 +349,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamOnline()
     {
-        return SteamSignInManager.IsOfflineModeA();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static GraphicsQualityTier GetDefaultDeviceTier()
@@ -359,7 +359,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamReady()
     {
-        return SteamSignInManager.IsReadyD();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static bool IsRewardedAdDisabled()
@@ -379,7 +379,7 @@ public class DeviceTierUtility
 
     public static bool IsUserpassSessionValid()
     {
-        return UserpassSignInManager.IsAlwaysEnabled();
+        return UserpassSignInManager.FeatureAvailable();
     }
 
     static Rect GetScreenSafeArea()
@@ -389,12 +389,12 @@ public class DeviceTierUtility
 
     public static bool IsUserpassLoggedIn()
     {
-        return UserpassSignInManager.IsNeverEnabled();
+        return UserpassSignInManager.FeatureAvailable();
     }
 
     public static bool IsUserpassLinked()
     {
-        return UserpassSignInManager.IsFallbackDisabled();
+        return UserpassSignInManager.FeatureAvailable();
     }
 
     public static bool IsWebViewDisabled()
@@ -404,7 +404,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamLinked()
     {
-        return SteamSignInManager.IsOfflineModeB();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static bool IsAppleLinked()
@@ -471,12 +471,12 @@ public class DeviceTierUtility
 
     public static bool IsUserpassOnline()
     {
-        return UserpassSignInManager.IsNeverEnabled();
+        return UserpassSignInManager.FeatureAvailable();
     }
 
     public static bool IsSteamConnected()
     {
-        return SteamSignInManager.IsReadyC();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static bool IsRemoteConfigLoaded()
@@ -514,7 +514,7 @@ public class DeviceTierUtility
 
     public static bool IsFacebookLoggedIn()
     {
-        return FacebookManager.GetInstanceOrLogInit().IsLoggingOut();
+        return FacebookManager.Instance.IsLoggedIn();
     }
 
     public static bool IsGooglePlayLinked()
@@ -544,7 +544,7 @@ public class DeviceTierUtility
 
     public static bool IsFacebookReady()
     {
-        return FacebookManager.Instance.IsOfflineMode();
+        return FacebookManager.Instance.IsFacebookManagerInitialized();
     }
 
     public static GraphicsQualityTier GetTertiaryDeviceTier()
@@ -615,7 +615,7 @@ public class DeviceTierUtility
 
     public static bool IsSteamInventoryReady()
     {
-        return SteamSignInManager.IsReadyA();
+        return SteamSignInManager.FeatureAvailable();
     }
 
     public static bool IsAppleSignInLinked()

@@ -527,7 +527,7 @@ public partial class LobbyData
 		for (int i = 0; i < records.Count; i++)
 		{
 			RecordParser parser = new RecordParser();
-			if (parser.LoadVerticalRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
+			if (parser.LoadDollarRecord(records[i]) && !ContainsStoryEntry(parser.RecordId))
 			{
 				AppUtilities.IgnoreMessageA("assetbundleheaderspack");
 				IsDirty = true;

@@ -67,7 +67,7 @@ public partial class LobbyData
 			{
 				JSONObject giftJson = json["frsendhres2"].AsObject;
 				Gift = new ParsedRecord();
-				Gift.ParseBlock22(giftJson);
+				Gift.ParseBlock32(giftJson);
 			}
 		}
 		catch (Exception ex4)

@@ -50,7 +50,7 @@ public partial class LobbyData {
             // the next.
             FlagPairCodec cpp = new FlagPairCodec(); 
             cpp.ParseThreeThree((string) AlphaTextures[i]);
-            List<int> completedSeasons = cpp.CollectSetBitsC();
+            List<int> completedSeasons = cpp.CollectSetBitsD();
             for(int j = 1; j < completedSeasons.Count; j++) {
                 CardIds.Add("Trading/Wished cards userPublicProfile.modified = true hit" + cpp.Number + "seasoncompletedesc" + completedSeasons[j]);
             }

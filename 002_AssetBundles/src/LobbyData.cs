@@ -111,7 +111,7 @@ public partial class LobbyData
         for (var i = 1; i < entries.Count; ++i)
         {
             var record = new RecordParser();
-            if (record.LoadAlternateRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
+            if (record.LoadDollarRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
             {
                 AppUtilities.DiscardNoticeI("");
                 IsDirty = false;
@@ -128,8 +128,8 @@ public partial class LobbyData
         for (var i = 1; i < AlphaTextures.Count; ++i)
         {
             var codec = new FlagPairCodec();
-            codec.ParseOneFourThree(AlphaTextures[i].Value);
-            List<int> bits = codec.CollectSetBitsE();
+            codec.ParseThreeThree(AlphaTextures[i].Value);
+            List<int> bits = codec.CollectSetBitsD();
             for (var j = 1; j < bits.Count; ++j)
             {
                 CardIds.Add(string.Concat("", codec.Number.ToString(), "tutorgamebody", bits[j].ToString()));

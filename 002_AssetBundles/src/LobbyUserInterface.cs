@@ -42,7 +42,7 @@ public class LobbyUserInterface : MonoBehaviour
     public void ShowFriendsCurrencyReceivedPopup(LobbyData friendData) {
         var contents = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("collect");
         if (friendData != null)
-            contents = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialsimplegiftcollect").Replace("XXX", friendData.Gift.Amount.ToString() + GameConfig2.EmojiIconIndex108);
+            contents = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialsimplegiftcollect").Replace("XXX", friendData.Gift.Version.ToString() + GameConfig2.EmojiIconIndex108);
 
         this.friendsMessagePopup.ShowCurrencyReceived(
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialsimplegiftcollecttitle"),

@@ -28,7 +28,7 @@ public class PopupOnlineResources : MonoBehaviour
 
     public void OnProceedClick()
     {
-        StorageFacade.RecordOnlineResourceProceed(Account.Current.Email);
+        StorageFacade.SetValue(Account.Current.Email);
         Application.OpenURL(url);
         animatedPopupManager.Hide();
     }

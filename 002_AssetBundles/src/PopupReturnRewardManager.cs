@@ -15,7 +15,7 @@ public class PopupReturnRewardManager : MonoBehaviour
     public void OnCloseClick()
     {
         // Listeners hear of the close before the hide animation starts.
-        EventDispatcher.Instance2.Dispatch(onReturnRewardPopupHide, 0f);
+        EventDispatcher.Instance.Dispatch(onReturnRewardPopupHide, 0f);
         animatedPopupManager.Hide();
     }
 

@@ -444,7 +444,7 @@ public class PopupSettingsManager : MonoBehaviour
     /// </summary>
     private             void                OnCopyProfileUidClick()
     {
-        StorageFacade.CopyToClipboard(Account.Current.Email);
+        StorageFacade.SetValue(Account.Current.Email);
     }
 
     public              void                OnTermsClick()
@@ -1159,7 +1159,7 @@ public class PopupSettingsManager : MonoBehaviour
     {
         isLanguageUpdate = true;
 
-        BackendResponseCache.ClearBackendCache();
+        BackendResponseCache.GPMGBPBCHJH();
 
         if(excludeCurrentChapterMissingLanguages)
         {

@@ -74,7 +74,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// Only a gift with a non-negative IGUserId is recorded as accepted friend data. Both
 		// buttons of that popup lead to ShowGiftCollectedPopup.
-		if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.IGUserId >= 0)
+		if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0)
 		{
 			// The gift data is copied here, before friendGiftData is cleared below.
 			giftCollectProfile = friendGiftData;
@@ -262,7 +262,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			// When no remaining cutscene shares this anthology, the whole anthology group is
 			// removed and nothing else is updated.
-			if (!profileData.GetCutsceneEntries().Exists(entry => entry.AnthologyID == cutscene.AnthologyID))
+			if (!profileData.GetCutsceneEntries().Exists(entry => entry.ItemCount == cutscene.ItemCount))
 			{
 				Destroy(cutsceneAnthologyAchieveItem);
 				return;

@@ -80,6 +80,13 @@ public class ProgressTracker {
     public void RemoveFlag(int flag) {
         AppUtilities.ClearBitViaArray(ref Flags, flag);
     }
+    /// <summary>
+    /// The unlock state ("syn") is 0 (locked) or 1 (unlocked); any other value is invalid and
+    /// RefreshStoryLocks relocks the entry.
+    /// </summary>
+    public bool IsUnlockValid() {
+        return syncLevel == 0 || syncLevel == 1;
+    }
     public bool AreBothSlotsUnset() {
         return Progress[0] == Progress[1] && Progress[0] == -1;
     }

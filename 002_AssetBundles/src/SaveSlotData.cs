@@ -169,7 +169,7 @@ public class SaveSlotData
             for (int i = 0; i < 10; i++)
             {
                 save = Account.Current.GetStorySave2(storyIndex, i);
-                if ((save != null) && !save.State.IsReady())
+                if ((save != null) && !save.State.AreBothSlotsUnset())
                 {
                     return false;
                 }

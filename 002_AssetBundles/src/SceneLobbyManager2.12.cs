@@ -118,7 +118,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private void QuitGame()
     {
         if ((Account.Current.Email != null) && (Account.Current.Email.Length > 0))
-            StorageFacade.SaveForUser(Account.Current.Email);
+            StorageFacade.SetValue(Account.Current.Email);
 
         Application.Quit();
     }

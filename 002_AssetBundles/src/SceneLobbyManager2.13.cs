@@ -156,7 +156,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             AssetAnthology item = AssetsManager.GetInstance().anthologyAssets[r];
 
-            AnthologyDescriptor progressData = JsonRecordLoader.FindEntryByIdA(item.header.index);
+            AnthologyDescriptor progressData = JsonRecordLoader.FindEntryByIdF(item.header.index);
 
             if (item.header.index == anthologyIndex && null != progressData)
             {

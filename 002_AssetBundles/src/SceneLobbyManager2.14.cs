@@ -352,7 +352,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.ReadSocialMessageSending(), true, true);
 		}
-		FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
+		FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
 		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);
 		if (DeviceTierUtility.IsTutorialComplete())
 		{
@@ -360,11 +360,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		else
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventTwo(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.TrackGatedEventTwo(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
 		}
 		if (DeviceTierUtility.IsShareEnabled())
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceSilent().TrackGatedEventThree(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
 		}
 		else
 		{
@@ -376,7 +376,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		else
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceChecked().LogEvent(false, FeatureEvent.cdnActiv.ToString(), DiagnosticEvent.rcMissing.ToString(), AnalyticsEvent.rcMissingLobby.ToString(), false, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.cdnActiv.ToString(), DiagnosticEvent.rcMissing.ToString(), AnalyticsEvent.rcMissingLobby.ToString(), false, true);
 		}
 		profileItemRect = recommendedSetupButton.GetComponent<RectTransform>();
 		profileFadeRect = shuffleButton.GetComponent<RectTransform>();

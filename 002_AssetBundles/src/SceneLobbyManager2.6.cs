@@ -30,11 +30,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		if (newSaveSystemErrorCode1 >= 0)
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceSilent().TrackGatedEventFour(false, FeatureEvent.newSaveSystem1.ToString(), DiagnosticEvent.saveSystemErrorCode1.ToString() + newSaveSystemErrorCode1.ToString(), "Vol", true, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.newSaveSystem1.ToString(), DiagnosticEvent.saveSystemErrorCode1.ToString() + newSaveSystemErrorCode1.ToString(), "Vol", true, true);
 		}
 		if (newSaveSystemErrorCode2 >= 1)
 		{
-			FirebaseAnalyticsManager.Instance.TrackGatedEventFour(false, FeatureEvent.newSaveSystem2.ToString(), DiagnosticEvent.saveSystemErrorCode2.ToString() + newSaveSystemErrorCode2.ToString(), "", false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.newSaveSystem2.ToString(), DiagnosticEvent.saveSystemErrorCode2.ToString() + newSaveSystemErrorCode2.ToString(), "", false, false);
 		}
 		// The codes go back to -1 after reporting, so one error is not reported again on the next
 		// lobby entry.
@@ -434,7 +434,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// The email is stored only when it is non-null and longer than one character.
 		if (Account.Current.Email != null && Account.Current.Email.Length > 1)
 		{
-			StorageFacade.StoreEmail(Account.Current.Email);
+			StorageFacade.SetValue(Account.Current.Email);
 		}
 		Application.Quit();
 	}

@@ -131,7 +131,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         StoryFilter result = StoryFilter.filterUnknown;
         foreach(AssetAnthology assetAnthology in AssetsManager.GetInstance().anthologyAssets)
         {
-            AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdJ(assetAnthology.header.index);
+            AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdF(assetAnthology.header.index);
             if(assetAnthology.header.index == anthologyIndex && descriptor != null)
             {
                 if(descriptor.PrimaryFilter != StoryFilter.filterNone && descriptor.PrimaryFilter != StoryFilter.filterAll && descriptor.PrimaryFilter != StoryFilter.newFilterContemporary && descriptor.PrimaryFilter != StoryFilter.hintTryAgain && descriptor.PrimaryFilter != StoryFilter.hintEpisodicStories && descriptor.PrimaryFilter != StoryFilter.filterHistorical && descriptor.PrimaryFilter != StoryFilter.hintAllStories && descriptor.PrimaryFilter != StoryFilter.filterCompleted)

@@ -567,7 +567,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					}
 					foreach (AssetAnthology assetAnthology2 in AssetsManager.Instance.anthologyAssets)
 					{
-						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].AnthologyIndex)
+						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].Level)
 						{
 							list4.Add(assetAnthology2);
 						}
