@@ -295,7 +295,7 @@ public partial class Account
         SaveSlotData anthologySave = FindAnthologyState(anthologyIndex);
         if (anthologySave != null) {
             for (int slot = anthologySave.DefaultSlot, i = 0; i < slotRecords[slot].Count; i += 1) {
-                if (AssetQueries.IsStoryAvailableForAnthology(slotRecords[slot][i].State.AssetIndex, anthologyIndex) && slotRecords[slot][i].State.Checkpoints[0] == slotRecords[slot][i].State.Checkpoints[1] && slotRecords[slot][i].State.Checkpoints[0] == -1 && slotRecords[slot][i].State.ProgressCount == 0) {
+                if (AssetQueries.IsStoryAvailableForAnthology(slotRecords[slot][i].State.Index, anthologyIndex) && slotRecords[slot][i].State.Progress[0] == slotRecords[slot][i].State.Progress[1] && slotRecords[slot][i].State.Progress[0] == -1 && slotRecords[slot][i].State.Phase == 0) {
                     // The story's AssetIndex goes into the anthologyId position of the key.
                     result.Add(EncodeStoryKey(slotRecords[slot][i].State.Index, slot));
                 }

@@ -84,7 +84,7 @@ public partial class Account
 				// save is reset.
 				if (!fullExport && this.AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex) >= 0)
 				{
-					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
+					SaveStateSync saveState = this.GetStorySave2(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
 					if (saveState != null)
 					{
 						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.Index)

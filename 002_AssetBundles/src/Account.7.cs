@@ -220,7 +220,7 @@ public partial class Account
 		{
 			return GetOrAddStory(AssetQueries.GetAnthologyByStorySafe(Current.ActiveSlot).header.index);
 		}
-		return GetOrCreateAnthology(AssetQueries.GetAnthologyByStorySafe(Current.ActiveShareSlot).header.index);
+		return GetOrAddStory(AssetQueries.GetAnthologyByStorySafe(Current.ActiveShareSlot).header.index);
 	}
 
 	public bool GetOnlineState()

@@ -378,8 +378,8 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [1] && slotRecords [slot] [i].State.Markers [0] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
-					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
+				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [1] && slotRecords [slot] [i].State.Progress [0] == -1 && slotRecords [slot] [i].State.Phase == 0) {
+					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.Index, slot));
 				}
 			}
 		} else {
@@ -643,8 +643,8 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.AssetIndex, anthologyIndex) && slotRecords [slot] [i].State.Markers [0] == slotRecords [slot] [i].State.Markers [0] && slotRecords [slot] [i].State.Markers [1] == -1 && slotRecords [slot] [i].State.ResetCount == 0) {
-					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.AssetIndex, slot));
+				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [0] && slotRecords [slot] [i].State.Progress [1] == -1 && slotRecords [slot] [i].State.Phase == 0) {
+					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.Index, slot));
 				}
 			}
 		} else {

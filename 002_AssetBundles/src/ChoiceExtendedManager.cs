@@ -315,7 +315,7 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assetAliases[i]), storyDataManager.Data.GetLocalCharacter().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetCurrentAvatar().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
                         step.SavedState.assets[i].assetId = finalAvatarComponentAsset.id;
@@ -876,25 +876,25 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
@@ -913,13 +913,13 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].assetId);
                 playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }

@@ -166,7 +166,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         string msg = "";
 
-        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).AnthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
+        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).OffsetY.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
         if (profileData.IsLoaded && !profileData.Footer.Equals(Account.Current.CurrentSession.Footer))   //This profile belongs to someone else
         {

@@ -194,7 +194,7 @@ public partial class ProfileItem2 : MonoBehaviour{
 					if (count > 0) {
 						description += ", ";
 					}
-					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].AnthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].Primary, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
 					if (count == 0) {
 						// Only the first listed entry carries the lowercased "top" word. Later
 						// ones show just the percentage.

@@ -250,7 +250,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// Fills the XXX, YYY and ZZZ placeholders. LookupEntryById(cardIndex) must return an entry
 		// here, since its AnthologyId is read without a check.
-		textInfo = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardIndex)).Replace("YYY", "<i>" + AssetQueries.GetString(cardIndex, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardIndex).AnthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
+		textInfo = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardIndex)).Replace("YYY", "<i>" + AssetQueries.GetString(cardIndex, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardIndex).OffsetY.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
 		// This branch is for another player's loaded profile, because its footer differs from the
 		// own session's footer. The else branch covers the own profile and a profile that is not

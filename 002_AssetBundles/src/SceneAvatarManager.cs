@@ -1371,7 +1371,7 @@ public class SceneAvatarManager : MonoBehaviour
             storyAvatar = Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar();
             currentAvatarIndex = Account.Current.GetActiveStory2(-1).Data.AvatarIndex;
             // Only the story path sets CurrentStory. In the lobby it stays null, as Show left it.
-            CurrentStory = AssetQueries.GetStoryHeader(Account.Current.GetActiveStory2(-1).State.OCICBBIKIIA);
+            CurrentStory = AssetQueries.GetStoryHeader(Account.Current.GetActiveStory2(-1).State.Index);
             bodyComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.body], AvatarPart.body, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);
             hairComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.hair], AvatarPart.hair, NavigationDirection.none, CurrentStory, anthologyHeader, allowedHair, currentAvatarIndex, storyComponentIds);
             faceComponent = AssetQueries.AvatarShuffleSingle(storyAvatar.Components[(int)AvatarPart.face], AvatarPart.face, NavigationDirection.none, CurrentStory, anthologyHeader, null, currentAvatarIndex, storyComponentIds);

@@ -31,9 +31,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 AssetAnthology anthologyAsset   = AssetsManager.Instance.anthologyAssets[i];
                 AnthologyDescriptor anthologyPrefs = JsonRecordLoader.FindEntryByIdF(anthologyAsset.header.index);
                 SaveStateSync anthologyPlay   = GetActiveAnthologyStorySafe(anthologyAsset.header.index);
-                int chapterIndex                = anthologyPlay.State.PLBEBAKBAIK();
-                AssetStoryHeader storyHeader    = AssetQueries.GetStoryHeader(anthologyPlay.State.OCICBBIKIIA);
-                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.FIOOHNAFLCP, LanguageManager.SharedInstance.GetSelectedLanguage());
+                int chapterIndex                = anthologyPlay.State.ComputeNextIndexE();
+                AssetStoryHeader storyHeader    = AssetQueries.GetStoryHeader(anthologyPlay.State.Index);
+                bool chapterMatch = IsLanguageSupported(storyHeader, chapterIndex, anthologyPlay.State.Checkpoint, LanguageManager.SharedInstance.GetSelectedLanguage());
                 // A failure in the language fallback is only logged. chapterMatch keeps its first
                 // value and the anthology still gets a hint below.
                 try

@@ -95,7 +95,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         anthologyProgress = Account.Current.GetOrAddStory(anthologyPreview.index);
         currentStory = Account.Current.GetStorySave2(Account.Current.ActiveShareSlot, -1);
         currentStoryHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveShareSlot);
-        chapterIndex2 = currentStory.State.GetLightStoryChapter();
+        chapterIndex2 = currentStory.State.ComputeNextIndexE();
         anthologyIsComplete = false;
 
         bool lastChapter = false;

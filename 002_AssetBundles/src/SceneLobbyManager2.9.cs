@@ -331,7 +331,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                             if(j <= slotData.ReadProgress(-1))
                             {
                                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
-                                if(j == slotData.GetProgress(-1))
+                                if(j == slotData.ReadProgress(-1))
                                 {
                                     SaveStateSync storySave = Account.Current.GetStorySave2(storyHeader.index, -1);
                                     if(null != storySave)

@@ -47,8 +47,8 @@ using DG.Tweening;
 			{
 				StoryStep3.FinishCount = 0;
 			}
-			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.progress.GetLayersVersion());
-			storyHeader = AssetQueries.GetStoryHeader(chapterKey.key.storyId);
+			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLoadVersion());
+			storyHeader = AssetQueries.GetStoryHeader(chapterKey.State.Index);
 			anthology = AssetQueries.GetAnthologyByStoryUnsafe(storyHeader.index);
 			if (null != anthology)
 			{
