@@ -200,11 +200,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // offering is selected, otherwise 0 to 0.2.
         if (selectedFirstStoryOffering >= 0)
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.25f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.25f);
         }
         else
         {
-            AssetsManager.Instance.GetLoadingProgressSnapshot().SetProgressRange(0, 0.2f);
+            AssetsManager.Instance.GetLoadingProgressSnapshot().SetValueRange(0, 0.2f);
         }
         AssetsManager.Instance.DownloadQueuedAssetBundles(Round0AssetsDownloadSuccessEvent, AssetsDownloadFailedEvent, false);
     }
@@ -230,7 +230,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // OnRestartClick instead of playing. The chapter shown is 1-based.
         if(null == currentStoryHeader.FindInkRevisionFromSecondEntry(currentStory.State.Checkpoint))
         {
-            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.GetInstance().GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
+            CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
         }
         OnPlayClickExecute();
