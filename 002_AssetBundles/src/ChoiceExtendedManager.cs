@@ -778,7 +778,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         }
         if((StoryStepChoiceMeta.AssetCategory.cue == step.SavedState.category) || (StoryStepChoiceMeta.AssetCategory.item == step.SavedState.category))
         {
-            string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+            string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
             if(ChoiceHasEnhancedUI(OriginalChoiceIndex(n)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetQueries.LoadStoryItem(choiceStringData), true, finalPosition, step.SavedState.flags3.Contains("fullscreen"));
@@ -799,7 +799,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             else
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 try
                 {
                     // This applies only when the id isn't a known story NPC. A static character
@@ -876,25 +876,25 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetClothesComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.clothes, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetHairComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.hair, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();	
             }
             if(StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetFaceComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.face, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetBodyComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.body, choiceStringData));
 
                 // A new body also swaps in the first face found for that body id. If none is
@@ -913,13 +913,13 @@ public class ChoiceExtendedManager : MonoBehaviour
             }
             if(StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetTrinketComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.trinket, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }
             if(StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
             {
-                string choiceStringData = storyDataManager.Data.ConvertLocalIdToTokenizedId(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
+                string choiceStringData = storyDataManager.Data.ResolveAlias(step.SavedState.assets[OriginalChoiceIndex(n)].CurrentLocale);
                 playerPanels[playerPanels.Count-1].SetOverlayComponent(AssetQueries.GetAvatarComponentAsset(AvatarPart.overlay, choiceStringData));
                 playerPanels[playerPanels.Count-1].ForceUpdateComponentsInterVisibility();
             }

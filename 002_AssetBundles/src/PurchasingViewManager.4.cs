@@ -38,7 +38,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.AppOpenAttributionInstance().GetDecodedTextByKey("ScrollView0"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("OnSettingsPopupCloseAndNeedToShowPostEnableNotif"), LocalizedTextProvider.ContinueCenterInstance().GetHtmlTextByKey(""), new UnityEngine.Events.UnityAction(this.CloseAndReload), new UnityEngine.Events.UnityAction(this.CloseAndReload), ViewId.screenLobby, 71f).ShowDiamonds(product.FirstId.GetValue());
 					}
 					else {
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.Default.GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue6());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetEncodedTextByKeyEnglish("OnSettingsPopupClose"), LocalizedTextProvider.Default.GetSelectedTextByKey("،"), LocalizedTextProvider.UidInstance().GetDecodedTextByKey("copyuidbtn"), new UnityEngine.Events.UnityAction(this.OnQuitConfirmed), new UnityEngine.Events.UnityAction(this.OnCloseRequested), ViewId.popupQuitConfirm, 1120f).ShowEnergy(product.SecondId.GetValue());
 					}
 					for (int i = 0; i < purchases.Count; i++) {
 						ProductRecord record = ItemCatalog.AcquireInstance().FindItemFromSecond(purchases[i].GetProductId8());

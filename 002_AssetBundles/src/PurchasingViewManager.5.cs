@@ -351,14 +351,14 @@ public partial class PurchasingViewManager : MonoBehaviour
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetDecodedTextByKeyEnglish(""), LocalizedTextProvider.ContinueCenterInstance().GetOutlinedTextByKeyInLanguage("hint"), LocalizedTextProvider.FriendsMessageInstance().GetRawTextByKeyForLanguage("OnUserpassLoginFailed"), ExitToLobby, FadeInAndShow, ViewId.popupStoryLanguageSelect, 481f).ShowEnergy(json.SecondId.GetValue());
                 }
             }
-            else if (json == null || (json.FirstId.GetValue5() == 0 && json.SecondId.GetValue3() == 0)) {
+            else if (json == null || (json.FirstId.GetValue() == 0 && json.SecondId.GetValue() == 0)) {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.NotTimeoutAltInstance().GetSelectedTextByKey("Error. PlayParticlesForEnvironmentLayer(), environmentLayer "), LocalizedTextProvider.Default.GetOutlinedTextByKeyInLanguage("stat0long"), LocalizedTextProvider.Default.GetDecodedTextByKey(""), OnPurchaseSuccessClosed, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccess, 1108f);
             }
             else if (json.FirstId.GetValue() != 0 && json.SecondId.GetValue() != 0) {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.SelectedLanguageInstance().GetHtmlTextByKey("query"), LocalizedTextProvider.NotTimeoutAltInstance().GetDecodedTextByKeyEnglish("actant"), LocalizedTextProvider.WarningImportInstance().GetLocalizedTextByKey("comp"), OnRefreshRequested, OnQuitConfirmed, ViewId.popupBonusUnlocked, 1678f).ShowDiamondsAndEnergy(json.FirstId.GetValue(), json.SecondId.GetValue());
             }
-            else if (json.FirstId.GetValue8() != 0) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.Default.GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue5());
+            else if (json.FirstId.GetValue() != 0) {
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.CutsceneDownloadInstance().GetOutlinedTextByKey("errortitle"), LocalizedTextProvider.Default.GetSelectedTextByKey(" ("), LocalizedTextProvider.DeleteSuccessInstance().GetEncodedTextByKeyInPreset("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"), OnQuitConfirmed, HandleDisable, ViewId.popupStoreUpdateAvailable, 1080f).ShowDiamonds2(json.FirstId.GetValue());
             }
             else {
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.UidInstance().GetPlainTextByKeySelected("love"), LocalizedTextProvider.CutsceneDownloadInstance().GetRawTextByKey("-"), LocalizedTextProvider.OkCongratsStore().GetPlainTextByKeyInPreset("OnPopupCardOptionsReopen"), OnRefreshRequested, OnPurchaseSuccessClosed, ViewId.popupPurchaseSuccessEnergy, 795f).ShowEnergy(json.SecondId.GetValue());

@@ -38,7 +38,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue7());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeyEnglish("onlineresourcesbody"), LocalizedTextProvider.PercentEventsInstance().GetOutlinedTextByKey("freediamondsbody"), LocalizedTextProvider.VolInstance().GetDecodedTextByKeyEnglish("OnSceneStoryManagerPremiumChoiceAdsProviderAdFailed"), CloseViewWithFade, CloseViewWithFade, ViewId.screenTransitionFromLobby, 1493.0f).SetGift(productRecord.FirstId.GetValue());
                         }
                         else
                         {
@@ -190,7 +190,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                         }
                         else if (productRecord.FirstId.GetValue() != 0 && productRecord.SecondId.GetValue() != 0)
                         {
-                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.Default.GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue3(), productRecord.SecondId.GetValue2());
+                            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.FavClickInstance().GetEncodedTextByKeyEnglish("socialsimplegiftmessagetitle"), LocalizedTextProvider.UidInstance().GetEncodedTextByKey("XXX"), LocalizedTextProvider.Default.GetDecodedTextByKey("YYY"), FadeInAndShow, OnPurchasingViewLeave, ViewId.popupIncentAd3Success, 993.0f).ShowCurrencyPair2(productRecord.FirstId.GetValue(), productRecord.SecondId.GetValue());
                         }
                         else if (productRecord.FirstId.GetValue() != 0)
                         {
