@@ -574,7 +574,7 @@ public partial class Account
 		// No entry for storyId exists in the chosen slot, so append one with State and Data both
 		// tagged with the story id. Later calls then return this entry.
 		entry = new SaveStateSync (slotIndex);
-		entry.State.Index = storyId;
+		entry.State.AssetIndex = storyId;
 		entry.Data.Index = storyId;
 		slotRecords [slotIndex].Add (entry);
 		return entry;
@@ -590,7 +590,7 @@ public partial class Account
 
 	public void SetStoryTitle (int storyId, string title)
 	{
-		GetStorySave2 (storyId, -1).Data.PointOfView = title;
+		GetStorySave2 (storyId, -1).Data.InkName = title;
 	}
 
 	/// <summary>

@@ -51,7 +51,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 
 	// Method responsible for requesting start chapter to cloud
 	public void RequestStartPlayChapter(string _onSuccessEvent, string _onExceptionEvent, int currencyConverted, int dropCurrencyOption, int second_dropCurrencyOption, bool autoStartChapter) {
-		StartCoroutine(RequestStartPlayChapterCoroutine(_onSuccessEvent, _onExceptionEvent, currencyConverted, dropCurrencyOption, second_dropCurrencyOption, autoStartChapter));
+		StartCoroutine(StartPlayChapterEnumerator(currencyConverted, dropCurrencyOption, autoStartChapter, _onSuccessEvent, _onExceptionEvent, second_dropCurrencyOption));
 	}
 
 	// Method responsible for restart chapter or story postpone.
@@ -584,8 +584,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	private void PrepareSyncState () {
 		Account.Current.SaveProgress ();
 
-		Account.Current.Coupons.SetValue (Account.Current.FirstTypeSpent.GetValue ());
-		Account.Current.Scrolls.SetValue (Account.Current.FirstTypeGained.GetValue ());
+		Account.Current.Coupons.SetValue(Account.Current.FirstTypeSpent.GetValue());
+		Account.Current.Scrolls.SetValue(Account.Current.FirstTypeGained.GetValue());
 	}
 
 	// Method that builds the sync options object

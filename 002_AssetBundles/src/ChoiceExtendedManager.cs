@@ -264,7 +264,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                     int numPremiumChoices = 0;
                     for(int s = 0; s < step.SavedState.choices.Count; ++s)
                     {
-                        if(ProductTier.premium == step.SavedState.choices[s].GetProductTier())
+                        if(ProductTier.premium == step.SavedState.choices[s].ClassifyAccess())
                         {
                             ++numPremiumChoices;
                         }
@@ -279,7 +279,7 @@ public class ChoiceExtendedManager : MonoBehaviour
                         // Only the last element can set the flag.
                         for(int g = 0; g < step.SavedState.choices.Count; ++g)
                         {
-                            if(step.SavedState.choices[g].GetProductTier() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
+                            if(step.SavedState.choices[g].ClassifyAccess() == ProductTier.bulk && g == step.SavedState.choices.Count - 1)
                             {
                                 lastChoiceIsBulk = true;
                                 break;
@@ -315,7 +315,7 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetCurrentAvatar().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetDefaultAvatar().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
                         step.SavedState.assets[i].CurrentLocale = finalAvatarComponentAsset.id;
@@ -344,7 +344,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 for(int s = 0; s < step.SavedState.choices.Count; ++s)
                 {
-                    if(step.SavedState.choices[s].GetProductTier() == ProductTier.bulk)
+                    if(step.SavedState.choices[s].ClassifyAccess() == ProductTier.bulk)
                     {
                         for(int i = 0; i < step.ChoiceItems.Count; ++i)
                         {
@@ -795,7 +795,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 // An asset id equal to "player" in any letter case shows the local player instead
                 // of an NPC.
-                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
+                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetDefaultAvatar(), SideAlignment.center);
             }
             else
             {
@@ -866,7 +866,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         if(StoryStepChoiceMeta.AssetCategory.emotion == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
         {
             // Always show the master playable character (the player). Context-dependent display of NonPlayer.
-            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
+            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetDefaultAvatar(), SideAlignment.center);
 
             // Each change below targets the player panel just added, which is the last entry of
             // playerPanels.

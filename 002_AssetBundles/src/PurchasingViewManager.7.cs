@@ -75,7 +75,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                     // other than these two start nothing in these states.
                     if (currentIntent == PurchaseOrigin.AutomatedCheck && productId.Length > 1)
                     {
-                        StartCoroutine(ProductPurchaseRoutine2(productId));
+                        StartCoroutine(PurchaseProductRoutine2(productId));
                     }
                     else if (currentIntent == PurchaseOrigin.PurchaseIntent)
                     {
@@ -105,7 +105,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                             288f,
                             98);
                         AppUtilities.DiscardNoticeJ("youreceived");
-                        ApplicationFocusManager.Activate();
+                        ApplicationFocusManager.Restore();
                     }
                     break;
                 }
@@ -122,7 +122,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(RunStartupRoutine());
+            StartCoroutine(WaitForFacebookRoutine());
         }
     }
 
@@ -147,7 +147,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupConnectionError,
                 1402f);
 
-            ApplicationFocusManager.Activate();
+            ApplicationFocusManager.Restore();
             return;
         }
         StartCoroutine(ShowPurchaseRoutine(productId));
@@ -173,7 +173,7 @@ public partial class PurchasingViewManager : MonoBehaviour {
                 ViewId.popupPurchasingError,
                 621f);
 
-            ApplicationFocusManager.Activate();
+            ApplicationFocusManager.Restore();
             return;
         }
         StartCoroutine(PurchaseProductRoutine(productId));
@@ -257,6 +257,19 @@ public partial class PurchasingViewManager : MonoBehaviour {
         yield return new WaitForSeconds(1f);
         ApplicationFocusManager.Deactivate();
         PurchaseManagerBridge.Instance.GetPurchaseManager().StartPurchase(productId);
+    }
+
+    private IEnumerator ShowPurchaseRoutine(string productId)
+    {
+        // The view shows first; an empty id only checks for purchases left to validate.
+        yield return null;
+        StartPurchaseFlow(productId.Length > 0 ? PurchaseOrigin.PurchaseIntent : PurchaseOrigin.AutomatedCheck, productId);
+    }
+
+    private IEnumerator RetryRoutine()
+    {
+        ApplicationFocusManager.Deactivate();
+        yield return PurchaseManagerBridge.Instance.GetPurchaseManager().ValidatePendingProducts();
     }
 
     public void ShowAndPurchaseProduct(string productId, bool enableBulkPurchase)

@@ -125,7 +125,7 @@ public partial class SceneStoryManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Runs one entry per frame to spread the work. Count is read on every pass, so entries
+    /// Destroys one entry's view per frame to spread the work. Count is read on every pass, so entries
     /// appended while it runs are also run, and an empty list ends at once. A null entry would
     /// throw.
     /// </summary>
@@ -135,7 +135,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
         while (counter < objectsToDelete.Count)
         {
-            objectsToDelete[counter]();
+            Destroy(objectsToDelete[counter].ViewObject);
             ++counter;
             yield return null;
         }
@@ -179,7 +179,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         // NoneIndex is the cutscene's start index only for format version 1. Otherwise it is -1.
-        if (chapterKey != null && chapterKey.Data.LockState == 1)
+        if (chapterKey != null && chapterKey.Data.SceneIndex == 1)
         {
             StoryStep3.NoneIndex = chapterKey.Data.ResetIndex;
         }
@@ -211,14 +211,14 @@ public partial class SceneStoryManager : MonoBehaviour
         // With no chapter, FinishCount is 0.
         if (chapterKey != null)
         {
-            StoryStep3.FinishCount = chapterKey.Data.SceneIndex;
+            StoryStep3.FinishCount = chapterKey.Data.AvatarIndexSecondary;
         }
         else
         {
             StoryStep3.FinishCount = 0;
         }
 
-        if (chapterKey != null && chapterKey.Data.GetMaterialVersion() >= 8)
+        if (chapterKey != null && chapterKey.Data.GetFontVersion() >= 8)
         {
             LocalizedTextTable.IsFrozen = true;
         } else {
@@ -269,8 +269,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
     void ClearStoryTexts()
     {
-        Account.Current.GetActiveStory2(-1).Data.SetChatOpening("");
-        Account.Current.GetActiveStory2(-1).Data.SetChatMeta("");
+        Account.Current.GetActiveStory2(-1).Data.SetChatMetadata("");
+        Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther("");
     }
 
     private void DisableCanvases()

@@ -334,7 +334,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     string pnme = StoryEnvironmentLayerManager.lastVideoLayerName;
                     // At localization strategy 3 and above, the video layer name gets the
                     // localized suffix before it is compared with the environment's name.
-                    if (chapterKey.Data.GetMaterialVersion() >= 3)
+                    if (chapterKey.Data.GetLoadVersion() >= 3)
                     {
                         pnme = chapterKey.Data.ResolveAlias(pnme);
                     }
@@ -358,7 +358,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     storySfxAssetBundleName = audioContainerForStorySfx.GetAssetBundleName();
                 }
-                Account.Current.QueueSignedRequest(storyEnvironmentManager.name, interactionCounter.AppendVariantPlus(storyEnvironmentManager.name), CollectActiveLayerNames(storyEnvironmentManager, environmentNames, environmentOnlyShows), environmentOnlyShows, chapterKey.Data.GetMaterialVersion(), optionTitle, interactionCounter.Position, interactionCounter.MoveToPosition, storyEnvironmentManager.GetAssetBundleName(), interactionCounter.MusicName, storyMusicAssetBundleName, interactionCounter.SfxName, storySfxAssetBundleName, storyLayerVideoAssetBundleName, interactionCounter.VerticalPosition, interactionCounter.MoveToVerticalPosition, storyEnvironmentManager.GetAssetBundleFolderIndex());
+                Account.Current.QueueSignedRequest(storyEnvironmentManager.name, interactionCounter.AppendVariantPlus(storyEnvironmentManager.name), CollectActiveLayerNames(storyEnvironmentManager, environmentNames, environmentOnlyShows), environmentOnlyShows, chapterKey.Data.GetLoadVersion(), optionTitle, interactionCounter.Position, interactionCounter.MoveToPosition, storyEnvironmentManager.GetAssetBundleName(), interactionCounter.MusicName, storyMusicAssetBundleName, interactionCounter.SfxName, storySfxAssetBundleName, storyLayerVideoAssetBundleName, interactionCounter.VerticalPosition, interactionCounter.MoveToVerticalPosition, storyEnvironmentManager.GetAssetBundleFolderIndex());
                 string noteShow = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("savecutscenedone");
                 // The (X) placeholder must be replaced before the bracket swaps below, or its
                 // parentheses would already be gone and the title never inserted. The title itself

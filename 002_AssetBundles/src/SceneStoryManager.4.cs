@@ -325,7 +325,7 @@ public partial class SceneStoryManager: MonoBehaviour
             }
             else
             {
-                TextParsingUtils.AssignLookupTables( Account.Current.GetActiveStory2( -1 ).Data.EventVariables, Account.Current.GetActiveStory2( -1 ).Data.EventValues );
+                TextParsingUtils.AssignLookupTables( Account.Current.GetActiveStory2( -1 ).Data.SckInventory, Account.Current.GetActiveStory2( -1 ).Data.SckValues );
                 try
                 {
                     decryptedStoryJson = AppUtilities.DecryptAesBase64( chapterInk.text, chapterSecurityKey );
@@ -360,7 +360,7 @@ public partial class SceneStoryManager: MonoBehaviour
                     // and the player gets the corrupt-save popup. The chapter then starts from the
                     // script's beginning. This must stay before the LoadJson block so the cleared
                     // state skips loading.
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.Progress[0] == Account.Current.GetActiveStory2( -1 ).State.Progress[1] )
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.storyProgress[0] == Account.Current.GetActiveStory2( -1 ).State.storyProgress[1] )
                     {
                         Account.Current.GetActiveStory2( -1 ).Data.InkName = "";
                         CommonUserInterface.Instance.ShowGenericPopup( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("savecorrupterr"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupStoryLoadError, 0.0f, 28 );
@@ -398,7 +398,7 @@ public partial class SceneStoryManager: MonoBehaviour
                     // ApplyLayerVisibility(false) is evaluated first, so it always runs. The
                     // remaining checks only matter for returning a nonzero wait for the
                     // high-quality background.
-                    if ( ApplyLayerVisibility( false ) && chapterKey.Data.VideoVersion >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet() )
+                    if ( ApplyLayerVisibility( false ) && chapterKey.Data.GetDataVersion() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet() )
                     {
                         waitTimeForHighQualityBackgroundImgAproxRemaining = DeviceTierUtility.GetTierScaleFactor();
                     }
@@ -426,17 +426,17 @@ public partial class SceneStoryManager: MonoBehaviour
                     // reused.
                     if ( null != storyChatPrefab )
                     {
-                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
+                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
                         {
-                            audioController = new StoryChatMessage( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening );
+                            audioController = new StoryChatMessage( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta );
                         }
                         else
                         {
                             audioController = null;
                         }
-                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
+                        if ( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
                         {
-                            chatSequence = new ChatOpenCommand( Account.Current.GetActiveStory2( -1 ).Data.ChatMeta );
+                            chatSequence = new ChatOpenCommand( Account.Current.GetActiveStory2( -1 ).Data.ChatOpening );
                             ShowStoryChat( 0 );
                         }
                         else
@@ -446,11 +446,11 @@ public partial class SceneStoryManager: MonoBehaviour
                     }
                     else
                     {
-                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
+                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
                         {
                             AppUtilities.DiscardNoticeJ("storyChatPrefab is null!");
                         }
-                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatMeta != null && Account.Current.GetActiveStory2( -1 ).Data.ChatMeta.Length > 0)
+                        if (Account.Current.GetActiveStory2( -1 ).Data.ChatOpening != null && Account.Current.GetActiveStory2( -1 ).Data.ChatOpening.Length > 0)
                         {
                             AppUtilities.DiscardNoticeJ("storyChatPrefab is null!");
                         }
@@ -489,7 +489,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
                     // The avatar is disabled when the chapter completion status is 1 or an
                     // interaction lock string is set.
-                    SetAvatarInteractable( (Account.Current.GetActiveStory2( -1 ).Data.ChatAttempt == 1 || Account.Current.GetActiveStory2( -1 ).Data.ChatSetting.Length > 0) ? true : false );
+                    SetAvatarInteractable( (Account.Current.GetActiveStory2( -1 ).Data.LockState == 1 || Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0) ? true : false );
                     // This is set only on the full success path; every error path above returns or
                     // skips it.
                     isStoryLoaded = true;

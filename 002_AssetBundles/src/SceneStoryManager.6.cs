@@ -134,12 +134,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				// is written for any asset found whenever _updateSaveBackend is true.
 				if(asset.exposition == AvatarVisibility.exposed)
 				{
-					Account.Current.GetPrimaryRecord().AddComponent(_storyAvatarID, asset.GetPackHeaderRef19().index);
+					Account.Current.GetPrimaryRecord().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef19().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef24().index);
 				}
 				if(_updateSaveBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -203,7 +203,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		string environmentLayerName = _environmentLayerName;
 		// Object names are resolved through the chapter data only from format version 3. Older
 		// formats use the name as given.
-		if (chapterKey.Data.VideoVersion >= 3)
+		if (chapterKey.Data.GetLoadVersion() >= 3)
 		{
 			environmentLayerName = chapterKey.Data.ResolveAlias(_environmentLayerName);
 		}
@@ -253,7 +253,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				// A missing layer is created on demand only when showing a video layer under all
 				// of these conditions. Any other miss is only reported.
-				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.VideoVersion >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
+				if(_show && environmentLayerName.Contains("layervideo") && chapterKey.Data.GetLoadVersion() >= 2 && null != videoPlaybackCamera && DeviceTierUtility.IsSafeAreaSupported() && !GameBalanceConfig.Instance.IsFdvpSet())
 				{
 					// The layer name is known to contain "layervideo" here, so the ID is its
 					// prefix before "layer": "bg2layervideo" gives "bg2".
@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -437,12 +437,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Only exposable assets are registered in the anthology and story records.
 				if(asset.exposition == AvatarVisibility.exposable)
 				{
-					Account.Current.GetPreferredAnthology().AddComponent(_storyAvatarID, asset.GetPackHeaderRef03().index);
+					Account.Current.GetPreferredAnthology().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef03().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef28().index);
 				}
 				if(_updateBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().PartIds[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -762,7 +762,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
-		int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0];
+		int chapterIndex = Account.Current.GetActiveStory2(-1).State.ChapterIndices[0];
 		for (int packIndex = 0; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) && null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints && storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count > 0)
@@ -772,7 +772,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// and 9 and revision 7, the entry with 5 is picked.
 				for (int stepIndex = (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1); stepIndex >= 0; stepIndex--)
 				{
-					if (Account.Current.GetActiveStory2(-1).State.Checkpoint >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
+					if (Account.Current.GetActiveStory2(-1).State.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
 					{
 						// If that checkpoint is not the current one, this pack is skipped, and
 						// earlier checkpoints are not tried.

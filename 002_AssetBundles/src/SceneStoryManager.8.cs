@@ -109,11 +109,11 @@ public partial class SceneStoryManager : MonoBehaviour
 
     bool HasStoryFlag(string flagName)
     {
-        for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.EventVariables.Count; i++)
+        for (int i = 0; i < Account.Current.GetActiveStory2(-1).Data.VisualEffects.Count; i++)
         {
             // Matches only the prefix flagName + "_": a flag equal to flagName alone doesn't
             // count, and "gold" won't match "golden_1".
-            if (Account.Current.GetActiveStory2(-1).Data.EventVariables[i].StartsWith(flagName + "_"))
+            if (Account.Current.GetActiveStory2(-1).Data.VisualEffects[i].StartsWith(flagName + "_"))
             {
                 return true;
             }

@@ -116,7 +116,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         // one.
         LanguageManager.SharedInstance.ClearCurrentChapterMissingLanguages();
         for (int i=0; i<LanguageManager.SharedInstance.environmentSettings.supportedLanguages.Count; i++ ) {
-            if (!HasLanguageSupport(enabledChapterNumber, chapterKey.State.Index, LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i])) {
+            if (!HasLanguageSupport(enabledChapterNumber, chapterKey.State.index, LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i])) {
                 LanguageManager.SharedInstance.RegisterCurrenChapterMissingLanguages (LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i]);
             }
         }
@@ -332,12 +332,12 @@ public partial class SceneStoryManager : MonoBehaviour {
             // Layer fades run over 1 s (0 to 1 to show, 1 to 0 to hide). The story state is
             // updated at once, while the visual change is still running.
             ShowHideEnvironmentLayer3(_layerToShow, 0f, 1f, 1f, true, false);
-            Account.Current.GetActiveStory2(-1).Data.SetEnvironmentLayer(_layerToShow, true);
+            Account.Current.GetActiveStory2(-1).Data.AddEnvironmentLayer(_layerToShow, true);
         }
         if (_layerToHide != null && _layerToHide.Length > 0)
         {
             ShowHideEnvironmentLayer3(_layerToHide, 1f, 0f, 1f, false, false);
-            Account.Current.GetActiveStory2(-1).Data.UpdateEnvironmentLayer(_layerToHide, true);
+            Account.Current.GetActiveStory2(-1).Data.ToggleEnvironment(_layerToHide, true);
         }
 
         // Matches the 1 s fade so the completion event fires only once both layers have finished.
@@ -361,7 +361,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
                     // 2. Store the environment change in the story state
                     Account.Current.GetActiveStory2(-1).Data.Environment = _environmentToSet;
-                    Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = 2;
+                    Account.Current.GetActiveStory2(-1).Data.EpisodePosition = 2;
                 }
                 else
                 {
@@ -386,7 +386,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
                     // 2. Store the environment change in the story state
                     Account.Current.GetActiveStory2(-1).Data.Environment = _environmentToSet;
-                    Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = 2;
+                    Account.Current.GetActiveStory2(-1).Data.EpisodePosition = 2;
 
                     // 3. Fade the covering layer out again
                     if (environmentController != null)
