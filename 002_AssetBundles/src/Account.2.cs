@@ -685,7 +685,7 @@ public partial class Account
                                             if (anthologySave.AvatarComponents.Count == 0 && storySave.Data.AccessoryComponents.Count > 0
                                                 || anthologySave.AvatarComponents.Count + 6 < storySave.Data.AccessoryComponents.Count)
                                             {
-                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.AssetIndex + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
+                                                AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + storySave.Data.AccessoryComponents.Count + " components from body " + storySave.State.Index + ", as anthology " + anthologySave.AssetIndex + " has only " + anthologySave.AvatarComponents.Count);
                                                 anthologySave.AvatarComponents = new List<string>(storySave.Data.AccessoryComponents);
                                                 anthologySave.AvatarPackIds = new List<int>(storySave.Data.AppKeys);
                                                 totalOffloaded += anthologySave.AvatarComponents.Count;

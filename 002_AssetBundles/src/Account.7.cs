@@ -49,7 +49,7 @@ public partial class Account
 		}
 		// State and Data both carry the story index so later lookups by State match this entry.
 		storySave = new SaveStateSync(slotIndex);
-		storySave.State.OCICBBIKIIA = storyIndex;
+		storySave.State.Index = storyIndex;
 		storySave.Data.Index = storyIndex;
 		slotRecords[slotIndex].Add(storySave);
 		return storySave;

@@ -574,7 +574,7 @@ public partial class Account
 		// No entry for storyId exists in the chosen slot, so append one with State and Data both
 		// tagged with the story id. Later calls then return this entry.
 		entry = new SaveStateSync (slotIndex);
-		entry.State.AssetIndex = storyId;
+		entry.State.Index = storyId;
 		entry.Data.Index = storyId;
 		slotRecords [slotIndex].Add (entry);
 		return entry;

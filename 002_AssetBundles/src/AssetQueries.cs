@@ -88,7 +88,7 @@ return avatarPack.components[j];
 // Hidden ones pass only when the story save's per-filter check accepts the id. Exposable ones are
 // checked against the story save, or, with no story header, against Account.Current.GetOrAddStory
 // for the anthology's resolved index.
-if( BA_Is_Layout1HorizontalOnlyCase == true || (null != _whitelist) && _whitelist.Count > 0 || avatarPack.components[j].exposition == AvatarVisibility.unlocked || ( (null != uah) && avatarPack.components[j].exposition == AvatarVisibility.hidden && uah.Data.GetOrAddAvatar( _avatarComponentFilter ).HasComponent( avatarPack.components[j].id ) ) || ( (null != uah) && avatarPack.components[j].exposition == AvatarVisibility.exposable && uah.Data.HasAccessory( avatarPack.components[j].id ) ) || ( ( null == uah ) && avatarPack.components[j].exposition == AvatarVisibility.exposable && Account.Current.GetOrAddStory( _assetAnthologyHeader.ResolveAssetsIndexWithFallback() ).ECJIFEKPPPC( avatarPack.components[j].id ) ) ) { 
+if( BA_Is_Layout1HorizontalOnlyCase == true || (null != _whitelist) && _whitelist.Count > 0 || avatarPack.components[j].exposition == AvatarVisibility.unlocked || ( (null != uah) && avatarPack.components[j].exposition == AvatarVisibility.hidden && uah.Data.GetOrAddAvatar( _avatarComponentFilter ).HasComponent( avatarPack.components[j].id ) ) || ( (null != uah) && avatarPack.components[j].exposition == AvatarVisibility.exposable && uah.Data.HasAccessory( avatarPack.components[j].id ) ) || ( ( null == uah ) && avatarPack.components[j].exposition == AvatarVisibility.exposable && Account.Current.GetOrAddStory( _assetAnthologyHeader.ResolveAssetsIndexWithFallback() ).ContainsComponent( avatarPack.components[j].id ) ) ) { 
 if( (null != _whitelist) && _whitelist.Count > 0 ) { 
 // A component is added once per matching whitelist entry, so an id repeated in the whitelist
 // appears more than once in the cycle.
@@ -687,7 +687,7 @@ continue;
 bool visible = hasWhitelist || component.exposition == AvatarVisibility.unlocked 
 || ( (null != storySave) && component.exposition == AvatarVisibility.hidden && storySave.Data.GetOrAddAvatar( _avatarComponentFilter ).HasComponent( component.id ) ) 
 || ( (null != storySave) && component.exposition == AvatarVisibility.exposable && storySave.Data.HasAccessory( component.id ) ) 
-|| ( (null == storySave) && component.exposition == AvatarVisibility.exposable && Account.Current.GetOrAddStory( _assetAnthologyHeader.ResolveAssetsIndexWithFallback() ).ECJIFEKPPPC( component.id ) ); 
+|| ( (null == storySave) && component.exposition == AvatarVisibility.exposable && Account.Current.GetOrAddStory( _assetAnthologyHeader.ResolveAssetsIndexWithFallback() ).ContainsComponent( component.id ) ); 
 if(!visible) { 
 continue; 
 } 

@@ -441,7 +441,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 				{
 					if (PurchaseManagerBridge.FindInstanceAccessor23().GetUnityManagerBase22().GetProductData(productVault[i].Title) != null)
 					{
-						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasNamedEntry(productVault[i].Title))
+						if (productVault[i].FifthId.GetValue() == 1 && Account.Current.HasMatchingEntry(productVault[i].Title))
 						{
 							doNotDisplayValuePointMoreThanOneIsAvailable = false;
 							break;

@@ -271,7 +271,7 @@ public partial class PurchasingViewManager : UnityEngine.MonoBehaviour {
 			if (products[i].SixthId.GetValue() == 1) {
 				if (products[i].SecondId.GetValue() > 0 || products[i].FirstId.GetValue() > 0) {
 					UnityEngine.Purchasing.Product storeProduct = PurchaseManagerBridge.FindInstanceAccessor25().GetUnityManagerBase4().GetProductData(products[i].Title);
-					if (storeProduct != null && products[i].FifthId.GetValue() == 0 && Account.Current.HasNamedEntry(products[i].Title)) {
+					if (storeProduct != null && products[i].FifthId.GetValue() == 0 && Account.Current.HasMatchingEntry(products[i].Title)) {
 						showOffers = false;
 						break;
 					}

@@ -678,7 +678,7 @@ public class SceneAvatarManager : MonoBehaviour
                 // In a story, a screen pack is freed only when all three checks fail, one of them
                 // being that the current chapter has no entry for it. The story branch reads
                 // CurrentStory, which only the story path of LoadComponents sets.
-                if (!Account.Current.GetActiveStory2(-1).Data.HasAppKey(anthologyHeader.avatarScreenAvatarPacks[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK(), anthologyHeader.avatarScreenAvatarPacks[i]) && !Account.Current.GetActiveStory2(-1).Data.IsAccessoryInUse(anthologyHeader.avatarScreenAvatarPacks[i]))
+                if (!Account.Current.GetActiveStory2(-1).Data.HasAppKey(anthologyHeader.avatarScreenAvatarPacks[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), anthologyHeader.avatarScreenAvatarPacks[i]) && !Account.Current.GetActiveStory2(-1).Data.IsAccessoryInUse(anthologyHeader.avatarScreenAvatarPacks[i]))
                 {
                     AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, anthologyHeader.avatarScreenAvatarPacks[i]);
                 }
@@ -688,7 +688,7 @@ public class SceneAvatarManager : MonoBehaviour
                 // Each pack listed in story data is kept if any check holds, including its being a
                 // screen pack or a default pack of the anthology. The keep or destroy decision is
                 // logged either way.
-                if (!Account.Current.GetActiveStory2(-1).Data.IsAccessoryInUse(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK(), Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.ScreenPackListMatchesFromZero(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.HasDefaultPack(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]))
+                if (!Account.Current.GetActiveStory2(-1).Data.IsAccessoryInUse(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !CurrentStory.ChapterHasAvatarPackEntry(Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.ScreenPackListMatchesFromZero(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]) && !anthologyHeader.HasDefaultPack(Account.Current.GetActiveStory2(-1).Data.AppKeys[i]))
                 {
                     AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Current.GetActiveStory2(-1).Data.AppKeys[i]);
                     AppUtilities.IgnoreMessageA("Avatar pack has been destroyed:" + Account.Current.GetActiveStory2(-1).Data.AppKeys[i].ToString());

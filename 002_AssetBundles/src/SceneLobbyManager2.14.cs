@@ -54,7 +54,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		currentAnthology = AssetQueries.GetAnthologyByStoryUnsafe(Account.Current.ActiveSlot, true);
 		if (null != currentStoryHeader && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
 		{
-			int chapter = Account.Current.GetActiveStory2(-1).State.GetChapterIndex();
+			int chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
 			// A chapter index past the end of the pack list skips the keep-alive download instead
 			// of indexing out of range.
 			if (chapter < currentStoryHeader.chapterAssetPacks.Count)

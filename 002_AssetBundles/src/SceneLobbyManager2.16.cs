@@ -100,7 +100,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     IEnumerator ShowStorySplashRoutine()
     {
-        currentStory.State.AKEBPHKPAPL = 1;
+        currentStory.State.Phase = 1;
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
         yield return new WaitForEndOfFrame();
         // The splash queue is built only after earlier operations have finished.
@@ -147,7 +147,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (currentAnthology != null && currentAnthology.header.enableSplashScreenAudio)
         {
-            int num = Account.Current.GetActiveStory2(-1).State.PLBEBAKBAIK();
+            int num = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
             // Only a chapter index below the pack count queues the keep-alive pack; past the last
             // chapter nothing is queued here.
             if (num < currentStoryHeader.chapterAssetPacks.Count)

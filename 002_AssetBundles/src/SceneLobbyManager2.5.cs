@@ -120,7 +120,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // While the current chapter of the required story is in range, the prequel
                     // counts as unfinished. Once progress passes the last chapter, the check
                     // passes and the method returns false.
-                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).State.GetCurrentChapter()))
+                    if (!storyHeader.IsChapterOutOfRange(Account.Current.GetStorySave2(storyHeader.index, -1).State.ComputeNextIndexE()))
                     {
                         AssetAnthology prequelAnthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
                         // The prequel is reported before returning true, so callers only need to

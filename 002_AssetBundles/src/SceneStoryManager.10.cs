@@ -84,7 +84,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			int storyIndex = -1;
 			for (int i = 0; i < anthology.header.availableStories.Count; i++)
 			{
-				if (anthology.header.availableStories[i] == chapterKey.State.OCICBBIKIIA)
+				if (anthology.header.availableStories[i] == chapterKey.State.Index)
 				{
 					storyIndex = i;
 					break;
@@ -166,7 +166,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// Avatar bundle assets are destroyed only when an avatar manager exists and the active
 		// chapter does not preload its avatar scene.
 		if (null != AssetsManager.Instance.GetSceneAvatarManager(0) &&
-			!storyHeader.chapterAssetPacks[Account.Current.GetActiveStory2().State.PLBEBAKBAIK()].preloadAvatarScene)
+			!storyHeader.chapterAssetPacks[Account.Current.GetActiveStory2().State.ComputeNextIndexE()].preloadAvatarScene)
 		{
 			AssetsManager.Instance.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar);
 		}

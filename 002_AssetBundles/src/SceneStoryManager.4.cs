@@ -360,7 +360,7 @@ public partial class SceneStoryManager: MonoBehaviour
                     // and the player gets the corrupt-save popup. The chapter then starts from the
                     // script's beginning. This must stay before the LoadJson block so the cleared
                     // state skips loading.
-                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.storyProgress[0] == Account.Current.GetActiveStory2( -1 ).State.storyProgress[1] )
+                    if ( Account.Current.GetActiveStory2( -1 ).Data.InkName != null && Account.Current.GetActiveStory2( -1 ).Data.InkName.Length > 0 && Account.Current.GetActiveStory2( -1 ).State.Progress[0] == Account.Current.GetActiveStory2( -1 ).State.Progress[1] )
                     {
                         Account.Current.GetActiveStory2( -1 ).Data.InkName = "";
                         CommonUserInterface.Instance.ShowGenericPopup( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("savecorrupterr"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupStoryLoadError, 0.0f, 28 );

@@ -134,7 +134,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// is written for any asset found whenever _updateSaveBackend is true.
 				if(asset.exposition == AvatarVisibility.exposed)
 				{
-					Account.Current.GetPrimaryRecord().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef19().index);
+					Account.Current.GetPrimaryRecord().AddComponent(_storyAvatarID, asset.GetPackHeaderRef19().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef24().index);
 				}
 				if(_updateSaveBackend)
@@ -437,7 +437,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Only exposable assets are registered in the anthology and story records.
 				if(asset.exposition == AvatarVisibility.exposable)
 				{
-					Account.Current.GetPreferredAnthology().RegisterItem(_storyAvatarID, asset.GetPackHeaderRef03().index);
+					Account.Current.GetPreferredAnthology().AddComponent(_storyAvatarID, asset.GetPackHeaderRef03().index);
 					Account.Current.GetActiveStory2(-1).Data.AddAccessory(_storyAvatarID, asset.GetPackHeaderRef28().index);
 				}
 				if(_updateBackend)
@@ -762,7 +762,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
-		int chapterIndex = Account.Current.GetActiveStory2(-1).State.ChapterIndices[0];
+		int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0];
 		for (int packIndex = 0; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) && null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints && storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count > 0)
@@ -772,7 +772,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// and 9 and revision 7, the entry with 5 is picked.
 				for (int stepIndex = (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints.Count - 1); stepIndex >= 0; stepIndex--)
 				{
-					if (Account.Current.GetActiveStory2(-1).State.InkRevision >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
+					if (Account.Current.GetActiveStory2(-1).State.Checkpoint >= storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints[stepIndex].minInkRevision)
 					{
 						// If that checkpoint is not the current one, this pack is skipped, and
 						// earlier checkpoints are not tried.

@@ -48,7 +48,7 @@ using DG.Tweening;
 				StoryStep3.FinishCount = 0;
 			}
 			StoryEnvironmentLayerManager.SetLayersSystemVersion(chapterKey.Data.GetLoadVersion());
-			storyHeader = AssetQueries.GetStoryHeader(chapterKey.State.storyId);
+			storyHeader = AssetQueries.GetStoryHeader(chapterKey.State.Index);
 			anthology = AssetQueries.GetAnthologyByStoryUnsafe(storyHeader.index);
 			if (null != anthology)
 			{
@@ -148,7 +148,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (environmentController != null && stepIndex < environmentController.stats.Count && environmentController.stats[stepIndex] > 0)
@@ -173,7 +173,7 @@ using DG.Tweening;
 					return;
 				}
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null && stepIndex < ambientConfig.Stats.Count && ambientConfig.Stats[stepIndex] > 0)
@@ -202,13 +202,13 @@ using DG.Tweening;
 			if (environmentController != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(environmentController.choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), environmentController.GetAssetNameOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			if (ambientConfig != null)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
-				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.GetCurrentChapterIndex0Based(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
+				BackendOperationsManager.Instance.RequestPremiumChoice(ambientConfig.Choices[stepIndex], storyHeader.index, Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE(), ambientConfig.GetAssetOrEmpty(stepIndex), isTransitionLocked, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException);
 				return;
 			}
 			AppUtilities.DiscardNoticeJ("OnBackendPremiumChoiceRetry() - invalid situation.");
@@ -238,7 +238,7 @@ using DG.Tweening;
 			// and the story progress.
 			if (assetAvatarComponent.exposition == AvatarVisibility.exposable)
 			{
-				Account.Current.GetPreferredAnthology().SetComponentIndex(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
+				Account.Current.GetPreferredAnthology().AddComponent(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 				Account.Current.GetActiveStory2(-1).Data.AddAccessory(p_sAnimName, assetAvatarComponent.GetPackHeaderRef29().index);
 			}
 			if (p_bSaveOnPersistent)

@@ -116,7 +116,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         // one.
         LanguageManager.SharedInstance.ClearCurrentChapterMissingLanguages();
         for (int i=0; i<LanguageManager.SharedInstance.environmentSettings.supportedLanguages.Count; i++ ) {
-            if (!HasLanguageSupport(enabledChapterNumber, chapterKey.State.index, LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i])) {
+            if (!HasLanguageSupport(enabledChapterNumber, chapterKey.State.Index, LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i])) {
                 LanguageManager.SharedInstance.RegisterCurrenChapterMissingLanguages (LanguageManager.SharedInstance.environmentSettings.supportedLanguages[i]);
             }
         }

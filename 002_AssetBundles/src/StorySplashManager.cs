@@ -92,7 +92,7 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true, 1f))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true, 1f))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true, 1f))
 				{
 					AudioManager.Instance.PlayMusic( "splash", true, 1f);
 				}
@@ -130,7 +130,7 @@ public class StorySplashManager : MonoBehaviour
 
 				if ( loadingTips.Count > 0)
 				{
-					if ( Account.Current.GetActiveStory2().State.NKPMDNANOLL() == true)
+					if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 					{
 						tipSelector.BuildLines3( loadingTips, ShuffleMode.incremental, 12.0f, 175);
 					}
@@ -182,9 +182,9 @@ public class StorySplashManager : MonoBehaviour
 				}
 			}
 
-			Account.Current.GetStorySave2( CurrentStory.index, -1).State.PLBEBAKBAIK();
+			Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE();
 
-			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).State.PLBEBAKBAIK() + 1).ToString());
+			seasonEpisodeText.SetText( LocalizedTextProvider.Default.GetDecodedTextByKeySelected("season") + " " + _seasonForDisplay.ToString() + " - " + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " " + (Account.Current.GetStorySave2( CurrentStory.index, -1).State.ComputeNextIndexE() + 1).ToString());
 		}
 		else
 		{
@@ -211,7 +211,7 @@ public class StorySplashManager : MonoBehaviour
 
 		yield return new WaitForSeconds( 0.1f);
 
-		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
+		if ( false == isAdBranch && false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
 			Account.Current.LoyaltyPoints++;
 			Account.Current.ChapterScore++;
@@ -233,25 +233,25 @@ public class StorySplashManager : MonoBehaviour
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress();
 		CommonUserInterface.Instance.ShowConnectingAnimationShadow();
 		
-		if ( false == Account.Current.GetActiveStory2().State.JMEKIPGDCPD())
+		if ( false == Account.Current.GetActiveStory2().State.SlotsDiffer())
 		{
 			Account.Current.GetActiveStory2().Data.ResetProfile();
 		}		
 		
-		if ( Account.Current.GetActiveStory2().State.NKPMDNANOLL() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
+		if ( Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true && CurrentStory.prequelIndex >= 0 && CurrentStory.syncWithPrequel == true)
 		{
 			Account.Current.GetActiveStory2().Data.CopyFrom( Account.Current.GetStorySave2( CurrentStory.prequelIndex, -1).Data);
 		}
 		
 		try
 		{
-			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().State.NKPMDNANOLL() == true)
+			if ( Anthology.header.syncWithPrequel == true && Anthology.header.prequelIndex >= 0 && Account.Current.GetActiveStory2().State.AreBothSlotsUnset() == true)
 			{
 				if ( Anthology.header.completedStoryIndexRequirement >= 0)
 				{
 					AssetStoryHeader _requiredHeader = AssetQueries.GetStoryHeader( Anthology.header.completedStoryIndexRequirement);
 					
-					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.PLBEBAKBAIK()) == true)
+					if ( null != _requiredHeader && _requiredHeader.IsChapterOutOfRange( Account.Current.GetStorySave2( _requiredHeader.index, -1).State.ComputeNextIndexE()) == true)
 					{
 						Account.Current.GetOrAddStory( Anthology.header.index).CopyFrom( Account.Current.GetOrAddStory( Anthology.header.prequelIndex));
 					}
@@ -267,12 +267,12 @@ public class StorySplashManager : MonoBehaviour
 			AppUtilities.LogExceptionWithPrefix( _testException);
 		}
 		
-		if ( Account.Current.GetActiveStory2().State.FIOOHNAFLCP < 0)
+		if ( Account.Current.GetActiveStory2().State.Checkpoint < 0)
 		{
-			Account.Current.GetActiveStory2().State.FIOOHNAFLCP = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().State.PLBEBAKBAIK());
+			Account.Current.GetActiveStory2().State.Checkpoint = CurrentStory.GetChapterTailRevision( Account.Current.GetActiveStory2().State.ComputeNextIndexE());
 		}
 
-		int _i = Account.Current.GetActiveStory2().State.PLBEBAKBAIK();
+		int _i = Account.Current.GetActiveStory2().State.ComputeNextIndexE();
 
 		if ( DisplayQualityManager.IsAssetPackDisabled( CurrentStory.chapterAssetPacks[_i]) == true)
 		{
@@ -373,11 +373,11 @@ public class StorySplashManager : MonoBehaviour
 					{
 						for ( int _r = CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints.Count - 1; _r >= 0; _r--)
 						{
-							if ( Account.Current.GetActiveStory2().State.FIOOHNAFLCP >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
+							if ( Account.Current.GetActiveStory2().State.Checkpoint >= CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].minInkRevision)
 							{
 								_downloadFromOnDemandResources = true;
 
-								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.GNGCNKEBDPK)
+								if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex < 0 || CurrentStory.chapterAssetPacks[_i].assetPacks[_c].onDemandResourcesCheckpoints[_r].checkpointIndex == Account.Current.GetActiveStory2().State.OrderCount)
 								{
 									if ( CurrentStory.chapterAssetPacks[_i].assetPacks[_c].storyIndexOptional >= 0)
 									{
@@ -490,7 +490,7 @@ public class StorySplashManager : MonoBehaviour
 			}
 		}
 
-		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().State.FIOOHNAFLCP, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
+		AssetsManager.Instance.QueueAssetBundleDownload( AssetBundleKind.AssetBundleStoryAssetPack, CurrentStory.index, Account.Current.GetActiveStory2().State.Checkpoint, DownloadProceedMode.startDownloadAndProceed, false, true, false, null, -1, false, "");
 
 		if ( CurrentStory.assetsIndex < 0)
 		{
