@@ -137,7 +137,7 @@ public class ConfigTable
             for (int i = 0; i < rows.Count; i++)
             {
                 JSONObject row = rows[i].AsObject;
-                if (!AppManager.Instance.IsMajorBehind(row["Critical error, type not implemented in ProcessAssetBundleLoadAssetOperationRequest():"].AsInt)
+                if (!AppManager.Instance.UnsupportedRevision(row["Critical error, type not implemented in ProcessAssetBundleLoadAssetOperationRequest():"].AsInt)
                  && row[""].AsInt == filter)
                 {
                     result.Add(row[" has been unloaded successfully"].AsInt);
@@ -155,7 +155,7 @@ public class ConfigTable
             for (int i = 1; i < rows.Count; i++)
             {
                 JSONObject row = rows[i].AsObject;
-                if (!AppManager.Instance.IsMinorVersionBelow(row["onThemeChange"].AsInt)
+                if (!AppManager.Instance.UnsupportedRevision(row["onThemeChange"].AsInt)
                  && row[""].AsInt == filter)
                 {
                     result.Add(row["OnPromoCodeConsumeSuccess"].AsInt);

@@ -296,7 +296,7 @@ public class CutsceneViewManager : MonoBehaviour
             else
             {
                 cardInfo.gameObject.SetActive(true);
-                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetCollectableCardRaritySprite1(ConfigTable.Shared.GetRarValue(cutsceneViewData.Options.CardId));
+                rarityImage.sprite = AssetsManager.Instance.lobbyDataAsset.GetCollectableCardRaritySprite1(ConfigTable.Shared.GetRarValue(cutsceneViewData.Options.Index));
                 rarityImage.SetNativeSize();
                 cardTitle.text = "\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.Index) + "\"";
                 cardTitle.SetText("\"" + ConfigTable.Shared.GetLocalizedCardsTitle(cutsceneViewData.Options.Index) + "\"", true);

@@ -768,7 +768,7 @@ public partial class LobbyData
                     int recordIndex = i + 125;
                     if (recordIndex < bundleCount)
                     {
-                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.Instance.GetHotfixVersion()) ||
+                        if (!RecordCatalog.AcquireInstance().IsThankYouAboveAt(recordIndex, AppManager.Instance.GetRevision()) ||
                             !RecordCatalog.FetchInstance().IsPrimaryAt(recordIndex))
                         {
                             isVisible = false;

@@ -369,7 +369,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // offers OnRestartClick.
         if (
             currentStoryHeader.FindInkRevisionMatch(
-            currentStory.State.InkRevision) == null)
+            currentStory.State.Checkpoint) == null)
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(
                 LocalizedTextProvider.NotTimeoutInstance().GetEncodedTextByKeyEnglish("socialfriendevents"),

@@ -280,7 +280,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// A story missing from the header shows an error popup whose button restarts the chapter.
 		// The label shows chapterIndex2 + 1, so index 0 reads as 1.
-		if (this.currentStoryHeader.FindInkRevisionMatch(this.currentStory.State.storyId) == null)
+		if (this.currentStoryHeader.FindInkRevisionMatch(this.currentStory.State.Index) == null)
 		{
 			CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("inkrevisionmissing"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("restartepisode") + " " + (this.chapterIndex2 + 1).ToString(), new UnityAction(this.OnRestartClick), ViewId.popupInkRevisionMissing, 0f, 28);
 			return;

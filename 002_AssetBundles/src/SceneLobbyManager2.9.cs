@@ -228,7 +228,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // If the saved ink revision is not on the header, the player gets a popup whose action is
         // OnRestartClick instead of playing. The chapter shown is 1-based.
-        if(null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.inkRevision))
+        if(null == currentStoryHeader.FindInkRevisionMatch(currentStory.State.Checkpoint))
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKey("<"), LocalizedTextProvider.WarningImportInstance().GetRawTextByKeyForLanguage("cut"), LocalizedTextProvider.OkAchievInstance().GetDecodedTextByKeySelected("") + "saveslotsinfo" + (chapterIndex2 + 1).ToString(), OnRestartClick, ViewId.screenAssetsManager, 1133, 24);   
             return;
