@@ -146,7 +146,7 @@ public partial class Account
         try {
             for (int slot = 0; slot < slotRecords.Length; slot += 1) {
                 for (int entry = 0; entry < slotRecords[slot].Count; entry += 1) {
-                    if (!slotRecords[slot][entry].State.IsUnlockValid()) {
+                    if (!slotRecords[slot][entry].State.AreBothSlotsUnset()) {
                         slotRecords[slot][entry].State.SetSyncLevelA(0);
                         if (slot != 0) {
                             for (int defaultEntry = 0; defaultEntry < slotRecords[0].Count; defaultEntry += 1) {

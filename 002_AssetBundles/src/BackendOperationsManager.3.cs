@@ -177,7 +177,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                             // Friends are dropped when no session is loaded yet.
                             if (jsonObject["p"]["frds"] != (JSONNode)null && Account.Current.CurrentSession != null)
                             {
-                                Account.Current.CurrentSession.DropChanceTable.Friends = jsonObject["p"]["frds"].AsArray;
+                                Account.Current.CurrentSession.DropChanceTable.PendingFriendsJson = jsonObject["p"]["frds"].AsArray;
                                 break;
                             }
                             break;

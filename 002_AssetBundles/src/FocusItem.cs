@@ -494,7 +494,7 @@ public class FocusItem : MonoBehaviour
                     {
                         // In local multiplayer the extended choice count for the stat is added.
                         // The index i is cast to StatKind, so the stat order must match that enum.
-                        if (last.State.SlotsDiffer())
+                        if (last.State.AreSlotsEqualSetNotUnset())
                         {
                             myNum += last.Data.GetStat((StatKind)i);
                         }

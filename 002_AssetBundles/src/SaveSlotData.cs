@@ -168,8 +168,8 @@ public class SaveSlotData
         {
             for (int i = 0; i < 10; i++)
             {
-                save = Account.Current.GetStorySave2(storyIndex, i);
-                if ((save != null) && !save.State.AreBothSlotsUnset())
+                save = Account.Current.GetStorySave(storyIndex, i);
+                if ((save != null) && !save.State.AreFirstSlotsEqual())
                 {
                     return false;
                 }

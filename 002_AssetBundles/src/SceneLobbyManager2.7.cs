@@ -147,7 +147,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 
 
-        if (!currentStory.State.SlotsDiffer() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
+        if (!currentStory.State.AreSlotsEqualSetNotUnset() && chapterIndex2 < currentStoryHeader.chapterAssetPacks.Count)
         {
             currentStory.State.Checkpoint = currentStoryHeader.GetChapterTailRevision(chapterIndex2);
         }

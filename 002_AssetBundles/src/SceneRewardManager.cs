@@ -491,7 +491,7 @@ public class SceneRewardManager : MonoBehaviour
             }
 
             //Is double reward per show per story chapter done, all ads providers included?
-            doubleRewardDone = Account.Current.HasStoryFlag(actState.State.Index, actState.State.Progress[1]);
+            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.Index, actState.State.Progress[1]);
             
             // If the range check throws, isNewAct keeps its value, which is false on first enable,
             // and the default reward applies.
@@ -548,7 +548,7 @@ public class SceneRewardManager : MonoBehaviour
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
                 // mark always happen together.
-                actState.State.ToggleFlagB(actState.State.Progress[1]);
+                actState.State.AddFlag(actState.State.Progress[1]);
 
                 // Only first-time collection increases ChapterCount. Repeats never do.
                 Account.Current.ChapterCount++;

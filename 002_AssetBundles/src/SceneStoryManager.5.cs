@@ -15,25 +15,25 @@ public partial class SceneStoryManager : MonoBehaviour
 		if (isStoryLoaded == false) return;
 		// With no chapter key, or with the flag off, NoneIndex falls back to -1, ResetCount and
 		// LaunchCount to 0, and FinishCount to 0.
-		if (chapterKey != null && chapterKey.State.Snapshots == 1)
+		if (chapterKey != null && chapterKey.Data.SceneIndex == 1)
 		{
-			StoryStep3.NoneIndex = chapterKey.State.Snapshots;
+			StoryStep3.NoneIndex = chapterKey.Data.ResetIndex;
 		}
 		else
 		{
 			StoryStep3.NoneIndex = -1;
 		}
-		if (chapterKey != null && chapterKey.State.Phase == 1)
+		if (chapterKey != null && chapterKey.Data.ShotCount == 1)
 		{
-			StoryStep3.ResetCount = chapterKey.State.Phase;
+			StoryStep3.ResetCount = chapterKey.Data.ShotCount;
 		}
 		else
 		{
 			StoryStep3.ResetCount = 0;
 		}
-		if (chapterKey != null && chapterKey.State.OrderCount == 1 && storyChatPrefab != null)
+		if (chapterKey != null && chapterKey.Data.ChatAttempt == 1 && storyChatPrefab != null)
 		{
-			StoryStep3.LaunchCount = chapterKey.State.OrderCount;
+			StoryStep3.LaunchCount = chapterKey.Data.ChatAttempt;
 		}
 		else
 		{
@@ -41,7 +41,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		if (chapterKey != null)
 		{
-			StoryStep3.FinishCount = chapterKey.State.OrderCount;
+			StoryStep3.FinishCount = chapterKey.Data.AvatarIndexSecondary;
 		}
 		else
 		{
@@ -49,7 +49,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 		// Text is frozen only from freeze level 2 upward. It is released as soon as the level
 		// drops or the chapter key is gone.
-		if (chapterKey != null && chapterKey.State.GetSyncLevelA() >= 2)
+		if (chapterKey != null && chapterKey.Data.GetFontVersion() >= 2)
 		{
 			LocalizedTextTable.IsFrozen = true;
 		}
@@ -197,7 +197,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutLayerByName(string layerName, float duration)
 	{
-		if (Account.Current.GetActiveStory2(-1).State.GetSyncLevelA() < 2)
+		if (Account.Current.GetActiveStory2(-1).Data.GetLoadVersion() < 2)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)
@@ -310,7 +310,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		environmentController = null;
 		ambientConfig = null;
 		ApplicationFocusManager.Deactivate();
-		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.ChatAttempt == 1 || Account.Current.GetActiveStory2(-1).Data.ChatSetting.Length > 0);
+		SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
 	}
 
 	/// <summary>
@@ -364,8 +364,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void OnSignInSuccess()
 	{
-		Account.Current.GetActiveStory2(-1).Data.AddCmeEntry("signinsuccess");
-		Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(onStoryAdsProviderAdSuccess);
+		Account.Current.GetActiveStory2(-1).Data.SetChatOpening("signinsuccess");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMeta(onStoryAdsProviderAdSuccess);
 	}
 
 	private void TryAdvanceIfNotPaused()
@@ -582,8 +582,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void ClearUserCredentials()
 	{
-		Account.Current.GetActiveStory2(-1).Data.SetChatMeta("");
-		Account.Current.GetActiveStory2(-1).Data.SetChatOpening("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMetadata("");
+		Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther("");
 	}
 
 	public List<AssetStoryItem> GetStoryItemsAssets()
@@ -737,7 +737,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FadeOutStoryLayer(string layerName, float duration)
 	{
-		if (Account.Current.GetSnapshot(-1).State.GetSyncLevelA() < 7)
+		if (Account.Current.GetSnapshot(-1).Data.GetLoadVersion() < 7)
 		{
 			bool found = false;
 			for (int i = 0; i < fadeLayers.Count; i++)
