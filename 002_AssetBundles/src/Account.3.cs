@@ -230,8 +230,8 @@ public partial class Account
 							AnthologyStates[i].SecondaryIndex = storySave.State.Index;
 							storySave.State.SetSyncLevelA(1);
 						}
-						storySave.Extra.AvatarComponents = new List<string>(AnthologyStates[i].AvatarComponents);
-						storySave.Extra.AvatarPackIds = new List<int>(AnthologyStates[i].AvatarPackIds);
+						storySave.Extra.Labels = new List<string>(AnthologyStates[i].AvatarComponents);
+						storySave.Extra.Ids = new List<int>(AnthologyStates[i].AvatarPackIds);
 						if (storySave.State.GetSyncLevelA() == 0)
 						{
 							num += storySave.Extra.Labels.Count;
@@ -591,7 +591,7 @@ public partial class Account
 						}
 						else if (!AppUtilities.IsBitSet(slotRecords[i][j].State.Flags, k))
 						{
-							AppUtilities.ClearBitHighLimit(ref slotRecords[i][j].State.Flags, k);
+							AppUtilities.ClearBitViaArray(ref slotRecords[i][j].State.Flags, k);
 							string[] array = new string[6] { "OnPromoCodeConsumeException", null, null, null, null, null };
 							array[0] = k.ToString();
 							array[4] = "envlhrw";
@@ -627,7 +627,7 @@ public partial class Account
 						{
 							// The bit is cleared before reporting, so the same record is not
 							// reported again on the next run.
-							AppUtilities.ClearBitHighLimit(ref slotRecords[n][r].State.Flags, m);
+							AppUtilities.ClearBitViaArray(ref slotRecords[n][r].State.Flags, m);
 							string[] parts = new string[9]
 							{
 								"body", m.ToString(), null, null, null, null, null, null, null

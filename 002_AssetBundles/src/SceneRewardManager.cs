@@ -491,7 +491,7 @@ public class SceneRewardManager : MonoBehaviour
             }
 
             //Is double reward per show per story chapter done, all ads providers included?
-            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.Index, actState.State.Progress[1]);
+            doubleRewardDone = Account.Current.HasStoryFlag(actState.State.Index, actState.State.Progress[1]);
             
             // If the range check throws, isNewAct keeps its value, which is false on first enable,
             // and the default reward applies.

@@ -92,7 +92,7 @@ public class StorySplashManager : MonoBehaviour
 		{
 			if ( false == AudioManager.Instance.PlayMusic( "mussplash", true))
 			{
-				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().OCICBBIKIIA.ToString(), true))
+				if ( false == AudioManager.Instance.PlayMusic( "mussplash" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), true))
 				{
 					AudioManager.Instance.PlayMusic( "splash", true);
 				}
