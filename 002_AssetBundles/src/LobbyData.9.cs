@@ -587,7 +587,7 @@ public partial class LobbyData
 			for(int i = 0; i < BadgeSprites.Count; i++)
 			{
 				string hj = BadgeSprites[i];
-				Sprite hey = AssetsManager.Instance.lobbyDataAsset.GetBadgeSprite20(hj);
+				Sprite hey = AssetsManager.Instance.lobbyDataAsset.FindBadgeSpriteByName21(hj);
 				if(null != hey)
 				{
 					sprites.Add(hey);	

@@ -25,7 +25,7 @@ public class SocialInbox {
     public bool HasContent() {
         // Messages alone do not count here. The owner must be set by LoadFromJson first, or the
         // call on owner throws a NullReferenceException.
-        if (Requests.Count == 0 && Friends.Count == 0 && CountGiftsInbox() == 0 && CountGiftsSentTotal() == 0 && owner.GetPrimaryIds().Count == 0) { //if there are no notifications
+        if (Requests.Count == 0 && Friends.Count == 0 && CountGiftsInbox() == 0 && CountGiftsSentTotal() == 0 && owner.CollectActiveIds().Count == 0) { //if there are no notifications
             return false;
         }
 		return true;
@@ -469,5 +469,28 @@ public class SocialInbox {
     }
     public int CountReceived() {
         return GiftsReceived.Count;
+    }
+    /// <summary>
+    /// Friends matched by the friends search; filled by the search and emptied when its filter is
+    /// cleared.
+    /// </summary>
+    public List<LobbyData> searchList = new List<LobbyData>();
+    /// <summary>
+    /// Set when the friends' public data is out of date; cleared once a refresh has run.
+    /// </summary>
+    public bool shouldForceFriendsUpdate = false;
+    public bool NeedsToRefreshProfileFriends() {
+        return shouldForceFriendsUpdate;
+    }
+    /// <summary>
+    /// Pending holds the requests this player has sent and that are not answered yet.
+    /// </summary>
+    public bool HasSentFriendRequestTo(LobbyData user) {
+        for (int i = 0; i < Pending.Count; i ++) {
+            if (Pending[i].AcceptTitle.Equals(user.AcceptTitle) && user.AcceptTitle.Length > 0 && Pending[i].AcceptTitle.Length > 0) {
+                return true;
+            }
+        }
+        return false;
     }
 }
