@@ -96,7 +96,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 hasPendingChapterStart = true;
                         
-                Account.Current.SetStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
+                Account.Current.ApplyStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
 
                 BackendOperationsManager.Instance.CleanCachedRequestsData();
 

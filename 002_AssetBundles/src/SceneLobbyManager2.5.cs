@@ -234,9 +234,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             hasPendingChapterStart = false;
             // Progress is set here, before the request below reads the chapter number from the
             // same story save.
-            Account.Current.SetStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
+            Account.Current.ApplyStoryProgress(Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), 0);
             BackendOperationsManager.Instance.CleanCachedRequestsData();
-            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrCreateAnthology(Account.Current.ActiveAnthologySlot).DefaultSlot), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).State.ComputeNextIndexE(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
+            BackendOperationsManager.Instance.SignInAndStartChapter(Account.EncodeStoryKey(Account.Current.ActiveSlot, Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot), Account.Current.GetActiveStory2(Account.Current.GetOrAddStory(Account.Current.ActiveAnthologySlot).DefaultSlot).State.ComputeNextIndexE(), Account.Current.ActiveAnthologySlot, "OnBackendInitiateSteamTransactionFailed", "");
         }
         else
         {

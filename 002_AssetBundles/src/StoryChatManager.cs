@@ -482,7 +482,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else if (message.Level == 1)
@@ -541,7 +541,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
-                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(message.ComputeColumnWidth(chatMeta.Speed) / 2.0f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else if (message.Level == 2)
@@ -567,7 +567,7 @@ public class StoryChatManager : MonoBehaviour
             if (enableTimings)
             {
                 AudioManager.Instance.PlaySfx("sfxchatnotification" + Account.Current.GetPreferredAnthology().AssetIndex.ToString(), false);
-                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetChatTimeScale());
+                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetPresetValue1());
             }
         }
         else
