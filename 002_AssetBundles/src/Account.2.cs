@@ -364,7 +364,7 @@ public partial class Account
             authToken = json["oid"];
             if (authToken == null || authToken.Length == 0)
             {
-                authToken = GetCachedSessionKey();
+                authToken = GetCachedIdentifier();
             }
 
             // -1 means no active slot. GetSnapshot returns null in that case.
@@ -521,7 +521,7 @@ public partial class Account
                         SaveStateSync storySave = new SaveStateSync(storyArray[i].AsObject, lightLoad);
                         // Only the first save for an asset index in this slot is kept. Later saves
                         // with the same index are logged, left out, and set foundDuplicate.
-                        if (GetStorySave(storySave.State.Index, slot) == null)
+                        if (GetStorySave2(storySave.State.Index, slot) == null)
                         {
                             // Moving components into anthology saves happens only on a full load
                             // and only for slot 0.
@@ -741,7 +741,7 @@ public partial class Account
                 {
                     FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.bugRep.ToString(), DiagnosticEvent.handBfix.ToString(), AnalyticsEvent.bugDupStr.ToString(), false, false);
                     AppUtilities.DiscardNoticeB("All stories will be synced with server due to duplicate save system error.");
-                    ResetStoryProgress();
+                    UnlockAllStories();
                 }
             }
 

@@ -128,7 +128,7 @@ public class ContentGridItem : MonoBehaviour
 		{
 			if (this.category == AssetCategory.Icon)
 			{
-				using (IEnumerator enumerator = base.transform.parent.transform.GetEnumerator())
+				if (base.transform.parent.transform.GetEnumerator() is IEnumerator enumerator)
 				{
 					while (enumerator.MoveNext())
 					{

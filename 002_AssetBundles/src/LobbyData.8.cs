@@ -378,7 +378,7 @@ public partial class LobbyData {
                                                             new2.FirstPart = caLastModeChoice + anthId.ToString();
                                                             new2.SecondPart = cdCompChapter;
                                                             new2.ErrorCount = modeless;
-                                                            new2.TotalCount = Account.Current.CompareTrade(new2);
+                                                            new2.TotalCount = Account.Current.CompareEntryPriority(new2);
                                                             new2.PendingCount = anthId;
                                                             new2.ItemCount = k2;
                                                             // Only candidates scoring above 1 are kept. ltwt

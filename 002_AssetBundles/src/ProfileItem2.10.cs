@@ -40,7 +40,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					// open the last one.
 					Sprite sprite = badgesInMemory[i];
 					badges.transform.GetChild(i).GetComponent<ContentBadgeItem>().imageThumb.sprite = sprite;
-					badges.transform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => OnBadgesItemClick(sprite));
+					badges.transform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => OnBadgeClick(sprite.name));
 				}
 			}
 		}
@@ -62,7 +62,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	
 	public void CollectIncomingGifts()
 	{
-		fadeCoroutine = StartCoroutine(RunProfileRoutine());
+		fadeCoroutine = StartCoroutine(FriendsCurrencyPopupCoroutine());
 	}
 
 	public void OnReportProfileNegative()
@@ -111,7 +111,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void RefreshBadgesAndProfile()
 	{
 		Account.Current.UpdateWishedCards();
-		LoadSelectedProfileCardFrameInContentCutsceneView(profileData);
+		PopulateTradingCards(profileData);
 	}
 	
 	private void OnEmptyAction()
@@ -153,7 +153,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			UpdateContent(Account.Current.PendingSession, PageType.RandomProfile);
 			
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socShuffle.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socActiv.ToString(), DiagnosticEvent.socShuffle.ToString(), "");
 		}
 		else if (!isCardDownloadPending && Account.Current.CurrentSession != null)
 		{
@@ -196,7 +196,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			JSONObject parameters = GetDefaultOperationsJsonObject(0, true);
 			parameters.Add("frdelpid", selectedProfile.Footer);
 			
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frDelete.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frDelete.ToString(), "");
 			
 			Account.Current.IsSwitchingUser = true;
 			BackendOperationsManager.Instance.RequestGetUserPublicProfile(false, publicProfileToUpdate, parameters, onBackendRequestFriendDeleteSuccess, onBackendRequestFriendDeleteException, false);	
@@ -338,7 +338,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// Order matters: the friend is removed from the data first, then the item is redrawn and
 		// re-sorted. The selection is cleared last because the sort call still reads
 		// selectedProfile and friendOptionsAnchor.
-		Account.Current.CurrentSession.DropChanceTable.RemoveFriend(selectedProfile);
+		Account.Current.CurrentSession.DropChanceTable.UnfriendUser(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(false);
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);
 		Account.Current.IsSwitchingUser = true;
@@ -415,6 +415,11 @@ public partial class ProfileItem2 : MonoBehaviour
 		CloseTimer();
 	}
 
+	// Runs as the cutscene view opens; the profile screen keeps no countdown of its own to stop.
+	private void CloseTimer()
+	{
+	}
+
 	private void PopulateHallOfFame()
 	{
 		int counterHallOfFame = 0;
@@ -426,11 +431,11 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			counterHallOfFame++;
 			GameObject thiHallOfFameItem = Instantiate(hallOfFameItem, contentHallOfFameTransform);
-			bool hostIsMyFriend = Account.Current.CurrentSession.DropChanceTable.IsHostAMyFriend(hallOfFameProfile); 
+			bool hostIsMyFriend = Account.Current.CurrentSession.DropChanceTable.HasFriend(hallOfFameProfile); 
 			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().SetContent(counterHallOfFame, hallOfFameProfile, margins, hostIsMyFriend);
 			// Each foreach iteration captures its own profile, so every button opens the matching
 			// entry.
-			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().profileButton.onClick.AddListener(() => LoadAnotherPublicProfileFromHallOfFame(hallOfFameProfile));
+			thiHallOfFameItem.GetComponent<ContentHallOfFameItem>().profileButton.onClick.AddListener(() => OpenCustomProfileFromHallOfFame(hallOfFameProfile));
 		}
 
 		// Restores the saved scroll offset after the items exist. Setting it earlier would have no
@@ -463,7 +468,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousure"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialwouldyouliketotradecard"),
 			LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"),
-			TradeCardConfirmed, PopupUpgradeCancelFunction,
+			TradeCardConfirmed, ReturnToCardOptions,
 			ViewId.popupQuitConfirm, 0.15f);
 	}
 	
@@ -573,7 +578,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void ShowFriendRequestPrompt(){
 
 		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest0"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest3"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest1"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("newuseraddrequest2"),
-			ConfirmNewUserAddRequest, ShowUidInputPopup, OnEmptyAction2, ViewId.popupQuitConfirm);
+			ShowProfileUidInput, ShowUidInputPopup, OnEmptyAction2, ViewId.popupQuitConfirm);
 	}
 	
 	private void ResetPendingFriend()

@@ -109,8 +109,8 @@ public partial class ProfileItem2 : MonoBehaviour
                     anthologyAchievementsExpandButton.GetComponent<Button>().enabled = true;
                     // Removing before adding keeps a single listener on the expand button, however
                     // often this refresh runs.
-                    anthologyAchievementsExpandButton.onClick.RemoveListener(OnShowAllAchievementsClickMethod);
-                    anthologyAchievementsExpandButton.onClick.AddListener(OnShowAllAchievementsClickMethod);
+                    anthologyAchievementsExpandButton.onClick.RemoveListener(OnAnthologyAchievementShowMore);
+                    anthologyAchievementsExpandButton.onClick.AddListener(OnAnthologyAchievementShowMore);
                     break;
                 }
 
@@ -121,13 +121,13 @@ public partial class ProfileItem2 : MonoBehaviour
                 string achievementId = achievementsList[i];
                 go.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
                 go.GetComponent<Button>().onClick.AddListener(
-                    () => OnAchievementClick(achievementId));
+                    () => OnAnthologyAchievementClick(achievementId));
 
                 counter += 1;
             }
             // The inner content is rebuilt before the main container that holds it.
-            StartCoroutine(ForceRebuildLayoutImmediateCoroutine(contentTransform.GetComponent<RectTransform>()));
-            StartCoroutine(ForceRebuildLayoutImmediateCoroutine(contentMainTransform.GetComponent<RectTransform>()));
+            StartCoroutine(LayoutRebuildCoroutine(contentTransform.GetComponent<RectTransform>()));
+            StartCoroutine(LayoutRebuildCoroutine(contentMainTransform.GetComponent<RectTransform>()));
         }
         else
         {
@@ -165,7 +165,7 @@ public partial class ProfileItem2 : MonoBehaviour
             GameObject go = Instantiate(gridItem, contentAvatarTransform);
             go.GetComponent<ContentGridItem>().SetContent(pData, item, AssetCategory.Avatar, upDownMargins);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(
-                OnEditAvatarAvailableGridItemButtonClick);
+                UpdateAvatarSectionHeader);
         }
 
         UpdateSectionHeaderStatus(AssetCategory.Avatar);
@@ -179,7 +179,7 @@ public partial class ProfileItem2 : MonoBehaviour
             // Otherwise, or with no gift profile, the pending gift flag is cleared and no popup
             // appears.
             if(!Account.Current.CurrentSession.DropChanceTable.HasSentFriendRequestTo(giftCollectProfile) &&
-                !Account.Current.CurrentSession.DropChanceTable.HasFriendRequestFrom(giftCollectProfile))
+                !Account.Current.CurrentSession.DropChanceTable.HasRequest(giftCollectProfile))
             {
                 string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialgiftcollectinfodone2");
                 string friendName = "";
@@ -385,7 +385,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             // Add transform from Prefab gridItem to Transform Content
             GameObject go = Instantiate(gridItem, contentCharactersTransform);
-            go.GetComponent<ContentGridItem>().BindContentA(pData, avatar, AssetCategory.Avatar, upDownMargins);
+            go.GetComponent<ContentGridItem>().SetContent(pData, avatar, AssetCategory.Avatar, upDownMargins);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(
                 OnCharacterItemClicked);
         }
@@ -454,7 +454,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         int rarValue = ConfigTable.Shared.GetRarValue(cardIndex);
         // Owning this anthology replaces the whole button text, dropping the cost inserted above.
-        if (Account.Current.HasOwnedAnthology(rarValue))
+        if (Account.Current.OwnsCard(rarValue))
         {
             buttonText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcreategiftcardbuttonv2");
         }
@@ -490,7 +490,7 @@ public partial class ProfileItem2 : MonoBehaviour
         // Read before selectedProfile is cleared below. The coroutine gets these values as
         // arguments when it starts, so clearing the fields afterwards doesn't change what it works
         // with.
-        bool isInFavorites = profileData.DropChanceTable.IsInFavorites(selectedProfile);
+        bool isInFavorites = profileData.DropChanceTable.IsFavorite(selectedProfile);
 
         // Refresh friend data containers
         StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(friendOptionsAnchor, selectedProfile, isInFavorites));
@@ -549,11 +549,11 @@ public partial class ProfileItem2 : MonoBehaviour
         // Update UI
         avatarHeader.avatarImageThumb.sprite = AssetsManager.Instance.profileDataAsset.FindThemeSpriteByAnthologyIndex(pData.GetDecodedAvatarIcon());
 
-        BindAnthology(pData);
-        BindFriendFavoriteStories(pData);
+        PopulateFavoriteCutscenes(pData);
+        PopulateFavoriteChars(pData);
         PopulateFavoriteStories(pData);
-        BindTroop(pData);
-        Account.Current.CurrentSession.DropChanceTable.ComputeMatchPercent(pData);
+        ShowWishedCards(pData);
+        Account.Current.CurrentSession.DropChanceTable.AssignOwner(pData);
 
         RefreshPreviewColors();
     }
@@ -592,13 +592,13 @@ public partial class ProfileItem2 : MonoBehaviour
                     b.onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
                     {
-                        b.onClick.AddListener(OnAddFavoriteStoryClick);
+                        b.onClick.AddListener(FadeInStoriesPage);
                     }
                     else
                     {
                         // Avoid closure by declaring a copy within scope
                         Sprite saveThumbSprite = thumbSprite;
-                        b.onClick.AddListener(() => OnFavoriteStoryClick(saveThumbSprite));
+                        b.onClick.AddListener(() => ShowAnthologyClickPopup(saveThumbSprite.name));
                     }
                 }
             }
@@ -631,7 +631,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             selectedProfile = friendGiftData;
             showingCardGiftAnimation = true;
-            StartCoroutine(DelayedGiftCardCoroutine());
+            StartCoroutine(IncomingCardGiftCoroutine());
         }
     }
 
@@ -681,7 +681,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void StartProfileRefresh()
     {
-        StartCoroutine(StartProfileRefreshRoutine());
+        StartCoroutine(DownloadReceiveMissionMethod());
     }
 
     public void OnSpecialCurrencyClick(int specialCurrencyTypeId)

@@ -78,7 +78,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	private void HandleRejectFriendSuccess()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		profileData.DropChanceTable.LAEGPEJEOII(selectedProfile);
+		profileData.DropChanceTable.RemoveRequestById(selectedProfile);
 		profileData.IsDirty = true;
 		contentFriendsPage.RefreshContentFriendsOnRejectFriend(friendOptionsAnchor);
 		selectedProfile = null;
@@ -103,9 +103,9 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	private void RefreshSpecialCurrencyTexts()
 	{
-		sp0Text.text = Account.Current.Gold.NMNHIMAKJJO().ToString();
-		sp1Text.text = Account.Current.Gems.NMNHIMAKJJO().ToString();
-		sp2Text.text = Account.Current.Tickets.NMNHIMAKJJO().ToString();
+		sp0Text.text = Account.Current.Gold.GetValue().ToString();
+		sp1Text.text = Account.Current.Gems.GetValue().ToString();
+		sp2Text.text = Account.Current.Tickets.GetValue().ToString();
 	}
 
 	private void ClearPendingMessage()
@@ -141,7 +141,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	public void SetCloseButtonByPageType()
 	{
-		if (activePageType == PageType.SelfProfile || activePageType == PageType.RandomProfile)
+		if (activePageType == PageType.MyProfile || activePageType == PageType.RandomProfile)
 		{
 			closeButton.SetActiveLocal(true);
 			closeButton.gameObject.SetActive(true);
@@ -181,11 +181,11 @@ public partial class ProfileItem2 : MonoBehaviour {
 			return;
 		}
 		friendsTitle.SetActive(true);
-		if (profile.DropChanceTable.JJMACFBCJHG())
+		if (profile.DropChanceTable.CanShowFriends())
 		{
 			friends.SetActive(true);
 			noFriends.SetActive(false);
-			if (profile.DropChanceTable.GPINODDJEKP() == 0)
+			if (profile.DropChanceTable.CountTotalActivity() == 0)
 			{
 				friendsActivityText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendintro");
 				friendsActivityText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendintro"));
@@ -196,7 +196,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 				friendsActivityText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendevents");
 				friendsActivityText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendevents"));
 				friendsEventsCountText.transform.parent.gameObject.SetActive(true);
-				friendsEventsCountText.text = profile.DropChanceTable.GPINODDJEKP().ToString();
+				friendsEventsCountText.text = profile.DropChanceTable.CountTotalActivity().ToString();
 			}
 		}
 		else
@@ -235,7 +235,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 			}
 			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
 			defaultOperationsJsonObject.Add("frsendh", selectedProfile.Footer);
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frSendGems.ToString());
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socFriend.ToString(), DiagnosticEvent.frSendGems.ToString(), "");
 			Account.Current.IsSwitchingUser = true;
 			BackendOperationsManager.Instance.QueueBasicSync();
 			BackendOperationsManager.Instance.RequestGetUserPublicProfile(false, postBody, defaultOperationsJsonObject, "OnBackendRequestShareHardSuccess", "OnBackendRequestShareHardException");
@@ -280,7 +280,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	{
 		CommonUserInterface.Instance.HideGenericPopupNoButtons();
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		OFPDCKFPEMH();
+		ResetCdnRetryCount();
 		ShowCardOptionsOrDownload();
 	}
 

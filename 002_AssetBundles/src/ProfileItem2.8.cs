@@ -80,7 +80,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	public void DownloadAssetBundleFolder()
 	{
-		StartCoroutine(DownloadAssetBundleFolderRoutine());
+		StartCoroutine(AssetBundleInitCoroutine());
 	}
 
 	void ResetWishedCardSelection()
@@ -135,7 +135,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	void ShowCutsceneView()
 	{
 		DisableLobbyCameras();
-		ToggleGridItemVideo();
+		DisableLobbyCanvases();
 
 		EventDispatcher.Instance.Dispatch(onCutsceneViewShow, 0f);
 
@@ -216,7 +216,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 		// A null session falls through to the limit popup. The prompt shows only while the rank is
 		// below MaxFriends.
-		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.GetRank() < friendLimit))
+		if ((Account.Current.CurrentSession != null) && (Account.Current.CurrentSession.DropChanceTable.CountFriends() < friendLimit))
 		{
 			ShowFriendRequestPrompt();
 		}
@@ -284,7 +284,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else if (Account.Current.CurrentSession.DropChanceTable.HasFriend(profileData))
 			{
-				if (Account.Current.IsLockedCard(cardIndex))
+				if (Account.Current.HasTradedCard(cardIndex))
 				{
 					CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(title, textInfo + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onwishcardclickbody").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption1"), new UnityEngine.Events.UnityAction(this.OnSendMessageRequested), new UnityEngine.Events.UnityAction(this.SelectCardAndSendGift), new UnityEngine.Events.UnityAction(this.DoNothing), ViewId.popupEnergyHint, 0f, 28);
 				}
@@ -295,7 +295,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else
 			{
-				if (Account.Current.IsLockedCard(cardIndex))
+				if (Account.Current.HasTradedCard(cardIndex))
 				{
 					CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(title, textInfo + "\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("onwishcardclickbody").Replace("XXX", "<i>" + name + "</i>"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption0"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tradewishcardoption1"), new UnityEngine.Events.UnityAction(this.OnFriendRequestPopupOption), new UnityEngine.Events.UnityAction(this.SelectCardAndSendGift), new UnityEngine.Events.UnityAction(this.DoNothing), ViewId.popupEnergyHint, 0f, 28);
 				}
@@ -592,7 +592,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					c.GetComponent<ContentAchievementItem>().SetContent(achievement);
 					c.GetComponent<Button>().onClick.AddListener(() =>
 					{
-						OnHallOfFameItemClick(achievement);
+						OnAchievementClick(achievement);
 					});
 				}
 			}
@@ -629,7 +629,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void ApplyLoveTextFromInput()
 	{
-		string loveText = AppUtilities.FilterNotFoundText(EventDispatcher.Instance.GetStringPayload());
+		string loveText = AppUtilities.FilterAllowedGlyphs(EventDispatcher.Instance.GetStringPayload());
 
 		if ((loveText != null) && (loveText.Length > 0))
 		{

@@ -124,7 +124,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         if (NotificationQueue.Instance.GetRemainingCount() > 0) {
             // The routine starts only when notifications remain. The stored handle is replaced on
             // every start.
-            downloadCoroutine = StartCoroutine(ProfileMessagesRoutine());
+            downloadCoroutine = StartCoroutine(ProfileMessagePopupCoroutine());
         }
     }
 
@@ -156,7 +156,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     private void RefreshCurrenciesAndFriends() {
         RefreshSpecialCurrencyTexts();
         RefreshFriendsPage();
-        StartCoroutine(ProfileRoutine());
+        StartCoroutine(BuildProfileRoutine());
     }
 
     private void PopulateFavoriteCutscenes(LobbyData profile) {
@@ -315,10 +315,10 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             // The stats stored on the profile are compared with the account's counts. On any
             // difference all three are overwritten and the profile is marked dirty.
             if (profile.CommentCount != Account.Current.GetCompletedAnthologyIds().Count
-                || profile.ItemIndex != Account.Current.GetUnlockableAnthologyIds().Count
+                || profile.ItemIndex != Account.Current.GetPlayableAnthologyIds().Count
                 || profile.FlipCount != Account.Current.FindUnstartedAnthologies().Count) {
                 profileData.CommentCount = Account.Current.GetCompletedAnthologyIds().Count;
-                profileData.ItemIndex = Account.Current.GetUnlockableAnthologyIds().Count;
+                profileData.ItemIndex = Account.Current.GetPlayableAnthologyIds().Count;
                 profileData.FlipCount = Account.Current.FindUnstartedAnthologies().Count;
                 AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, UpdateContent()");
                 profileData.IsDirty = true;
@@ -427,8 +427,8 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     public void ConsumeIncomingFriendLetters() {
         // Pending letters start the routine. Otherwise a one-time popup is shown, with bit 29 set
         // before showing so it appears only once.
-        if (Account.Current.CurrentSession.DropChanceTable.GetPendingCount() > 0) {
-            messageCoroutine = StartCoroutine(BuildProfileRoutine());
+        if (Account.Current.CurrentSession.DropChanceTable.CountMessages() > 0) {
+            messageCoroutine = StartCoroutine(FriendsLetterCoroutine());
         } else if (!Account.Current.IsCompletedFlagSet(29)) {
             Account.Current.SetFlagBit(29);
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),

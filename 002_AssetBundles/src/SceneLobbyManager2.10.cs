@@ -446,9 +446,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
                 // Only the first qualifying live event takes the focus, because of the flag. It
                 // also needs auto-open not disabled, a counter of exactly 1, an allowed offer, and
                 // its secondary range finished or within 288 seconds of finishing.
-                if (!overrideSeasonalEventCutsceneStart && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanShowOffer(singleLiveEventDescription) && (singleLiveEventDescription.SecondaryRange.IsFinished() || singleLiveEventDescription.SecondaryRange.GetRemainingSeconds() <= 288f))
+                if (!overrideSeasonalEventCutsceneStart && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(singleLiveEventDescription) && (singleLiveEventDescription.SecondaryRange.IsFinished() || singleLiveEventDescription.SecondaryRange.GetRemainingSeconds() <= 288f))
                 {
-                    Account.Current.RecordDeckEntry(singleLiveEventDescription);
+                    Account.Current.RecordEvent(singleLiveEventDescription);
                     // The card just added is the last carousel item, so the start position moves
                     // to it, overriding the anthology chosen above.
                     num = tempNumberOfLargeItems - 1;

@@ -421,7 +421,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		anyChapterCompleted = true;
 		AdsManager.Instance.RefreshAdUnits();
 		ApplicationFocusManager.Deactivate();
-		Account.Current.SetStoryProgress(chapterKey, 0);
+		Account.Current.ApplyStoryProgress(chapterKey, 0);
 		isEnvironmentChanging = true;
 		Account.Current.GetSnapshot(-1).Data.CompletionRatio = 1038f;
 		Account.Current.ActiveSlot = -1;
