@@ -377,7 +377,7 @@ public class BadgeProgressTracker {
             if (myAnthologies[aI].Tally == 5) {
                 for (int i = 0; i < badgeAnthologyIds.Length; i++) {
                     for (int j = 0; j < myAnthologies[aI].Entries.Count; j++) {
-                        if (badgeAnthologyIds[i] == myAnthologies[aI].Entries[j].NFACJLIOELC) {
+                        if (badgeAnthologyIds[i] == myAnthologies[aI].Entries[j].Primary) {
                             reachedEpisodesCount++;
                             break;
                         }

@@ -140,23 +140,23 @@ public class FriendsMessagePopupManager : MonoBehaviour
 
 		if (null != friend.Gift)
 		{
-			if (friend.Gift.HardCurrency > 0)
+			if (friend.Gift.Version > 0)
 			{
 				rewardObject.gameObject.SetActive(true);
 				rewardObject.gameObject.SetActive(true);
 				energyIcon.gameObject.SetActive(false);
 				hardIcon.gameObject.SetActive(true);
-				rewardAmount.SetText("+" + friend.Gift.HardCurrency.ToString(), true);
-				rewardAmount.text = "+" + friend.Gift.HardCurrency.ToString();
+				rewardAmount.SetText("+" + friend.Gift.Version.ToString(), true);
+				rewardAmount.text = "+" + friend.Gift.Version.ToString();
 			}
-			else if (friend.Gift.Energy > 0)
+			else if (friend.Gift.Priority > 0)
 			{
 				rewardObject.gameObject.SetActive(true);
 				rewardObject.gameObject.SetActive(true);
 				energyIcon.gameObject.SetActive(true);
 				hardIcon.gameObject.SetActive(false);
-				rewardAmount.SetText("+" + friend.Gift.Energy.ToString(), true);
-				rewardAmount.text = "+" + friend.Gift.Energy.ToString();
+				rewardAmount.SetText("+" + friend.Gift.Priority.ToString(), true);
+				rewardAmount.text = "+" + friend.Gift.Priority.ToString();
 			}
 			else
 			{

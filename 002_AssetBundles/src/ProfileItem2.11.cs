@@ -72,9 +72,9 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation ();
 
-		// Only a gift with a non-negative IGUserId is recorded as accepted friend data. Both
+		// Only a gift with a non-negative card index is recorded as accepted friend data. Both
 		// buttons of that popup lead to ShowGiftCollectedPopup.
-		if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.IGUserId >= 0)
+		if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0)
 		{
 			// The gift data is copied here, before friendGiftData is cleared below.
 			giftCollectProfile = friendGiftData;

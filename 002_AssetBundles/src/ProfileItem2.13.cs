@@ -95,7 +95,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 isGiftCollectPending = true;
                 // A gift type of 0 opens the currency popup, and any other value opens the gift
                 // popup.
-                if (friendGiftData.Gift.GiftType == 0)
+                if (friendGiftData.Gift.Id == 0)
                 {
                     LobbyUserInterface.Instance.ShowFriendsCurrencyReceivedPopup(friendGiftData);
                 }
@@ -126,9 +126,9 @@ public partial class ProfileItem2 : MonoBehaviour
         cardViewMode = GiftCardAction.viewGiftCardAsIncomingGift;
         // A negative card id means there is no card to focus, so the list reloads unfiltered with
         // -1.
-        if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.CardId >= 0)
+        if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0)
         {
-            EntryNavigator.Instance.ReloadEntries(CardsFilter.cardsFilterCollected, friendGiftData.Gift.CardId);
+            EntryNavigator.Instance.ReloadEntries(CardsFilter.cardsFilterCollected, friendGiftData.Gift.Index);
         }
         else
         {

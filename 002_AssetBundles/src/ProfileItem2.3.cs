@@ -123,12 +123,12 @@ public partial class ProfileItem2 : MonoBehaviour{
                 return;
             }
             // A negative gift CardId leaves the current selection unchanged.
-            if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.CardId >= 0) {
-                EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.CardId);
-                if (friendGiftData.Gift.Message != null && friendGiftData.Gift.Message.Length > 0) {
+            if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0) {
+                EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.Index);
+                if (friendGiftData.Gift.Label != null && friendGiftData.Gift.Label.Length > 0) {
                     // A gift message is kept in both the options state and the value passed on, so
                     // it survives the options popup being reopened.
-                    cardOptionsState = cardMp4 = friendGiftData.Gift.Message;
+                    cardOptionsState = cardMp4 = friendGiftData.Gift.Label;
                 }
             }
             EventDispatcher.Instance.Dispatch("OnLobbyStartFireworksEffectAutoHide", 0.0f);
@@ -190,17 +190,17 @@ public partial class ProfileItem2 : MonoBehaviour{
 			for (int i = 0; i < achievement.Entries.Count; i++) {
 				// Only levels from 1 to 100 are listed as percentages. Zero and values above 100
 				// are skipped and do not count.
-				if (achievement.Entries[i].BaseLevel > 0 && achievement.Entries[i].BaseLevel < 101) {
+				if (achievement.Entries[i].Secondary > 0 && achievement.Entries[i].Secondary < 101) {
 					if (count > 0) {
 						description += ", ";
 					}
-					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].AnthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].Primary, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
 					if (count == 0) {
 						// Only the first listed entry carries the lowercased "top" word. Later
 						// ones show just the percentage.
-						description = description + anthologyTitle + " (" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop").ToLowerInvariant() + " " + achievement.Entries[i].BaseLevel + "%)";
+						description = description + anthologyTitle + " (" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop").ToLowerInvariant() + " " + achievement.Entries[i].Secondary + "%)";
 					} else {
-						description = description + anthologyTitle + " (" + achievement.Entries[i].BaseLevel + "%)";
+						description = description + anthologyTitle + " (" + achievement.Entries[i].Secondary + "%)";
 					}
 					count++;
 				}

@@ -103,9 +103,9 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	private void RefreshSpecialCurrencyTexts()
 	{
-		sp0Text.text = Account.Current.Gold.NMNHIMAKJJO().ToString();
-		sp1Text.text = Account.Current.Gems.NMNHIMAKJJO().ToString();
-		sp2Text.text = Account.Current.Tickets.NMNHIMAKJJO().ToString();
+		sp0Text.text = Account.Current.Gold.GetValue().ToString();
+		sp1Text.text = Account.Current.Gems.GetValue().ToString();
+		sp2Text.text = Account.Current.Tickets.GetValue().ToString();
 	}
 
 	private void ClearPendingMessage()

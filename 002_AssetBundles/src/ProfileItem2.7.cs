@@ -133,11 +133,11 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         if (profileData.IsLoaded && Account.Current.CurrentSession != null)
         {
-            if (profileData.ProfileId.Equals(Account.Current.CurrentSession.ProfileId))
+            if (profileData.Footer.Equals(Account.Current.CurrentSession.Footer))
             {
                 return true;
             }
-            return profileData.IsLikedBy(Account.Current.CurrentSession.ProfileId);
+            return profileData.HasAnyBlockedUser(Account.Current.CurrentSession.Footer);
         }
         return false;
     }
@@ -278,7 +278,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
             return;
         }
-        if (Account.Current.CurrentSession.IsSuspended)
+        if (Account.Current.CurrentSession.IsAvatarComplete)
         {
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), 
                 LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprofilesuspcantuse"), 
@@ -301,7 +301,7 @@ public partial class ProfileItem2 : MonoBehaviour
         try
         {
             int num = int.Parse(AppUtilities.ExtractDigits(anthologyKey));
-            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetDecodedText("anthology" + num, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
+            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetString("anthology" + num, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),
                 stringToReturn, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
         } catch (Exception ex) {
@@ -392,9 +392,9 @@ public partial class ProfileItem2 : MonoBehaviour
     private void RefreshAnthologyAchievementsHeader()
     {
         string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
-        int count = profileData.GetCompletedAchievements().Count;
+        int count = profileData.GetValidCardIds().Count;
         text = text.Replace("XXX", count.ToString() ?? "");
-        int count2 = AssetQueries.FindAchievements(AssetsManager.Instance.profileDataAsset.GetOwnedAnthologies(), true).Count;
+        int count2 = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), true).Count;
         text = text.Replace("YYY", count2.ToString() ?? "");
         contentAnthologyAchievementsHeaderStatus.SetText(text, true);
         contentAnthologyAchievementsHeaderStatus.text = text;

@@ -629,7 +629,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void ApplyLoveTextFromInput()
 	{
-		string loveText = AppUtilities.FilterNotFoundText(EventDispatcher.Instance.GetStringPayload());
+		string loveText = AppUtilities.FilterAllowedGlyphs(EventDispatcher.Instance.GetStringPayload());
 
 		if ((loveText != null) && (loveText.Length > 0))
 		{
