@@ -109,9 +109,9 @@ public class ContentCardItem : MonoBehaviour
             {
                 // The gift count is shown only when it is above zero. Zero or less hides the
                 // container.
-                if (EntryNavigator.Instance.LookupEntryById(id).availableItemCount > 0)
+                if (EntryNavigator.Instance.LookupEntryById(id).OffsetX > 0)
                 {
-                    giftText.text = EntryNavigator.Instance.LookupEntryById(id).availableItemCount.ToString() ?? "";
+                    giftText.text = EntryNavigator.Instance.LookupEntryById(id).OffsetX.ToString() ?? "";
                     giftContainer.SetActive(true);
                 }
                 else

@@ -216,7 +216,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		string targetMessage = "";
 		// Placeholders in the localized note are filled in: XXX with the card text (null becomes
 		// empty), YYY with the character name, ZZZ with the anthology title.
-		targetMessage = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX",ConfigTable.Shared.GetBdhPlusOneText(targetCardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(targetCardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(targetCardId).AnthologyId.ToString(),"anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">" + "\n" + "\n" + "<i>" + ConfigTable.Shared.GetLocalizedCardsDesc(targetCardId) + "</i>";
+		targetMessage = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX",ConfigTable.Shared.GetBdhPlusOneText(targetCardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(targetCardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetY.ToString(),"anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">" + "\n" + "\n" + "<i>" + ConfigTable.Shared.GetLocalizedCardsDesc(targetCardId) + "</i>";
 		
 		// For this branch only an information popup is shown and currentCardIndex is left
 		// unchanged. The action popups below are used only when IsLoaded is false.
@@ -233,13 +233,13 @@ public partial class ProfileItem2 : MonoBehaviour
 			string popupTitle = ConfigTable.Shared.GetLocalizedCardsTitle(targetCardId);
 			string btn1Txt = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcollectedcardbreakv2");
 			
-			// A CollectionLevel above 0 adds the break button. An event card gets a trade toggle
+			// A copy count (Width) above 0 adds the break button. An event card gets a trade toggle
 			// whose label and handler depend on HasTradedCard.
-			if (EntryNavigator.Instance.LookupEntryById(targetCardId).CollectionLevel > 0)
+			if (EntryNavigator.Instance.LookupEntryById(targetCardId).Width > 0)
 			{
-				if (EntryNavigator.Instance.LookupEntryById(targetCardId).CollectorEventId > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
+				if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
 				{
-					if (EntryNavigator.Instance.LookupEntryById(targetCardId).CollectorEventId > 0)
+					if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0)
 					{
 						if (Account.Current.HasTradedCard(targetCardId))
 						{
@@ -286,9 +286,9 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else
 			{
-				if (EntryNavigator.Instance.LookupEntryById(targetCardId).CollectorEventId > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
+				if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
 				{
-					if (EntryNavigator.Instance.LookupEntryById(targetCardId).CollectorEventId > 0)
+					if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0)
 					{					
 							if (Account.Current.HasTradedCard(targetCardId))
 							{

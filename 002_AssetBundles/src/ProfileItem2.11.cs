@@ -262,7 +262,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			// When no remaining cutscene shares this anthology, the whole anthology group is
 			// removed and nothing else is updated.
-			if (!profileData.GetCutsceneEntries().Exists(entry => entry.AnthologyID == cutscene.AnthologyID))
+			if (!profileData.GetCutsceneEntries().Exists(entry => entry.ItemCount == cutscene.ItemCount))
 			{
 				Destroy(cutsceneAnthologyAchieveItem);
 				return;
@@ -338,10 +338,10 @@ public partial class ProfileItem2 : MonoBehaviour
 	public void OnCardBreakPositive()
 	{
 		// Breaking needs a selected card (index -1 means none) that exists and has a positive
-		// CardBarValue. Otherwise nothing happens and no popup is shown.
+		// copy count (Width). Otherwise nothing happens and no popup is shown.
 		if (selectedCardIndex >= 0 &&
 			EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null &&
-			EntryNavigator.Instance.LookupEntryById(selectedCardIndex).CardBarValue > 0)
+			EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width > 0)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation (96);
 			BackendOperationsManager.Instance.RequestBreakCard(onBackendRequestBreakCardSuccess, onBackendRequestBreakCardException, selectedCardIndex);

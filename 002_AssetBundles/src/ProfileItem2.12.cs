@@ -13,8 +13,8 @@ public partial class ProfileItem2 : MonoBehaviour
 {
     private void OnSendGiftClick()
     {
-        selectedProfile = EntryNavigator.Instance.ResolveEntryClamped().RecipientProfile;
-        if (selectedProfile != null && selectedProfile.Footer.Length > 0 || EntryNavigator.Instance.ResolveEntryClamped().RecipientId.Length > 0)
+        selectedProfile = EntryNavigator.Instance.ResolveEntryClamped().Icon;
+        if (selectedProfile != null && selectedProfile.Footer.Length > 0 || EntryNavigator.Instance.ResolveEntryClamped().Caption.Length > 0)
         {
 
             string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialsendgiftprembody");
@@ -29,17 +29,17 @@ public partial class ProfileItem2 : MonoBehaviour
 
                 msg = msg.Replace("YYY", "<i>" + name + "</i>");
             }
-            else if (EntryNavigator.Instance.ResolveEntryClamped().RecipientName.Length > 0)
+            else if (EntryNavigator.Instance.ResolveEntryClamped().Caption.Length > 0)
             {
-                msg = msg.Replace("YYY", "<i>" + EntryNavigator.Instance.ResolveEntryClamped().RecipientName + "</i>");
+                msg = msg.Replace("YYY", "<i>" + EntryNavigator.Instance.ResolveEntryClamped().Caption + "</i>");
             }
             else
-                msg = msg.Replace("YYY", "<i>" + Account.Current.MaskIdentifier(EntryNavigator.Instance.ResolveEntryClamped().RecipientId) + "</i>");
+                msg = msg.Replace("YYY", "<i>" + Account.Current.MaskIdentifier(EntryNavigator.Instance.ResolveEntryClamped().Caption) + "</i>");
 
 
 
 
-            msg = msg.Replace("XXX", "<i>" + ConfigTable.Shared.GetLocalizedCardsTitle(EntryNavigator.Instance.ResolveEntryClamped().CardId) + "</i>");
+            msg = msg.Replace("XXX", "<i>" + ConfigTable.Shared.GetLocalizedCardsTitle(EntryNavigator.Instance.ResolveEntryClamped().Index) + "</i>");
 
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousure"), msg, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"), new UnityAction(OnContinueToSendPremGiftPositive), new UnityAction(OnContinueToSendPremGiftNegative), ViewId.popupQuitConfirm, 0.25f, 28);
             return;
@@ -138,9 +138,9 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public void OnBreakCardClick()
     {
-        if (selectedCardIndex >= 0 && EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null && EntryNavigator.Instance.LookupEntryById(selectedCardIndex).OwnedCount > 0)
+        if (selectedCardIndex >= 0 && EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null && EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width > 0)
         {
-            string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cardbreakconfirmationbody").Replace("XXX", "<b>" + GameBalanceConfig.Instance.GetCbToSp(EntryNavigator.Instance.LookupEntryById(selectedCardIndex).BreakValue).ToString() + "</b>");
+            string msg = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cardbreakconfirmationbody").Replace("XXX", "<b>" + GameBalanceConfig.Instance.GetCbToSp(EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Height).ToString() + "</b>");
 
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousure"), msg, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcollectedcardbreakv2"), new UnityAction(OnCardBreakPositive), new UnityAction(OnGenericDoNothing), ViewId.popupEnergyHint, 0.15f);
         }
@@ -166,7 +166,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         string msg = "";
 
-        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).AnthologyIndex.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
+        msg = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardId) ?? "").Replace("YYY", "<i>" + AssetQueries.GetString(cardId, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardId).OffsetY.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
         if (profileData.IsLoaded && !profileData.Footer.Equals(Account.Current.CurrentSession.Footer))   //This profile belongs to someone else
         {

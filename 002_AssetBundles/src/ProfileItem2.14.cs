@@ -73,23 +73,23 @@ public partial class ProfileItem2 : MonoBehaviour
 
         AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCutsceneView, -1, -1, DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
 
-        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterCardID(), this.pendingCutscene.GetChapterCardPGID(), DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.ReadTitleAspNumber(), this.pendingCutscene.ReadTitleAspSuffixNumber(), DownloadProceedMode.finishDownloadAndProceed, false, true, false, null, -1, false, "", false, false);
 
         // Optional packs are queued only when both IDs are non-negative and the list is non-empty.
-        if (this.pendingCutscene.GetMovieSceneID() >= 0 && this.pendingCutscene.GetMoviePGID() >= 0 && this.pendingCutscene.music.Length > 0)
+        if (this.pendingCutscene.ReadCodePrefixNumber() >= 0 && this.pendingCutscene.ReadCodeAspNumber() >= 0 && this.pendingCutscene.Caption.Length > 0)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetMovieSceneID(), this.pendingCutscene.GetMoviePGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.ReadCodePrefixNumber(), this.pendingCutscene.ReadCodeAspNumber(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
         }
-        if (this.pendingCutscene.GetChapterSfxID() >= 0 && this.pendingCutscene.GetSfxPGID() >= 0 && this.pendingCutscene.sfx.Length > 0)
+        if (this.pendingCutscene.ReadExtraAbsNumber() >= 0 && this.pendingCutscene.ReadExtraAspNumber() >= 0 && this.pendingCutscene.Detail.Length > 0)
         {
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterSfxID(), this.pendingCutscene.GetSfxPGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.ReadExtraAbsNumber(), this.pendingCutscene.ReadExtraAspNumber(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, false, "", false, false);
         }
 
         // Unlike music and sfx, boss sfx has no length check. It goes through the no-skip queue
         // with the device policy flag.
-        if (this.pendingCutscene.GetChapterSfxBossID() >= 0 && this.pendingCutscene.GetSfxBossPGID() >= 0)
+        if (this.pendingCutscene.ReadLinkAbsNumber() >= 0 && this.pendingCutscene.ReadLinkAspNumber() >= 0)
         {
-            AssetsManager.Instance.QueueAssetBundleDownloadNoSkip(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.GetChapterSfxBossID(), this.pendingCutscene.GetSfxBossPGID(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, "", false, DeviceTierUtility.IsBlockedByPolicy());
+            AssetsManager.Instance.QueueAssetBundleDownloadNoSkip(AssetBundleKind.AssetBundleStoryAssetPack, this.pendingCutscene.ReadLinkAbsNumber(), this.pendingCutscene.ReadLinkAspNumber(), DownloadProceedMode.finishDownloadAndProceed, true, true, false, null, -1, "", false, DeviceTierUtility.IsBlockedByPolicy());
         }
 
         // Queued last, after every story pack above.

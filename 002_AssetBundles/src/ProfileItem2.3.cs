@@ -49,10 +49,10 @@ public partial class ProfileItem2 : MonoBehaviour{
                     } else if (validatedUID.Equals(Account.Current.Email)) {
                         CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0.25f);
                     } else {
-                        EntryNavigator.Instance.ResolveEntryClamped().RecipientName = validatedUID;
+                        EntryNavigator.Instance.ResolveEntryClamped().Caption = validatedUID;
                         // The encoded name is blanked so that an earlier nickname entry cannot
                         // leave a stale value next to this UID.
-                        EntryNavigator.Instance.ResolveEntryClamped().RecipientNameEncoded = "";
+                        EntryNavigator.Instance.ResolveEntryClamped().Description = "";
                         OnSendGiftClick();
                     }
                 } else showError = true;
@@ -79,8 +79,8 @@ public partial class ProfileItem2 : MonoBehaviour{
             } else if (validatedUID.Equals(Account.Current.CurrentSession.Nickname)) {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0.25f, 28);
             } else {
-                EntryNavigator.Instance.ResolveEntryClamped().RecipientName = validatedUID;
-                EntryNavigator.Instance.ResolveEntryClamped().RecipientNameEncoded = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(validatedUID.ToLowerInvariant()));
+                EntryNavigator.Instance.ResolveEntryClamped().Caption = validatedUID;
+                EntryNavigator.Instance.ResolveEntryClamped().Description = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(validatedUID.ToLowerInvariant()));
                 OnSendGiftClick();
             }
         } else showError = true;
@@ -122,7 +122,7 @@ public partial class ProfileItem2 : MonoBehaviour{
                 StartCoroutine(CardGiftDisappearCoroutine());
                 return;
             }
-            // A negative gift CardId leaves the current selection unchanged.
+            // A negative gift card index leaves the current selection unchanged.
             if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0) {
                 EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.Index);
                 if (friendGiftData.Gift.Label != null && friendGiftData.Gift.Label.Length > 0) {

@@ -210,7 +210,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	private string BuildCardCopiesHint(int cardId)
 	{
-		return LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardhintoncopiesv2").Replace("YYY", LocalizedTextProvider.Default.GetDecodedTextByIdSelected(750 + ConfigTable.Shared.GetRarValue(cardId)) + GameConfig2.EmojiIconTable[ConfigTable.Shared.GetRarValue(cardId)]).Replace("WWW", EntryNavigator.Instance.LookupEntryById(cardId).NAINIIPHAIN.ToString() + GameConfig2.EmojiIconIndex67).Replace("QQQ", EntryNavigator.Instance.LookupEntryById(cardId).MKLLIOOMELC.ToString() + GameConfig2.EmojiIconIndex75);
+		return LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardhintoncopiesv2").Replace("YYY", LocalizedTextProvider.Default.GetDecodedTextByIdSelected(750 + ConfigTable.Shared.GetRarValue(cardId)) + GameConfig2.EmojiIconTable[ConfigTable.Shared.GetRarValue(cardId)]).Replace("WWW", EntryNavigator.Instance.LookupEntryById(cardId).OffsetX.ToString() + GameConfig2.EmojiIconIndex67).Replace("QQQ", EntryNavigator.Instance.LookupEntryById(cardId).Width.ToString() + GameConfig2.EmojiIconIndex75);
 	}
 
 	private void ReservedHookA()

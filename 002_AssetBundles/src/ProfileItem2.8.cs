@@ -14,7 +14,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		// Sending proceeds when either the selected profile has a footer or the current entry has
 		// a user id. Otherwise the method does nothing and shows no feedback.
-		if (((selectedProfile != null) && (selectedProfile.Footer.Length > 0)) || (EntryNavigator.Instance.ResolveEntryClamped().UserId.Length > 0))
+		if (((selectedProfile != null) && (selectedProfile.Footer.Length > 0)) || (EntryNavigator.Instance.ResolveEntryClamped().Caption.Length > 0))
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialmessagesending"), 0);
 			LobbyUserInterface.Instance.ShowLetterAppearAnimation(true, "");
@@ -39,32 +39,32 @@ public partial class ProfileItem2 : MonoBehaviour
 			if ((selectedProfile != null) && (selectedProfile.Footer.Length > 0))
 			{
 				socialItemJSON.Add("frsgcpid", selectedProfile.Footer);
-				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardPID.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().CardId.ToString(), false, false);
+				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardPID.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 			}
-			else if (EntryNavigator.Instance.ResolveEntryClamped().Nick.Length > 0)
+			else if (EntryNavigator.Instance.ResolveEntryClamped().Description.Length > 0)
 			{
-				socialItemJSON.Add("frsgcnick", EntryNavigator.Instance.ResolveEntryClamped().Nick);
-				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardNick.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().CardId.ToString(), false, false);
+				socialItemJSON.Add("frsgcnick", EntryNavigator.Instance.ResolveEntryClamped().Description);
+				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardNick.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 			}
 			else
 			{
 				// This branch is reached only when there is no usable selected profile footer and
-				// no nick. By the guard above, UserId is non-empty here.
-				socialItemJSON.Add("frsgcuid", EntryNavigator.Instance.ResolveEntryClamped().UserId);
-				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardUID.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().CardId.ToString(), false, false);
+				// no nick. By the guard above, Caption (the recipient UID) is non-empty here.
+				socialItemJSON.Add("frsgcuid", EntryNavigator.Instance.ResolveEntryClamped().Caption);
+				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardUID.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 			}
 
-			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCard.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().CardId.ToString(), false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCard.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 
 			if (customMessage.Length > 0)
 			{
 				// The message is sent base64-encoded under a key ending in 64. An empty message
 				// adds no key and logs no message event.
 				socialItemJSON.Add("frsgcmsg64", AppUtilities.EncodeBase64Text(customMessage));
-				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardMsg.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().CardId.ToString(), false, false);
+				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardMsg.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 			}
 
-			socialItemJSON.Add("frsgccid", EntryNavigator.Instance.ResolveEntryClamped().CardId);
+			socialItemJSON.Add("frsgccid", EntryNavigator.Instance.ResolveEntryClamped().Index);
 
 			// While IsSwitchingUser is set, the hall-of-fame back button goes through
 			// OnProfileClick instead of rebuilding from the current session.
@@ -178,7 +178,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			if ((selectedCardIndex >= 0) && (EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null))
 			{
-				int num = EntryNavigator.Instance.LookupEntryById(selectedCardIndex).CopiesLeft;
+				int num = EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width;
 				text = text + "\n\n" + "<align=\"center\"><size=100%><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cardcollectecdopyleft").Replace("XXX", num.ToString());
 			}
 
@@ -249,8 +249,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		string textInfo = "";
 
 		// Fills the XXX, YYY and ZZZ placeholders. LookupEntryById(cardIndex) must return an entry
-		// here, since its AnthologyId is read without a check.
-		textInfo = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardIndex)).Replace("YYY", "<i>" + AssetQueries.GetString(cardIndex, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardIndex).AnthologyId.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
+		// here, since its OffsetY (anthology) is read without a check.
+		textInfo = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardIndex)).Replace("YYY", "<i>" + AssetQueries.GetString(cardIndex, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardIndex).OffsetY.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
 		// This branch is for another player's loaded profile, because its footer differs from the
 		// own session's footer. The else branch covers the own profile and a profile that is not

@@ -184,7 +184,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                     transform.GetComponent<ContentFavoriteItem>().imageThumb.sprite = cutsceneSprite;
                     // Find returns null when no entry has this UniqueId, and that null is passed
                     // to the popup as is.
-                    RecordParser cutscene = profileData.GetCutsceneEntries().Find(x => x.UniqueId.Equals(uniqueId));
+                    RecordParser cutscene = profileData.GetCutsceneEntries().Find(x => x.RecordId.Equals(uniqueId));
                     transform.GetComponent<UnityEngine.UI.Button>();
                     transform.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
