@@ -364,7 +364,7 @@ public partial class Account
             authToken = json["oid"];
             if (authToken == null || authToken.Length == 0)
             {
-                authToken = GetCachedSessionKey();
+                authToken = GetCachedIdentifier();
             }
 
             // -1 means no active slot. GetSnapshot returns null in that case.
@@ -521,7 +521,7 @@ public partial class Account
                         SaveStateSync storySave = new SaveStateSync(storyArray[i].AsObject, lightLoad);
                         // Only the first save for an asset index in this slot is kept. Later saves
                         // with the same index are logged, left out, and set foundDuplicate.
-                        if (GetStorySave(storySave.State.Index, slot) == null)
+                        if (GetStorySave2(storySave.State.Index, slot) == null)
                         {
                             // Moving components into anthology saves happens only on a full load
                             // and only for slot 0.
@@ -530,9 +530,9 @@ public partial class Account
                                 // First pass: persistent components in Extra always overwrite the
                                 // anthology's components once an anthology save is found or
                                 // created.
-                                if (storySave.Extra.AvatarComponents.Count > 0)
+                                if (storySave.Extra.Labels.Count > 0)
                                 {
-                                    totalPersistentFound += storySave.Extra.AvatarComponents.Count;
+                                    totalPersistentFound += storySave.Extra.Labels.Count;
                                     SaveSlotData anthologySave = null;
                                     // An anthology save whose SecondaryIndex equals the story's
                                     // asset index is used first. The lookup table is tried only if
@@ -604,8 +604,8 @@ public partial class Account
                                     {
                                         // New lists are built, so the anthology does not share
                                         // list instances with the story save.
-                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.AvatarComponents);
-                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.AvatarPackIds);
+                                        anthologySave.AvatarComponents = new List<string>(storySave.Extra.Labels);
+                                        anthologySave.AvatarPackIds = new List<int>(storySave.Extra.Ids);
                                         totalOffloaded += anthologySave.AvatarComponents.Count;
                                     }
                                     else
@@ -741,7 +741,7 @@ public partial class Account
                 {
                     FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.bugRep.ToString(), DiagnosticEvent.handBfix.ToString(), AnalyticsEvent.bugDupStr.ToString(), false, false);
                     AppUtilities.DiscardNoticeB("All stories will be synced with server due to duplicate save system error.");
-                    ResetStoryProgress();
+                    UnlockAllStories();
                 }
             }
 

@@ -421,7 +421,7 @@ public class FocusItem : MonoBehaviour
                 // from last.
                 if ((SaveSeasonIndex % 5 != 0) && (tempCurrentEpisodeIndex == 0))
                 {
-                    currentMax = Account.Current.GetStorySave(SaveSeasonIndex - 1, -1);
+                    currentMax = Account.Current.GetStorySave2(SaveSeasonIndex - 1, -1);
                 }
 
                 int total = 0;
@@ -1009,7 +1009,7 @@ public class FocusItem : MonoBehaviour
         }
 
         // Shown once per opening. eventEndedShown blocks repeats and is cleared in CloseFocus.
-        if (isLiveEventCard && !hideEventTimer && !eventEndedShown && liveEventData.PrimaryRange.GetClippedRealSecondsPassedFromStart() < 1)
+        if (isLiveEventCard && !hideEventTimer && !eventEndedShown && liveEventData.PrimaryRange.GetRemaining() < 1)
         {
             eventEndedShown = true;
 

@@ -237,9 +237,9 @@ public partial class ProfileItem2 : MonoBehaviour
 			// whose label and handler depend on HasTradedCard.
 			if (EntryNavigator.Instance.LookupEntryById(targetCardId).Width > 0)
 			{
-				if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
+				if (EntryNavigator.Instance.LookupEntryById(targetCardId).Id > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
 				{
-					if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0)
+					if (EntryNavigator.Instance.LookupEntryById(targetCardId).Id > 0)
 					{
 						if (Account.Current.HasTradedCard(targetCardId))
 						{
@@ -286,9 +286,9 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else
 			{
-				if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
+				if (EntryNavigator.Instance.LookupEntryById(targetCardId).Id > 0 || EntryNavigator.Instance.IsEntryVisible(targetCardId))
 				{
-					if (EntryNavigator.Instance.LookupEntryById(targetCardId).OffsetX > 0)
+					if (EntryNavigator.Instance.LookupEntryById(targetCardId).Id > 0)
 					{					
 							if (Account.Current.HasTradedCard(targetCardId))
 							{

@@ -131,7 +131,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         StoryFilter result = StoryFilter.filterUnknown;
         foreach(AssetAnthology assetAnthology in AssetsManager.GetInstance().anthologyAssets)
         {
-            AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdJ(assetAnthology.header.index);
+            AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdF(assetAnthology.header.index);
             if(assetAnthology.header.index == anthologyIndex && descriptor != null)
             {
                 if(descriptor.PrimaryFilter != StoryFilter.filterNone && descriptor.PrimaryFilter != StoryFilter.filterAll && descriptor.PrimaryFilter != StoryFilter.newFilterContemporary && descriptor.PrimaryFilter != StoryFilter.hintTryAgain && descriptor.PrimaryFilter != StoryFilter.hintEpisodicStories && descriptor.PrimaryFilter != StoryFilter.filterHistorical && descriptor.PrimaryFilter != StoryFilter.hintAllStories && descriptor.PrimaryFilter != StoryFilter.filterCompleted)
@@ -242,7 +242,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     
     private void RestartApplication()
     {
-        AppManager.GetInstance().RestartApp(true, true);
+        AppManager.Instance.RestartApp(true, true);
     }
     private void DisableCameras2()
     {
@@ -333,7 +333,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
                                 if(j == slotData.ReadProgress(-1))
                                 {
-                                    SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
+                                    SaveStateSync storySave = Account.Current.GetStorySave2(storyHeader.index, -1);
                                     if(null != storySave)
                                     {
                                         if(storySave.State.Progress[1] >= 0 && storySave.State.Progress[0] < 30)

@@ -411,7 +411,7 @@ public class SceneRewardManager : MonoBehaviour
         LobbyTopMatchSelectorManager.updatePlayerPrefsWithAvatarDataOnAwake = true;
 
         Account.Current.SwapOutUserProfile();
-        Account.Current.CopyPendingCardLists();
+        Account.Current.RebuildTradeLists();
 
         EnsureCooldown();
         
@@ -491,7 +491,7 @@ public class SceneRewardManager : MonoBehaviour
             }
 
             //Is double reward per show per story chapter done, all ads providers included?
-            doubleRewardDone = Account.Current.IsEveryFifthStory(actState.State.Index, actState.State.Progress[1]);
+            doubleRewardDone = Account.Current.HasStoryFlag(actState.State.Index, actState.State.Progress[1]);
             
             // If the range check throws, isNewAct keeps its value, which is false on first enable,
             // and the default reward applies.
@@ -527,7 +527,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetFacrValue(), 0.5f, statAnimationDelay);
 
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetFacrValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetFacrValue());
                 }
                 else if(isNewAct) // Act milestone
                 {
@@ -535,7 +535,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetLacrValue(), 0.5f, statAnimationDelay);
                     
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetLacrValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetLacrValue());
                 }
                 else
                 {
@@ -543,7 +543,7 @@ public class SceneRewardManager : MonoBehaviour
                     
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetHcfcValue(), 0.5f, statAnimationDelay);
                     
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetHcfcValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetHcfcValue());
                 }
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
@@ -609,7 +609,7 @@ public class SceneRewardManager : MonoBehaviour
 
                     textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(GameBalanceConfig.Instance.GetBlankKeyValue(), 0.5f, statAnimationDelay);
                         
-                    Account.Current.FirstTypeGained.Add(GameBalanceConfig.Instance.GetBlankKeyValue());
+                    Account.Current.FirstTypeGained.AddToValue(GameBalanceConfig.Instance.GetBlankKeyValue());
 
                     bool doubleRewardButtonHandled = false;
 
