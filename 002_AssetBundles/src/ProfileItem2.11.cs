@@ -72,7 +72,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation ();
 
-		// Only a gift with a non-negative IGUserId is recorded as accepted friend data. Both
+		// Only a gift with a non-negative card index is recorded as accepted friend data. Both
 		// buttons of that popup lead to ShowGiftCollectedPopup.
 		if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0)
 		{
@@ -338,7 +338,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	public void OnCardBreakPositive()
 	{
 		// Breaking needs a selected card (index -1 means none) that exists and has a positive
-		// CardBarValue. Otherwise nothing happens and no popup is shown.
+		// copy count (Width). Otherwise nothing happens and no popup is shown.
 		if (selectedCardIndex >= 0 &&
 			EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null &&
 			EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width > 0)

@@ -122,7 +122,7 @@ public partial class ProfileItem2 : MonoBehaviour{
                 StartCoroutine(CardGiftDisappearCoroutine());
                 return;
             }
-            // A negative gift CardId leaves the current selection unchanged.
+            // A negative gift card index leaves the current selection unchanged.
             if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0) {
                 EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.Index);
                 if (friendGiftData.Gift.Label != null && friendGiftData.Gift.Label.Length > 0) {

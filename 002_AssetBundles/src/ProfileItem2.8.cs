@@ -49,7 +49,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			else
 			{
 				// This branch is reached only when there is no usable selected profile footer and
-				// no nick. By the guard above, UserId is non-empty here.
+				// no nick. By the guard above, Caption (the recipient UID) is non-empty here.
 				socialItemJSON.Add("frsgcuid", EntryNavigator.Instance.ResolveEntryClamped().Caption);
 				FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.socCards.ToString(), DiagnosticEvent.cdSendCardUID.ToString(), "card" + EntryNavigator.Instance.ResolveEntryClamped().Index.ToString(), false, false);
 			}
@@ -249,7 +249,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		string textInfo = "";
 
 		// Fills the XXX, YYY and ZZZ placeholders. LookupEntryById(cardIndex) must return an entry
-		// here, since its AnthologyId is read without a check.
+		// here, since its OffsetY (anthology) is read without a check.
 		textInfo = "<align=\"center\"><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcardvolinfonotev2").Replace("XXX", ConfigTable.Shared.GetBdhPlusOneText(cardIndex)).Replace("YYY", "<i>" + AssetQueries.GetString(cardIndex, "cardschar", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>").Replace("ZZZ", "<i>" + AssetQueries.GetString("anthology" + EntryNavigator.Instance.LookupEntryById(cardIndex).OffsetY.ToString(), "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>") + "<alpha=#FF><align=\"left\">";
 
 		// This branch is for another player's loaded profile, because its footer differs from the
