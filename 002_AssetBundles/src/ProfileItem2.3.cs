@@ -49,10 +49,10 @@ public partial class ProfileItem2 : MonoBehaviour{
                     } else if (validatedUID.Equals(Account.Current.Email)) {
                         CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0.25f);
                     } else {
-                        EntryNavigator.Instance.ResolveEntryClamped().RecipientName = validatedUID;
+                        EntryNavigator.Instance.ResolveEntryClamped().Caption = validatedUID;
                         // The encoded name is blanked so that an earlier nickname entry cannot
                         // leave a stale value next to this UID.
-                        EntryNavigator.Instance.ResolveEntryClamped().RecipientNameEncoded = "";
+                        EntryNavigator.Instance.ResolveEntryClamped().Description = "";
                         OnSendGiftClick();
                     }
                 } else showError = true;
@@ -79,8 +79,8 @@ public partial class ProfileItem2 : MonoBehaviour{
             } else if (validatedUID.Equals(Account.Current.CurrentSession.Nickname)) {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestwarnyou2"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0.25f, 28);
             } else {
-                EntryNavigator.Instance.ResolveEntryClamped().RecipientName = validatedUID;
-                EntryNavigator.Instance.ResolveEntryClamped().RecipientNameEncoded = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(validatedUID.ToLowerInvariant()));
+                EntryNavigator.Instance.ResolveEntryClamped().Caption = validatedUID;
+                EntryNavigator.Instance.ResolveEntryClamped().Description = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(validatedUID.ToLowerInvariant()));
                 OnSendGiftClick();
             }
         } else showError = true;
@@ -122,13 +122,13 @@ public partial class ProfileItem2 : MonoBehaviour{
                 StartCoroutine(CardGiftDisappearCoroutine());
                 return;
             }
-            // A negative gift CardId leaves the current selection unchanged.
-            if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.CardId >= 0) {
-                EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.CardId);
-                if (friendGiftData.Gift.Message != null && friendGiftData.Gift.Message.Length > 0) {
+            // A negative gift card index leaves the current selection unchanged.
+            if (friendGiftData != null && friendGiftData.Gift != null && friendGiftData.Gift.Index >= 0) {
+                EntryNavigator.Instance.SelectEntryById(friendGiftData.Gift.Index);
+                if (friendGiftData.Gift.Label != null && friendGiftData.Gift.Label.Length > 0) {
                     // A gift message is kept in both the options state and the value passed on, so
                     // it survives the options popup being reopened.
-                    cardOptionsState = cardMp4 = friendGiftData.Gift.Message;
+                    cardOptionsState = cardMp4 = friendGiftData.Gift.Label;
                 }
             }
             EventDispatcher.Instance.Dispatch("OnLobbyStartFireworksEffectAutoHide", 0.0f);
@@ -190,17 +190,17 @@ public partial class ProfileItem2 : MonoBehaviour{
 			for (int i = 0; i < achievement.Entries.Count; i++) {
 				// Only levels from 1 to 100 are listed as percentages. Zero and values above 100
 				// are skipped and do not count.
-				if (achievement.Entries[i].BaseLevel > 0 && achievement.Entries[i].BaseLevel < 101) {
+				if (achievement.Entries[i].Secondary > 0 && achievement.Entries[i].Secondary < 101) {
 					if (count > 0) {
 						description += ", ";
 					}
-					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].AnthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
+					string anthologyTitle = AssetQueries.GetString("anthology" + achievement.Entries[i].Primary, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage());
 					if (count == 0) {
 						// Only the first listed entry carries the lowercased "top" word. Later
 						// ones show just the percentage.
-						description = description + anthologyTitle + " (" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop").ToLowerInvariant() + " " + achievement.Entries[i].BaseLevel + "%)";
+						description = description + anthologyTitle + " (" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialtop").ToLowerInvariant() + " " + achievement.Entries[i].Secondary + "%)";
 					} else {
-						description = description + anthologyTitle + " (" + achievement.Entries[i].BaseLevel + "%)";
+						description = description + anthologyTitle + " (" + achievement.Entries[i].Secondary + "%)";
 					}
 					count++;
 				}

@@ -111,31 +111,31 @@ public class RewardsItem : MonoBehaviour
     /// </summary>
     public void CloseFocusWithHide()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         this.HidePanelSoft();
     }
 
     public void CloseFocusPanel()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnB();
+        ApplicationFocusManager.Activate();
         this.PreCloseFocus();
     }
 
     public void CloseFocusImmediately()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         this.PreCloseFocus();
     }
 
     public void ClosePanelImmediately()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnE();
+        ApplicationFocusManager.Activate();
         this.HidePanelFully();
     }
 
     public void CloseAndHidePanel()
     {
-        ApplicationFocusManager.ApplyPendingSyncOnD();
+        ApplicationFocusManager.Activate();
         this.HidePanelFully();
     }
 
@@ -238,7 +238,7 @@ public class RewardsItem : MonoBehaviour
     {
         // Shown with its timer while the count is below 3, e.g. at 2 but not at 3. The hidden
         // branch leaves the timer block untouched.
-        if (Account.Current.FirstTypeSpent.NMNHIMAKJJO() < 3)
+        if (Account.Current.FirstTypeSpent.GetValue() < 3)
         {
             this.rewardFreeTea.gameObject.SetActive(true);
             this.rewardFreeTea.timerBlock.gameObject.SetActive(true);

@@ -118,7 +118,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     void ShowRestartOrUpgradePopup()
     {
-        if (GameBalanceConfig.GetInstance().IsEgssSet() || Account.Current.IsStoryFlagSet(-12))
+        if (GameBalanceConfig.GetInstance().IsEgssSet() || Account.Current.IsCompletedFlagSet(-12))
         {
             if (DeviceTierUtility.IsTelemetryEnabled())
             {
@@ -156,7 +156,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             AssetAnthology item = AssetsManager.GetInstance().anthologyAssets[r];
 
-            AnthologyDescriptor progressData = JsonRecordLoader.FindEntryByIdA(item.header.index);
+            AnthologyDescriptor progressData = JsonRecordLoader.FindEntryByIdF(item.header.index);
 
             if (item.header.index == anthologyIndex && null != progressData)
             {
@@ -407,7 +407,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     public void OnSetupRecommendedCheck()
     {
-        if (true == Account.Current.IsFlagSet(121))
+        if (true == Account.Current.IsCompletedFlagSet(121))
         {
             StartOnboardingTutorial();
         }

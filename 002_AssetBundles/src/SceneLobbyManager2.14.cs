@@ -141,7 +141,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				continue;
 			}
-			if (storyFilter == StoryFilter.filterFavorites && Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets).Count == 0)
+			if (storyFilter == StoryFilter.filterFavorites && Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets).Count == 0)
 			{
 				continue;
 			}
@@ -304,11 +304,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
-				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanShowOffer(liveEventDesc))
+				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanClaimReward(liveEventDesc))
 				{
-					if (liveEventDesc.SecondaryRange.IsOpenEnded() || liveEventDesc.SecondaryRange.GetRemainingHours() <= 614f)
+					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 614f)
 					{
-						Account.Current.RecordDeckEntry(liveEventDesc);
+						Account.Current.RecordEvent(liveEventDesc);
 						num = num2 - 1;
 						flag = true;
 					}
@@ -352,7 +352,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.GetCountryCode(), true, true);
 		}
-		FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
+		FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
 		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);
 		if (DeviceTierUtility.IsTutorialComplete())
 		{
@@ -360,11 +360,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		else
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceChecked().TrackGatedEventTwo(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.TrackGatedEventTwo(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
 		}
 		if (DeviceTierUtility.IsShareEnabled())
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceSilent().TrackGatedEventThree(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
 		}
 		else
 		{
@@ -376,7 +376,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		else
 		{
-			FirebaseAnalyticsManager.GetSharedInstanceChecked().LogEvent(false, FeatureEvent.cdnActiv.ToString(), DiagnosticEvent.rcMissing.ToString(), AnalyticsEvent.rcMissingLobby.ToString(), false, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.cdnActiv.ToString(), DiagnosticEvent.rcMissing.ToString(), AnalyticsEvent.rcMissingLobby.ToString(), false, true);
 		}
 		profileItemRect = recommendedSetupButton.GetComponent<RectTransform>();
 		profileFadeRect = shuffleButton.GetComponent<RectTransform>();
@@ -494,7 +494,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				// after all anthology items, replaces the middle focus.
 				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(liveEventDesc))
 				{
-					if (liveEventDesc.SecondaryRange.IsOpenEnded() || liveEventDesc.SecondaryRange.GetRemainingHours() <= 1f)
+					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 1f)
 					{
 						Account.Current.RecordEvent(liveEventDesc);
 						num = num2 - 1;

@@ -329,27 +329,27 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             return;
         }
 
-        if (!Account.Current.IsStoryFlagSet(-68))
+        if (!Account.Current.IsCompletedFlagSet(-68))
         {
             Account.Current.SetFlagBit(-9);
         }
-        else if (!Account.Current.IsFlagSet(-100))
+        else if (!Account.Current.IsCompletedFlagSet(-100))
         {
             Account.Current.SetFlagBit(73);
         }
-        else if (!Account.Current.IsFlagSet(-120))
+        else if (!Account.Current.IsCompletedFlagSet(-120))
         {
             Account.Current.SetFlagBit(89);
         }
-        else if (!Account.Current.IsFlagSet(57))
+        else if (!Account.Current.IsCompletedFlagSet(57))
         {
             Account.Current.SetFlagBit(121);
         }
-        else if (!Account.Current.IsFlagSet(70))
+        else if (!Account.Current.IsCompletedFlagSet(70))
         {
             Account.Current.SetFlagBit(123);
         }
-        else if (!Account.Current.IsFlagSet(-51))
+        else if (!Account.Current.IsCompletedFlagSet(-51))
         {
             Account.Current.SetFlagBit(-100);
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(
@@ -435,7 +435,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         StoryFilter filterDesactivado = StoryFilter.filterFavorites;
 
-        bool anyFavoriteStory = Account.Current.GetStartedAnthologyIds(AssetsManager.Instance.anthologyAssets).Count > 0;
+        bool anyFavoriteStory = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets).Count > 0;
 
         if (!anyFavoriteStory)
         {

@@ -494,10 +494,10 @@ public partial class SceneStoryManager : MonoBehaviour
                     }
                 }
             }
-            int npcAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetNpcAvatarCount();
+            int npcAvatarCount = Account.Current.GetActiveStory2(-1).Data.GetAvatarSnapshotCount();
             for (int i = 0; i < npcAvatarCount; i++)
             {
-                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetNpcAvatarAt(i);
+                ContentDescriptor descriptor = Account.Current.GetActiveStory2(-1).Data.GetAvatarSnapshot(i);
                 for (int part = 0; part < 6; part++)
                 {
                     if (null != descriptor && null != descriptor.Components[part] && descriptor.Components[part].Length > 0)
