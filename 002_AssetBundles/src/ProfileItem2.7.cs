@@ -371,7 +371,7 @@ public partial class ProfileItem2 : MonoBehaviour
         if (backButtonHolder.Count > 0)
         {
             string backSlot = backButtonHolder[backButtonHolder.Count - 1]; backButtonHolder.RemoveAt(backButtonHolder.Count - 1);
-            LobbyUserInterface.Instance.MakeCanvasVisible(backSlot);
+            GameObject.Find(backSlot)?.SetActive(true);
         }
         mainScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
         mainScrollView.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0;

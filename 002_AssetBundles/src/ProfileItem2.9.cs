@@ -60,7 +60,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             // The handler reads profileData.IsLoaded at click time, not the profile passed in.
             // Because id is declared inside the loop, each card opens its own info.
             gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(()
-                => LobbyUserInterface.Instance.GetPopupCardInfo().SetCardInfo(id, profileData.IsLoaded, true));
+                => OnTradingCardClickFromMyProfile(id));
         }
 
         // All listeners are removed and both the press animation and the button are disabled.
@@ -100,7 +100,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                     if (!profileData.IsLoaded)
                         component2.onClick.AddListener(ShowCharactersPage);
                     else
-                        component2.onClick.AddListener(() => LobbyUserInterface.Instance.ShowPopupProfileFavoriteChars(charSprite, profileData.Nickname));
+                        component2.onClick.AddListener(() => OnProfileHintRequested(charSprite.name));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(favoriteChars.GetComponent<UnityEngine.RectTransform>());
@@ -182,20 +182,18 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                         str = favoriteCutscenes[index];
                     UnityEngine.Sprite cutsceneSprite = AssetsManager.Instance.profileDataAsset.FindCutsceneSpriteByEnv(str);
                     transform.GetComponent<ContentFavoriteItem>().imageThumb.sprite = cutsceneSprite;
-                    // Find returns null when no entry has this UniqueId, and that null is passed
-                    // to the popup as is.
+                    // Find returns null when no entry has this RecordId; ViewCutscene then does
+                    // nothing.
                     RecordParser cutscene = profileData.GetCutsceneEntries().Find(x => x.RecordId.Equals(uniqueId));
                     transform.GetComponent<UnityEngine.UI.Button>();
                     transform.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
                         transform.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
-                            => LobbyUserInterface.Instance.ShowPopupProfileFavoriteCutscene(uniqueId, false, cutsceneSprite, cutscene));
+                            => ViewCutscene(cutscene));
                     else
                         transform.GetComponent<UnityEngine.UI.Button>().onClick
                                  .AddListener(()
-                                                  => LobbyUserInterface.Instance
-                                                                       .ShowPopupProfileFavoriteCutscene(uniqueId, true,
-                                                                           cutsceneSprite, cutscene, profileData.Nickname));
+                                                  => ShowAnthologyCutPopup(str));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(this.favoriteCutscenes.GetComponent<UnityEngine.RectTransform>());
@@ -232,7 +230,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
                     UnityEngine.Object.Instantiate(cardItem, transform).GetComponent<ContentCardItem>();
                 contentCardItem.SetContent(id, profile.IsLoaded, viewportUpDownMargins, false, false);
                 contentCardItem.onCardPressButton.onClick.AddListener(()
-                    => LobbyUserInterface.Instance.GetPopupCardInfo().SetCardInfo(id, profileData.IsLoaded, true));
+                    => OnTradingCardClickFromMyProfile(id));
                 // The trade-match frame appears only on a loaded profile whose Footer differs from
                 // the current session's, and only for ids that are also in the matching list.
                 if (profile.IsLoaded && !Account.Current.CurrentSession.Footer.Equals(profile.Footer)
@@ -261,7 +259,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(anthologyAchievementItem, transform);
             gameObject.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
             gameObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
-                => LobbyUserInterface.Instance.GetPopupAnthologyAchievementInfo().SetAchievementInfo(achievementId));
+                => OnAnthologyAchievementClick(achievementId));
         }
 
         // Only this handler is removed. The button is also disabled below, so a second press
