@@ -443,7 +443,7 @@ public partial class SceneStoryManager : MonoBehaviour
         if (StoryStep3.LaunchCount == 1 && null != storyChatPrefab)
         {
             // The chat can be null, so it is checked before Open.
-            if (Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel() != null) Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel().Open();
+            if (Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel() != null) Account.Current.GetActiveStory2(-1).Data.GetDefaultChannel().RollOverEmptyCapped();
         }
     }
 
