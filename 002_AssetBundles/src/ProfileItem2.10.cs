@@ -233,7 +233,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			string popupTitle = ConfigTable.Shared.GetLocalizedCardsTitle(targetCardId);
 			string btn1Txt = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialcollectedcardbreakv2");
 			
-			// A CollectionLevel above 0 adds the break button. An event card gets a trade toggle
+			// A copy count (Width) above 0 adds the break button. An event card gets a trade toggle
 			// whose label and handler depend on HasTradedCard.
 			if (EntryNavigator.Instance.LookupEntryById(targetCardId).Width > 0)
 			{
