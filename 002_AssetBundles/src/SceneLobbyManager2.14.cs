@@ -350,29 +350,29 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		downloadRestricted = true;
 		if (GeoLocationManager.GetCountryCode().Equals("notenoughstats"))
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventOne(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.GetCountryCode(), true, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.socFeatrs.ToString(), LanguageManager.SharedInstance.GetSelectedLanguage().ToString(), GeoLocationManager.GetCountryCode(), true, true);
 		}
-		FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
-		FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);
+		FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.bugRep.ToString(), DisplayQualityManager.GetHdLabelAlt(), DisplayQualityManager.GetEtcKey(), false, false);
+		FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.socEdit.ToString(), DeviceTierUtility.GetDefaultDeviceTier().ToString(), false, true);
 		if (DeviceTierUtility.IsTutorialComplete())
 		{
-			FirebaseAnalyticsManager.Instance.TrackGatedEventTwo(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.tutComplete.ToString(), AnalyticsEvent.tutCompleteLobby.ToString(), true, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.d1Ret.ToString(), DiagnosticEvent.tutComplete.ToString(), AnalyticsEvent.tutCompleteLobby.ToString(), true, true);
 		}
 		else
 		{
-			FirebaseAnalyticsManager.Instance.TrackGatedEventTwo(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.chpActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.socEditPic.ToString(), true, false);
 		}
 		if (DeviceTierUtility.IsShareEnabled())
 		{
-			FirebaseAnalyticsManager.Instance.TrackGatedEventThree(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.techDef.ToString(), DiagnosticEvent.shareOn.ToString(), AnalyticsEvent.shareEnabled.ToString(), true, false);
 		}
 		else
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventSix(true, FeatureEvent.bugRep.ToString(), DiagnosticEvent.frRequest.ToString(), AnalyticsEvent.shareDisabled.ToString(), true, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.bugRep.ToString(), DiagnosticEvent.frRequest.ToString(), AnalyticsEvent.shareDisabled.ToString(), true, false);
 		}
 		if (DeviceTierUtility.IsRemoteConfigLoaded())
 		{
-			FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventFive(true, FeatureEvent.socActiv.ToString(), DiagnosticEvent.rcLoaded.ToString(), AnalyticsEvent.rcLoadedLobby.ToString(), true, true);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.socActiv.ToString(), DiagnosticEvent.rcLoaded.ToString(), AnalyticsEvent.rcLoadedLobby.ToString(), true, true);
 		}
 		else
 		{

@@ -371,7 +371,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private void OnStorySplashCheck()
     {
-		FirebaseAnalyticsManager.Instance.TrackGatedEventFive(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.mntRemAds.ToString(), AnalyticsEvent.storySplash.ToString(),true,true);
+		FirebaseAnalyticsManager.Instance.LogEvent(false, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.mntRemAds.ToString(), AnalyticsEvent.storySplash.ToString(),true,true);
         CommonUserInterface.Instance.HideConnectingAnimation();
 		// The lobby is populated only after the fade when splash manager 0 exists. Selection
 		// indices are reset in both branches.

@@ -724,7 +724,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
 
         // Track analytics event
-        FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventTwo(true, FeatureEvent.mntActiv.ToString(),
+        FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.mntActiv.ToString(),
             DiagnosticEvent.d1Board.ToString(), AnalyticsEvent.lbyNoConnection.ToString(), true, false);
 
         CommonUserInterface.Instance.ShowGenericPopupOneOverride(

@@ -520,7 +520,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		OnSocialModeChanged();
 
-		FirebaseAnalyticsManager.Instance.TrackGatedEventTwo(
+		FirebaseAnalyticsManager.Instance.LogEvent(
 			false,
 			FeatureEvent.lobbyShown.ToString(),
 			AssetsManager.cdnDepotForAnalytics,

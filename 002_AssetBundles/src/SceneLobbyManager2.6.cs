@@ -26,7 +26,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		currentlyPlayingAnthology = -1;
 		if (newSaveSystemErrorCode0 >= 0)
 		{
-			FirebaseAnalyticsManager.Instance.TrackGatedEventFive(true, FeatureEvent.newSaveSystem0.ToString(), DiagnosticEvent.saveSystemErrorCode0.ToString() + newSaveSystemErrorCode0.ToString(), "DialogNonPlayerCharacterManager.InputDataIsValid() - step is null.", false, false);
+			FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.newSaveSystem0.ToString(), DiagnosticEvent.saveSystemErrorCode0.ToString() + newSaveSystemErrorCode0.ToString(), "DialogNonPlayerCharacterManager.InputDataIsValid() - step is null.", false, false);
 		}
 		if (newSaveSystemErrorCode1 >= 0)
 		{

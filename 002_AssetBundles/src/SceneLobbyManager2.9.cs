@@ -268,7 +268,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             Account.Current.ActiveSlot = -1;
             entryMode = StoryEntryAction.stayInLobby;
         }
-        FirebaseAnalyticsManager.GetSharedInstance().TrackGatedEventFive(true, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.mntRemAdsClose.ToString(), true, true);
+        FirebaseAnalyticsManager.Instance.LogEvent(true, FeatureEvent.mntActiv.ToString(), DiagnosticEvent.dldFail.ToString(), AnalyticsEvent.mntRemAdsClose.ToString(), true, true);
         // The failure is tracked before the lobby downloads are prepared again.
         PrepareLobbyDownloads();
     }
