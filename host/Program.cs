@@ -24,7 +24,7 @@ internal static class HostProgram
         new[] { "SceneManagerUtils" }, new[] { "PurchaseManagerBridge" }, new[] { "FirebaseAnalyticsManager" },
         new[] { "GalriNixManagerBridge" }, new[] { "NotificationsManager" }, new[] { "PromoCodesManager" },
         new[] { "VideoManager" }, new[] { "DeviceResolutionAndOrientationChangeListener" },
-        new[] { "GooglePlayServicesManager" }, new[] { "UnityEngine.EventSystems.EventSystem" },
+        new[] { "GooglePlayServicesManager" },
     };
 
     // The scenes that the code loads by name, each with the manager that it holds.
@@ -45,7 +45,8 @@ internal static class HostProgram
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
         foreach (string[] scene in Scenes)
-            Engine.RegisterScene(scene[0], () => Build(scene.Skip(1).ToArray()));
+            Engine.RegisterScene(scene[0], () => { Build(scene.Skip(1).ToArray()); Build(new[] { "UnityEngine.EventSystems.EventSystem" }); });
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Debug.Log($"host: scene {scene.name} loaded ({mode})");
         foreach (string[] obj in BootScene) Build(obj);
         UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
         Engine.RunFrames(frames);
@@ -57,7 +58,7 @@ internal static class HostProgram
     // that Awake sees what a scene file would have set.
     private static GameObject Build(string[] components)
     {
-        var go = new GameObject(components[0]);
+        var go = new GameObject(components[0], typeof(RectTransform));
         go.SetActive(false);
         foreach (string name in components)
         {
@@ -71,6 +72,11 @@ internal static class HostProgram
 
     private static void Fill(object target, int depth)
     {
+        // An asset of the engine's (a mixer group, say) gets its own references too.
+        if (target.GetType().Assembly == Stubs && !(target is Component))
+            foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                if (p.CanWrite && p.CanRead && typeof(UnityEngine.Object).IsAssignableFrom(p.PropertyType) && p.GetValue(target) == null)
+                    p.SetValue(target, Placeholder(p.PropertyType, p.Name, null, depth + 1));
         for (Type t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
@@ -90,8 +96,11 @@ internal static class HostProgram
         if (depth > 1 || type.IsAbstract || type.IsInterface) return null;
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
-            var go = new GameObject(name);
+            // A scene object of the UI: a rect with a canvas group, and an image unless it is itself a graphic.
+            var go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup));
             go.SetActive(false);
+            if (!typeof(UnityEngine.UI.Graphic).IsAssignableFrom(type)) go.AddComponent<UnityEngine.UI.Image>();
+            if ((name + type.Name).IndexOf("scroll", StringComparison.OrdinalIgnoreCase) >= 0) go.AddComponent<UnityEngine.UI.ScrollRect>();
             if (owner != null) go.transform.SetParent(owner.transform, false);
             Component c = type == typeof(GameObject) ? go.transform
                 : typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
@@ -99,10 +108,10 @@ internal static class HostProgram
             go.SetActive(true);
             return type == typeof(GameObject) ? go : c;
         }
-        if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
-        if (typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute)) && type.IsClass)
-            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-                ? Activator.CreateInstance(type, true) : null;
-        return null;
+        if (!(typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute)) && type.IsClass)
+            || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) return null;
+        object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+        Fill(asset, depth);
+        return asset;
     }
 }
