@@ -10,7 +10,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-internal static class HostProgram
+public static class HostProgram
 {
     // The boot scene: one object per long-lived manager (a second name is a component on the same object).
     private static readonly string[][] BootScene =
@@ -41,7 +41,7 @@ internal static class HostProgram
     private static readonly Assembly Game = Assembly.Load("Program");
     private static readonly Assembly Stubs = typeof(GameObject).Assembly;
 
-    private static int Main(string[] args)
+    public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
         foreach (string[] scene in Scenes)
