@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.IO;
-using System.Text;
 
 namespace UTNotifications
 {
@@ -39,23 +38,7 @@ namespace UTNotifications
 
 		public static string Escape(string text)
 		{
-			if (text == null) return "";
-			StringBuilder sb = new StringBuilder(text.Length);
-			foreach (char c in text)
-			{
-				switch (c)
-				{
-					case '\\': sb.Append("\\\\"); break;
-					case '"': sb.Append("\\\""); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default: sb.Append(c); break;
-				}
-			}
-			return sb.ToString();
+			return text == null ? "" : System.Text.Json.JsonEncodedText.Encode(text, System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString();
 		}
 	}
 }
