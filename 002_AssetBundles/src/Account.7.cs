@@ -536,13 +536,22 @@ public partial class Account
 		return result;
 	}
 
+	/// <summary>
+	/// True when the anthology's first story has the bit of its last chapter set, the completion
+	/// rule FindCompletableAnthologies uses.
+	/// </summary>
 	public bool IsFirstStoryFinished(AssetAnthologyHeader header)
 	{
 		if (header == null || header.availableStories.Count == 0 || !HasStorySave(header.availableStories[0]))
 		{
 			return false;
 		}
-		return !GetStorySave2(header.availableStories[0], -1).State.AreBothSlotsUnset();
+		AssetStoryHeader story = AssetQueries.GetStoryHeader(header.availableStories[0]);
+		if (story == null || story.totalChaptersCount < 1)
+		{
+			return false;
+		}
+		return AppUtilities.IsBitSet(GetStorySave2(header.availableStories[0], -1).State.Flags, story.totalChaptersCount - 1);
 	}
 
 	/// <summary>
