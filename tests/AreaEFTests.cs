@@ -100,4 +100,42 @@ public class AreaEFTests
         Assert.Equal("Hi %name", StoryVariables.ResolvePercentTokens("Hi %name"));
         Assert.Equal("plain", StoryVariables.ResolvePercentTokens("plain"));
     }
+
+    [Fact]
+    public void StoryStepListBuildsQueuedStepsFromLinesAndMergesThemInOrder()
+    {
+        var list = new StoryStepList();
+        var none = new System.Collections.Generic.List<string>();
+        list.AddLine("$EXPORTVARS name(gold, hero) type(int, string)", none, null, false, false, true, false);
+        list.AddLine("$IMPORTVARS name(gold)", none, null, false, false, false, false);
+        list.AddLine("", none, null, false, false, true, false);   // an empty line makes no step
+        Assert.False(list.IsFinished());                           // queued steps only
+        Assert.Equal(0, list.GetStepCount());
+
+        list.MergeAllSteps();                                      // prepended first, then appended
+        Assert.Equal(2, list.GetStepCount());
+        var import = Assert.IsType<ImportVarsStep>(list.GetStep(0).GetComponentState());
+        Assert.Equal(new[] { "gold" }, import.VarNames);
+        var export = Assert.IsType<StoryStepExportVars>(list.GetStep(1).GetComponentState());
+        Assert.Equal(new[] { "gold", "hero" }, export.VariableNames);
+        Assert.Equal(new[] { "int", "string" }, export.VariableTypes);
+
+        export.Advance(2);                                         // start -> done
+        Assert.True(export.IsDone());
+        Assert.True(list.IsFinished());                            // the last merged step decides
+    }
+
+    [Fact]
+    public void TextParsingUtilsReadsTaggedFieldsAndSpeakerLines()
+    {
+        // A field runs from its key to the delimiter; spaces and empty items are dropped, a bad number reads 0.
+        Assert.Equal(new[] { 3, 0, 7 }, TextParsingUtils.ParseIntsFromCommas("$INCSTAT val(3, x,,7) id(2)", "val(", ')'));
+        Assert.Equal(2, TextParsingUtils.ParseFirstIntToken("$INCSTAT val(3) id(2)", "id(", ')'));
+        Assert.Equal(1.5f, TextParsingUtils.ParseFirstFloatField("t(1.5,2)", "t(", ')'));
+        Assert.Empty(TextParsingUtils.SplitCommaValues("val(3", "val(", ')'));   // no closing delimiter
+        // "Speaker: line" splits into [line, speaker]; without a colon the whole text is the line.
+        Assert.Equal(new[] { "hi there", "Ann" }, TextParsingUtils.SplitColonPair("Ann: hi there"));
+        Assert.Equal(new[] { "just text", "" }, TextParsingUtils.SplitColonPair("just text"));
+        Assert.Equal("<color=#ff0000>a\nb", TextParsingUtils.NormalizeColorTags("<color=+ff0000>a§b"));
+    }
 }
