@@ -138,4 +138,80 @@ public class AreaEFTests
         Assert.Equal(new[] { "just text", "" }, TextParsingUtils.SplitColonPair("just text"));
         Assert.Equal("<color=#ff0000>a\nb", TextParsingUtils.NormalizeColorTags("<color=+ff0000>a§b"));
     }
+
+    static UnityEngine.Audio.AudioMixerGroup Group(UnityEngine.Audio.AudioMixer mixer, string name) =>
+        new UnityEngine.Audio.AudioMixerGroup { name = name, audioMixer = mixer };
+
+    static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    // The boot objects the audio path reads: an AssetsManager (no packs kept alive), the AudioManager with its
+    // mixers and player prefab as its scene sets them, and a scene's AudioContainer holding two clips.
+    static AudioManager StartAudio(UnityEngine.Audio.AudioMixer mixer)
+    {
+        new GameObject("AssetsManager").AddComponent<AssetsManager>();
+        var go = new GameObject("AudioManager");
+        go.SetActive(false);
+        var am = go.AddComponent<AudioManager>();
+        am.masterMixerParent = Group(mixer, "Master");
+        am.sfxMixerParent = Group(mixer, "Sfx");
+        am.musicMixerParent = Group(mixer, "Music");
+        am.ambientMixerParent = Group(mixer, "Ambient");
+        am.sfxMixers = new() { Group(mixer, "Sfx1"), Group(mixer, "Sfx2") };
+        am.musicMixers = new() { Group(mixer, "Music1"), Group(mixer, "Music2") };
+        am.ambientMixers = new() { Group(mixer, "Ambient1") };
+        am.audioSourcePlayerPrefab = new GameObject("player", typeof(AudioSourcePlayer), typeof(AudioSource));
+        go.SetActive(true);
+
+        var scene = new GameObject("scene audio");
+        scene.SetActive(false);
+        var container = scene.AddComponent<AudioContainer>();
+        container.sfxList = new() { Clip("door", 0.5f) };
+        container.musicList = new() { Clip("theme", 30f) };
+        container.ambientList = new();
+        scene.SetActive(true);   // Awake registers it with the AudioManager
+        return am;
+    }
+
+    [Fact]
+    public void AudioManagerPlaysAndKillsNamedClipsOfItsRegisteredContainer()
+    {
+        Fresh();
+        Account.Current.SetScrollOffset(1f);
+        Account.Current.SetPlaybackSpeed(1f);
+        var mixer = new UnityEngine.Audio.AudioMixer();
+        var am = StartAudio(mixer);
+
+        Assert.True(am.PlaySfxNoLoop("door"));
+        Assert.True(am.SfxPlaying("door"));
+        Assert.False(am.PlaySfxOneInstance("door"));            // one instance only while it plays
+        Assert.False(am.PlaySfxNoLoop("creak"));                // no container holds it
+        Assert.True(mixer.GetFloat("MasterVol", out float master) && master == 0f);   // full sound volume
+
+        Assert.True(am.PlayMusic("theme", true));
+        Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
+        am.KillSfx("door");                                     // no fade: stopped at once
+        Engine.RunFrames(2);
+        Assert.False(am.SfxPlaying("door"));
+        Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
+
+        am.KillMusic("");                                       // fades out over a second, then the player is wasted
+        Assert.False(am.AudioSourceTypePlaying(AudioChannel.music));
+        int Players() => UnityEngine.Object.FindObjectsOfType<AudioSourcePlayer>().Length;
+        Engine.RunFrames(15);
+        Assert.Equal(2, Players());                             // the prefab and the fading music player
+        Assert.True(Engine.RunUntil(() => Players() == 1, 60)); // the AudioManager destroyed the wasted one
+    }
+
+    [Fact]
+    public void AudioManagerPlaysNoSfxWithTheSfxVolumeOff()
+    {
+        Fresh();
+        Account.Current.SetPlaybackSpeed(1f);
+        Account.Current.SetScrollOffset(0f);
+        var am = StartAudio(new UnityEngine.Audio.AudioMixer());
+        Assert.False(am.PlaySfxNoLoop("door"));
+        Assert.False(am.SfxPlaying("door"));
+        Assert.True(am.PlayMusic("theme", false));              // music follows the sound volume, not the sfx one
+        Account.Current.SetScrollOffset(1f);
+    }
 }
