@@ -27,8 +27,9 @@ namespace SimpleJSON
         public virtual long AsLong { get { return long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out long v) ? v : (long)AsDouble; } }
         public virtual bool AsBool { get { return bool.TryParse(Value, out bool v) ? v : !string.IsNullOrEmpty(Value); } }
         public virtual float AsFloat { get { return (float)AsDouble; } }
-        public JSONArray AsArray { get { return this as JSONArray; } }
-        public JSONObject AsObject { get { return this as JSONObject; } }
+        // A missing key read as an array or object becomes an empty one, written into its parent.
+        public JSONArray AsArray { get { return this is JSONLazyCreator lazy ? lazy.Create(new JSONArray()) : this as JSONArray; } }
+        public JSONObject AsObject { get { return this is JSONLazyCreator lazy ? lazy.Create(new JSONObject()) : this as JSONObject; } }
 
         public override string ToString() { StringBuilder sb = new StringBuilder(); Write(sb); return sb.ToString(); }
         internal abstract void Write(StringBuilder sb);
@@ -262,6 +263,8 @@ namespace SimpleJSON
         public JSONLazyCreator(JSONNode aNode) { node = aNode; key = null; }
         public JSONLazyCreator(JSONNode aNode, string aKey) { node = aNode; key = aKey; }
         public override JSONNodeType Tag { get { return JSONNodeType.None; } }
+
+        internal T Create<T>(T aVal) where T : JSONNode => node == null ? aVal : Set(aVal);
 
         T Set<T>(T aVal) where T : JSONNode
         {
