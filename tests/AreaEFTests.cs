@@ -39,4 +39,103 @@ public class AreaEFTests
         // Every word is revealed with its space back, the last one too.
         Assert.Equal("one two three ", text.text);
     }
+
+    [Fact]
+    public void AnimationTextIncrementCountsUpToItsTargetWithPrefix()
+    {
+        Fresh();
+        var inc = Label<AnimationTextIncrement>("");
+        var text = inc.GetComponent<TextMeshProUGUI>();
+        inc.gameObject.SetActive(true);
+        inc.Set(100, 0f);                      // no animation time: shown at once
+        Assert.Equal("100", text.text);
+
+        inc.SetPrefix("$");
+        inc.showSign = true;
+        inc.Increment(50, 0.5f, 0.2f);
+        Engine.RunFrames(3);                   // still inside the delay
+        Assert.Equal("100", text.text);
+        Assert.True(Engine.RunUntil(() => text.text != "100" && text.text != "$+100", 30));
+        int mid = int.Parse(text.text.Substring(2));
+        Assert.InRange(mid, 100, 149);         // counting, not jumped
+        Assert.True(Engine.RunUntil(() => text.text == "$+150", 60));
+        Engine.RunFrames(5);
+        Assert.Equal("$+150", text.text);      // stops at the target
+
+        inc.Increment(-20, 0f);                // the bare number is kept, so it adds on from 150
+        Assert.Equal("130", text.text);
+    }
+
+    [Fact]
+    public void AnimationCanvasGroupAlphaFadesAfterItsStartDelayAndDisablesOnComplete()
+    {
+        Fresh();
+        var go = new GameObject("panel");
+        go.SetActive(false);
+        var group = go.AddComponent<CanvasGroup>();
+        var anim = go.AddComponent<AnimationCanvasGroupAlpha>();
+        anim.startAlpha = 0f;
+        anim.endAlpha = 1f;
+        anim.animationTime = 0.5f;
+        anim.delayAtStart = 0.3f;
+        anim.disableOnComplete = true;
+        go.SetActive(true);
+        Assert.Equal(0f, group.alpha);
+        Engine.RunFrames(5);                   // 0.17 s: still waiting for the start delay
+        Assert.False(anim.IsPlaying());
+        Assert.True(Engine.RunUntil(() => anim.IsPlaying(), 10));
+        Assert.True(Engine.RunUntil(() => !go.activeSelf, 40));
+        Assert.Equal(1f, group.alpha);
+    }
+
+    static Ink.Runtime.Story StoryWith(string decl) =>
+        new Ink.Runtime.Story("{\"inkVersion\":21,\"root\":[[\"done\",null],\"done\",{\"global decl\":[" + decl + ",\"end\",null]}],\"listDefs\":{}}");
+
+    [Fact]
+    public void StoryVariablesFillPercentTokensFromTheInkVariables()
+    {
+        StoryVariables.SetCurrentStory(StoryWith("\"str\",\"^Ann\",\"/str\",{\"VAR=\":\"name\"},5,{\"VAR=\":\"gold\"}"));
+        Assert.Equal("Hi Ann, 5 coins, Ann!", StoryVariables.ResolvePercentTokens("Hi %name%, %gold% coins%missing%, %name%!"));
+        // An unclosed token gives back the input untouched, and text without % is not touched.
+        Assert.Equal("Hi %name", StoryVariables.ResolvePercentTokens("Hi %name"));
+        Assert.Equal("plain", StoryVariables.ResolvePercentTokens("plain"));
+    }
+
+    [Fact]
+    public void StoryStepListBuildsQueuedStepsFromLinesAndMergesThemInOrder()
+    {
+        var list = new StoryStepList();
+        var none = new System.Collections.Generic.List<string>();
+        list.AddLine("$EXPORTVARS name(gold, hero) type(int, string)", none, null, false, false, true, false);
+        list.AddLine("$IMPORTVARS name(gold)", none, null, false, false, false, false);
+        list.AddLine("", none, null, false, false, true, false);   // an empty line makes no step
+        Assert.False(list.IsFinished());                           // queued steps only
+        Assert.Equal(0, list.GetStepCount());
+
+        list.MergeAllSteps();                                      // prepended first, then appended
+        Assert.Equal(2, list.GetStepCount());
+        var import = Assert.IsType<ImportVarsStep>(list.GetStep(0).GetComponentState());
+        Assert.Equal(new[] { "gold" }, import.VarNames);
+        var export = Assert.IsType<StoryStepExportVars>(list.GetStep(1).GetComponentState());
+        Assert.Equal(new[] { "gold", "hero" }, export.VariableNames);
+        Assert.Equal(new[] { "int", "string" }, export.VariableTypes);
+
+        export.Advance(2);                                         // start -> done
+        Assert.True(export.IsDone());
+        Assert.True(list.IsFinished());                            // the last merged step decides
+    }
+
+    [Fact]
+    public void TextParsingUtilsReadsTaggedFieldsAndSpeakerLines()
+    {
+        // A field runs from its key to the delimiter; spaces and empty items are dropped, a bad number reads 0.
+        Assert.Equal(new[] { 3, 0, 7 }, TextParsingUtils.ParseIntsFromCommas("$INCSTAT val(3, x,,7) id(2)", "val(", ')'));
+        Assert.Equal(2, TextParsingUtils.ParseFirstIntToken("$INCSTAT val(3) id(2)", "id(", ')'));
+        Assert.Equal(1.5f, TextParsingUtils.ParseFirstFloatField("t(1.5,2)", "t(", ')'));
+        Assert.Empty(TextParsingUtils.SplitCommaValues("val(3", "val(", ')'));   // no closing delimiter
+        // "Speaker: line" splits into [line, speaker]; without a colon the whole text is the line.
+        Assert.Equal(new[] { "hi there", "Ann" }, TextParsingUtils.SplitColonPair("Ann: hi there"));
+        Assert.Equal(new[] { "just text", "" }, TextParsingUtils.SplitColonPair("just text"));
+        Assert.Equal("<color=#ff0000>a\nb", TextParsingUtils.NormalizeColorTags("<color=+ff0000>a§b"));
+    }
 }
