@@ -41,6 +41,31 @@ public class AreaEFTests
     }
 
     [Fact]
+    public void AnimationTextTypeKeepsTagsWholeInWordModeAndPausesInLetterMode()
+    {
+        Fresh();
+        var words = Label<AnimationTextType>("<font=\"Sans Bold\">hi</font> you");
+        var wordText = words.GetComponent<TextMeshProUGUI>();
+        words.gameObject.SetActive(true);
+        Assert.True(Engine.RunUntil(() => wordText.text.Length > 0, 10));
+        Assert.Equal("<font=\"Sans Bold\">hi</font> ", wordText.text);   // the space inside the tag does not split it
+
+        var letters = Label<AnimationTextType>("abc");
+        letters.wordAnimation = false;
+        var letterText = letters.GetComponent<TextMeshProUGUI>();
+        letters.gameObject.SetActive(true);
+        Assert.True(Engine.RunUntil(() => letterText.text.Length > 0, 10));
+        Assert.Equal("a", letterText.text);
+        letters.StopPlayback();
+        Engine.RunFrames(5);
+        Assert.Equal("a", letterText.text);
+        Assert.False(letters.AnimationComplete());
+        letters.PlayAnimation();
+        Assert.True(Engine.RunUntil(() => letters.AnimationComplete(), 20));
+        Assert.Equal("abc", letterText.text);
+    }
+
+    [Fact]
     public void AnimationTextIncrementCountsUpToItsTargetWithPrefix()
     {
         Fresh();
