@@ -31,7 +31,6 @@ namespace UnityEngine.EventSystems
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 
-        public bool IsPointerOverGameObject() { return false; }
 
         private void OnEnable() { systems.Add(this); }
 

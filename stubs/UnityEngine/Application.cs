@@ -5,7 +5,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, tvOS = 31 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -18,18 +17,12 @@ namespace UnityEngine
     {
         internal static bool focused = true;
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static bool isFocused => focused;
-        public static bool runInBackground { get; set; } = true;
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0.0";
         public static string identifier => "com.example.game";
-        public static string productName => "Program";
-        public static string companyName => "Program";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static string persistentDataPath
         {
@@ -42,7 +35,6 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string dataPath => AppContext.BaseDirectory;
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => Engine.Quit();

@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, running;
 
-        public bool useGUILayout { get; set; } = true;
 
         internal override void Refresh()
         {
@@ -85,6 +84,5 @@ namespace UnityEngine
         public bool IsInvoking() => Engine.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -7,19 +7,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
 
         static void Write(string prefix, object message) => Console.WriteLine("[" + prefix + "] " + (message ?? "Null"));
 
         public static void Log(object message) => Write("Log", message);
         public static void Log(object message, Object context) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogWarning(object message, Object context) => Write("Warning", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
         public static void LogError(object message) => Write("Error", message);
         public static void LogError(object message, Object context) => Write("Error", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception", exception);
         public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }

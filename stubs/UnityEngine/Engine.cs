@@ -69,7 +69,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action builder) => SceneManager.builders[name] = builder;
 
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focused) { Application.focused = focused; Broadcast("OnApplicationFocus", focused); }
 
         internal static void Quit()
         {

@@ -138,7 +138,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays)

@@ -7,7 +7,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -15,7 +14,6 @@ namespace UnityEngine
     public static class Input
     {
         public static Touch[] touches => new Touch[0];
-        public static int touchCount => 0;
         public static Vector3 mousePosition => default;
         public static Vector2 mouseScrollDelta => default;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Portrait;

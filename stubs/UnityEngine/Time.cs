@@ -8,11 +8,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        static float levelLoadTime;
 
         internal static void Advance(float step)
         {
@@ -24,11 +21,10 @@ namespace UnityEngine
             realtimeSinceStartup += step;
         }
 
-        internal static void LevelLoaded() => levelLoadTime = time;
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

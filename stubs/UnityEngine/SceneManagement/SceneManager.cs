@@ -59,9 +59,7 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => new Scene(active);
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; active = scene.handle; return true; }
         public static Scene GetSceneByName(string name) => new Scene(loaded.LastOrDefault(h => names[h] == name));
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -114,7 +112,7 @@ namespace UnityEngine.SceneManagement
                     foreach (int handle in loaded.ToArray()) Unload(handle);
                 }
                 int scene = NewScene(load.name);
-                if (load.mode == LoadSceneMode.Single) { active = scene; Time.LevelLoaded(); }
+                if (load.mode == LoadSceneMode.Single) active = scene;
                 building = scene;
                 try { builders[load.name]?.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
