@@ -425,7 +425,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             playerObject.transform.SetParent(characterPivot.transform, false);
             playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
             playerCharacterManager.InitializeFromSaveData(saveStateSync.Data.GetDefaultAvatar(), SideAlignment.center, null);
-            playerCharacterManager.AnimateAppearance(StoryAnimationVariant.animationChoiceMetaAppearFromLeft);
+            playerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromLeft);
         }
         else if (step.Snapshot.Speaker == StoryStepChoice.ChoiceSpeaker.none) {
             storyItemPivot.SetActive(false);

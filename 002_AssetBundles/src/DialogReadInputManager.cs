@@ -166,7 +166,7 @@ public class DialogReadInputManager : MonoBehaviour
                 pcmanager.transform.SetParent(characterPivot.transform, false);
                 playerCharacterManager = pcmanager.GetComponent<PlayerCharacterManager>();
                 playerCharacterManager.InitializeFromSaveData(gameSaveData.Data.GetDefaultAvatar(), SideAlignment.center, null);
-                playerCharacterManager.AnimateAppearance(StoryAnimationVariant.animationChoiceMetaAppearFromLeft);
+                playerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromLeft);
             }
             else
             {  

@@ -286,7 +286,7 @@ public class PlayerCharacterManager : MonoBehaviour
 	/// slide first jumps out by the translation amount, then tweens back by the same amount, so it
 	/// ends where it started.
 	/// </summary>
-	public void AnimateAppearance(StoryAnimationVariant animationType)
+	public void AnimateAppearance(StoryAnimation animationType)
 	{
 		if (null == parentCanvasGroup)
 		{
@@ -299,10 +299,10 @@ public class PlayerCharacterManager : MonoBehaviour
 			parentCanvasGroup.DOFade(1, animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 		}
 
-		if ((animationType == StoryAnimationVariant.animationStoryAppearFromLeft) || (animationType == StoryAnimationVariant.animationStoryAppearFromRight))
+		if ((animationType == StoryAnimation.animationStoryAppearFromLeft) || (animationType == StoryAnimation.animationStoryAppearFromRight))
 		{
 			int a = -1;
-			if (animationType == StoryAnimationVariant.animationStoryAppearFromRight)
+			if (animationType == StoryAnimation.animationStoryAppearFromRight)
 			{
 				a = 1;
 			}
@@ -312,10 +312,10 @@ public class PlayerCharacterManager : MonoBehaviour
 			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-appearTranslationAmount * a, 5.0f), animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 		}
 
-		if ((animationType == StoryAnimationVariant.animationChoiceMetaAppearFromLeft) || (animationType == StoryAnimationVariant.animationChoiceMetaAppearFromRight))
+		if ((animationType == StoryAnimation.animationChoiceMetaAppearFromLeft) || (animationType == StoryAnimation.animationChoiceMetaAppearFromRight))
 		{
 			int a = -1;
-			if (animationType == StoryAnimationVariant.animationChoiceMetaAppearFromRight)
+			if (animationType == StoryAnimation.animationChoiceMetaAppearFromRight)
 			{
 				a = 1;
 			}
@@ -1699,7 +1699,7 @@ public class PlayerCharacterManager : MonoBehaviour
 	/// Fades the group out. The story variants also slide 80 units toward their side and 5 down,
 	/// and shrink by GetAnimationScaleCoefficient.
 	/// </summary>
-	public void AnimateDisappearance(StoryAnimationVariant animationType, bool hideFace = false)
+	public void AnimateDisappearance(StoryAnimation animationType, bool hideFace = false)
 	{
 		if (null == parentCanvasGroup)
 		{
@@ -1710,10 +1710,10 @@ public class PlayerCharacterManager : MonoBehaviour
 			parentCanvasGroup.DOFade(0, animationDisappearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 		}
 
-		if ((animationType == StoryAnimationVariant.animationStoryDisappearToLeft) || (animationType == StoryAnimationVariant.animationStoryDisappearToRight))
+		if ((animationType == StoryAnimation.animationStoryDisappearToLeft) || (animationType == StoryAnimation.animationStoryDisappearToRight))
 		{
 			int a = 1;
-			if (animationType == StoryAnimationVariant.animationStoryDisappearToRight)
+			if (animationType == StoryAnimation.animationStoryDisappearToRight)
 			{
 				a = -1;
 			}

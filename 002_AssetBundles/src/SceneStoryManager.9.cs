@@ -204,7 +204,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         for (int i = 0; i < _objectsToDelete.Count; i++)
         {
-            _objectsToDelete[i].ViewObject.GetComponent<PlayerCharacterManager>().AnimateDisappearance(StoryAnimationVariant.animationStoryDisappearToLeft, false);
+            _objectsToDelete[i].ViewObject.GetComponent<PlayerCharacterManager>().AnimateDisappearance(StoryAnimation.animationStoryDisappearToLeft, false);
         }
 
         // The list is read again after the wait, so callers must not change it while the routine
@@ -227,7 +227,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         for (int i = 0; i < _objectsToDelete.Count; i++)
         {
-            _objectsToDelete[i].ViewObject.GetComponent<PlayerCharacterManager>().AnimateDisappearance(StoryAnimationVariant.animationStoryDisappearToRight, true);
+            _objectsToDelete[i].ViewObject.GetComponent<PlayerCharacterManager>().AnimateDisappearance(StoryAnimation.animationStoryDisappearToRight, true);
         }
 
         yield return new WaitForSeconds(PlayerCharacterManager.GetAnimationDisappearTime());

@@ -1,9 +1,0 @@
-public enum StoryAnimationVariant
-{
-	animationStoryAppearFromLeft = 0,
-	animationStoryAppearFromRight = 1,
-	animationStoryDisappearToLeft = 2,
-	animationStoryDisappearToRight = 3,
-	animationChoiceMetaAppearFromLeft = 4,
-	animationChoiceMetaAppearFromRight = 5,
-}
