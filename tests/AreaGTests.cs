@@ -178,6 +178,18 @@ public class AreaGTests
         Assert.Same(badge3, notice.Icon);
     }
 
+    static LobbyTopMatchSelectorManager Selector(out LobbyTopMatchManager vacation, out LobbyTopMatchManager fantasy)
+    {
+        Fresh();
+        var selectorGo = new GameObject("TopMatches");
+        var selector = selectorGo.AddComponent<LobbyTopMatchSelectorManager>();
+        vacation = Theme(selectorGo.transform, ChapterTheme.vacation, "v");
+        fantasy = Theme(selectorGo.transform, ChapterTheme.fantasy, "f");
+        selector.themes.Add(vacation);
+        selector.themes.Add(fantasy);
+        return selector;
+    }
+
     static LobbyTopMatchManager Theme(Transform parent, ChapterTheme type, string prefix)
     {
         var go = new GameObject(type.ToString());
@@ -199,13 +211,7 @@ public class AreaGTests
     [Fact]
     public void TheLobbyShowsTheSavedThemeWithTheBestMatchOfEachPanel()
     {
-        Fresh();
-        var selectorGo = new GameObject("TopMatches");
-        var selector = selectorGo.AddComponent<LobbyTopMatchSelectorManager>();
-        LobbyTopMatchManager vacation = Theme(selectorGo.transform, ChapterTheme.vacation, "v");
-        LobbyTopMatchManager fantasy = Theme(selectorGo.transform, ChapterTheme.fantasy, "f");
-        selector.themes.Add(vacation);
-        selector.themes.Add(fantasy);
+        LobbyTopMatchSelectorManager selector = Selector(out LobbyTopMatchManager vacation, out LobbyTopMatchManager fantasy);
 
         // vB beats vA on the left; vC is already a title character, so the centre keeps its first item;
         // on the right the first of two equal scores wins.
@@ -235,13 +241,7 @@ public class AreaGTests
     [Fact]
     public void ALockedThemeStaysUntilUnlocked()
     {
-        Fresh();
-        var selectorGo = new GameObject("TopMatches");
-        var selector = selectorGo.AddComponent<LobbyTopMatchSelectorManager>();
-        LobbyTopMatchManager vacation = Theme(selectorGo.transform, ChapterTheme.vacation, "v");
-        LobbyTopMatchManager fantasy = Theme(selectorGo.transform, ChapterTheme.fantasy, "f");
-        selector.themes.Add(vacation);
-        selector.themes.Add(fantasy);
+        LobbyTopMatchSelectorManager selector = Selector(out LobbyTopMatchManager vacation, out LobbyTopMatchManager fantasy);
         selector.UpdateThemes();
         Assert.True(vacation.gameObject.activeSelf);
 
