@@ -62,21 +62,7 @@ public class AreaDTests
         }
     }
 
-    static string RunHost(int frames, System.Action<System.IO.StringWriter> more)
-    {
-        Engine.Reset();
-        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "aread-" + System.Guid.NewGuid().ToString("N")));
-        System.IO.TextWriter console = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            HostProgram.Main(new[] { frames.ToString() });
-            more(log);
-        }
-        finally { System.Console.SetOut(console); }
-        return log.ToString();
-    }
+    static string RunHost(int frames, System.Action<System.IO.StringWriter> more) => HostRun.Run(frames, more);
 
     [Fact]
     public void NewPlayerPicksGenresThenTheLobbyLoadsAndEndsInTheCdnErrorPopup()

@@ -1,0 +1,26 @@
+// Test helper: starts the game through the host's own start, on a fresh data folder unless one is given, and gives
+// back the engine's log; `more` drives the game after the start, with the log still captured.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class HostRun
+{
+    public static string NewDataDir(string tag) => Path.Combine(Path.GetTempPath(), tag + "-" + Guid.NewGuid().ToString("N"));
+
+    public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            HostProgram.Main(new[] { frames.ToString() });
+            more?.Invoke(log);
+        }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+}
