@@ -45,18 +45,28 @@ public static class HostProgram
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
         foreach (string[] scene in Scenes)
-            Engine.RegisterScene(scene[0], () => { Build(scene.Skip(1).ToArray()); Build(new[] { "UnityEngine.EventSystems.EventSystem" }); });
+            Engine.RegisterScene(scene[0], () => Build(new[] { scene.Skip(1).ToArray(), new[] { "UnityEngine.EventSystems.EventSystem" } }));
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Debug.Log($"host: scene {scene.name} loaded ({mode})");
-        foreach (string[] obj in BootScene) Build(obj);
+        Build(BootScene, BootSettings);
         UnityEngine.SceneManagement.SceneManager.LoadScene("SceneStart");
         Engine.RunFrames(frames);
         Debug.Log($"host: stopped after {Time.frameCount} frames{(Engine.QuitRequested ? ", the game quit" : "")}");
         return 0;
     }
 
-    // One scene object: created inactive, its components added and their references filled, then activated, so
-    // that Awake sees what a scene file would have set.
-    private static GameObject Build(string[] components)
+    // A scene (a list of objects, each a list of component type names), as Unity loads one: every object is built
+    // inactive with its components and references, the settings that its scene file holds are set, and only then
+    // are they all activated, so that each Awake sees the whole scene.
+    public static GameObject[] Build(string[][] objects, Action<GameObject[]> settings = null)
+    {
+        GameObject[] built = objects.Select(components => Build(components)).ToArray();
+        settings?.Invoke(built);
+        Engine.ActivateScene(built);
+        return built;
+    }
+
+    // One scene object, left inactive: its components added and their references filled.
+    public static GameObject Build(string[] components)
     {
         var go = new GameObject(components[0], typeof(RectTransform));
         go.SetActive(false);
@@ -66,9 +76,27 @@ public static class HostProgram
             if (type == null) { Debug.LogError($"host: no component {name} in the game"); continue; }
             Fill(go.GetComponent(type) ?? go.AddComponent(type), 0);
         }
-        go.SetActive(true);
         return go;
     }
+
+    // What the boot scene file sets that the jobs need: one environment settings asset, read by AppManager and
+    // LanguageManager, listing the languages that the game's text tables have columns for (en to e1ct, as
+    // JsonColumnStore reads them); the AudioManager's music, ambient and effects mixer groups; and its audio source
+    // prefab, an AudioSource played by the game's AudioSourcePlayer. Clips are content and stay out.
+    private static void BootSettings(GameObject[] boot)
+    {
+        AppManager app = Find<AppManager>(boot);
+        app.environmentSettings.supportedLanguages = Enum.GetValues<Language>().Where(l => l >= Language.en && l <= Language.e1ct).ToList();
+        Find<LanguageManager>(boot).environmentSettings = app.environmentSettings;
+        AudioManager audio = Find<AudioManager>(boot);
+        audio.musicMixers.Add(new UnityEngine.Audio.AudioMixerGroup { name = "Music1", audioMixer = audio.musicMixerParent.audioMixer });
+        audio.ambientMixers.Add(new UnityEngine.Audio.AudioMixerGroup { name = "Ambient1", audioMixer = audio.ambientMixerParent.audioMixer });
+        audio.sfxMixers.Add(new UnityEngine.Audio.AudioMixerGroup { name = "Sfx1", audioMixer = audio.sfxMixerParent.audioMixer });
+        audio.audioSourcePlayerPrefab.AddComponent<AudioSource>();
+        audio.audioSourcePlayerPrefab.AddComponent<AudioSourcePlayer>();
+    }
+
+    private static T Find<T>(GameObject[] scene) where T : Component => scene.Select(go => go.GetComponent<T>()).First(c => c != null);
 
     private static void Fill(object target, int depth)
     {
@@ -101,7 +129,14 @@ public static class HostProgram
             go.SetActive(false);
             if (!typeof(UnityEngine.UI.Graphic).IsAssignableFrom(type)) go.AddComponent<UnityEngine.UI.Image>();
             if ((name + type.Name).IndexOf("scroll", StringComparison.OrdinalIgnoreCase) >= 0) go.AddComponent<UnityEngine.UI.ScrollRect>();
-            if (owner != null) go.transform.SetParent(owner.transform, false);
+            // Each in its own container below its owner, as in a scene file, so that a script walking one level up
+            // stays below the owner.
+            if (owner != null)
+            {
+                var container = new GameObject(name + " container", typeof(RectTransform));
+                container.transform.SetParent(owner.transform, false);
+                go.transform.SetParent(container.transform, false);
+            }
             Component c = type == typeof(GameObject) ? go.transform
                 : typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
             if (c != null && c.GetType().Assembly == Game) Fill(c, depth + 1);

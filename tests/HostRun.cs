@@ -2,6 +2,7 @@
 // back the engine's log; `more` drives the game after the start, with the log still captured.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static class HostRun
@@ -11,6 +12,8 @@ public static class HostRun
     public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
     {
         Engine.Reset();
+        // A start is a new process: the account is read again from the data folder.
+        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));
         TextWriter console = Console.Out;
         var log = new StringWriter();

@@ -68,6 +68,14 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action builder) => SceneManager.builders[name] = builder;
 
+        // The objects of a loaded scene, built inactive, are all active before the first Awake; then each wakes in
+        // turn, as when Unity loads a scene file.
+        public static void ActivateScene(GameObject[] roots)
+        {
+            foreach (GameObject go in roots) go.active = true;
+            foreach (GameObject go in roots) if (!go.destroyed && go.activeSelf) go.RefreshTree();
+        }
+
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
 
         internal static void Quit()

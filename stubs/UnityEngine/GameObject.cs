@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal Scene ownScene;
-        bool active = true;
+        internal bool active = true;
         public string tag = "Untagged";
         public int layer;
 
