@@ -521,7 +521,7 @@ public partial class Account
                         SaveStateSync storySave = new SaveStateSync(storyArray[i].AsObject, lightLoad);
                         // Only the first save for an asset index in this slot is kept. Later saves
                         // with the same index are logged, left out, and set foundDuplicate.
-                        if (GetStorySave2(storySave.State.Index, slot) == null)
+                        if (GetStorySave(storySave.State.Index, slot) == null)
                         {
                             // Moving components into anthology saves happens only on a full load
                             // and only for slot 0.

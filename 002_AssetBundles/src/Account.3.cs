@@ -220,7 +220,7 @@ public partial class Account
 				// its component count to num.
 				if (!isFull && AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex) >= 1)
 				{
-					SaveStateSync storySave = GetStorySave2(AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex), 1);
+					SaveStateSync storySave = GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex), 1);
 					if (storySave != null)
 					{
 						// The revision is marked only when the linked asset index actually

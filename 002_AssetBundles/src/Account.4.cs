@@ -58,7 +58,7 @@ public partial class Account
     /// </summary>
     public SaveStateSync FindLatestAvailableStory(AssetAnthologyHeader header) {
         for (int i = header.availableStories.Count - 1; i >= 1; i -= 1) {
-            SaveStateSync save = GetStorySave2(header.availableStories[i], -1);
+            SaveStateSync save = GetStorySave(header.availableStories[i], -1);
             if (save != null) {
                 return save;
             }

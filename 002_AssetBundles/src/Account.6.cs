@@ -84,7 +84,7 @@ public partial class Account
 				// save is reset.
 				if (!fullExport && this.AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex) >= 0)
 				{
-					SaveStateSync saveState = this.GetStorySave2(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
+					SaveStateSync saveState = this.GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(this.AnthologyStates[i].AssetIndex), 0);
 					if (saveState != null)
 					{
 						if (this.AnthologyStates[i].SecondaryIndex != saveState.State.Index)
@@ -614,7 +614,7 @@ public partial class Account
 						{
 							break;
 						}
-						SaveStateSync saveState = this.GetStorySave2(anthologies[n].header.availableStories[0], -1);
+						SaveStateSync saveState = this.GetStorySave(anthologies[n].header.availableStories[0], -1);
 						if (saveState != null)
 						{
 							if (!saveState.State.AreBothSlotsUnset())
@@ -624,7 +624,7 @@ public partial class Account
 								{
 									if (anthologyState2 != null && anthologyState2.ReadProgress(-1) < anthologies[n].header.availableStories.Count)
 									{
-										SaveStateSync saveState2 = this.GetStorySave2(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)], -1);
+										SaveStateSync saveState2 = this.GetStorySave(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)], -1);
 										if (saveState2 != null)
 										{
 											AssetStoryHeader assetStoryHeader = AssetQueries.GetStoryHeader(anthologies[n].header.availableStories[anthologyState2.ReadProgress(-1)]);

@@ -12,7 +12,42 @@ public partial class Account
 	/// </summary>
 	public SaveStateSync GetStorySave2(int storyIndex, int slotIndex = -1)
 	{
-		SaveStateSync storySave;
+		slotIndex = ResolveStorySlot(storyIndex, slotIndex);
+		SaveStateSync storySave = GetStorySave(storyIndex, slotIndex);
+		if (null != storySave)
+		{
+			return storySave;
+		}
+		// State and Data both carry the story index so later lookups by State match this entry.
+		storySave = new SaveStateSync(slotIndex);
+		storySave.State.Index = storyIndex;
+		storySave.Data.Index = storyIndex;
+		slotRecords[slotIndex].Add(storySave);
+		return storySave;
+	}
+
+	/// <summary>
+	/// Resolves a slot as GetStorySave2 does and returns that slot's save for the story, or null
+	/// when the slot holds none. Nothing is created.
+	/// </summary>
+	public SaveStateSync GetStorySave(int storyIndex, int slotIndex = -1)
+	{
+		slotIndex = ResolveStorySlot(storyIndex, slotIndex);
+		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
+		{
+			if (slotRecords[slotIndex][i].State.Index == storyIndex)
+			{
+				return slotRecords[slotIndex][i];
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A negative slot means the anthology's default slot is used, or 0 if it has none.
+	/// </summary>
+	private int ResolveStorySlot(int storyIndex, int slotIndex)
+	{
 		if (slotIndex < 0)
 		{
 			AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStoryUnsafe(storyIndex, true);
@@ -40,19 +75,7 @@ public partial class Account
 			slotIndex = 0;
 			AppUtilities.DiscardNoticeJ("Account.GetStorySaveSafe(), _slotIndex out of bounds.");
 		}
-		for (int i = 0; i < slotRecords[slotIndex].Count; i++)
-		{
-			if (slotRecords[slotIndex][i].State.Index == storyIndex)
-			{
-				return slotRecords[slotIndex][i];
-			}
-		}
-		// State and Data both carry the story index so later lookups by State match this entry.
-		storySave = new SaveStateSync(slotIndex);
-		storySave.State.Index = storyIndex;
-		storySave.Data.Index = storyIndex;
-		slotRecords[slotIndex].Add(storySave);
-		return storySave;
+		return slotIndex;
 	}
 
 	public ThemeVariant GetInventory()
