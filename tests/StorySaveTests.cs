@@ -2,7 +2,6 @@
 // cloud restore; a save listed twice in the file takes the load's duplicate path.
 using System;
 using System.IO;
-using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -10,12 +9,8 @@ using Xunit;
 [Collection("Engine")]
 public class StorySaveTests
 {
-    // A new start is a new process: the account is built again and loads itself from the data folder.
-    static string Start(string dataDir, Action<StringWriter> more = null)
-    {
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        return HostRun.Run(30, more, dataDir);
-    }
+    // A new start is a new process: HostRun builds the account again and it loads itself from the data folder.
+    static string Start(string dataDir, Action<StringWriter> more = null) => HostRun.Run(30, more, dataDir);
 
     static string Describe(SaveStateSync save) => save == null ? "none"
         : $"ink={save.Data.InkName} pos={save.Data.EpisodePosition} progress={save.State.Progress[0]},{save.State.Progress[1]}";
