@@ -815,14 +815,162 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Per frame: steps queued by AddLine join the list once the frame's pulses have run.
+	/// Per frame: once the newest step is done and ink is not paused, ink's next line becomes a step; steps
+	/// queued by AddLine join the list once the frame's pulses have run; then the newest step plays the part of
+	/// its state, unless a delayed pulse is still on its way to it.
 	/// </summary>
 	private void UpdateStoryState()
 	{
+		if (gameSession.IsFinished() && !inkInterpretingIsPaused && currentStory.canContinue)
+		{
+			currentStory.Continue();
+			gameSession.ApplyStoryLines(currentStory, false, false, true, true);
+		}
 		if (gameSession.HasAnyPendingSteps())
 		{
 			gameSession.MergeAllSteps();
 		}
+		if (gameSession.GetStepCount() > 0 && !gameSession.GetLastStep().IsDeferred() && !gameSession.GetLastStep().ComponentIsNullOrEnded())
+		{
+			PlayStoryStep(gameSession.GetLastStep());
+		}
+	}
+
+	/// <summary>
+	/// Each state does its part and pulses the step on: the dialogs show their view, wait for a tap or a choice
+	/// button and hide it; the chosen choice goes back to ink. A step kind with no view here steps on at once,
+	/// or at a tap while it waits for input.
+	/// </summary>
+	private void PlayStoryStep(ComponentWrapper step)
+	{
+		switch (step.GetComponentStatus())
+		{
+			case StoryStep3.StepKind.dialogNarrator:
+				PlayNarratorStep(step, step.AsPPJLDNGBBBJ());
+				break;
+			case StoryStep3.StepKind.dialogTitle:
+				PlayTitleStep(step, step.AsLPKMJLLFNPP());
+				break;
+			case StoryStep3.StepKind.choiceMeta:
+				// The meta prices the choices of the next dialog; it is kept in the save until a choice is made.
+				environmentController = step.AsOOMPODJFMKK();
+				Account.Current.GetActiveStory2(-1).Data.SetChatMetadata(environmentController.rawData);
+				if (environmentController.HasPositiveCost())
+				{
+					ApplicationFocusManager.Activate();
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.chapterEnd:
+				LoadRewardScene();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				if (step.ComponentHasEnded())
+				{
+					AdvanceOnTap(step);
+				}
+				else
+				{
+					step.StartPulse(0f, 1);
+				}
+				break;
+		}
+	}
+
+	private void PlayNarratorStep(ComponentWrapper step, StoryChoiceDialog dialog)
+	{
+		switch (dialog.CurrentState)
+		{
+			case StoryChoiceDialog.DialogState.show:
+				if (dialog.Choices.Count > 0)
+				{
+					dialog.Presenter = environmentController;
+				}
+				GameObject view = Instantiate(dialogNarratorPrefab);
+				view.transform.SetParent(narratorDialogPivot.transform, false);
+				view.GetComponent<DialogNarratorManager>().Initialize(dialog, chapterKey, GetCachedItems());
+				view.GetComponent<DialogNarratorManager>().AppearAnimation();
+				reserveCharactersD.Add(CreateDeletionEntry(dialog.GetSpeakingAvatar(), view));
+				step.StartPulse(0f, 1);
+				break;
+			case StoryChoiceDialog.DialogState.showDialog:
+				step.StartPulse(0f, 1);
+				break;
+			case StoryChoiceDialog.DialogState.waitForInput:
+				// With choices, a choice button moves the step on through TryPremiumChoice.
+				if (dialog.Choices.Count == 0)
+				{
+					AdvanceOnTap(step);
+				}
+				break;
+			case StoryChoiceDialog.DialogState.executeChoice:
+				if (dialog.Choices.Count > 0)
+				{
+					ExecuteStoryChoice(dialog.Choices[dialog.GetStepIndex()]);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryChoiceDialog.DialogState.hide:
+				StartDeferredDeletion();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	private void PlayTitleStep(ComponentWrapper step, DialogueCommand title)
+	{
+		switch (title.State)
+		{
+			case DialogueCommand.DialogueState.show:
+				GameObject view = Instantiate(dialogTitlePrefab);
+				view.transform.SetParent(titleDialogPivot.transform, false);
+				view.GetComponent<DialogTitleManager>().Initialize(title);
+				view.GetComponent<DialogTitleManager>().AppearAnimation();
+				pendingDeletes.Add(CreateDeletionEntry(title.Id, view));
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueCommand.DialogueState.showDialog:
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueCommand.DialogueState.waitForInput:
+				AdvanceOnTap(step);
+				break;
+			case DialogueCommand.DialogueState.hide:
+				DeletePendingObjects();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// While a step waits for a tap the prompt is shown; a touch that ends fades it out and moves the step on.
+	/// </summary>
+	private void AdvanceOnTap(ComponentWrapper step)
+	{
+		if (spawnedObjects.Count == 0)
+		{
+			GameObject prompt = Instantiate(tapToContinuePrefab);
+			prompt.transform.SetParent(tapToContinuePivot.transform, false);
+			spawnedObjects.Add(prompt);
+		}
+		if (AppUtilities.AnyTouchEnded())
+		{
+			StartCoroutine(LoadStoryRoutine());
+			step.StartPulse(0f, 1);
+		}
+	}
+
+	/// <summary>
+	/// The choice's own ink index goes back to ink (the list can skip choices that ink still counts); the meta
+	/// that priced it is done with, and the story is saved from the chosen branch on.
+	/// </summary>
+	private void ExecuteStoryChoice(LocalizedTextTable choice)
+	{
+		currentStory.ChooseChoiceIndex(choice.CurrentChoice.index);
+		ClearStoryTexts();
+		ResetPremiumChoiceState();
+		SaveStoryProgress();
 	}
 
 	/// <summary>

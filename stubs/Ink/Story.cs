@@ -1,5 +1,5 @@
-// Stand-in of the ink runtime: Story keeps its compiled JSON, reads the global variable declarations and list
-// definitions from it and holds them in a working variable store; it runs no ink (no text, tags or choices).
+// Stand-in of the ink runtime: Story reads its compiled JSON (the global variable declarations and list definitions
+// into a working variable store, the root container for its flow, see StoryFlow.cs) and saves and loads its state.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,21 +17,17 @@ namespace Ink.Runtime
     public class Choice
     {
         public string text;
+        public int index;
+        internal Container target;
     }
 
-    public class Story
+    public partial class Story
     {
-        readonly string json;
         internal readonly Dictionary<string, Dictionary<string, int>> listDefinitions = new Dictionary<string, Dictionary<string, int>>();
         public VariablesState variablesState { get; }
         public StoryState state { get; }
-        public string currentText { get { return ""; } }
-        public List<string> currentTags { get { return new List<string>(); } }
-        public List<Choice> currentChoices { get { return new List<Choice>(); } }
-
         public Story(string jsonString)
         {
-            json = jsonString;
             variablesState = new VariablesState(this);
             state = new StoryState(this);
             using (JsonDocument doc = JsonDocument.Parse(jsonString))
@@ -53,6 +49,8 @@ namespace Ink.Runtime
                     JsonElement named = root[root.GetArrayLength() - 1];
                     if (named.ValueKind == JsonValueKind.Object && named.TryGetProperty("global decl", out JsonElement decl))
                         ReadDeclarations(decl);
+                    rootContainer = Container.Read(root, this, null, "");
+                    GoToStart();
                 }
             }
         }
@@ -98,6 +96,7 @@ namespace Ink.Runtime
                     string s = token.GetString();
                     return s.StartsWith("^") ? s.Substring(1) : null;
                 case JsonValueKind.Object:
+                    if (token.TryGetProperty("^->", out JsonElement divert)) return new DivertTarget(divert.GetString());
                     if (token.TryGetProperty("list", out JsonElement items))
                     {
                         InkList list = new InkList(this);
@@ -135,10 +134,12 @@ namespace Ink.Runtime
             }
         }
 
-        internal void Write(Utf8JsonWriter w)
+        internal void Write(Utf8JsonWriter w) => WriteValues(w, globals);
+
+        internal static void WriteValues(Utf8JsonWriter w, Dictionary<string, object> values)
         {
             w.WriteStartObject();
-            foreach (KeyValuePair<string, object> kv in globals)
+            foreach (KeyValuePair<string, object> kv in values)
             {
                 w.WritePropertyName(kv.Key);
                 switch (kv.Value)
@@ -148,6 +149,7 @@ namespace Ink.Runtime
                     case bool b: w.WriteBooleanValue(b); break;
                     case string s: w.WriteStringValue("^" + s); break;
                     case InkList l: l.Write(w); break;
+                    case DivertTarget d: w.WriteStartObject(); w.WriteString("^->", d.path); w.WriteEndObject(); break;
                 }
             }
             w.WriteEndObject();
@@ -178,6 +180,7 @@ namespace Ink.Runtime
                     w.WriteStartObject();
                     w.WritePropertyName("variablesState");
                     story.variablesState.Write(w);
+                    if (story.rootContainer != null) story.WriteFlow(w);
                     w.WriteNumber("inkSaveVersion", saveVersion);
                     w.WriteEndObject();
                 }
@@ -193,6 +196,7 @@ namespace Ink.Runtime
                 if (root.ValueKind != JsonValueKind.Object || !root.TryGetProperty("inkSaveVersion", out _) || !root.TryGetProperty("variablesState", out JsonElement vars))
                     throw new StoryException("ink save format incorrect, can't load.");
                 story.variablesState.Read(vars);
+                if (story.rootContainer != null) story.ReadFlow(root);
             }
         }
     }

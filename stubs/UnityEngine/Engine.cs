@@ -37,6 +37,7 @@ namespace UnityEngine
             if (QuitRequested) return;
             mainThread = Environment.CurrentManagedThreadId;
             Time.Advance(FrameStep);
+            Input.NextFrame();
             while (posted.TryDequeue(out Action action)) action();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.running && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
@@ -89,6 +90,7 @@ namespace UnityEngine
             SceneManager.Reset();
             PlayerPrefs.ClearCache();
             Time.Reset();
+            Input.Reset();
             Application.focused = true;
             QuitRequested = false;
         }

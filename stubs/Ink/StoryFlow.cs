@@ -1,0 +1,485 @@
+// Stand-in of the ink runtime: the story's flow. Continue() steps through the compiled containers from the current
+// position, writing text to the line and collecting its tags, evaluating expressions on a stack, following diverts,
+// tunnels and functions, and generating choices, until a line is complete or the flow stops (done, end, no more
+// content); ChooseChoiceIndex() goes on from the chosen choice. Threads, lists in expressions, external functions
+// and randomness are not read.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.Json;
+
+namespace Ink.Runtime
+{
+    public partial class Story
+    {
+        internal class Frame
+        {
+            public Container container;
+            public int index;
+            public FrameType type;
+            public readonly Dictionary<string, object> temps = new Dictionary<string, object>();
+        }
+
+        internal Container rootContainer;
+        internal readonly List<Frame> frames = new List<Frame>();
+        internal readonly Dictionary<string, int> visitCounts = new Dictionary<string, int>();
+        internal readonly List<Choice> choices = new List<Choice>();
+        internal int turnIndex;
+        readonly List<object> evalStack = new List<object>();
+        readonly List<StringBuilder> strings = new List<StringBuilder>();
+        readonly List<string> tags = new List<string>();
+        StringBuilder tag;
+        bool evaluating;
+        string text = "";
+        List<string> lineTags = new List<string>();
+
+        public bool canContinue => Top.container != null;
+        public string currentText => text;
+        public List<string> currentTags => new List<string>(lineTags);
+        public List<Choice> currentChoices
+        {
+            get
+            {
+                var shown = new List<Choice>();
+                foreach (Choice c in choices) shown.Add(c);
+                return shown;
+            }
+        }
+
+        Frame Top => frames[frames.Count - 1];
+
+        internal void GoToStart()
+        {
+            frames.Clear();
+            frames.Add(new Frame { type = FrameType.Tunnel });
+            Enter(rootContainer, 0);
+        }
+
+        public string Continue()
+        {
+            if (!canContinue) throw new StoryException("Can't continue - should check canContinue before calling Continue");
+            choices.Clear();
+            tags.Clear();
+            var line = new StringBuilder();
+            bool lineEnded = false;
+            while (canContinue)
+            {
+                object obj = Current();
+                // After a line's newline the flow looks ahead (choices, diverts, logic) and stops where the next
+                // line's text or tags begin.
+                if (lineEnded && StartsOutput(obj)) break;
+                if (obj is Container inner) { Enter(inner, 0); continue; }
+                if (Step(obj, line)) Next();
+                if (!lineEnded && line.Length > 0 && line[line.Length - 1] == '\n' && line.ToString().Trim().Length > 0) lineEnded = true;
+                else if (lineEnded && (line.Length == 0 || line[line.Length - 1] != '\n')) lineEnded = false;
+            }
+            if (!canContinue) TakeInvisibleDefault();
+            text = Clean(line.ToString());
+            lineTags = new List<string>(tags);
+            return text;
+        }
+
+        public void ChooseChoiceIndex(int choiceIdx)
+        {
+            if (choiceIdx < 0 || choiceIdx >= choices.Count) throw new StoryException("choice out of range");
+            Choice choice = choices[choiceIdx];
+            choices.Clear();
+            turnIndex++;
+            Frame bottom = frames[0];
+            frames.Clear();
+            frames.Add(bottom);
+            Enter(choice.target, 0);
+        }
+
+        object Current()
+        {
+            Frame f = Top;
+            return f.index < f.container.content.Count ? f.container.content[f.index] : null;
+        }
+
+        bool StartsOutput(object obj)
+        {
+            if (evaluating || strings.Count > 0 || tag != null) return false;
+            if (obj is string s) return s == "#" || (s.StartsWith("^") && s.Length > 1);
+            return obj is int || obj is float || obj is Tag;
+        }
+
+        // Runs one object; false when it moved the position itself.
+        bool Step(object obj, StringBuilder line)
+        {
+            switch (obj)
+            {
+                case null:
+                    return true;
+                case string s:
+                    return Command(s, line);
+                case Divert d:
+                    return Follow(d);
+                case ChoicePoint cp:
+                    Offer(cp);
+                    return true;
+                case DivertTarget _:
+                case int _:
+                case float _:
+                case bool _:
+                    if (evaluating) Push(obj); else Write(Text(obj), line);
+                    return true;
+                case VariableRead r:
+                    object value = null;
+                    if (!Top.temps.TryGetValue(r.name, out value)) value = variablesState[r.name];
+                    if (value == null) throw new StoryException("Variable not found: " + r.name);
+                    Push(value);
+                    return true;
+                case VisitRead v:
+                    Push(Visits(Container.Resolve(Top.container, rootContainer, v.target) as Container));
+                    return true;
+                case VariableWrite w:
+                    if (w.temporary) Top.temps[w.name] = Pop();
+                    else variablesState.Declare(w.name, Pop());
+                    return true;
+                case Tag t:
+                    if (strings.Count == 0) tags.Add(t.text.Trim());
+                    return true;
+            }
+            throw new StoryException("Unsupported ink content: " + obj);
+        }
+
+        bool Command(string s, StringBuilder line)
+        {
+            if (s.StartsWith("^"))
+            {
+                if (evaluating) Push(s.Substring(1)); else Write(s.Substring(1), line);
+                return true;
+            }
+            switch (s)
+            {
+                case "\n":
+                    if (strings.Count > 0) strings[strings.Count - 1].Append('\n');
+                    else if (tag == null && line.ToString().Trim().Length > 0 && line[line.Length - 1] != '\n') line.Append('\n');
+                    return true;
+                case "<>":
+                    TrimEnd(strings.Count > 0 ? strings[strings.Count - 1] : line);
+                    return true;
+                case "ev": evaluating = true; return true;
+                case "/ev": evaluating = false; return true;
+                case "str": evaluating = false; strings.Add(new StringBuilder()); return true;
+                case "/str":
+                    StringBuilder sb = strings[strings.Count - 1];
+                    strings.RemoveAt(strings.Count - 1);
+                    evaluating = true;
+                    Push(sb.ToString());
+                    return true;
+                case "#": tag = new StringBuilder(); return true;
+                case "/#":
+                    if (strings.Count == 0) tags.Add(tag.ToString().Trim());
+                    tag = null;
+                    return true;
+                case "out": Write(Text(Pop()), line); return true;
+                case "pop": Pop(); return true;
+                case "du": Push(evalStack[evalStack.Count - 1]); return true;
+                case "nop": return true;
+                case "void": Push(null); return true;
+                case "visit": Push(Math.Max(0, Visits(Top.container) - 1)); return true;
+                case "turn": Push(turnIndex); return true;
+                case "~ret":
+                case "->->":
+                    if (frames.Count < 2) throw new StoryException("Found " + s + " with nothing to return to");
+                    frames.RemoveAt(frames.Count - 1);
+                    return false;
+                case "done":
+                case "end":
+                    if (s == "end") choices.Clear();
+                    Top.container = null;
+                    return false;
+            }
+            if (Operate(s)) return true;
+            throw new StoryException("Unsupported ink command: " + s);
+        }
+
+        void Write(string s, StringBuilder line)
+        {
+            if (strings.Count > 0) strings[strings.Count - 1].Append(s);
+            else if (tag != null) tag.Append(s);
+            else line.Append(s);
+        }
+
+        static void TrimEnd(StringBuilder sb)
+        {
+            while (sb.Length > 0 && char.IsWhiteSpace(sb[sb.Length - 1]) && sb[sb.Length - 1] != ' ') sb.Length--;
+        }
+
+        bool Follow(Divert d)
+        {
+            if (d.conditional && !Truthy(Pop())) return true;
+            string path = d.target;
+            if (d.toVariable)
+            {
+                object target = null;
+                if (!Top.temps.TryGetValue(d.target, out target)) target = variablesState[d.target];
+                if (!(target is DivertTarget dt)) throw new StoryException("Divert to a variable that holds no divert target: " + d.target);
+                path = dt.path;
+            }
+            object found = Container.Resolve(Top.container, rootContainer, path);
+            if (found == null) throw new StoryException("Divert target not found: " + path);
+            if (d.pushes != FrameType.None)
+            {
+                Next();
+                frames.Add(new Frame { type = d.pushes });
+            }
+            if (found is Container c) Enter(c, 0);
+            else
+            {
+                // A path to an item inside a container: its container and index.
+                int dot = path.LastIndexOf('.');
+                Top.container = dot <= 0 ? rootContainer : Container.Resolve(Top.container, rootContainer, path.Substring(0, dot)) as Container;
+                Top.index = int.Parse(path.Substring(dot + 1), CultureInfo.InvariantCulture);
+            }
+            return false;
+        }
+
+        void Enter(Container c, int index)
+        {
+            Top.container = c;
+            Top.index = index;
+            if (index == 0 && c.countsVisits) visitCounts[c.path] = Visits(c) + 1;
+        }
+
+        // Moves past the current object, leaving finished containers; a named container that ends, or the root,
+        // ends the flow (a function frame returns).
+        void Next()
+        {
+            Frame f = Top;
+            if (f.container == null) return;
+            f.index++;
+            while (f.index >= f.container.content.Count)
+            {
+                Container parent = f.container.parent;
+                int at = parent == null ? -1 : parent.content.IndexOf(f.container);
+                if (at < 0)
+                {
+                    if (frames.Count > 1 && f.type == FrameType.Function)
+                    {
+                        frames.RemoveAt(frames.Count - 1);
+                        if (evaluating) Push(null);
+                        return;
+                    }
+                    f.container = null;
+                    return;
+                }
+                f.container = parent;
+                f.index = at + 1;
+            }
+        }
+
+        void Offer(ChoicePoint cp)
+        {
+            bool show = true;
+            if (cp.hasCondition && !Truthy(Pop())) show = false;
+            string choiceOnly = cp.hasChoiceOnlyContent ? Text(Pop()) : "";
+            string start = cp.hasStartContent ? Text(Pop()) : "";
+            Container target = Container.Resolve(Top.container, rootContainer, cp.target) as Container;
+            if (target == null) throw new StoryException("Choice target not found: " + cp.target);
+            if (cp.onceOnly && Visits(target) > 0) show = false;
+            if (!show) return;
+            var choice = new Choice { text = (start + choiceOnly).Trim(), target = target, index = choices.Count };
+            if (cp.isInvisibleDefault) choice.index = -1;
+            choices.Add(choice);
+        }
+
+        // With only an invisible default left, the flow takes it; invisible defaults are never shown.
+        void TakeInvisibleDefault()
+        {
+            List<Choice> visible = choices.FindAll(c => c.index >= 0);
+            if (visible.Count == 0 && choices.Count > 0)
+            {
+                Choice fallback = choices[0];
+                choices.Clear();
+                Enter(fallback.target, 0);
+                return;
+            }
+            choices.Clear();
+            for (int i = 0; i < visible.Count; i++) { visible[i].index = i; choices.Add(visible[i]); }
+        }
+
+        int Visits(Container c) => c != null && visitCounts.TryGetValue(c.path, out int n) ? n : 0;
+
+        void Push(object value) => evalStack.Add(value);
+
+        object Pop()
+        {
+            if (evalStack.Count == 0) throw new StoryException("ink evaluation stack is empty");
+            object v = evalStack[evalStack.Count - 1];
+            evalStack.RemoveAt(evalStack.Count - 1);
+            return v;
+        }
+
+        static bool Truthy(object v) =>
+            v is bool b ? b : v is int i ? i != 0 : v is float f ? f != 0 : v is string s ? s.Length > 0 : v != null;
+
+        static string Text(object v) =>
+            v is float f ? f.ToString(CultureInfo.InvariantCulture) : v is bool b ? (b ? "true" : "false") : v == null ? "" : v.ToString();
+
+        bool Operate(string op)
+        {
+            switch (op)
+            {
+                case "!": Push(!Truthy(Pop())); return true;
+                case "_":
+                    object n = Pop();
+                    Push(n is float nf ? (object)(-nf) : -(int)n);
+                    return true;
+                case "+": case "-": case "*": case "/": case "%": case "==": case "!=":
+                case "<": case ">": case "<=": case ">=": case "&&": case "||": case "MIN": case "MAX":
+                    object b = Pop(), a = Pop();
+                    Push(Binary(op, a, b));
+                    return true;
+            }
+            return false;
+        }
+
+        static object Binary(string op, object a, object b)
+        {
+            if (op == "&&") return Truthy(a) && Truthy(b);
+            if (op == "||") return Truthy(a) || Truthy(b);
+            if (a is string || b is string)
+            {
+                string x = Text(a), y = Text(b);
+                if (op == "+") return x + y;
+                if (op == "==") return x == y;
+                if (op == "!=") return x != y;
+                throw new StoryException("Operator " + op + " is not defined for strings");
+            }
+            if (a is bool ab) a = ab ? 1 : 0;
+            if (b is bool bb) b = bb ? 1 : 0;
+            if (a is int i && b is int j)
+            {
+                switch (op)
+                {
+                    case "+": return i + j;
+                    case "-": return i - j;
+                    case "*": return i * j;
+                    case "/": return i / j;
+                    case "%": return i % j;
+                    case "==": return i == j;
+                    case "!=": return i != j;
+                    case "<": return i < j;
+                    case ">": return i > j;
+                    case "<=": return i <= j;
+                    case ">=": return i >= j;
+                    case "MIN": return Math.Min(i, j);
+                    case "MAX": return Math.Max(i, j);
+                }
+            }
+            float x2 = Convert.ToSingle(a, CultureInfo.InvariantCulture), y2 = Convert.ToSingle(b, CultureInfo.InvariantCulture);
+            switch (op)
+            {
+                case "+": return x2 + y2;
+                case "-": return x2 - y2;
+                case "*": return x2 * y2;
+                case "/": return x2 / y2;
+                case "%": return x2 % y2;
+                case "==": return x2 == y2;
+                case "!=": return x2 != y2;
+                case "<": return x2 < y2;
+                case ">": return x2 > y2;
+                case "<=": return x2 <= y2;
+                case ">=": return x2 >= y2;
+                case "MIN": return Math.Min(x2, y2);
+                default: return Math.Max(x2, y2);
+            }
+        }
+
+        // As ink prints a line: inline whitespace at a line's start and end is dropped and runs of it become one space.
+        static string Clean(string s)
+        {
+            var sb = new StringBuilder(s.Length);
+            int whitespaceStart = -1, lineStart = 0;
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                bool inline = c == ' ' || c == '\t';
+                if (inline && whitespaceStart == -1) whitespaceStart = i;
+                if (!inline)
+                {
+                    if (c != '\n' && whitespaceStart > 0 && whitespaceStart != lineStart) sb.Append(' ');
+                    whitespaceStart = -1;
+                }
+                if (c == '\n') lineStart = i + 1;
+                if (!inline) sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
+        // The position (every frame's container path and index, with its temporaries), visit counts, turn and the
+        // choices on offer, written beside the variables as ink's save does.
+        internal void WriteFlow(Utf8JsonWriter w)
+        {
+            w.WriteStartObject("flows");
+            w.WriteStartObject("DEFAULT_FLOW");
+            w.WriteStartObject("callstack");
+            w.WriteStartArray("threads");
+            w.WriteStartObject();
+            w.WriteStartArray("callstack");
+            foreach (Frame f in frames)
+            {
+                w.WriteStartObject();
+                if (f.container != null) { w.WriteString("cPath", f.container.path); w.WriteNumber("idx", f.index); }
+                w.WriteBoolean("exp", false);
+                w.WriteNumber("type", (int)f.type);
+                w.WritePropertyName("temp");
+                VariablesState.WriteValues(w, f.temps);
+                w.WriteEndObject();
+            }
+            w.WriteEndArray();
+            w.WriteNumber("threadIndex", 0);
+            w.WriteEndObject();
+            w.WriteEndArray();
+            w.WriteNumber("threadCounter", 0);
+            w.WriteEndObject();
+            w.WriteStartArray("currentChoices");
+            foreach (Choice c in choices)
+            {
+                w.WriteStartObject();
+                w.WriteString("text", c.text);
+                w.WriteNumber("index", c.index);
+                w.WriteString("targetPath", c.target.path);
+                w.WriteEndObject();
+            }
+            w.WriteEndArray();
+            w.WriteEndObject();
+            w.WriteEndObject();
+            w.WriteString("currentFlowName", "DEFAULT_FLOW");
+            w.WriteStartObject("visitCounts");
+            foreach (KeyValuePair<string, int> kv in visitCounts) w.WriteNumber(kv.Key, kv.Value);
+            w.WriteEndObject();
+            w.WriteNumber("turnIdx", turnIndex);
+        }
+
+        internal void ReadFlow(JsonElement root)
+        {
+            if (!root.TryGetProperty("flows", out JsonElement flows) || !flows.TryGetProperty("DEFAULT_FLOW", out JsonElement flow)) return;
+            frames.Clear();
+            foreach (JsonElement f in flow.GetProperty("callstack").GetProperty("threads")[0].GetProperty("callstack").EnumerateArray())
+            {
+                var frame = new Frame { type = (FrameType)f.GetProperty("type").GetInt32() };
+                if (f.TryGetProperty("cPath", out JsonElement path))
+                {
+                    frame.container = Container.Resolve(null, rootContainer, path.GetString()) as Container;
+                    if (frame.container == null) throw new StoryException("Saved position not found in the story: " + path.GetString());
+                    frame.index = f.GetProperty("idx").GetInt32();
+                }
+                foreach (JsonProperty t in f.GetProperty("temp").EnumerateObject()) frame.temps[t.Name] = ReadValue(t.Value);
+                frames.Add(frame);
+            }
+            choices.Clear();
+            foreach (JsonElement c in flow.GetProperty("currentChoices").EnumerateArray())
+                choices.Add(new Choice { text = c.GetProperty("text").GetString(), index = c.GetProperty("index").GetInt32(), target = Container.Resolve(null, rootContainer, c.GetProperty("targetPath").GetString()) as Container });
+            visitCounts.Clear();
+            foreach (JsonProperty v in root.GetProperty("visitCounts").EnumerateObject()) visitCounts[v.Name] = v.Value.GetInt32();
+            turnIndex = root.GetProperty("turnIdx").GetInt32();
+            text = "";
+            lineTags = new List<string>();
+        }
+    }
+}
