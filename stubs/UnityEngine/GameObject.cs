@@ -193,8 +193,9 @@ namespace UnityEngine
 
         void DestroyTree()
         {
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
+            // As in Unity, a parent's OnDestroy still sees its children.
             foreach (Component c in components.ToArray()) c.DestroyComponent();
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
             destroyed = true;
             Engine.Unregister(this);
         }

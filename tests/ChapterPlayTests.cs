@@ -1,0 +1,85 @@
+// Issue 23: a chapter of the test's own ink plays in the story scene, from its load to the reward scene.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Engine")]
+public class ChapterPlayTests
+{
+    // A narrator line, a line with two choices, a branch line for each, then the chapter's end.
+    static readonly string Chapter = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^Narrator: Night falls on the harbour. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^Narrator: Which road? \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Left\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Right\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: The left road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: The right road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"g-0\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
+
+    // The newest narrator dialog's text (an ink line ends in its newline).
+    // A choice meta that prices the second choice of the line after it ("mid" diamonds), then that line.
+    static readonly string PaidChoice = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$CHOICEMETA type(text), id(s7id1,s7id2), cost(free,mid)\",\"\\n\"," +
+        "\"^Narrator: Which door? \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Plain\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Golden\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: A plain room. \",\"\\n\",\"end\",{\"#f\":5}],\"c-1\":[\"^Narrator: A golden room. \",\"\\n\",\"end\",{\"#f\":5}]}");
+
+    static string Shown() => Object.FindObjectsOfType<DialogNarratorManager>().LastOrDefault()?.textBody.text.TrimEnd();
+
+    static Button[] ChoiceButtons() =>
+        Object.FindObjectsOfType<DialogNarratorManager>().Last().choicesPivot.GetComponentsInChildren<Button>();
+
+    // Choice buttons fade in one after another once their line shows; a player clicks them when they are there.
+    static bool ChoicesShown(int count) =>
+        ChoiceButtons().Length == count && ChoiceButtons().All(b => b.GetComponent<CanvasGroup>().alpha >= 1f);
+
+    [Fact]
+    public void AChapterPlaysFromItsLoadThroughATapAndAChoiceToTheRewardScene()
+    {
+        StoryChapter.Play(Chapter, story =>
+        {
+            Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the harbour.", 30));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Engine.RunFrames(5);
+            Assert.Equal("Night falls on the harbour.", Shown());
+
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Which road?", 30));
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2), 60));
+            Assert.Empty(Object.FindObjectsOfType<TapToContinueManager>());
+
+            ChoiceButtons()[1].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
+            Assert.Equal(StoryChapter.Story, SceneRewardManager.storyHeader.index);
+            // Saved from the chosen branch on.
+            Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
+        });
+    }
+
+    [Fact]
+    public void APaidChoiceAsksTheServerAndItsUnsignedReplyTakesTheNotGenuinePath()
+    {
+        GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]"));
+        try
+        {
+            string text = StoryChapter.Play(PaidChoice, story =>
+            {
+                Assert.True(Engine.RunUntil(() => Shown() == "Which door?" && ChoicesShown(2), 60));
+                Object.FindObjectOfType<ChoicePremiumManager>().GetComponent<Button>().onClick.Invoke();
+                // The reply carries no signature, so ShowNotGenuinePopup marks the choice as tampered with.
+                Assert.True(Engine.RunUntil(() => SceneStoryManager.premiumChoiceManInTheMiddleAttack == 1, 60));
+                Engine.RunFrames(10);
+                Assert.Equal("Which door?", Shown());
+            });
+            Assert.Contains("premiumChoice", text);
+        }
+        finally { GameBalanceConfig.Instance.SetConfigData(null); }
+    }
+}

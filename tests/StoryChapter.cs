@@ -1,0 +1,145 @@
+// Test helper: a chapter of the test's own ink opened in the story scene. The story's header and anthology are
+// added as its bundles would hold them, the story scene's manager gets the views and prefabs that its scene file
+// would set, the shared asset pack scene holds the chapter encrypted as the game's chapters are, and the key that
+// the server's signed reply would give is set by the test. Then the splash's download success starts the chapter.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class StoryChapter
+{
+    public const int Story = 7;
+    const string Key = "chapter-key-of-the-test";
+
+    // Compiled ink (format 21) of a chapter whose main flow is `content`, items of the root's first container.
+    public static string Ink(string content) =>
+        "{\"inkVersion\":21,\"root\":[[" + content + "],\"done\",{\"global decl\":[\"ev\",0,{\"VAR=\":\"gold\"},\"/ev\",\"end\",null],\"#f\":1}],\"listDefs\":{}}";
+
+    // As AppUtilities.DecryptAesBase64 reads a chapter: UTF-16 text, AES with key and IV derived from the password.
+    static string Encrypt(string plain, string password)
+    {
+        using (Aes aes = Aes.Create())
+        {
+            var derive = new Rfc2898DeriveBytes(password, Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"));
+            aes.Key = derive.GetBytes(32);
+            aes.IV = derive.GetBytes(16);
+            byte[] plainBytes = Encoding.Unicode.GetBytes(plain);
+            return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plainBytes, 0, plainBytes.Length));
+        }
+    }
+
+    // Boots the game through the host, opens the story scene, starts the chapter and hands it to `more` once its ink
+    // is loaded; gives back the log.
+    public static string Play(string inkJson, Action<SceneStoryManager> more)
+    {
+        try { return HostRun.Run(3, log => Open(inkJson, more, log)); }
+        finally { SceneStoryManager.chapterSecurityKey = ""; }
+    }
+
+    static void Open(string inkJson, Action<SceneStoryManager> more, StringWriter log)
+    {
+        var header = ScriptableObject.CreateInstance<AssetStoryHeader>();
+        header.index = Story;
+        header.chapterAssetPacks = new List<StoryChapterAssetPacksDesc>();
+        var anthology = ScriptableObject.CreateInstance<AssetAnthology>();
+        anthology.header = ScriptableObject.CreateInstance<AssetAnthologyHeader>();
+        anthology.header.availableStories = new List<int> { Story };
+        anthology.header.inkStatVariables = new List<string>();
+        anthology.header.inkStatVariablesDefaultValues = new List<int>();
+        AssetsManager.Instance.storyHeaderAssets.Add(header);
+        AssetsManager.Instance.anthologyAssets.Add(anthology);
+        // The shop view, from its own bundle scene, is kept loaded and inactive.
+        var shop = new GameObject("purchasingView");
+        shop.SetActive(false);
+        Object.DontDestroyOnLoad(shop);
+        AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
+        Account.Current.ActiveSlot = Story;
+        SceneStoryManager.chapterSecurityKey = Key;
+        SceneStoryManager.anyChapterCompleted = false;
+
+        SceneStoryManager story = null;
+        Engine.RegisterScene("SceneStory" + Story, () => story = BuildStoryScene());
+        Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
+            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        SceneManager.LoadScene("SceneStory" + Story);
+        Engine.RunFrame();
+        EventDispatcher.Instance.Dispatch("OnStorySplashManagerAssetsDownloadSuccess", 0f);
+        if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load\n" + log);
+        try { more(story); }
+        catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
+    }
+
+    public static bool Loaded(SceneStoryManager story) =>
+        (bool)typeof(SceneStoryManager).GetField("isStoryLoaded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(story);
+
+    // The story scene's manager, with the objects and prefabs that its scene file sets.
+    static SceneStoryManager BuildStoryScene()
+    {
+        var root = new GameObject("SceneStoryManager", typeof(RectTransform));
+        root.SetActive(false);
+        var prefabs = new GameObject("prefabs");
+        prefabs.SetActive(false);
+        SceneStoryManager m = root.AddComponent<SceneStoryManager>();
+        m.playerCharacterOffscreenRenderCamera = Child<Camera>(root, "renderCamera");
+        m.playerCharacterRenderTextureRawImage = Child<RawImage>(root, "renderImage");
+        m.playerCharacterRenderTextureCanvas = Child<Canvas>(root, "renderCanvas");
+        m.environmentsBackPivot = Child<RectTransform>(root, "environmentsBack").gameObject;
+        m.environmentsFrontPivot = Child<RectTransform>(root, "environmentsFront").gameObject;
+        m.narratorDialogPivot = Child<RectTransform>(root, "narratorDialogs").gameObject;
+        m.tapToContinuePivot = Child<RectTransform>(root, "tapToContinue").gameObject;
+        m.avatarButton = Child<Button>(root, "avatar");
+        m.preWarmFader = Child<FaderManager>(root, "preWarmFader");
+        m.tapToContinuePrefab = Prefab<TapToContinueManager>(prefabs, "tapToContinue").gameObject;
+        DialogNarratorManager narrator = Prefab<DialogNarratorManager>(prefabs, "dialogNarrator");
+        narrator.choiceStandardPrefab = Fill(Prefab<ChoiceStandardManager>(prefabs, "choiceStandard", typeof(Button))).gameObject;
+        narrator.choicePremiumPrefab = Fill(Prefab<ChoicePremiumManager>(prefabs, "choicePremium", typeof(Button))).gameObject;
+        narrator.premiumInfoPrefab = Fill(Prefab<StoryCurrencyInfoManager>(prefabs, "premiumInfo")).gameObject;
+        Fill(narrator);
+        narrator.textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
+        m.dialogNarratorPrefab = narrator.gameObject;
+        root.SetActive(true);
+        return m;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup));
+        go.transform.SetParent(parent.transform, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    // A prefab: an object kept under an inactive holder, as an asset that only its copies bring to life.
+    static T Prefab<T>(GameObject holder, string name, params Type[] more) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup), typeof(Image));
+        foreach (Type t in more) go.AddComponent(t);
+        go.transform.SetParent(holder.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    // The references that a prefab sets: a component of the object itself, or a child that holds one.
+    static T Fill<T>(T c) where T : Component
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            Type t = f.FieldType;
+            if (f.GetValue(c) as UnityEngine.Object || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
+            Component own = t == typeof(GameObject) ? null : c.GetComponent(t);
+            if (own == null)
+            {
+                var go = new GameObject(f.Name, typeof(RectTransform), typeof(CanvasGroup));
+                go.transform.SetParent(c.transform, false);
+                own = t == typeof(GameObject) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+            }
+            f.SetValue(c, t == typeof(GameObject) ? own.gameObject : own);
+        }
+        return c;
+    }
+}
