@@ -18,6 +18,17 @@ public class ChapterPlayTests
         "\"c-1\":[\"^Narrator: The right road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
         "\"g-0\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
 
+    // A character's line, then the player's line with two choices, a branch line for each, then the chapter's end.
+    static readonly string Characters = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^Anna: Good evening. \",\"#\",\"^story7char1\",\"/#\",\"\\n\"," +
+        "\"^Me: Where to? \",\"\\n\"," +
+        "\"ev\",\"str\",\"^Left\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Right\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: The left road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: The right road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"g-0\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
+
     // The newest narrator dialog's text (an ink line ends in its newline).
     // A choice meta that prices the second choice of the line after it ("mid" diamonds), then that line.
     static readonly string PaidChoice = StoryChapter.Ink(
@@ -59,6 +70,36 @@ public class ChapterPlayTests
             Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
             Assert.Equal(StoryChapter.Story, SceneRewardManager.storyHeader.index);
             // Saved from the chosen branch on.
+            Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
+        });
+    }
+
+    static Button[] PlayerChoiceButtons() =>
+        Object.FindObjectsOfType<DialogPlayerCharacterManager>().LastOrDefault()?.choicesPivot.GetComponentsInChildren<Button>() ?? new Button[0];
+
+    [Fact]
+    public void ACharacterSpeaksAndThePlayerAnswersWithAChoiceButton()
+    {
+        StoryChapter.Play(Characters, story =>
+        {
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogNonPlayerCharacterManager>().Length == 1, 30));
+            DialogNonPlayerCharacterManager line = Object.FindObjectOfType<DialogNonPlayerCharacterManager>();
+            Assert.Equal("Anna", line.textTitle.text);
+            Assert.Equal("Good evening.", line.textBody.text.TrimEnd());
+            Assert.Single(Object.FindObjectsOfType<NonPlayerCharacterManager>());
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => PlayerChoiceButtons().Length == 2 && PlayerChoiceButtons().All(b => b.GetComponent<CanvasGroup>().alpha >= 1f), 60));
+            Assert.Equal("Where to?", Object.FindObjectOfType<DialogPlayerCharacterManager>().textBody.text.TrimEnd());
+            Assert.Empty(Object.FindObjectsOfType<NonPlayerCharacterManager>());
+
+            PlayerChoiceButtons()[1].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<PlayerCharacterManager>().Length == 0, 30));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
         });
     }

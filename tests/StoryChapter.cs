@@ -97,13 +97,29 @@ public static class StoryChapter
         m.avatarButton = Child<Button>(root, "avatar");
         m.preWarmFader = Child<FaderManager>(root, "preWarmFader");
         m.tapToContinuePrefab = Prefab<TapToContinueManager>(prefabs, "tapToContinue").gameObject;
+        GameObject standard = Fill(Prefab<ChoiceStandardManager>(prefabs, "choiceStandard", typeof(Button))).gameObject;
+        GameObject premium = Fill(Prefab<ChoicePremiumManager>(prefabs, "choicePremium", typeof(Button))).gameObject;
+        GameObject premiumInfo = Fill(Prefab<StoryCurrencyInfoManager>(prefabs, "premiumInfo")).gameObject;
         DialogNarratorManager narrator = Prefab<DialogNarratorManager>(prefabs, "dialogNarrator");
-        narrator.choiceStandardPrefab = Fill(Prefab<ChoiceStandardManager>(prefabs, "choiceStandard", typeof(Button))).gameObject;
-        narrator.choicePremiumPrefab = Fill(Prefab<ChoicePremiumManager>(prefabs, "choicePremium", typeof(Button))).gameObject;
-        narrator.premiumInfoPrefab = Fill(Prefab<StoryCurrencyInfoManager>(prefabs, "premiumInfo")).gameObject;
-        Fill(narrator);
-        narrator.textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
+        narrator.choiceStandardPrefab = standard;
+        narrator.choicePremiumPrefab = premium;
+        narrator.premiumInfoPrefab = premiumInfo;
+        Fill(narrator).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
         m.dialogNarratorPrefab = narrator.gameObject;
+        // The characters (the assets manager's prefabs) and their dialog bubbles.
+        m.nonPlayerCharacterPivot = Child<RectTransform>(root, "nonPlayerCharacters").gameObject;
+        m.playerCharacterPivot = Child<RectTransform>(root, "playerCharacters").gameObject;
+        AssetsManager.Instance.nonPlayerCharacterPrefab = Fill(Prefab<NonPlayerCharacterManager>(prefabs, "nonPlayerCharacter")).gameObject;
+        AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
+        var npcDialog = Prefab<DialogNonPlayerCharacterManager>(prefabs, "dialogNonPlayerCharacter");
+        Fill(npcDialog).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
+        m.dialogNonPlayerCharacterPrefab = npcDialog.gameObject;
+        var playerDialog = Prefab<DialogPlayerCharacterManager>(prefabs, "dialogPlayerCharacter");
+        playerDialog.choiceStandardPrefab = standard;
+        playerDialog.choicePremiumPrefab = premium;
+        playerDialog.premiumInfoPrefab = premiumInfo;
+        Fill(playerDialog).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
+        m.dialogPlayerCharacterPrefab = playerDialog.gameObject;
         root.SetActive(true);
         return m;
     }

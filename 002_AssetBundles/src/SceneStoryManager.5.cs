@@ -851,6 +851,18 @@ public partial class SceneStoryManager : MonoBehaviour
 			case StoryStep3.StepKind.dialogTitle:
 				PlayTitleStep(step, step.AsLPKMJLLFNPP());
 				break;
+			case StoryStep3.StepKind.dialogNonPlayerCharacter:
+				PlayNonPlayerCharacterStep(step, step.AsHPCAPPIKENI());
+				break;
+			case StoryStep3.StepKind.dialogPlayerCharacter:
+				PlayPlayerCharacterStep(step, step.AsCFBGJNAICCD());
+				break;
+			case StoryStep3.StepKind.noteShow:
+				PlayNoteStep(step, step.AsMEBDAEFDBND());
+				break;
+			case StoryStep3.StepKind.readInput:
+				PlayReadInputStep(step, step.AsJIFIGDAEOHL());
+				break;
 			case StoryStep3.StepKind.choiceMeta:
 				// The meta prices the choices of the next dialog; it is kept in the save until a choice is made.
 				environmentController = step.AsOOMPODJFMKK();
@@ -940,6 +952,131 @@ public partial class SceneStoryManager : MonoBehaviour
 				DeletePendingObjects();
 				step.StartPulse(0f, 1);
 				break;
+		}
+	}
+
+	/// <summary>
+	/// The speaking character comes in from the right with the line's bubble, waits for a tap and leaves.
+	/// </summary>
+	private void PlayNonPlayerCharacterStep(ComponentWrapper step, DialogLine line)
+	{
+		switch (line.CurrentPhase)
+		{
+			case DialogLine.DialogPhase.showCharacter:
+				GameObject view = Instantiate(AssetsManager.Instance.nonPlayerCharacterPrefab);
+				view.transform.SetParent(nonPlayerCharacterPivot.transform, false);
+				NonPlayerCharacterManager character = view.GetComponent<NonPlayerCharacterManager>();
+				character.Initialize(chapterKey.Data.ResolveAlias(line.Flags), chapterKey.Data.FilterNpcPool(), SlideDirection.right);
+				character.AnimateAppearance(StoryAnimation.animationStoryAppearFromRight);
+				character.ShowDialog(dialogNonPlayerCharacterPrefab, line, ViewAnimation.animationAppear);
+				reserveCharactersF.Add(CreateDeletionEntry(line.Flags, view));
+				step.StartPulse(0f, 1);
+				break;
+			case DialogLine.DialogPhase.waitForInput:
+				AdvanceOnTap(step);
+				break;
+			case DialogLine.DialogPhase.hide:
+				RemoveAssetPacksByName(null);
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The player's avatar comes in from the left with the line's bubble and its choices, priced by the meta
+	/// before it; a tap or a choice moves on, and the avatar leaves.
+	/// </summary>
+	private void PlayPlayerCharacterStep(ComponentWrapper step, DialogStep dialog)
+	{
+		switch (dialog.State)
+		{
+			case DialogStep.DialogState.showCharacter:
+				if (dialog.Choices.Count > 0)
+				{
+					dialog.LineSettings = environmentController;
+				}
+				GameObject view = Instantiate(AssetsManager.Instance.playerCharacterPrefab);
+				view.transform.SetParent(playerCharacterPivot.transform, false);
+				PlayerCharacterManager character = view.GetComponent<PlayerCharacterManager>();
+				character.InitializeFromSaveData(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar(), SideAlignment.left, characterCanvasGroup);
+				character.AnimateAppearance(StoryAnimation.animationStoryAppearFromLeft);
+				character.ShowDialog(dialogPlayerCharacterPrefab, dialog, GetCachedItems(), 0, PopupAnimation.animationAppear);
+				activeCharacters.Add(CreateDeletionEntry(dialog.Id, view));
+				EnableOffscreenRender();
+				step.StartPulse(0f, 1);
+				break;
+			case DialogStep.DialogState.waitForInput:
+				if (dialog.Choices.Count == 0)
+				{
+					AdvanceOnTap(step);
+				}
+				break;
+			case DialogStep.DialogState.executeChoice:
+				if (dialog.Choices.Count > 0)
+				{
+					ExecuteStoryChoice(dialog.Choices[dialog.GetStepIndex()]);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case DialogStep.DialogState.hide:
+				RunChoicesExcluding(null);
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A note (an achievement note when it has an icon) shows after its delay, stays for a time that grows
+	/// with its text, fades out and is removed.
+	/// </summary>
+	private void PlayNoteStep(ComponentWrapper step, NoteDialog note)
+	{
+		switch (note.State)
+		{
+			case NoteDialog.NoteState.show:
+				GameObject view = Instantiate(note.IconName.Length > 0 ? noteStoryAchievementPrefab : noteStoryPrefab);
+				view.transform.SetParent(notesPivot.transform, false);
+				view.GetComponent<StoryNoteManager>().Initialize(note.GetLocalizedTitleText(), note.GetLocalizedBodyText(), note.IconName);
+				reserveCharactersE.Add(CreateDeletionEntry(note.Id, view));
+				step.StartPulse(note.DelaySeconds, 1);
+				break;
+			case NoteDialog.NoteState.delayBeforeDisappear:
+				step.StartPulse(note.TextLengthScale, 1);
+				break;
+			case NoteDialog.NoteState.disappear:
+				reserveCharactersE[reserveCharactersE.Count - 1].ViewObject.GetComponent<StoryNoteManager>().DisappearAnimation();
+				step.StartPulse(StoryNoteManager.fadeOutTime, 1);
+				break;
+			case NoteDialog.NoteState.destroy:
+				FlushPendingDeletions();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The input dialog shows; its end of edit (SubmitDialogInputVariable) stores the answer and moves on.
+	/// </summary>
+	private void PlayReadInputStep(ComponentWrapper step, DialogReadInputStep input)
+	{
+		if (input.State == DialogReadInputStep.InputState.start)
+		{
+			GameObject view = Instantiate(dialogReadInputPrefab);
+			view.transform.SetParent(readInputPivot.transform, false);
+			view.GetComponent<DialogReadInputManager>().Initialize(input, chapterKey, storyNpcs);
+			reserveCharactersE.Add(CreateDeletionEntry(input.Id, view));
+			step.StartPulse(0f, 1);
+		}
+		else if (input.State == DialogReadInputStep.InputState.hide)
+		{
+			FlushPendingDeletions();
+			step.StartPulse(0f, 1);
 		}
 	}
 
