@@ -11,6 +11,8 @@ public static class HostRun
     public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
     {
         Engine.Reset();
+        // As in a new process, the account is read again from the data folder.
+        typeof(Account).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));
         TextWriter console = Console.Out;
         var log = new StringWriter();

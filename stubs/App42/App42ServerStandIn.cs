@@ -23,7 +23,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["getCardsBalance"] = (req, p, uid) => O("cardsBalance", new JSONArray()),
             ["getCardVolumesBalance"] = (req, p, uid) => O("cardVolumesBalance", new JSONArray()),
             ["getDropChancesBalance"] = (req, p, uid) => O("dropChancesBalance", new JSONArray()),
-            ["getDepot"] = (req, p, uid) => O("cdndu", "", "cdnsd", new JSONArray()),
+            ["getDepot"] = (req, p, uid) => O("cdndu", Environment.GetEnvironmentVariable("GAME_CDN_URL") ?? "", "cdnsd", new JSONArray()),
             ["getLiveEvents"] = (req, p, uid) => O("le", new JSONArray()),
             ["checkForUpdates"] = (req, p, uid) => O("minr", 0, "maxr", 0, "maxrf", 0),
             ["getStartedChapters"] = (req, p, uid) => O("sc", new JSONArray()),

@@ -13,6 +13,10 @@ namespace UnityEngine
         public const float FrameStep = 1f / 30f;
         public static bool QuitRequested { get; private set; }
 
+        // Set by the host: builds one scene object from its component type names, as the host's own scenes are built.
+        // The scenes that a loaded asset bundle carries are built with it.
+        public static Func<string[], GameObject> BuildSceneObject;
+
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();

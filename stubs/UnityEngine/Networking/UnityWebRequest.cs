@@ -2,8 +2,9 @@
 // No request leaves this machine: an absolute http(s) URL whose host is not localhost or
 // 127.0.0.1 is sent to http://127.0.0.1:<port>/<original host>/<path and query> instead, where
 // <port> is the setting GAME_WEB_PORT (default 9, where nothing listens). With nothing listening
-// the request fails fast with a connection error, as an absent server does. The call runs on a
-// Task; its operation is done when the call ends, and coroutines poll isDone.
+// the request fails fast with a connection error, as an absent server does. A file:// URL is read
+// from disk (an absent file answers 404, as a server would). The call runs on a Task; its operation
+// is done when the call ends, and coroutines poll isDone.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -27,10 +28,12 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-    // No bundle is decoded here: a downloaded bundle fails to load, as an absent one does.
+    // The bundle parsed from the bytes received (null when they are not one), parsed once.
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
-        public AssetBundle assetBundle => null;
+        AssetBundle bundle;
+
+        public AssetBundle assetBundle => bundle ??= AssetBundle.FromBytes(received);
     }
 
     public static class UnityWebRequestAssetBundle
@@ -72,6 +75,15 @@ namespace UnityEngine.Networking
         {
             try
             {
+                if (Uri.TryCreate(url, UriKind.Absolute, out Uri file) && file.IsFile)
+                {
+                    bool found = System.IO.File.Exists(file.LocalPath);
+                    byte[] content = found ? await System.IO.File.ReadAllBytesAsync(file.LocalPath, cancel.Token) : new byte[0];
+                    responseCode = found ? 200 : 404;
+                    if (downloadHandler != null) downloadHandler.received = content;
+                    if (!found) failure = "HTTP/1.1 404 Not Found";
+                    return;
+                }
                 Uri target = LocalTarget(url);
                 if (target == null) { failure = "Cannot resolve destination host"; return; }
                 using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), target);
