@@ -44,7 +44,7 @@ public static class HostProgram
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
-        Engine.BuildSceneObject = Build;
+        Engine.BuildScene = objects => Build(objects);
         foreach (string[] scene in Scenes)
             Engine.RegisterScene(scene[0], () => Build(new[] { scene.Skip(1).ToArray(), new[] { "UnityEngine.EventSystems.EventSystem" } }));
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Debug.Log($"host: scene {scene.name} loaded ({mode})");

@@ -64,6 +64,10 @@ public class CdnTests
             Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cdnerror"), CommonUserInterface.Instance.genericPopup.textBody.text);
             Assert.Null(AssetsManager.Instance.lobbyDataAsset);
             File.Move(lobbyData + ".away", lobbyData);
+            // The popup's close refreshes the lobby's currency labels, which carry a count-up in the lobby scene file.
+            var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+            lobby.teaText.gameObject.AddComponent<AnimationTextIncrement>();
+            lobby.diamondsText.gameObject.AddComponent<AnimationTextIncrement>();
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Logged(log, "cdnActiv_dldCompl_cdnLbyLoadPt2"), 300), log.ToString());
         });

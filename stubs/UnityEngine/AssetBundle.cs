@@ -7,7 +7,7 @@
 // out empty; a reference to an engine or game asset is another asset of the bundle named by a string, or an object
 // written inline; art (a Sprite, Texture, AudioClip, ...) is a blank placeholder unless the file gives null; a
 // TextAsset holds its "text". A loaded bundle's scenes can be loaded by name (each object is built by
-// Engine.BuildSceneObject) until the bundle is unloaded.
+// Engine.BuildScene) until the bundle is unloaded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,11 +42,11 @@ namespace UnityEngine
                 foreach (JsonElement scene in Items(root, "scenes"))
                 {
                     string[][] objects = Items(scene, "objects").Select(o => o.EnumerateArray().Select(c => c.GetString()).ToArray()).ToArray();
-                    bundle.scenes[scene.GetProperty("name").GetString()] = () =>
+                    string name = scene.GetProperty("name").GetString();
+                    bundle.scenes[name] = () =>
                     {
-                        foreach (string[] components in objects)
-                            if (Engine.BuildSceneObject != null) Engine.BuildSceneObject(components);
-                            else Debug.LogError("AssetBundle: no scene object builder to build " + string.Join(", ", components));
+                        if (Engine.BuildScene != null) Engine.BuildScene(objects);
+                        else Debug.LogError("AssetBundle: no scene builder to build " + name);
                     };
                 }
                 foreach (var scene in bundle.scenes) SceneManager.builders[scene.Key] = scene.Value;

@@ -13,9 +13,9 @@ namespace UnityEngine
         public const float FrameStep = 1f / 30f;
         public static bool QuitRequested { get; private set; }
 
-        // Set by the host: builds one scene object from its component type names, as the host's own scenes are built.
-        // The scenes that a loaded asset bundle carries are built with it.
-        public static Func<string[], GameObject> BuildSceneObject;
+        // Set by the host: builds a scene (one object per list of component type names) as the host's own scenes are
+        // built. The scenes that a loaded asset bundle carries are built with it.
+        public static Func<string[][], GameObject[]> BuildScene;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
