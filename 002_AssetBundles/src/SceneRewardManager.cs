@@ -455,7 +455,7 @@ public class SceneRewardManager : MonoBehaviour
         //The specific story must always be set.
         if( null != storyHeader )
         {
-            AssetAnthology assetAnthology = AssetQueries.GetAnthologyByIndex(storyHeader.index);
+            AssetAnthology assetAnthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
 
             SaveStateSync actState = Account.Current.GetStorySave2(storyHeader.index, -1);
             
@@ -548,7 +548,7 @@ public class SceneRewardManager : MonoBehaviour
                
                 // Recorded after the credit and in the same branch, so the chapter reward and its
                 // mark always happen together.
-                actState.State.AddFlag(actState.State.Progress[1]);
+                actState.State.ToggleFlagB(actState.State.Progress[1]);
 
                 // Only first-time collection increases ChapterCount. Repeats never do.
                 Account.Current.ChapterCount++;
