@@ -168,7 +168,7 @@ public class SaveSlotData
         {
             for (int i = 0; i < 10; i++)
             {
-                save = Account.Current.GetStorySave2(storyIndex, i);
+                save = Account.Current.GetStorySave(storyIndex, i);
                 if ((save != null) && !save.State.AreFirstSlotsEqual())
                 {
                     return false;

@@ -220,7 +220,7 @@ public class SaveSlotObject : MonoBehaviour
         {
             foreach(int storyId in anthology.header.availableStories)
             {
-                SaveStateSync storySave = Account.Current.GetStorySave2(storyId,slotIndex);
+                SaveStateSync storySave = Account.Current.GetStorySave(storyId,slotIndex);
 
                 if(storySave != null)
                 {

@@ -104,7 +104,7 @@ public class SaveSlotsItem : MonoBehaviour
                 int anthologyIndex = AssetQueries.GetFirstAnthologyStoryIndex(currentAnthology.AssetIndex);
                 if (anthologyIndex >= 0)
                 {
-                    mainAnthologySaveSlot = Account.Current.GetStorySave2(anthologyIndex, i);
+                    mainAnthologySaveSlot = Account.Current.GetStorySave(anthologyIndex, i);
                 }
 
                 bool isItNew = true;
