@@ -48,4 +48,32 @@ public class StorySaveTests
             Assert.Equal(expected, new[] { Describe(Account.Current.GetStorySave(101, 1)), Describe(Account.Current.GetStorySave(205, 0)) });
         });
     }
+
+    [Fact]
+    public void ASaveListedTwiceInTheFileKeepsTheFirstAndResyncsEveryStory()
+    {
+        string dir = HostRun.NewDataDir("saves");
+        Start(dir, _ =>
+        {
+            SaveStateSync kept = Account.Current.GetStorySave2(205, 0);
+            kept.Data.InkName = "kept";
+            kept.State.SetSyncLevelA(0);
+            Account.Current.SaveProgress();
+            string file = Path.Combine(dir, Account.AccountFileName);
+            JSONObject json = (JSONObject)JSON.Parse(File.ReadAllText(file));
+            var copy = new SaveStateSync(0);
+            copy.State.Index = 205;
+            copy.Data.InkName = "copy";
+            json["sto"].Add(copy.ExportFullState(true));
+            File.WriteAllText(file, json.ToString());
+        });
+
+        Start(dir, _ =>
+        {
+            SaveStateSync save = Account.Current.GetStorySave(205, 0);
+            Assert.Equal("kept", save.Data.InkName);
+            // The duplicate path marks every story for a resync with the server (it was saved unsynced).
+            Assert.Equal(1, save.State.GetSyncLevelA());
+        });
+    }
 }
