@@ -48,6 +48,7 @@ public class CdnTests
         Assert.Equal(new[] { 1, 2 }, AssetsManager.Instance.anthologyAssets.ConvertAll(a => a.header.index));
         Assert.Equal(new[] { 1, 2 }, AssetsManager.Instance.anthologyPreview2Assets.ConvertAll(p => p.index));
         Assert.Equal(2, AssetsManager.Instance.lobbyDataAsset.maxAnthologyIndex);
+        Assert.Equal("Welcome", AssetQueries.GetString("welcome", "lobbytexts", Language.en));
         Assert.NotNull(AssetsManager.Instance.purchasingViewManager);
     }
 

@@ -96,7 +96,7 @@ namespace UnityEngine
                 JsonElement entry = assets[key];
                 Type declared = Get(entry, "type").ValueKind == JsonValueKind.String ? FindType(Get(entry, "type").GetString()) : type;
                 try { asset = declared != null && typeof(Object).IsAssignableFrom(declared) ? Inline(declared, Get(entry, "fields"), 0) : null; }
-                catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is ArgumentException || e is OverflowException || e is KeyNotFoundException)
+                catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is ArgumentException || e is OverflowException || e is KeyNotFoundException || e is InvalidCastException)
                 {
                     Debug.LogError("AssetBundle: asset " + key + " does not fit its type: " + e.Message);
                 }
