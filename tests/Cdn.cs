@@ -12,6 +12,9 @@
 // anthology's folder). Each Bundle call rewrites that folder's manifest (the bundle named after the folder, listing every
 // bundle written there with its hash) and the manifest's hash bundle "AssetBundleManifestHash".
 // Values are written by System.Text.Json: names as written, enums as numbers, public fields included.
+// Bundle and asset names are the client's (AssetBundleNameFormatter): abhp/assetHeadersPack (whose
+// recommendatioAlgorithmBalance text the lobby reads), abhp2/assetHeadersPack2, abtp/assetTextPack, abld/assetLobbyData,
+// aby<N>prw2/assetAnthology<N>Preview2, abpv/scene ScenePurchasingView (a PurchasingViewManager); see tests/CdnTests.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
