@@ -100,26 +100,24 @@ public static class StoryChapter
         GameObject standard = Fill(Prefab<ChoiceStandardManager>(prefabs, "choiceStandard", typeof(Button))).gameObject;
         GameObject premium = Fill(Prefab<ChoicePremiumManager>(prefabs, "choicePremium", typeof(Button))).gameObject;
         GameObject premiumInfo = Fill(Prefab<StoryCurrencyInfoManager>(prefabs, "premiumInfo")).gameObject;
-        DialogNarratorManager narrator = Prefab<DialogNarratorManager>(prefabs, "dialogNarrator");
-        narrator.choiceStandardPrefab = standard;
-        narrator.choicePremiumPrefab = premium;
-        narrator.premiumInfoPrefab = premiumInfo;
-        Fill(narrator).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
-        m.dialogNarratorPrefab = narrator.gameObject;
-        // The characters (the assets manager's prefabs) and their dialog bubbles.
+        // A dialog prefab: its choice buttons and currency info are the prefabs above, its body text types itself.
+        GameObject Dialog<T>(string name) where T : Component
+        {
+            T dialog = Prefab<T>(prefabs, name);
+            typeof(T).GetField("choiceStandardPrefab")?.SetValue(dialog, standard);
+            typeof(T).GetField("choicePremiumPrefab")?.SetValue(dialog, premium);
+            typeof(T).GetField("premiumInfoPrefab")?.SetValue(dialog, premiumInfo);
+            ((Component)typeof(T).GetField("textBodyTypeAnimation").GetValue(Fill(dialog))).gameObject.AddComponent<AnimationTextType>();
+            return dialog.gameObject;
+        }
+        m.dialogNarratorPrefab = Dialog<DialogNarratorManager>("dialogNarrator");
+        m.dialogNonPlayerCharacterPrefab = Dialog<DialogNonPlayerCharacterManager>("dialogNonPlayerCharacter");
+        m.dialogPlayerCharacterPrefab = Dialog<DialogPlayerCharacterManager>("dialogPlayerCharacter");
+        // The characters: the assets manager's prefabs, shown in their pivots.
         m.nonPlayerCharacterPivot = Child<RectTransform>(root, "nonPlayerCharacters").gameObject;
         m.playerCharacterPivot = Child<RectTransform>(root, "playerCharacters").gameObject;
         AssetsManager.Instance.nonPlayerCharacterPrefab = Fill(Prefab<NonPlayerCharacterManager>(prefabs, "nonPlayerCharacter")).gameObject;
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
-        var npcDialog = Prefab<DialogNonPlayerCharacterManager>(prefabs, "dialogNonPlayerCharacter");
-        Fill(npcDialog).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
-        m.dialogNonPlayerCharacterPrefab = npcDialog.gameObject;
-        var playerDialog = Prefab<DialogPlayerCharacterManager>(prefabs, "dialogPlayerCharacter");
-        playerDialog.choiceStandardPrefab = standard;
-        playerDialog.choicePremiumPrefab = premium;
-        playerDialog.premiumInfoPrefab = premiumInfo;
-        Fill(playerDialog).textBodyTypeAnimation.gameObject.AddComponent<AnimationTextType>();
-        m.dialogPlayerCharacterPrefab = playerDialog.gameObject;
         root.SetActive(true);
         return m;
     }
