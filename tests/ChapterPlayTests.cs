@@ -29,6 +29,13 @@ public class ChapterPlayTests
         "\"c-1\":[\"^Narrator: The right road. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
         "\"g-0\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
 
+    // An answer read into the chapter's variable, a line that shows it, then the chapter's end.
+    static readonly string ReadInput = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$READINPUT var(gold), contenttype(integer), title(How much gold?), placeholder(10)\",\"\\n\"," +
+        "\"^Narrator: You have \",\"ev\",{\"VAR?\":\"gold\"},\"out\",\"/ev\",\"^ coins. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
     // The newest narrator dialog's text (an ink line ends in its newline).
     // A choice meta that prices the second choice of the line after it ("mid" diamonds), then that line.
     static readonly string PaidChoice = StoryChapter.Ink(
@@ -101,6 +108,27 @@ public class ChapterPlayTests
             Input.Tap();
             Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
+        });
+    }
+
+    [Fact]
+    public void AnAnswerTypedIntoTheReadInputDialogGoesIntoTheChapter()
+    {
+        StoryChapter.Play(ReadInput, story =>
+        {
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogReadInputManager>().Length == 1, 30));
+            DialogReadInputManager input = Object.FindObjectOfType<DialogReadInputManager>();
+            Assert.Equal("How much gold?", input.textTitle.text);
+            Engine.RunFrames(10);
+            Assert.Null(Shown());
+
+            input.textInput.text = "125";
+            input.OnEndEdit();
+            Assert.True(Engine.RunUntil(() => Shown() == "You have 125 coins.", 30));
+            Assert.Empty(Object.FindObjectsOfType<DialogReadInputManager>());
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
         });
     }
 

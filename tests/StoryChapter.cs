@@ -118,6 +118,8 @@ public static class StoryChapter
         m.playerCharacterPivot = Child<RectTransform>(root, "playerCharacters").gameObject;
         AssetsManager.Instance.nonPlayerCharacterPrefab = Fill(Prefab<NonPlayerCharacterManager>(prefabs, "nonPlayerCharacter")).gameObject;
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
+        m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
+        m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
         root.SetActive(true);
         return m;
     }
