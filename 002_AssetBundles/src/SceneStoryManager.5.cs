@@ -826,6 +826,11 @@ public partial class SceneStoryManager : MonoBehaviour
 			currentStory.Continue();
 			gameSession.ApplyStoryLines(currentStory, false, false, true, true);
 		}
+		else if (gameSession.IsFinished() && !inkInterpretingIsPaused && currentStory.currentChoices.Count > 0 && (environmentController != null || ambientConfig != null))
+		{
+			// Choices that no dialog line took follow a meta line: they are an extended choice panel.
+			gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
+		}
 		if (gameSession.HasAnyPendingSteps())
 		{
 			gameSession.MergeAllSteps();
@@ -872,6 +877,18 @@ public partial class SceneStoryManager : MonoBehaviour
 					ApplicationFocusManager.Activate();
 				}
 				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.choiceMetaOneToMany:
+				// The same for the choices of a one-to-many panel.
+				ambientConfig = step.AsBOCJKFELPOB();
+				Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(ambientConfig.RawData);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.choiceExtended:
+				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE());
+				break;
+			case StoryStep3.StepKind.choiceExtendedOneToMany:
+				PlayExtendedChoiceOneToManyStep(step, step.AsNKIINDEMILO());
 				break;
 			case StoryStep3.StepKind.chapterEnd:
 				LoadRewardScene();
@@ -1077,6 +1094,73 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			FlushPendingDeletions();
 			step.StartPulse(0f, 1);
+		}
+	}
+
+	/// <summary>
+	/// The extended choice panel, priced by the meta before it, shows its choices; a choice button moves on, the
+	/// choice goes back to ink once the panel has slid out, and the panel is removed.
+	/// </summary>
+	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence choice)
+	{
+		switch (choice.State)
+		{
+			case ChoiceSequence.ChoiceState.show:
+				choice.SavedState = environmentController;
+				GameObject view = Instantiate(extendedChoicePrefab);
+				view.transform.SetParent(extendedChoicePivot.transform, false);
+				view.GetComponent<ChoiceExtendedManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
+				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
+				EnableOffscreenRender();
+				step.StartPulse(0f, 1);
+				break;
+			case ChoiceSequence.ChoiceState.waitForInput:
+				break;
+			case ChoiceSequence.ChoiceState.executeChoice:
+				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime(), 1);
+				ExecuteStoryChoice(choice.ChoiceItems[choice.GetStepIndex()]);
+				break;
+			case ChoiceSequence.ChoiceState.hide:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
+				reserveCharactersG = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The one-to-many panel, the same way, priced by its own meta.
+	/// </summary>
+	private void PlayExtendedChoiceOneToManyStep(ComponentWrapper step, ChoiceController choice)
+	{
+		switch (choice.State)
+		{
+			case ChoiceController.PresentationState.show:
+				choice.Snapshot = ambientConfig;
+				GameObject view = Instantiate(extendedChoiceOneToManyPrefab);
+				view.transform.SetParent(extendedChoiceOneToManyPivot.transform, false);
+				view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
+				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
+				EnableOffscreenRender();
+				step.StartPulse(0f, 1);
+				break;
+			case ChoiceController.PresentationState.waitForInput:
+				break;
+			case ChoiceController.PresentationState.executeChoice:
+				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
+				ExecuteStoryChoice(choice.Choices[choice.GetStepIndex()]);
+				break;
+			case ChoiceController.PresentationState.hide:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
+				reserveCharactersG = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
 		}
 	}
 
