@@ -596,13 +596,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					list5.Add(assetAnthology3);
 				}
 			}
-			// For the other filters each bucket is sorted by stored progress, highest first. The
-			// buckets are then appended as new, in progress, in development and completed, so new
-			// stories lead and completed ones come last.
-			list = list.OrderByDescending((AssetAnthology o) => Account.Current.FindAnthologyState(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list2 = list2.OrderByDescending((AssetAnthology o) => Account.Current.FindAnthologyState(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list5 = list5.OrderByDescending((AssetAnthology o) => Account.Current.FindAnthologyState(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list3 = list3.OrderByDescending((AssetAnthology o) => Account.Current.FindAnthologyState(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			// For the other filters each bucket is sorted by stored progress, highest first (an
+			// anthology never opened gets its fresh state). The buckets are then appended as new, in
+			// progress, in development and completed, so new stories lead and completed ones come last.
+			list = list.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			list2 = list2.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			list5 = list5.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			list3 = list3.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
 			list4.AddRange(list3);
 			list4.AddRange(list5);
 			list4.AddRange(list2);

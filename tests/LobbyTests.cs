@@ -1,0 +1,145 @@
+// Issue 24: the lobby's jobs on content, each from the host's start with a CDN folder of JSON bundles and a server data
+// file that the test writes, and the lobby scene's objects built as its scene file holds them (LobbyScene.cs).
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Engine")]
+public class LobbyTests
+{
+    // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in French only. The
+    // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
+    // descriptions in English and French, and the first story's loading tips; the first story has its splash scene.
+    static Cdn Content()
+    {
+        var cdn = new Cdn();
+        object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
+        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.fr } } } };
+        object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
+        string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
+        string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));
+        cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
+        {
+            anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,fr"), Anthology(3, "fr") },
+            storyHeadersList = new[] { Story(10), Story(20), Story(30) },
+            recommendatioAlgorithmBalance = "balance",
+        }), Cdn.Asset<TextAsset>("balance", new { text = $"{{\"recommendationAlgorithmBalanceEn\": [{balance}], \"recommendationAlgorithmBalanceFr\": [{balance}]}}" }));
+        cdn.Bundle("abhp2", Cdn.Asset<AssetHeadersPack2>("assetHeadersPack2"));
+        string Rows(string table, params (string id, string en, string fr)[] rows) =>
+            $"{{\"{table}\": [" + string.Join(", ", rows.Select(r => $"{{\"id\": \"{r.id}\", \"en\": \"{r.en}\", \"fr\": \"{r.fr}\"}}")) + "]}";
+        cdn.Bundle("abtp", Cdn.Asset<AssetTextPack>("assetTextPack", new { textAssetsCollection = new[] { new { textAssets = new[] { "anthologiestitle", "anthologiesdesc", "loadinghints1" } } } }),
+            Cdn.Asset<TextAsset>("anthologiestitle", new { text = Rows("anthologiestitle", ("anthology1", "Moonlit", "Clair de lune"), ("anthology2", "Harbour", "Le port"), ("anthology3", "Forest", "La forêt")) }),
+            Cdn.Asset<TextAsset>("anthologiesdesc", new { text = Rows("anthologiesdesc", ("anthology1", "A night of ghosts", "Une nuit de fantômes"), ("anthology2", "A family by the sea", "Une famille au bord de la mer"), ("anthology3", "A walk in the woods", "Une promenade en forêt")) }),
+            Cdn.Asset<TextAsset>("loadinghints1", new { text = Rows("loadinghints1", ("story10hint0", "Choices you make today shape the ending of the night.", "Vos choix d'aujourd'hui font la fin de la nuit."), ("story10hint1", "Some doors open only for the patient and the brave ones.", "Certaines portes ne s'ouvrent qu'aux patients.")) }));
+        cdn.Bundle("abpv", Cdn.Scene("ScenePurchasingView", new[] { "PurchasingViewManager" }));
+        cdn.Bundle("abld", Cdn.Asset<AssetLobbyData>("assetLobbyData", new { maxAnthologyIndex = 3 }));
+        foreach (int index in new[] { 1, 2, 3 })
+            cdn.Bundle($"aby{index}prw2", Cdn.Asset<AssetAnthologyPreview2>($"assetAnthology{index}Preview2", new { index, thumbnailLargeFrames = new[] { "frame" } }));
+        cdn.Bundle("abs10sph", Cdn.Scene("SceneStory10Splash", new[] { "StorySplashManager" }));
+        return cdn;
+    }
+
+    // The server's tables: a new account starts with no energy, one unit coming back every two seconds.
+    static string ServerData(string dataDir)
+    {
+        string path = Path.Combine(dataDir, "server-data.json");
+        Directory.CreateDirectory(dataDir);
+        File.WriteAllText(path, "{\"start\": {\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2}, \"rankings\": [{\"aind\": 2, \"cnt\": 7}],"
+            + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}");
+        return path;
+    }
+
+    // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
+    // reaches the loaded lobby; `more` goes on from there. The lobby scene is filled each time it loads.
+    static string StartInLobby(Action<StringWriter> more, string dataDir = null)
+    {
+        dataDir ??= HostRun.NewDataDir("lobby");
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir));
+        try
+        {
+            return HostRun.Run(0, log =>
+            {
+                LobbyScene.FillOnLoad();
+                Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
+                Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
+                AppManager.Instance.RestartApp(false, false);
+                Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
+                Engine.RunFrames(120);
+                more(log);
+            }, dataDir);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+    }
+
+    // The app restarts (as the game's own restarts do) and the lobby loads again.
+    static void Restart(StringWriter log)
+    {
+        AppManager.Instance.RestartApp(true, false);
+        Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
+        Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
+        Engine.RunFrames(120);
+    }
+
+    // The saves that a finished first chapter of an anthology's first story leaves, in an earlier session.
+    static void FirstChapterPlayed(int anthology)
+    {
+        Account.Current.GetOrAddStory(anthology);
+        SaveStateSync save = Account.Current.GetStorySave2(anthology * 10, -1);
+        save.State.Progress = new[] { 0, 0 };
+        save.State.Checkpoint = 1;
+        Account.Current.SaveProgress();
+    }
+
+    static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+
+    static ThumbnailItem[] Cards(Transform parent) => parent.Cast<Transform>().Select(t => t.GetComponent<ThumbnailItem>()).ToArray();
+
+    [Fact]
+    public void TheCarouselShowsTheHeadersPackAnthologiesInRankingOrderWithTheirTexts()
+    {
+        using Cdn cdn = Content();
+        StartInLobby(log =>
+        {
+            // The first-ranked story takes the middle of the carousel; the French-only one is left out.
+            ThumbnailItem[] cards = Cards(Lobby.largeItemsParent);
+            Assert.Equal(new[] { 2, 1 }, cards.Select(c => c.index));
+            Assert.Equal(new[] { "A family by the sea", "A night of ghosts" }, cards.Select(c => c.description.text));
+            Assert.Equal(2, Lobby.pageIndicatorsParent.childCount);
+            Assert.DoesNotContain(AssetsManager.Instance.anthologyAssets, a => a.header.index == 3);
+        });
+    }
+
+    [Fact]
+    public void TappingACardOpensItsFocusWithItsProgressAndPlayAsksTheServerToStartTheChapter()
+    {
+        using Cdn cdn = Content();
+        StartInLobby(log =>
+        {
+            FirstChapterPlayed(2);
+            Restart(log);
+            // The story in progress is listed under continue playing; a tap on its card opens the focus card on it.
+            GridController grid = Lobby.scrollView0Content.GetComponentsInChildren<GridController>(true).Single(g => g.filter == StoryFilter.filterContinuePlaying);
+            ThumbnailItem card = Assert.Single(Cards(grid.transform));
+            Assert.Equal(2, card.index);
+            card.OpenFocusPanelOnPointerUp();
+            Engine.RunFrames(30);
+            FocusItem focus = Lobby.focusItem.GetComponent<FocusItem>();
+            Assert.True(Lobby.focusFade.activeSelf);
+            Assert.Equal(2, focus.currentAnthologyIndex);
+            // One chapter of three played, and the prologue started: 34 %; the next episode is the second.
+            Assert.Equal("34%", focus.itemTagText.text);
+            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " 2/3", focus.season.text);
+            Assert.True(Lobby.playButton.interactable);
+
+            // Play sends the chapter start; the reply carries no signature, so the code's own not-genuine stop follows.
+            int mark = log.ToString().Length;
+            Lobby.OnPlayClick();
+            Engine.RunFrames(60);
+            Assert.Contains("startPlayChapter", log.ToString().Substring(mark));
+            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        });
+    }
+}
