@@ -421,7 +421,7 @@ public partial class Account
 
 	public int GetNetBalance(CurrencyType currencyType)
 	{
-		if (currencyType == CurrencyType.Primary)
+		if (currencyType == CurrencyType.energy)
 		{
 			// For example, 50 spent minus 20 coupons gives 30.
 			return FirstTypeSpent.GetValue() - Coupons.GetValue();

@@ -1,7 +1,9 @@
-// Stand-in of the game's App42 custom-code server: each request of a batch gets one reply entry of a fixed shape, built from the request.
-// It holds no key, decrypts nothing ("spld" is never read) and signs nothing (no "sig"), keeps no balances and grants nothing.
+// Stand-in of the game's App42 custom-code server: each request of a batch gets one reply entry built from the request,
+// the ledger of accounts and the tables of the data file (ServerLedger.cs). It holds no key, decrypts nothing ("spld" is
+// never read, so what the client seals in it stays unknown here) and signs nothing (no "sig").
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -10,72 +12,282 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
 {
     public static class App42ServerStandIn
     {
-        // What the server was last given: the public profile and the subscribed e-mail.
-        static JSONNode profile;
-        static string email = "";
+        // The server's storage while a batch is answered.
+        static ServerLedger L;
+
+        static JSONObject A(string uid) => L.Open(uid);
 
         // One reply shape per request type: (top-level request, the request's "p", uid of the batch) -> the reply's "p".
         public static readonly Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>> Replies = new Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>>
         {
             ["registerUser"] = (req, p, uid) => O("uid", uid, "psk", string.IsNullOrEmpty(req["psk"]) ? NewId() : (string)req["psk"]),
-            ["getPurchasingBalance"] = (req, p, uid) => O("purchasingBalance", new JSONArray()),
-            ["getGeneralBalance"] = (req, p, uid) => O("generalBalance", new JSONArray()),
-            ["getCardsBalance"] = (req, p, uid) => O("cardsBalance", new JSONArray()),
-            ["getCardVolumesBalance"] = (req, p, uid) => O("cardVolumesBalance", new JSONArray()),
-            ["getDropChancesBalance"] = (req, p, uid) => O("dropChancesBalance", new JSONArray()),
+            ["getPurchasingBalance"] = (req, p, uid) => O("purchasingBalance", L.Table("products")),
+            ["getGeneralBalance"] = (req, p, uid) => O("generalBalance", L.Table("generalBalance")),
+            ["getCardsBalance"] = (req, p, uid) => O("cardsBalance", L.Table("cards")),
+            ["getCardVolumesBalance"] = (req, p, uid) => O("cardVolumesBalance", L.Table("cardVolumes")),
+            ["getDropChancesBalance"] = (req, p, uid) => O("dropChancesBalance", L.Table("dropChances")),
             ["getDepot"] = (req, p, uid) => O("cdndu", "", "cdnsd", new JSONArray()),
-            ["getLiveEvents"] = (req, p, uid) => O("le", new JSONArray()),
+            ["getLiveEvents"] = (req, p, uid) => O("le", LiveEvents()),
             ["checkForUpdates"] = (req, p, uid) => O("minr", 0, "maxr", 0, "maxrf", 0),
             ["getStartedChapters"] = (req, p, uid) => O("sc", new JSONArray()),
             ["getStoryRankings"] = (req, p, uid) => O("votes", new JSONArray()),
-            ["getHallOfFame"] = (req, p, uid) => O("hof", new JSONArray()),
-            ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", new JSONArray()),
-            ["getUserPublicProfile"] = (req, p, uid) => O("prof", profile = p["prof"].AsObject ?? profile ?? new JSONObject()),
-            ["basicSync"] = (req, p, uid) => O("h", 0, "isp", 0, "drs2", 0, "e", 0, "eft", 0, "spns", 0, "dospns", 0, "sft", 0,
-                "iat0", 0, "iat1", 0, "iat2", 0, "iat3", 0, "eml", email, "ahash", (string)req["ahash"] ?? ""),
-            ["emailSubscribe"] = (req, p, uid) => { email = (string)p["eml"] ?? ""; return O(); },
-            ["emailUnsubscribe"] = (req, p, uid) => { email = ""; return O(); },
-            ["processTransaction"] = (req, p, uid) => O("rsl", StoreStandIn.PaidTransactions.Contains((string)p["TransactionID"] ?? "") ? 1 : 0),
+            ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderByDescending(a => a["frds"].Count).Select(a => (string)a["uid"]))),
+            ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", Profiles(Uids(A(uid)["frds"]))),
+            ["getUserPublicProfile"] = PublicProfile,
+            ["basicSync"] = BasicSync,
+            ["emailSubscribe"] = (req, p, uid) => { A(uid)["eml"] = (string)p["eml"] ?? ""; return O(); },
+            ["emailUnsubscribe"] = (req, p, uid) => { A(uid)["eml"] = ""; return O(); },
+            ["processTransaction"] = Transaction,
             ["startPlayChapter"] = (req, p, uid) => O("rsl", 0, "uid", uid),
             ["premiumChoice"] = (req, p, uid) => O("rsl", 0, "uid", uid),
-            ["consumeEnergy"] = (req, p, uid) => O("rsl", 0),
-            ["getIncentAdReward"] = (req, p, uid) => O("rwt", p["rwt"].AsInt, "amt", 0),
-            ["spinWheel"] = (req, p, uid) => O("rsl", 0),
+            ["consumeEnergy"] = (req, p, uid) => O("rsl", ConsumeEnergy(A(uid))),
+            ["getIncentAdReward"] = (req, p, uid) => O("rwt", p["rwt"].AsInt, "amt", Credit(A(uid), "h", L.Row("adRewards", "rwt", p["rwt"])["amt"].AsInt)),
+            ["spinWheel"] = Spin,
+            // The card and volume ids travel only in "spld", which the server cannot open: these fail.
             ["breakCard"] = (req, p, uid) => O("rsl", 0),
             ["unlockCardsVolume"] = (req, p, uid) => O("rsl", 0),
             ["upgradeToGiftCard"] = (req, p, uid) => O("rsl", 0),
-            ["consumePromoCode"] = (req, p, uid) => O("rsl", 0),
-            ["forgetAccount"] = (req, p, uid) => O("rsl", 1),
+            ["consumePromoCode"] = Promo,
+            ["forgetAccount"] = (req, p, uid) => { L.Forget(uid); return O("rsl", 1); },
+            ["saveSync"] = (req, p, uid) => { Keep(A(uid), p["sd"] as JSONArray); return O(); },
+            // The sign-in name is sealed in "spld"; the one the server reads is the device's id ("dvcid"). A signIn links it
+            // to the account, unless another account holds it: then that account's saves are answered.
+            ["signIn"] = (req, p, uid) =>
+            {
+                JSONObject holder = L.Holder(req["dvcid"]);
+                if (holder != null && holder["uid"] != uid) return O("sd", SaveOf(holder));
+                if (!string.IsNullOrEmpty(req["dvcid"])) ServerLedger.Put(A(uid), "names", req["dvcid"]);
+                return O();
+            },
+            ["signInOrRegister"] = (req, p, uid) => L.Holder(req["dvcid"]) is JSONObject holder ? O("sd", SaveOf(holder)) : O(),
         };
 
-        // A batch ("r": a list of {rt, p}) gets {"res": a list of {rt, p}} in the same order; a request without a uid is registered first.
-        // A request marked "ched" gets its entry without "p", which the client fills from its cache. A type with no shape gets an empty "p".
+        // A batch ("r": a list of {rt, p}) gets {"res": a list of {rt, p}} in the same order; a request without a uid is registered
+        // first (as the account that holds the device's name when the batch signs in). A request marked "ched" gets its entry
+        // without "p", which the client fills from its cache. A type with no shape gets an empty "p". basicSync entries report
+        // the ledger as the whole batch leaves it.
         internal static JSONObject Answer(JSONObject request)
         {
+            L = new ServerLedger();
             var res = new JSONArray();
             var types = new List<string>();
+            var syncs = new List<JSONObject>();
+            JSONArray operations = request["r"].AsArray ?? new JSONArray();
             string uid = request["uid"];
             if (string.IsNullOrEmpty(uid))
             {
-                uid = NewId();
+                bool signsIn = Enumerable.Range(0, operations.Count).Any(i => operations[i]["rt"] == "signInOrRegister");
+                uid = (signsIn ? (string)L.Holder(request["dvcid"])?["uid"] : null) ?? NewId();
                 types.Add("registerUser");
                 res.Add(Entry("registerUser", request, new JSONObject(), uid));
             }
-            JSONArray operations = request["r"].AsArray ?? new JSONArray();
             for (int i = 0; i < operations.Count; i++)
             {
+                string rt = operations[i]["rt"];
                 JSONObject p = operations[i]["p"].AsObject ?? new JSONObject();
-                res.Add(p["ched"] != null ? O("rt", operations[i]["rt"]) : Entry(operations[i]["rt"], request, p, uid));
-                types.Add(operations[i]["rt"]);
+                JSONObject entry = p["ched"] != null || rt == "basicSync" ? O("rt", rt) : Entry(rt, request, p, uid);
+                if (p["ched"] == null && rt == "basicSync") syncs.Add(entry);
+                res.Add(entry);
+                types.Add(rt);
             }
+            foreach (JSONObject entry in syncs) entry["p"] = BasicSync(request, new JSONObject(), uid);
+            L.Save();
             Debug.Log("App42 server stand-in: answered " + string.Join(", ", types));
             return O("res", res);
         }
 
-        static JSONObject Entry(string rt, JSONObject request, JSONObject p, string uid) =>
-            O("rt", rt, "p", Replies.TryGetValue(rt, out var reply) ? reply(request, p, uid) : new JSONObject());
+        // A sign-in that finds the account of its name is answered as signIn, the reply that carries the saves.
+        static JSONObject Entry(string rt, JSONObject request, JSONObject p, string uid)
+        {
+            JSONObject reply = Replies.TryGetValue(rt, out var shape) ? shape(request, p, uid) : new JSONObject();
+            return O("rt", reply["sd"] != null ? "signIn" : rt, "p", reply);
+        }
 
-        static string NewId() => Guid.NewGuid().ToString("N");
+        static JSONObject BasicSync(JSONObject req, JSONObject p, string uid)
+        {
+            JSONObject a = A(uid);
+            L.Refill(a);
+            long next = a["eat"].AsLong;
+            JSONObject reply = O("h", a["h"].AsInt, "e", a["e"].AsInt, "eft", next > 0 ? (int)(next - ServerLedger.Now) : 0, "spns", a["spns"].AsInt,
+                "sp0", a["sp0"].AsInt, "sp1", a["sp1"].AsInt, "sp2", a["sp2"].AsInt, "colcds", a["colcds"].AsArray,
+                "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "");
+            if (L.HasTable("offers")) reply["off"] = L.Table("offers");
+            return reply;
+        }
+
+        // A transaction that the store stand-in paid credits its product once; a repeat of it is confirmed without credit.
+        static JSONObject Transaction(JSONObject req, JSONObject p, string uid)
+        {
+            string transaction = p["TransactionID"] ?? "";
+            if (!StoreStandIn.PaidTransactions.Contains(transaction)) return O("rsl", 0);
+            JSONObject a = A(uid);
+            if (!ServerLedger.Has(a["tx"], transaction))
+            {
+                ServerLedger.Put(a, "tx", transaction);
+                JSONObject product = L.Row("products", "pid", p["productId"]);
+                Credit(a, "h", product["h"].AsInt);
+                Credit(a, "e", product["e"].AsInt);
+                Credit(a, "spns", product["w"].AsInt);
+            }
+            return O("rsl", 1);
+        }
+
+        // One unit of energy, answering what is left, or -1 when none is.
+        static int ConsumeEnergy(JSONObject a)
+        {
+            L.Refill(a);
+            int left = a["e"].AsInt - 1;
+            if (left < 0) return -1;
+            a["e"] = left;
+            L.Refill(a);
+            return left;
+        }
+
+        // A prize drawn from the wheel table by its weights "w" (1 when absent) and credited: "it" 0 diamonds, 1 energy,
+        // 2-4 the special currencies sp0-sp2, 5 and up the card "cid".
+        static JSONObject Spin(JSONObject req, JSONObject p, string uid)
+        {
+            JSONObject a = A(uid);
+            JSONArray prizes = L.Table("wheel");
+            if (a["spns"].AsInt <= 0 || prizes.Count == 0) return O("rsl", 0);
+            int total = 0;
+            for (int i = 0; i < prizes.Count; i++) total += prizes[i]["w"] == null ? 1 : prizes[i]["w"].AsInt;
+            int draw = new System.Random().Next(total), n = 0;
+            while (n < prizes.Count - 1 && (draw -= prizes[n]["w"] == null ? 1 : prizes[n]["w"].AsInt) >= 0) n++;
+            JSONNode prize = prizes[n];
+            int it = prize["it"].AsInt, amount = prize["a"].AsInt;
+            a["spns"] = a["spns"].AsInt - 1;
+            if (it >= 5) ServerLedger.Put(a, "colcds", prize["cid"].AsInt.ToString());
+            else Credit(a, it == 0 ? "h" : it == 1 ? "e" : "sp" + (it - 2), amount);
+            JSONObject reply = O("rsl", 1, "it", it, "a", amount);
+            if (it >= 5) reply["cid"] = prize["cid"].AsInt;
+            return reply;
+        }
+
+        // A code of the table that this account has not used before credits its "h" and "e".
+        static JSONObject Promo(JSONObject req, JSONObject p, string uid)
+        {
+            JSONObject a = A(uid);
+            string code = ((string)p["cid"] ?? "").ToUpperInvariant();
+            JSONObject row = L.Row("promoCodes", "code", code);
+            if (row.Count == 0 || ServerLedger.Has(a["promo"], code)) return O("rsl", 0);
+            ServerLedger.Put(a, "promo", code);
+            Credit(a, "h", row["h"].AsInt);
+            Credit(a, "e", row["e"].AsInt);
+            return O("rsl", 1);
+        }
+
+        static int Credit(JSONObject a, string key, int amount)
+        {
+            a[key] = a[key].AsInt + amount;
+            return amount;
+        }
+
+        // The save that saveSync sent: its first element is the account, each next one a group of stories under its "ind".
+        static void Keep(JSONObject a, JSONArray sd)
+        {
+            if (sd == null || sd.Count == 0) return;
+            a["sd"] = sd[0];
+            JSONObject groups = a["sto"] as JSONObject ?? new JSONObject();
+            for (int i = 1; i < sd.Count; i++) groups[(string)sd[i]["ind"]] = sd[i]["sto"];
+            a["sto"] = groups;
+        }
+
+        // The save as the client loads it: the account with all its stories under "sto".
+        static JSONObject SaveOf(JSONObject a)
+        {
+            JSONObject sd = a["sd"] is JSONObject kept ? Copy(kept) : new JSONObject();
+            sd["uid"] = a["uid"];
+            var stories = new JSONArray();
+            if (a["sto"] is JSONObject groups)
+                for (int i = 0; i < groups.Count; i++)
+                    for (int j = 0; j < groups[i].Count; j++) stories.Add(groups[i][j]);
+            if (stories.Count > 0) sd["sto"] = stories;
+            return sd;
+        }
+
+        // The profile: an uploaded one is kept (its favourites when it marks them changed); the operations on friends are
+        // applied; the reply holds the account's profile with its friends data, and another's profile when one is asked for.
+        static JSONObject PublicProfile(JSONObject req, JSONObject p, string uid)
+        {
+            JSONObject a = A(uid);
+            if (p["prof"] is JSONObject prof)
+            {
+                a["prof"] = prof;
+                if (prof["ffavmod"].AsInt == 1) a["ffav"] = prof["ffav"];
+            }
+            JSONObject ops = p["ops"] as JSONObject ?? new JSONObject(), result = new JSONObject();
+            if (ops["fruid"] != null) result["fruidres"] = RequestFriend(a, L.Find(ops["fruid"]));
+            JSONObject other = L.Find(ops["fraccpid"]);
+            if (other != null && ServerLedger.Has(a["freq"], other["uid"])) Befriend(a, other);
+            if (ops["frrjctpid"] != null) ServerLedger.Drop(a["freq"], ops["frrjctpid"]);
+            if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
+            JSONObject own = Public(a);
+            own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"]))), "fdiood", 1,
+                "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
+            JSONObject reply = O("prof", own);
+            if (result.Count > 0) reply["ops"] = result;
+            if (L.Find(ops["cuspid"]) is JSONObject shown) reply["profRand"] = Public(shown);
+            return reply;
+        }
+
+        // 1 when the request stands (or, answering the other's request, makes them friends), 0 for an unknown uid or one's own.
+        static int RequestFriend(JSONObject a, JSONObject target)
+        {
+            if (target == null || target == a) return 0;
+            if (ServerLedger.Has(a["freq"], target["uid"])) Befriend(a, target);
+            else if (!ServerLedger.Has(a["frds"], target["uid"])) ServerLedger.Put(target, "freq", a["uid"]);
+            return 1;
+        }
+
+        static void Befriend(JSONObject a, JSONObject b)
+        {
+            ServerLedger.Drop(a["freq"], b["uid"]);
+            ServerLedger.Drop(b["freq"], a["uid"]);
+            ServerLedger.Put(a, "frds", b["uid"]);
+            ServerLedger.Put(b, "frds", a["uid"]);
+        }
+
+        // Another's view of an account: its uploaded profile with its uid as social and profile id.
+        static JSONObject Public(JSONObject a)
+        {
+            JSONObject prof = a["prof"] is JSONObject kept ? Copy(kept) : new JSONObject();
+            prof["suid"] = a["uid"];
+            prof["pid"] = a["uid"];
+            return prof;
+        }
+
+        static JSONArray Profiles(IEnumerable<string> uids)
+        {
+            var list = new JSONArray();
+            foreach (string uid in uids) if (L.Find(uid) is JSONObject a) list.Add(Public(a));
+            return list;
+        }
+
+        static IEnumerable<string> Uids(JSONNode list) => Enumerable.Range(0, list.Count).Select(i => (string)list[i]).ToList();
+
+        // Live events of the table; "startsAt" and "endsAt" (server time, seconds) become the seconds the client counts down,
+        // and an event that has ended is left out.
+        static JSONArray LiveEvents()
+        {
+            var events = new JSONArray();
+            JSONArray table = L.Table("liveEvents");
+            for (int i = 0; i < table.Count; i++)
+            {
+                JSONObject e = Copy(table[i].AsObject);
+                JSONNode starts = e.Remove("startsAt"), ends = e.Remove("endsAt");
+                if (ends != null && ends.AsLong <= ServerLedger.Now) continue;
+                if (starts != null) e["startsInSeconds"] = (int)Math.Max(0, starts.AsLong - ServerLedger.Now);
+                if (ends != null) e["endsInSeconds"] = (int)(ends.AsLong - ServerLedger.Now);
+                events.Add(e);
+            }
+            return events;
+        }
+
+        static JSONObject Copy(JSONObject o) => JSON.Parse(o.ToString()).AsObject;
+
+        // 24 characters, as the client takes a typed uid.
+        static string NewId() => Guid.NewGuid().ToString("N").Substring(0, 24);
 
         static JSONObject O(params object[] pairs)
         {
