@@ -176,8 +176,7 @@ public class ServerTests
             // The wheel as its scene holds it, built as the host builds scene objects, and its art from its bundle.
             AssetsManager.Instance.profileDataAsset4 = ScriptableObject.CreateInstance<AssetProfileData4>();
             AssetsManager.Instance.profileDataAsset4.wheelStarsSprites = new List<Sprite>();
-            var wheel = ((GameObject)typeof(HostProgram).GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { new[] { "WheelItem" } })).GetComponent<WheelItem>();
+            var wheel = HostProgram.Build(new[] { new[] { "WheelItem" } })[0].GetComponent<WheelItem>();
             Engine.RunFrames(2);
 
             wheel.OnSpinWheelButtonPointerDown();

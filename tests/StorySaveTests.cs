@@ -2,7 +2,6 @@
 // cloud restore; a save listed twice in the file takes the load's duplicate path.
 using System;
 using System.IO;
-using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -10,12 +9,8 @@ using Xunit;
 [Collection("Engine")]
 public class StorySaveTests
 {
-    // A new start is a new process: the account is built again and loads itself from the data folder.
-    static string Start(string dataDir, Action<StringWriter> more = null)
-    {
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        return HostRun.Run(30, more, dataDir);
-    }
+    // A new start is a new process: HostRun builds the account again and it loads itself from the data folder.
+    static string Start(string dataDir, Action<StringWriter> more = null) => HostRun.Run(30, more, dataDir);
 
     static string Describe(SaveStateSync save) => save == null ? "none"
         : $"ink={save.Data.InkName} pos={save.Data.EpisodePosition} progress={save.State.Progress[0]},{save.State.Progress[1]}";
@@ -51,6 +46,34 @@ public class StorySaveTests
             Account.Current.SetProfileData(cloud);
             Account.Current.ApplyPendingSave();
             Assert.Equal(expected, new[] { Describe(Account.Current.GetStorySave(101, 1)), Describe(Account.Current.GetStorySave(205, 0)) });
+        });
+    }
+
+    [Fact]
+    public void ASaveListedTwiceInTheFileKeepsTheFirstAndResyncsEveryStory()
+    {
+        string dir = HostRun.NewDataDir("saves");
+        Start(dir, _ =>
+        {
+            SaveStateSync kept = Account.Current.GetStorySave2(205, 0);
+            kept.Data.InkName = "kept";
+            kept.State.SetSyncLevelA(0);
+            Account.Current.SaveProgress();
+            string file = Path.Combine(dir, Account.AccountFileName);
+            JSONObject json = (JSONObject)JSON.Parse(File.ReadAllText(file));
+            var copy = new SaveStateSync(0);
+            copy.State.Index = 205;
+            copy.Data.InkName = "copy";
+            json["sto"].Add(copy.ExportFullState(true));
+            File.WriteAllText(file, json.ToString());
+        });
+
+        Start(dir, _ =>
+        {
+            SaveStateSync save = Account.Current.GetStorySave(205, 0);
+            Assert.Equal("kept", save.Data.InkName);
+            // The duplicate path marks every story for a resync with the server (it was saved unsynced).
+            Assert.Equal(1, save.State.GetSyncLevelA());
         });
     }
 }

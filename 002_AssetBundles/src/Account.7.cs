@@ -421,7 +421,7 @@ public partial class Account
 
 	public int GetNetBalance(CurrencyType currencyType)
 	{
-		if (currencyType == CurrencyType.energy)
+		if (currencyType == CurrencyType.Primary)
 		{
 			// For example, 50 spent minus 20 coupons gives 30.
 			return FirstTypeSpent.GetValue() - Coupons.GetValue();

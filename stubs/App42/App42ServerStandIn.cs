@@ -26,7 +26,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["getCardsBalance"] = (req, p, uid) => O("cardsBalance", L.Table("cards")),
             ["getCardVolumesBalance"] = (req, p, uid) => O("cardVolumesBalance", L.Table("cardVolumes")),
             ["getDropChancesBalance"] = (req, p, uid) => O("dropChancesBalance", L.Table("dropChances")),
-            ["getDepot"] = (req, p, uid) => O("cdndu", "", "cdnsd", new JSONArray()),
+            ["getDepot"] = (req, p, uid) => O("cdndu", Environment.GetEnvironmentVariable("GAME_CDN_URL") ?? "", "cdnsd", new JSONArray()),
             ["getLiveEvents"] = (req, p, uid) => O("le", LiveEvents()),
             ["checkForUpdates"] = (req, p, uid) => O("minr", 0, "maxr", 0, "maxrf", 0),
             ["getStartedChapters"] = (req, p, uid) => O("sc", new JSONArray()),

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal Scene ownScene;
-        bool active = true;
+        internal bool active = true;
         public string tag = "Untagged";
         public int layer;
 
@@ -193,8 +193,9 @@ namespace UnityEngine
 
         void DestroyTree()
         {
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
+            // As in Unity, a parent's OnDestroy still sees its children.
             foreach (Component c in components.ToArray()) c.DestroyComponent();
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
             destroyed = true;
             Engine.Unregister(this);
         }
