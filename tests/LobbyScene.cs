@@ -30,8 +30,9 @@ public static class LobbyScene
         Add<VerticalLayoutGroup>(lobby.scrollView0Content.gameObject);
         Add<HorizontalLayoutGroup>(lobby.playButton.gameObject);
         Add<AnimationButtonFlash>(lobby.playButton.gameObject);
-        // The grids' content sits inside the lobby's vertical scroll view, where the favourites handler looks for them.
+        // The grids' content and the filter tabs sit inside their scroll views, where the favourites handler looks for them.
         lobby.scrollView0Content.SetParent(lobby.scrollView0Controller.transform, false);
+        lobby.filterItemsParent.SetParent(lobby.scrollView2Controller.transform, false);
         lobby.scrollView2Controller.scrollView0Content = lobby.scrollView0Content;
         lobby.scrollView2Controller.scrollView0 = lobby.scrollView0Controller.GetComponent<ScrollRect>();
         lobby.scrollView2Controller.filterItemsParent = lobby.filterItemsParent;

@@ -142,4 +142,44 @@ public class LobbyTests
             Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
         });
     }
+
+    static string[] Tabs() => Lobby.filterItemsParent.Cast<Transform>().Select(t => t.GetComponent<FilterItem>().id.ToString()).ToArray();
+
+    static GridController Grid(StoryFilter filter) => Lobby.scrollView0Content.GetComponentsInChildren<GridController>(true).Single(g => g.filter == filter);
+
+    static FilterItem Tab(StoryFilter filter) => Lobby.filterItemsParent.GetComponentsInChildren<FilterItem>(true).Single(f => f.id == filter);
+
+    [Fact]
+    public void FilterTabsFollowProgressAClickShowsItsGridAndAFavouriteJoinsTheFavouritesGrid()
+    {
+        using Cdn cdn = Content();
+        StartInLobby(log =>
+        {
+            // A new player: the recommended stories and the server's ranking.
+            Assert.Equal(new[] { "filterTopRated", "filterMostPopular" }, Tabs());
+            FirstChapterPlayed(2);
+            Restart(log);
+            // A story started: favourites and continue playing too.
+            Assert.Equal(new[] { "filterTopRated", "filterMostPopular", "filterFavorites", "filterContinuePlaying" }, Tabs());
+            Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterTopRated).transform).Select(c => c.index).OrderBy(i => i));
+
+            // A click on a tab shows its grid alone.
+            Tab(StoryFilter.filterMostPopular).toggle.isOn = true;
+            Engine.RunFrames(3);
+            Assert.True(Grid(StoryFilter.filterMostPopular).gameObject.activeSelf);
+            Assert.False(Grid(StoryFilter.filterTopRated).gameObject.activeSelf);
+            Assert.Equal(new[] { 2 }, Cards(Grid(StoryFilter.filterMostPopular).transform).Select(c => c.index));
+
+            // The other story, opened from the recommended grid and made a favourite, leads the favourites grid.
+            Cards(Grid(StoryFilter.filterTopRated).transform).Single(c => c.index == 1).OpenFocusPanelOnPointerUp();
+            Engine.RunFrames(10);
+            FocusItem focus = Lobby.focusItem.GetComponent<FocusItem>();
+            focus.OnFavoritesActivate();
+            Lobby.OnFavoritesActivate();
+            Engine.RunFrames(3);
+            Assert.True(focus.favoritesActive.activeSelf);
+            Assert.Equal(1, Account.Current.FindAnthologyState(1).FavoriteSlot);
+            Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterFavorites).transform).Select(c => c.index));
+        });
+    }
 }

@@ -30,7 +30,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["getLiveEvents"] = (req, p, uid) => O("le", LiveEvents()),
             ["checkForUpdates"] = (req, p, uid) => O("minr", 0, "maxr", 0, "maxrf", 0),
             ["getStartedChapters"] = (req, p, uid) => O("sc", new JSONArray()),
-            ["getStoryRankings"] = (req, p, uid) => O("votes", new JSONArray()),
+            ["getStoryRankings"] = (req, p, uid) => O("votes", L.Table("rankings")),
             ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderByDescending(a => a["frds"].Count).Select(a => (string)a["uid"]))),
             ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", Profiles(Uids(A(uid)["frds"]))),
             ["getUserPublicProfile"] = PublicProfile,
