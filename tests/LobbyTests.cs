@@ -13,7 +13,7 @@ public class LobbyTests
     // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in French only. The
     // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
     // descriptions in English and French, and the first story's loading tips; the first story has its splash scene.
-    static Cdn Content()
+    internal static Cdn Content()
     {
         var cdn = new Cdn();
         object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
@@ -42,40 +42,43 @@ public class LobbyTests
         return cdn;
     }
 
-    // The server's tables: a new account starts with no energy, one unit coming back every two seconds.
-    static string ServerData(string dataDir)
+    // The server's tables: a new account starts with no energy, one unit coming back every two seconds; three save slots
+    // of a story are free, and a chapter's first reward is 15 diamonds.
+    internal static string ServerData(string dataDir)
     {
         string path = Path.Combine(dataDir, "server-data.json");
         Directory.CreateDirectory(dataDir);
         File.WriteAllText(path, "{\"start\": {\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2}, \"rankings\": [{\"aind\": 2, \"cnt\": 7}],"
-            + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}");
+            + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}, {\"id\": \"ssfree\", \"v\": 3}, {\"id\": \"sssku\", \"v\": \"slots\"}, {\"id\": \"hcfc\", \"v\": 15}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}],"
+            + " \"products\": [{\"pid\": \"slots\", \"t\": 0, \"dp\": \"2,99\", \"u\": \"Save slots\"}]}");
         return path;
     }
 
     // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
     // reaches the loaded lobby; `more` goes on from there. The lobby scene is filled each time it loads.
-    static string StartInLobby(Action<StringWriter> more, string dataDir = null)
+    internal static string StartInLobby(Action<StringWriter> more, string dataDir = null)
     {
         dataDir ??= HostRun.NewDataDir("lobby");
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir));
         try
         {
-            return HostRun.Run(0, log =>
-            {
-                LobbyScene.FillOnLoad();
-                Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
-                Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
-                AppManager.Instance.RestartApp(false, false);
-                Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
-                Engine.RunFrames(120);
-                more(log);
-            }, dataDir);
+            return HostRun.Run(0, log => { ToLobby(log); more(log); }, dataDir);
         }
         finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
     }
 
+    internal static void ToLobby(StringWriter log)
+    {
+        LobbyScene.FillOnLoad();
+        Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
+        Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
+        AppManager.Instance.RestartApp(false, false);
+        Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
+        Engine.RunFrames(120);
+    }
+
     // The app restarts (as the game's own restarts do) and the lobby loads again.
-    static void Restart(StringWriter log)
+    internal static void Restart(StringWriter log)
     {
         AppManager.Instance.RestartApp(true, false);
         Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
@@ -84,7 +87,7 @@ public class LobbyTests
     }
 
     // The saves that a finished first chapter of an anthology's first story leaves, in an earlier session.
-    static void FirstChapterPlayed(int anthology)
+    internal static void FirstChapterPlayed(int anthology)
     {
         Account.Current.GetOrAddStory(anthology);
         SaveStateSync save = Account.Current.GetStorySave2(anthology * 10, -1);
@@ -93,7 +96,7 @@ public class LobbyTests
         Account.Current.SaveProgress();
     }
 
-    static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+    internal static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
 
     static ThumbnailItem[] Cards(Transform parent) => parent.Cast<Transform>().Select(t => t.GetComponent<ThumbnailItem>()).ToArray();
 

@@ -35,11 +35,11 @@ public static class StoryChapter
         }
     }
 
-    // Boots the game through the host, opens the story scene, starts the chapter and hands it to `more` once its ink
-    // is loaded; gives back the log.
-    public static string Play(string inkJson, Action<SceneStoryManager> more)
+    // Boots the game through the host (then `before`, say to the lobby), opens the story scene, starts the chapter and
+    // hands it to `more` once its ink is loaded; gives back the log.
+    public static string Play(string inkJson, Action<SceneStoryManager> more, Action<StringWriter> before = null)
     {
-        try { return HostRun.Run(3, log => Open(inkJson, more, log)); }
+        try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }); }
         finally { SceneStoryManager.chapterSecurityKey = ""; }
     }
 

@@ -1,0 +1,210 @@
+// Issue 27: after the chapter, the reward screen and back to the lobby, restarting a story, and a story's save slots.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[Collection("Engine")]
+public class AfterChapterTests
+{
+    // A chapter of one narrator line, then its end.
+    static readonly string ShortChapter = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^Narrator: The end. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    // The lobby's content, and the reward scene of the chapter's anthology: the camera with its bloom, and the manager.
+    static Cdn Content()
+    {
+        Cdn cdn = LobbyTests.Content();
+        cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
+        cdn.Bundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyReward, 0),
+            Cdn.Scene(AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyReward, 0),
+                new[] { "ImageEffectsSelector", "UnityStandardAssets.ImageEffects.Bloom" }, new[] { "SceneRewardManager" }));
+        return cdn;
+    }
+
+    // What the reward scene file sets: the manager's bloom is the scene camera's, and its counters count up.
+    static void FillRewardScene(GameObject[] scene)
+    {
+        SceneRewardManager m = scene.Select(o => o.GetComponent<SceneRewardManager>()).First(c => c != null);
+        m.imageEffectsUI2 = scene.Select(o => o.GetComponent<ImageEffectsSelector>()).First(c => c != null);
+        foreach (TMPro.TextMeshProUGUI text in new[] { m.textHardCurrencyAmount, m.textHardCurrencyIncrement })
+            text.gameObject.AddComponent<AnimationTextIncrement>();
+    }
+
+    // The lobby loads its content before the story opens; the reward scene is filled as it loads.
+    static void ToLobby(StringWriter log)
+    {
+        LobbyTests.ToLobby(log);
+        Func<string[][], GameObject[]> build = Engine.BuildScene;
+        Engine.BuildScene = objects => objects.Any(o => o.Contains("SceneRewardManager")) ? HostProgram.Build(objects, FillRewardScene) : build(objects);
+    }
+
+    [Fact]
+    public void TheChapterEndsOnTheRewardScreenAndItsContinueGoesBackToTheLobby()
+    {
+        using Cdn cdn = Content();
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", LobbyTests.ServerData(HostRun.NewDataDir("reward")));
+        try
+        {
+            StoryChapter.Play(ShortChapter, story =>
+            {
+                int diamonds = Account.Current.FirstTypeGained.GetValue();
+                Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
+                Engine.RunFrames(5);
+                Input.Tap();
+                Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneRewardManager>() != null, 400));
+                Engine.RunFrames(100);
+                // A chapter's first reward, from the server's balance, counted up on the screen.
+                SceneRewardManager reward = Object.FindObjectOfType<SceneRewardManager>();
+                Assert.Equal(diamonds + 15, Account.Current.FirstTypeGained.GetValue());
+                Assert.Equal("15", reward.textHardCurrencyIncrement.text);
+                Assert.Equal((diamonds + 15).ToString(), reward.textHardCurrencyAmount.text);
+
+                // Doubling asks to watch a video; with the ad path off, the answer is the ads error.
+                GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+                reward.OnDoubleRewardsClick();
+                Engine.RunFrames(30);
+                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("doublerewardbody"), popup.textBody.text);
+                popup.buttonPositive.onClick.Invoke();
+                Engine.RunFrames(30);
+                Assert.True(popup.gameObject.activeInHierarchy);
+                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("adserrorbody"), popup.textBody.text);
+                popup.buttonPositive.onClick.Invoke();
+
+                reward.OnContinueClick();
+                Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+                Assert.Null(Object.FindObjectOfType<SceneRewardManager>());
+            }, ToLobby);
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+    }
+
+    // A focus card's save-slot entries, as the lobby scene file holds them (three; the popup that names a slot is the
+    // boot scene's).
+    static SaveSlotsItem SlotsOf(FocusItem focus)
+    {
+        SaveSlotsItem slots = focus.saveSlotsItem;
+        slots.transform.SetParent(focus.saveSlotsFade.transform, false);
+        for (int i = 0; i < 3; i++)
+        {
+            var entry = new GameObject("slot" + i, typeof(RectTransform)).AddComponent<SaveSlotObject>();
+            entry.transform.SetParent(slots.transform, false);
+            foreach (System.Reflection.FieldInfo f in typeof(SaveSlotObject).GetFields())
+            {
+                var go = new GameObject(f.Name, typeof(RectTransform), typeof(CanvasGroup));
+                go.transform.SetParent(entry.transform, false);
+                if (f.FieldType == typeof(TMPro.TextMeshProUGUI)) f.SetValue(entry, go.AddComponent<TMPro.TextMeshProUGUI>());
+                else if (f.FieldType == typeof(GameObject)) { go.AddComponent<UnityEngine.UI.Button>(); f.SetValue(entry, go); }
+            }
+            slots.saveSlots.Add(entry);
+        }
+        return slots;
+    }
+
+    static FocusItem OpenFocusCard(int anthology)
+    {
+        LobbyTests.Lobby.scrollView0Content.GetComponentsInChildren<ThumbnailItem>(true).First(c => c.index == anthology).OpenFocusPanelOnPointerUp();
+        Engine.RunFrames(30);
+        return LobbyTests.Lobby.focusItem.GetComponent<FocusItem>();
+    }
+
+    [Fact]
+    public void RestartingAStoryFromItsFocusCardNeedsEnergyThenResetsItAndStartsItsChapter()
+    {
+        using Cdn cdn = LobbyTests.Content();
+        LobbyTests.StartInLobby(log =>
+        {
+            LobbyTests.FirstChapterPlayed(2);
+            LobbyTests.Restart(log);
+            OpenFocusCard(2);
+            PopupStoryRestartManager restart = CommonUserInterface.Instance.GetStoryRestartPopup();
+            GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+
+            // The ledger has no energy: the restart is refused with the game's own popup, and nothing is reset.
+            LobbyTests.Lobby.OnRestartClick();
+            Engine.RunFrames(10);
+            Assert.True(restart.gameObject.activeInHierarchy);
+            restart.RestartStory();
+            Engine.RunFrames(60);
+            Assert.False(restart.gameObject.activeSelf);
+            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("nomoreenergy"), popup.textBody.text);
+            Assert.Equal(new[] { 0, 0 }, Account.Current.GetStorySave(20).State.Progress);
+            popup.buttonClose.onClick.Invoke();
+
+            // A gift code brings one energy; the restart resets the story and asks the server to start its chapter.
+            PromoCodesManager.backendOperationResult = -1;
+            EventDispatcher.Instance.DispatchStringPayload("OnPopupPromoCodesReadInputEndEdit", "GIFT10");
+            Assert.True(Engine.RunUntil(() => PromoCodesManager.backendOperationResult == 1 && !App42Manager.Instance.IsBusy(), 300));
+            Assert.Equal(1, Account.Current.GetNetBalance(CurrencyType.Primary));
+            popup.buttonPositive.onClick.Invoke();
+            LobbyTests.Lobby.OnRestartClick();
+            Engine.RunFrames(10);
+            int mark = log.ToString().Length;
+            restart.RestartStory();
+            Engine.RunFrames(60);
+            Assert.Equal(new[] { -1, -1 }, Account.Current.GetStorySave(20).State.Progress);
+            Assert.Contains("startPlayChapter", log.ToString().Substring(mark));
+        });
+    }
+
+    [Fact]
+    public void SaveSlotsAreNamedDeletedAndSwitchedFromTheFocusCardAndTheChosenSlotIsKept()
+    {
+        using Cdn cdn = LobbyTests.Content();
+        string dir = HostRun.NewDataDir("slots");
+        LobbyTests.StartInLobby(log =>
+        {
+            // The story's first chapter played in slot 0, its second too in slot 1.
+            LobbyTests.FirstChapterPlayed(2);
+            Account.Current.GetStorySave2(20, 1).State.Progress = new[] { 1, 1 };
+            LobbyTests.Restart(log);
+            FocusItem focus = OpenFocusCard(2);
+            SaveSlotsItem slots = SlotsOf(focus);
+            focus.OnSaveSlotsClick();
+            Engine.RunFrames(30);
+            // Slot 0 is the one in use; the three are free; an empty slot gets no save by being shown; a first opening
+            // explains the slots.
+            Assert.Equal(new[] { true, false, false }, slots.saveSlots.Select(o => o.selectionButtonActive.activeSelf));
+            Assert.All(slots.saveSlots, o => Assert.False(o.selectionButtonInactive.activeSelf));
+            Assert.Null(Account.Current.GetStorySave(20, 2));
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+
+            // Naming slot 2: an empty name is refused, a name is kept.
+            SaveSlotData anthology = Account.Current.FindAnthologyState(2);
+            PopupSaveSlotInput input = CommonUserInterface.Instance.popupSaveSlotInput;
+            foreach (string name in new[] { "", "Castle" })
+            {
+                slots.saveSlots[2].OnEditButtonClick();
+                Assert.True(input.gameObject.activeInHierarchy);
+                input.textInput.text = name;
+                input.OnEndEdit();
+                Assert.Equal(name, anthology.GetSlotText(2));
+                Assert.Equal(name.Length > 0, SaveSlotsItem.slotEdited);
+            }
+            Assert.Equal("Castle", slots.saveSlots[2].slotText.text);
+
+            // Deleting slot 1, once confirmed, resets its story.
+            slots.saveSlots[1].OnDeleteButtonClick();
+            Engine.RunFrames(30);
+            CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+            Assert.True(Account.Current.GetStorySave(20, 1).State.AreBothSlotsUnset());
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+
+            // Switching to slot 2, once confirmed: the story's next chapter plays from that slot.
+            slots.saveSlots[2].OnSelectionButtonClick();
+            Engine.RunFrames(30);
+            CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            Assert.Equal(2, Account.Current.GetSaveSlotForStory(20));
+        }, dir);
+
+        // The next start keeps the chosen slot and its name (read as the boot scene wakes, before any download).
+        HostRun.Run(0, log =>
+        {
+            Assert.Equal(2, Account.Current.FindAnthologyState(2).DefaultSlot);
+            Assert.Equal("Castle", Account.Current.FindAnthologyState(2).GetSlotText(2));
+        }, dir);
+    }
+}
