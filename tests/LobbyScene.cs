@@ -57,7 +57,12 @@ public static class LobbyScene
         // The focus card sits in its fade, which the lobby shows and the card's close hides.
         lobby.focusItem.transform.SetParent(lobby.focusFade.transform, false);
         FocusItem focus = Add<FocusItem>(lobby.focusItem, f => f.filterSprites = FilterSprites());
+        // Its save slots panel stays closed until the player opens it.
+        focus.saveSlotsItem.gameObject.SetActive(false);
         for (int i = 0; i < 7; i++) { focus.statIcons.Add(Add<Image>(Child(lobby.focusItem, "stat" + i))); focus.textIcons.Add(Add<TMPro.TextMeshProUGUI>(Child(lobby.focusItem, "text" + i))); }
+
+        // The rewards panel's daily login entry.
+        Add<RewardOption>(Child(lobby.rewardItem, "dailyLogin"), o => o.rewardType = RewardSource.rewardDailyLogin);
 
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.gameObject.tag = "MainCamera";

@@ -42,22 +42,25 @@ public class LobbyTests
         return cdn;
     }
 
-    // The server's tables: a new account starts with no energy, one unit coming back every two seconds.
-    static string ServerData(string dataDir)
+    // The server's tables: a new account's balances (`start`), the story ranking, the balance switch that shows the promo
+    // code button, one promo code, the daily rewards.
+    const string Start = "{\"h\": 5, \"e\": 3}";
+
+    static string ServerData(string dataDir, string start)
     {
         string path = Path.Combine(dataDir, "server-data.json");
         Directory.CreateDirectory(dataDir);
-        File.WriteAllText(path, "{\"start\": {\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2}, \"rankings\": [{\"aind\": 2, \"cnt\": 7}],"
+        File.WriteAllText(path, "{\"start\": " + start + ", \"rankings\": [{\"aind\": 2, \"cnt\": 7}], \"daily\": [{\"e\": 1, \"h\": 2}],"
             + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}");
         return path;
     }
 
     // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
     // reaches the loaded lobby; `more` goes on from there. The lobby scene is filled each time it loads.
-    static string StartInLobby(Action<StringWriter> more, string dataDir = null)
+    static string StartInLobby(Action<StringWriter> more, string start = Start, string dataDir = null)
     {
         dataDir ??= HostRun.NewDataDir("lobby");
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir));
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir, start));
         try
         {
             return HostRun.Run(0, log =>
@@ -68,6 +71,10 @@ public class LobbyTests
                 AppManager.Instance.RestartApp(false, false);
                 Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
                 Engine.RunFrames(120);
+                // The first visit's tip is read and closed.
+                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tutorgamebody"), CommonUserInterface.Instance.genericPopup.textBody.text);
+                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+                Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.AnyGenericPopupIsActive(), 120), log.ToString());
                 more(log);
             }, dataDir);
         }
@@ -91,6 +98,14 @@ public class LobbyTests
         save.State.Progress = new[] { 0, 0 };
         save.State.Checkpoint = 1;
         Account.Current.SaveProgress();
+    }
+
+    // Frames, as the game runs them, until the condition holds or the clock's seconds pass (timers read the clock).
+    static bool RunUntilClock(Func<bool> condition, double seconds)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition() && DateTime.Now < end) { Engine.RunFrame(); System.Threading.Thread.Sleep(5); }
+        return condition();
     }
 
     static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
@@ -181,5 +196,32 @@ public class LobbyTests
             Assert.Equal(1, Account.Current.FindAnthologyState(1).FavoriteSlot);
             Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterFavorites).transform).Select(c => c.index));
         });
+    }
+
+    [Fact]
+    public void TheEnergyTimerCountsDownToAGrantAndTheDailyRewardCountsDownAndIsGranted()
+    {
+        using Cdn cdn = Content();
+        // No energy, a unit back every two seconds; a daily reward every three seconds.
+        StartInLobby(log =>
+        {
+            Assert.True(Lobby.energyTimerBlock.activeSelf);
+            Assert.Matches("^00:00:0[0-2]$", Lobby.textEnergyTimer.text);
+            Assert.InRange(RewardOption.dailyRewardFireTime, 1, 3);
+            Assert.True(RunUntilClock(() => Account.Current.FirstTypeSpent.GetValue() == 1, 5), log.ToString());
+            Engine.RunFrames(2);
+            Assert.False(Lobby.energyTimerBlock.activeSelf);
+            Assert.Equal("1", Lobby.teaText.text);
+
+            // Once the daily countdown ends, the rewards panel's daily entry asks the server, which grants the day's reward.
+            Assert.True(RunUntilClock(() => RewardOption.dailyRewardFireTime == 0, 5), log.ToString());
+            RunUntilClock(() => false, 1);   // the countdown shows whole seconds: the player taps a moment later
+            Lobby.rewardItem.GetComponentInChildren<RewardOption>(true).OnActionClick();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 120), log.ToString());
+            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.Equal(7, Account.Current.FirstTypeGained.GetValue());
+            Assert.Equal(new[] { 1, 2 }, new[] { Account.Current.ErrorCode, Account.Current.Hearts });
+            Assert.InRange(RewardOption.dailyRewardFireTime, 1, 3);
+        }, "{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2, \"dsec\": 3}");
     }
 }

@@ -107,11 +107,16 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         {
             JSONObject a = A(uid);
             L.Refill(a);
+            JSONObject daily = L.Daily(a);
+            if (daily != null) { Credit(a, "h", daily["h"].AsInt); Credit(a, "e", daily["e"].AsInt); }
             long next = a["eat"].AsLong;
             JSONObject reply = O("h", a["h"].AsInt, "e", a["e"].AsInt, "eft", next > 0 ? (int)(next - ServerLedger.Now) : 0, "spns", a["spns"].AsInt,
                 "sp0", a["sp0"].AsInt, "sp1", a["sp1"].AsInt, "sp2", a["sp2"].AsInt, "colcds", a["colcds"].AsArray,
                 "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "");
             if (L.HasTable("offers")) reply["off"] = L.Table("offers");
+            // The daily reward: the seconds to the next one, and the one this sync granted (its day, energy, diamonds).
+            if (a["dat"].AsLong > 0) reply["drft"] = (int)(a["dat"].AsLong - ServerLedger.Now);
+            if (daily != null) reply["dr"] = O("drs", a["day"].AsInt - 1, "e", daily["e"].AsInt, "h", daily["h"].AsInt);
             return reply;
         }
 

@@ -94,6 +94,22 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             a["eat"] = a["e"].AsInt < max ? at : 0;
         }
 
+        // A daily reward every "dsec" seconds of "start", the first one period after the account's first sync: the row
+        // of the "daily" table for the account's next day ("day"), due at server time "dat". Null when none is due.
+        internal JSONObject Daily(JSONObject a)
+        {
+            JSONObject start = tables["start"] as JSONObject ?? new JSONObject();
+            long step = start["dsec"].AsLong, now = Now;
+            JSONArray rows = Table("daily");
+            if (step <= 0 || rows.Count == 0) return null;
+            if (a["dat"].AsLong == 0) a["dat"] = now + step;
+            if (a["dat"].AsLong > now) return null;
+            JSONObject row = rows[a["day"].AsInt % rows.Count].AsObject;
+            a["day"] = a["day"].AsInt + 1;
+            a["dat"] = now + step;
+            return row;
+        }
+
         internal static bool Has(JSONNode list, string value)
         {
             for (int i = 0; i < list.Count; i++) if (list[i] == value) return true;
