@@ -335,10 +335,10 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private void RemoveFriendFromList()
 	{
-		// Order matters: the friend is removed from the data first, then the item is redrawn and
+		// Order matters: the favourite is removed from the data first, then the item is redrawn and
 		// re-sorted. The selection is cleared last because the sort call still reads
 		// selectedProfile and friendOptionsAnchor.
-		Account.Current.CurrentSession.DropChanceTable.UnfriendUser(selectedProfile);
+		Account.Current.CurrentSession.DropChanceTable.RemoveFavorite(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(false);
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);
 		Account.Current.IsSwitchingUser = true;

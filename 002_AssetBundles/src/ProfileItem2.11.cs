@@ -150,8 +150,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void AcceptFriendRequestUI()
 	{
-		// The session is marked dirty so the acceptance is uploaded with the next backend request.
-		Account.Current.CurrentSession.DropChanceTable.AcceptRequest(selectedProfile);
+		// The session is marked dirty so the new favourite is uploaded with the next backend request.
+		Account.Current.CurrentSession.DropChanceTable.AddFavorite(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(true);
 		// The accepted friend's item is moved to its sorted position in the list.
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);
