@@ -175,9 +175,9 @@ public class BadgeProgressTracker {
                     }
                 }
             }
-            // Badge 9 is granted once the session's DiscountRate reaches the configured threshold
-            // for badge 9.
-            if (Account.Current.CurrentSession.PlayingCount >=
+            // Badge 9 is granted once the session's day streak ("drs", ImportantCount) reaches the
+            // configured threshold for badge 9.
+            if (Account.Current.CurrentSession.ImportantCount >=
                 GameBalanceConfig.Instance.GetSbdgValue(9)) {
                 GrantSocialBadge(9);
             }
