@@ -13,6 +13,10 @@ namespace UnityEngine
         public const float FrameStep = 1f / 30f;
         public static bool QuitRequested { get; private set; }
 
+        // Set by the host: builds a scene (one object per list of component type names) as the host's own scenes are
+        // built. The scenes that a loaded asset bundle carries are built with it.
+        public static Func<string[][], GameObject[]> BuildScene;
+
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -37,6 +41,7 @@ namespace UnityEngine
             if (QuitRequested) return;
             mainThread = Environment.CurrentManagedThreadId;
             Time.Advance(FrameStep);
+            Input.NextFrame();
             while (posted.TryDequeue(out Action action)) action();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.running && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
@@ -97,6 +102,7 @@ namespace UnityEngine
             SceneManager.Reset();
             PlayerPrefs.ClearCache();
             Time.Reset();
+            Input.Reset();
             Application.focused = true;
             QuitRequested = false;
         }
