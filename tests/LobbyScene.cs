@@ -78,7 +78,7 @@ public static class LobbyScene
     }
 
     // A component as a scene or prefab file holds it: its references filled as the host fills a scene object's.
-    static T Add<T>(GameObject go, Action<T> set = null) where T : Component
+    public static T Add<T>(GameObject go, Action<T> set = null) where T : Component
     {
         bool active = go.activeSelf;
         go.SetActive(false);

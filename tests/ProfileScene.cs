@@ -1,0 +1,225 @@
+// Test setup for the social profile (issue 25): the content its jobs load (JSON bundles in a CDN folder, the server's data
+// file), an account that has finished a chapter, and what the lobby's scene file holds for the profile (the profileItem2
+// object with its ProfileItem2, the prefabs that it instantiates, the components that its handlers look up, the social
+// popups), built on the host's blank placeholders as a scene file would have set them.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class ProfileScene
+{
+    const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    // ---- content ----
+
+    static string[] Names(string prefix, int count) => Enumerable.Range(0, count).Select(i => prefix + i).ToArray();
+
+    // The lobby's default bundles (one anthology with one story, the shop view) and the profile's: profile data 1-4 and
+    // the localized one, the profile pack of anthology 0, lobby data with what the profile reads.
+    public static Cdn Content()
+    {
+        var cdn = new Cdn();
+        cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
+        {
+            anthologiesList = new[] { new { header = new { index = 1, availableStories = new[] { 10 }, defaultAvatarPacks = new[] { 1 } } } },
+            storyHeadersList = new[] { new { index = 10, totalChaptersCount = 3, availableChaptersCount = 3 } },
+            recommendatioAlgorithmBalance = "balance",
+        }), Cdn.Asset<TextAsset>("balance", new { text = "{\"recommendationAlgorithmBalanceEn\": [{\"aind\": 1, \"prir\": 1}]}" }));
+        cdn.Bundle("abhp2", Cdn.Asset<AssetHeadersPack2>("assetHeadersPack2"));
+        // The text tables read on the way: anthology titles and descriptions, achievement titles and descriptions.
+        string[] tables = { "anthologiestitle", "anthologiesdesc", "achievtitle", "achievdesc" };
+        cdn.Bundle("abtp", new object[] { Cdn.Asset<AssetTextPack>("assetTextPack", new { textAssetsCollection = new[] { new { textAssets = tables } } }) }
+            .Concat(tables.Select(t => Cdn.Asset<TextAsset>(t, new { text = "{\"" + t + "\": [{\"id\": \"anthology1\", \"en\": \"First " + t + "\"}, {\"id\": \"a1id1\", \"en\": \"Reader " + t + "\"}]}" }))).ToArray());
+        cdn.Bundle("abpv", Cdn.Scene("ScenePurchasingView", new[] { "PurchasingViewManager" }));
+        cdn.Bundle("aby1prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology1Preview2", new { index = 1, thumbnailLargeFrames = new[] { "large1" } }));
+        cdn.Bundle("abld", Cdn.Asset<AssetLobbyData>("assetLobbyData", new
+        {
+            maxAnthologyIndex = 0,
+            socialStatsLevelSprites = Names("level", 12), socialStatsRankSprites = Names("rank", 12),
+            collectableCardRaritiesSprites = Names("rarity", 4), achievementLockedSprites = Names("achievlocked", 3),
+            specialCurrenciesSprites = Names("sp", 3), completedAnthologiesForBadgesEn = "1",
+            socialStatsBadges = Enumerable.Range(0, 11).Select(i => new { sprites = new[] { "socialbadge" + i }, spritesLocked = new[] { "socialbadgelocked" + i } }),
+        }));
+        cdn.Bundle("abpd", Cdn.Asset<AssetProfileData>("assetProfileData", new
+        {
+            publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
+            offensiveWords = new[] { "en", "ru" }, topMatchBalance = "topMatchBalance", availableAchievementsBalance = "achievements",
+        }), Cdn.Asset<TextAsset>("en", new { text = "rude\nnasty" }), Cdn.Asset<TextAsset>("ru", new { text = "grubo" }),
+            Cdn.Asset<TextAsset>("topMatchBalance", new { text = "{\"topMatchBalance\": []}" }),
+            Cdn.Asset<TextAsset>("achievements", new { text = "{\"availableAchievementsBalance\": [{\"a\": \"a1id1\"}]}" }));
+        cdn.Bundle("abpd2", Cdn.Asset<AssetProfileData2>("assetProfileData2", new { publicProfileCards = Names("userpublicprofilecard", 2) }));
+        cdn.Bundle("abpd3", Cdn.Asset<AssetProfileData3>("assetProfileData3", new { smallGiftSprites = Names("giftsmall", 2), largeGiftSprites = Names("giftlarge", 2), tradeMatchSprites = Names("trade", 2) }));
+        cdn.Bundle("abpd4", Cdn.Asset<AssetProfileData4>("assetProfileData4", new { wheelStarsSprites = Names("star", 2) }));
+        cdn.Bundle("abpdl0", Cdn.Asset<AssetProfileDataLocalized>("assetProfileDataLocalized0", new { publicProfileStories = new[] { "fsv10" } }));
+        cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
+        {
+            index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
+        }));
+        // The avatar editor of anthology 1: its scene and keep-alive pack, and (in the anthology's folder, "2") an avatar
+        // pack with one body and one face and two of each other part.
+        cdn.Bundle("abkap1", Cdn.Asset<AssetKeepAlivePack>("assetKeepAlivePack1", new { index = 1 }));
+        cdn.Bundle("aby1avt", Cdn.Scene("SceneAnthology1Avatar", new[] { "SceneAvatarManager" }));
+        cdn.Folder = "2";
+        object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair),
+                Part("clothes1", AvatarPart.clothes), Part("clothes2", AvatarPart.clothes), Part("trinket1", AvatarPart.trinket), Part("trinket2", AvatarPart.trinket),
+                Part("overlay1", AvatarPart.overlay), Part("overlay2", AvatarPart.overlay) },
+        }));
+        cdn.Folder = "Common";
+        return cdn;
+    }
+
+    // An account that has finished the first chapter of story 10 (its progress flag set) and has a genre, so the lobby
+    // opens for it; written to the data folder as the game writes it.
+    public static string AccountWithAFinishedChapter()
+    {
+        string dir = HostRun.NewDataDir("profile");
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Account.Current.AddUnlockedId(1);
+        Account.Current.GetStorySave2(10, 0).State.Flags = 1;
+        Account.Current.SaveProgress();
+        return dir;
+    }
+
+    // ---- runs ----
+
+    // A start of the game on the data folder, the lobby and the avatar editor filled as their scene files hold them, run
+    // until the lobby has loaded its content; then `more` drives it.
+    public static string Lobby(string dataDir, Action<StringWriter, SceneLobbyManager2> more) => HostRun.Run(0, log =>
+    {
+        LobbyScene.FillOnLoad();
+        FillAvatarSceneOnLoad();
+        if (!Engine.RunUntil(() => log.ToString().Contains("cdnActiv_dldCompl_cdnLbyLoadPt2"), 900)) throw new InvalidOperationException("no lobby: " + log);
+        Engine.RunFrames(150);
+        more(log, UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>());
+    }, dataDir);
+
+    // The profile opened from the lobby's profile button (its first use explains it in a popup, whose button goes on),
+    // run until it shows the session's profile.
+    public static ProfileItem2 OpenProfile(SceneLobbyManager2 lobby)
+    {
+        ProfileItem2 item = Build(lobby);
+        lobby.OnPublicProfileClick();
+        Engine.RunFrames(2);
+        if (CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy) CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        Engine.RunUntil(() => Get<LobbyData>(item, "profileData") != null, 600);
+        return item;
+    }
+
+    // ---- scene content ----
+
+    public static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, All).GetValue(owner);
+
+    static T Give<T>(GameObject go) where T : Component => LobbyScene.Add<T>(go);
+
+    static GameObject prefabs;
+
+    // A prefab that the owner instantiates: kept under an inactive holder (a prefab is no live scene object), with its
+    // component.
+    static T Prefab<T>(object owner, string field) where T : Component
+    {
+        GameObject go = Get<GameObject>(owner, field);
+        go.transform.SetParent(prefabs.transform, false);
+        return Give<T>(go);
+    }
+
+    // A pressable button: a Button with the press animation.
+    static void Pressable(GameObject go) { Give<Button>(go); Give<AnimationPress>(go); }
+
+    // A name label that keeps its width: the flexible text with its layout group and size fitter.
+    static void FlexibleName(TMPro.TextMeshProUGUI label)
+    {
+        Give<ContentFlexibleText>(label.gameObject);
+        Give<HorizontalLayoutGroup>(label.gameObject);
+        Give<ContentSizeFitter>(label.gameObject);
+    }
+
+    // The avatar editor's scene (from its bundle) as its scene file holds it: the four part filters (face, hair, clothes,
+    // trinkets) with their on and off images, the apply sparkles' scale animation. Filled as the scene loads.
+    public static void FillAvatarSceneOnLoad() =>
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (!scene.name.EndsWith("Avatar")) return;
+            // The boot scene's character prefab, which the editor instantiates, holds its character component.
+            GameObject character = AssetsManager.Instance.playerCharacterPrefab;
+            if (prefabs == null) { prefabs = new GameObject("prefabs"); prefabs.SetActive(false); }
+            character.transform.SetParent(prefabs.transform, false);
+            Give<PlayerCharacterManager>(character);
+            SceneAvatarManager avatar = UnityEngine.Object.FindObjectOfType<SceneAvatarManager>(true);
+            Give<AnimationScale>(avatar.applyParticles.gameObject);
+            for (int i = 0; i < 4; i++)
+            {
+                var filter = new GameObject("filter" + i, typeof(RectTransform));
+                filter.transform.SetParent(avatar.transform, false);
+                avatar.filters.Add(filter.AddComponent<Image>());
+                avatar.filtersOnSD.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f));
+                avatar.filtersOffSD.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f));
+            }
+        };
+
+    // A section's slots, each a button with its item.
+    static void Slots<T>(GameObject section, int count) where T : Component
+    {
+        for (int i = 0; i < count; i++)
+        {
+            var slot = new GameObject(section.name + i, typeof(RectTransform));
+            slot.transform.SetParent(section.transform, false);
+            Give<Button>(slot);
+            Give<T>(slot);
+        }
+    }
+
+    // The lobby's profileItem2 with its ProfileItem2, and the lobby scene's social popups (LobbyUserInterface).
+    public static ProfileItem2 Build(SceneLobbyManager2 lobby)
+    {
+        HostProgram.Build(new[] { "LobbyUserInterface" }).SetActive(true);
+        prefabs = new GameObject("prefabs");
+        prefabs.SetActive(false);
+        GameObject go = lobby.profileItem2;
+        go.SetActive(false);
+        // The profile sits on its fade background, which the lobby shows and the profile's close hides.
+        go.transform.SetParent(lobby.profileFade2.transform, false);
+        var item = Give<ProfileItem2>(go);
+        Prefab<ContentGridItem>(item, "gridItem");
+        Prefab<ContentAnthologyAchievementGridItem>(item, "anthologyAchievementGridItem");
+        Prefab<ContentCutsceneItem>(item, "cutsceneItem");
+        Prefab<ContentCusceneSmallItem>(item, "cutsceneItemSmall");
+        Prefab<ContentTopMatchItem>(item, "topMatchItem");
+        Prefab<ContentAnthologyAchievementsItem>(item, "anthologyAchievementItem");
+        Prefab<ContentHallOfFameItem>(item, "hallOfFameItem");
+        Prefab<ContentCardItem>(item, "cardItem");
+        Pressable(Get<Button>(item, "cardsExpandButton").gameObject);
+        Pressable(Get<Button>(item, "anthologyAchievementsExpandButton").gameObject);
+        Pressable(item.avatarHeader.avatarButton);
+        Pressable(item.avatarHeader.suspendedModeButton);
+        Give<GridLayoutGroup>(Get<GameObject>(item, "topMatchItemsParent"));
+        Give<GridLayoutGroup>(Get<GameObject>(item, "topMatchOngoingItemsParent"));
+        ContentFriendsPage friends = Get<ContentFriendsPage>(item, "contentFriendsPage");
+        FlexibleName(Get<TMPro.TextMeshProUGUI>(Prefab<ContentFriendItem>(friends, "friendItem"), "nameText"));
+        Prefab<ContentCardItem>(friends, "cardItem");
+        Pressable(Get<Button>(friends, "cardsExpandButton").gameObject);
+        Give<ImageFrameAnimation>(Get<Image>(friends, "incommingGiftsThumbAnimation").gameObject);
+        // The fixed slots of the main page: badges, achievements and the favourite cutscenes, characters and stories.
+        Slots<ContentBadgeItem>(Get<GameObject>(item, "badges"), 12);
+        Slots<ContentAchievementItem>(Get<GameObject>(item, "achievements"), 6);
+        foreach (string favourites in new[] { "favoriteCutscenes", "favoriteChars", "favoriteStories" })
+            Slots<ContentFavoriteItem>(Get<GameObject>(item, favourites), 6);
+        // Each scroll view has its viewport.
+        foreach (ScrollRect scroll in go.GetComponentsInChildren<ScrollRect>(true))
+            if (scroll.viewport == null)
+            {
+                var viewport = new GameObject("Viewport", typeof(RectTransform));
+                viewport.transform.SetParent(scroll.transform, false);
+                scroll.viewport = (RectTransform)viewport.transform;
+            }
+        go.SetActive(true);
+        return item;
+    }
+}
