@@ -12,8 +12,9 @@ public static class HostRun
     public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
     {
         Engine.Reset();
-        // A start is a new process: the account is read again from the data folder.
+        // A start is a new process: the account is read again from the data folder, the story ranking from the content.
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        JsonRecordLoader.ClearBalanceEntries();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));
         TextWriter console = Console.Out;
         var log = new StringWriter();
