@@ -885,10 +885,10 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.choiceExtended:
-				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE());
+				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE(), null);
 				break;
 			case StoryStep3.StepKind.choiceExtendedOneToMany:
-				PlayExtendedChoiceOneToManyStep(step, step.AsNKIINDEMILO());
+				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
 				break;
 			case StoryStep3.StepKind.chapterEnd:
 				LoadRewardScene();
@@ -1098,62 +1098,39 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The extended choice panel, priced by the meta before it, shows its choices; a choice button moves on, the
-	/// choice goes back to ink once the panel has slid out, and the panel is removed.
+	/// An extended choice panel (ChoiceExtendedManager after a choice meta, ChoiceExtendedOneToManyManager after a
+	/// one-to-many meta; both step kinds go through the same states) shows its choices priced by that meta; a choice
+	/// button moves on, the choice goes back to ink once the panel has slid out, and the panel is removed.
 	/// </summary>
-	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence choice)
+	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence sequence, ChoiceController oneToMany)
 	{
-		switch (choice.State)
+		switch (step.GetComponentState().GetStateName())
 		{
-			case ChoiceSequence.ChoiceState.show:
-				choice.SavedState = environmentController;
-				GameObject view = Instantiate(extendedChoicePrefab);
-				view.transform.SetParent(extendedChoicePivot.transform, false);
-				view.GetComponent<ChoiceExtendedManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
-				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
+			case "show":
+				GameObject view = Instantiate(sequence != null ? extendedChoicePrefab : extendedChoiceOneToManyPrefab);
+				view.transform.SetParent((sequence != null ? extendedChoicePivot : extendedChoiceOneToManyPivot).transform, false);
+				if (sequence != null)
+				{
+					sequence.SavedState = environmentController;
+					view.GetComponent<ChoiceExtendedManager>().Initialize(sequence, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				else
+				{
+					oneToMany.Snapshot = ambientConfig;
+					view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(oneToMany, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				reserveCharactersG.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
 				EnableOffscreenRender();
 				step.StartPulse(0f, 1);
 				break;
-			case ChoiceSequence.ChoiceState.waitForInput:
+			case "waitForInput":
 				break;
-			case ChoiceSequence.ChoiceState.executeChoice:
-				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime(), 1);
-				ExecuteStoryChoice(choice.ChoiceItems[choice.GetStepIndex()]);
+			case "executeChoice":
+				GameObject panel = reserveCharactersG[reserveCharactersG.Count - 1].ViewObject;
+				step.StartPulse(sequence != null ? panel.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime() : panel.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
+				ExecuteStoryChoice((sequence != null ? sequence.ChoiceItems : oneToMany.Choices)[step.GetComponentState().GetStepIndex()]);
 				break;
-			case ChoiceSequence.ChoiceState.hide:
-				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
-				reserveCharactersG = new List<ViewEntry>();
-				step.StartPulse(0f, 1);
-				break;
-			default:
-				step.StartPulse(0f, 1);
-				break;
-		}
-	}
-
-	/// <summary>
-	/// The one-to-many panel, the same way, priced by its own meta.
-	/// </summary>
-	private void PlayExtendedChoiceOneToManyStep(ComponentWrapper step, ChoiceController choice)
-	{
-		switch (choice.State)
-		{
-			case ChoiceController.PresentationState.show:
-				choice.Snapshot = ambientConfig;
-				GameObject view = Instantiate(extendedChoiceOneToManyPrefab);
-				view.transform.SetParent(extendedChoiceOneToManyPivot.transform, false);
-				view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
-				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
-				EnableOffscreenRender();
-				step.StartPulse(0f, 1);
-				break;
-			case ChoiceController.PresentationState.waitForInput:
-				break;
-			case ChoiceController.PresentationState.executeChoice:
-				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
-				ExecuteStoryChoice(choice.Choices[choice.GetStepIndex()]);
-				break;
-			case ChoiceController.PresentationState.hide:
+			case "hide":
 				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
 				reserveCharactersG = new List<ViewEntry>();
 				step.StartPulse(0f, 1);
