@@ -1,7 +1,7 @@
 // Test helper: what the lobby scene file holds beyond the host's blank placeholders. The lobby asks its referenced
 // objects for components (animations on the logo mask and the currency texts, a layout group on the grid content, the
-// play button's group and flash) and instantiates its prefabs (carousel card, page indicator, filter tab, grid, small
-// card), whose own references and sprite lists a prefab file would set; the carousel controller points at the lobby's
+// play button's group and flash) and instantiates its prefabs (carousel card, live-event card, page indicator, filter tab,
+// grid, small card), whose own references and sprite lists a prefab file would set; the carousel controller points at the lobby's
 // own parents, the filter strip's controller at the lobby's grid content and tabs, and the scene has a main camera. Filled each time the lobby scene loads.
 using System;
 using System.Linq;
@@ -46,6 +46,7 @@ public static class LobbyScene
             prefab.transform.SetParent(prefabs.transform, false);
         Card(lobby.largeItemPrefab, true);
         Card(lobby.smallItemPrefab, false);
+        Add<CardItem>(lobby.cardItemPrefab);
         new GameObject("dot", typeof(RectTransform)).transform.SetParent(lobby.pageIndicatorPrefab.transform, false);
         // A tab's toggle is its own, and starts off; the lobby switches the chosen one on.
         Add<Toggle>(lobby.filterItemPrefab).isOn = false;
@@ -57,6 +58,9 @@ public static class LobbyScene
         // The focus card sits in its fade, which the lobby shows and the card's close hides.
         lobby.focusItem.transform.SetParent(lobby.focusFade.transform, false);
         FocusItem focus = Add<FocusItem>(lobby.focusItem, f => f.filterSprites = FilterSprites());
+        // Its save-slot panel sits hidden in its own fade until the card's save-slot button opens it.
+        focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
+        focus.saveSlotsFade.SetActive(false);
         for (int i = 0; i < 7; i++) { focus.statIcons.Add(Add<Image>(Child(lobby.focusItem, "stat" + i))); focus.textIcons.Add(Add<TMPro.TextMeshProUGUI>(Child(lobby.focusItem, "text" + i))); }
 
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
