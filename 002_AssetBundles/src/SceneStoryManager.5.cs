@@ -826,6 +826,11 @@ public partial class SceneStoryManager : MonoBehaviour
 			currentStory.Continue();
 			gameSession.ApplyStoryLines(currentStory, false, false, true, true);
 		}
+		else if (gameSession.IsFinished() && !inkInterpretingIsPaused && currentStory.currentChoices.Count > 0 && (environmentController != null || ambientConfig != null))
+		{
+			// Choices that no dialog line took follow a meta line: they are an extended choice panel.
+			gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
+		}
 		if (gameSession.HasAnyPendingSteps())
 		{
 			gameSession.MergeAllSteps();
@@ -872,6 +877,18 @@ public partial class SceneStoryManager : MonoBehaviour
 					ApplicationFocusManager.Activate();
 				}
 				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.choiceMetaOneToMany:
+				// The same for the choices of a one-to-many panel.
+				ambientConfig = step.AsBOCJKFELPOB();
+				Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(ambientConfig.RawData);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.choiceExtended:
+				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE(), null);
+				break;
+			case StoryStep3.StepKind.choiceExtendedOneToMany:
+				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
 				break;
 			case StoryStep3.StepKind.chapterEnd:
 				LoadRewardScene();
@@ -1077,6 +1094,50 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			FlushPendingDeletions();
 			step.StartPulse(0f, 1);
+		}
+	}
+
+	/// <summary>
+	/// An extended choice panel (ChoiceExtendedManager after a choice meta, ChoiceExtendedOneToManyManager after a
+	/// one-to-many meta; both step kinds go through the same states) shows its choices priced by that meta; a choice
+	/// button moves on, the choice goes back to ink once the panel has slid out, and the panel is removed.
+	/// </summary>
+	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence sequence, ChoiceController oneToMany)
+	{
+		switch (step.GetComponentState().GetStateName())
+		{
+			case "show":
+				GameObject view = Instantiate(sequence != null ? extendedChoicePrefab : extendedChoiceOneToManyPrefab);
+				view.transform.SetParent((sequence != null ? extendedChoicePivot : extendedChoiceOneToManyPivot).transform, false);
+				if (sequence != null)
+				{
+					sequence.SavedState = environmentController;
+					view.GetComponent<ChoiceExtendedManager>().Initialize(sequence, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				else
+				{
+					oneToMany.Snapshot = ambientConfig;
+					view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(oneToMany, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				reserveCharactersG.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
+				EnableOffscreenRender();
+				step.StartPulse(0f, 1);
+				break;
+			case "waitForInput":
+				break;
+			case "executeChoice":
+				GameObject panel = reserveCharactersG[reserveCharactersG.Count - 1].ViewObject;
+				step.StartPulse(sequence != null ? panel.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime() : panel.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
+				ExecuteStoryChoice((sequence != null ? sequence.ChoiceItems : oneToMany.Choices)[step.GetComponentState().GetStepIndex()]);
+				break;
+			case "hide":
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
+				reserveCharactersG = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
 		}
 	}
 
