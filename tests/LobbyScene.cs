@@ -11,11 +11,13 @@ using UnityEngine.UI;
 
 public static class LobbyScene
 {
-    // Fills each lobby scene that loads from now on (the engine's scene events are cleared by Engine.Reset).
+    // Fills each lobby scene (and story splash scene) that loads from now on (the engine's scene events are cleared by Engine.Reset).
     public static void FillOnLoad() =>
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "SceneLobby2") Fill(UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>());
+            // A story's splash scene shows its loading tips.
+            if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("Splash")) UnityEngine.Object.FindObjectOfType<StorySplashManager>(true).forceHideTips = false;
         };
 
     public static void Fill(SceneLobbyManager2 lobby)

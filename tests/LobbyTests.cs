@@ -224,4 +224,35 @@ public class LobbyTests
             Assert.InRange(RewardOption.dailyRewardFireTime, 1, 3);
         }, "{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2, \"dsec\": 3}");
     }
+
+    [Fact]
+    public void AStoryLeftOpenResumesThroughItsSplashWithItsLoadingTips()
+    {
+        using Cdn cdn = Content();
+        StartInLobby(log =>
+        {
+            // The earlier session left the first story open, as its splash does on the way into the story; it was the
+            // player's first lobby visit (the lobby resumes a story only within its first two starts).
+            FirstChapterPlayed(1);
+            Account.Current.ActiveSlot = 10;
+            Account.Current.ActiveAnthologySlot = 1;
+            Account.Current.LastSaveCounter = 1;
+            Account.Current.SaveProgress();
+            int mark = log.ToString().Length;
+            AppManager.Instance.RestartApp(true, false);
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SceneTransitionFromLobby", 900), log.ToString().Substring(mark));
+            Engine.RunFrames(30);
+            string after = log.ToString().Substring(mark);
+            // The chapter start went with the default bundles; the splash bundle's scene shows the story's season and next
+            // episode and a tip from the text pack's loading hints. The chapter's own bundles come next, but the start's
+            // unsigned reply has met the code's not-genuine stop, whose popup stays up.
+            Assert.Contains("startPlayChapter", after);
+            StorySplashManager splash = UnityEngine.Object.FindObjectOfType<StorySplashManager>();
+            Assert.True(splash.gameObject.activeSelf);
+            Assert.Contains(" 1 - ", splash.seasonEpisodeText.text);
+            Assert.EndsWith(" 2", splash.seasonEpisodeText.text);
+            Assert.Contains(splash.tipsText.text, new[] { "Choices you make today shape the ending of the night.", "Some doors open only for the patient and the brave ones." });
+            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        });
+    }
 }
