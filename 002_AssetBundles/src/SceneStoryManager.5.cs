@@ -890,6 +890,33 @@ public partial class SceneStoryManager : MonoBehaviour
 			case StoryStep3.StepKind.choiceExtendedOneToMany:
 				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
 				break;
+			case StoryStep3.StepKind.chatMeta:
+				// The chat's settings, kept in the save for the chat that opens after it.
+				audioController = step.AsAIENIIOGNNE();
+				Account.Current.GetActiveStory2(-1).Data.ChatMeta = audioController.RawArguments;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.chatOpen:
+				chatSequence = step.AsJJLFKJJLPJC();
+				Account.Current.GetActiveStory2(-1).Data.ChatOpening = chatSequence.RawArguments;
+				ShowStoryChat(0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.chatMessage:
+				PlayChatMessageStep(step, step.AsAHKJIKNEOEC());
+				break;
+			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.delay:
+				FindCurrentChat().DisappearAnimation();
+				step.StartPulse(0.35f * GameBalanceConfig.Instance.GetBaseSpeed(), 1);
+				break;
+			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.destroy:
+				// The closed chat is removed, and so is its opening from the save.
+				StartCoroutine(DeleteObjectsCoroutine2(chatEntries));
+				chatEntries = new List<ViewEntry>();
+				chatSequence = null;
+				Account.Current.GetActiveStory2(-1).Data.ChatOpening = "";
+				step.StartPulse(0f, 1);
+				break;
 			case StoryStep3.StepKind.chapterEnd:
 				LoadRewardScene();
 				step.StartPulse(0f, 1);
@@ -1134,6 +1161,39 @@ public partial class SceneStoryManager : MonoBehaviour
 				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
 				reserveCharactersG = new List<ViewEntry>();
 				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A chat line is posted in the open chat with its choices; it moves on after its posting time, at a tap
+	/// where the chat waits for one, or by a choice, whose own message is posted before ink takes it.
+	/// </summary>
+	private void PlayChatMessageStep(ComponentWrapper step, StoryChoiceNode message)
+	{
+		switch (message.State)
+		{
+			case StoryChoiceNode.DialogState.show:
+				step.StartPulse(FindCurrentChat().PushMessage(message, audioController), 1);
+				if (message.choices.Count > 0)
+				{
+					message.Style = environmentController;
+					FindCurrentChat().PushChoices(message, chapterKey, GetCachedItems());
+				}
+				break;
+			case StoryChoiceNode.DialogState.waitForInput:
+				if (message.choices.Count == 0 && (audioController.IsAutomatic || AppUtilities.AnyTouchEnded()))
+				{
+					FindCurrentChat().UserInputProcessed();
+					step.StartPulse(0f, 1);
+				}
+				break;
+			case StoryChoiceNode.DialogState.executeChoice when message.choices.Count > 0:
+				step.StartPulse(FindCurrentChat().PushMessageChoice(message, audioController, message.GetStepIndex()), 1);
+				ExecuteStoryChoice(message.choices[message.GetStepIndex()]);
 				break;
 			default:
 				step.StartPulse(0f, 1);
