@@ -63,6 +63,9 @@ public static class LobbyScene
         focus.saveSlotsFade.SetActive(false);
         for (int i = 0; i < 7; i++) { focus.statIcons.Add(Add<Image>(Child(lobby.focusItem, "stat" + i))); focus.textIcons.Add(Add<TMPro.TextMeshProUGUI>(Child(lobby.focusItem, "text" + i))); }
 
+        // The rewards panel's daily login entry.
+        Add<RewardOption>(Child(lobby.rewardItem, "dailyLogin"), o => o.rewardType = RewardSource.rewardDailyLogin);
+
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.gameObject.tag = "MainCamera";
     }
