@@ -105,12 +105,31 @@ public static class ProfileScene
     // run until it shows the session's profile.
     public static ProfileItem2 OpenProfile(SceneLobbyManager2 lobby)
     {
-        ProfileItem2 item = Build(lobby);
+        ProfileItem2 item = lobby.profileItem2.GetComponent<ProfileItem2>() ?? Build(lobby);
+        item.GetType().GetField("profileData", All).SetValue(item, null);
         lobby.OnPublicProfileClick();
         Engine.RunFrames(2);
         if (CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy) CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         Engine.RunUntil(() => Get<LobbyData>(item, "profileData") != null, 600);
         return item;
+    }
+
+    // The nickname typed into the nickname popup that the profile's header opens.
+    public static void TypeNickname(ProfileItem2 item, string nickname)
+    {
+        item.ShowNickNameInput();
+        Engine.RunFrames(20);
+        PopupProfileNicknameInput popup = CommonUserInterface.Instance.popupProfileNicknameInput;
+        popup.textInput.text = nickname;
+        popup.OnEndEdit();
+    }
+
+    // The profile that the server keeps for an account of the data folder's ledger.
+    public static SimpleJSON.JSONNode ServerProfile(string dataDir, string uid)
+    {
+        SimpleJSON.JSONArray ledger = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(dataDir, "server-ledger.json"))).AsArray;
+        for (int i = 0; i < ledger.Count; i++) if (ledger[i]["uid"] == uid) return ledger[i]["prof"];
+        return null;
     }
 
     // ---- scene content ----

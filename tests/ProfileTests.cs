@@ -12,6 +12,53 @@ public class ProfileTests
 {
     static SaveSlotData AnthologyOne() => Account.Current.FindAnthologyState(1);
 
+    static string Decoded(SimpleJSON.JSONNode base64) => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+
+    [Fact]
+    public void TheOwnProfileOpensOnceAChapterIsFinishedShowsThePlayersDataAndUploadsAnEditedNickname()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            Assert.Equal(ProfileItem2.PageType.MyProfile, profile.activePageType);
+            Assert.Equal("1", profile.totalChapters.text);
+            Assert.Equal("<" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
+            ProfileScene.TypeNickname(profile, "Alice Wonder");
+            Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            uid = Account.Current.Email;
+        });
+        Assert.Equal("Alice Wonder", Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]));
+        // The next start shows the nickname that the server gives back.
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("Alice Wonder", ProfileScene.OpenProfile(lobby).avatarHeader.nickNameText.text));
+    }
+
+    [Fact]
+    public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        var off = new List<int>();
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            uid = Account.Current.Email;
+            foreach (string nickname in new[] { "Kind Soul", "So Rude!" })
+            {
+                ProfileScene.TypeNickname(profile, nickname);
+                profile.CloseFocus();
+                Engine.RunFrames(30);
+                off.Add(ProfileScene.ServerProfile(dir, uid)["off"].AsInt);
+                profile = ProfileScene.OpenProfile(lobby);
+            }
+        });
+        // A refused profile is uploaded marked "off", which keeps it out of others' view.
+        Assert.Equal(new List<int> { 0, 1 }, off);
+    }
+
     [Fact]
     public void TheAvatarEditorOpensFromTheLobbyAndKeepsTheHairAndClothesChosenAfterARestart()
     {
