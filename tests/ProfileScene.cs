@@ -77,9 +77,9 @@ public static class ProfileScene
 
     // An account that has finished the first chapter of story 10 (its progress flag set) and has a genre, so the lobby
     // opens for it; written to the data folder as the game writes it.
-    public static string AccountWithAFinishedChapter()
+    public static string AccountWithAFinishedChapter(string dir = null)
     {
-        string dir = HostRun.NewDataDir("profile");
+        dir ??= HostRun.NewDataDir("profile");
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Account.Current.AddUnlockedId(1);
@@ -131,6 +131,10 @@ public static class ProfileScene
         for (int i = 0; i < ledger.Count; i++) if (ledger[i]["uid"] == uid) return ledger[i]["prof"];
         return null;
     }
+
+    // The popup that the game shows last, among the generic ones.
+    public static GenericPopupManager Popup() =>
+        UnityEngine.Object.FindObjectsOfType<GenericPopupManager>().LastOrDefault(p => p.gameObject.activeInHierarchy);
 
     // ---- scene content ----
 

@@ -53,11 +53,11 @@ public class ServerTests
     }
 
     // The game's own files in the data folder (the server's ledger and data file are not the device's).
-    static Dictionary<string, byte[]> DeviceFiles(string dir) => Directory.GetFiles(dir)
+    internal static Dictionary<string, byte[]> DeviceFiles(string dir) => Directory.GetFiles(dir)
         .Where(f => !f.EndsWith("server-ledger.json") && !f.EndsWith("server-data.json")).ToDictionary(f => f, File.ReadAllBytes);
 
     // Another device on the same server: the game's files are replaced by the given ones (none: a new install).
-    static void SwitchDevice(string dir, Dictionary<string, byte[]> files = null)
+    internal static void SwitchDevice(string dir, Dictionary<string, byte[]> files = null)
     {
         foreach (string file in DeviceFiles(dir).Keys) File.Delete(file);
         foreach (var file in files ?? new Dictionary<string, byte[]>()) File.WriteAllBytes(file.Key, file.Value);

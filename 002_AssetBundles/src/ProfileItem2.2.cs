@@ -487,13 +487,13 @@ public partial class ProfileItem2 : MonoBehaviour
         // Hide Connecting Animation
         CommonUserInterface.Instance.HideConnectingAnimation();
 
-        // Read before selectedProfile is cleared below. The coroutine gets these values as
-        // arguments when it starts, so clearing the fields afterwards doesn't change what it works
-        // with.
-        bool isInFavorites = profileData.DropChanceTable.IsFavorite(selectedProfile);
+        // The accepted request moves to the friends, before selectedProfile is cleared below. The
+        // coroutine gets these values as arguments when it starts, so clearing the fields
+        // afterwards doesn't change what it works with.
+        bool isNewFriend = profileData.DropChanceTable.AcceptRequest(selectedProfile);
 
         // Refresh friend data containers
-        StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(friendOptionsAnchor, selectedProfile, isInFavorites));
+        StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(friendOptionsAnchor, selectedProfile, isNewFriend));
 
         // Reset
         selectedProfile = null;
