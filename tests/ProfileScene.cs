@@ -136,6 +136,26 @@ public static class ProfileScene
     public static GenericPopupManager Popup() =>
         UnityEngine.Object.FindObjectsOfType<GenericPopupManager>().LastOrDefault(p => p.gameObject.activeInHierarchy);
 
+    // A friend request by uid, as the profile's add-friend button leads to it: the first use explains friends, the next
+    // popup offers the ways to add one, of which the second asks for a uid; the uid is typed, and the popup that
+    // answers is given back.
+    public static string RequestFriendByUid(ProfileItem2 item, string uid)
+    {
+        item.OnAddFriendByUID();
+        Engine.RunFrames(10);
+        if (!Popup().buttonNegative.gameObject.activeInHierarchy) { Popup().buttonPositive.onClick.Invoke(); Engine.RunFrames(10); }
+        Popup().buttonNegative.onClick.Invoke();
+        Engine.RunFrames(10);
+        PopupProfileUIDInput input = CommonUserInterface.Instance.popupProfileUIDInput;
+        input.textInput.text = uid;
+        input.OnEndEdit();
+        Engine.RunFrames(60);
+        string answer = Popup().textBody.text;
+        Popup().buttonPositive.onClick.Invoke();
+        Engine.RunFrames(10);
+        return answer;
+    }
+
     // ---- scene content ----
 
     public static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, All).GetValue(owner);

@@ -36,6 +36,75 @@ public class ProfileTests
         ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("Alice Wonder", ProfileScene.OpenProfile(lobby).avatarHeader.nickNameText.text));
     }
 
+    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
+
+    [Fact]
+    public void AFriendRequestByUidIsAcceptedByTheOtherAccountThenFavouredUnfavouredAndDeleted()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Bob");
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            bob = Account.Current.Email;
+        });
+        var bobsDevice = ServerTests.DeviceFiles(dir);
+
+        // Ann, on another device of the same server, asks by uid: a short one and her own are refused, Bob's is sent.
+        ServerTests.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Ann");
+            ann = Account.Current.Email;
+            Assert.Equal(Text("socialenteruseridmalformed"), ProfileScene.RequestFriendByUid(profile, "abc123"));
+            Assert.Equal(Text("socialrequestwarnyou"), ProfileScene.RequestFriendByUid(profile, ann));
+            Assert.Equal(Text("socialrequestfriendconfirm"), ProfileScene.RequestFriendByUid(profile, bob));
+        });
+
+        // Bob finds her request on his friends page and accepts it; she is listed as his friend, favoured, unfavoured and
+        // deleted through the friend's options.
+        ServerTests.SwitchDevice(dir, bobsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            Engine.RunFrames(5);
+            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            FriendsPopupManager options = LobbyUserInterface.Instance.friendsPopup;
+            ContentFriendItem row = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>());
+            SocialInbox inbox() => Account.Current.CurrentSession.DropChanceTable;
+            Assert.Equal("Ann", Assert.Single(inbox().Requests).Nickname);
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnAcceptFriend();
+            Engine.RunFrames(60);
+            Assert.Equal("Ann", Assert.Single(inbox().Friends).Nickname);
+            Assert.Empty(inbox().Requests);
+            Assert.Same(row.transform.parent, ProfileScene.Get<Transform>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "contentFriendsTransform"));
+
+            GameObject heart = ProfileScene.Get<GameObject>(row, "isFavoriteFriendImage");
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnAddToFav();
+            Assert.Equal(new List<string> { ann }, inbox().FavoriteIds);
+            Assert.True(heart.activeSelf);
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnRemoveFromFav();
+            Assert.Empty(inbox().FavoriteIds);
+            Assert.False(heart.activeSelf);
+            Assert.Single(inbox().Friends);
+
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnDeleteFriend();
+            Engine.RunFrames(60);
+            Assert.Empty(inbox().Friends);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>());
+        });
+    }
+
     [Fact]
     public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
     {
