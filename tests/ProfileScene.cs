@@ -77,9 +77,9 @@ public static class ProfileScene
 
     // An account that has finished the first chapter of story 10 (its progress flag set) and has a genre, so the lobby
     // opens for it; written to the data folder as the game writes it.
-    public static string AccountWithAFinishedChapter()
+    public static string AccountWithAFinishedChapter(string dir = null)
     {
-        string dir = HostRun.NewDataDir("profile");
+        dir ??= HostRun.NewDataDir("profile");
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Account.Current.AddUnlockedId(1);
@@ -105,12 +105,55 @@ public static class ProfileScene
     // run until it shows the session's profile.
     public static ProfileItem2 OpenProfile(SceneLobbyManager2 lobby)
     {
-        ProfileItem2 item = Build(lobby);
+        ProfileItem2 item = lobby.profileItem2.GetComponent<ProfileItem2>() ?? Build(lobby);
+        item.GetType().GetField("profileData", All).SetValue(item, null);
         lobby.OnPublicProfileClick();
         Engine.RunFrames(2);
         if (CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy) CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         Engine.RunUntil(() => Get<LobbyData>(item, "profileData") != null, 600);
         return item;
+    }
+
+    // The nickname typed into the nickname popup that the profile's header opens.
+    public static void TypeNickname(ProfileItem2 item, string nickname)
+    {
+        item.ShowNickNameInput();
+        Engine.RunFrames(20);
+        PopupProfileNicknameInput popup = CommonUserInterface.Instance.popupProfileNicknameInput;
+        popup.textInput.text = nickname;
+        popup.OnEndEdit();
+    }
+
+    // The profile that the server keeps for an account of the data folder's ledger.
+    public static SimpleJSON.JSONNode ServerProfile(string dataDir, string uid)
+    {
+        SimpleJSON.JSONArray ledger = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(dataDir, "server-ledger.json"))).AsArray;
+        for (int i = 0; i < ledger.Count; i++) if (ledger[i]["uid"] == uid) return ledger[i]["prof"];
+        return null;
+    }
+
+    // The popup that the game shows last, among the generic ones.
+    public static GenericPopupManager Popup() =>
+        UnityEngine.Object.FindObjectsOfType<GenericPopupManager>().LastOrDefault(p => p.gameObject.activeInHierarchy);
+
+    // A friend request by uid, as the profile's add-friend button leads to it: the first use explains friends, the next
+    // popup offers the ways to add one, of which the second asks for a uid; the uid is typed, and the popup that
+    // answers is given back.
+    public static string RequestFriendByUid(ProfileItem2 item, string uid)
+    {
+        item.OnAddFriendByUID();
+        Engine.RunFrames(10);
+        if (!Popup().buttonNegative.gameObject.activeInHierarchy) { Popup().buttonPositive.onClick.Invoke(); Engine.RunFrames(10); }
+        Popup().buttonNegative.onClick.Invoke();
+        Engine.RunFrames(10);
+        PopupProfileUIDInput input = CommonUserInterface.Instance.popupProfileUIDInput;
+        input.textInput.text = uid;
+        input.OnEndEdit();
+        Engine.RunFrames(60);
+        string answer = Popup().textBody.text;
+        Popup().buttonPositive.onClick.Invoke();
+        Engine.RunFrames(10);
+        return answer;
     }
 
     // ---- scene content ----
