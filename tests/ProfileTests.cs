@@ -12,6 +12,122 @@ public class ProfileTests
 {
     static SaveSlotData AnthologyOne() => Account.Current.FindAnthologyState(1);
 
+    static string Decoded(SimpleJSON.JSONNode base64) => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+
+    [Fact]
+    public void TheOwnProfileOpensOnceAChapterIsFinishedShowsThePlayersDataAndUploadsAnEditedNickname()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            Assert.Equal(ProfileItem2.PageType.MyProfile, profile.activePageType);
+            Assert.Equal("1", profile.totalChapters.text);
+            Assert.Equal("<" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
+            ProfileScene.TypeNickname(profile, "Alice Wonder");
+            Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            uid = Account.Current.Email;
+        });
+        Assert.Equal("Alice Wonder", Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]));
+        // The next start shows the nickname that the server gives back.
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("Alice Wonder", ProfileScene.OpenProfile(lobby).avatarHeader.nickNameText.text));
+    }
+
+    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
+
+    [Fact]
+    public void AFriendRequestByUidIsAcceptedByTheOtherAccountThenFavouredUnfavouredAndDeleted()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Bob");
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            bob = Account.Current.Email;
+        });
+        var bobsDevice = ServerTests.DeviceFiles(dir);
+
+        // Ann, on another device of the same server, asks by uid: a short one and her own are refused, Bob's is sent.
+        ServerTests.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Ann");
+            ann = Account.Current.Email;
+            Assert.Equal(Text("socialenteruseridmalformed"), ProfileScene.RequestFriendByUid(profile, "abc123"));
+            Assert.Equal(Text("socialrequestwarnyou"), ProfileScene.RequestFriendByUid(profile, ann));
+            Assert.Equal(Text("socialrequestfriendconfirm"), ProfileScene.RequestFriendByUid(profile, bob));
+        });
+
+        // Bob finds her request on his friends page and accepts it; she is listed as his friend, favoured, unfavoured and
+        // deleted through the friend's options.
+        ServerTests.SwitchDevice(dir, bobsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            Engine.RunFrames(5);
+            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            FriendsPopupManager options = LobbyUserInterface.Instance.friendsPopup;
+            ContentFriendItem row = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>());
+            SocialInbox inbox() => Account.Current.CurrentSession.DropChanceTable;
+            Assert.Equal("Ann", Assert.Single(inbox().Requests).Nickname);
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnAcceptFriend();
+            Engine.RunFrames(60);
+            Assert.Equal("Ann", Assert.Single(inbox().Friends).Nickname);
+            Assert.Empty(inbox().Requests);
+            Assert.Same(row.transform.parent, ProfileScene.Get<Transform>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "contentFriendsTransform"));
+
+            GameObject heart = ProfileScene.Get<GameObject>(row, "isFavoriteFriendImage");
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnAddToFav();
+            Assert.Equal(new List<string> { ann }, inbox().FavoriteIds);
+            Assert.True(heart.activeSelf);
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnRemoveFromFav();
+            Assert.Empty(inbox().FavoriteIds);
+            Assert.False(heart.activeSelf);
+            Assert.Single(inbox().Friends);
+
+            row.showFriendRequestOptionsButton.onClick.Invoke();
+            options.OnDeleteFriend();
+            Engine.RunFrames(60);
+            Assert.Empty(inbox().Friends);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>());
+        });
+    }
+
+    [Fact]
+    public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        var off = new List<int>();
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            uid = Account.Current.Email;
+            foreach (string nickname in new[] { "Kind Soul", "So Rude!" })
+            {
+                ProfileScene.TypeNickname(profile, nickname);
+                profile.CloseFocus();
+                Engine.RunFrames(30);
+                off.Add(ProfileScene.ServerProfile(dir, uid)["off"].AsInt);
+                profile = ProfileScene.OpenProfile(lobby);
+            }
+        });
+        // A refused profile is uploaded marked "off", which keeps it out of others' view.
+        Assert.Equal(new List<int> { 0, 1 }, off);
+    }
+
     [Fact]
     public void TheAvatarEditorOpensFromTheLobbyAndKeepsTheHairAndClothesChosenAfterARestart()
     {
