@@ -10,30 +10,30 @@ using Xunit;
 [Collection("Engine")]
 public class LobbyTests
 {
-    // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in French only. The
+    // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in Russian only. The
     // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
-    // descriptions in English and French, and the first story's loading tips; the first story has its splash scene.
+    // descriptions in English and Russian, and the first story's loading tips; the first story has its splash scene.
     static Cdn Content()
     {
         var cdn = new Cdn();
         object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
-        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.fr } } } };
+        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
         object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
         string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
         string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));
         cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
         {
-            anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,fr"), Anthology(3, "fr") },
+            anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,ru"), Anthology(3, "ru") },
             storyHeadersList = new[] { Story(10), Story(20), Story(30) },
             recommendatioAlgorithmBalance = "balance",
-        }), Cdn.Asset<TextAsset>("balance", new { text = $"{{\"recommendationAlgorithmBalanceEn\": [{balance}], \"recommendationAlgorithmBalanceFr\": [{balance}]}}" }));
+        }), Cdn.Asset<TextAsset>("balance", new { text = $"{{\"recommendationAlgorithmBalanceEn\": [{balance}], \"recommendationAlgorithmBalanceRu\": [{balance}]}}" }));
         cdn.Bundle("abhp2", Cdn.Asset<AssetHeadersPack2>("assetHeadersPack2"));
-        string Rows(string table, params (string id, string en, string fr)[] rows) =>
-            $"{{\"{table}\": [" + string.Join(", ", rows.Select(r => $"{{\"id\": \"{r.id}\", \"en\": \"{r.en}\", \"fr\": \"{r.fr}\"}}")) + "]}";
+        string Rows(string table, params (string id, string en, string ru)[] rows) =>
+            $"{{\"{table}\": [" + string.Join(", ", rows.Select(r => $"{{\"id\": \"{r.id}\", \"en\": \"{r.en}\", \"ru\": \"{r.ru}\"}}")) + "]}";
         cdn.Bundle("abtp", Cdn.Asset<AssetTextPack>("assetTextPack", new { textAssetsCollection = new[] { new { textAssets = new[] { "anthologiestitle", "anthologiesdesc", "loadinghints1" } } } }),
-            Cdn.Asset<TextAsset>("anthologiestitle", new { text = Rows("anthologiestitle", ("anthology1", "Moonlit", "Clair de lune"), ("anthology2", "Harbour", "Le port"), ("anthology3", "Forest", "La forêt")) }),
-            Cdn.Asset<TextAsset>("anthologiesdesc", new { text = Rows("anthologiesdesc", ("anthology1", "A night of ghosts", "Une nuit de fantômes"), ("anthology2", "A family by the sea", "Une famille au bord de la mer"), ("anthology3", "A walk in the woods", "Une promenade en forêt")) }),
-            Cdn.Asset<TextAsset>("loadinghints1", new { text = Rows("loadinghints1", ("story10hint0", "Choices you make today shape the ending of the night.", "Vos choix d'aujourd'hui font la fin de la nuit."), ("story10hint1", "Some doors open only for the patient and the brave ones.", "Certaines portes ne s'ouvrent qu'aux patients.")) }));
+            Cdn.Asset<TextAsset>("anthologiestitle", new { text = Rows("anthologiestitle", ("anthology1", "Moonlit", "Лунный свет"), ("anthology2", "Harbour", "Гавань"), ("anthology3", "Forest", "Лес")) }),
+            Cdn.Asset<TextAsset>("anthologiesdesc", new { text = Rows("anthologiesdesc", ("anthology1", "A night of ghosts", "Ночь призраков"), ("anthology2", "A family by the sea", "Семья у моря"), ("anthology3", "A walk in the woods", "Прогулка в лесу")) }),
+            Cdn.Asset<TextAsset>("loadinghints1", new { text = Rows("loadinghints1", ("story10hint0", "Choices you make today shape the ending of the night.", "Сегодняшний выбор определит конец этой ночи."), ("story10hint1", "Some doors open only for the patient and the brave ones.", "Некоторые двери открываются только терпеливым.")) }));
         cdn.Bundle("abpv", Cdn.Scene("ScenePurchasingView", new[] { "PurchasingViewManager" }));
         cdn.Bundle("abld", Cdn.Asset<AssetLobbyData>("assetLobbyData", new { maxAnthologyIndex = 3 }));
         foreach (int index in new[] { 1, 2, 3 })
@@ -55,39 +55,41 @@ public class LobbyTests
         return path;
     }
 
-    // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
-    // reaches the loaded lobby; `more` goes on from there. The lobby scene is filled each time it loads.
-    static string StartInLobby(Action<StringWriter> more, string start = Start, string dataDir = null)
+    // A start of the game on a data folder, with the server's tables; the lobby scene is filled each time it loads.
+    static string Run(string dataDir, string start, Action<StringWriter> more)
     {
-        dataDir ??= HostRun.NewDataDir("lobby");
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir, start));
-        try
-        {
-            return HostRun.Run(0, log =>
-            {
-                LobbyScene.FillOnLoad();
-                Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
-                Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
-                AppManager.Instance.RestartApp(false, false);
-                Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
-                Engine.RunFrames(120);
-                // The first visit's tip is read and closed.
-                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tutorgamebody"), CommonUserInterface.Instance.genericPopup.textBody.text);
-                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
-                Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.AnyGenericPopupIsActive(), 120), log.ToString());
-                more(log);
-            }, dataDir);
-        }
+        try { return HostRun.Run(0, log => { LobbyScene.FillOnLoad(); more(log); }, dataDir); }
         finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
     }
+
+    static void LobbyLoaded(StringWriter log)
+    {
+        Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
+        Engine.RunFrames(120);
+    }
+
+    // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
+    // reaches the loaded lobby and closes the first visit's tip; `more` goes on from there.
+    static string StartInLobby(Action<StringWriter> more, string start = Start, string dataDir = null) =>
+        Run(dataDir ?? HostRun.NewDataDir("lobby"), start, log =>
+        {
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
+            Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
+            AppManager.Instance.RestartApp(false, false);
+            LobbyLoaded(log);
+            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tutorgamebody"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.AnyGenericPopupIsActive(), 120), log.ToString());
+            more(log);
+        });
 
     // The app restarts (as the game's own restarts do) and the lobby loads again.
     static void Restart(StringWriter log)
     {
         AppManager.Instance.RestartApp(true, false);
         Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
-        Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
-        Engine.RunFrames(120);
+        LobbyLoaded(log);
     }
 
     // The saves that a finished first chapter of an anthology's first story leaves, in an earlier session.
@@ -118,7 +120,7 @@ public class LobbyTests
         using Cdn cdn = Content();
         StartInLobby(log =>
         {
-            // The first-ranked story takes the middle of the carousel; the French-only one is left out.
+            // The first-ranked story takes the middle of the carousel; the Russian-only one is left out.
             ThumbnailItem[] cards = Cards(Lobby.largeItemsParent);
             Assert.Equal(new[] { 2, 1 }, cards.Select(c => c.index));
             Assert.Equal(new[] { "A family by the sea", "A night of ghosts" }, cards.Select(c => c.description.text));
@@ -253,6 +255,43 @@ public class LobbyTests
             Assert.EndsWith(" 2", splash.seasonEpisodeText.text);
             Assert.Contains(splash.tipsText.text, new[] { "Choices you make today shape the ending of the night.", "Some doors open only for the patient and the brave ones." });
             Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        });
+    }
+
+    static string[] Descriptions() => Cards(Lobby.largeItemsParent).Select(c => c.description.text).ToArray();
+
+    [Fact]
+    public void ALanguageChangedInSettingsReloadsTheCardTextsAndIsKeptOnTheNextStart()
+    {
+        using Cdn cdn = Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        StartInLobby(log =>
+        {
+            Lobby.OnSettingsClick();
+            PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
+            Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
+            // The language after English: the cards' texts come again from the text pack, in Russian.
+            settings.OnNextLanguageClick();
+            Engine.RunFrames(2);
+            Assert.Equal(Language.ru, LanguageManager.SharedInstance.GetSelectedLanguage());
+            Assert.Equal(new[] { "Семья у моря", "Ночь призраков" }, Descriptions());
+            // Closing settings asks for the restart; after it the Russian-only story is offered too.
+            settings.Hide();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 60), log.ToString());
+            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("needtorestartgeneric"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
+            LobbyLoaded(log);
+            Assert.Contains(AssetsManager.Instance.anthologyAssets, a => a.header.index == 3);
+            Assert.Contains("Прогулка в лесу", Descriptions());
+        }, dataDir: dataDir);
+
+        // The next start of the game on the same device is in Russian.
+        Run(dataDir, Start, log =>
+        {
+            LobbyLoaded(log);
+            Assert.Equal(Language.ru, LanguageManager.SharedInstance.GetSelectedLanguage());
+            Assert.Contains("Ночь призраков", Descriptions());
         });
     }
 }
