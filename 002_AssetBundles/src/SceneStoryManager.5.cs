@@ -885,10 +885,37 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.choiceExtended:
-				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE());
+				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE(), null);
 				break;
 			case StoryStep3.StepKind.choiceExtendedOneToMany:
-				PlayExtendedChoiceOneToManyStep(step, step.AsNKIINDEMILO());
+				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
+				break;
+			case StoryStep3.StepKind.chatMeta:
+				// The chat's settings, kept in the save for the chat that opens after it.
+				audioController = step.AsAIENIIOGNNE();
+				Account.Current.GetActiveStory2(-1).Data.ChatMeta = audioController.RawArguments;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.chatOpen:
+				chatSequence = step.AsJJLFKJJLPJC();
+				Account.Current.GetActiveStory2(-1).Data.ChatOpening = chatSequence.RawArguments;
+				ShowStoryChat(0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.chatMessage:
+				PlayChatMessageStep(step, step.AsAHKJIKNEOEC());
+				break;
+			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.delay:
+				FindCurrentChat().DisappearAnimation();
+				step.StartPulse(0.35f * GameBalanceConfig.Instance.GetBaseSpeed(), 1);
+				break;
+			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.destroy:
+				// The closed chat is removed, and so is its opening from the save.
+				StartCoroutine(DeleteObjectsCoroutine2(chatEntries));
+				chatEntries = new List<ViewEntry>();
+				chatSequence = null;
+				Account.Current.GetActiveStory2(-1).Data.ChatOpening = "";
+				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chapterEnd:
 				LoadRewardScene();
@@ -1098,29 +1125,39 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The extended choice panel, priced by the meta before it, shows its choices; a choice button moves on, the
-	/// choice goes back to ink once the panel has slid out, and the panel is removed.
+	/// An extended choice panel (ChoiceExtendedManager after a choice meta, ChoiceExtendedOneToManyManager after a
+	/// one-to-many meta; both step kinds go through the same states) shows its choices priced by that meta; a choice
+	/// button moves on, the choice goes back to ink once the panel has slid out, and the panel is removed.
 	/// </summary>
-	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence choice)
+	private void PlayExtendedChoiceStep(ComponentWrapper step, ChoiceSequence sequence, ChoiceController oneToMany)
 	{
-		switch (choice.State)
+		switch (step.GetComponentState().GetStateName())
 		{
-			case ChoiceSequence.ChoiceState.show:
-				choice.SavedState = environmentController;
-				GameObject view = Instantiate(extendedChoicePrefab);
-				view.transform.SetParent(extendedChoicePivot.transform, false);
-				view.GetComponent<ChoiceExtendedManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
-				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
+			case "show":
+				GameObject view = Instantiate(sequence != null ? extendedChoicePrefab : extendedChoiceOneToManyPrefab);
+				view.transform.SetParent((sequence != null ? extendedChoicePivot : extendedChoiceOneToManyPivot).transform, false);
+				if (sequence != null)
+				{
+					sequence.SavedState = environmentController;
+					view.GetComponent<ChoiceExtendedManager>().Initialize(sequence, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				else
+				{
+					oneToMany.Snapshot = ambientConfig;
+					view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(oneToMany, chapterKey, GetCachedItems(), storyNpcs);
+				}
+				reserveCharactersG.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
 				EnableOffscreenRender();
 				step.StartPulse(0f, 1);
 				break;
-			case ChoiceSequence.ChoiceState.waitForInput:
+			case "waitForInput":
 				break;
-			case ChoiceSequence.ChoiceState.executeChoice:
-				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime(), 1);
-				ExecuteStoryChoice(choice.ChoiceItems[choice.GetStepIndex()]);
+			case "executeChoice":
+				GameObject panel = reserveCharactersG[reserveCharactersG.Count - 1].ViewObject;
+				step.StartPulse(sequence != null ? panel.GetComponent<ChoiceExtendedManager>().GetChoiceExecutedAnimationTime() : panel.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
+				ExecuteStoryChoice((sequence != null ? sequence.ChoiceItems : oneToMany.Choices)[step.GetComponentState().GetStepIndex()]);
 				break;
-			case ChoiceSequence.ChoiceState.hide:
+			case "hide":
 				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
 				reserveCharactersG = new List<ViewEntry>();
 				step.StartPulse(0f, 1);
@@ -1132,31 +1169,31 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The one-to-many panel, the same way, priced by its own meta.
+	/// A chat line is posted in the open chat with its choices; it moves on after its posting time, at a tap
+	/// where the chat waits for one, or by a choice, whose own message is posted before ink takes it.
 	/// </summary>
-	private void PlayExtendedChoiceOneToManyStep(ComponentWrapper step, ChoiceController choice)
+	private void PlayChatMessageStep(ComponentWrapper step, StoryChoiceNode message)
 	{
-		switch (choice.State)
+		switch (message.State)
 		{
-			case ChoiceController.PresentationState.show:
-				choice.Snapshot = ambientConfig;
-				GameObject view = Instantiate(extendedChoiceOneToManyPrefab);
-				view.transform.SetParent(extendedChoiceOneToManyPivot.transform, false);
-				view.GetComponent<ChoiceExtendedOneToManyManager>().Initialize(choice, chapterKey, GetCachedItems(), storyNpcs);
-				reserveCharactersG.Add(CreateDeletionEntry(choice.Id, view));
-				EnableOffscreenRender();
-				step.StartPulse(0f, 1);
+			case StoryChoiceNode.DialogState.show:
+				step.StartPulse(FindCurrentChat().PushMessage(message, audioController), 1);
+				if (message.choices.Count > 0)
+				{
+					message.Style = environmentController;
+					FindCurrentChat().PushChoices(message, chapterKey, GetCachedItems());
+				}
 				break;
-			case ChoiceController.PresentationState.waitForInput:
+			case StoryChoiceNode.DialogState.waitForInput:
+				if (message.choices.Count == 0 && (audioController.IsAutomatic || AppUtilities.AnyTouchEnded()))
+				{
+					FindCurrentChat().UserInputProcessed();
+					step.StartPulse(0f, 1);
+				}
 				break;
-			case ChoiceController.PresentationState.executeChoice:
-				step.StartPulse(reserveCharactersG[reserveCharactersG.Count - 1].ViewObject.GetComponent<ChoiceExtendedOneToManyManager>().GetChoiceExecutedAnimationTime(), 1);
-				ExecuteStoryChoice(choice.Choices[choice.GetStepIndex()]);
-				break;
-			case ChoiceController.PresentationState.hide:
-				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersG));
-				reserveCharactersG = new List<ViewEntry>();
-				step.StartPulse(0f, 1);
+			case StoryChoiceNode.DialogState.executeChoice when message.choices.Count > 0:
+				step.StartPulse(FindCurrentChat().PushMessageChoice(message, audioController, message.GetStepIndex()), 1);
+				ExecuteStoryChoice(message.choices[message.GetStepIndex()]);
 				break;
 			default:
 				step.StartPulse(0f, 1);
