@@ -222,6 +222,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (other != null && ServerLedger.Has(a["freq"], other["uid"])) Befriend(a, other);
             if (ops["frrjctpid"] != null) ServerLedger.Drop(a["freq"], ops["frrjctpid"]);
             if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
+            // The run of days in a row on which the account asked for its profile, less one.
+            long day = ServerLedger.Now / 86400;
+            if (a["day"].AsLong != day) { a["drs"] = a["day"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["day"] = day; }
             JSONObject own = Public(a);
             own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"]))), "fdiood", 1,
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
@@ -248,12 +251,14 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ServerLedger.Put(b, "frds", a["uid"]);
         }
 
-        // Another's view of an account: its uploaded profile with its uid as social and profile id.
+        // Another's view of an account: its uploaded profile with its uid as social and profile id, its day run and creation date.
         static JSONObject Public(JSONObject a)
         {
             JSONObject prof = a["prof"] is JSONObject kept ? Copy(kept) : new JSONObject();
             prof["suid"] = a["uid"];
             prof["pid"] = a["uid"];
+            prof["drs"] = a["drs"].AsInt;
+            prof["acd"] = a["acd"];
             return prof;
         }
 

@@ -63,6 +63,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             JSONObject start = tables["start"] as JSONObject ?? new JSONObject();
             a = new JSONObject();
             a["uid"] = uid;
+            a["acd"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss");
             foreach (string key in new[] { "h", "e", "spns", "sp0", "sp1", "sp2" }) a[key] = start[key].AsInt;
             accounts.Add(a);
             return a;
