@@ -24,7 +24,7 @@ public static class ProfileScene
         var cdn = new Cdn();
         cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
         {
-            anthologiesList = new[] { new { header = new { index = 1, availableStories = new[] { 10 }, defaultAvatarPacks = new[] { 1 } } } },
+            anthologiesList = new[] { new { header = new { index = 1, availableStories = new[] { 10 }, defaultAvatarPacks = new[] { 1 }, enableIconsPack = true } } },
             storyHeadersList = new[] { new { index = 10, totalChaptersCount = 3, availableChaptersCount = 3 } },
             recommendatioAlgorithmBalance = "balance",
         }), Cdn.Asset<TextAsset>("balance", new { text = "{\"recommendationAlgorithmBalanceEn\": [{\"aind\": 1, \"prir\": 1}]}" }));
@@ -54,6 +54,7 @@ public static class ProfileScene
         cdn.Bundle("abpd3", Cdn.Asset<AssetProfileData3>("assetProfileData3", new { smallGiftSprites = Names("giftsmall", 2), largeGiftSprites = Names("giftlarge", 2), tradeMatchSprites = Names("trade", 2) }));
         cdn.Bundle("abpd4", Cdn.Asset<AssetProfileData4>("assetProfileData4", new { wheelStarsSprites = Names("star", 2) }));
         cdn.Bundle("abpdl0", Cdn.Asset<AssetProfileDataLocalized>("assetProfileDataLocalized0", new { publicProfileStories = new[] { "fsv10" } }));
+        cdn.Bundle("abip1", Cdn.Asset<AssetIconsPack>("assetIconsPack1", new { index = 1, achievements = new[] { "achieva1id1" } }));
         cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
         {
             index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
@@ -156,6 +157,22 @@ public static class ProfileScene
         return answer;
     }
 
+    // A server data file in the data folder, named by GAME_SERVER_DATA until the returned scope ends.
+    public static IDisposable ServerData(string dataDir, string json)
+    {
+        string path = Path.Combine(dataDir, "server-data.json");
+        File.WriteAllText(path, json);
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", path);
+        return new Scope(() => Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null));
+    }
+
+    sealed class Scope : IDisposable
+    {
+        readonly Action end;
+        public Scope(Action end) { this.end = end; }
+        public void Dispose() => end();
+    }
+
     // ---- scene content ----
 
     public static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, All).GetValue(owner);
@@ -223,6 +240,10 @@ public static class ProfileScene
     public static ProfileItem2 Build(SceneLobbyManager2 lobby)
     {
         HostProgram.Build(new[] { "LobbyUserInterface" }).SetActive(true);
+        // The boot scene's notification popup slides out with its own animation.
+        PopupGenericNotification notification = CommonUserInterface.Instance.popupGenericNotification;
+        notification.animatedPopupManager = Give<AnimatedPopupManager>(notification.gameObject);
+
         prefabs = new GameObject("prefabs");
         prefabs.SetActive(false);
         GameObject go = lobby.profileItem2;
@@ -236,7 +257,7 @@ public static class ProfileScene
         Prefab<ContentCusceneSmallItem>(item, "cutsceneItemSmall");
         Prefab<ContentTopMatchItem>(item, "topMatchItem");
         Prefab<ContentAnthologyAchievementsItem>(item, "anthologyAchievementItem");
-        Prefab<ContentHallOfFameItem>(item, "hallOfFameItem");
+        FlexibleName(Get<TMPro.TextMeshProUGUI>(Prefab<ContentHallOfFameItem>(item, "hallOfFameItem"), "nameText"));
         Prefab<ContentCardItem>(item, "cardItem");
         Pressable(Get<Button>(item, "cardsExpandButton").gameObject);
         Pressable(Get<Button>(item, "anthologyAchievementsExpandButton").gameObject);

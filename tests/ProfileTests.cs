@@ -106,6 +106,66 @@ public class ProfileTests
     }
 
     [Fact]
+    public void BadgesAnnounceAndLockAnAchievementOpensItsPopupAndTheHallOfFameListsTheServersProfiles()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        // Badge 9 comes with a run of one day of play, badge 0 with five diamonds' worth of shopping.
+        using IDisposable data = ProfileScene.ServerData(dir, "{\"generalBalance\": [{\"id\": \"sbdg9\", \"v\": 1}, {\"id\": \"sbdg0\", \"v\": 5}]}");
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Cleo");
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+        });
+        ServerTests.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            Assert.Equal("1", profile.daysStrike.text);
+            // The badge granted on opening is announced.
+            var announced = new List<string>();
+            PopupGenericNotification notification = UnityEngine.Object.FindObjectOfType<PopupGenericNotification>(true);
+            for (int i = 0; i < 5 && Engine.RunUntil(() => notification.gameObject.activeInHierarchy && notification.logoImage.sprite != null, 60); i++)
+            {
+                announced.Add(notification.logoImage.sprite.name);
+                notification.OnProceedClick();
+                Engine.RunUntil(() => !notification.gameObject.activeInHierarchy, 60);
+            }
+            Assert.Contains("socialbadge9", announced);
+            // The badges section shows it unlocked and badge 0 locked; the locked one's popup tells of its lock.
+            Transform badge0 = ProfileScene.Get<GameObject>(profile, "badges").transform.GetChild(0);
+            Assert.Equal("socialbadgelocked0", badge0.GetComponent<ContentBadgeItem>().imageThumb.sprite.name);
+            Assert.Equal("socialbadge9", ProfileScene.Get<GameObject>(profile, "badges").transform.GetChild(8).GetComponent<ContentBadgeItem>().imageThumb.sprite.name);
+            badge0.GetComponent<Button>().onClick.Invoke();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(5);
+            Assert.StartsWith("<align=\"center\"><i><alpha=#88>" + Text("socialbadgelocked"), ProfileScene.Popup().textBody.text);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+
+            // The icons pack's achievement opens its popup with the text pack's title and description.
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentAnthologyAchievementsPage"));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentAnthologyAchievementGridItem>()).gridButton.onClick.Invoke();
+            Engine.RunFrames(5);
+            Assert.Equal("Reader achievtitle", ProfileScene.Popup().textTitle.text);
+            Assert.EndsWith("Reader achievdesc", ProfileScene.Popup().textBody.text);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+
+            // The hall of fame lists the profiles that the server holds: Cleo's and one's own.
+            profile.OnHallOfFameClick();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            ContentHallOfFameItem[] entries = UnityEngine.Object.FindObjectsOfType<ContentHallOfFameItem>();
+            Assert.Equal(2, entries.Length);
+            Assert.Contains("Cleo", Account.Current.Profiles.ConvertAll(p => p.Nickname));
+        });
+    }
+
+    [Fact]
     public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
     {
         using Cdn cdn = ProfileScene.Content();
