@@ -11,11 +11,13 @@ using UnityEngine.UI;
 
 public static class LobbyScene
 {
-    // Fills each lobby scene that loads from now on (the engine's scene events are cleared by Engine.Reset).
+    // Fills each lobby scene (and story splash scene) that loads from now on (the engine's scene events are cleared by Engine.Reset).
     public static void FillOnLoad() =>
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "SceneLobby2") Fill(UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>());
+            // A story's splash scene shows its loading tips.
+            if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("Splash")) UnityEngine.Object.FindObjectOfType<StorySplashManager>(true).forceHideTips = false;
         };
 
     public static void Fill(SceneLobbyManager2 lobby)
@@ -62,6 +64,9 @@ public static class LobbyScene
         focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
         focus.saveSlotsFade.SetActive(false);
         for (int i = 0; i < 7; i++) { focus.statIcons.Add(Add<Image>(Child(lobby.focusItem, "stat" + i))); focus.textIcons.Add(Add<TMPro.TextMeshProUGUI>(Child(lobby.focusItem, "text" + i))); }
+
+        // The rewards panel's daily login entry.
+        Add<RewardOption>(Child(lobby.rewardItem, "dailyLogin"), o => o.rewardType = RewardSource.rewardDailyLogin);
 
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.gameObject.tag = "MainCamera";
