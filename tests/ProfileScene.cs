@@ -63,7 +63,10 @@ public static class ProfileScene
         // pack with one body and one face and two of each other part.
         cdn.Bundle("abkap1", Cdn.Asset<AssetKeepAlivePack>("assetKeepAlivePack1", new { index = 1 }));
         cdn.Bundle("aby1avt", Cdn.Scene("SceneAnthology1Avatar", new[] { "SceneAvatarManager" }));
+        // The cutscene view, and the story asset pack that a cutscene of story 10 is played from.
+        cdn.Bundle("abcv", Cdn.Scene("SceneCutsceneView", new[] { "CutsceneViewManager" }));
         cdn.Folder = "2";
+        cdn.Bundle("abs10asp1", Cdn.Scene("SceneStory10AssetPack1", new[] { "StoryEnvironmentLayerManager" }));
         object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
         cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
         {
@@ -253,7 +256,10 @@ public static class ProfileScene
         var item = Give<ProfileItem2>(go);
         Prefab<ContentGridItem>(item, "gridItem");
         Prefab<ContentAnthologyAchievementGridItem>(item, "anthologyAchievementGridItem");
-        Prefab<ContentCutsceneItem>(item, "cutsceneItem");
+        // A cutscene group: its fold arrow's two images and the prefab of the cutscenes it unfolds.
+        ContentCutsceneItem cutscenes = Prefab<ContentCutsceneItem>(item, "cutsceneItem");
+        cutscenes.GetType().GetField("dropSprites", All).SetValue(cutscenes, new Sprite[2]);
+        Get<ContentCusceneSmallItem>(cutscenes, "cutsceneSmallItemPrefab").transform.SetParent(prefabs.transform, false);
         Prefab<ContentCusceneSmallItem>(item, "cutsceneItemSmall");
         Prefab<ContentTopMatchItem>(item, "topMatchItem");
         Prefab<ContentAnthologyAchievementsItem>(item, "anthologyAchievementItem");

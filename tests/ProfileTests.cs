@@ -166,6 +166,31 @@ public class ProfileTests
     }
 
     [Fact]
+    public void ASavedCutsceneIsFavouredListedAmongTheFavouritesAndOpensInTheCutsceneView()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        // A cutscene saved while playing story 10: its id, name, story asset pack and anthology folder.
+        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
+        Account.Current.SaveProgress();
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
+            Engine.RunFrames(5);
+            ContentCusceneSmallItem saved = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            ProfileScene.Get<Button>(saved, "addToFavButton").onClick.Invoke();
+            profile.OnProfileClick();
+            Engine.RunFrames(5);
+            Transform favourite = ProfileScene.Get<GameObject>(profile, "favoriteCutscenes").transform.GetChild(0);
+            Assert.True(favourite.gameObject.activeSelf);
+            favourite.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.cutsceneViewManager?.gameObject.activeInHierarchy == true, 600), log.ToString());
+            Assert.Equal("kiss1", ProfileScene.Get<RecordParser>(AssetsManager.Instance.cutsceneViewManager, "cutsceneViewData").RecordId);
+        });
+    }
+
+    [Fact]
     public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
     {
         using Cdn cdn = ProfileScene.Content();
