@@ -294,4 +294,90 @@ public class LobbyTests
             Assert.Contains("Ночь призраков", Descriptions());
         });
     }
+
+    static GenericPopupManager Popup(Func<CommonUserInterface, GenericPopupManager> which, StringWriter log)
+    {
+        GenericPopupManager popup = which(CommonUserInterface.Instance);
+        Assert.True(Engine.RunUntil(() => popup.gameObject.activeSelf, 60), log.ToString());
+        return popup;
+    }
+
+    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
+
+    // The about popup of the settings' tools button: copy uid, promo code, clean cache, delete profile.
+    static GenericPopupManager Tools(StringWriter log)
+    {
+        CommonUserInterface.Instance.settingsPopup.OnToolsClick();
+        return Popup(ui => ui.genericPopupFourButtonsInsideBlack, log);
+    }
+
+    // A code typed in the promo code popup; the log after it.
+    static string PromoCode(string code, StringWriter log)
+    {
+        int mark = log.ToString().Length;
+        Tools(log).buttonOptional1.onClick.Invoke();
+        PopupPromoCodes promo = CommonUserInterface.Instance.popupPromoCodes;
+        Assert.True(Engine.RunUntil(() => promo.gameObject.activeSelf, 60), log.ToString());
+        promo.textInput.text = code;
+        promo.OnEndEdit();
+        Engine.RunFrames(30);
+        return log.ToString().Substring(mark);
+    }
+
+    [Fact]
+    public void SettingsSwitchSoundsAndGraphicsModeTakePromoCodesAndDeleteTheProfile()
+    {
+        using Cdn cdn = Content();
+        StartInLobby(log =>
+        {
+            // Effects, then music, off (the settings as the screens without the account rows open them).
+            CommonUserInterface.Instance.ShowSettings(false, false, false);
+            PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
+            Assert.True(settings.soundOn.activeSelf && settings.sfxOn.activeSelf);
+            settings.OnSfxOnClick();
+            Engine.RunFrames(5);
+            Assert.True(settings.sfxOff.activeSelf);
+            settings.OnSoundOnClick();
+            Engine.RunFrames(5);
+            Assert.True(settings.soundOff.activeSelf);
+            Assert.True(AudioManager.Instance.masterMixerParent.audioMixer.GetFloat(AudioManager.Instance.masterMixerParent.name + "Vol", out float volume));
+            Assert.Equal(-80f, volume);
+            // The lite graphics mode: on closing, the lobby offers the modes; lite, then the restart it asks for.
+            settings.OnGameModeOnClick();
+            settings.Hide();
+            Assert.Equal(Text("lightmodeintrobody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
+            CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+            Assert.Equal(Text("needtorestartgeneric"), Popup(ui => ui.genericPopup, log).textBody.text);
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
+            LobbyLoaded(log);
+            Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
+            Assert.Equal(new[] { 0f, 0f }, new[] { Account.Current.PlaybackSpeed, Account.Current.ScrollOffset });
+
+            // Promo codes: an empty field sends nothing, an unknown code is refused, the table's code credits its diamonds.
+            Lobby.OnSettingsClick();
+            Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
+            Assert.DoesNotContain("consumePromoCode", PromoCode("", log));
+            Assert.Contains("consumePromoCode", PromoCode("nope", log));
+            Assert.Equal(Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Engine.RunFrames(30);
+            PromoCode("gift10", log);
+            Assert.Equal(Text("youreceived"), Popup(ui => ui.genericPopup, log).textBody.text);
+            Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Engine.RunFrames(30);
+
+            // Deleting the profile: confirmed, forgotten by the server, then a new account starts over in onboarding.
+            string uid = Account.Current.Email;
+            Tools(log).buttonOptional3.onClick.Invoke();
+            Assert.Equal(Text("deleteprofilebody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
+            CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+            Assert.Equal(Text("deleteprofilesuccess"), Popup(ui => ui.genericPopup, log).textBody.text);
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 900), log.ToString());
+            Assert.NotEqual(uid, Account.Current.Email);
+            Assert.NotEmpty(Account.Current.Email);
+        });
+    }
 }
