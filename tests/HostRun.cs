@@ -12,9 +12,11 @@ public static class HostRun
     public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
     {
         Engine.Reset();
-        // A start is a new process: the account is read again from the data folder, the story ranking from the content.
+        // A start is a new process: the account is read again from the data folder, the story ranking from the content,
+        // and no bundle or download of the last run is left in the bundle manager.
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         JsonRecordLoader.ClearBalanceEntries();
+        AssetBundles.AssetBundleManager.PDMNHFAKOMB();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));
         TextWriter console = Console.Out;
         var log = new StringWriter();
