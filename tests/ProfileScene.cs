@@ -24,7 +24,7 @@ public static class ProfileScene
         var cdn = new Cdn();
         cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
         {
-            anthologiesList = new[] { new { header = new { index = 1, availableStories = new[] { 10 }, defaultAvatarPacks = new[] { 1 } } } },
+            anthologiesList = new[] { new { header = new { index = 1, availableStories = new[] { 10 }, defaultAvatarPacks = new[] { 1 }, enableIconsPack = true } } },
             storyHeadersList = new[] { new { index = 10, totalChaptersCount = 3, availableChaptersCount = 3 } },
             recommendatioAlgorithmBalance = "balance",
         }), Cdn.Asset<TextAsset>("balance", new { text = "{\"recommendationAlgorithmBalanceEn\": [{\"aind\": 1, \"prir\": 1}]}" }));
@@ -54,6 +54,7 @@ public static class ProfileScene
         cdn.Bundle("abpd3", Cdn.Asset<AssetProfileData3>("assetProfileData3", new { smallGiftSprites = Names("giftsmall", 2), largeGiftSprites = Names("giftlarge", 2), tradeMatchSprites = Names("trade", 2) }));
         cdn.Bundle("abpd4", Cdn.Asset<AssetProfileData4>("assetProfileData4", new { wheelStarsSprites = Names("star", 2) }));
         cdn.Bundle("abpdl0", Cdn.Asset<AssetProfileDataLocalized>("assetProfileDataLocalized0", new { publicProfileStories = new[] { "fsv10" } }));
+        cdn.Bundle("abip1", Cdn.Asset<AssetIconsPack>("assetIconsPack1", new { index = 1, achievements = new[] { "achieva1id1" } }));
         cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
         {
             index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
@@ -62,7 +63,10 @@ public static class ProfileScene
         // pack with one body and one face and two of each other part.
         cdn.Bundle("abkap1", Cdn.Asset<AssetKeepAlivePack>("assetKeepAlivePack1", new { index = 1 }));
         cdn.Bundle("aby1avt", Cdn.Scene("SceneAnthology1Avatar", new[] { "SceneAvatarManager" }));
+        // The cutscene view, and the story asset pack that a cutscene of story 10 is played from.
+        cdn.Bundle("abcv", Cdn.Scene("SceneCutsceneView", new[] { "CutsceneViewManager" }));
         cdn.Folder = "2";
+        cdn.Bundle("abs10asp1", Cdn.Scene("SceneStory10AssetPack1", new[] { "StoryEnvironmentLayerManager" }));
         object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
         cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
         {
@@ -156,6 +160,22 @@ public static class ProfileScene
         return answer;
     }
 
+    // A server data file in the data folder, named by GAME_SERVER_DATA until the returned scope ends.
+    public static IDisposable ServerData(string dataDir, string json)
+    {
+        string path = Path.Combine(dataDir, "server-data.json");
+        File.WriteAllText(path, json);
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", path);
+        return new Scope(() => Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null));
+    }
+
+    sealed class Scope : IDisposable
+    {
+        readonly Action end;
+        public Scope(Action end) { this.end = end; }
+        public void Dispose() => end();
+    }
+
     // ---- scene content ----
 
     public static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, All).GetValue(owner);
@@ -223,6 +243,10 @@ public static class ProfileScene
     public static ProfileItem2 Build(SceneLobbyManager2 lobby)
     {
         HostProgram.Build(new[] { "LobbyUserInterface" }).SetActive(true);
+        // The boot scene's notification popup slides out with its own animation.
+        PopupGenericNotification notification = CommonUserInterface.Instance.popupGenericNotification;
+        notification.animatedPopupManager = Give<AnimatedPopupManager>(notification.gameObject);
+
         prefabs = new GameObject("prefabs");
         prefabs.SetActive(false);
         GameObject go = lobby.profileItem2;
@@ -232,11 +256,14 @@ public static class ProfileScene
         var item = Give<ProfileItem2>(go);
         Prefab<ContentGridItem>(item, "gridItem");
         Prefab<ContentAnthologyAchievementGridItem>(item, "anthologyAchievementGridItem");
-        Prefab<ContentCutsceneItem>(item, "cutsceneItem");
+        // A cutscene group: its fold arrow's two images and the prefab of the cutscenes it unfolds.
+        ContentCutsceneItem cutscenes = Prefab<ContentCutsceneItem>(item, "cutsceneItem");
+        cutscenes.GetType().GetField("dropSprites", All).SetValue(cutscenes, new Sprite[2]);
+        Get<ContentCusceneSmallItem>(cutscenes, "cutsceneSmallItemPrefab").transform.SetParent(prefabs.transform, false);
         Prefab<ContentCusceneSmallItem>(item, "cutsceneItemSmall");
         Prefab<ContentTopMatchItem>(item, "topMatchItem");
         Prefab<ContentAnthologyAchievementsItem>(item, "anthologyAchievementItem");
-        Prefab<ContentHallOfFameItem>(item, "hallOfFameItem");
+        FlexibleName(Get<TMPro.TextMeshProUGUI>(Prefab<ContentHallOfFameItem>(item, "hallOfFameItem"), "nameText"));
         Prefab<ContentCardItem>(item, "cardItem");
         Pressable(Get<Button>(item, "cardsExpandButton").gameObject);
         Pressable(Get<Button>(item, "anthologyAchievementsExpandButton").gameObject);
