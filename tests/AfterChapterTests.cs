@@ -36,6 +36,7 @@ public class AfterChapterTests
     // The lobby loads its content before the story opens; the reward scene is filled as it loads.
     static void ToLobby(StringWriter log)
     {
+        LobbyScene.FillOnLoad();
         LobbyTests.ToLobby(log);
         Func<string[][], GameObject[]> build = Engine.BuildScene;
         Engine.BuildScene = objects => objects.Any(o => o.Contains("SceneRewardManager")) ? HostProgram.Build(objects, FillRewardScene) : build(objects);
@@ -45,7 +46,7 @@ public class AfterChapterTests
     public void TheChapterEndsOnTheRewardScreenAndItsContinueGoesBackToTheLobby()
     {
         using Cdn cdn = Content();
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", LobbyTests.ServerData(HostRun.NewDataDir("reward")));
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", LobbyTests.ServerData(HostRun.NewDataDir("reward"), "{\"h\": 5}"));
         try
         {
             StoryChapter.Play(ShortChapter, story =>
@@ -122,31 +123,34 @@ public class AfterChapterTests
             PopupStoryRestartManager restart = CommonUserInterface.Instance.GetStoryRestartPopup();
             GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
 
-            // The ledger has no energy: the restart is refused with the game's own popup, and nothing is reset.
+            // No energy in the ledger: the restart is refused with the game's own popup, and nothing is reset or asked.
             LobbyTests.Lobby.OnRestartClick();
             Engine.RunFrames(10);
             Assert.True(restart.gameObject.activeInHierarchy);
+            int mark = log.ToString().Length;
             restart.RestartStory();
             Engine.RunFrames(60);
             Assert.False(restart.gameObject.activeSelf);
             Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("nomoreenergy"), popup.textBody.text);
             Assert.Equal(new[] { 0, 0 }, Account.Current.GetStorySave(20).State.Progress);
+            Assert.DoesNotContain("startPlayChapter", log.ToString().Substring(mark));
             popup.buttonClose.onClick.Invoke();
 
-            // A gift code brings one energy; the restart resets the story and asks the server to start its chapter.
+            // A gift code brings one energy; the restart resets the story and asks the server to start its chapter
+            // (whose unsigned reply then stops at the not-genuine popup).
             PromoCodesManager.backendOperationResult = -1;
             EventDispatcher.Instance.DispatchStringPayload("OnPopupPromoCodesReadInputEndEdit", "GIFT10");
             Assert.True(Engine.RunUntil(() => PromoCodesManager.backendOperationResult == 1 && !App42Manager.Instance.IsBusy(), 300));
-            Assert.Equal(1, Account.Current.GetNetBalance(CurrencyType.Primary));
+            Assert.Equal(1, Account.Current.FirstTypeSpent.GetValue());
             popup.buttonPositive.onClick.Invoke();
             LobbyTests.Lobby.OnRestartClick();
             Engine.RunFrames(10);
-            int mark = log.ToString().Length;
+            mark = log.ToString().Length;
             restart.RestartStory();
             Engine.RunFrames(60);
             Assert.Equal(new[] { -1, -1 }, Account.Current.GetStorySave(20).State.Progress);
             Assert.Contains("startPlayChapter", log.ToString().Substring(mark));
-        });
+        }, "{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 3600}");
     }
 
     [Fact]
@@ -198,7 +202,7 @@ public class AfterChapterTests
             CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
             Engine.RunFrames(60);
             Assert.Equal(2, Account.Current.GetSaveSlotForStory(20));
-        }, dir);
+        }, dataDir: dir);
 
         // The next start keeps the chosen slot and its name (read as the boot scene wakes, before any download).
         HostRun.Run(0, log =>
