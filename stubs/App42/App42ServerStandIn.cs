@@ -229,7 +229,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
             // The run of days in a row on which the account asked for its profile, less one.
             long day = ServerLedger.Now / 86400;
-            if (a["day"].AsLong != day) { a["drs"] = a["day"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["day"] = day; }
+            if (a["pday"].AsLong != day) { a["drs"] = a["pday"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["pday"] = day; }
             JSONObject own = Public(a);
             own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"]))), "fdiood", 1,
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
