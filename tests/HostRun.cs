@@ -17,7 +17,7 @@ public static class HostRun
         // bundle manager.
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         JsonRecordLoader.ClearBalanceEntries();
-        foreach (Type single in new[] { typeof(NotificationQueue), typeof(BadgeProgressTracker) })
+        foreach (Type single in new[] { typeof(NotificationQueue), typeof(BadgeProgressTracker), typeof(ConfigTable), typeof(RecordCatalog), typeof(EntryNavigator), typeof(StatTable) })
             single.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AssetBundles.AssetBundleManager.PDMNHFAKOMB();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir("host"));

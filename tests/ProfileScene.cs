@@ -55,6 +55,9 @@ public static class ProfileScene
         cdn.Bundle("abpd4", Cdn.Asset<AssetProfileData4>("assetProfileData4", new { wheelStarsSprites = Names("star", 2) }));
         cdn.Bundle("abpdl0", Cdn.Asset<AssetProfileDataLocalized>("assetProfileDataLocalized0", new { publicProfileStories = new[] { "fsv10" } }));
         cdn.Bundle("abip1", Cdn.Asset<AssetIconsPack>("assetIconsPack1", new { index = 1, achievements = new[] { "achieva1id1" } }));
+        // Two collectable cards' frames.
+        foreach (int card in new[] { 0, 1 })
+            cdn.Bundle("abcc" + card, Cdn.Asset<AssetCollectableCard>("assetCollectableCard" + card, new { index = card, frames = new[] { "card" + card } }));
         cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
         {
             index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },

@@ -191,6 +191,51 @@ public class ProfileTests
     }
 
     [Fact]
+    public void TheCardsFromTheCardsBundleAndTheServersBalanceShowWithTheirOptionsAndASealedBreakLeavesTheBalance()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        // The server's catalogue: two cards of volume 0 in anthology 1; a new account holds two copies of card 0, one of card 1.
+        using IDisposable data = ProfileScene.ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
+            + " \"cardVolumes\": [{\"rev\": 0, \"qfb\": 1, \"avc\": \"0,1\"}], \"start\": {\"colcds\": [\"0\", \"0\", \"1\"]}}");
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            Assert.Equal(2, ProfileScene.Get<GameObject>(profile, "cards").transform.childCount);
+            Assert.Equal(2, EntryNavigator.Instance.LookupEntryById(0).Width);
+
+            // Card 0's options, from the friends page's card section, offer to break a copy; the card's frames come from
+            // its bundle.
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            Engine.RunFrames(5);
+            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            profile.OnCardClickFromFriends(0);
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(5);
+            GenericPopupManager options = ProfileScene.Popup();
+            Assert.Same(CommonUserInterface.Instance.genericPopupFourButtonsInside, options);
+            // Opening it loads the collected cards' bundles and shows the card.
+            options.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => LobbyUserInterface.Instance.popupCardOptions.gameObject.activeInHierarchy, 300), log.ToString());
+            Assert.Contains(AssetsManager.Instance.collectableCardAssets, c => c.index == 0 && c.frames[0].name == "card0");
+            LobbyUserInterface.Instance.popupCardOptions.OnCloseClick();
+            Engine.RunFrames(30);
+            profile.OnCardClickFromFriends(0);
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonOptional1.onClick.Invoke();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            // The card to break travels sealed for the server, which cannot read it: the game's own failure path runs and the
+            // copies stay.
+            Assert.Contains("breakCard", log.ToString());
+            Assert.Equal(0, ProfileItem2.breakCardsResult);
+            Assert.Equal(2, EntryNavigator.Instance.LookupEntryById(0).Width);
+        });
+    }
+
+    [Fact]
     public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
     {
         using Cdn cdn = ProfileScene.Content();

@@ -65,6 +65,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             a["uid"] = uid;
             a["acd"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss");
             foreach (string key in new[] { "h", "e", "spns", "sp0", "sp1", "sp2" }) a[key] = start[key].AsInt;
+            a["colcds"] = start["colcds"] as JSONArray ?? new JSONArray();
             accounts.Add(a);
             return a;
         }
