@@ -421,7 +421,7 @@ public class FocusItem : MonoBehaviour
                 // from last.
                 if ((SaveSeasonIndex % 5 != 0) && (tempCurrentEpisodeIndex == 0))
                 {
-                    currentMax = Account.Current.GetStorySave2(SaveSeasonIndex - 1, -1);
+                    currentMax = Account.Current.GetStorySave(SaveSeasonIndex - 1, -1);
                 }
 
                 int total = 0;

@@ -598,12 +598,12 @@ public partial class LobbyData
 					{
 						progress = anthology.header.availableStories.Count - 1;
 					}
-					SaveStateSync save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
+					SaveStateSync save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
 					// When the clamped story has no save, the previous story is tried once.
 					if (save == null && progress > 1)
 					{
 						progress -= 1;
-						save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
+						save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
 					}
 					if (save == null)
 					{
@@ -627,7 +627,7 @@ public partial class LobbyData
 						if (progress > 1)
 						{
 							progress--;
-							save = Account.Current.GetStorySave2(anthology.header.availableStories[progress], slot);
+							save = Account.Current.GetStorySave(anthology.header.availableStories[progress], slot);
 						}
 					}
 					if (save == null)

@@ -283,12 +283,12 @@ public partial class LobbyData {
                                         if (storyUrl > anth.header.availableStories.Count - 1) {
                                             storyUrl = anth.header.availableStories.Count - 1;
                                         }
-                                        SaveStateSync story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
+                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
                                         // Falls back one story when the save for the clamped index
                                         // is missing.
                                         if (story == null && storyUrl > 0) {
                                             storyUrl--;
-                                            story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
+                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
                                         }
                                         if (null != story) {
                                             // The language check reaches deep into chapter asset
@@ -311,7 +311,7 @@ public partial class LobbyData {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
-                                                    story = Account.Current.GetStorySave2(anth.header.availableStories[storyUrl], k2);
+                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
                                                 }
                                             }
                                             if (null != story) {

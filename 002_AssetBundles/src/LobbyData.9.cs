@@ -107,11 +107,11 @@ public partial class LobbyData
 					{		
 						si = anthology.header.availableStories.Count-1;
 					}
-					SaveStateSync story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
+					SaveStateSync story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
 					if(null == story && si > 0)
 					{
 						si--;
-						story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
+						story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
 					}
 
 					if(null != story)
@@ -142,7 +142,7 @@ public partial class LobbyData
 							if(si > 0)
 							{
 								si--;
-								story = Account.Current.GetStorySave2(anthology.header.availableStories[si],s);
+								story = Account.Current.GetStorySave(anthology.header.availableStories[si],s);
 							}
 						}
 						if(null != story)

@@ -112,13 +112,13 @@ public class LobbyTopMatchSelectorManager: MonoBehaviour
                                 storyIndex = AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count - 1;
                             }
 
-                            SaveStateSync storySave = Account.Current.GetStorySave2(AssetsManager.Instance.anthologyAssets[i].header.availableStories[storyIndex], -1);
+                            SaveStateSync storySave = Account.Current.GetStorySave(AssetsManager.Instance.anthologyAssets[i].header.availableStories[storyIndex], -1);
                             // With no save for that story, tries the one before it once; index 0
                             // has no fallback.
                             if (storySave == null && storyIndex > 0)
                             {
                                 storyIndex--;
-                                storySave = Account.Current.GetStorySave2(AssetsManager.Instance.anthologyAssets[i].header.availableStories[storyIndex], -1);
+                                storySave = Account.Current.GetStorySave(AssetsManager.Instance.anthologyAssets[i].header.availableStories[storyIndex], -1);
                             }
                             if (storySave != null)
                             {

@@ -378,7 +378,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;
@@ -400,7 +400,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;
@@ -461,7 +461,7 @@ public class SaveSlotData
             int storyIndex = AssetQueries.GetFirstAnthologyStoryIndex(AssetIndex);
             if (storyIndex >= 0)
             {
-                SaveStateSync save = Account.Current.GetStorySave2(storyIndex, slot);
+                SaveStateSync save = Account.Current.GetStorySave(storyIndex, slot);
                 if (save != null)
                 {
                     return save.Data.AvatarIndex;

@@ -134,7 +134,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 //last played story of an anthology
                                 if (b == tempAssetStoryProgressAnthology.ReadProgress(-1))
                                 {
-                                    SaveStateSync tempAssetStoryProgressStory = Account.Current.GetStorySave2(tempAssetStoryHeader.index, -1);
+                                    SaveStateSync tempAssetStoryProgressStory = Account.Current.GetStorySave(tempAssetStoryHeader.index, -1);
                                     if (null != tempAssetStoryProgressStory)
                                     {
                                         //story finished

@@ -16,9 +16,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // The save is restored only for an automatic load that follows a chapter restart, and only
         // when a save exists for the active slot.
-        if (entryMode == StoryEntryAction.autoLoadStory && SceneTransitionToLobbyManager.isRestartingChapter && Account.Current.GetStorySave2(Account.Current.ActiveSlot, -1) != null)
+        if (entryMode == StoryEntryAction.autoLoadStory && SceneTransitionToLobbyManager.isRestartingChapter && Account.Current.GetStorySave(Account.Current.ActiveSlot, -1) != null)
         {
-            currentStory = Account.Current.GetStorySave2(Account.Current.ActiveSlot, -1);
+            currentStory = Account.Current.GetStorySave(Account.Current.ActiveSlot, -1);
             currentStory.ApplyActiveStateQuiet();
         }
         // This is cleared on every load, so one restart request affects at most one lobby load.
@@ -34,7 +34,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     for (var j = 0; j < AssetsManager.Instance.anthologyAssets[i].header.availableStories.Count; j++)
                     {
                         var currentAnthologyPositionUnenlockedController =
-                            Account.Current.GetStorySave2(AssetsManager.Instance.anthologyAssets[i].header
+                            Account.Current.GetStorySave(AssetsManager.Instance.anthologyAssets[i].header
                                 .availableStories[j], -1);
                         if (currentAnthologyPositionUnenlockedController != null)
                         {

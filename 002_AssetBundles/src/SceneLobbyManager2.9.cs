@@ -333,7 +333,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[i].header.availableStories[j]);
                                 if(j == slotData.ReadProgress(-1))
                                 {
-                                    SaveStateSync storySave = Account.Current.GetStorySave2(storyHeader.index, -1);
+                                    SaveStateSync storySave = Account.Current.GetStorySave(storyHeader.index, -1);
                                     if(null != storySave)
                                     {
                                         if(storySave.State.Progress[1] >= 0 && storySave.State.Progress[0] < 30)
