@@ -16,7 +16,7 @@ public class AfterChapterTests
     // The lobby's content, and the reward scene of the chapter's anthology: the camera with its bloom, and the manager.
     static Cdn Content()
     {
-        Cdn cdn = LobbyTests.Content();
+        Cdn cdn = LobbyScene.Content();
         cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
         cdn.Bundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleAnthologyReward, 0),
             Cdn.Scene(AssetBundleNameFormatter.BuildAssetNameWithPlaceholders(LoadableAsset.SceneAnthologyReward, 0),
@@ -37,7 +37,7 @@ public class AfterChapterTests
     static void ToLobby(StringWriter log)
     {
         LobbyScene.FillOnLoad();
-        LobbyTests.ToLobby(log);
+        LobbyScene.ToLobby(log);
         Func<string[][], GameObject[]> build = Engine.BuildScene;
         Engine.BuildScene = objects => objects.Any(o => o.Contains("SceneRewardManager")) ? HostProgram.Build(objects, FillRewardScene) : build(objects);
     }
@@ -46,40 +46,36 @@ public class AfterChapterTests
     public void TheChapterEndsOnTheRewardScreenAndItsContinueGoesBackToTheLobby()
     {
         using Cdn cdn = Content();
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", LobbyTests.ServerData(HostRun.NewDataDir("reward"), "{\"h\": 5}"));
-        try
+        using var server = new ServerData(HostRun.NewDataDir("reward"), LobbyScene.ServerTables("{\"h\": 5}"));
+        StoryChapter.Play(ShortChapter, story =>
         {
-            StoryChapter.Play(ShortChapter, story =>
-            {
-                int diamonds = Account.Current.FirstTypeGained.GetValue();
-                Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
-                Engine.RunFrames(5);
-                Input.Tap();
-                Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneRewardManager>() != null, 400));
-                Engine.RunFrames(100);
-                // A chapter's first reward, from the server's balance, counted up on the screen.
-                SceneRewardManager reward = Object.FindObjectOfType<SceneRewardManager>();
-                Assert.Equal(diamonds + 15, Account.Current.FirstTypeGained.GetValue());
-                Assert.Equal("15", reward.textHardCurrencyIncrement.text);
-                Assert.Equal((diamonds + 15).ToString(), reward.textHardCurrencyAmount.text);
+            int diamonds = Account.Current.FirstTypeGained.GetValue();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
+            Engine.RunFrames(5);
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneRewardManager>() != null, 400));
+            Engine.RunFrames(100);
+            // A chapter's first reward, from the server's balance, counted up on the screen.
+            SceneRewardManager reward = Object.FindObjectOfType<SceneRewardManager>();
+            Assert.Equal(diamonds + 15, Account.Current.FirstTypeGained.GetValue());
+            Assert.Equal("15", reward.textHardCurrencyIncrement.text);
+            Assert.Equal((diamonds + 15).ToString(), reward.textHardCurrencyAmount.text);
 
-                // Doubling asks to watch a video; with the ad path off, the answer is the ads error.
-                GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
-                reward.OnDoubleRewardsClick();
-                Engine.RunFrames(30);
-                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("doublerewardbody"), popup.textBody.text);
-                popup.buttonPositive.onClick.Invoke();
-                Engine.RunFrames(30);
-                Assert.True(popup.gameObject.activeInHierarchy);
-                Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("adserrorbody"), popup.textBody.text);
-                popup.buttonPositive.onClick.Invoke();
+            // Doubling asks to watch a video; with the ad path off, the answer is the ads error.
+            GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+            reward.OnDoubleRewardsClick();
+            Engine.RunFrames(30);
+            Assert.Equal(HostRun.Text("doublerewardbody"), popup.textBody.text);
+            popup.buttonPositive.onClick.Invoke();
+            Engine.RunFrames(30);
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.Equal(HostRun.Text("adserrorbody"), popup.textBody.text);
+            popup.buttonPositive.onClick.Invoke();
 
-                reward.OnContinueClick();
-                Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
-                Assert.Null(Object.FindObjectOfType<SceneRewardManager>());
-            }, ToLobby);
-        }
-        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+            reward.OnContinueClick();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+            Assert.Null(Object.FindObjectOfType<SceneRewardManager>());
+        }, ToLobby);
     }
 
     // A focus card's save-slot entries, as the lobby scene file holds them (three; the popup that names a slot is the
@@ -106,32 +102,32 @@ public class AfterChapterTests
 
     static FocusItem OpenFocusCard(int anthology)
     {
-        LobbyTests.Lobby.scrollView0Content.GetComponentsInChildren<ThumbnailItem>(true).First(c => c.index == anthology).OpenFocusPanelOnPointerUp();
+        LobbyScene.Lobby.scrollView0Content.GetComponentsInChildren<ThumbnailItem>(true).First(c => c.index == anthology).OpenFocusPanelOnPointerUp();
         Engine.RunFrames(30);
-        return LobbyTests.Lobby.focusItem.GetComponent<FocusItem>();
+        return LobbyScene.Lobby.focusItem.GetComponent<FocusItem>();
     }
 
     [Fact]
     public void RestartingAStoryFromItsFocusCardNeedsEnergyThenResetsItAndStartsItsChapter()
     {
-        using Cdn cdn = LobbyTests.Content();
-        LobbyTests.StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
-            LobbyTests.FirstChapterPlayed(2);
-            LobbyTests.Restart(log);
+            LobbyScene.FirstChapterPlayed(2);
+            LobbyScene.Restart(log);
             OpenFocusCard(2);
             PopupStoryRestartManager restart = CommonUserInterface.Instance.GetStoryRestartPopup();
             GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
 
             // No energy in the ledger: the restart is refused with the game's own popup, and nothing is reset or asked.
-            LobbyTests.Lobby.OnRestartClick();
+            LobbyScene.Lobby.OnRestartClick();
             Engine.RunFrames(10);
             Assert.True(restart.gameObject.activeInHierarchy);
             int mark = log.ToString().Length;
             restart.RestartStory();
             Engine.RunFrames(60);
             Assert.False(restart.gameObject.activeSelf);
-            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("nomoreenergy"), popup.textBody.text);
+            Assert.Equal(HostRun.Text("nomoreenergy"), popup.textBody.text);
             Assert.Equal(new[] { 0, 0 }, Account.Current.GetStorySave(20).State.Progress);
             Assert.DoesNotContain("startPlayChapter", log.ToString().Substring(mark));
             popup.buttonClose.onClick.Invoke();
@@ -143,7 +139,7 @@ public class AfterChapterTests
             Assert.True(Engine.RunUntil(() => PromoCodesManager.backendOperationResult == 1 && !App42Manager.Instance.IsBusy(), 300));
             Assert.Equal(1, Account.Current.FirstTypeSpent.GetValue());
             popup.buttonPositive.onClick.Invoke();
-            LobbyTests.Lobby.OnRestartClick();
+            LobbyScene.Lobby.OnRestartClick();
             Engine.RunFrames(10);
             mark = log.ToString().Length;
             restart.RestartStory();
@@ -156,14 +152,14 @@ public class AfterChapterTests
     [Fact]
     public void SaveSlotsAreNamedDeletedAndSwitchedFromTheFocusCardAndTheChosenSlotIsKept()
     {
-        using Cdn cdn = LobbyTests.Content();
+        using Cdn cdn = LobbyScene.Content();
         string dir = HostRun.NewDataDir("slots");
-        LobbyTests.StartInLobby(log =>
+        LobbyScene.StartInLobby(log =>
         {
             // The story's first chapter played in slot 0, its second too in slot 1.
-            LobbyTests.FirstChapterPlayed(2);
+            LobbyScene.FirstChapterPlayed(2);
             Account.Current.GetStorySave2(20, 1).State.Progress = new[] { 1, 1 };
-            LobbyTests.Restart(log);
+            LobbyScene.Restart(log);
             FocusItem focus = OpenFocusCard(2);
             SaveSlotsItem slots = SlotsOf(focus);
             focus.OnSaveSlotsClick();

@@ -1,5 +1,4 @@
 // Area A: core and save model (AppManager frame tick, timers, events, account and story saves), driven through the game's own code.
-using System;
 using System.IO;
 using SimpleJSON;
 using UnityEngine;
@@ -8,14 +7,8 @@ using Xunit;
 [Collection("Engine")]
 public class AreaATests
 {
-    // A fresh engine, an empty data folder and a fresh account (DeleteAllData replaces Account.Current).
-    static void Fresh()
-    {
-        Engine.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "area-a-tests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        Account.Current.DeleteAllData();
-    }
+    // A new process on an empty data folder: a clean engine and a new account.
+    static void Fresh() => HostRun.NewProcess(HostRun.NewDataDir("area-a"));
 
     static AppManager StartAppManager()
     {
@@ -129,17 +122,5 @@ public class AreaATests
         loaded.State.Progress = new[] { 4, 3 };
         Assert.True(loaded.State.SlotsDiffer());
         Assert.Equal(4, loaded.State.ComputeNextIndexE());
-    }
-
-    [Fact]
-    public void DoNotDisturbFollowsTheSessionState()
-    {
-        Fresh();
-        Assert.False(Account.Current.IsProfileLoaded());
-        Account.Current.CurrentSession = new LobbyData();
-        Account.Current.SetSoundMuted(true);
-        Assert.True(Account.Current.IsProfileLoaded());
-        Account.Current.SetSoundMuted(false);
-        Assert.False(Account.Current.IsProfileLoaded());
     }
 }

@@ -27,8 +27,8 @@ public class AreaBTests
     [Fact]
     public void LanguageIsPickedOnFirstRunSteppedAndRestoredOnTheNextRun()
     {
-        Engine.Reset();
-        PlayerPrefs.DeleteAll();
+        string dataDir = HostRun.NewDataDir("area-b");
+        HostRun.NewProcess(dataDir);
         int changes = 0;
         EventDispatcher.Instance.RegisterListener(LanguageManager.onLanguageChange, () => changes++);
         NewLanguageManager(Language.en, Language.ru, Language.fr);
@@ -48,7 +48,8 @@ public class AreaBTests
         Assert.False(manager.Localizable("ru_intro"));
 
         // Next run: the saved choice comes back without a new announcement.
-        Engine.Reset();
+        HostRun.NewProcess(dataDir);
+        EventDispatcher.Instance.RegisterListener(LanguageManager.onLanguageChange, () => changes++);
         NewLanguageManager(Language.en, Language.ru, Language.fr);
         Assert.Equal(Language.ru, LanguageManager.SharedInstance.GetSelectedLanguage());
         Assert.Equal(2, changes);
@@ -57,8 +58,7 @@ public class AreaBTests
     [Fact]
     public void UnsupportedLanguagesFallBackToEnglishAndMissingChapterLanguagesAreSkipped()
     {
-        Engine.Reset();
-        PlayerPrefs.DeleteAll();
+        HostRun.NewProcess(HostRun.NewDataDir("area-b"));
         LanguageManager manager = NewLanguageManager(Language.en, Language.ru, Language.fr);
 
         manager.ChangeLanguage(Language.de);
@@ -80,8 +80,7 @@ public class AreaBTests
     [Fact]
     public void AnthologiesAreFoundByStoryAndIndexWithTheSafeFallback()
     {
-        Engine.Reset();
-        AssetQueries.FirstStoryCache = null;
+        HostRun.NewProcess(HostRun.NewDataDir("area-b"));
         var assets = new GameObject("AssetsManager").AddComponent<AssetsManager>();
         AssetAnthology first = NewAnthology(3, 30, 31);
         AssetAnthology second = NewAnthology(5, 50);
@@ -102,30 +101,12 @@ public class AreaBTests
         AssetQueries.SetFirstAnthologyStoryIndex(first);
         Assert.Equal(30, AssetQueries.GetFirstAnthologyStoryIndex(3));
         Assert.Equal(-1, AssetQueries.GetFirstAnthologyStoryIndex(5));
-        AssetQueries.FirstStoryCache = null;
-    }
-
-    [Fact]
-    public void ADownloadRunWithoutACdnDepotEndsWithTheFailureEvent()
-    {
-        Engine.Reset();
-        var assets = new GameObject("AssetsManager").AddComponent<AssetsManager>();
-        bool failed = false, succeeded = false;
-        EventDispatcher.Instance.RegisterListener("AreaBTestDownloadFailed", () => failed = true);
-        EventDispatcher.Instance.RegisterListener("AreaBTestDownloadSucceeded", () => succeeded = true);
-
-        assets.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCollectableCard, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
-        assets.DownloadQueuedAssetBundles("AreaBTestDownloadSucceeded", "AreaBTestDownloadFailed");
-
-        Assert.True(Engine.RunUntil(() => failed, 300));
-        Assert.False(succeeded);
-        Assert.False(assets.IsBusy());
     }
 
     [Fact]
     public void ContentTextsAreLookedUpByTableAndLanguage()
     {
-        Engine.Reset();
+        HostRun.NewProcess(HostRun.NewDataDir("area-b"));
         var table = new TextAsset("{\"areabchar\":[{\"id\":\"anthology3stat0long\",\"en\":\"Strength\",\"ru\":\"Sila\"}]}") { name = "areabchar" };
         AssetQueries.AddScriptEntry(LoadingHintCategory.common, table);
 

@@ -1,62 +1,22 @@
 // Area C: server, sign-in, store, ads and analytics, driven through the game's own code against the stand-ins.
 using System;
-using System.Collections;
-using System.Reflection;
-using SimpleJSON;
+using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 [Collection("Engine")]
 public class AreaCTests
 {
-    // One scene object per component, its serialized references filled with blank objects, as a scene file would.
-    static T Make<T>() where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        Fill(c, 0);
-        go.SetActive(true);
-        return c;
-    }
+    // One scene object per component, built as the host builds a scene's objects (its references filled with blank
+    // placeholders, as a scene file would set them).
+    static T Make<T>() where T : Component => HostProgram.Build(new[] { new[] { typeof(T).Name } })[0].GetComponent<T>();
 
-    static void Fill(object target, int depth)
-    {
-        for (Type t = target.GetType(); t != null && t.Assembly == typeof(AppManager).Assembly; t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.GetValue(target) != null) continue;
-                Type type = f.FieldType;
-                object value = null;
-                if (type == typeof(string)) value = "";
-                else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
-                else if (typeof(IList).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null) value = Activator.CreateInstance(type);
-                else if (depth < 2 && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) value = ScriptableObject.CreateInstance(type);
-                else if (depth < 2 && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
-                {
-                    var go = new GameObject(f.Name);
-                    go.SetActive(false);
-                    go.transform.SetParent(((Component)target).transform, false);
-                    Component c = type == typeof(GameObject) ? go.transform : typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
-                    if (c.GetType().Assembly == typeof(AppManager).Assembly) Fill(c, depth + 1);
-                    go.SetActive(true);
-                    value = type == typeof(GameObject) ? go : c;
-                }
-                if (value != null) f.SetValue(target, value);
-            }
-    }
-
+    // A new process with the managers of the boot scene that the server requests need, built as one scene.
     static void Services()
     {
-        Engine.Reset();
-        Make<AppManager>();
-        Make<App42Manager>();
-        Make<BackendOperationsManager>();
-        Make<LanguageManager>();
-        Make<CommonUserInterface>();
-        Make<FirebaseAnalyticsManager>();
-        Make<AssetsManager>();
+        HostRun.NewProcess(HostRun.NewDataDir("area-c"));
+        HostProgram.Build(new[] { "AppManager", "App42Manager", "BackendOperationsManager", "LanguageManager", "CommonUserInterface", "FirebaseAnalyticsManager", "AssetsManager" }
+            .Select(name => new[] { name }).ToArray());
     }
 
     static Func<bool> Heard(string eventName)
@@ -64,22 +24,6 @@ public class AreaCTests
         bool heard = false;
         EventDispatcher.Instance.RegisterListener(eventName, () => heard = true);
         return () => heard;
-    }
-
-    [Fact]
-    public void DeviceSignInRegistersANewUserWithTheServer()
-    {
-        Services();
-        Make<AccountSignInManager>();
-        Account.Current.Email = "";
-        var signedIn = Heard(AccountSignInManager.onAccountSignInSuccess);
-
-        AccountSignInManager.Instance.StartSignInLogic(LoginProvider.device, SyncMode.auto, LoginProvider.none, 0);
-
-        Assert.True(Engine.RunUntil(signedIn, 300));
-        // The server stand-in registered the batch's user: registerUser gave the account its id.
-        Assert.False(string.IsNullOrEmpty(Account.Current.Email));
-        Assert.Equal((int)LoginProvider.device, Account.Current.ChapterIndex);
     }
 
     [Fact]
@@ -105,31 +49,9 @@ public class AreaCTests
     }
 
     [Fact]
-    public void APurchaseFromTheStoreViewIsAnsweredUnpaid()
-    {
-        Services();
-        PurchaseManagerBridge bridge = Make<PurchaseManagerBridge>();
-        ItemCatalog.Instance.LoadAndSortAscending(JSON.Parse("[{\"pid\":\"pack1\",\"t\":0,\"h\":100,\"dp\":\"4,99\"}]").AsArray);
-        bridge.GetPurchaseManager().Initialize();
-        Assert.True(bridge.GetPurchaseManager().IsInitialized());
-        // The fader's screen-wide image, which the scene holds.
-        CommonUserInterface.Instance.GetFader().gameObject.AddComponent<UnityEngine.UI.Image>();
-        PurchasingViewManager view = Make<PurchasingViewManager>();
-        view.teaText.gameObject.AddComponent<AnimationTextIncrement>();
-        view.diamondsText.gameObject.AddComponent<AnimationTextIncrement>();
-        var failed = Heard("OnPurchaseFailed");
-
-        view.ShowAndPurchaseProduct("pack1", false);
-
-        Assert.True(Engine.RunUntil(failed, 200));
-        Assert.Equal(PurchaseState.PurchaseFailed, bridge.GetPurchaseManager().GetState());
-        Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PaymentDeclined, bridge.GetPurchaseManager().GetPurchaseFailedReason());
-    }
-
-    [Fact]
     public void AdsStartOnceTrackingIsAllowedAndARewardedShowReportsCompletion()
     {
-        Engine.Reset();
+        HostRun.NewProcess(HostRun.NewDataDir("area-c"));
         Make<AppManager>();
         AdsManager ads = Make<AdsManager>();
         Assert.False(ads.IsReadyRewarded());

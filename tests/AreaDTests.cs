@@ -16,7 +16,7 @@ public class AreaDTests
     [Fact]
     public void SceneStartSizesTheWindowAndLoadsSceneRestart()
     {
-        Engine.Reset();
+        HostRun.NewProcess(HostRun.NewDataDir("area-d"));
         Screen.SetResolution(1080, 1920, true);
         bool restartBuilt = false;
         Engine.RegisterScene("SceneRestart", () => restartBuilt = true);
@@ -38,7 +38,7 @@ public class AreaDTests
     [Fact]
     public void SceneStartKeeps1080By1920OnATallScreen()
     {
-        Engine.Reset();
+        HostRun.NewProcess(HostRun.NewDataDir("area-d"));
         Screen.SetResolution(1440, 2560, true);
         Engine.RegisterScene("SceneRestart", () => { });
         StartScene(out _);
@@ -62,12 +62,10 @@ public class AreaDTests
         }
     }
 
-    static string RunHost(int frames, System.Action<System.IO.StringWriter> more) => HostRun.Run(frames, more);
-
     [Fact]
     public void NewPlayerPicksGenresThenTheLobbyLoadsAndEndsInTheCdnErrorPopup()
     {
-        string text = RunHost(400, log =>
+        string text = HostRun.Run(400, log =>
         {
             // A new account has no genres yet, so the lobby sent the player to onboarding.
             var onb = Object.FindObjectOfType<SceneOnboardingManager>();
@@ -90,13 +88,13 @@ public class AreaDTests
         Assert.True(chosen >= 0 && lobby >= 0 && lobby < bundles && bundles < cdn && cdn < fail, text);
         // Each failed CDN round asks the server again, up to the retry limit, before the popup.
         Assert.Equal(GameConfig2.MaxTierCount, after.Split("cdnActiv_dldStart_cdnLbyLoadPt1").Length - 1);
-        Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cdnerror"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Equal(HostRun.Text("cdnerror"), CommonUserInterface.Instance.genericPopup.textBody.text);
     }
 
     [Fact]
     public void OnboardingGenreClicksToggleTheCountAndTheContinueButton()
     {
-        Engine.Reset();
+        HostRun.NewProcess(HostRun.NewDataDir("area-d"));
         var go = new GameObject("SceneOnboarding");
         go.SetActive(false);
         var onb = go.AddComponent<SceneOnboardingManager>();

@@ -1,6 +1,5 @@
 // Areas E and F: story-player helpers and the UI animation/audio helpers, driven through the game's own code.
 using System;
-using System.IO;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -8,11 +7,10 @@ using Xunit;
 [Collection("Engine")]
 public class AreaEFTests
 {
-    // A fresh engine, an empty data folder and an AppManager, whose Update steps every CooldownTimer.
+    // A new process on an empty data folder, and an AppManager, whose Update steps every CooldownTimer.
     static void Fresh()
     {
-        Engine.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "area-ef-" + Guid.NewGuid().ToString("N")));
+        HostRun.NewProcess(HostRun.NewDataDir("area-ef"));
         new GameObject("AppManager").AddComponent<AppManager>();
     }
 
@@ -164,79 +162,63 @@ public class AreaEFTests
         Assert.Equal("<color=#ff0000>a\nb", TextParsingUtils.NormalizeColorTags("<color=+ff0000>a§b"));
     }
 
-    static UnityEngine.Audio.AudioMixerGroup Group(UnityEngine.Audio.AudioMixer mixer, string name) =>
-        new UnityEngine.Audio.AudioMixerGroup { name = name, audioMixer = mixer };
-
     static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
-    // The boot objects the audio path reads: an AssetsManager (no packs kept alive), the AudioManager with its
-    // mixers and player prefab as its scene sets them, and a scene's AudioContainer holding two clips.
-    static AudioManager StartAudio(UnityEngine.Audio.AudioMixer mixer)
+    // The boot scene's AudioManager (its mixers and player prefab as the host sets them) with a scene whose
+    // AudioContainer holds two clips (clips are content): the start scene holds it, so it stays while `more` runs.
+    static void SceneAudio(Action<AudioManager> more) => HostRun.Run(0, log =>
     {
-        new GameObject("AssetsManager").AddComponent<AssetsManager>();
-        var go = new GameObject("AudioManager");
-        go.SetActive(false);
-        var am = go.AddComponent<AudioManager>();
-        am.masterMixerParent = Group(mixer, "Master");
-        am.sfxMixerParent = Group(mixer, "Sfx");
-        am.musicMixerParent = Group(mixer, "Music");
-        am.ambientMixerParent = Group(mixer, "Ambient");
-        am.sfxMixers = new() { Group(mixer, "Sfx1"), Group(mixer, "Sfx2") };
-        am.musicMixers = new() { Group(mixer, "Music1"), Group(mixer, "Music2") };
-        am.ambientMixers = new() { Group(mixer, "Ambient1") };
-        am.audioSourcePlayerPrefab = new GameObject("player", typeof(AudioSourcePlayer), typeof(AudioSource));
-        go.SetActive(true);
-
-        var scene = new GameObject("scene audio");
-        scene.SetActive(false);
-        var container = scene.AddComponent<AudioContainer>();
-        container.sfxList = new() { Clip("door", 0.5f) };
-        container.musicList = new() { Clip("theme", 30f) };
-        container.ambientList = new();
-        scene.SetActive(true);   // Awake registers it with the AudioManager
-        return am;
-    }
+        Engine.RegisterScene("SceneStart", () =>
+        {
+            var scene = new GameObject("scene audio");
+            scene.SetActive(false);
+            var container = scene.AddComponent<AudioContainer>();
+            container.sfxList = new() { Clip("door", 0.5f) };
+            container.musicList = new() { Clip("theme", 30f) };
+            container.ambientList = new();
+            scene.SetActive(true);   // Awake registers it with the AudioManager
+        });
+        Engine.RunFrame();
+        more(AudioManager.Instance);
+    });
 
     [Fact]
     public void AudioManagerPlaysAndKillsNamedClipsOfItsRegisteredContainer()
     {
-        Fresh();
-        Account.Current.SetScrollOffset(1f);
-        Account.Current.SetPlaybackSpeed(1f);
-        var mixer = new UnityEngine.Audio.AudioMixer();
-        var am = StartAudio(mixer);
+        SceneAudio(am =>
+        {
+            Assert.True(am.PlaySfxNoLoop("door"));
+            Assert.True(am.SfxPlaying("door"));
+            Assert.False(am.PlaySfxOneInstance("door"));            // one instance only while it plays
+            Assert.False(am.PlaySfxNoLoop("creak"));                // no container holds it
+            Assert.True(am.masterMixerParent.audioMixer.GetFloat(am.masterMixerParent.name + "Vol", out float master) && master == 0f);   // full sound volume
 
-        Assert.True(am.PlaySfxNoLoop("door"));
-        Assert.True(am.SfxPlaying("door"));
-        Assert.False(am.PlaySfxOneInstance("door"));            // one instance only while it plays
-        Assert.False(am.PlaySfxNoLoop("creak"));                // no container holds it
-        Assert.True(mixer.GetFloat("MasterVol", out float master) && master == 0f);   // full sound volume
+            Assert.True(am.PlayMusic("theme", true));
+            Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
+            am.KillSfx("door");                                     // no fade: stopped at once
+            Engine.RunFrames(2);
+            Assert.False(am.SfxPlaying("door"));
+            Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
 
-        Assert.True(am.PlayMusic("theme", true));
-        Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
-        am.KillSfx("door");                                     // no fade: stopped at once
-        Engine.RunFrames(2);
-        Assert.False(am.SfxPlaying("door"));
-        Assert.True(am.AudioSourceTypePlaying(AudioChannel.music));
-
-        am.KillMusic("");                                       // fades out over a second, then the player is wasted
-        Assert.False(am.AudioSourceTypePlaying(AudioChannel.music));
-        int Players() => UnityEngine.Object.FindObjectsOfType<AudioSourcePlayer>().Length;
-        Engine.RunFrames(15);
-        Assert.Equal(2, Players());                             // the prefab and the fading music player
-        Assert.True(Engine.RunUntil(() => Players() == 1, 60)); // the AudioManager destroyed the wasted one
+            am.KillMusic("");                                       // fades out over a second, then the player is wasted
+            Assert.False(am.AudioSourceTypePlaying(AudioChannel.music));
+            int Players() => UnityEngine.Object.FindObjectsOfType<AudioSourcePlayer>().Length;
+            int fading = Players();                                 // the prefab and the fading music player
+            Engine.RunFrames(15);
+            Assert.Equal(fading, Players());
+            Assert.True(Engine.RunUntil(() => Players() == fading - 1, 60)); // the AudioManager destroyed the wasted one
+        });
     }
 
     [Fact]
     public void AudioManagerPlaysNoSfxWithTheSfxVolumeOff()
     {
-        Fresh();
-        Account.Current.SetPlaybackSpeed(1f);
-        Account.Current.SetScrollOffset(0f);
-        var am = StartAudio(new UnityEngine.Audio.AudioMixer());
-        Assert.False(am.PlaySfxNoLoop("door"));
-        Assert.False(am.SfxPlaying("door"));
-        Assert.True(am.PlayMusic("theme", false));              // music follows the sound volume, not the sfx one
-        Account.Current.SetScrollOffset(1f);
+        SceneAudio(am =>
+        {
+            Account.Current.SetScrollOffset(0f);
+            Assert.False(am.PlaySfxNoLoop("door"));
+            Assert.False(am.SfxPlaying("door"));
+            Assert.True(am.PlayMusic("theme", false));              // music follows the sound volume, not the sfx one
+        });
     }
 }

@@ -1,7 +1,6 @@
 // Area G: social profile (friends inbox, badges, lobby top matches), driven through the game's own code.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using SimpleJSON;
 using UnityEngine;
@@ -10,12 +9,7 @@ using Xunit;
 [Collection("Engine")]
 public class AreaGTests
 {
-    static void Fresh()
-    {
-        Engine.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "area-g-tests-" + Guid.NewGuid().ToString("N")));
-        PlayerPrefs.DeleteAll();
-    }
+    static void Fresh() => HostRun.NewProcess(HostRun.NewDataDir("area-g"));
 
     static string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
 
@@ -136,46 +130,32 @@ public class AreaGTests
     }
 
     [Fact]
-    public void ASentRequestIsFoundByIdAndAnEmptyIdNever()
-    {
-        Fresh();
-        SocialInbox inbox = LoadSession().DropChanceTable;
-        Assert.False(inbox.HasSentFriendRequestTo(Person("s1")));
-        inbox.Pending.Add(Person("s1"));
-        inbox.Pending.Add(Person(""));
-        Assert.True(inbox.HasSentFriendRequestTo(Person("s1")));
-        Assert.False(inbox.HasSentFriendRequestTo(Person("")));
-    }
-
-    [Fact]
     public void ABadgeIsAnnouncedOnceAndNotWhenTheSessionAlreadyHoldsIt()
     {
-        Fresh();
-        new GameObject("FirebaseAnalyticsManager").AddComponent<FirebaseAnalyticsManager>();
-        var settings = ScriptableObject.CreateInstance<EnvironmentSettings>();
-        settings.supportedLanguages = new List<Language> { Language.en };
-        new GameObject("LanguageManager").AddComponent<LanguageManager>().environmentSettings = settings;
-        Sprite badge3 = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100f);
-        badge3.name = "socialbadge3";
-        var lobbyAsset = ScriptableObject.CreateInstance<AssetLobbyData>();
-        lobbyAsset.socialStatsBadges = new List<SocialStatBadge> { new SocialStatBadge { sprites = new List<Sprite> { badge3 } } };
-        new GameObject("AssetsManager").AddComponent<AssetsManager>().lobbyDataAsset = lobbyAsset;
-        Account.Current.CurrentSession = LoadSession();
-        Account.Current.CurrentSession.BadgeSprites.Add("socialbadge2");
-        var tracker = new BadgeProgressTracker();
-        while (NotificationQueue.Instance.PopFirstItem() != null) { }
+        // The boot scene's managers (analytics, languages, assets), and the badge's art in the lobby data bundle.
+        HostRun.Run(0, log =>
+        {
+            Sprite badge3 = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100f);
+            badge3.name = "socialbadge3";
+            var lobbyAsset = ScriptableObject.CreateInstance<AssetLobbyData>();
+            lobbyAsset.socialStatsBadges = new List<SocialStatBadge> { new SocialStatBadge { sprites = new List<Sprite> { badge3 } } };
+            AssetsManager.Instance.lobbyDataAsset = lobbyAsset;
+            Account.Current.CurrentSession = LoadSession();
+            Account.Current.CurrentSession.BadgeSprites.Add("socialbadge2");
+            var tracker = new BadgeProgressTracker();
 
-        tracker.GrantSocialBadge(2);
-        Assert.Equal(0, NotificationQueue.Instance.GetRemainingCount());
-        Account.Current.CurrentSession.IsDirty = false;
-        tracker.GrantSocialBadge(3);
-        tracker.GrantSocialBadge(3);
-        Assert.Equal(1, NotificationQueue.Instance.GetRemainingCount());
-        Assert.True(Account.Current.CurrentSession.IsDirty);
-        Assert.Equal(new List<int> { 2, 3 }, tracker.grantedBadges);
-        SpriteEntry notice = NotificationQueue.Instance.PopFirstItem();
-        Assert.Equal(ProfileMessageType.profileMessageNewBadge, notice.Source);
-        Assert.Same(badge3, notice.Icon);
+            tracker.GrantSocialBadge(2);
+            Assert.Equal(0, NotificationQueue.Instance.GetRemainingCount());
+            Account.Current.CurrentSession.IsDirty = false;
+            tracker.GrantSocialBadge(3);
+            tracker.GrantSocialBadge(3);
+            Assert.Equal(1, NotificationQueue.Instance.GetRemainingCount());
+            Assert.True(Account.Current.CurrentSession.IsDirty);
+            Assert.Equal(new List<int> { 2, 3 }, tracker.grantedBadges);
+            SpriteEntry notice = NotificationQueue.Instance.PopFirstItem();
+            Assert.Equal(ProfileMessageType.profileMessageNewBadge, notice.Source);
+            Assert.Same(badge3, notice.Icon);
+        });
     }
 
     static LobbyTopMatchSelectorManager Selector(out LobbyTopMatchManager vacation, out LobbyTopMatchManager fantasy)

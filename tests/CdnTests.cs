@@ -28,12 +28,10 @@ public class CdnTests
         return cdn;
     }
 
-    // A new player goes to onboarding; picking a genre and restarting, as onboarding's end does, brings the lobby.
-    static string RunToLobby(Action<StringWriter> more) => HostRun.Run(300, log =>
+    // A new player leaves onboarding for the lobby (filled as its scene file holds it).
+    static string RunToLobby(Action<StringWriter> more) => LobbyScene.Run(HostRun.NewDataDir("cdn"), log =>
     {
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>());
-        Account.Current.AddUnlockedId(1);
-        AppManager.Instance.RestartApp(false, false);
+        LobbyScene.LeaveOnboarding(log);
         more(log);
     });
 
@@ -62,13 +60,9 @@ public class CdnTests
         {
             Assert.True(Engine.RunUntil(() => Logged(log, "cdnActiv_dldFail_cdnLbyLoad"), 900), log.ToString());
             Engine.RunFrames(5);
-            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cdnerror"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.Equal(HostRun.Text("cdnerror"), CommonUserInterface.Instance.genericPopup.textBody.text);
             Assert.Null(AssetsManager.Instance.lobbyDataAsset);
             File.Move(lobbyData + ".away", lobbyData);
-            // The popup's close refreshes the lobby's currency labels, which carry a count-up in the lobby scene file.
-            var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-            lobby.teaText.gameObject.AddComponent<AnimationTextIncrement>();
-            lobby.diamondsText.gameObject.AddComponent<AnimationTextIncrement>();
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Logged(log, "cdnActiv_dldCompl_cdnLbyLoadPt2"), 300), log.ToString());
         });

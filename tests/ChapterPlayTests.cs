@@ -135,20 +135,15 @@ public class ChapterPlayTests
     [Fact]
     public void APaidChoiceAsksTheServerAndItsUnsignedReplyTakesTheNotGenuinePath()
     {
-        GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]"));
-        try
+        string text = StoryChapter.Play(PaidChoice, story =>
         {
-            string text = StoryChapter.Play(PaidChoice, story =>
-            {
-                Assert.True(Engine.RunUntil(() => Shown() == "Which door?" && ChoicesShown(2), 60));
-                Object.FindObjectOfType<ChoicePremiumManager>().GetComponent<Button>().onClick.Invoke();
-                // The reply carries no signature, so ShowNotGenuinePopup marks the choice as tampered with.
-                Assert.True(Engine.RunUntil(() => SceneStoryManager.premiumChoiceManInTheMiddleAttack == 1, 60));
-                Engine.RunFrames(10);
-                Assert.Equal("Which door?", Shown());
-            });
-            Assert.Contains("premiumChoice", text);
-        }
-        finally { GameBalanceConfig.Instance.SetConfigData(null); }
+            Assert.True(Engine.RunUntil(() => Shown() == "Which door?" && ChoicesShown(2), 60));
+            Object.FindObjectOfType<ChoicePremiumManager>().GetComponent<Button>().onClick.Invoke();
+            // The reply carries no signature, so ShowNotGenuinePopup marks the choice as tampered with.
+            Assert.True(Engine.RunUntil(() => SceneStoryManager.premiumChoiceManInTheMiddleAttack == 1, 60));
+            Engine.RunFrames(10);
+            Assert.Equal("Which door?", Shown());
+        }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
+        Assert.Contains("premiumChoice", text);
     }
 }

@@ -1,9 +1,11 @@
-// Test helper: what the lobby scene file holds beyond the host's blank placeholders. The lobby asks its referenced
+// Test helper: the lobby of the host's start on content that the test writes (a CDN folder of JSON bundles, the server's
+// tables), and what the lobby scene file holds beyond the host's blank placeholders. The lobby asks its referenced
 // objects for components (animations on the logo mask and the currency texts, a layout group on the grid content, the
 // play button's group and flash) and instantiates its prefabs (carousel card, live-event card, page indicator, filter tab,
 // grid, small card), whose own references and sprite lists a prefab file would set; the carousel controller points at the lobby's
 // own parents, the filter strip's controller at the lobby's grid content and tabs, and the scene has a main camera. Filled each time the lobby scene loads.
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,6 +13,111 @@ using UnityEngine.UI;
 
 public static class LobbyScene
 {
+    // ---- content ----
+
+    // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in Russian only. The
+    // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
+    // descriptions in English and Russian, and the first story's loading tips; the first story has its splash scene.
+    public static Cdn Content()
+    {
+        var cdn = new Cdn();
+        object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
+        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
+        object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
+        string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
+        string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));
+        cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
+        {
+            anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,ru"), Anthology(3, "ru") },
+            storyHeadersList = new[] { Story(10), Story(20), Story(30) },
+            recommendatioAlgorithmBalance = "balance",
+        }), Cdn.Asset<TextAsset>("balance", new { text = $"{{\"recommendationAlgorithmBalanceEn\": [{balance}], \"recommendationAlgorithmBalanceRu\": [{balance}]}}" }));
+        cdn.Bundle("abhp2", Cdn.Asset<AssetHeadersPack2>("assetHeadersPack2"));
+        string Rows(string table, params (string id, string en, string ru)[] rows) =>
+            $"{{\"{table}\": [" + string.Join(", ", rows.Select(r => $"{{\"id\": \"{r.id}\", \"en\": \"{r.en}\", \"ru\": \"{r.ru}\"}}")) + "]}";
+        cdn.Bundle("abtp", Cdn.Asset<AssetTextPack>("assetTextPack", new { textAssetsCollection = new[] { new { textAssets = new[] { "anthologiestitle", "anthologiesdesc", "loadinghints1" } } } }),
+            Cdn.Asset<TextAsset>("anthologiestitle", new { text = Rows("anthologiestitle", ("anthology1", "Moonlit", "Лунный свет"), ("anthology2", "Harbour", "Гавань"), ("anthology3", "Forest", "Лес")) }),
+            Cdn.Asset<TextAsset>("anthologiesdesc", new { text = Rows("anthologiesdesc", ("anthology1", "A night of ghosts", "Ночь призраков"), ("anthology2", "A family by the sea", "Семья у моря"), ("anthology3", "A walk in the woods", "Прогулка в лесу")) }),
+            Cdn.Asset<TextAsset>("loadinghints1", new { text = Rows("loadinghints1", ("story10hint0", "Choices you make today shape the ending of the night.", "Сегодняшний выбор определит конец этой ночи."), ("story10hint1", "Some doors open only for the patient and the brave ones.", "Некоторые двери открываются только терпеливым.")) }));
+        cdn.Bundle("abpv", Cdn.Scene("ScenePurchasingView", new[] { "PurchasingViewManager" }));
+        cdn.Bundle("abld", Cdn.Asset<AssetLobbyData>("assetLobbyData", new { maxAnthologyIndex = 3 }));
+        foreach (int index in new[] { 1, 2, 3 })
+            cdn.Bundle($"aby{index}prw2", Cdn.Asset<AssetAnthologyPreview2>($"assetAnthology{index}Preview2", new { index, thumbnailLargeFrames = new[] { "frame" } }));
+        cdn.Bundle("abs10sph", Cdn.Scene("SceneStory10Splash", new[] { "StorySplashManager" }));
+        return cdn;
+    }
+
+    // A new account's balances on the server (the data file's `start`).
+    public const string NewAccount = "{\"h\": 5, \"e\": 3}";
+
+    // The server's tables: a new account's balances (`start`), the story ranking, the balance switch that shows the promo
+    // code button, three free save slots of a story and their product, a chapter's first reward (15 diamonds), one promo
+    // code, the daily rewards.
+    public static string ServerTables(string start = NewAccount) =>
+        "{\"start\": " + start + ", \"rankings\": [{\"aind\": 2, \"cnt\": 7}], \"daily\": [{\"e\": 1, \"h\": 2}],"
+        + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}, {\"id\": \"ssfree\", \"v\": 3}, {\"id\": \"sssku\", \"v\": \"slots\"}, {\"id\": \"hcfc\", \"v\": 15}],"
+        + " \"products\": [{\"pid\": \"slots\", \"t\": 0, \"dp\": \"2,99\", \"u\": \"Save slots\"}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}";
+
+    // ---- runs ----
+
+    // A start of the game on a data folder; the lobby scene is filled each time it loads.
+    public static string Run(string dataDir, Action<StringWriter> more) => HostRun.Run(0, log => { FillOnLoad(); more(log); }, dataDir);
+
+    // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
+    // reaches the loaded lobby, on the server's tables with the given start, and closes the first visit's tip; `more`
+    // goes on from there.
+    public static string StartInLobby(Action<StringWriter> more, string start = NewAccount, string dataDir = null)
+    {
+        dataDir ??= HostRun.NewDataDir("lobby");
+        using var server = new ServerData(dataDir, ServerTables(start));
+        return Run(dataDir, log => { ToLobby(log); more(log); });
+    }
+
+    // A new player is sent to onboarding; its end (a genre picked, then a restart) sends the player to the lobby.
+    public static void LeaveOnboarding(StringWriter log)
+    {
+        if (!Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600)) throw new InvalidOperationException("no onboarding: " + log);
+        Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
+        AppManager.Instance.RestartApp(false, false);
+    }
+
+    public static void ToLobby(StringWriter log)
+    {
+        LeaveOnboarding(log);
+        LobbyLoaded(log);
+        if (CommonUserInterface.Instance.genericPopup.textBody.text != HostRun.Text("tutorgamebody")) throw new InvalidOperationException("no first visit's tip: " + log);
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        if (!Engine.RunUntil(() => !CommonUserInterface.Instance.AnyGenericPopupIsActive(), 120)) throw new InvalidOperationException("the tip stays: " + log);
+    }
+
+    public static void LobbyLoaded(StringWriter log)
+    {
+        if (!Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900)) throw new InvalidOperationException("no lobby: " + log);
+        Engine.RunFrames(120);
+    }
+
+    // The app restarts (as the game's own restarts do) and the lobby loads again.
+    public static void Restart(StringWriter log)
+    {
+        AppManager.Instance.RestartApp(true, false);
+        if (!Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300)) throw new InvalidOperationException("no restart: " + log);
+        LobbyLoaded(log);
+    }
+
+    // The saves that a finished first chapter of an anthology's first story leaves, in an earlier session.
+    public static void FirstChapterPlayed(int anthology)
+    {
+        Account.Current.GetOrAddStory(anthology);
+        SaveStateSync save = Account.Current.GetStorySave2(anthology * 10, -1);
+        save.State.Progress = new[] { 0, 0 };
+        save.State.Checkpoint = 1;
+        Account.Current.SaveProgress();
+    }
+
+    public static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+
+    // ---- scene content ----
+
     // Fills each lobby scene (and story splash scene) that loads from now on (the engine's scene events are cleared by Engine.Reset).
     public static void FillOnLoad() =>
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>

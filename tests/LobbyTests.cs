@@ -10,101 +10,6 @@ using Xunit;
 [Collection("Engine")]
 public class LobbyTests
 {
-    // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in Russian only. The
-    // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
-    // descriptions in English and Russian, and the first story's loading tips; the first story has its splash scene.
-    internal static Cdn Content()
-    {
-        var cdn = new Cdn();
-        object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
-        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
-        object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
-        string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
-        string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));
-        cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
-        {
-            anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,ru"), Anthology(3, "ru") },
-            storyHeadersList = new[] { Story(10), Story(20), Story(30) },
-            recommendatioAlgorithmBalance = "balance",
-        }), Cdn.Asset<TextAsset>("balance", new { text = $"{{\"recommendationAlgorithmBalanceEn\": [{balance}], \"recommendationAlgorithmBalanceRu\": [{balance}]}}" }));
-        cdn.Bundle("abhp2", Cdn.Asset<AssetHeadersPack2>("assetHeadersPack2"));
-        string Rows(string table, params (string id, string en, string ru)[] rows) =>
-            $"{{\"{table}\": [" + string.Join(", ", rows.Select(r => $"{{\"id\": \"{r.id}\", \"en\": \"{r.en}\", \"ru\": \"{r.ru}\"}}")) + "]}";
-        cdn.Bundle("abtp", Cdn.Asset<AssetTextPack>("assetTextPack", new { textAssetsCollection = new[] { new { textAssets = new[] { "anthologiestitle", "anthologiesdesc", "loadinghints1" } } } }),
-            Cdn.Asset<TextAsset>("anthologiestitle", new { text = Rows("anthologiestitle", ("anthology1", "Moonlit", "Лунный свет"), ("anthology2", "Harbour", "Гавань"), ("anthology3", "Forest", "Лес")) }),
-            Cdn.Asset<TextAsset>("anthologiesdesc", new { text = Rows("anthologiesdesc", ("anthology1", "A night of ghosts", "Ночь призраков"), ("anthology2", "A family by the sea", "Семья у моря"), ("anthology3", "A walk in the woods", "Прогулка в лесу")) }),
-            Cdn.Asset<TextAsset>("loadinghints1", new { text = Rows("loadinghints1", ("story10hint0", "Choices you make today shape the ending of the night.", "Сегодняшний выбор определит конец этой ночи."), ("story10hint1", "Some doors open only for the patient and the brave ones.", "Некоторые двери открываются только терпеливым.")) }));
-        cdn.Bundle("abpv", Cdn.Scene("ScenePurchasingView", new[] { "PurchasingViewManager" }));
-        cdn.Bundle("abld", Cdn.Asset<AssetLobbyData>("assetLobbyData", new { maxAnthologyIndex = 3 }));
-        foreach (int index in new[] { 1, 2, 3 })
-            cdn.Bundle($"aby{index}prw2", Cdn.Asset<AssetAnthologyPreview2>($"assetAnthology{index}Preview2", new { index, thumbnailLargeFrames = new[] { "frame" } }));
-        cdn.Bundle("abs10sph", Cdn.Scene("SceneStory10Splash", new[] { "StorySplashManager" }));
-        return cdn;
-    }
-
-    // The server's tables: a new account's balances (`start`), the story ranking, the balance switch that shows the promo
-    // code button, three free save slots of a story and their product, a chapter's first reward (15 diamonds), one promo
-    // code, the daily rewards.
-    const string Start = "{\"h\": 5, \"e\": 3}";
-
-    internal static string ServerData(string dataDir, string start)
-    {
-        string path = Path.Combine(dataDir, "server-data.json");
-        Directory.CreateDirectory(dataDir);
-        File.WriteAllText(path, "{\"start\": " + start + ", \"rankings\": [{\"aind\": 2, \"cnt\": 7}], \"daily\": [{\"e\": 1, \"h\": 2}],"
-            + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}, {\"id\": \"ssfree\", \"v\": 3}, {\"id\": \"sssku\", \"v\": \"slots\"}, {\"id\": \"hcfc\", \"v\": 15}],"
-            + " \"products\": [{\"pid\": \"slots\", \"t\": 0, \"dp\": \"2,99\", \"u\": \"Save slots\"}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}");
-        return path;
-    }
-
-    // A start of the game on a data folder, with the server's tables; the lobby scene is filled each time it loads.
-    static string Run(string dataDir, string start, Action<StringWriter> more)
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", ServerData(dataDir, start));
-        try { return HostRun.Run(0, log => { LobbyScene.FillOnLoad(); more(log); }, dataDir); }
-        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
-    }
-
-    static void LobbyLoaded(StringWriter log)
-    {
-        Assert.True(Engine.RunUntil(() => SceneLobbyManager2.lobbyIsActive, 900), log.ToString());
-        Engine.RunFrames(120);
-    }
-
-    // A new player whose onboarding picked supernatural stories (as onboarding's end does: the genre, then a restart)
-    // reaches the loaded lobby and closes the first visit's tip; `more` goes on from there.
-    internal static string StartInLobby(Action<StringWriter> more, string start = Start, string dataDir = null) =>
-        Run(dataDir ?? HostRun.NewDataDir("lobby"), start, log => { ToLobby(log); more(log); });
-
-    internal static void ToLobby(StringWriter log)
-    {
-        Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 600), log.ToString());
-        Account.Current.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
-        AppManager.Instance.RestartApp(false, false);
-        LobbyLoaded(log);
-        Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("tutorgamebody"), CommonUserInterface.Instance.genericPopup.textBody.text);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
-        Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.AnyGenericPopupIsActive(), 120), log.ToString());
-    }
-
-    // The app restarts (as the game's own restarts do) and the lobby loads again.
-    internal static void Restart(StringWriter log)
-    {
-        AppManager.Instance.RestartApp(true, false);
-        Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
-        LobbyLoaded(log);
-    }
-
-    // The saves that a finished first chapter of an anthology's first story leaves, in an earlier session.
-    internal static void FirstChapterPlayed(int anthology)
-    {
-        Account.Current.GetOrAddStory(anthology);
-        SaveStateSync save = Account.Current.GetStorySave2(anthology * 10, -1);
-        save.State.Progress = new[] { 0, 0 };
-        save.State.Checkpoint = 1;
-        Account.Current.SaveProgress();
-    }
-
     // Frames, as the game runs them, until the condition holds or the clock's seconds pass (timers read the clock).
     static bool RunUntilClock(Func<bool> condition, double seconds)
     {
@@ -113,15 +18,15 @@ public class LobbyTests
         return condition();
     }
 
-    internal static SceneLobbyManager2 Lobby => UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+    static SceneLobbyManager2 Lobby => LobbyScene.Lobby;
 
     static ThumbnailItem[] Cards(Transform parent) => parent.Cast<Transform>().Select(t => t.GetComponent<ThumbnailItem>()).ToArray();
 
     [Fact]
     public void TheCarouselShowsTheHeadersPackAnthologiesInRankingOrderWithTheirTexts()
     {
-        using Cdn cdn = Content();
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
             // The first-ranked story takes the middle of the carousel; the Russian-only one is left out.
             ThumbnailItem[] cards = Cards(Lobby.largeItemsParent);
@@ -135,11 +40,11 @@ public class LobbyTests
     [Fact]
     public void TappingACardOpensItsFocusWithItsProgressAndPlayAsksTheServerToStartTheChapter()
     {
-        using Cdn cdn = Content();
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
-            FirstChapterPlayed(2);
-            Restart(log);
+            LobbyScene.FirstChapterPlayed(2);
+            LobbyScene.Restart(log);
             // The story in progress is listed under continue playing; a tap on its card opens the focus card on it.
             GridController grid = Lobby.scrollView0Content.GetComponentsInChildren<GridController>(true).Single(g => g.filter == StoryFilter.filterContinuePlaying);
             ThumbnailItem card = Assert.Single(Cards(grid.transform));
@@ -151,7 +56,7 @@ public class LobbyTests
             Assert.Equal(2, focus.currentAnthologyIndex);
             // One chapter of three played, and the prologue started: 34 %; the next episode is the second.
             Assert.Equal("34%", focus.itemTagText.text);
-            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("episode") + " 2/3", focus.season.text);
+            Assert.StartsWith(HostRun.Text("episode") + " 2/3", focus.season.text);
             Assert.True(Lobby.playButton.interactable);
 
             // Play sends the chapter start; the reply carries no signature, so the code's own not-genuine stop follows.
@@ -159,7 +64,7 @@ public class LobbyTests
             Lobby.OnPlayClick();
             Engine.RunFrames(60);
             Assert.Contains("startPlayChapter", log.ToString().Substring(mark));
-            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.StartsWith(HostRun.Text("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
         });
     }
 
@@ -172,13 +77,13 @@ public class LobbyTests
     [Fact]
     public void FilterTabsFollowProgressAClickShowsItsGridAndAFavouriteJoinsTheFavouritesGrid()
     {
-        using Cdn cdn = Content();
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
             // A new player: the recommended stories and the server's ranking.
             Assert.Equal(new[] { "filterTopRated", "filterMostPopular" }, Tabs());
-            FirstChapterPlayed(2);
-            Restart(log);
+            LobbyScene.FirstChapterPlayed(2);
+            LobbyScene.Restart(log);
             // A story started: favourites and continue playing too.
             Assert.Equal(new[] { "filterTopRated", "filterMostPopular", "filterFavorites", "filterContinuePlaying" }, Tabs());
             Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterTopRated).transform).Select(c => c.index).OrderBy(i => i));
@@ -206,10 +111,17 @@ public class LobbyTests
     [Fact]
     public void TheEnergyTimerCountsDownToAGrantAndTheDailyRewardCountsDownAndIsGranted()
     {
-        using Cdn cdn = Content();
-        // No energy, a unit back every two seconds; a daily reward every three seconds.
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        // No energy. The server's refill (a unit back every two seconds) and daily reward (every three seconds) come into
+        // its tables once the player is in the lobby, so both timers start at the lobby's next start, however long the
+        // way to the lobby took.
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables("{\"h\": 5, \"e\": 0, \"emax\": 3}"));
+        LobbyScene.Run(dataDir, log =>
         {
+            LobbyScene.ToLobby(log);
+            server.Write(LobbyScene.ServerTables("{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2, \"dsec\": 3}"));
+            LobbyScene.Restart(log);
             Assert.True(Lobby.energyTimerBlock.activeSelf);
             Assert.Matches("^00:00:0[0-2]$", Lobby.textEnergyTimer.text);
             Assert.InRange(RewardOption.dailyRewardFireTime, 1, 3);
@@ -223,22 +135,22 @@ public class LobbyTests
             RunUntilClock(() => false, 1);   // the countdown shows whole seconds: the player taps a moment later
             Lobby.rewardItem.GetComponentInChildren<RewardOption>(true).OnActionClick();
             Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 120), log.ToString());
-            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.Equal(HostRun.Text("youreceived"), CommonUserInterface.Instance.genericPopup.textBody.text);
             Assert.Equal(7, Account.Current.FirstTypeGained.GetValue());
             Assert.Equal(new[] { 1, 2 }, new[] { Account.Current.ErrorCode, Account.Current.Hearts });
             Assert.InRange(RewardOption.dailyRewardFireTime, 1, 3);
-        }, "{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 2, \"dsec\": 3}");
+        });
     }
 
     [Fact]
     public void AStoryLeftOpenResumesThroughItsSplashWithItsLoadingTips()
     {
-        using Cdn cdn = Content();
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
             // The earlier session left the first story open, as its splash does on the way into the story; it was the
             // player's first lobby visit (the lobby resumes a story only within its first two starts).
-            FirstChapterPlayed(1);
+            LobbyScene.FirstChapterPlayed(1);
             Account.Current.ActiveSlot = 10;
             Account.Current.ActiveAnthologySlot = 1;
             Account.Current.LastSaveCounter = 1;
@@ -257,7 +169,7 @@ public class LobbyTests
             Assert.Contains(" 1 - ", splash.seasonEpisodeText.text);
             Assert.EndsWith(" 2", splash.seasonEpisodeText.text);
             Assert.Contains(splash.tipsText.text, new[] { "Choices you make today shape the ending of the night.", "Some doors open only for the patient and the brave ones." });
-            Assert.StartsWith(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.StartsWith(HostRun.Text("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
         });
     }
 
@@ -266,10 +178,12 @@ public class LobbyTests
     [Fact]
     public void ALanguageChangedInSettingsReloadsTheCardTextsAndIsKeptOnTheNextStart()
     {
-        using Cdn cdn = Content();
+        using Cdn cdn = LobbyScene.Content();
         string dataDir = HostRun.NewDataDir("lobby");
-        StartInLobby(log =>
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
+        LobbyScene.Run(dataDir, log =>
         {
+            LobbyScene.ToLobby(log);
             Lobby.OnSettingsClick();
             PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
             Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
@@ -281,18 +195,18 @@ public class LobbyTests
             // Closing settings asks for the restart; after it the Russian-only story is offered too.
             settings.Hide();
             Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 60), log.ToString());
-            Assert.Equal(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("needtorestartgeneric"), CommonUserInterface.Instance.genericPopup.textBody.text);
+            Assert.Equal(HostRun.Text("needtorestartgeneric"), CommonUserInterface.Instance.genericPopup.textBody.text);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
-            LobbyLoaded(log);
+            LobbyScene.LobbyLoaded(log);
             Assert.Contains(AssetsManager.Instance.anthologyAssets, a => a.header.index == 3);
             Assert.Contains("Прогулка в лесу", Descriptions());
-        }, dataDir: dataDir);
+        });
 
         // The next start of the game on the same device is in Russian.
-        Run(dataDir, Start, log =>
+        LobbyScene.Run(dataDir, log =>
         {
-            LobbyLoaded(log);
+            LobbyScene.LobbyLoaded(log);
             Assert.Equal(Language.ru, LanguageManager.SharedInstance.GetSelectedLanguage());
             Assert.Contains("Ночь призраков", Descriptions());
         });
@@ -304,8 +218,6 @@ public class LobbyTests
         Assert.True(Engine.RunUntil(() => popup.gameObject.activeSelf, 60), log.ToString());
         return popup;
     }
-
-    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
 
     // The about popup of the settings' tools button: copy uid, promo code, clean cache, delete profile.
     static GenericPopupManager Tools(StringWriter log)
@@ -328,10 +240,10 @@ public class LobbyTests
     }
 
     [Fact]
-    public void SettingsSwitchSoundsAndGraphicsModeTakePromoCodesAndDeleteTheProfile()
+    public void SettingsSwitchSoundsAndGraphicsModeTakePromoCodesOnceAndDeleteTheProfile()
     {
-        using Cdn cdn = Content();
-        StartInLobby(log =>
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
         {
             // Effects, then music, off (the settings as the screens without the account rows open them).
             CommonUserInterface.Instance.ShowSettings(false, false, false);
@@ -348,35 +260,42 @@ public class LobbyTests
             // The lite graphics mode: on closing, the lobby offers the modes; lite, then the restart it asks for.
             settings.OnGameModeOnClick();
             settings.Hide();
-            Assert.Equal(Text("lightmodeintrobody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
+            Assert.Equal(HostRun.Text("lightmodeintrobody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
             CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
-            Assert.Equal(Text("needtorestartgeneric"), Popup(ui => ui.genericPopup, log).textBody.text);
+            Assert.Equal(HostRun.Text("needtorestartgeneric"), Popup(ui => ui.genericPopup, log).textBody.text);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
-            LobbyLoaded(log);
+            LobbyScene.LobbyLoaded(log);
             Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
             Assert.Equal(new[] { 0f, 0f }, new[] { Account.Current.PlaybackSpeed, Account.Current.ScrollOffset });
 
-            // Promo codes: an empty field sends nothing, an unknown code is refused, the table's code credits its diamonds.
+            // Promo codes: an empty field sends nothing, an unknown code is refused, the table's code (in any letter case)
+            // credits its diamonds and energy, each shown with its amount, once: its second use is refused.
             Lobby.OnSettingsClick();
             Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
             Assert.DoesNotContain("consumePromoCode", PromoCode("", log));
             Assert.Contains("consumePromoCode", PromoCode("nope", log));
-            Assert.Equal(Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
+            Assert.Equal(HostRun.Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Engine.RunFrames(30);
             PromoCode("gift10", log);
-            Assert.Equal(Text("youreceived"), Popup(ui => ui.genericPopup, log).textBody.text);
-            Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
+            GenericPopupManager received = Popup(ui => ui.genericPopup, log);
+            Assert.Equal((HostRun.Text("youreceived"), "+10", "+1"), (received.textBody.text, received.textDiamonds.text, received.textEnergy.text));
+            Assert.Equal((15, 4), (Account.Current.FirstTypeGained.GetValue(), Account.Current.FirstTypeSpent.GetValue()));
+            received.buttonPositive.onClick.Invoke();
+            Engine.RunFrames(30);
+            Assert.Contains("consumePromoCode", PromoCode("GIFT10", log));
+            Assert.Equal(HostRun.Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
+            Assert.Equal((15, 4), (Account.Current.FirstTypeGained.GetValue(), Account.Current.FirstTypeSpent.GetValue()));
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Engine.RunFrames(30);
 
             // Deleting the profile: confirmed, forgotten by the server, then a new account starts over in onboarding.
             string uid = Account.Current.Email;
             Tools(log).buttonOptional3.onClick.Invoke();
-            Assert.Equal(Text("deleteprofilebody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
+            Assert.Equal(HostRun.Text("deleteprofilebody"), Popup(ui => ui.genericPopupTwoButtons, log).textBody.text);
             CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
-            Assert.Equal(Text("deleteprofilesuccess"), Popup(ui => ui.genericPopup, log).textBody.text);
+            Assert.Equal(HostRun.Text("deleteprofilesuccess"), Popup(ui => ui.genericPopup, log).textBody.text);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 900), log.ToString());
             Assert.NotEqual(uid, Account.Current.Email);

@@ -1,5 +1,5 @@
-// Test setup for the social profile (issue 25): the content its jobs load (JSON bundles in a CDN folder, the server's data
-// file), an account that has finished a chapter, and what the lobby's scene file holds for the profile (the profileItem2
+// Test setup for the social profile (issue 25): the content its jobs load (JSON bundles in a CDN folder), an account that
+// has finished a chapter, and what the lobby's scene file holds for the profile (the profileItem2
 // object with its ProfileItem2, the prefabs that it instantiates, the components that its handlers look up, the social
 // popups), built on the host's blank placeholders as a scene file would have set them.
 using System;
@@ -87,11 +87,11 @@ public static class ProfileScene
     public static string AccountWithAFinishedChapter(string dir = null)
     {
         dir ??= HostRun.NewDataDir("profile");
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Account.Current.AddUnlockedId(1);
-        Account.Current.GetStorySave2(10, 0).State.Flags = 1;
-        Account.Current.SaveProgress();
+        HostRun.SavedAccount(dir, account =>
+        {
+            account.AddUnlockedId(1);
+            account.GetStorySave2(10, 0).State.Flags = 1;
+        });
         return dir;
     }
 
@@ -99,14 +99,12 @@ public static class ProfileScene
 
     // A start of the game on the data folder, the lobby and the avatar editor filled as their scene files hold them, run
     // until the lobby has loaded its content; then `more` drives it.
-    public static string Lobby(string dataDir, Action<StringWriter, SceneLobbyManager2> more) => HostRun.Run(0, log =>
+    public static string Lobby(string dataDir, Action<StringWriter, SceneLobbyManager2> more) => LobbyScene.Run(dataDir, log =>
     {
-        LobbyScene.FillOnLoad();
         FillAvatarSceneOnLoad();
-        if (!Engine.RunUntil(() => log.ToString().Contains("cdnActiv_dldCompl_cdnLbyLoadPt2"), 900)) throw new InvalidOperationException("no lobby: " + log);
-        Engine.RunFrames(150);
-        more(log, UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>());
-    }, dataDir);
+        LobbyScene.LobbyLoaded(log);
+        more(log, LobbyScene.Lobby);
+    });
 
     // The profile opened from the lobby's profile button (its first use explains it in a popup, whose button goes on),
     // run until it shows the session's profile.
@@ -161,22 +159,6 @@ public static class ProfileScene
         Popup().buttonPositive.onClick.Invoke();
         Engine.RunFrames(10);
         return answer;
-    }
-
-    // A server data file in the data folder, named by GAME_SERVER_DATA until the returned scope ends.
-    public static IDisposable ServerData(string dataDir, string json)
-    {
-        string path = Path.Combine(dataDir, "server-data.json");
-        File.WriteAllText(path, json);
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", path);
-        return new Scope(() => Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null));
-    }
-
-    sealed class Scope : IDisposable
-    {
-        readonly Action end;
-        public Scope(Action end) { this.end = end; }
-        public void Dispose() => end();
     }
 
     // ---- scene content ----

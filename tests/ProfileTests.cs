@@ -24,19 +24,18 @@ public class ProfileTests
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             Assert.Equal(ProfileItem2.PageType.MyProfile, profile.activePageType);
             Assert.Equal("1", profile.totalChapters.text);
-            Assert.Equal("<" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
+            Assert.Equal("<" + HostRun.Text("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
             ProfileScene.TypeNickname(profile, "Alice Wonder");
             Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
             profile.CloseFocus();
             Engine.RunFrames(30);
             uid = Account.Current.Email;
         });
-        Assert.Equal("Alice Wonder", Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]));
+        // A clean nickname passes the profanity filter: the profile is not marked "off".
+        Assert.Equal(("Alice Wonder", 0), (Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]), ProfileScene.ServerProfile(dir, uid)["off"].AsInt));
         // The next start shows the nickname that the server gives back.
         ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("Alice Wonder", ProfileScene.OpenProfile(lobby).avatarHeader.nickNameText.text));
     }
-
-    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
 
     [Fact]
     public void AFriendRequestByUidIsAcceptedByTheOtherAccountThenFavouredUnfavouredAndDeleted()
@@ -51,24 +50,24 @@ public class ProfileTests
             Engine.RunFrames(30);
             bob = Account.Current.Email;
         });
-        var bobsDevice = ServerTests.DeviceFiles(dir);
+        var bobsDevice = HostRun.DeviceFiles(dir);
 
         // Ann, on another device of the same server, asks by uid: a short one and her own are refused, Bob's is sent.
-        ServerTests.SwitchDevice(dir);
+        HostRun.SwitchDevice(dir);
         ProfileScene.AccountWithAFinishedChapter(dir);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.TypeNickname(profile, "Ann");
             ann = Account.Current.Email;
-            Assert.Equal(Text("socialenteruseridmalformed"), ProfileScene.RequestFriendByUid(profile, "abc123"));
-            Assert.Equal(Text("socialrequestwarnyou"), ProfileScene.RequestFriendByUid(profile, ann));
-            Assert.Equal(Text("socialrequestfriendconfirm"), ProfileScene.RequestFriendByUid(profile, bob));
+            Assert.Equal(HostRun.Text("socialenteruseridmalformed"), ProfileScene.RequestFriendByUid(profile, "abc123"));
+            Assert.Equal(HostRun.Text("socialrequestwarnyou"), ProfileScene.RequestFriendByUid(profile, ann));
+            Assert.Equal(HostRun.Text("socialrequestfriendconfirm"), ProfileScene.RequestFriendByUid(profile, bob));
         });
 
         // Bob finds her request on his friends page and accepts it; she is listed as his friend, favoured, unfavoured and
         // deleted through the friend's options.
-        ServerTests.SwitchDevice(dir, bobsDevice);
+        HostRun.SwitchDevice(dir, bobsDevice);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
@@ -111,7 +110,7 @@ public class ProfileTests
         using Cdn cdn = ProfileScene.Content();
         string dir = ProfileScene.AccountWithAFinishedChapter();
         // Badge 9 comes with a run of one day of play, badge 0 with five diamonds' worth of shopping.
-        using IDisposable data = ProfileScene.ServerData(dir, "{\"generalBalance\": [{\"id\": \"sbdg9\", \"v\": 1}, {\"id\": \"sbdg0\", \"v\": 5}]}");
+        using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"sbdg9\", \"v\": 1}, {\"id\": \"sbdg0\", \"v\": 5}]}");
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
@@ -119,7 +118,7 @@ public class ProfileTests
             profile.CloseFocus();
             Engine.RunFrames(30);
         });
-        ServerTests.SwitchDevice(dir);
+        HostRun.SwitchDevice(dir);
         ProfileScene.AccountWithAFinishedChapter(dir);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
@@ -143,7 +142,7 @@ public class ProfileTests
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Engine.RunFrames(5);
-            Assert.StartsWith("<align=\"center\"><i><alpha=#88>" + Text("socialbadgelocked"), ProfileScene.Popup().textBody.text);
+            Assert.StartsWith("<align=\"center\"><i><alpha=#88>" + HostRun.Text("socialbadgelocked"), ProfileScene.Popup().textBody.text);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
 
             // The icons pack's achievement opens its popup with the text pack's title and description.
@@ -196,7 +195,7 @@ public class ProfileTests
         using Cdn cdn = ProfileScene.Content();
         string dir = ProfileScene.AccountWithAFinishedChapter();
         // The server's catalogue: two cards of volume 0 in anthology 1; a new account holds two copies of card 0, one of card 1.
-        using IDisposable data = ProfileScene.ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
+        using var server = new ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
             + " \"cardVolumes\": [{\"rev\": 0, \"qfb\": 1, \"avc\": \"0,1\"}], \"start\": {\"colcds\": [\"0\", \"0\", \"1\"]}}");
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
@@ -236,26 +235,20 @@ public class ProfileTests
     }
 
     [Fact]
-    public void TheProfanityFilterFromTheProfileBundleLetsACleanNicknamePassAndRefusesARudeOne()
+    public void TheProfanityFilterFromTheProfileBundleRefusesARudeNickname()
     {
         using Cdn cdn = ProfileScene.Content();
         string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        var off = new List<int>();
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             uid = Account.Current.Email;
-            foreach (string nickname in new[] { "Kind Soul", "So Rude!" })
-            {
-                ProfileScene.TypeNickname(profile, nickname);
-                profile.CloseFocus();
-                Engine.RunFrames(30);
-                off.Add(ProfileScene.ServerProfile(dir, uid)["off"].AsInt);
-                profile = ProfileScene.OpenProfile(lobby);
-            }
+            ProfileScene.TypeNickname(profile, "So Rude!");
+            profile.CloseFocus();
+            Engine.RunFrames(30);
         });
         // A refused profile is uploaded marked "off", which keeps it out of others' view.
-        Assert.Equal(new List<int> { 0, 1 }, off);
+        Assert.Equal(1, ProfileScene.ServerProfile(dir, uid)["off"].AsInt);
     }
 
     [Fact]

@@ -35,11 +35,9 @@ public static class ShopScene
         foreach ((int index, string id) in new[] { (3, "teaparty"), (4, "news") })
             cdn.Bundle("ablec" + index + id, Cdn.Asset<AssetLiveEventContent>("assetLiveEventContent" + index,
                 new { index, thumbnailLargeFramesFront = new[] { "front" + index }, logo = "logo" + index }));
-        string dir = ProfileScene.AccountWithAFinishedChapter(), data = Path.Combine(dir, "server-data.json");
-        File.WriteAllText(data, Data);
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
-        try { return ProfileScene.Lobby(dir, more); }
-        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        using var server = new ServerData(dir, Data);
+        return ProfileScene.Lobby(dir, more);
     }
 
     // The purchasing view that its bundle's scene built: three tiles of each kind, and graphics for each product.

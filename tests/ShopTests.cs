@@ -9,11 +9,9 @@ using Xunit;
 [Collection("Engine")]
 public class ShopTests
 {
-    static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
-
     static GenericPopupManager Popup => CommonUserInterface.Instance.genericPopup;
 
-    static bool Shows(string key) => Popup.gameObject.activeInHierarchy && Popup.textBody.text == Text(key);
+    static bool Shows(string key) => Popup.gameObject.activeInHierarchy && Popup.textBody.text == HostRun.Text(key);
 
     static string[] Amounts(System.Collections.Generic.List<ProductThumbnailManager> tiles, System.Func<ProductThumbnailManager, TMPro.TextMeshProUGUI> amount) =>
         tiles.Where(t => t.gameObject.activeSelf).Select(t => amount(t).text).ToArray();
@@ -75,7 +73,7 @@ public class ShopTests
             wheel.OnSpinWheelButtonPointerDown();
             Engine.RunFrames(5);
             wheel.OnSpinWheelButtonPointerUp();
-            string congrats = Text("congratstitle");
+            string congrats = HostRun.Text("congratstitle");
             Assert.True(Engine.RunUntil(() => Popup.gameObject.activeInHierarchy && Popup.textTitle.text == congrats, 300), log.ToString());
             // The server drew 3 energy, the wheel's sixth slot (36 degrees each), and credited it.
             Transform disc = wheel.GetComponentsInChildren<Transform>(true).First(t => t.name == "wheelAnimation");
@@ -85,13 +83,13 @@ public class ShopTests
 
             wheel.OnSpinWheelButtonPointerDown();
             Engine.RunFrames(2);
-            Assert.Equal(Text("spinstitlenomorespins"), CommonUserInterface.Instance.genericPopupThreeButtonsInside.textTitle.text);
+            Assert.Equal(HostRun.Text("spinstitlenomorespins"), CommonUserInterface.Instance.genericPopupThreeButtonsInside.textTitle.text);
             Assert.True(CommonUserInterface.Instance.genericPopupThreeButtonsInside.gameObject.activeInHierarchy);
         });
     }
 
     [Fact]
-    public void LiveEventsShowTheirCardsAndTheHeldOfferOpensItsPopupAndIsBought()
+    public void LiveEventsShowTheirCardsAndTheHeldOfferOpensItsPopupAndTheShop()
     {
         ShopScene.Run((log, lobby) =>
         {
@@ -108,12 +106,9 @@ public class ShopTests
             Assert.Equal("offer300offer", offer.imageOffer.sprite.name);
             Assert.Equal(("+300", "+10"), (offer.diamondsText.text, offer.teaText.text));
 
+            // Its button opens the shop, where the offer is bought as any product is (the diamonds button's test).
             offer.OnGetOfferClick();
             Assert.True(Engine.RunUntil(() => view.gameObject.activeInHierarchy, 120), log.ToString());
-            StoreStandIn.NextPurchasePays = true;
-            view.PurchaseProduct("offer300");
-            Assert.True(Engine.RunUntil(() => Shows("pmtsuccess"), 180), log.ToString());
-            Assert.Equal(ShopScene.StartDiamonds + 300, Account.Current.FirstTypeGained.GetValue());
         });
     }
 }

@@ -1,9 +1,11 @@
-// The start: the host boots the game through its scenes, and the lobby signs in and asks for its default bundles.
+// The start: the host boots the game through its scenes, and the lobby signs in (a new player is registered) and asks
+// for its default bundles.
 using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class StartTests
 {
     [Fact]
@@ -14,5 +16,8 @@ public class StartTests
         int lobby = text.IndexOf("scene SceneLobby2 loaded"), signIn = text.IndexOf("signInOrRegister");
         Assert.True(start >= 0 && start < restart && restart < lobby && lobby < signIn, text);
         Assert.Contains("getDefaultBundles", text.Substring(signIn));
+        // The device's sign-in registered the player with the server, which gave the account its id.
+        Assert.Contains("answered registerUser", text.Substring(lobby));
+        Assert.NotEmpty(Account.Current.Email);
     }
 }

@@ -50,15 +50,17 @@ public class StorySaveTests
     }
 
     [Fact]
-    public void ASaveListedTwiceInTheFileKeepsTheFirstAndResyncsEveryStory()
+    public void ASaveListedTwiceInTheFileKeepsTheFirstResyncsEveryStoryAndLoadsTheRestOfTheAccount()
     {
         string dir = HostRun.NewDataDir("saves");
+        DateTime created = default;
         Start(dir, _ =>
         {
             SaveStateSync kept = Account.Current.GetStorySave2(205, 0);
             kept.Data.InkName = "kept";
             kept.State.SetSyncLevelA(0);
             Account.Current.SaveProgress();
+            created = Account.Current.CreatedAt;
             string file = Path.Combine(dir, Account.AccountFileName);
             JSONObject json = (JSONObject)JSON.Parse(File.ReadAllText(file));
             var copy = new SaveStateSync(0);
@@ -68,12 +70,15 @@ public class StorySaveTests
             File.WriteAllText(file, json.ToString());
         });
 
-        Start(dir, _ =>
+        string text = Start(dir, _ =>
         {
             SaveStateSync save = Account.Current.GetStorySave(205, 0);
             Assert.Equal("kept", save.Data.InkName);
             // The duplicate path marks every story for a resync with the server (it was saved unsynced).
             Assert.Equal(1, save.State.GetSyncLevelA());
+            // The dates are read after the duplicate check, so a load cut off there would leave the new account's own.
+            Assert.True(Math.Abs((Account.Current.CreatedAt - created).TotalMilliseconds) < 1);
         });
+        Assert.DoesNotContain("Exception", text);
     }
 }
