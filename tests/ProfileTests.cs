@@ -105,6 +105,86 @@ public class ProfileTests
         });
     }
 
+    // Bob writes to his friend Ann and gives her five of his diamonds; her friends page opens his letter in the letter popup
+    // and her incoming gift in the gift popup, and both leave her inbox once read and collected.
+    [Fact]
+    public void ALetterAndDiamondsToAFriendWaitInTheFriendsInboxAndOpenFromHerFriendsPage()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
+        using IDisposable data = ProfileScene.ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Bob");
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            bob = Account.Current.Email;
+        });
+        var bobsDevice = ServerTests.DeviceFiles(dir);
+        ServerTests.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ann = Account.Current.Email;
+            ProfileScene.RequestFriendByUid(ProfileScene.OpenProfile(lobby), bob);
+        });
+        var annsDevice = ServerTests.DeviceFiles(dir);
+
+        // Bob answers her request with his own, then writes and gives through her options on his friends page.
+        ServerTests.SwitchDevice(dir, bobsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.RequestFriendByUid(profile, ann);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            Engine.RunFrames(5);
+            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            Button options() => Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton;
+            options().onClick.Invoke();
+            LobbyUserInterface.Instance.friendsPopup.OnSendMessage();
+            Engine.RunFrames(20);
+            PopupProfileMessageInput input = CommonUserInterface.Instance.popupProfileMessageInput;
+            input.textInput.text = "Hello Ann";
+            input.OnEndEdit();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            options().onClick.Invoke();
+            LobbyUserInterface.Instance.friendsPopup.OnSendSimple();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
+        });
+
+        ServerTests.SwitchDevice(dir, annsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            FriendsLetterPopupManager letter = LobbyUserInterface.Instance.friendsLetterPopup;
+            Assert.True(Engine.RunUntil(() => letter.messageText.text.Length > 0, 120));
+            Assert.Equal("Hello Ann", letter.messageText.text);
+            Assert.Equal("Bob", letter.friendTitleText.text);
+            letter.OnProceedClick();
+            Engine.RunFrames(60);
+            Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "incommingGiftsCountText").text);
+            profile.CollectIncomingGifts();
+            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
+            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
+            Assert.Equal("Bob", gift.friendTitleText.text);
+            gift.OnProceedClick();
+            Engine.RunFrames(60);
+            Assert.Equal(25, Account.Current.FirstTypeGained.GetValue());
+            // What was read and collected is no longer in her inbox.
+            ProfileScene.OpenProfile(lobby);
+            SocialInbox inbox = Account.Current.CurrentSession.DropChanceTable;
+            Assert.Empty(inbox.Messages);
+            Assert.Empty(inbox.GiftsReceived);
+        });
+    }
+
     [Fact]
     public void BadgesAnnounceAndLockAnAchievementOpensItsPopupAndTheHallOfFameListsTheServersProfiles()
     {

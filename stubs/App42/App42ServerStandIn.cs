@@ -227,11 +227,16 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (other != null && ServerLedger.Has(a["freq"], other["uid"])) Befriend(a, other);
             if (ops["frrjctpid"] != null) ServerLedger.Drop(a["freq"], ops["frrjctpid"]);
             if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
+            // Letters and diamond gifts to a friend wait in the friend's inbox until read (frcmpid) or collected (frcgft).
+            if (Friend(a, ops["frsmpid"]) is JSONObject reader) Post(reader, "msgs", a, "msg64", ops["frsmmsg64"]);
+            if (ops["frsendh"] != null) result["frsendhres"] = GiveDiamonds(a, Friend(a, ops["frsendh"]));
+            Take(a, "msgs", ops["frcmpid"], ops["frcmpidsuid"]);
+            if (Take(a, "gfts", ops["frcgft"], ops["frcgftsuid"]) is JSONObject gift) Credit(a, "h", gift["gft"]["h"].AsInt);
             // The run of days in a row on which the account asked for its profile, less one.
             long day = ServerLedger.Now / 86400;
             if (a["pday"].AsLong != day) { a["drs"] = a["pday"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["pday"] = day; }
             JSONObject own = Public(a);
-            own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"]))), "fdiood", 1,
+            own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"])), "msgs", Inbox(a["msgs"], "msg64"), "gfts", Inbox(a["gfts"], "gft")), "fdiood", 1,
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
             JSONObject reply = O("prof", own);
             if (result.Count > 0) reply["ops"] = result;
@@ -246,6 +251,45 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (ServerLedger.Has(a["freq"], target["uid"])) Befriend(a, target);
             else if (!ServerLedger.Has(a["frds"], target["uid"])) ServerLedger.Put(target, "freq", a["uid"]);
             return 1;
+        }
+
+        static JSONObject Friend(JSONObject a, string uid) => ServerLedger.Has(a["frds"], uid) ? L.Find(uid) : null;
+
+        // A gift of the general balance's "shamt" diamonds, paid by the giver: 1 when it is sent; 10 (which the client shows
+        // as not sent) when the giver has fewer or the other is no friend.
+        static int GiveDiamonds(JSONObject a, JSONObject friend)
+        {
+            int amount = L.Row("generalBalance", "id", "shamt")["v"].AsInt;
+            if (friend == null || amount <= 0 || a["h"].AsInt < amount) return 10;
+            Credit(a, "h", -amount);
+            Post(friend, "gfts", a, "gft", O("type", 0, "h", amount));
+            return 1;
+        }
+
+        // An inbox entry: its sender's uid, its own id ("csuid", which the client names when it reads or collects it), its content.
+        static void Post(JSONObject to, string inbox, JSONObject from, string field, JSONNode content) =>
+            to[inbox].Add(O("from", (string)from["uid"], "csuid", NewId(), field, content));
+
+        static JSONObject Take(JSONObject a, string inbox, string from, string id)
+        {
+            JSONNode list = a[inbox];
+            for (int i = 0; i < list.Count; i++) if (list[i]["from"] == from && list[i]["csuid"] == id) return list.Remove(i).AsObject;
+            return null;
+        }
+
+        // The inbox as the client reads it: each entry is its sender's profile with the entry's id and content.
+        static JSONArray Inbox(JSONNode list, string field)
+        {
+            var shown = new JSONArray();
+            for (int i = 0; i < list.Count; i++)
+                if (L.Find(list[i]["from"]) is JSONObject sender)
+                {
+                    JSONObject entry = Public(sender);
+                    entry["csuid"] = list[i]["csuid"];
+                    entry[field] = list[i][field];
+                    shown.Add(entry);
+                }
+            return shown;
         }
 
         static void Befriend(JSONObject a, JSONObject b)
