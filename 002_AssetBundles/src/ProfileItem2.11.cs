@@ -153,7 +153,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// The session is marked dirty so the new favourite is uploaded with the next backend request.
 		Account.Current.CurrentSession.DropChanceTable.AddFavorite(selectedProfile);
 		friendOptionsAnchor.GetComponent<ContentFriendItem>().UpdateContent(true);
-		// The accepted friend's item is moved to its sorted position in the list.
+		// The favoured friend's item is moved to its sorted position in the list.
 		contentFriendsPage.SetSiblingIndexInSortedFriendsList(profileData, selectedProfile, friendOptionsAnchor);
 		Account.Current.IsSwitchingUser = true;
 		Account.Current.CurrentSession.IsDirty = true;
