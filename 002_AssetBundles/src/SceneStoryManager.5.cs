@@ -821,15 +821,18 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void UpdateStoryState()
 	{
-		if (gameSession.IsFinished() && !inkInterpretingIsPaused && currentStory.canContinue)
+		if (gameSession.IsFinished() && !inkInterpretingIsPaused)
 		{
-			currentStory.Continue();
-			gameSession.ApplyStoryLines(currentStory, false, false, true, true);
-		}
-		else if (gameSession.IsFinished() && !inkInterpretingIsPaused && currentStory.currentChoices.Count > 0 && (environmentController != null || ambientConfig != null))
-		{
-			// Choices that no dialog line took follow a meta line: they are an extended choice panel.
-			gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
+			if (currentStory.canContinue)
+			{
+				currentStory.Continue();
+				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
+			}
+			else if (currentStory.currentChoices.Count > 0 && (environmentController != null || ambientConfig != null))
+			{
+				// Choices that no dialog line took follow a meta line: they are an extended choice panel.
+				gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
+			}
 		}
 		if (gameSession.HasAnyPendingSteps())
 		{
