@@ -18,7 +18,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         static JSONObject A(string uid) => L.Open(uid);
 
         // One reply shape per request type: (top-level request, the request's "p", uid of the batch) -> the reply's "p".
-        public static readonly Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>> Replies = new Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>>
+        static readonly Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>> Replies = new Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>>
         {
             ["registerUser"] = (req, p, uid) => O("uid", uid, "psk", string.IsNullOrEmpty(req["psk"]) ? NewId() : (string)req["psk"]),
             ["getPurchasingBalance"] = (req, p, uid) => O("purchasingBalance", L.Table("products")),
@@ -34,12 +34,12 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderByDescending(a => a["frds"].Count).Select(a => (string)a["uid"]))),
             ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", Profiles(Uids(A(uid)["frds"]))),
             ["getUserPublicProfile"] = PublicProfile,
-            ["basicSync"] = BasicSync,
             ["emailSubscribe"] = (req, p, uid) => { A(uid)["eml"] = (string)p["eml"] ?? ""; return O(); },
             ["emailUnsubscribe"] = (req, p, uid) => { A(uid)["eml"] = ""; return O(); },
             ["processTransaction"] = Transaction,
-            ["startPlayChapter"] = (req, p, uid) => O("rsl", 0, "uid", uid),
-            ["premiumChoice"] = (req, p, uid) => O("rsl", 0, "uid", uid),
+            // The client reads a reply's "uid" only beside a "sig", which this server never gives.
+            ["startPlayChapter"] = (req, p, uid) => O("rsl", 0),
+            ["premiumChoice"] = (req, p, uid) => O("rsl", 0),
             ["consumeEnergy"] = (req, p, uid) => O("rsl", ConsumeEnergy(A(uid))),
             ["getIncentAdReward"] = (req, p, uid) => O("rwt", p["rwt"].AsInt, "amt", Credit(A(uid), "h", L.Row("adRewards", "rwt", p["rwt"])["amt"].AsInt)),
             ["spinWheel"] = Spin,
@@ -155,10 +155,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             JSONObject a = A(uid);
             JSONArray prizes = L.Table("wheel");
             if (a["spns"].AsInt <= 0 || prizes.Count == 0) return O("rsl", 0);
-            int total = 0;
-            for (int i = 0; i < prizes.Count; i++) total += prizes[i]["w"] == null ? 1 : prizes[i]["w"].AsInt;
-            int draw = new System.Random().Next(total), n = 0;
-            while (n < prizes.Count - 1 && (draw -= prizes[n]["w"] == null ? 1 : prizes[n]["w"].AsInt) >= 0) n++;
+            int Weight(int i) => prizes[i]["w"] == null ? 1 : prizes[i]["w"].AsInt;
+            int draw = new System.Random().Next(Enumerable.Range(0, prizes.Count).Sum(Weight)), n = 0;
+            while (n < prizes.Count - 1 && (draw -= Weight(n)) >= 0) n++;
             JSONNode prize = prizes[n];
             int it = prize["it"].AsInt, amount = prize["a"].AsInt;
             a["spns"] = a["spns"].AsInt - 1;

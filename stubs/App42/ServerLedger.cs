@@ -35,6 +35,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
 
         internal bool HasTable(string key) => tables[key] is JSONArray;
 
+        // The data file's "start": a new account's balances, the energy refill and the daily reward's period.
+        JSONObject Start => tables["start"] as JSONObject ?? new JSONObject();
+
         // The first row whose field equals the value (letter case aside), or an empty row.
         internal JSONObject Row(string table, string field, string value)
         {
@@ -60,7 +63,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         {
             JSONObject a = Find(uid);
             if (a != null) return a;
-            JSONObject start = tables["start"] as JSONObject ?? new JSONObject();
+            JSONObject start = Start;
             a = new JSONObject();
             a["uid"] = uid;
             a["acd"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss");
@@ -87,9 +90,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         // server time of the next unit (0 when full).
         internal void Refill(JSONObject a)
         {
-            JSONObject start = tables["start"] as JSONObject ?? new JSONObject();
-            int max = start["emax"].AsInt;
-            long step = start["esec"].AsLong, now = Now, at = a["eat"].AsLong;
+            int max = Start["emax"].AsInt;
+            long step = Start["esec"].AsLong, now = Now, at = a["eat"].AsLong;
             if (step <= 0) return;
             if (at == 0) at = now + step;
             for (; a["e"].AsInt < max && at <= now; at += step) a["e"] = a["e"].AsInt + 1;
@@ -100,8 +102,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         // of the "daily" table for the account's next day ("day"), due at server time "dat". Null when none is due.
         internal JSONObject Daily(JSONObject a)
         {
-            JSONObject start = tables["start"] as JSONObject ?? new JSONObject();
-            long step = start["dsec"].AsLong, now = Now;
+            long step = Start["dsec"].AsLong, now = Now;
             JSONArray rows = Table("daily");
             if (step <= 0 || rows.Count == 0) return null;
             if (a["dat"].AsLong == 0) a["dat"] = now + step;
