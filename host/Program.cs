@@ -110,7 +110,7 @@ public static class HostProgram
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField));
-                if (!serialized || f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null) continue;
+                if (!serialized || f.IsInitOnly || f.GetValue(target) != null) continue;
                 object value = Placeholder(f.FieldType, f.Name, target as Component, depth);
                 if (value != null) f.SetValue(target, value);
             }

@@ -130,7 +130,7 @@ namespace UnityEngine
             if (json.ValueKind == JsonValueKind.Null) return type == typeof(string) ? "" : null;
             if (type == typeof(string)) return !given ? "" : json.ValueKind == JsonValueKind.String ? json.GetString() : json.GetRawText();
             if (type.IsEnum) return !given ? null : json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString(), true) : Enum.ToObject(type, json.GetInt64());
-            if (type.IsPrimitive || type == typeof(decimal))
+            if (type.IsPrimitive)
                 return !given ? null : type == typeof(bool) ? json.GetBoolean() : Convert.ChangeType(json.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
@@ -175,7 +175,7 @@ namespace UnityEngine
             for (Type t = target.GetType(); t != null && (t.Assembly != typeof(Object).Assembly || !(target is Object)); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (!Serialized(f)) continue;
                     JsonElement value = Get(json, f.Name);
                     if (value.ValueKind == JsonValueKind.Undefined && (f.FieldType.IsValueType || f.GetValue(target) != null)) continue;
                     f.SetValue(target, Build(f.FieldType, value, depth + 1));
@@ -196,20 +196,19 @@ namespace UnityEngine
         public Object asset { get; internal set; }
     }
 
-    // The bundles of a folder: "fields": { "bundles": [ { "name": "abhp", "dependencies": ["abcp0"], "hash": "<32 hex>" } ] };
-    // a bundle with a variant is named "<name>.<variant>".
+    // The bundles of a folder: "fields": { "bundles": [ { "name": "abhp", "dependencies": ["abcp0"] } ] }; a bundle with a
+    // variant is named "<name>.<variant>". A bundle's hash is not kept: a download ignores it, as nothing is cached.
     public class AssetBundleManifest : Object
     {
-        readonly Dictionary<string, (string[] dependencies, Hash128 hash)> bundles = new Dictionary<string, (string[], Hash128)>();
+        readonly Dictionary<string, string[]> bundles = new Dictionary<string, string[]>();
 
         internal AssetBundleManifest(JsonElement list)
         {
             if (list.ValueKind != JsonValueKind.Array) return;
             foreach (JsonElement b in list.EnumerateArray())
             {
-                JsonElement d = AssetBundle.Get(b, "dependencies"), h = AssetBundle.Get(b, "hash");
-                bundles[b.GetProperty("name").GetString()] = (d.ValueKind == JsonValueKind.Array ? d.EnumerateArray().Select(x => x.GetString()).ToArray() : new string[0],
-                    h.ValueKind == JsonValueKind.String ? Hash128.Parse(h.GetString()) : default(Hash128));
+                JsonElement d = AssetBundle.Get(b, "dependencies");
+                bundles[b.GetProperty("name").GetString()] = d.ValueKind == JsonValueKind.Array ? d.EnumerateArray().Select(x => x.GetString()).ToArray() : new string[0];
             }
         }
 
@@ -219,14 +218,14 @@ namespace UnityEngine
             var all = new List<string>();
             var open = new Queue<string>(new[] { assetBundleName });
             while (open.Count > 0)
-                if (bundles.TryGetValue(open.Dequeue(), out var entry))
-                    foreach (string d in entry.dependencies)
+                if (bundles.TryGetValue(open.Dequeue(), out string[] direct))
+                    foreach (string d in direct)
                         if (d != assetBundleName && !all.Contains(d)) { all.Add(d); open.Enqueue(d); }
             return all.ToArray();
         }
 
         public string[] GetAllAssetBundlesWithVariant() => bundles.Keys.Where(n => n.Contains('.')).ToArray();
-        public Hash128 GetAssetBundleHash(string assetBundleName) => bundles.TryGetValue(assetBundleName, out var entry) ? entry.hash : default(Hash128);
+        public Hash128 GetAssetBundleHash(string assetBundleName) => default(Hash128);
     }
 
     public static class Caching
@@ -239,13 +238,5 @@ namespace UnityEngine
         readonly uint u0, u1, u2, u3;
 
         public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { u0 = u32_0; u1 = u32_1; u2 = u32_2; u3 = u32_3; }
-
-        // 32 hex digits; anything else is the empty hash.
-        public static Hash128 Parse(string hashString)
-        {
-            if (hashString == null || hashString.Length != 32 || !hashString.All(Uri.IsHexDigit)) return default(Hash128);
-            uint Part(int i) => Convert.ToUInt32(hashString.Substring(i * 8, 8), 16);
-            return new Hash128(Part(0), Part(1), Part(2), Part(3));
-        }
     }
 }

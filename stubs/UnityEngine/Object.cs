@@ -90,7 +90,7 @@ namespace UnityEngine
             if (from is Behaviour b) ((Behaviour)to).isEnabled = b.isEnabled;
         }
 
-        static bool Serialized(FieldInfo f) =>
+        internal static bool Serialized(FieldInfo f) =>
             (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && SerializedType(f.FieldType);
 
         static bool SerializedType(Type t)
