@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: Input, a device with no keys pressed; a touch is there only in the frame after a
-// test or host gives a tap (Tap, this stand-in's own call), reported for that one frame as ended.
+// test gives a tap (Tap, this stand-in's own call), reported for that one frame as ended.
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -15,23 +15,23 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] frameTouches = new Touch[0];
-        static Touch? givenTap;
+        static bool tapped;
 
         public static Touch[] touches => frameTouches;
 
-        // Exists only in this stand-in: a finger lifted at `position`, seen by the next frame.
-        public static void Tap(Vector2 position = default) => givenTap = new Touch { position = position, phase = TouchPhase.Ended };
+        // Exists only in this stand-in: a finger lifted, seen by the next frame.
+        public static void Tap() => tapped = true;
 
         internal static void NextFrame()
         {
-            frameTouches = givenTap.HasValue ? new[] { givenTap.Value } : new Touch[0];
-            givenTap = null;
+            frameTouches = tapped ? new[] { new Touch { phase = TouchPhase.Ended } } : new Touch[0];
+            tapped = false;
         }
 
         internal static void Reset()
         {
             frameTouches = new Touch[0];
-            givenTap = null;
+            tapped = false;
         }
         public static Vector3 mousePosition => default;
         public static Vector2 mouseScrollDelta => default;
