@@ -10,14 +10,12 @@ namespace Ink.Runtime
     internal class Container
     {
         public Container parent;
-        public string name;
         public string path = "";
         public int flags;
         public readonly List<object> content = new List<object>();
         public readonly Dictionary<string, object> named = new Dictionary<string, object>();
 
         public bool countsVisits => (flags & 1) != 0;
-        public bool countsAtStartOnly => (flags & 4) != 0;
 
         // An array of compiled ink: its items in order; a last item that is an object holds named content and flags.
         public static Container Read(JsonElement array, Story story, Container parent, string path)
@@ -44,20 +42,15 @@ namespace Ink.Runtime
             return true;
         }
 
+        // The flags ("#f"), the name that the parent knows this container by ("#n") and the named sub-containers.
         void ReadTerminator(JsonElement obj, Story story)
         {
             foreach (JsonProperty p in obj.EnumerateObject())
             {
                 if (p.Name == "#f") flags = p.Value.GetInt32();
-                else if (p.Name == "#n") name = p.Value.GetString();
-                else
-                {
-                    Container child = Read(p.Value, story, this, Join(path, p.Name));
-                    child.name = p.Name;
-                    named[p.Name] = child;
-                }
+                else if (p.Name == "#n") { if (parent != null) parent.named[p.Value.GetString()] = this; }
+                else named[p.Name] = Read(p.Value, story, this, Join(path, p.Name));
             }
-            if (name != null && parent != null) parent.named[name] = this;
         }
 
         internal static string Join(string path, string component) => path.Length == 0 ? component : path + "." + component;

@@ -44,14 +44,13 @@ namespace Ink.Runtime
                         listDefinitions[def.Name] = items;
                     }
                 }
-                if (rootObject.TryGetProperty("root", out JsonElement root) && root.ValueKind == JsonValueKind.Array && root.GetArrayLength() > 0)
-                {
-                    JsonElement named = root[root.GetArrayLength() - 1];
-                    if (named.ValueKind == JsonValueKind.Object && named.TryGetProperty("global decl", out JsonElement decl))
-                        ReadDeclarations(decl);
-                    rootContainer = Container.Read(root, this, null, "");
-                    GoToStart();
-                }
+                if (!rootObject.TryGetProperty("root", out JsonElement root) || root.ValueKind != JsonValueKind.Array || root.GetArrayLength() == 0)
+                    throw new StoryException("Root node for ink not found. Are you sure it's a valid .ink.json file?");
+                JsonElement named = root[root.GetArrayLength() - 1];
+                if (named.ValueKind == JsonValueKind.Object && named.TryGetProperty("global decl", out JsonElement decl))
+                    ReadDeclarations(decl);
+                rootContainer = Container.Read(root, this, null, "");
+                GoToStart();
             }
         }
 
@@ -180,7 +179,7 @@ namespace Ink.Runtime
                     w.WriteStartObject();
                     w.WritePropertyName("variablesState");
                     story.variablesState.Write(w);
-                    if (story.rootContainer != null) story.WriteFlow(w);
+                    story.WriteFlow(w);
                     w.WriteNumber("inkSaveVersion", saveVersion);
                     w.WriteEndObject();
                 }
@@ -196,7 +195,7 @@ namespace Ink.Runtime
                 if (root.ValueKind != JsonValueKind.Object || !root.TryGetProperty("inkSaveVersion", out _) || !root.TryGetProperty("variablesState", out JsonElement vars))
                     throw new StoryException("ink save format incorrect, can't load.");
                 story.variablesState.Read(vars);
-                if (story.rootContainer != null) story.ReadFlow(root);
+                story.ReadFlow(root);
             }
         }
     }

@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Numerics;
 using System.Text;
 using System.Text.Json;
 
@@ -13,7 +14,7 @@ namespace Ink.Runtime
 {
     public partial class Story
     {
-        internal class Frame
+        class Frame
         {
             public Container container;
             public int index;
@@ -21,11 +22,11 @@ namespace Ink.Runtime
             public readonly Dictionary<string, object> temps = new Dictionary<string, object>();
         }
 
-        internal Container rootContainer;
-        internal readonly List<Frame> frames = new List<Frame>();
-        internal readonly Dictionary<string, int> visitCounts = new Dictionary<string, int>();
-        internal readonly List<Choice> choices = new List<Choice>();
-        internal int turnIndex;
+        Container rootContainer;
+        readonly List<Frame> frames = new List<Frame>();
+        readonly Dictionary<string, int> visitCounts = new Dictionary<string, int>();
+        readonly List<Choice> choices = new List<Choice>();
+        int turnIndex;
         readonly List<object> evalStack = new List<object>();
         readonly List<StringBuilder> strings = new List<StringBuilder>();
         readonly List<string> tags = new List<string>();
@@ -37,19 +38,11 @@ namespace Ink.Runtime
         public bool canContinue => Top.container != null;
         public string currentText => text;
         public List<string> currentTags => new List<string>(lineTags);
-        public List<Choice> currentChoices
-        {
-            get
-            {
-                var shown = new List<Choice>();
-                foreach (Choice c in choices) shown.Add(c);
-                return shown;
-            }
-        }
+        public List<Choice> currentChoices => new List<Choice>(choices);
 
         Frame Top => frames[frames.Count - 1];
 
-        internal void GoToStart()
+        void GoToStart()
         {
             frames.Clear();
             frames.Add(new Frame { type = FrameType.Tunnel });
@@ -352,41 +345,28 @@ namespace Ink.Runtime
             }
             if (a is bool ab) a = ab ? 1 : 0;
             if (b is bool bb) b = bb ? 1 : 0;
-            if (a is int i && b is int j)
-            {
-                switch (op)
-                {
-                    case "+": return i + j;
-                    case "-": return i - j;
-                    case "*": return i * j;
-                    case "/": return i / j;
-                    case "%": return i % j;
-                    case "==": return i == j;
-                    case "!=": return i != j;
-                    case "<": return i < j;
-                    case ">": return i > j;
-                    case "<=": return i <= j;
-                    case ">=": return i >= j;
-                    case "MIN": return Math.Min(i, j);
-                    case "MAX": return Math.Max(i, j);
-                }
-            }
-            float x2 = Convert.ToSingle(a, CultureInfo.InvariantCulture), y2 = Convert.ToSingle(b, CultureInfo.InvariantCulture);
+            if (a is int i && b is int j) return Arithmetic(op, i, j);
+            return Arithmetic(op, Convert.ToSingle(a, CultureInfo.InvariantCulture), Convert.ToSingle(b, CultureInfo.InvariantCulture));
+        }
+
+        // Two ints give an int, as in ink; otherwise both are floats.
+        static object Arithmetic<T>(string op, T x, T y) where T : INumber<T>
+        {
             switch (op)
             {
-                case "+": return x2 + y2;
-                case "-": return x2 - y2;
-                case "*": return x2 * y2;
-                case "/": return x2 / y2;
-                case "%": return x2 % y2;
-                case "==": return x2 == y2;
-                case "!=": return x2 != y2;
-                case "<": return x2 < y2;
-                case ">": return x2 > y2;
-                case "<=": return x2 <= y2;
-                case ">=": return x2 >= y2;
-                case "MIN": return Math.Min(x2, y2);
-                default: return Math.Max(x2, y2);
+                case "+": return x + y;
+                case "-": return x - y;
+                case "*": return x * y;
+                case "/": return x / y;
+                case "%": return x % y;
+                case "==": return x == y;
+                case "!=": return x != y;
+                case "<": return x < y;
+                case ">": return x > y;
+                case "<=": return x <= y;
+                case ">=": return x >= y;
+                case "MIN": return T.Min(x, y);
+                default: return T.Max(x, y);
             }
         }
 
@@ -412,7 +392,7 @@ namespace Ink.Runtime
         }
 
         // The position (every frame's container path and index, with its temporaries), visit counts, turn and the
-        // choices on offer, written beside the variables as ink's save does.
+        // choices on offer, written beside the variables in the places that ink's save gives them.
         internal void WriteFlow(Utf8JsonWriter w)
         {
             w.WriteStartObject("flows");
@@ -425,17 +405,14 @@ namespace Ink.Runtime
             {
                 w.WriteStartObject();
                 if (f.container != null) { w.WriteString("cPath", f.container.path); w.WriteNumber("idx", f.index); }
-                w.WriteBoolean("exp", false);
                 w.WriteNumber("type", (int)f.type);
                 w.WritePropertyName("temp");
                 VariablesState.WriteValues(w, f.temps);
                 w.WriteEndObject();
             }
             w.WriteEndArray();
-            w.WriteNumber("threadIndex", 0);
             w.WriteEndObject();
             w.WriteEndArray();
-            w.WriteNumber("threadCounter", 0);
             w.WriteEndObject();
             w.WriteStartArray("currentChoices");
             foreach (Choice c in choices)
@@ -449,7 +426,6 @@ namespace Ink.Runtime
             w.WriteEndArray();
             w.WriteEndObject();
             w.WriteEndObject();
-            w.WriteString("currentFlowName", "DEFAULT_FLOW");
             w.WriteStartObject("visitCounts");
             foreach (KeyValuePair<string, int> kv in visitCounts) w.WriteNumber(kv.Key, kv.Value);
             w.WriteEndObject();
