@@ -119,10 +119,7 @@ namespace Ink.Runtime
                     if (evaluating) Push(obj); else Write(Text(obj), line);
                     return true;
                 case VariableRead r:
-                    object value = null;
-                    if (!Top.temps.TryGetValue(r.name, out value)) value = variablesState[r.name];
-                    if (value == null) throw new StoryException("Variable not found: " + r.name);
-                    Push(value);
+                    Push(Variable(r.name) ?? throw new StoryException("Variable not found: " + r.name));
                     return true;
                 case VisitRead v:
                     Push(Visits(Container.Resolve(Top.container, rootContainer, v.target) as Container));
@@ -208,9 +205,7 @@ namespace Ink.Runtime
             string path = d.target;
             if (d.toVariable)
             {
-                object target = null;
-                if (!Top.temps.TryGetValue(d.target, out target)) target = variablesState[d.target];
-                if (!(target is DivertTarget dt)) throw new StoryException("Divert to a variable that holds no divert target: " + d.target);
+                if (!(Variable(d.target) is DivertTarget dt)) throw new StoryException("Divert to a variable that holds no divert target: " + d.target);
                 path = dt.path;
             }
             object found = Container.Resolve(Top.container, rootContainer, path);
@@ -294,6 +289,9 @@ namespace Ink.Runtime
             choices.Clear();
             for (int i = 0; i < visible.Count; i++) { visible[i].index = i; choices.Add(visible[i]); }
         }
+
+        // A temporary of the current frame, else a global; null when neither exists.
+        object Variable(string name) => Top.temps.TryGetValue(name, out object value) ? value : variablesState[name];
 
         int Visits(Container c) => c != null && visitCounts.TryGetValue(c.path, out int n) ? n : 0;
 

@@ -59,7 +59,7 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<JsonElement> Items(JsonElement owner, string name) =>
+        internal static IEnumerable<JsonElement> Items(JsonElement owner, string name) =>
             Get(owner, name).ValueKind == JsonValueKind.Array ? Get(owner, name).EnumerateArray() : Enumerable.Empty<JsonElement>();
 
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
@@ -106,7 +106,7 @@ namespace UnityEngine
             return type.IsInstanceOfType(asset) ? asset : null;
         }
 
-        internal static JsonElement Get(JsonElement owner, string name) =>
+        static JsonElement Get(JsonElement owner, string name) =>
             owner.ValueKind == JsonValueKind.Object && owner.TryGetProperty(name, out JsonElement value) ? value : default;
 
         static Type FindType(string name)
@@ -159,7 +159,7 @@ namespace UnityEngine
         {
             if (depth >= 10) return null;
             Object asset = type == typeof(TextAsset) ? new TextAsset(Get(json, "text").ValueKind == JsonValueKind.String ? Get(json, "text").GetString() : "")
-                : type == typeof(AssetBundleManifest) ? new AssetBundleManifest(Get(json, "bundles"))
+                : type == typeof(AssetBundleManifest) ? new AssetBundleManifest(json)
                 : typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract ? (Object)Activator.CreateInstance(type, true) : null;
             if (Get(json, "name").ValueKind == JsonValueKind.String && asset != null) asset.name = Get(json, "name").GetString();
             if (!(asset is ScriptableObject)) return asset;
@@ -202,14 +202,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, string[]> bundles = new Dictionary<string, string[]>();
 
-        internal AssetBundleManifest(JsonElement list)
+        internal AssetBundleManifest(JsonElement fields)
         {
-            if (list.ValueKind != JsonValueKind.Array) return;
-            foreach (JsonElement b in list.EnumerateArray())
-            {
-                JsonElement d = AssetBundle.Get(b, "dependencies");
-                bundles[b.GetProperty("name").GetString()] = d.ValueKind == JsonValueKind.Array ? d.EnumerateArray().Select(x => x.GetString()).ToArray() : new string[0];
-            }
+            foreach (JsonElement b in AssetBundle.Items(fields, "bundles"))
+                bundles[b.GetProperty("name").GetString()] = AssetBundle.Items(b, "dependencies").Select(d => d.GetString()).ToArray();
         }
 
         // Direct and indirect dependencies, as Unity gives them.
