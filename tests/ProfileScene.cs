@@ -121,6 +121,21 @@ public static class ProfileScene
         return item;
     }
 
+    // A start on the data folder whose player names itself in its profile (uploaded as the profile closes); its uid is given back.
+    public static string NamedAccount(string dataDir, string nickname)
+    {
+        string uid = null;
+        Lobby(dataDir, (log, lobby) =>
+        {
+            ProfileItem2 profile = OpenProfile(lobby);
+            TypeNickname(profile, nickname);
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            uid = Account.Current.Email;
+        });
+        return uid;
+    }
+
     // The nickname typed into the nickname popup that the profile's header opens.
     public static void TypeNickname(ProfileItem2 item, string nickname)
     {

@@ -42,15 +42,7 @@ public class ProfileTests
     public void AFriendRequestByUidIsAcceptedByTheOtherAccountThenFavouredUnfavouredAndDeleted()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.TypeNickname(profile, "Bob");
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            bob = Account.Current.Email;
-        });
+        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = ProfileScene.NamedAccount(dir, "Bob"), ann = null;
         var bobsDevice = ServerTests.DeviceFiles(dir);
 
         // Ann, on another device of the same server, asks by uid: a short one and her own are refused, Bob's is sent.
@@ -111,16 +103,9 @@ public class ProfileTests
     public void ALetterAndDiamondsToAFriendWaitInTheFriendsInboxAndOpenFromHerFriendsPage()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
+        string dir = ProfileScene.AccountWithAFinishedChapter(), ann = null;
         using IDisposable data = ProfileScene.ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.TypeNickname(profile, "Bob");
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            bob = Account.Current.Email;
-        });
+        string bob = ProfileScene.NamedAccount(dir, "Bob");
         var bobsDevice = ServerTests.DeviceFiles(dir);
         ServerTests.SwitchDevice(dir);
         ProfileScene.AccountWithAFinishedChapter(dir);
