@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Debug, which prints to the console with a prefix.
+// Stand-in of the Unity engine: Debug, which prints to the console with a prefix. A line logged on another thread
+// is printed on the main thread at the next frame, so the console is written by one thread only.
 using System;
 
 namespace UnityEngine
@@ -7,8 +8,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-
-        static void Write(string prefix, object message) => Console.WriteLine("[" + prefix + "] " + (message ?? "Null"));
+        static void Write(string prefix, object message)
+        {
+            string line = "[" + prefix + "] " + (message ?? "Null");
+            if (Engine.OnMainThread) Console.WriteLine(line);
+            else Engine.Post(() => Console.WriteLine(line));
+        }
 
         public static void Log(object message) => Write("Log", message);
         public static void Log(object message, Object context) => Write("Log", message);

@@ -99,6 +99,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             posted.Clear();
+            mainThread = Environment.CurrentManagedThreadId;
             SceneManager.Reset();
             PlayerPrefs.ClearCache();
             Time.Reset();

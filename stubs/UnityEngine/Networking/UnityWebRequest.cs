@@ -3,8 +3,8 @@
 // 127.0.0.1 is sent to http://127.0.0.1:<port>/<original host>/<path and query> instead, where
 // <port> is the setting GAME_WEB_PORT (default 9, where nothing listens). With nothing listening
 // the request fails fast with a connection error, as an absent server does. A file:// URL is read
-// from disk (an absent file answers 404, as a server would). The call runs on a Task; its operation
-// is done when the call ends, and coroutines poll isDone.
+// from disk on the next frame (an absent file answers 404, as a server would). An HTTP call runs on a
+// Task; its operation is done when the call ends, and coroutines poll isDone.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -67,23 +67,25 @@ namespace UnityEngine.Networking
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             operation = new UnityWebRequestAsyncOperation { webRequest = this };
-            Task.Run(Send);
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri file) && file.IsFile) Engine.Post(() => Read(file.LocalPath));
+            else Task.Run(Send);
             return operation;
+        }
+
+        void Read(string path)
+        {
+            bool found = System.IO.File.Exists(path);
+            responseCode = found ? 200 : 404;
+            if (downloadHandler != null) downloadHandler.received = found ? System.IO.File.ReadAllBytes(path) : new byte[0];
+            if (!found) failure = "HTTP/1.1 404 Not Found";
+            done = true;
+            operation.SetDone();
         }
 
         async Task Send()
         {
             try
             {
-                if (Uri.TryCreate(url, UriKind.Absolute, out Uri file) && file.IsFile)
-                {
-                    bool found = System.IO.File.Exists(file.LocalPath);
-                    byte[] content = found ? await System.IO.File.ReadAllBytesAsync(file.LocalPath, cancel.Token) : new byte[0];
-                    responseCode = found ? 200 : 404;
-                    if (downloadHandler != null) downloadHandler.received = content;
-                    if (!found) failure = "HTTP/1.1 404 Not Found";
-                    return;
-                }
                 Uri target = LocalTarget(url);
                 if (target == null) { failure = "Cannot resolve destination host"; return; }
                 using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), target);
