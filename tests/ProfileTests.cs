@@ -41,15 +41,7 @@ public class ProfileTests
     public void AFriendRequestByUidIsAcceptedByTheOtherAccountThenFavouredUnfavouredAndDeleted()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = null, ann = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.TypeNickname(profile, "Bob");
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            bob = Account.Current.Email;
-        });
+        string dir = ProfileScene.AccountWithAFinishedChapter(), bob = ProfileScene.NamedAccount(dir, "Bob"), ann = null;
         var bobsDevice = HostRun.DeviceFiles(dir);
 
         // Ann, on another device of the same server, asks by uid: a short one and her own are refused, Bob's is sent.
@@ -104,6 +96,79 @@ public class ProfileTests
         });
     }
 
+    // Bob writes to his friend Ann and gives her five of his diamonds; her friends page opens his letter in the letter popup
+    // and her incoming gift in the gift popup, and both leave her inbox once read and collected.
+    [Fact]
+    public void ALetterAndDiamondsToAFriendWaitInTheFriendsInboxAndOpenFromHerFriendsPage()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), ann = null;
+        using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
+        string bob = ProfileScene.NamedAccount(dir, "Bob");
+        var bobsDevice = HostRun.DeviceFiles(dir);
+        HostRun.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ann = Account.Current.Email;
+            ProfileScene.RequestFriendByUid(ProfileScene.OpenProfile(lobby), bob);
+        });
+        var annsDevice = HostRun.DeviceFiles(dir);
+
+        // Bob answers her request with his own, then writes and gives through her options on his friends page.
+        HostRun.SwitchDevice(dir, bobsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.RequestFriendByUid(profile, ann);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            Engine.RunFrames(5);
+            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            Button options() => Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton;
+            options().onClick.Invoke();
+            LobbyUserInterface.Instance.friendsPopup.OnSendMessage();
+            Engine.RunFrames(20);
+            PopupProfileMessageInput input = CommonUserInterface.Instance.popupProfileMessageInput;
+            input.textInput.text = "Hello Ann";
+            input.OnEndEdit();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            options().onClick.Invoke();
+            LobbyUserInterface.Instance.friendsPopup.OnSendSimple();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
+        });
+
+        HostRun.SwitchDevice(dir, annsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            FriendsLetterPopupManager letter = LobbyUserInterface.Instance.friendsLetterPopup;
+            Assert.True(Engine.RunUntil(() => letter.messageText.text.Length > 0, 120));
+            Assert.Equal("Hello Ann", letter.messageText.text);
+            Assert.Equal("Bob", letter.friendTitleText.text);
+            letter.OnProceedClick();
+            Engine.RunFrames(60);
+            Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "incommingGiftsCountText").text);
+            profile.CollectIncomingGifts();
+            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
+            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
+            Assert.Equal("Bob", gift.friendTitleText.text);
+            gift.OnProceedClick();
+            Engine.RunFrames(60);
+            Assert.Equal(25, Account.Current.FirstTypeGained.GetValue());
+            // What was read and collected is no longer in her inbox.
+            ProfileScene.OpenProfile(lobby);
+            SocialInbox inbox = Account.Current.CurrentSession.DropChanceTable;
+            Assert.Empty(inbox.Messages);
+            Assert.Empty(inbox.GiftsReceived);
+        });
+    }
+
     [Fact]
     public void BadgesAnnounceAndLockAnAchievementOpensItsPopupAndTheHallOfFameListsTheServersProfiles()
     {
@@ -111,13 +176,7 @@ public class ProfileTests
         string dir = ProfileScene.AccountWithAFinishedChapter();
         // Badge 9 comes with a run of one day of play, badge 0 with five diamonds' worth of shopping.
         using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"sbdg9\", \"v\": 1}, {\"id\": \"sbdg0\", \"v\": 5}]}");
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.TypeNickname(profile, "Cleo");
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-        });
+        ProfileScene.NamedAccount(dir, "Cleo");
         HostRun.SwitchDevice(dir);
         ProfileScene.AccountWithAFinishedChapter(dir);
         ProfileScene.Lobby(dir, (log, lobby) =>
@@ -238,15 +297,7 @@ public class ProfileTests
     public void TheProfanityFilterFromTheProfileBundleRefusesARudeNickname()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            uid = Account.Current.Email;
-            ProfileScene.TypeNickname(profile, "So Rude!");
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-        });
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = ProfileScene.NamedAccount(dir, "So Rude!");
         // A refused profile is uploaded marked "off", which keeps it out of others' view.
         Assert.Equal(1, ProfileScene.ServerProfile(dir, uid)["off"].AsInt);
     }

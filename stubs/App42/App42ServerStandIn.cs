@@ -18,7 +18,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         static JSONObject A(string uid) => L.Open(uid);
 
         // One reply shape per request type: (top-level request, the request's "p", uid of the batch) -> the reply's "p".
-        public static readonly Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>> Replies = new Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>>
+        static readonly Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>> Replies = new Dictionary<string, Func<JSONObject, JSONObject, string, JSONObject>>
         {
             ["registerUser"] = (req, p, uid) => O("uid", uid, "psk", string.IsNullOrEmpty(req["psk"]) ? NewId() : (string)req["psk"]),
             ["getPurchasingBalance"] = (req, p, uid) => O("purchasingBalance", L.Table("products")),
@@ -34,12 +34,12 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderByDescending(a => a["frds"].Count).Select(a => (string)a["uid"]))),
             ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", Profiles(Uids(A(uid)["frds"]))),
             ["getUserPublicProfile"] = PublicProfile,
-            ["basicSync"] = BasicSync,
             ["emailSubscribe"] = (req, p, uid) => { A(uid)["eml"] = (string)p["eml"] ?? ""; return O(); },
             ["emailUnsubscribe"] = (req, p, uid) => { A(uid)["eml"] = ""; return O(); },
             ["processTransaction"] = Transaction,
-            ["startPlayChapter"] = (req, p, uid) => O("rsl", 0, "uid", uid),
-            ["premiumChoice"] = (req, p, uid) => O("rsl", 0, "uid", uid),
+            // The client reads a reply's "uid" only beside a "sig", which this server never gives.
+            ["startPlayChapter"] = (req, p, uid) => O("rsl", 0),
+            ["premiumChoice"] = (req, p, uid) => O("rsl", 0),
             ["consumeEnergy"] = (req, p, uid) => O("rsl", ConsumeEnergy(A(uid))),
             ["getIncentAdReward"] = (req, p, uid) => O("rwt", p["rwt"].AsInt, "amt", Credit(A(uid), "h", L.Row("adRewards", "rwt", p["rwt"])["amt"].AsInt)),
             ["spinWheel"] = Spin,
@@ -155,10 +155,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             JSONObject a = A(uid);
             JSONArray prizes = L.Table("wheel");
             if (a["spns"].AsInt <= 0 || prizes.Count == 0) return O("rsl", 0);
-            int total = 0;
-            for (int i = 0; i < prizes.Count; i++) total += prizes[i]["w"] == null ? 1 : prizes[i]["w"].AsInt;
-            int draw = new System.Random().Next(total), n = 0;
-            while (n < prizes.Count - 1 && (draw -= prizes[n]["w"] == null ? 1 : prizes[n]["w"].AsInt) >= 0) n++;
+            int Weight(int i) => prizes[i]["w"] == null ? 1 : prizes[i]["w"].AsInt;
+            int draw = new System.Random().Next(Enumerable.Range(0, prizes.Count).Sum(Weight)), n = 0;
+            while (n < prizes.Count - 1 && (draw -= Weight(n)) >= 0) n++;
             JSONNode prize = prizes[n];
             int it = prize["it"].AsInt, amount = prize["a"].AsInt;
             a["spns"] = a["spns"].AsInt - 1;
@@ -227,11 +226,16 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (other != null && ServerLedger.Has(a["freq"], other["uid"])) Befriend(a, other);
             if (ops["frrjctpid"] != null) ServerLedger.Drop(a["freq"], ops["frrjctpid"]);
             if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
+            // Letters and diamond gifts to a friend wait in the friend's inbox until read (frcmpid) or collected (frcgft).
+            if (Friend(a, ops["frsmpid"]) is JSONObject reader) Post(reader, "msgs", a, "msg64", ops["frsmmsg64"]);
+            if (ops["frsendh"] != null) result["frsendhres"] = GiveDiamonds(a, Friend(a, ops["frsendh"]));
+            Take(a, "msgs", ops["frcmpid"], ops["frcmpidsuid"]);
+            if (Take(a, "gfts", ops["frcgft"], ops["frcgftsuid"]) is JSONObject gift) Credit(a, "h", gift["gft"]["h"].AsInt);
             // The run of days in a row on which the account asked for its profile, less one.
             long day = ServerLedger.Now / 86400;
             if (a["pday"].AsLong != day) { a["drs"] = a["pday"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["pday"] = day; }
             JSONObject own = Public(a);
-            own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"]))), "fdiood", 1,
+            own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"])), "msgs", Inbox(a["msgs"], "msg64"), "gfts", Inbox(a["gfts"], "gft")), "fdiood", 1,
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
             JSONObject reply = O("prof", own);
             if (result.Count > 0) reply["ops"] = result;
@@ -246,6 +250,45 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (ServerLedger.Has(a["freq"], target["uid"])) Befriend(a, target);
             else if (!ServerLedger.Has(a["frds"], target["uid"])) ServerLedger.Put(target, "freq", a["uid"]);
             return 1;
+        }
+
+        static JSONObject Friend(JSONObject a, string uid) => ServerLedger.Has(a["frds"], uid) ? L.Find(uid) : null;
+
+        // A gift of the general balance's "shamt" diamonds, paid by the giver: 1 when it is sent; 10 (which the client shows
+        // as not sent) when the giver has fewer or the other is no friend.
+        static int GiveDiamonds(JSONObject a, JSONObject friend)
+        {
+            int amount = L.Row("generalBalance", "id", "shamt")["v"].AsInt;
+            if (friend == null || amount <= 0 || a["h"].AsInt < amount) return 10;
+            Credit(a, "h", -amount);
+            Post(friend, "gfts", a, "gft", O("type", 0, "h", amount));
+            return 1;
+        }
+
+        // An inbox entry: its sender's uid, its own id ("csuid", which the client names when it reads or collects it), its content.
+        static void Post(JSONObject to, string inbox, JSONObject from, string field, JSONNode content) =>
+            to[inbox].Add(O("from", (string)from["uid"], "csuid", NewId(), field, content));
+
+        static JSONObject Take(JSONObject a, string inbox, string from, string id)
+        {
+            JSONNode list = a[inbox];
+            for (int i = 0; i < list.Count; i++) if (list[i]["from"] == from && list[i]["csuid"] == id) return list.Remove(i).AsObject;
+            return null;
+        }
+
+        // The inbox as the client reads it: each entry is its sender's profile with the entry's id and content.
+        static JSONArray Inbox(JSONNode list, string field)
+        {
+            var shown = new JSONArray();
+            for (int i = 0; i < list.Count; i++)
+                if (L.Find(list[i]["from"]) is JSONObject sender)
+                {
+                    JSONObject entry = Public(sender);
+                    entry["csuid"] = list[i]["csuid"];
+                    entry[field] = list[i][field];
+                    shown.Add(entry);
+                }
+            return shown;
         }
 
         static void Befriend(JSONObject a, JSONObject b)
