@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 
 public static class HostRun
@@ -89,9 +88,8 @@ public static class HostRun
     public static string Run(int frames, Action<StringWriter> more = null, string dataDir = null)
     {
         NewProcess(dataDir ?? NewDataDir("host"));
-        UnityEngine.Object.DontDestroyOnLoad(new GameObject("RealTimeFrames", typeof(RealTimeFrames)));
         TextWriter console = Console.Out;
-        var log = new RunLog();
+        var log = new StringWriter();
         Console.SetOut(log);
         try
         {
@@ -123,28 +121,4 @@ public static class HostRun
 
     // A text of the client's text table, in the selected language.
     public static string Text(string key) => LocalizedTextProvider.Default.GetDecodedTextByKeySelected(key);
-
-    // The log of a run: the frame loop writes it and so do pool threads (a task's continuation in the game), while the
-    // test reads it between frames; each write and each read holds the log.
-    sealed class RunLog : StringWriter
-    {
-        public override void Write(char value) { lock (this) base.Write(value); }
-        public override void Write(string value) { lock (this) base.Write(value); }
-        public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
-        public override void Write(ReadOnlySpan<char> buffer) { lock (this) base.Write(buffer); }
-        public override void WriteLine(string value) { lock (this) base.WriteLine(value); }
-        public override void WriteLine(ReadOnlySpan<char> buffer) { lock (this) base.WriteLine(buffer); }
-        public override string ToString() { lock (this) return base.ToString(); }
-    }
-
-    // The engine's frames take no time here, while a bundle's download (a file of the CDN folder) ends on a pool thread
-    // in real time. While the bundle manager has operations under way, each frame lets a millisecond pass, as the
-    // engine's own frame of 33 ms would, so that a wait of some hundred frames for a download is as many milliseconds.
-    sealed class RealTimeFrames : MonoBehaviour
-    {
-        void Update()
-        {
-            if (AssetBundles.AssetBundleManager.IsBusy()) Thread.Sleep(1);
-        }
-    }
 }

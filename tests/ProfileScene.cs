@@ -134,6 +134,16 @@ public static class ProfileScene
         return uid;
     }
 
+    // The profile's friends page (its first opening explains it in a popup, whose button goes on).
+    public static ContentFriendsPage OpenFriendsPage(ProfileItem2 item)
+    {
+        ContentFriendsPage page = Get<ContentFriendsPage>(item, "contentFriendsPage");
+        item.FadeIn(page.gameObject);
+        Engine.RunFrames(5);
+        Popup()?.buttonPositive.onClick.Invoke();
+        return page;
+    }
+
     // The nickname typed into the nickname popup that the profile's header opens.
     public static void TypeNickname(ProfileItem2 item, string nickname)
     {

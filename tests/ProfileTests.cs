@@ -63,9 +63,7 @@ public class ProfileTests
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
-            Engine.RunFrames(5);
-            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            ContentFriendsPage page = ProfileScene.OpenFriendsPage(profile);
             FriendsPopupManager options = LobbyUserInterface.Instance.friendsPopup;
             ContentFriendItem row = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>());
             SocialInbox inbox() => Account.Current.CurrentSession.DropChanceTable;
@@ -75,7 +73,7 @@ public class ProfileTests
             Engine.RunFrames(60);
             Assert.Equal("Ann", Assert.Single(inbox().Friends).Nickname);
             Assert.Empty(inbox().Requests);
-            Assert.Same(row.transform.parent, ProfileScene.Get<Transform>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "contentFriendsTransform"));
+            Assert.Same(row.transform.parent, ProfileScene.Get<Transform>(page, "contentFriendsTransform"));
 
             GameObject heart = ProfileScene.Get<GameObject>(row, "isFavoriteFriendImage");
             row.showFriendRequestOptionsButton.onClick.Invoke();
@@ -121,9 +119,7 @@ public class ProfileTests
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.RequestFriendByUid(profile, ann);
-            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
-            Engine.RunFrames(5);
-            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            ProfileScene.OpenFriendsPage(profile);
             Button options() => Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton;
             options().onClick.Invoke();
             LobbyUserInterface.Instance.friendsPopup.OnSendMessage();
@@ -146,14 +142,15 @@ public class ProfileTests
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
+            ContentFriendsPage page = ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage");
+            profile.FadeIn(page.gameObject);
             FriendsLetterPopupManager letter = LobbyUserInterface.Instance.friendsLetterPopup;
             Assert.True(Engine.RunUntil(() => letter.messageText.text.Length > 0, 120));
             Assert.Equal("Hello Ann", letter.messageText.text);
             Assert.Equal("Bob", letter.friendTitleText.text);
             letter.OnProceedClick();
             Engine.RunFrames(60);
-            Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage"), "incommingGiftsCountText").text);
+            Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(page, "incommingGiftsCountText").text);
             profile.CollectIncomingGifts();
             FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
             Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
@@ -264,9 +261,7 @@ public class ProfileTests
 
             // Card 0's options, from the friends page's card section, offer to break a copy; the card's frames come from
             // its bundle.
-            profile.FadeIn(ProfileScene.Get<ContentFriendsPage>(profile, "contentFriendsPage").gameObject);
-            Engine.RunFrames(5);
-            ProfileScene.Popup()?.buttonPositive.onClick.Invoke();
+            ProfileScene.OpenFriendsPage(profile);
             profile.OnCardClickFromFriends(0);
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
