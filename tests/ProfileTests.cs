@@ -173,7 +173,20 @@ public class ProfileTests
         string dir = ProfileScene.AccountWithAFinishedChapter();
         // Badge 9 comes with a run of one day of play, badge 0 with five diamonds' worth of shopping.
         using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"sbdg9\", \"v\": 1}, {\"id\": \"sbdg0\", \"v\": 5}]}");
-        ProfileScene.NamedAccount(dir, "Cleo");
+        string cleo = ProfileScene.NamedAccount(dir, "Cleo"), dan = null;
+        var cleosDevice = HostRun.DeviceFiles(dir);
+        // Dan, who has finished two chapters, and Cleo become friends.
+        HostRun.SwitchDevice(dir);
+        HostRun.SavedAccount(dir, account => { account.AddUnlockedId(1); account.GetStorySave2(10, 0).State.Flags = 3; });
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Dan");
+            dan = Account.Current.Email;
+            ProfileScene.RequestFriendByUid(profile, cleo);
+        });
+        HostRun.SwitchDevice(dir, cleosDevice);
+        ProfileScene.Lobby(dir, (log, lobby) => ProfileScene.RequestFriendByUid(ProfileScene.OpenProfile(lobby), dan));
         HostRun.SwitchDevice(dir);
         ProfileScene.AccountWithAFinishedChapter(dir);
         ProfileScene.Lobby(dir, (log, lobby) =>
@@ -209,14 +222,22 @@ public class ProfileTests
             Assert.EndsWith("Reader achievdesc", ProfileScene.Popup().textBody.text);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
 
-            // The hall of fame lists the profiles that the server holds: Cleo's and one's own.
+            // The hall of fame lists the profiles that the server holds, the most friends first: Cleo's and Dan's, then
+            // one's own.
             profile.OnHallOfFameClick();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Engine.RunFrames(60);
             ContentHallOfFameItem[] entries = UnityEngine.Object.FindObjectsOfType<ContentHallOfFameItem>();
-            Assert.Equal(2, entries.Length);
+            Assert.Equal(3, entries.Length);
             Assert.Contains("Cleo", Account.Current.Profiles.ConvertAll(p => p.Nickname));
+            Assert.Equal(Account.Current.Email, Account.Current.Profiles[2].Footer);
+
+            // Dan's entry opens his profile: his chapter count, and no edit buttons.
+            profile.OpenCustomProfileFromHallOfFame(Account.Current.Profiles.Find(p => p.Nickname == "Dan"));
+            Assert.True(Engine.RunUntil(() => profile.activePageType == ProfileItem2.PageType.HallOfFameProfile, 120));
+            Assert.Equal("2", profile.totalChapters.text);
+            Assert.False(ProfileScene.Get<GameObject>(profile, "editCredoButton").activeSelf);
         });
     }
 

@@ -31,7 +31,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["checkForUpdates"] = (req, p, uid) => O("minr", 0, "maxr", 0, "maxrf", 0),
             ["getStartedChapters"] = (req, p, uid) => O("sc", new JSONArray()),
             ["getStoryRankings"] = (req, p, uid) => O("votes", L.Table("rankings")),
-            ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderByDescending(a => a["frds"].Count).Select(a => (string)a["uid"]))),
+            ["getHallOfFame"] = (req, p, uid) => O("hof", Profiles(L.All.Where(a => a["prof"] is JSONObject).OrderBy(a => a["frds"].Count).Select(a => (string)a["uid"]))),
             ["updateUserPublicProfileFriends"] = (req, p, uid) => O("frds", Profiles(Uids(A(uid)["frds"]))),
             ["getUserPublicProfile"] = PublicProfile,
             ["emailSubscribe"] = (req, p, uid) => { A(uid)["eml"] = (string)p["eml"] ?? ""; return O(); },
@@ -239,7 +239,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
             JSONObject reply = O("prof", own);
             if (result.Count > 0) reply["ops"] = result;
-            if (L.Find(ops["cuspid"]) is JSONObject shown) reply["profRand"] = Public(shown);
+            if (L.Find(ops["cuspid"]) is JSONObject shown) { reply["profRand"] = Public(shown); reply["profRand"]["rand"] = 1; }
             return reply;
         }
 
