@@ -448,7 +448,7 @@ public partial class Account
 	}
 
 	/// <summary>
-	/// The social do-not-disturb state that SetSoundMuted writes on the current session.
+	/// True when there is a current session and its BodyComponents (saved as socdnd) is 1, as SetSoundMuted(true) sets it.
 	/// </summary>
 	public bool IsProfileLoaded()
 	{
@@ -456,7 +456,7 @@ public partial class Account
 	}
 
 	/// <summary>
-	/// Sound effects are off when their volume is zero, as IsFogCleared tells for the sound volume.
+	/// True when ScrollOffset (saved as sfxvol) is below 0.001.
 	/// </summary>
 	public bool IsNearZeroFraction()
 	{

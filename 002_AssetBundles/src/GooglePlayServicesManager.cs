@@ -4,7 +4,6 @@ using UnityEngine;
 // log-in attempt reports failure through OnGooglePlayServicesLoginFailed.
 public class GooglePlayServicesManager : MonoBehaviour
 {
-	public const string onGooglePlayServicesLoginSuccess = "OnGooglePlayServicesLoginSuccess";
 	public const string onGooglePlayServicesLoginFailed = "OnGooglePlayServicesLoginFailed";
 
 	private static GooglePlayServicesManager instance;

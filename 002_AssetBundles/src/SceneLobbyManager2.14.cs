@@ -234,8 +234,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			dictionary.Add(i, anthologyOrder[i]);
 		}
-		// Same ranking as in RebuildItemsEvery2nd: sorted by order value, with zero entries
-		// dropped.
+		// Sorted by order value, with zero entries dropped.
 		dictionary = dictionary.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value != 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
 		List<int> list = new List<int>();
 		List<int> list2 = new List<int>();

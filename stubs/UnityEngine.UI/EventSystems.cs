@@ -25,10 +25,6 @@ namespace UnityEngine.EventSystems
             set { systems.Remove(value); systems.Insert(0, value); }
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 
 

@@ -35,10 +35,7 @@ namespace UnityEngine.UI
             get { if (target == null) target = GetComponent<Graphic>(); return target as Image; }
         }
 
-        public virtual void Select()
-        {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
+        public virtual void Select() { }
 
     }
 
@@ -80,11 +77,9 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
         internal bool InGroup() { return toggleGroup != null && toggleGroup.isActiveAndEnabled && isActiveAndEnabled; }
 
-        private void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (on == value) return;
             on = value;
@@ -110,7 +105,7 @@ namespace UnityEngine.UI
             foreach (Toggle t in Members())
             {
                 if (t == toggle) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+                if (sendCallback) t.isOn = false; else t.Set(false, false);
             }
         }
 

@@ -41,7 +41,7 @@ namespace UnityEngine
             if (destroyed) return;
             if (running) { running = false; Engine.Call(this, "OnDisable"); }
             Engine.StopCoroutines(this, null);
-            Engine.CancelInvokes(this, null);
+            Engine.CancelInvokes(this);
             if (awoken) Engine.Call(this, "OnDestroy");
             destroyed = true;
             Engine.Unregister(this);
@@ -75,14 +75,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCoroutines(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
 
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         static int mainThread = Environment.CurrentManagedThreadId;
@@ -214,25 +214,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            if (repeat == 0f) throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
-            invokes.Add((owner, method, Time.time + time, repeat));
-        }
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) => invokes.Add((owner, method, Time.time + time));
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
+        internal static void CancelInvokes(MonoBehaviour owner) => invokes.RemoveAll(i => i.owner == (object)owner);
 
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
             {
                 if (i.at > Time.time || !invokes.Contains(i)) continue;
-                int index = invokes.IndexOf(i);
-                if (i.repeat > 0f) invokes[index] = (i.owner, i.method, i.at + i.repeat, i.repeat); else invokes.RemoveAt(index);
+                invokes.Remove(i);
                 if (!i.owner) continue;
                 if (FindMethod(i.owner.GetType(), i.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");

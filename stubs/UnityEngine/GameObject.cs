@@ -137,9 +137,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-
         internal static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays)
         {
             var map = new Dictionary<Object, Object>();

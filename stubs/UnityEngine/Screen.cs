@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class SleepTimeout
@@ -22,7 +21,7 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

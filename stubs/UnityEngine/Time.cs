@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -14,17 +12,15 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             deltaTime = step * timeScale;
             time += deltaTime;
-            unscaledTime += step;
             realtimeSinceStartup += step;
         }
 
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

@@ -17,7 +17,6 @@ namespace AssetBundles
 
 		private static string depotUrl = "";
 		private static List<string> subDepots = new List<string>();
-		private static int folderIndexHint;
 		private static AssetBundleManager instance;
 		private static ManifestOperation manifestOperation;
 
@@ -38,9 +37,9 @@ namespace AssetBundles
 			subDepots = cdnSubDepots ?? new List<string>();
 		}
 
+		// Each load is given its folder index, so the hint is not kept.
 		public static void SetFolderIndexHint(int folderIndex)
 		{
-			folderIndexHint = folderIndex;
 		}
 
 		public static string GetAssetBundleManifestPrefsKey(int folderIndex)

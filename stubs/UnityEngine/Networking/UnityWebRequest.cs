@@ -12,16 +12,12 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class DownloadHandler : IDisposable
     {
         internal byte[] received;
 
-        public byte[] data => received;
         public string text => received == null ? null : System.Text.Encoding.UTF8.GetString(received);
         public void Dispose() { }
     }
@@ -58,15 +54,13 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public long responseCode { get; private set; }
-        public bool isDone => done;
         public string error => failure;
         public float downloadProgress => done ? 1f : operation == null ? -1f : 0f;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri file) && file.IsFile) Engine.Post(() => Read(file.LocalPath));
             else Task.Run(Send);
             return operation;
@@ -75,7 +69,6 @@ namespace UnityEngine.Networking
         void Read(string path)
         {
             bool found = System.IO.File.Exists(path);
-            responseCode = found ? 200 : 404;
             if (downloadHandler != null) downloadHandler.received = found ? System.IO.File.ReadAllBytes(path) : new byte[0];
             if (!found) failure = "HTTP/1.1 404 Not Found";
             done = true;
@@ -91,7 +84,7 @@ namespace UnityEngine.Networking
                 using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), target);
                 using HttpResponseMessage response = await client.SendAsync(request, cancel.Token);
                 byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-                responseCode = (long)response.StatusCode;
+                long responseCode = (long)response.StatusCode;
                 if (downloadHandler != null) downloadHandler.received = body;
                 if (responseCode >= 400) failure = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
             }

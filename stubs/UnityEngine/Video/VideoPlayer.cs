@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine: UnityEngine.Video. No decoder is here: a player keeps its play
 // state in game time. Prepare with a clip (or a url) makes it prepared and reports
-// prepareCompleted at once; with neither it reports errorReceived. A clip plays for its length
-// (looping clips until Stop), then loopPointReached is raised the next time the state is read.
+// prepareCompleted at once; with neither it stays unprepared. A clip plays for its length
+// (looping clips until Stop); the play state is brought up to date when it is read.
 using System;
 
 namespace UnityEngine.Video
@@ -20,7 +20,6 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
         bool prepared;
         bool started;
@@ -30,8 +29,6 @@ namespace UnityEngine.Video
         VideoClip currentClip;
 
         public event EventHandler prepareCompleted;
-        public event EventHandler loopPointReached;
-        public event ErrorEventHandler errorReceived;
 
         public VideoSource source { get; set; }
         public string url { get; set; }
@@ -56,11 +53,7 @@ namespace UnityEngine.Video
         public void Prepare()
         {
             if (prepared) return;
-            if (currentClip == null && string.IsNullOrEmpty(url))
-            {
-                errorReceived?.Invoke(this, "VideoPlayer cannot play: no clip and no url");
-                return;
-            }
+            if (currentClip == null && string.IsNullOrEmpty(url)) return;
             prepared = true;
             prepareCompleted?.Invoke(this);
         }
@@ -87,7 +80,6 @@ namespace UnityEngine.Video
             if (Time.time - startedAt < end) return;
             if (isLooping) startedAt += (float)(end > 0 ? Math.Floor((Time.time - startedAt) / end) * end : Time.time - startedAt);
             else started = false;
-            loopPointReached?.Invoke(this);
         }
     }
 }
