@@ -53,6 +53,7 @@ public class AfterChapterTests
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
             Engine.RunFrames(5);
             Input.Tap();
+            StoryChapter.RatePopup().buttonNegative.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneRewardManager>() != null, 400));
             Engine.RunFrames(100);
             // A chapter's first reward, from the server's balance, counted up on the screen.
@@ -75,6 +76,52 @@ public class AfterChapterTests
             reward.OnContinueClick();
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
             Assert.Null(Object.FindObjectOfType<SceneRewardManager>());
+        }, ToLobby);
+    }
+
+    // The chapter's one line, shown once its tap prompt is there; a tap then ends the chapter on the rate popup.
+    static GenericPopupManager PlayToTheEnd()
+    {
+        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogNarratorManager>().Any(d => d.textBody.text.TrimEnd() == "The end."), 60));
+        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
+        Input.Tap();
+        return StoryChapter.RatePopup();
+    }
+
+    static int ServerEnergy() =>
+        SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "server-ledger.json")))[0]["e"].AsInt;
+
+    [Fact]
+    public void TheRatePopupRestartsTheEpisodeForOneEnergyAndWithoutEnergyComesBack()
+    {
+        using Cdn cdn = Content();
+        using var server = new ServerData(HostRun.NewDataDir("restartepisode"), LobbyScene.ServerTables("{\"h\": 5, \"e\": 1}"));
+        StoryChapter.Play(ShortChapter, story =>
+        {
+            GenericPopupManager confirm = CommonUserInterface.Instance.genericPopupTwoButtons;
+            PlayToTheEnd().buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => confirm.gameObject.activeInHierarchy, 30));
+            Assert.Equal(1, ServerEnergy());
+            confirm.buttonPositive.onClick.Invoke();
+            // The energy is taken and the app restarts into the lobby keeping the story; the chapter then starts again (with
+            // the key of the server's signed start) from its first line.
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneStoryManager>() == null, 300));
+            Assert.Equal(0, ServerEnergy());
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+            Assert.Equal(StoryChapter.Story, Account.Current.ActiveSlot);
+            StoryChapter.Start();
+            // The save that the chapter's end left is dropped as corrupt, with a notice that the player closes.
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+
+            // With no energy left, the game says so; its second button brings the rate popup back.
+            PlayToTheEnd().buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => confirm.gameObject.activeInHierarchy, 30));
+            confirm.buttonPositive.onClick.Invoke();
+            GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+            Assert.True(Engine.RunUntil(() => popup.gameObject.activeInHierarchy, 120));
+            Assert.Equal(HostRun.Text("areyousurerestartnotea"), popup.textBody.text);
+            popup.buttonClose.onClick.Invoke();
+            StoryChapter.RatePopup();
         }, ToLobby);
     }
 

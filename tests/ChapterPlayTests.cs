@@ -74,6 +74,10 @@ public class ChapterPlayTests
             Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
             Input.Tap();
+            // The chapter's end asks whether it was fun; its continue goes on to the reward scene.
+            GenericPopupManager rate = StoryChapter.RatePopup();
+            Assert.False(SceneStoryManager.anyChapterCompleted);
+            rate.buttonNegative.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
             Assert.Equal(StoryChapter.Story, SceneRewardManager.storyHeader.index);
             // Saved from the chosen branch on.
@@ -106,7 +110,7 @@ public class ChapterPlayTests
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<PlayerCharacterManager>().Length == 0, 30));
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
+            StoryChapter.RatePopup();
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
         });
     }
@@ -128,7 +132,7 @@ public class ChapterPlayTests
             Assert.Empty(Object.FindObjectsOfType<DialogReadInputManager>());
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => SceneStoryManager.anyChapterCompleted, 30));
+            StoryChapter.RatePopup();
         });
     }
 

@@ -60,20 +60,34 @@ public static class StoryChapter
         shop.SetActive(false);
         Object.DontDestroyOnLoad(shop);
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
+        Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
+        Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
+            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        try { more(Start()); }
+        catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
+    }
+
+    // The chapter starts in the story scene, with the key that the server's signed start would give, and is given
+    // back once its ink is loaded.
+    public static SceneStoryManager Start()
+    {
         Account.Current.ActiveSlot = Story;
         SceneStoryManager.chapterSecurityKey = Key;
         SceneStoryManager.anyChapterCompleted = false;
-
-        SceneStoryManager story = null;
-        Engine.RegisterScene("SceneStory" + Story, () => story = BuildStoryScene());
-        Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
         SceneManager.LoadScene("SceneStory" + Story);
         Engine.RunFrame();
         EventDispatcher.Instance.Dispatch("OnStorySplashManagerAssetsDownloadSuccess", 0f);
-        if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load\n" + log);
-        try { more(story); }
-        catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
+        SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
+        if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load");
+        return story;
+    }
+
+    // The rate popup that stands between the chapter's end and the reward scene, once it shows.
+    public static GenericPopupManager RatePopup()
+    {
+        GenericPopupManager rate = CommonUserInterface.Instance.genericPopupTwoButtonsGreen;
+        if (!Engine.RunUntil(() => rate.gameObject.activeInHierarchy, 90)) throw new Exception("no rate popup");
+        return rate;
     }
 
     public static bool Loaded(SceneStoryManager story) =>

@@ -921,8 +921,14 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chapterEnd:
-				LoadRewardScene();
-				step.StartPulse(0f, 1);
+				// The rate popup stands between the chapter's end and the reward scene: its continue or close steps the
+				// end on, and then the reward scene loads.
+				if (!isPopupOpen)
+				{
+					isPopupOpen = true;
+					StartCoroutine(BlurConnectingCoroutine());
+					StartCoroutine(LoadRewardSceneWhenDone(step));
+				}
 				break;
 			default:
 				if (step.ComponentHasEnded())
@@ -935,6 +941,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 		}
+	}
+
+	private IEnumerator LoadRewardSceneWhenDone(ComponentWrapper step)
+	{
+		yield return new WaitUntil(step.ComponentIsNullOrEnded);
+		LoadRewardScene();
 	}
 
 	private void PlayNarratorStep(ComponentWrapper step, StoryChoiceDialog dialog)
