@@ -243,8 +243,11 @@ public class LobbyTests
     public void SettingsSwitchSoundsAndGraphicsModeTakePromoCodesOnceAndDeleteTheProfile()
     {
         using Cdn cdn = LobbyScene.Content();
-        LobbyScene.StartInLobby(log =>
+        string dataDir = HostRun.NewDataDir("lobby");
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
+        LobbyScene.Run(dataDir, log =>
         {
+            LobbyScene.ToLobby(log);
             // Effects, then music, off (the settings as the screens without the account rows open them).
             CommonUserInterface.Instance.ShowSettings(false, false, false);
             PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
@@ -268,11 +271,18 @@ public class LobbyTests
             LobbyScene.LobbyLoaded(log);
             Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
             Assert.Equal(new[] { 0f, 0f }, new[] { Account.Current.PlaybackSpeed, Account.Current.ScrollOffset });
+        });
+
+        // The next start of the game on the same device keeps the lite mode.
+        LobbyScene.Run(dataDir, log =>
+        {
+            LobbyScene.LobbyLoaded(log);
+            Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
 
             // Promo codes: an empty field sends nothing, an unknown code is refused, the table's code (in any letter case)
             // credits its diamonds and energy, each shown with its amount, once: its second use is refused.
             Lobby.OnSettingsClick();
-            Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
             Assert.DoesNotContain("consumePromoCode", PromoCode("", log));
             Assert.Contains("consumePromoCode", PromoCode("nope", log));
             Assert.Equal(HostRun.Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);

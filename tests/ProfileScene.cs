@@ -41,7 +41,12 @@ public static class ProfileScene
             socialStatsLevelSprites = Names("level", 12), socialStatsRankSprites = Names("rank", 12),
             collectableCardRaritiesSprites = Names("rarity", 4), achievementLockedSprites = Names("achievlocked", 3),
             specialCurrenciesSprites = Names("sp", 3), completedAnthologiesForBadgesEn = "1",
-            socialStatsBadges = Enumerable.Range(0, 11).Select(i => new { sprites = new[] { "socialbadge" + i }, spritesLocked = new[] { "socialbadgelocked" + i } }),
+            // Badge 1 has a logo for each year an account can be created in, from 2018 on.
+            socialStatsBadges = Enumerable.Range(0, 11).Select(i => new
+            {
+                sprites = i == 1 ? Enumerable.Range(2018, 32).Select(year => "socialbadge1" + year).ToArray() : new[] { "socialbadge" + i },
+                spritesLocked = new[] { "socialbadgelocked" + i },
+            }),
         }));
         cdn.Bundle("abpd", Cdn.Asset<AssetProfileData>("assetProfileData", new
         {
@@ -107,7 +112,7 @@ public static class ProfileScene
     });
 
     // The profile opened from the lobby's profile button (its first use explains it in a popup, whose button goes on),
-    // run until it shows the session's profile.
+    // run until it shows the session's profile; the notice that its second use shows when no announcement waits is closed.
     public static ProfileItem2 OpenProfile(SceneLobbyManager2 lobby)
     {
         ProfileItem2 item = lobby.profileItem2.GetComponent<ProfileItem2>() ?? Build(lobby);
@@ -116,6 +121,7 @@ public static class ProfileScene
         Engine.RunFrames(2);
         if (CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy) CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         Engine.RunUntil(() => Get<LobbyData>(item, "profileData") != null, 600);
+        if (Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy, 30)) CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         return item;
     }
 

@@ -180,20 +180,29 @@ public class ProfileTests
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             Assert.Equal("1", profile.daysStrike.text);
-            // The badge granted on opening is announced.
-            var announced = new List<string>();
+            // The badges granted on opening are announced, badge 1 with its logo for the account's creation year; once: the
+            // next opening announces none.
             PopupGenericNotification notification = UnityEngine.Object.FindObjectOfType<PopupGenericNotification>(true);
-            for (int i = 0; i < 5 && Engine.RunUntil(() => notification.gameObject.activeInHierarchy && notification.logoImage.sprite != null, 60); i++)
+            List<string> Announced()
             {
-                announced.Add(notification.logoImage.sprite.name);
-                notification.OnProceedClick();
-                Engine.RunUntil(() => !notification.gameObject.activeInHierarchy, 60);
+                var announced = new List<string>();
+                for (int i = 0; i < 5 && Engine.RunUntil(() => notification.gameObject.activeInHierarchy && notification.logoImage.sprite != null, 60); i++)
+                {
+                    announced.Add(notification.logoImage.sprite.name);
+                    notification.OnProceedClick();
+                    Engine.RunUntil(() => !notification.gameObject.activeInHierarchy, 60);
+                }
+                return announced;
             }
-            Assert.Contains("socialbadge9", announced);
+            Assert.Equal(new[] { "socialbadge1" + DateTime.UtcNow.Year, "socialbadge9" }, Announced());
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            ProfileScene.OpenProfile(lobby);
+            Assert.Empty(Announced());
             // The badges section shows it unlocked and badge 0 locked; the locked one's popup tells of its lock.
             Transform badge0 = ProfileScene.Get<GameObject>(profile, "badges").transform.GetChild(0);
             Assert.Equal("socialbadgelocked0", badge0.GetComponent<ContentBadgeItem>().imageThumb.sprite.name);
-            Assert.Equal("socialbadge9", ProfileScene.Get<GameObject>(profile, "badges").transform.GetChild(8).GetComponent<ContentBadgeItem>().imageThumb.sprite.name);
+            Assert.Equal("socialbadge9", ProfileScene.Get<GameObject>(profile, "badges").transform.GetChild(9).GetComponent<ContentBadgeItem>().imageThumb.sprite.name);
             badge0.GetComponent<Button>().onClick.Invoke();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();

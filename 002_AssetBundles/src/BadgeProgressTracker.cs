@@ -63,7 +63,7 @@ public class BadgeProgressTracker {
             // Badge 1's achievement string also carries a session value, so a change in that value
             // counts as a new unlock.
             if (badgeId == 1) {
-                achievementString += Account.Current.CurrentSession.Level.ToString();
+                achievementString += Account.Current.CurrentSession.BirthYear.ToString();
             }
             for (int i = 0; i < Account.Current.CurrentSession.BadgeSprites.Count; i++) {
                 if (((string)Account.Current.CurrentSession.BadgeSprites[i]).Equals(achievementString)) {

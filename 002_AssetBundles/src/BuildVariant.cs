@@ -1,6 +1,6 @@
 // Stored in the save file as an int (gmmd).
 public enum BuildVariant
 {
-	lite = 0,
-	full = 1,
+	full = 0,
+	lite = 1,
 }

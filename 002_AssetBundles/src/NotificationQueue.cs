@@ -96,7 +96,7 @@ public class NotificationQueue
                     badgeText = badgeText.Replace("XXX", GameBalanceConfig.Instance.GetSbdgValue(index).ToString() ?? "");
                     break;
                 case 1:
-                    badgeText = badgeText.Replace("XXX", Account.Current.CurrentSession.Level.ToString() ?? "");
+                    badgeText = badgeText.Replace("XXX", Account.Current.CurrentSession.BirthYear.ToString() ?? "");
                     break;
             }
 
