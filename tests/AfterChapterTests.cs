@@ -1,4 +1,4 @@
-// Issue 27: after the chapter, the reward screen and back to the lobby, restarting a story, and a story's save slots.
+// After the chapter, the reward screen and back to the lobby, restarting a story, and a story's save slots.
 using System;
 using System.IO;
 using System.Linq;

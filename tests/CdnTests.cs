@@ -1,4 +1,4 @@
-// Issue 20: lobby content from a CDN folder of JSON asset bundles, through the host's start.
+// Lobby content from a CDN folder of JSON asset bundles, through the host's start.
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 23: a chapter of the test's own ink plays in the story scene, from its load to the reward scene.
+// A chapter of the test's own ink plays in the story scene, from its load to the reward scene.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 24: the lobby's jobs on content, each from the host's start with a CDN folder of JSON bundles and a server data
+// The lobby's jobs on content, each from the host's start with a CDN folder of JSON bundles and a server data
 // file that the test writes, and the lobby scene's objects built as its scene file holds them (LobbyScene.cs).
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Test setup for the social profile (issue 25): the content its jobs load (JSON bundles in a CDN folder), an account that
+// Test setup for the social profile: the content its jobs load (JSON bundles in a CDN folder), an account that
 // has finished a chapter, and what the lobby's scene file holds for the profile (the profileItem2
 // object with its ProfileItem2, the prefabs that it instantiates, the components that its handlers look up, the social
 // popups), built on the host's blank placeholders as a scene file would have set them.

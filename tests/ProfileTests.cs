@@ -1,4 +1,4 @@
-// Issue 25: the social profile's jobs reach their results on content (JSON bundles in a CDN folder, a server data file),
+// The social profile's jobs reach their results on content (JSON bundles in a CDN folder, a server data file),
 // from the host's start, with the scene content of tests/ProfileScene.cs.
 using System;
 using System.Collections.Generic;

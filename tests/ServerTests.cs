@@ -1,4 +1,4 @@
-// Issue 21: the server stand-in answers from its ledger of accounts and the tables of a data file that the test writes,
+// The server stand-in answers from its ledger of accounts and the tables of a data file that the test writes,
 // so that each job reaches its result through the game's own code.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Test setup for the shop (issue 26): its content (the server's tables in a data file, the live events' bundles beside
+// Test setup for the shop: its content (the server's tables in a data file, the live events' bundles beside
 // the lobby's and the profile's, whose profile data 4 holds the wheel's art) and what its scene files hold beyond the
 // host's blank placeholders: the purchasing view's product tiles and each product's graphics (the scene of its bundle),
 // the wheel of fortune inside its fade in the lobby, and the boot scene's Steam store kept inactive (the bridge

@@ -1,4 +1,4 @@
-// Issue 22: story saves in two slots come back through the account's own load, on the next start and after a
+// Story saves in two slots come back through the account's own load, on the next start and after a
 // cloud restore; a save listed twice in the file takes the load's duplicate path.
 using System;
 using System.IO;
