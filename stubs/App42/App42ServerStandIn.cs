@@ -90,7 +90,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
                 res.Add(entry);
                 types.Add(rt);
             }
-            foreach (JSONObject entry in syncs) entry["p"] = BasicSync(request, new JSONObject(), uid);
+            foreach (JSONObject entry in syncs) entry["p"] = BasicSync(request, uid);
             L.Save();
             Debug.Log("App42 server stand-in: answered " + string.Join(", ", types));
             return O("res", res);
@@ -103,7 +103,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             return O("rt", reply["sd"] != null ? "signIn" : rt, "p", reply);
         }
 
-        static JSONObject BasicSync(JSONObject req, JSONObject p, string uid)
+        static JSONObject BasicSync(JSONObject req, string uid)
         {
             JSONObject a = A(uid);
             L.Refill(a);
@@ -112,8 +112,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             long next = a["eat"].AsLong;
             JSONObject reply = O("h", a["h"].AsInt, "e", a["e"].AsInt, "eft", next > 0 ? (int)(next - ServerLedger.Now) : 0, "spns", a["spns"].AsInt,
                 "sp0", a["sp0"].AsInt, "sp1", a["sp1"].AsInt, "sp2", a["sp2"].AsInt, "colcds", a["colcds"].AsArray,
-                "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "");
-            if (L.HasTable("offers")) reply["off"] = L.Table("offers");
+                "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "", "off", L.Table("offers"));
             // The daily reward: the seconds to the next one, and the one this sync granted (its day, energy, diamonds).
             if (a["dat"].AsLong > 0) reply["drft"] = (int)(a["dat"].AsLong - ServerLedger.Now);
             if (daily != null) reply["dr"] = O("drs", a["day"].AsInt - 1, "e", daily["e"].AsInt, "h", daily["h"].AsInt);
@@ -192,15 +191,14 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         {
             if (sd == null || sd.Count == 0) return;
             a["sd"] = sd[0];
-            JSONObject groups = a["sto"] as JSONObject ?? new JSONObject();
+            JSONObject groups = a["sto"].AsObject;
             for (int i = 1; i < sd.Count; i++) groups[(string)sd[i]["ind"]] = sd[i]["sto"];
-            a["sto"] = groups;
         }
 
         // The save as the client loads it: the account with all its stories under "sto".
         static JSONObject SaveOf(JSONObject a)
         {
-            JSONObject sd = a["sd"] is JSONObject kept ? Copy(kept) : new JSONObject();
+            JSONObject sd = Copy(a["sd"]);
             sd["uid"] = a["uid"];
             var stories = new JSONArray();
             if (a["sto"] is JSONObject groups)
@@ -302,7 +300,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         // Another's view of an account: its uploaded profile with its uid as social and profile id, its day run and creation date.
         static JSONObject Public(JSONObject a)
         {
-            JSONObject prof = a["prof"] is JSONObject kept ? Copy(kept) : new JSONObject();
+            JSONObject prof = Copy(a["prof"]);
             prof["suid"] = a["uid"];
             prof["pid"] = a["uid"];
             prof["drs"] = a["drs"].AsInt;
@@ -327,7 +325,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             JSONArray table = L.Table("liveEvents");
             for (int i = 0; i < table.Count; i++)
             {
-                JSONObject e = Copy(table[i].AsObject);
+                JSONObject e = Copy(table[i]);
                 JSONNode starts = e.Remove("startsAt"), ends = e.Remove("endsAt");
                 if (ends != null && ends.AsLong <= ServerLedger.Now) continue;
                 if (starts != null) e["startsInSeconds"] = (int)Math.Max(0, starts.AsLong - ServerLedger.Now);
@@ -337,7 +335,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             return events;
         }
 
-        static JSONObject Copy(JSONObject o) => JSON.Parse(o.ToString()).AsObject;
+        static JSONObject Copy(JSONNode o) => o is JSONObject ? JSON.Parse(o.ToString()).AsObject : new JSONObject();
 
         // 24 characters, as the client takes a typed uid.
         static string NewId() => Guid.NewGuid().ToString("N").Substring(0, 24);

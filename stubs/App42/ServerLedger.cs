@@ -33,8 +33,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
         // A table of the data file; one that the file leaves out is empty.
         internal JSONArray Table(string key) => tables[key] as JSONArray ?? new JSONArray();
 
-        internal bool HasTable(string key) => tables[key] is JSONArray;
-
         // The data file's "start": a new account's balances, the energy refill and the daily reward's period.
         JSONObject Start => tables["start"] as JSONObject ?? new JSONObject();
 
