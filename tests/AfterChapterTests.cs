@@ -47,10 +47,10 @@ public class AfterChapterTests
     {
         using Cdn cdn = Content();
         using var server = new ServerData(HostRun.NewDataDir("reward"), LobbyScene.ServerTables("{\"h\": 5}"));
-        StoryChapter.Play(ShortChapter, story =>
+        StoryChapter.Play(ShortChapter, () =>
         {
             int diamonds = Account.Current.FirstTypeGained.GetValue();
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(60));
             Engine.RunFrames(5);
             Input.Tap();
             StoryChapter.RatePopup().buttonNegative.onClick.Invoke();
@@ -83,7 +83,7 @@ public class AfterChapterTests
     static GenericPopupManager PlayToTheEnd()
     {
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogNarratorManager>().Any(d => d.textBody.text.TrimEnd() == "The end."), 60));
-        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 60));
+        Assert.True(StoryChapter.One<TapToContinueManager>(60));
         Input.Tap();
         return StoryChapter.RatePopup();
     }
@@ -96,7 +96,7 @@ public class AfterChapterTests
     {
         using Cdn cdn = Content();
         using var server = new ServerData(HostRun.NewDataDir("restartepisode"), LobbyScene.ServerTables("{\"h\": 5, \"e\": 1}"));
-        StoryChapter.Play(ShortChapter, story =>
+        StoryChapter.Play(ShortChapter, () =>
         {
             GenericPopupManager confirm = CommonUserInterface.Instance.genericPopupTwoButtons;
             PlayToTheEnd().buttonPositive.onClick.Invoke();

@@ -14,44 +14,31 @@ public class AreaEFTests
         new GameObject("AppManager").AddComponent<AppManager>();
     }
 
-    static T Label<T>(string text) where T : Component
+    // A label's animation, added as a scene file holds it (set first), on the active label.
+    static T Label<T>(string text, Action<T> set = null) where T : Component
     {
         var go = new GameObject("label");
-        go.SetActive(false);
         go.AddComponent<TextMeshProUGUI>().text = text;
-        T c = go.AddComponent<T>();
-        return c;
+        return LobbyScene.Add(go, set);
     }
 
     [Fact]
-    public void AnimationTextTypeRevealsWordByWordAndReportsCompletion()
+    public void AnimationTextTypeRevealsWordByWordKeepingTagsWholeAndPausesInLetterMode()
     {
         Fresh();
-        var type = Label<AnimationTextType>("one two three");
-        var text = type.GetComponent<TextMeshProUGUI>();
-        type.gameObject.SetActive(true);   // startOnEnable: takes the label's text and starts from nothing
-        Assert.Equal("", text.text);
-        Assert.False(type.AnimationComplete());
-
-        Assert.True(Engine.RunUntil(() => type.AnimationComplete(), 200));
-        // Every word is revealed with its space back, the last one too.
-        Assert.Equal("one two three ", text.text);
-    }
-
-    [Fact]
-    public void AnimationTextTypeKeepsTagsWholeInWordModeAndPausesInLetterMode()
-    {
-        Fresh();
+        // startOnEnable: takes the label's text and starts from nothing.
         var words = Label<AnimationTextType>("<font=\"Sans Bold\">hi</font> you");
         var wordText = words.GetComponent<TextMeshProUGUI>();
-        words.gameObject.SetActive(true);
+        Assert.Equal("", wordText.text);
+        Assert.False(words.AnimationComplete());
         Assert.True(Engine.RunUntil(() => wordText.text.Length > 0, 10));
         Assert.Equal("<font=\"Sans Bold\">hi</font> ", wordText.text);   // the space inside the tag does not split it
+        Assert.True(Engine.RunUntil(() => words.AnimationComplete(), 200));
+        // Every word is revealed with its space back, the last one too.
+        Assert.Equal("<font=\"Sans Bold\">hi</font> you ", wordText.text);
 
-        var letters = Label<AnimationTextType>("abc");
-        letters.wordAnimation = false;
+        var letters = Label<AnimationTextType>("abc", l => l.wordAnimation = false);
         var letterText = letters.GetComponent<TextMeshProUGUI>();
-        letters.gameObject.SetActive(true);
         Assert.True(Engine.RunUntil(() => letterText.text.Length > 0, 10));
         Assert.Equal("a", letterText.text);
         letters.StopPlayback();
@@ -69,7 +56,6 @@ public class AreaEFTests
         Fresh();
         var inc = Label<AnimationTextIncrement>("");
         var text = inc.GetComponent<TextMeshProUGUI>();
-        inc.gameObject.SetActive(true);
         inc.Set(100, 0f);                      // no animation time: shown at once
         Assert.Equal("100", text.text);
 

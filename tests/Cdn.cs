@@ -14,7 +14,7 @@
 // Values are written by System.Text.Json: names as written, enums as numbers, public fields included.
 // Bundle and asset names are the client's (AssetBundleNameFormatter): abhp/assetHeadersPack (whose
 // recommendatioAlgorithmBalance text the lobby reads), abhp2/assetHeadersPack2, abtp/assetTextPack, abld/assetLobbyData,
-// aby<N>prw2/assetAnthology<N>Preview2, abpv/scene ScenePurchasingView (a PurchasingViewManager); see tests/CdnTests.cs.
+// aby<N>prw2/assetAnthology<N>Preview2, abpv/scene ScenePurchasingView (a PurchasingViewManager); see tests/LobbyScene.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;

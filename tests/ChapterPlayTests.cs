@@ -36,7 +36,6 @@ public class ChapterPlayTests
         "\"^Narrator: You have \",\"ev\",{\"VAR?\":\"gold\"},\"out\",\"/ev\",\"^ coins. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
         "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
 
-    // The newest narrator dialog's text (an ink line ends in its newline).
     // A choice meta that prices the second choice of the line after it ("mid" diamonds), then that line.
     static readonly string PaidChoice = StoryChapter.Ink(
         "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
@@ -46,33 +45,33 @@ public class ChapterPlayTests
         "\"ev\",\"str\",\"^Golden\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
         "{\"c-0\":[\"^Narrator: A plain room. \",\"\\n\",\"end\",{\"#f\":5}],\"c-1\":[\"^Narrator: A golden room. \",\"\\n\",\"end\",{\"#f\":5}]}");
 
+    // The newest narrator dialog's text (an ink line ends in its newline).
     static string Shown() => Object.FindObjectsOfType<DialogNarratorManager>().LastOrDefault()?.textBody.text.TrimEnd();
 
     static Button[] ChoiceButtons() =>
         Object.FindObjectsOfType<DialogNarratorManager>().Last().choicesPivot.GetComponentsInChildren<Button>();
 
     // Choice buttons fade in one after another once their line shows; a player clicks them when they are there.
-    static bool ChoicesShown(int count) =>
-        ChoiceButtons().Length == count && ChoiceButtons().All(b => b.GetComponent<CanvasGroup>().alpha >= 1f);
+    static bool ChoicesShown(int count, Button[] buttons) => buttons.Length == count && buttons.All(b => b.GetComponent<CanvasGroup>().alpha >= 1f);
 
     [Fact]
     public void AChapterPlaysFromItsLoadThroughATapAndAChoiceToTheRewardScene()
     {
-        StoryChapter.Play(Chapter, story =>
+        StoryChapter.Play(Chapter, () =>
         {
             Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the harbour.", 30));
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Engine.RunFrames(5);
             Assert.Equal("Night falls on the harbour.", Shown());
 
             Input.Tap();
             Assert.True(Engine.RunUntil(() => Shown() == "Which road?", 30));
-            Assert.True(Engine.RunUntil(() => ChoicesShown(2), 60));
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, ChoiceButtons()), 60));
             Assert.Empty(Object.FindObjectsOfType<TapToContinueManager>());
 
             ChoiceButtons()[1].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
             // The chapter's end asks whether it was fun; its continue goes on to the reward scene.
             GenericPopupManager rate = StoryChapter.RatePopup();
@@ -91,24 +90,24 @@ public class ChapterPlayTests
     [Fact]
     public void ACharacterSpeaksAndThePlayerAnswersWithAChoiceButton()
     {
-        StoryChapter.Play(Characters, story =>
+        StoryChapter.Play(Characters, () =>
         {
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogNonPlayerCharacterManager>().Length == 1, 30));
+            Assert.True(StoryChapter.One<DialogNonPlayerCharacterManager>(30));
             DialogNonPlayerCharacterManager line = Object.FindObjectOfType<DialogNonPlayerCharacterManager>();
             Assert.Equal("Anna", line.textTitle.text);
             Assert.Equal("Good evening.", line.textBody.text.TrimEnd());
             Assert.Single(Object.FindObjectsOfType<NonPlayerCharacterManager>());
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
 
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => PlayerChoiceButtons().Length == 2 && PlayerChoiceButtons().All(b => b.GetComponent<CanvasGroup>().alpha >= 1f), 60));
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()), 60));
             Assert.Equal("Where to?", Object.FindObjectOfType<DialogPlayerCharacterManager>().textBody.text.TrimEnd());
             Assert.Empty(Object.FindObjectsOfType<NonPlayerCharacterManager>());
 
             PlayerChoiceButtons()[1].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<PlayerCharacterManager>().Length == 0, 30));
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
             StoryChapter.RatePopup();
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
@@ -118,9 +117,9 @@ public class ChapterPlayTests
     [Fact]
     public void AnAnswerTypedIntoTheReadInputDialogGoesIntoTheChapter()
     {
-        StoryChapter.Play(ReadInput, story =>
+        StoryChapter.Play(ReadInput, () =>
         {
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogReadInputManager>().Length == 1, 30));
+            Assert.True(StoryChapter.One<DialogReadInputManager>(30));
             DialogReadInputManager input = Object.FindObjectOfType<DialogReadInputManager>();
             Assert.Equal("How much gold?", input.textTitle.text);
             Engine.RunFrames(10);
@@ -130,7 +129,7 @@ public class ChapterPlayTests
             input.OnEndEdit();
             Assert.True(Engine.RunUntil(() => Shown() == "You have 125 coins.", 30));
             Assert.Empty(Object.FindObjectsOfType<DialogReadInputManager>());
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TapToContinueManager>().Length == 1, 5));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
             StoryChapter.RatePopup();
         });
@@ -139,9 +138,9 @@ public class ChapterPlayTests
     [Fact]
     public void APaidChoiceAsksTheServerAndItsUnsignedReplyTakesTheNotGenuinePath()
     {
-        string text = StoryChapter.Play(PaidChoice, story =>
+        string text = StoryChapter.Play(PaidChoice, () =>
         {
-            Assert.True(Engine.RunUntil(() => Shown() == "Which door?" && ChoicesShown(2), 60));
+            Assert.True(Engine.RunUntil(() => Shown() == "Which door?" && ChoicesShown(2, ChoiceButtons()), 60));
             Object.FindObjectOfType<ChoicePremiumManager>().GetComponent<Button>().onClick.Invoke();
             // The reply carries no signature, so ShowNotGenuinePopup marks the choice as tampered with.
             Assert.True(Engine.RunUntil(() => SceneStoryManager.premiumChoiceManInTheMiddleAttack == 1, 60));

@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
@@ -23,7 +22,7 @@ public class LobbyTests
     static ThumbnailItem[] Cards(Transform parent) => parent.Cast<Transform>().Select(t => t.GetComponent<ThumbnailItem>()).ToArray();
 
     [Fact]
-    public void TheCarouselShowsTheHeadersPackAnthologiesInRankingOrderWithTheirTexts()
+    public void TheLobbyLoadsItsDefaultBundlesFromTheCdnAndTheCarouselShowsTheAnthologiesInRankingOrderWithTheirTexts()
     {
         using Cdn cdn = LobbyScene.Content();
         LobbyScene.StartInLobby(log =>
@@ -33,7 +32,12 @@ public class LobbyTests
             Assert.Equal(new[] { 2, 1 }, cards.Select(c => c.index));
             Assert.Equal(new[] { "A family by the sea", "A night of ghosts" }, cards.Select(c => c.description.text));
             Assert.Equal(2, Lobby.pageIndicatorsParent.childCount);
-            Assert.DoesNotContain(AssetsManager.Instance.anthologyAssets, a => a.header.index == 3);
+            Assert.Equal(new[] { 1, 2 }, AssetsManager.Instance.anthologyAssets.ConvertAll(a => a.header.index));
+            // Every default bundle came from the CDN folder: the previews, the lobby data, the shop view's scene.
+            Assert.DoesNotContain("cdnActiv_dldFail", log.ToString());
+            Assert.Equal(new[] { 1, 2 }, AssetsManager.Instance.anthologyPreview2Assets.ConvertAll(p => p.index));
+            Assert.Equal(3, AssetsManager.Instance.lobbyDataAsset.maxAnthologyIndex);
+            Assert.NotNull(AssetsManager.Instance.purchasingViewManager);
         });
     }
 
@@ -46,8 +50,7 @@ public class LobbyTests
             LobbyScene.FirstChapterPlayed(2);
             LobbyScene.Restart(log);
             // The story in progress is listed under continue playing; a tap on its card opens the focus card on it.
-            GridController grid = Lobby.scrollView0Content.GetComponentsInChildren<GridController>(true).Single(g => g.filter == StoryFilter.filterContinuePlaying);
-            ThumbnailItem card = Assert.Single(Cards(grid.transform));
+            ThumbnailItem card = Assert.Single(Cards(Grid(StoryFilter.filterContinuePlaying).transform));
             Assert.Equal(2, card.index);
             card.OpenFocusPanelOnPointerUp();
             Engine.RunFrames(30);
@@ -180,10 +183,8 @@ public class LobbyTests
     {
         using Cdn cdn = LobbyScene.Content();
         string dataDir = HostRun.NewDataDir("lobby");
-        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
-        LobbyScene.Run(dataDir, log =>
+        LobbyScene.StartInLobby(log =>
         {
-            LobbyScene.ToLobby(log);
             Lobby.OnSettingsClick();
             PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
             Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
@@ -201,9 +202,10 @@ public class LobbyTests
             LobbyScene.LobbyLoaded(log);
             Assert.Contains(AssetsManager.Instance.anthologyAssets, a => a.header.index == 3);
             Assert.Contains("Прогулка в лесу", Descriptions());
-        });
+        }, dataDir: dataDir);
 
-        // The next start of the game on the same device is in Russian.
+        // The next start of the game on the same device (and server) is in Russian.
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
         LobbyScene.Run(dataDir, log =>
         {
             LobbyScene.LobbyLoaded(log);
@@ -244,10 +246,8 @@ public class LobbyTests
     {
         using Cdn cdn = LobbyScene.Content();
         string dataDir = HostRun.NewDataDir("lobby");
-        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
-        LobbyScene.Run(dataDir, log =>
+        LobbyScene.StartInLobby(log =>
         {
-            LobbyScene.ToLobby(log);
             // Effects, then music, off (the settings as the screens without the account rows open them).
             CommonUserInterface.Instance.ShowSettings(false, false, false);
             PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
@@ -271,9 +271,10 @@ public class LobbyTests
             LobbyScene.LobbyLoaded(log);
             Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
             Assert.Equal(new[] { 0f, 0f }, new[] { Account.Current.PlaybackSpeed, Account.Current.ScrollOffset });
-        });
+        }, dataDir: dataDir);
 
-        // The next start of the game on the same device keeps the lite mode.
+        // The next start of the game on the same device (and server) keeps the lite mode.
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
         LobbyScene.Run(dataDir, log =>
         {
             LobbyScene.LobbyLoaded(log);

@@ -2,7 +2,6 @@
 // from the host's start, with the scene content of tests/ProfileScene.cs.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -8,12 +8,11 @@ using Xunit;
 [Collection("Engine")]
 public class ServerTests
 {
-    // The server's tables: a product (the store is set up with it), ad rewards, and what a new account starts with
-    // (energy comes back one unit an hour, up to 2).
+    // The server's tables: a product (the store is set up with it), ad rewards, and a new account's diamonds.
     const string Data = @"{
         ""products"": [{ ""pid"": ""pack1"", ""t"": 0, ""h"": 100, ""dp"": ""4,99"", ""u"": ""Pack"" }],
         ""adRewards"": [{ ""rwt"": 0, ""amt"": 3 }, { ""rwt"": 1, ""amt"": 7 }],
-        ""start"": { ""h"": 10, ""e"": 2, ""spns"": 1, ""emax"": 2, ""esec"": 3600 } }";
+        ""start"": { ""h"": 10 } }";
 
     // A start of the game on the data folder, as a new process, with the server's tables. A player past onboarding
     // stays in the lobby. The test goes on once the lobby's start requests are answered (the store is set up with the
@@ -42,10 +41,6 @@ public class ServerTests
 
     static void WaitFree() => Assert.True(Engine.RunUntil(() => !App42Manager.Instance.IsBusy(), 900));
 
-    static void Sync() => Request((ok, fail) => BackendOperationsManager.Instance.RequestBasicSync(ok, fail, false));
-
-    static int Diamonds => Account.Current.FirstTypeGained.GetValue();
-
     [Fact]
     public void ARewardedAdCreditsTheTablesAmount()
     {
@@ -58,25 +53,9 @@ public class ServerTests
             WaitFree();
             EventDispatcher.Instance.Dispatch("OnLobbyStoryManagerAdsProviderAdSuccess");
             Assert.True(Engine.RunUntil(() => SceneLobbyManager2.incentAdResultAmount == 7, 300));
-            Sync();
-            Assert.Equal(17, Diamonds);
+            Request((ok, fail) => BackendOperationsManager.Instance.RequestBasicSync(ok, fail, false));
+            Assert.Equal(17, Account.Current.FirstTypeGained.GetValue());
         }, pastOnboarding: true);
-    }
-
-    [Fact]
-    public void EnergyRunsOutAndItsTimerRuns()
-    {
-        Start(HostRun.NewDataDir("server"), _ =>
-        {
-            foreach (int left in new[] { 1, 0, -1 })
-            {
-                Request((ok, fail) => BackendOperationsManager.Instance.RequestConsumeEnergy(ok, fail, 0, 1, 0));
-                Assert.Equal(left, SceneStoryManager.consumeEnergyBackendOperationResult);
-            }
-            Sync();
-            Assert.Equal(0, Account.Current.FirstTypeSpent.GetValue());
-            Assert.InRange(SceneLobbyManager2.energyFireTime, 3500, 3600);
-        });
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 // The shop's jobs from the lobby of the host's start, on the server's tables and content that the test writes
 // (ShopScene.cs): products listed and bought, the wheel of fortune, live events and offers.
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;

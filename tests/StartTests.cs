@@ -1,8 +1,5 @@
 // The start: the host boots the game through its scenes, and the lobby signs in (a new player is registered) and asks
 // for its default bundles.
-using System;
-using System.IO;
-using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]

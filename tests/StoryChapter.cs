@@ -36,14 +36,14 @@ public static class StoryChapter
     }
 
     // Boots the game through the host (then `before`, say to the lobby), opens the story scene, starts the chapter and
-    // hands it to `more` once its ink is loaded; gives back the log.
-    public static string Play(string inkJson, Action<SceneStoryManager> more, Action<StringWriter> before = null)
+    // runs `more` once its ink is loaded; gives back the log.
+    public static string Play(string inkJson, Action more, Action<StringWriter> before = null)
     {
         try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }); }
         finally { SceneStoryManager.chapterSecurityKey = ""; }
     }
 
-    static void Open(string inkJson, Action<SceneStoryManager> more, StringWriter log)
+    static void Open(string inkJson, Action more, StringWriter log)
     {
         var header = ScriptableObject.CreateInstance<AssetStoryHeader>();
         header.index = Story;
@@ -63,13 +63,13 @@ public static class StoryChapter
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
             new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
-        try { more(Start()); }
+        try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
 
-    // The chapter starts in the story scene, with the key that the server's signed start would give, and is given
-    // back once its ink is loaded.
-    public static SceneStoryManager Start()
+    // The chapter starts in the story scene, with the key that the server's signed start would give, and runs until its
+    // ink is loaded.
+    public static void Start()
     {
         Account.Current.ActiveSlot = Story;
         SceneStoryManager.chapterSecurityKey = Key;
@@ -79,8 +79,10 @@ public static class StoryChapter
         EventDispatcher.Instance.Dispatch("OnStorySplashManagerAssetsDownloadSuccess", 0f);
         SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
         if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load");
-        return story;
     }
+
+    // Whether the story scene shows one object of the type (a dialog, the tap prompt), run until it does or the frames pass.
+    public static bool One<T>(int frames) where T : Object => Engine.RunUntil(() => Object.FindObjectsOfType<T>().Length == 1, frames);
 
     // The rate popup that stands between the chapter's end and the reward scene, once it shows.
     public static GenericPopupManager RatePopup()

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using SimpleJSON;
-using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
