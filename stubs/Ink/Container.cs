@@ -11,11 +11,9 @@ namespace Ink.Runtime
     {
         public Container parent;
         public string path = "";
-        public int flags;
+        public bool countsVisits;
         public readonly List<object> content = new List<object>();
         public readonly Dictionary<string, object> named = new Dictionary<string, object>();
-
-        public bool countsVisits => (flags & 1) != 0;
 
         // An array of compiled ink: its items in order; a last item that is an object holds named content and flags.
         public static Container Read(JsonElement array, Story story, Container parent, string path)
@@ -47,13 +45,13 @@ namespace Ink.Runtime
         {
             foreach (JsonProperty p in obj.EnumerateObject())
             {
-                if (p.Name == "#f") flags = p.Value.GetInt32();
+                if (p.Name == "#f") countsVisits = (p.Value.GetInt32() & 1) != 0;
                 else if (p.Name == "#n") { if (parent != null) parent.named[p.Value.GetString()] = this; }
                 else named[p.Name] = Read(p.Value, story, this, Join(path, p.Name));
             }
         }
 
-        internal static string Join(string path, string component) => path.Length == 0 ? component : path + "." + component;
+        static string Join(string path, string component) => path.Length == 0 ? component : path + "." + component;
 
         static object ReadObject(JsonElement token, Story story, Container parent, string path)
         {
@@ -63,28 +61,19 @@ namespace Ink.Runtime
                     return Read(token, story, parent, path);
                 case JsonValueKind.String:
                     return token.GetString();
-                case JsonValueKind.Number:
-                case JsonValueKind.True:
-                case JsonValueKind.False:
-                    return story.ReadValue(token);
                 case JsonValueKind.Object:
-                    return ReadCommand(token);
+                    return story.ReadValue(token) ?? ReadCommand(token);
                 default:
-                    return null;
+                    return story.ReadValue(token);
             }
         }
 
         static object ReadCommand(JsonElement obj)
         {
-            if (obj.TryGetProperty("->", out JsonElement target))
-                return new Divert { target = target.GetString(), toVariable = Flag(obj, "var"), conditional = Flag(obj, "c") };
-            if (obj.TryGetProperty("->t->", out target))
-                return new Divert { target = target.GetString(), toVariable = Flag(obj, "var"), conditional = Flag(obj, "c"), pushes = FrameType.Tunnel };
-            if (obj.TryGetProperty("f()", out target))
-                return new Divert { target = target.GetString(), toVariable = Flag(obj, "var"), conditional = Flag(obj, "c"), pushes = FrameType.Function };
-            if (obj.TryGetProperty("*", out target))
+            foreach ((string key, FrameType pushes) in new[] { ("->", FrameType.None), ("->t->", FrameType.Tunnel), ("f()", FrameType.Function) })
+                if (obj.TryGetProperty(key, out JsonElement to)) return new Divert { target = to.GetString(), toVariable = Flag(obj, "var"), conditional = Flag(obj, "c"), pushes = pushes };
+            if (obj.TryGetProperty("*", out JsonElement target))
                 return new ChoicePoint { target = target.GetString(), flags = obj.TryGetProperty("flg", out JsonElement flg) ? flg.GetInt32() : 0 };
-            if (obj.TryGetProperty("^->", out target)) return new DivertTarget(target.GetString());
             if (obj.TryGetProperty("VAR?", out target)) return new VariableRead { name = target.GetString() };
             if (obj.TryGetProperty("CNT?", out target)) return new VisitRead { target = target.GetString() };
             if (obj.TryGetProperty("VAR=", out target)) return new VariableWrite { name = target.GetString() };

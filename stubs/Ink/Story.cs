@@ -1,5 +1,5 @@
-// Stand-in of the ink runtime: Story reads its compiled JSON (the global variable declarations and list definitions
-// into a working variable store, the root container for its flow, see StoryFlow.cs) and saves and loads its state.
+// Stand-in of the ink runtime: Story reads its compiled JSON (the list definitions, the root container for its flow,
+// see StoryFlow.cs, whose global declarations fill a working variable store) and saves and loads its state.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,38 +46,11 @@ namespace Ink.Runtime
                 }
                 if (!rootObject.TryGetProperty("root", out JsonElement root) || root.ValueKind != JsonValueKind.Array || root.GetArrayLength() == 0)
                     throw new StoryException("Root node for ink not found. Are you sure it's a valid .ink.json file?");
-                JsonElement named = root[root.GetArrayLength() - 1];
-                if (named.ValueKind == JsonValueKind.Object && named.TryGetProperty("global decl", out JsonElement decl))
-                    ReadDeclarations(decl);
                 rootContainer = Container.Read(root, this, null, "");
-                GoToStart();
-            }
-        }
-
-        void ReadDeclarations(JsonElement decl)
-        {
-            List<object> stack = new List<object>();
-            StringBuilder str = null;
-            foreach (JsonElement token in decl.EnumerateArray())
-            {
-                if (token.ValueKind == JsonValueKind.String)
-                {
-                    string s = token.GetString();
-                    if (s == "str") str = new StringBuilder();
-                    else if (s == "/str" && str != null) { stack.Add(str.ToString()); str = null; }
-                    else if (str != null && s.StartsWith("^")) str.Append(s, 1, s.Length - 1);
-                }
-                else if (token.ValueKind == JsonValueKind.Object && token.TryGetProperty("VAR=", out JsonElement name))
-                {
-                    if (stack.Count == 0) continue;
-                    variablesState.Declare(name.GetString(), stack[stack.Count - 1]);
-                    stack.RemoveAt(stack.Count - 1);
-                }
-                else
-                {
-                    object value = ReadValue(token);
-                    if (value != null) stack.Add(value);
-                }
+                frames.Add(new Frame { type = FrameType.Tunnel });
+                // The global declarations run as a flow of their own, as ink does, before the story starts.
+                if (rootContainer.named.TryGetValue("global decl", out object decl)) { Enter((Container)decl); Continue(); }
+                Enter(rootContainer);
             }
         }
 

@@ -33,21 +33,13 @@ namespace Ink.Runtime
         StringBuilder tag;
         bool evaluating;
         string text = "";
-        List<string> lineTags = new List<string>();
 
         public bool canContinue => Top.container != null;
         public string currentText => text;
-        public List<string> currentTags => new List<string>(lineTags);
+        public List<string> currentTags => new List<string>(tags);
         public List<Choice> currentChoices => new List<Choice>(choices);
 
         Frame Top => frames[frames.Count - 1];
-
-        void GoToStart()
-        {
-            frames.Clear();
-            frames.Add(new Frame { type = FrameType.Tunnel });
-            Enter(rootContainer, 0);
-        }
 
         public string Continue()
         {
@@ -62,14 +54,13 @@ namespace Ink.Runtime
                 // After a line's newline the flow looks ahead (choices, diverts, logic) and stops where the next
                 // line's text or tags begin.
                 if (lineEnded && StartsOutput(obj)) break;
-                if (obj is Container inner) { Enter(inner, 0); continue; }
+                if (obj is Container inner) { Enter(inner); continue; }
                 if (Step(obj, line)) Next();
                 if (!lineEnded && line.Length > 0 && line[line.Length - 1] == '\n' && line.ToString().Trim().Length > 0) lineEnded = true;
                 else if (lineEnded && (line.Length == 0 || line[line.Length - 1] != '\n')) lineEnded = false;
             }
             if (!canContinue) TakeInvisibleDefault();
             text = Clean(line.ToString());
-            lineTags = new List<string>(tags);
             return text;
         }
 
@@ -79,10 +70,8 @@ namespace Ink.Runtime
             Choice choice = choices[choiceIdx];
             choices.Clear();
             turnIndex++;
-            Frame bottom = frames[0];
-            frames.Clear();
-            frames.Add(bottom);
-            Enter(choice.target, 0);
+            frames.RemoveRange(1, frames.Count - 1);
+            Enter(choice.target);
         }
 
         object Current()
@@ -113,6 +102,7 @@ namespace Ink.Runtime
                     Offer(cp);
                     return true;
                 case DivertTarget _:
+                case InkList _:
                 case int _:
                 case float _:
                 case bool _:
@@ -215,7 +205,7 @@ namespace Ink.Runtime
                 Next();
                 frames.Add(new Frame { type = d.pushes });
             }
-            if (found is Container c) Enter(c, 0);
+            if (found is Container c) Enter(c);
             else
             {
                 // A path to an item inside a container: its container and index.
@@ -226,11 +216,11 @@ namespace Ink.Runtime
             return false;
         }
 
-        void Enter(Container c, int index)
+        void Enter(Container c)
         {
             Top.container = c;
-            Top.index = index;
-            if (index == 0 && c.countsVisits) visitCounts[c.path] = Visits(c) + 1;
+            Top.index = 0;
+            if (c.countsVisits) visitCounts[c.path] = Visits(c) + 1;
         }
 
         // Moves past the current object, leaving finished containers; a named container that ends, or the root,
@@ -238,7 +228,6 @@ namespace Ink.Runtime
         void Next()
         {
             Frame f = Top;
-            if (f.container == null) return;
             f.index++;
             while (f.index >= f.container.content.Count)
             {
@@ -246,7 +235,7 @@ namespace Ink.Runtime
                 int at = parent == null ? -1 : parent.content.IndexOf(f.container);
                 if (at < 0)
                 {
-                    if (frames.Count > 1 && f.type == FrameType.Function)
+                    if (f.type == FrameType.Function)
                     {
                         frames.RemoveAt(frames.Count - 1);
                         if (evaluating) Push(null);
@@ -262,32 +251,26 @@ namespace Ink.Runtime
 
         void Offer(ChoicePoint cp)
         {
-            bool show = true;
-            if (cp.hasCondition && !Truthy(Pop())) show = false;
+            bool show = !cp.hasCondition || Truthy(Pop());
             string choiceOnly = cp.hasChoiceOnlyContent ? Text(Pop()) : "";
             string start = cp.hasStartContent ? Text(Pop()) : "";
             Container target = Container.Resolve(Top.container, rootContainer, cp.target) as Container;
             if (target == null) throw new StoryException("Choice target not found: " + cp.target);
-            if (cp.onceOnly && Visits(target) > 0) show = false;
-            if (!show) return;
-            var choice = new Choice { text = (start + choiceOnly).Trim(), target = target, index = choices.Count };
-            if (cp.isInvisibleDefault) choice.index = -1;
-            choices.Add(choice);
+            if (!show || cp.onceOnly && Visits(target) > 0) return;
+            choices.Add(new Choice { text = (start + choiceOnly).Trim(), target = target, index = cp.isInvisibleDefault ? -1 : choices.Count });
         }
 
         // With only an invisible default left, the flow takes it; invisible defaults are never shown.
         void TakeInvisibleDefault()
         {
-            List<Choice> visible = choices.FindAll(c => c.index >= 0);
-            if (visible.Count == 0 && choices.Count > 0)
+            if (choices.Count > 0 && choices.TrueForAll(c => c.index < 0))
             {
-                Choice fallback = choices[0];
+                Enter(choices[0].target);
                 choices.Clear();
-                Enter(fallback.target, 0);
                 return;
             }
-            choices.Clear();
-            for (int i = 0; i < visible.Count; i++) { visible[i].index = i; choices.Add(visible[i]); }
+            choices.RemoveAll(c => c.index < 0);
+            for (int i = 0; i < choices.Count; i++) choices[i].index = i;
         }
 
         // A temporary of the current frame, else a global; null when neither exists.
@@ -390,14 +373,9 @@ namespace Ink.Runtime
         }
 
         // The position (every frame's container path and index, with its temporaries), visit counts, turn and the
-        // choices on offer, written beside the variables in the places that ink's save gives them.
+        // choices on offer, written beside the variables.
         internal void WriteFlow(Utf8JsonWriter w)
         {
-            w.WriteStartObject("flows");
-            w.WriteStartObject("DEFAULT_FLOW");
-            w.WriteStartObject("callstack");
-            w.WriteStartArray("threads");
-            w.WriteStartObject();
             w.WriteStartArray("callstack");
             foreach (Frame f in frames)
             {
@@ -409,9 +387,6 @@ namespace Ink.Runtime
                 w.WriteEndObject();
             }
             w.WriteEndArray();
-            w.WriteEndObject();
-            w.WriteEndArray();
-            w.WriteEndObject();
             w.WriteStartArray("currentChoices");
             foreach (Choice c in choices)
             {
@@ -422,8 +397,6 @@ namespace Ink.Runtime
                 w.WriteEndObject();
             }
             w.WriteEndArray();
-            w.WriteEndObject();
-            w.WriteEndObject();
             w.WriteStartObject("visitCounts");
             foreach (KeyValuePair<string, int> kv in visitCounts) w.WriteNumber(kv.Key, kv.Value);
             w.WriteEndObject();
@@ -432,9 +405,8 @@ namespace Ink.Runtime
 
         internal void ReadFlow(JsonElement root)
         {
-            if (!root.TryGetProperty("flows", out JsonElement flows) || !flows.TryGetProperty("DEFAULT_FLOW", out JsonElement flow)) return;
             frames.Clear();
-            foreach (JsonElement f in flow.GetProperty("callstack").GetProperty("threads")[0].GetProperty("callstack").EnumerateArray())
+            foreach (JsonElement f in root.GetProperty("callstack").EnumerateArray())
             {
                 var frame = new Frame { type = (FrameType)f.GetProperty("type").GetInt32() };
                 if (f.TryGetProperty("cPath", out JsonElement path))
@@ -447,13 +419,11 @@ namespace Ink.Runtime
                 frames.Add(frame);
             }
             choices.Clear();
-            foreach (JsonElement c in flow.GetProperty("currentChoices").EnumerateArray())
+            foreach (JsonElement c in root.GetProperty("currentChoices").EnumerateArray())
                 choices.Add(new Choice { text = c.GetProperty("text").GetString(), index = c.GetProperty("index").GetInt32(), target = Container.Resolve(null, rootContainer, c.GetProperty("targetPath").GetString()) as Container });
             visitCounts.Clear();
             foreach (JsonProperty v in root.GetProperty("visitCounts").EnumerateObject()) visitCounts[v.Name] = v.Value.GetInt32();
             turnIndex = root.GetProperty("turnIdx").GetInt32();
-            text = "";
-            lineTags = new List<string>();
         }
     }
 }
