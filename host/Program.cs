@@ -138,8 +138,7 @@ public static class HostProgram
                 container.transform.SetParent(owner.transform, false);
                 go.transform.SetParent(container.transform, false);
             }
-            Component c = type == typeof(GameObject) ? go.transform
-                : typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
+            Component c = type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
             if (c != null && c.GetType().Assembly == Game) Fill(c, depth + 1);
             go.SetActive(true);
             return type == typeof(GameObject) ? go : c;

@@ -124,7 +124,7 @@ public static class LobbyScene
         {
             if (scene.name == "SceneLobby2") Fill(UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>());
             // A story's splash scene shows its loading tips.
-            if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("Splash")) UnityEngine.Object.FindObjectOfType<StorySplashManager>(true).forceHideTips = false;
+            if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("Splash")) scene.GetRootGameObjects()[0].GetComponent<StorySplashManager>().forceHideTips = false;
         };
 
     public static void Fill(SceneLobbyManager2 lobby)

@@ -133,7 +133,7 @@ public class LobbyTests
             // Once the daily countdown ends, the rewards panel's daily entry asks the server, which grants the day's reward.
             Assert.True(RunUntilClock(() => RewardOption.dailyRewardFireTime == 0, 5), log.ToString());
             RunUntilClock(() => false, 1);   // the countdown shows whole seconds: the player taps a moment later
-            Lobby.rewardItem.GetComponentInChildren<RewardOption>(true).OnActionClick();
+            Lobby.rewardItem.GetComponentsInChildren<RewardOption>(true)[0].OnActionClick();
             Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 120), log.ToString());
             Assert.Equal(HostRun.Text("youreceived"), CommonUserInterface.Instance.genericPopup.textBody.text);
             Assert.Equal(7, Account.Current.FirstTypeGained.GetValue());

@@ -231,7 +231,7 @@ public static class ProfileScene
             if (prefabs == null) { prefabs = new GameObject("prefabs"); prefabs.SetActive(false); }
             character.transform.SetParent(prefabs.transform, false);
             Give<PlayerCharacterManager>(character);
-            SceneAvatarManager avatar = UnityEngine.Object.FindObjectOfType<SceneAvatarManager>(true);
+            SceneAvatarManager avatar = scene.GetRootGameObjects()[0].GetComponent<SceneAvatarManager>();
             Give<AnimationScale>(avatar.applyParticles.gameObject);
             for (int i = 0; i < 4; i++)
             {

@@ -195,7 +195,7 @@ public class ProfileTests
             Assert.Equal("1", profile.daysStrike.text);
             // The badges granted on opening are announced, badge 1 with its logo for the account's creation year; once: the
             // next opening announces none.
-            PopupGenericNotification notification = UnityEngine.Object.FindObjectOfType<PopupGenericNotification>(true);
+            PopupGenericNotification notification = CommonUserInterface.Instance.popupGenericNotification;
             List<string> Announced()
             {
                 var announced = new List<string>();

@@ -65,7 +65,7 @@ public class ShopTests
             Assert.True(Engine.RunUntil(() => wheel.isActiveAndEnabled, 300), log.ToString());
             Engine.RunFrames(2);
             Assert.Equal(AssetsManager.Instance.profileDataAsset4.wheelStarsSprites.Select(s => s.name), new[] { "star0", "star1" });
-            Assert.Equal(AssetsManager.Instance.profileDataAsset4.wheelStarsSprites, wheel.GetComponentInChildren<ImageFrameAnimation>(true).framesSD);
+            Assert.Equal(AssetsManager.Instance.profileDataAsset4.wheelStarsSprites, wheel.GetComponentsInChildren<ImageFrameAnimation>(true)[0].framesSD);
             // The first opening explains the wheel.
             Assert.True(Engine.RunUntil(() => Shows("woftutorial0"), 60));
             Popup.buttonPositive.onClick.Invoke();

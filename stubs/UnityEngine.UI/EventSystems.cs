@@ -19,28 +19,18 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        public static EventSystem current
-        {
-            get { return systems.Count > 0 ? systems[0] : null; }
-            set { systems.Remove(value); systems.Insert(0, value); }
-        }
+        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
-
 
         private void OnEnable() { systems.Add(this); }
 
         private void OnDisable() { systems.Remove(this); }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }

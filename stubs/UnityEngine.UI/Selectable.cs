@@ -36,7 +36,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void Select() { }
-
     }
 
     public class Button : Selectable
@@ -74,39 +73,31 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return on; }
-            set { Set(value, true); }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                // In a group one toggle stays on.
+                if (InGroup() && (on || !toggleGroup.AnyTogglesOn()))
+                {
+                    on = true;
+                    toggleGroup.NotifyToggleOn(this);
+                }
+                onValueChanged.Invoke(on);
+            }
         }
 
         internal bool InGroup() { return toggleGroup != null && toggleGroup.isActiveAndEnabled && isActiveAndEnabled; }
-
-        internal void Set(bool value, bool sendCallback)
-        {
-            if (on == value) return;
-            on = value;
-            // In a group one toggle stays on unless the group allows all off.
-            if (InGroup() && (on || (!toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff)))
-            {
-                on = true;
-                toggleGroup.NotifyToggleOn(this, sendCallback);
-            }
-            if (sendCallback) onValueChanged.Invoke(on);
-        }
     }
 
     // The members of a group are its active toggles.
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff { get; set; }
-
         private IEnumerable<Toggle> Members() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.InGroup()); }
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
-            foreach (Toggle t in Members())
-            {
-                if (t == toggle) continue;
-                if (sendCallback) t.isOn = false; else t.Set(false, false);
-            }
+            foreach (Toggle t in Members()) if (t != toggle) t.isOn = false;
         }
 
         public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
@@ -114,26 +105,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         private float current;
-        private SliderEvent changed;
-
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public SliderEvent onValueChanged => Own(ref changed);
 
         public float value
         {
             get { return current; }
-            set
-            {
-                float v = value < minValue ? minValue : value > maxValue ? maxValue : value;
-                if (current == v) return;
-                current = v;
-                onValueChanged.Invoke(v);
-            }
+            set { current = Mathf.Clamp01(value); }
         }
     }
 }

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, tvOS = 31 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, WebGLPlayer = 17, tvOS = 31 }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -20,7 +20,6 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isFocused => focused;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0.0";
         public static string identifier => "com.example.game";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 
@@ -38,6 +37,5 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => Engine.Quit();
-        public static void Quit(int exitCode) => Engine.Quit();
     }
 }

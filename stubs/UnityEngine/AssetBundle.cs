@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine: asset bundles. Bundle content is engine content and is not shipped; a bundle here is
 // a JSON file (see README.md, "Stand-ins"):
-//   { "assets": [ { "name": "<asset name>", "type": "<type name>", "fields": { <serialized fields> } } ],
+//   { "assets": [ { "name": "<asset name>", "type": "<full type name>", "fields": { <serialized fields> } } ],
 //     "scenes": [ { "name": "<SceneName>", "objects": [ ["ComponentType", "OtherComponentType"], ... ] } ] }
 // An asset is built as Unity's loader fills serialized fields (public and [SerializeField] fields, nested [Serializable]
 // objects, lists and arrays): a field left out keeps its initial value, a string, list or nested object left out comes
@@ -42,12 +42,7 @@ namespace UnityEngine
                 foreach (JsonElement scene in Items(root, "scenes"))
                 {
                     string[][] objects = Items(scene, "objects").Select(o => o.EnumerateArray().Select(c => c.GetString()).ToArray()).ToArray();
-                    string name = scene.GetProperty("name").GetString();
-                    bundle.scenes[name] = () =>
-                    {
-                        if (Engine.BuildScene != null) Engine.BuildScene(objects);
-                        else Debug.LogError("AssetBundle: no scene builder to build " + name);
-                    };
+                    bundle.scenes[scene.GetProperty("name").GetString()] = () => Engine.BuildScene(objects);
                 }
                 foreach (var scene in bundle.scenes) SceneManager.builders[scene.Key] = scene.Value;
                 loaded.Add(bundle);
@@ -109,15 +104,7 @@ namespace UnityEngine
         static JsonElement Get(JsonElement owner, string name) =>
             owner.ValueKind == JsonValueKind.Object && owner.TryGetProperty(name, out JsonElement value) ? value : default;
 
-        static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-                if (t != null) return t;
-            }
-            return null;
-        }
+        static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
         static bool IsArt(Type type) => typeof(Object).IsAssignableFrom(type) && type.Assembly == typeof(Object).Assembly
             && !(typeof(TextAsset).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type) || typeof(GameObject) == type
@@ -126,17 +113,15 @@ namespace UnityEngine
         // A value of `type` from its JSON (Undefined when the file leaves it out), as Unity's loader fills it.
         object Build(Type type, JsonElement json, int depth)
         {
-            bool given = json.ValueKind != JsonValueKind.Undefined;
-            if (json.ValueKind == JsonValueKind.Null) return type == typeof(string) ? "" : null;
-            if (type == typeof(string)) return !given ? "" : json.ValueKind == JsonValueKind.String ? json.GetString() : json.GetRawText();
-            if (type.IsEnum) return !given ? null : json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString(), true) : Enum.ToObject(type, json.GetInt64());
-            if (type.IsPrimitive)
-                return !given ? null : type == typeof(bool) ? json.GetBoolean() : Convert.ChangeType(json.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+            if (type == typeof(string)) return json.ValueKind == JsonValueKind.String ? json.GetString() : "";
+            if (json.ValueKind == JsonValueKind.Null) return null;
+            if (type.IsEnum) return Enum.ToObject(type, json.GetInt64());
+            if (type.IsPrimitive) return type == typeof(bool) ? json.GetBoolean() : Convert.ChangeType(json.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
-                if (json.ValueKind == JsonValueKind.Array && depth < 10)
+                if (json.ValueKind == JsonValueKind.Array)
                     foreach (JsonElement e in json.EnumerateArray()) list.Add(Build(item, e, depth + 1));
                 if (!type.IsArray) return list;
                 Array array = Array.CreateInstance(item, list.Count);
@@ -154,14 +139,12 @@ namespace UnityEngine
             return value;
         }
 
-        // An asset written in place: a TextAsset's "text", a manifest's bundles, a ScriptableObject's fields; "name" names it.
+        // An asset written in place: a TextAsset's "text", a manifest's bundles, a ScriptableObject's fields.
         Object Inline(Type type, JsonElement json, int depth)
         {
-            if (depth >= 10) return null;
-            Object asset = type == typeof(TextAsset) ? new TextAsset(Get(json, "text").ValueKind == JsonValueKind.String ? Get(json, "text").GetString() : "")
+            Object asset = type == typeof(TextAsset) ? new TextAsset((string)Build(typeof(string), Get(json, "text"), depth))
                 : type == typeof(AssetBundleManifest) ? new AssetBundleManifest(json)
                 : typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract ? (Object)Activator.CreateInstance(type, true) : null;
-            if (Get(json, "name").ValueKind == JsonValueKind.String && asset != null) asset.name = Get(json, "name").GetString();
             if (!(asset is ScriptableObject)) return asset;
             Fill(asset, json, depth);
             Engine.Call(asset, "Awake");
@@ -231,8 +214,6 @@ namespace UnityEngine
 
     public struct Hash128
     {
-        readonly uint u0, u1, u2, u3;
-
-        public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { u0 = u32_0; u1 = u32_1; u2 = u32_2; u3 = u32_3; }
+        public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, running;
 
-
         internal override void Refresh()
         {
             bool active = !destroyed && gameObject.activeInHierarchy;
@@ -49,16 +48,15 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var method = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            var method = Engine.FindMethod(GetType(), methodName, 0);
             if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            return Begin((IEnumerator)method.Invoke(this, value == null ? null : new[] { value }), methodName);
+            return Begin((IEnumerator)method.Invoke(this, null), methodName);
         }
 
         Coroutine Begin(IEnumerator routine, string methodName)
@@ -73,10 +71,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCoroutines(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
-
     }
 }

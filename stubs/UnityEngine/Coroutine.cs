@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal enum Wait { Frame, Seconds, EndOfFrame, Other }
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Wait wait;

@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
-        static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
+        static readonly List<Object> destroys = new List<Object>();
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         static int mainThread = Environment.CurrentManagedThreadId;
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -50,8 +50,9 @@ namespace UnityEngine
             RunCoroutines(false);
             Each("LateUpdate");
             RunCoroutines(true);
-            foreach (var d in destroys.ToArray())
-                if (d.at <= Time.time) { destroys.Remove(d); if (d.target) d.target.DestroyNow(); }
+            Object[] due = destroys.ToArray();
+            destroys.Clear();
+            foreach (Object d in due) if (d) d.DestroyNow();
             SceneManager.ProcessLoads();
         }
 
@@ -145,7 +146,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, methodName = methodName };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -231,17 +232,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void QueueDestroy(Object target, float delay)
+        internal static void QueueDestroy(Object target)
         {
-            if (delay <= 0f && target.destroyQueued) return;
+            if (target.destroyQueued) return;
             target.destroyQueued = true;
-            destroys.Add((target, Time.time + delay));
+            destroys.Add(target);
         }
-    }
-
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
     }
 }

@@ -77,44 +77,17 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>() => (T)(object)InChildren(typeof(T), false).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).ToArray();
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-        public Component GetComponentInParent(Type type, bool includeInactive) => InParents(type, includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => InParents(typeof(T), includeInactive).Cast<T>().ToArray();
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => InParents(type, includeInactive).ToArray();
 
         IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
             if (destroyed || (!includeInactive && !activeInHierarchy)) yield break;
-            foreach (Component c in GetComponents(type)) yield return c;
+            foreach (Component c in components.ToArray()) if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
             foreach (Transform child in transform.children.ToArray())
                 foreach (Component c in child.gameObject.InChildren(type, includeInactive)) yield return c;
-        }
-
-        IEnumerable<Component> InParents(Type type, bool includeInactive)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    foreach (Component c in t.gameObject.GetComponents(type)) yield return c;
         }
 
         public static GameObject Find(string name)
@@ -137,7 +110,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays)
+        internal static GameObject CloneTree(GameObject source, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyShell(source, map);
@@ -146,14 +119,14 @@ namespace UnityEngine
                 if (pair.Key is Component from && !(from is Transform)) Object.CopyFields(from, pair.Value, map);
             copy.ownScene = SceneManager.SceneForNewObjects;
             copy.transform.CopyPlacement(source.transform);
-            if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
+            if (parent != null) copy.transform.SetParent(parent, false);
             copy.RefreshTree();
             return copy;
         }
 
         static GameObject CopyShell(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(true) { tag = source.tag, layer = source.layer, active = source.active, hideFlags = source.hideFlags };
+            var copy = new GameObject(true) { tag = source.tag, layer = source.layer, active = source.active };
             copy.name = source.name;
             map[source] = copy;
             Transform t = source.transform is RectTransform ? new RectTransform() : new Transform();

@@ -28,11 +28,8 @@ namespace UnityEngine
             tapped = false;
         }
 
-        internal static void Reset()
-        {
-            frameTouches = new Touch[0];
-            tapped = false;
-        }
+        internal static void Reset() { frameTouches = new Touch[0]; tapped = false; }
+
         public static Vector3 mousePosition => default;
         public static Vector2 mouseScrollDelta => default;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Portrait;

@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int nextId;
@@ -16,7 +14,6 @@ namespace UnityEngine
         string objectName = "";
         internal bool destroyed;
         internal bool destroyQueued;
-        public HideFlags hideFlags;
 
         public string name
         {
@@ -33,14 +30,8 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj)) return;
-            Engine.QueueDestroy(obj, t);
-        }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
+        public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.QueueDestroy(obj); }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 
         internal virtual void DestroyNow() => destroyed = true;
 
@@ -52,20 +43,16 @@ namespace UnityEngine
             go.SetScene(SceneManagement.SceneManager.DontDestroyScene);
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static Object Instantiate(Object original) => Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
-        static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        static Object Clone(Object original, Transform parent)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject || original is Component)
             {
                 GameObject source = original as GameObject ?? ((Component)original).gameObject;
-                GameObject copy = GameObject.CloneTree(source, parent, worldPositionStays);
+                GameObject copy = GameObject.CloneTree(source, parent);
                 if (original is GameObject) return copy;
                 int index = source.components.IndexOf((Component)original);
                 return copy.components[index];
@@ -128,25 +115,21 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => Find(type, includeInactive).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T), false).Cast<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        public static Object FindObjectOfType(Type type) => Find(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type)
         {
-            List<Object> found = Find(type, includeInactive).ToList();
+            List<Object> found = Find(type).ToList();
             Array array = Array.CreateInstance(type, found.Count);
             for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
             return (Object[])array;
         }
 
-        static IEnumerable<Object> Find(Type type, bool includeInactive)
+        static IEnumerable<Object> Find(Type type)
         {
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) yield return go;
                 foreach (Component c in go.components.ToArray())
                     if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public struct Resolution
     {
-        public int width { get; set; }
         public int height { get; set; }
     }
 
@@ -21,7 +20,7 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height };
+        public static Resolution currentResolution => new Resolution { height = height };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -7,22 +7,19 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float step)
         {
             frameCount++;
-            deltaTime = step * timeScale;
+            deltaTime = step;
             time += deltaTime;
             realtimeSinceStartup += step;
         }
-
 
         internal static void Reset()
         {
             time = deltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
-        public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
@@ -95,12 +94,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == parent) return true;
-            return false;
         }
 
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);

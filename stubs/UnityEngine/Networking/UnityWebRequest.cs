@@ -14,12 +14,11 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal byte[] received;
 
         public string text => received == null ? null : System.Text.Encoding.UTF8.GetString(received);
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -34,7 +33,7 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestAssetBundle
     {
-        public static UnityWebRequest GetAssetBundle(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerAssetBundle() };
+        public static UnityWebRequest GetAssetBundle(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerAssetBundle() };
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) => GetAssetBundle(uri);
     }
 
@@ -47,12 +46,11 @@ namespace UnityEngine.Networking
         volatile string failure;
         UnityWebRequestAsyncOperation operation;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url) { this.url = url; }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
 
         public string url { get; set; }
-        public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public string error => failure;
         public float downloadProgress => done ? 1f : operation == null ? -1f : 0f;
@@ -81,7 +79,7 @@ namespace UnityEngine.Networking
             {
                 Uri target = LocalTarget(url);
                 if (target == null) { failure = "Cannot resolve destination host"; return; }
-                using HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), target);
+                using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, target);
                 using HttpResponseMessage response = await client.SendAsync(request, cancel.Token);
                 byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
                 long responseCode = (long)response.StatusCode;
@@ -118,7 +116,6 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             if (!done) cancel.Cancel();
-            downloadHandler?.Dispose();
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) => this.handle = handle;
         public string name => SceneManager.names.TryGetValue(handle, out string n) ? n : null;
         public bool isLoaded => SceneManager.loaded.Contains(handle);
-        public bool IsValid() => SceneManager.names.ContainsKey(handle);
         public GameObject[] GetRootGameObjects() { int h = handle; return Engine.LiveObjects().Where(g => g.transform.parent == null && g.scene.handle == h).ToArray(); }
         public override bool Equals(object other) => other is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;
@@ -68,7 +67,6 @@ namespace UnityEngine.SceneManagement
             if (Known(sceneName)) pending.Add((sceneName, mode, null));
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!Known(sceneName)) return null;

@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine: UnityEngine.Video. No decoder is here: a player keeps its play
-// state in game time. Prepare with a clip (or a url) makes it prepared and reports
-// prepareCompleted at once; with neither it stays unprepared. A clip plays for its length
+// state in game time. Prepare with a clip makes it prepared and reports
+// prepareCompleted at once; without one it stays unprepared. A clip plays for its length
 // (looping clips until Stop); the play state is brought up to date when it is read.
 using System;
 
@@ -31,7 +31,6 @@ namespace UnityEngine.Video
         public event EventHandler prepareCompleted;
 
         public VideoSource source { get; set; }
-        public string url { get; set; }
         public VideoClip clip { get => currentClip; set { if (!ReferenceEquals(currentClip, value)) { Stop(); prepared = false; } currentClip = value; } }
         public bool playOnAwake { get; set; } = true;
         public bool waitForFirstFrame { get; set; } = true;
@@ -53,7 +52,7 @@ namespace UnityEngine.Video
         public void Prepare()
         {
             if (prepared) return;
-            if (currentClip == null && string.IsNullOrEmpty(url)) return;
+            if (currentClip == null) return;
             prepared = true;
             prepareCompleted?.Invoke(this);
         }
