@@ -10,7 +10,7 @@
 //
 // A bundle goes to <folder>/<Folder>/Windows/<name> (Folder is "Common" unless the test sets another, e.g. "3" for an
 // anthology's folder). Each Bundle call rewrites that folder's manifest (the bundle named after the folder, listing every
-// bundle written there with its hash) and the manifest's hash bundle "AssetBundleManifestHash".
+// bundle written there) and the manifest's hash bundle "AssetBundleManifestHash".
 // Values are written by System.Text.Json: names as written, enums as numbers, public fields included.
 // Bundle and asset names are the client's (AssetBundleNameFormatter): abhp/assetHeadersPack (whose
 // recommendatioAlgorithmBalance text the lobby reads), abhp2/assetHeadersPack2, abtp/assetTextPack, abld/assetLobbyData,
@@ -31,7 +31,7 @@ public sealed class Cdn : IDisposable
 
     public readonly string Root = Path.Combine(Path.GetTempPath(), "cdn-" + Guid.NewGuid().ToString("N"));
     public string Folder = "Common";
-    readonly Dictionary<string, SortedDictionary<string, string>> hashes = new Dictionary<string, SortedDictionary<string, string>>();
+    readonly Dictionary<string, SortedSet<string>> listedBundles = new Dictionary<string, SortedSet<string>>();
 
     public Cdn()
     {
@@ -47,10 +47,10 @@ public sealed class Cdn : IDisposable
     public string Bundle(string name, params object[] content)
     {
         string path = Write(name, new { assets = content.OfType<AssetItem>(), scenes = content.OfType<SceneItem>() });
-        if (!hashes.TryGetValue(Folder, out var listed)) hashes[Folder] = listed = new SortedDictionary<string, string>();
-        listed[name] = Hash(File.ReadAllBytes(path));
+        if (!listedBundles.TryGetValue(Folder, out var listed)) listedBundles[Folder] = listed = new SortedSet<string>();
+        listed.Add(name);
         string manifest = Write(Folder, new { assets = new[] { Asset<UnityEngine.AssetBundleManifest>("AssetBundleManifest",
-            new { bundles = listed.Select(b => new { name = b.Key, hash = b.Value, dependencies = new string[0] }) }) } });
+            new { bundles = listed.Select(b => new { name = b, dependencies = new string[0] }) }) } });
         Write("AssetBundleManifestHash", new { assets = new[] { Asset<UnityEngine.TextAsset>("Assets/AssetBundleManifestHash.txt",
             new { text = Hash(File.ReadAllBytes(manifest)) }) } });
         return path;
