@@ -270,7 +270,8 @@ public static class ProfileScene
         // The profile sits on its fade background, which the lobby shows and the profile's close hides.
         go.transform.SetParent(lobby.profileFade2.transform, false);
         var item = Give<ProfileItem2>(go);
-        Prefab<ContentGridItem>(item, "gridItem");
+        // A grid tile's selection border starts hidden.
+        Get<GameObject>(Prefab<ContentGridItem>(item, "gridItem"), "selectedBorder").SetActive(false);
         Prefab<ContentAnthologyAchievementGridItem>(item, "anthologyAchievementGridItem");
         // A cutscene group: its fold arrow's two images and the prefab of the cutscenes it unfolds.
         ContentCutsceneItem cutscenes = Prefab<ContentCutsceneItem>(item, "cutsceneItem");

@@ -355,4 +355,68 @@ public class ProfileTests
             Assert.Equal(new[] { "body1", "hair2", "clothes2", "face1", "trinket1", "overlay1" }, parts);
         });
     }
+
+    // A page of the profile opened from its main page, and the grid items it lists.
+    static ContentGridItem[] OpenGrid(ProfileItem2 profile, string page, string content)
+    {
+        profile.FadeIn(ProfileScene.Get<GameObject>(profile, page));
+        Engine.RunFrames(5);
+        return ProfileScene.Get<Transform>(profile, content).GetComponentsInChildren<ContentGridItem>();
+    }
+
+    // The main page's first favourite of a section, as the profile shows it again.
+    static string FirstFavourite(ProfileItem2 profile, string section)
+    {
+        profile.OnProfileClick();
+        Engine.RunFrames(5);
+        Transform slot = ProfileScene.Get<GameObject>(profile, section).transform.GetChild(0);
+        return slot.gameObject.activeSelf ? slot.GetComponent<ContentFavoriteItem>().imageThumb.sprite.name : null;
+    }
+
+    [Fact]
+    public void TheCharactersPageOffersTheBundlesCharactersAndAChosenOneShowsOnTheMainPageOnTheServerAndAfterARestart()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            // The profile pack's character, chosen as its tile's button does.
+            ContentGridItem character = Assert.Single(OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform"));
+            Assert.Equal("char0", ProfileScene.Get<Image>(character, "imageThumb").sprite.name);
+            character.OnItemSelect();
+            Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            uid = Account.Current.Email;
+        });
+        Assert.Equal("char0", Decoded(ProfileScene.ServerProfile(dir, uid)["favchrstr"][0]));
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("char0", FirstFavourite(ProfileScene.OpenProfile(lobby), "favoriteChars")));
+    }
+
+    [Fact]
+    public void ClearOnTheStoriesPageEmptiesTheFavouriteStoriesShownAndUploadedAndKeepsTheCharacters()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform")[0].OnItemSelect();
+            ContentGridItem story = Assert.Single(OpenGrid(profile, "contentStoriesPage", "contentStoriesTransform"));
+            story.OnItemSelect();
+            // The page's clear button, confirmed.
+            profile.ConfirmClearFavorites(ProfileScene.Get<GameObject>(profile, "contentStoriesPage"));
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Assert.False(story.isSelected);
+            Assert.Null(FirstFavourite(profile, "favoriteStories"));
+            Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+            uid = Account.Current.Email;
+        });
+        SimpleJSON.JSONNode uploaded = ProfileScene.ServerProfile(dir, uid);
+        Assert.Equal((0, "char0"), (uploaded["favstostr"].Count, Decoded(uploaded["favchrstr"][0])));
+    }
 }

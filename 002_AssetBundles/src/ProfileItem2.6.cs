@@ -199,7 +199,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Vector2 viewport = CalculateViewportUpDownMargins(charactersScrollView);
 
-        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetThemeListByReady())
+        foreach (Sprite item in AssetsManager.Instance.profileDataAsset.GetCharListOrLoaded())
         {
             GameObject spawned = Instantiate(gridItem, contentCharactersTransform);
             spawned.GetComponent<ContentGridItem>().SetContent(

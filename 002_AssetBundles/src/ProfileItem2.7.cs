@@ -62,7 +62,7 @@ public partial class ProfileItem2 : MonoBehaviour
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("clearfavbody"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"),
             LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"),
-            delegate { profileData.ClearFavorites(); },
+            delegate { OnContentPageReset(page); },
             OnEmptyAction,
             ViewId.popupQuitConfirm, 0);
     }

@@ -252,7 +252,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // waiting.
         try
         {
-            AssetsManager.Instance.profileDataAsset.MergeShardsIntoLoaded();
+            AssetsManager.Instance.profileDataAsset.MergeAllShardsIntoLoaded();
             BadgeProgressTracker.Instance.LoadBadgeDataByLanguage();
             Account.Current.CurrentSession.InitTopMatchData();
             // Both variants of the unlocked array are built, false first and then true.
