@@ -313,4 +313,38 @@ public class LobbyTests
             Assert.NotEmpty(Account.Current.Email);
         });
     }
+
+    [Fact]
+    public void TheThemeButtonSwitchesTheThemeAndItsLabelWhichTheNextStartKeepsAndBack()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        PopupSettingsManager Settings(StringWriter log)
+        {
+            Lobby.OnSettingsClick();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
+            return CommonUserInterface.Instance.settingsPopup;
+        }
+        string dark = null, bright = null;
+        LobbyScene.StartInLobby(log =>
+        {
+            PopupSettingsManager settings = Settings(log);
+            dark = settings.themeName.text;
+            settings.OnNextThemeClick();
+            bright = settings.themeName.text;
+            Assert.NotEqual(dark, bright);
+            settings.Hide();
+            LobbyScene.Restart(log);
+        }, dataDir: dataDir);
+
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
+        LobbyScene.Run(dataDir, log =>
+        {
+            LobbyScene.LobbyLoaded(log);
+            PopupSettingsManager settings = Settings(log);
+            Assert.Equal((ThemeVariant.bright, bright), (Account.Current.CurrentTheme, settings.themeName.text));
+            settings.OnNextThemeClick();
+            Assert.Equal((ThemeVariant.dark, dark), (Account.Current.CurrentTheme, settings.themeName.text));
+        });
+    }
 }

@@ -719,6 +719,17 @@ public partial class Account
 	}
 
 	/// <summary>
+	/// Bright, dark, then bright again, as ThemeManager loops.
+	/// </summary>
+	public void CycleDisplayMode ()
+	{
+		CurrentTheme = CurrentTheme + 1;
+		if (CurrentTheme > ThemeVariant.dark) {
+			CurrentTheme = ThemeVariant.bright;
+		}
+	}
+
+	/// <summary>
 	/// Only anthologies whose availableStories count equals maxStories are checked. Completion is
 	/// read from the last story's ChapterFlags bit at totalChaptersCount. Exceptions are logged and
 	/// the result gathered so far is returned.

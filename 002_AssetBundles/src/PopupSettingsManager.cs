@@ -1181,7 +1181,7 @@ public class PopupSettingsManager : MonoBehaviour
 
     public              void                OnNextThemeClick()
     {
-        Account.Current.CycleMode();
+        Account.Current.CycleDisplayMode();
 
         OnThemeChange();
         
