@@ -347,4 +347,23 @@ public class LobbyTests
             Assert.Equal((ThemeVariant.dark, dark), (Account.Current.CurrentTheme, settings.themeName.text));
         });
     }
+
+    [Fact]
+    public void TheShuffleButtonShowsWithSeveralStoriesNotWithOneAndATapDealsOtherStoriesToTheCarousel()
+    {
+        using (Cdn cdn = LobbyScene.Content())
+            LobbyScene.StartInLobby(log =>
+            {
+                Assert.True(Lobby.shuffleButton.activeSelf);
+                int[] before = Cards(Lobby.largeItemsParent).Select(c => c.index).ToArray();
+                // The first tap explains the shuffle; its continue shuffles.
+                Lobby.OnShuffleClick();
+                Assert.Equal(HostRun.Text("tutshufflebody"), Popup(ui => ui.genericPopup, log).textBody.text);
+                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+                Engine.RunFrames(30);
+                Assert.NotEqual(before, Cards(Lobby.largeItemsParent).Select(c => c.index));
+            });
+        using (Cdn cdn = ProfileScene.Content())
+            ProfileScene.Lobby(ProfileScene.AccountWithAFinishedChapter(), (log, lobby) => Assert.False(lobby.shuffleButton.activeSelf));
+    }
 }

@@ -721,6 +721,8 @@ public partial class Account
 		}
 		this.BuildRecommendedStories();
 		this.BuildStoryQueue();
+		// A shuffle has something to deal only while the queue holds more than one story.
+		this.IsEnabled = this.hiddenAnthologies.Count > 1;
 	}
 
 	public void ClearAnthologyQueues()
