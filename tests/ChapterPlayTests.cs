@@ -149,4 +149,45 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // The chapter's language (French, English beside it), its music, ambience and an effect, then a line with a choice;
+    // the branch's first line in both languages, the music stops, and a last line.
+    static readonly string Sounds = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(fr)\",\"\\n\"," +
+        "\"^$PLAYMUS id(" + StoryChapter.Music + ") loop(1)\",\"\\n\",\"^$PLAYAMB id(" + StoryChapter.Ambience + ")\",\"\\n\"," +
+        "\"^$PLAYSFX id(" + StoryChapter.Sfx + ")\",\"\\n\"," +
+        "\"^Narrator: Rain on the harbour. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Walk on\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: La route. $en Narrator: The road. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$STOPMUS\",\"\\n\",\"^Narrator: Quiet. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\",{\"#f\":5}]}");
+
+    // Whether the audio manager plays a clip of this name (on any channel).
+    static bool Playing(string clip) => AudioManager.Instance.SfxPlaying(clip);
+
+    [Fact]
+    public void MusicAmbienceAndTheChapterLanguageAreKeptInTheSaveAndComeBackWhenTheChapterResumes()
+    {
+        StoryChapter.Play(Sounds, () =>
+        {
+            Assert.True(Engine.RunUntil(() => Shown() == "Rain on the harbour." && ChoicesShown(1, ChoiceButtons()), 60));
+            Assert.True(Playing(StoryChapter.Music) && Playing(StoryChapter.Ambience) && Playing(StoryChapter.Sfx));
+            PlayerProfile save = Account.Current.GetStorySave2(StoryChapter.Story).Data;
+            Assert.Equal(new[] { StoryChapter.Music, StoryChapter.Ambience, "fr" }, new[] { save.Music, save.Ambience, save.Language });
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The road.", 30));
+
+            // Opened again (its first chapter in play), the chapter goes on from the choice: the music and ambience of the
+            // save play again, and the line's untagged text is read as French again, so its English text shows.
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            StoryChapter.Start();
+            Assert.True(Engine.RunUntil(() => Shown() == "The road.", 60));
+            Assert.True(Playing(StoryChapter.Music) && Playing(StoryChapter.Ambience));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Quiet.", 30));
+            Assert.False(AudioManager.Instance.AudioSourceTypePlaying(AudioChannel.music));
+            Assert.True(Playing(StoryChapter.Ambience));
+            Assert.Equal("", save.Music);
+        });
+    }
 }

@@ -62,7 +62,10 @@ public static class StoryChapter
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        {
+            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key));
+            Sounds();
+        });
         try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
@@ -94,6 +97,20 @@ public static class StoryChapter
 
     public static bool Loaded(SceneStoryManager story) =>
         (bool)typeof(SceneStoryManager).GetField("isStoryLoaded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(story);
+
+    // The chapter's sounds, as the audio container of its pack scene holds them: a music, an ambience, an effect.
+    public const string Music = "s7harbour", Ambience = "s7rain", Sfx = "s7door";
+
+    static void Sounds()
+    {
+        var holder = new GameObject("sounds");
+        holder.SetActive(false);
+        AudioContainer sounds = holder.AddComponent<AudioContainer>();
+        sounds.musicList = new List<AudioClip> { AudioClip.Create(Music, 120000, 1, 1000, false) };
+        sounds.ambientList = new List<AudioClip> { AudioClip.Create(Ambience, 120000, 1, 1000, false) };
+        sounds.sfxList = new List<AudioClip> { AudioClip.Create(Sfx, 5000, 1, 1000, false) };
+        holder.SetActive(true);   // Awake registers it with the AudioManager
+    }
 
     // The story scene's manager, with the objects and prefabs that its scene file sets.
     static SceneStoryManager BuildStoryScene()

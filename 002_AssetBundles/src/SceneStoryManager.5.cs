@@ -930,6 +930,63 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
 				break;
+			// Audio and the chapter language: music, ambience and effects play at once, and the save keeps what a resumed chapter plays again.
+			case StoryStep3.StepKind.playAmbient:
+				// The ambience plays under its mapped name; the save keeps the chapter's own id, as the resume maps it again.
+				TimedSoundCue ambientCue = step.AsBAJKEDPHOFG();
+				AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambientCue.CueId), ambientCue.Duration);
+				Account.Current.GetActiveStory2(-1).Data.Ambience = ambientCue.CueId;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopAmbient:
+				AudioManager.Instance.KillAmbient("", step.AsPHMPMGFMAEK().TimeLimit);
+				Account.Current.GetActiveStory2(-1).Data.Ambience = "";
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.playMusic:
+				MusicCue musicCue = step.AsANGBCDIOCLJ();
+				AudioManager.Instance.PlayMusic(musicCue.Id3, musicCue.IsLooping, musicCue.Duration, false);
+				Account.Current.GetActiveStory2(-1).Data.Music = musicCue.Id3;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopMusic:
+				// Without an id every music stops; with one, only that music, and the save forgets only the music that stopped.
+				StopMusicStep musicStop = step.AsMNGNGAHDDAI();
+				AudioManager.Instance.KillMusic(musicStop.musicId, musicStop.fadeDuration);
+				if (musicStop.musicId.Length == 0 || musicStop.musicId.Equals(Account.Current.GetActiveStory2(-1).Data.Music))
+				{
+					Account.Current.GetActiveStory2(-1).Data.Music = "";
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.fadeMusic:
+				FadeMusicAction musicFade = step.AsEBHMIHONNDF();
+				AudioManager.Instance.FadeMusic(musicFade.TargetVolume, musicFade.FadeTime);
+				Account.Current.GetActiveStory2(-1).Data.MusicVolume = musicFade.TargetVolume;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.playSfx:
+				// An effect plays once or loops, over its fade time, after its delay; a copy of it still playing stops first.
+				SfxCommand sfxCue = step.AsABAGLNMBMLO();
+				if (sfxCue.Looping)
+				{
+					AudioManager.Instance.PlaySfxLooped(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
+				}
+				else
+				{
+					AudioManager.Instance.PlaySfxNoLoop(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopSfx:
+				AudioManager.Instance.KillSfx(step.AsBBBEGLFDCNF().TargetId, step.AsBBBEGLFDCNF().TimeoutSeconds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.defaultLang:
+				// Reading the line set the chapter's language; the save keeps it for a chapter resumed past that line.
+				Account.Current.GetActiveStory2(-1).Data.Language = step.AsIMOMCABKAGM().LanguageCode;
+				step.StartPulse(0f, 1);
+				break;
 			default:
 				if (step.ComponentHasEnded())
 				{
