@@ -149,4 +149,28 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    [Fact]
+    public void AChapterLeftByTheBackButtonWhileItsChoicesShowComesBackWithThemAndGoesOn()
+    {
+        // The lobby's content, with the preview of the chapter's anthology (0) that the lobby shows on the way back.
+        using Cdn cdn = LobbyScene.Content();
+        cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
+        using var server = new ServerData(HostRun.NewDataDir("resume"), LobbyScene.ServerTables());
+        StoryChapter.Play(Chapter, () =>
+        {
+            // Begun, as the server's start of a chapter marks it (a save of a chapter not begun is dropped as corrupt).
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            Assert.True(StoryChapter.One<TapToContinueManager>(60));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
+            Object.FindObjectOfType<SceneStoryManager>().OnBackClick();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+
+            StoryChapter.Start();
+            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The left road.", 30));
+        }, log => { LobbyScene.FillOnLoad(); LobbyScene.ToLobby(log); });
+    }
 }

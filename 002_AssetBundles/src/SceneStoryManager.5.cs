@@ -833,6 +833,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Choices that no dialog line took follow a meta line: they are an extended choice panel.
 				gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
 			}
+			else if (currentStory.currentChoices.Count > 0 && gameSession.GetStepCount() == 0)
+			{
+				// A story loaded at its choices: the current line is made again with them.
+				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
+			}
 		}
 		if (gameSession.HasAnyPendingSteps())
 		{

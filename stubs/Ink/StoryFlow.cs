@@ -372,8 +372,8 @@ namespace Ink.Runtime
             return sb.ToString();
         }
 
-        // The position (every frame's container path and index, with its temporaries), visit counts, turn and the
-        // choices on offer, written beside the variables.
+        // The position (every frame's container path and index, with its temporaries), visit counts, turn, the current
+        // line's text and tags and the choices on offer, written beside the variables.
         internal void WriteFlow(Utf8JsonWriter w)
         {
             w.WriteStartArray("callstack");
@@ -396,6 +396,10 @@ namespace Ink.Runtime
                 w.WriteString("targetPath", c.target.path);
                 w.WriteEndObject();
             }
+            w.WriteEndArray();
+            w.WriteString("currentText", text);
+            w.WriteStartArray("currentTags");
+            foreach (string t in tags) w.WriteStringValue(t);
             w.WriteEndArray();
             w.WriteStartObject("visitCounts");
             foreach (KeyValuePair<string, int> kv in visitCounts) w.WriteNumber(kv.Key, kv.Value);
@@ -421,6 +425,9 @@ namespace Ink.Runtime
             choices.Clear();
             foreach (JsonElement c in root.GetProperty("currentChoices").EnumerateArray())
                 choices.Add(new Choice { text = c.GetProperty("text").GetString(), index = c.GetProperty("index").GetInt32(), target = Container.Resolve(null, rootContainer, c.GetProperty("targetPath").GetString()) as Container });
+            text = root.GetProperty("currentText").GetString();
+            tags.Clear();
+            foreach (JsonElement t in root.GetProperty("currentTags").EnumerateArray()) tags.Add(t.GetString());
             visitCounts.Clear();
             foreach (JsonProperty v in root.GetProperty("visitCounts").EnumerateObject()) visitCounts[v.Name] = v.Value.GetInt32();
             turnIndex = root.GetProperty("turnIdx").GetInt32();
