@@ -150,12 +150,18 @@ public class ChapterPlayTests
         Assert.Contains("premiumChoice", text);
     }
 
+    // The lobby's content, with the preview of the chapter's anthology (0) that the lobby shows on the way back from it.
+    static Cdn LobbyContent()
+    {
+        Cdn cdn = LobbyScene.Content();
+        cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
+        return cdn;
+    }
+
     [Fact]
     public void AChapterLeftByTheBackButtonWhileItsChoicesShowComesBackWithThemAndGoesOn()
     {
-        // The lobby's content, with the preview of the chapter's anthology (0) that the lobby shows on the way back.
-        using Cdn cdn = LobbyScene.Content();
-        cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
+        using Cdn cdn = LobbyContent();
         using var server = new ServerData(HostRun.NewDataDir("resume"), LobbyScene.ServerTables());
         StoryChapter.Play(Chapter, () =>
         {
@@ -172,5 +178,61 @@ public class ChapterPlayTests
             ChoiceButtons()[0].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The left road.", 30));
         }, log => { LobbyScene.FillOnLoad(); LobbyScene.ToLobby(log); });
+    }
+
+    // The hair that the player character under the object wears.
+    static string Hair(Component owner) => owner.GetComponentInChildren<PlayerCharacterManager>()?.hairImage.sprite?.name;
+
+    [Fact]
+    public void TheAvatarButtonOpensTheEditorOverTheStoryAndTheLookItAppliesStaysAfterTheLobby()
+    {
+        // The lobby's content, the avatar editor of the chapter's anthology and the avatar pack of its editor.
+        using Cdn cdn = LobbyContent();
+        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
+        object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair),
+                Part("clothes1", AvatarPart.clothes), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
+        }));
+        using var server = new ServerData(HostRun.NewDataDir("storyavatar"), LobbyScene.ServerTables());
+        StoryChapter.Play(Characters, () =>
+        {
+            // The anthology's editor offers pack 1; the story's one chapter, begun as the server's start marks it.
+            AssetAnthologyHeader anthology = AssetQueries.GetAnthologyByStorySafe(StoryChapter.Story).header;
+            (anthology.avatarScreenAvatarPacks, anthology.defaultAvatarPacks, anthology.avatarScreenAvatarExtensionPacks) = (new() { 1 }, new(), new());
+            AssetQueries.GetStoryHeader(StoryChapter.Story).chapterAssetPacks.Add(new StoryChapterAssetPacksDesc { inkRevisions = new(), avatarPacks = new(), avatarExtensionPacks = new(), assetPacks = new() });
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            Assert.True(StoryChapter.One<TapToContinueManager>(60));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()), 60));
+
+            // The header's avatar button opens the editor; the next hair, applied, is the story player's and the save's.
+            SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
+            story.OnAvatarClick();
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
+            editor.OnFilterHairClick();
+            editor.NextAssetOfComponentType();
+            editor.ApplyChanges();
+            Assert.True(Engine.RunUntil(() => !editor.gameObject.activeInHierarchy, 300));
+            Assert.True(Engine.RunUntil(() => Hair(story.playerCharacterPivot.transform) == "hair2", 30));
+            Assert.Equal("hair2", Account.Current.GetStorySave2(StoryChapter.Story).Data.GetCurrentAvatar().Components[(int)AvatarPart.hair]);
+
+            // Back to the lobby, which frees the avatar packs; the story's splash loads the story's packs again on the way in.
+            story.OnBackClick();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
+            AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
+            StoryChapter.Start();
+            story = Object.FindObjectOfType<SceneStoryManager>();
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()) && Hair(story.playerCharacterPivot.transform) == "hair2", 60));
+            story.OnAvatarClick();
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            Assert.True(Engine.RunUntil(() => Hair(AssetsManager.Instance.GetSceneAvatarManager(0)) == "hair2", 30));
+        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
     }
 }

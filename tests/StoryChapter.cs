@@ -163,7 +163,7 @@ public static class StoryChapter
         {
             Type t = f.FieldType;
             if (f.GetValue(c) as UnityEngine.Object || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
-            Component own = t == typeof(GameObject) ? null : c.gameObject.GetComponent(t);
+            Component own = t == typeof(GameObject) || t == typeof(Image) ? null : c.gameObject.GetComponent(t);
             if (own == null)
             {
                 var go = new GameObject(f.Name, typeof(RectTransform), typeof(CanvasGroup));

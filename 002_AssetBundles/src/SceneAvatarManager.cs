@@ -415,7 +415,7 @@ public class SceneAvatarManager : MonoBehaviour
         {
             try
             {
-                storyComponentIds = Account.Current.GetActiveStory2(-1).Data.AccessoryComponents;
+                storyComponentIds = Account.Current.GetActiveStory2(-1).Data.HiddenAccessoryComponents;
             }
             catch (System.Exception exception)
             {
