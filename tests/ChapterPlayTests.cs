@@ -149,4 +149,65 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // A character fades in at the time set before its line and fades out after it; the player's avatar wears a part that
+    // the story gives, the avatar editor opens and its closing goes on with the chapter, which then takes the part back.
+    static readonly string Staging = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$NPCFADEIN time(2)\",\"\\n\"," +
+        "\"^Anna: Good evening. \",\"#\",\"^story7char1\",\"/#\",\"\\n\"," +
+        "\"^$NPCFADEOUT time(1) delay(1)\",\"\\n\"," +
+        "\"^$AVATARSETUP\",\"\\n\"," +
+        "\"^ADDAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^Narrator: A new dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^REMOVEAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^Narrator: Given back. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void ACharacterFadesInAndOutAndTheAvatarEditorDressesThePlayer()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        // The avatar editor of the chapter's anthology, and its avatar pack: one of each part, and a second dress that the
+        // story gives.
+        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
+        object Part(string id, AvatarPart type, AvatarVisibility exposition = AvatarVisibility.unlocked) => new { id, type, exposition, sprite = id };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("clothes1", AvatarPart.clothes),
+                Part("clothes2", AvatarPart.clothes, AvatarVisibility.exposable), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
+        }));
+        using var server = new ServerData(HostRun.NewDataDir("staging"), LobbyScene.ServerTables());
+        StoryChapter.Play(Staging, () =>
+        {
+            Assert.True(StoryChapter.One<NonPlayerCharacterManager>(30));
+            CanvasGroup anna = Object.FindObjectOfType<NonPlayerCharacterManager>().GetComponent<CanvasGroup>();
+            Engine.RunFrames(15);
+            Assert.InRange(anna.alpha, 0.1f, 0.6f);
+            Assert.True(Engine.RunUntil(() => anna.alpha >= 1f, 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<NonPlayerCharacterManager>().Length == 0, 30));
+            // The fade-out's time and delay pass before the chapter goes on to open the avatar editor.
+            Engine.RunFrames(45);
+            Assert.Null(AssetsManager.Instance.GetSceneAvatarManager(0));
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            Engine.RunFrames(30);
+            Assert.Null(Shown());
+
+            // Its closing goes on with the chapter: the dress the story gives is worn and is the player's, in the save.
+            editor.ApplyChanges();
+            Assert.True(Engine.RunUntil(() => Shown() == "A new dress.", 120));
+            PlayerProfile save = Account.Current.GetActiveStory2().Data;
+            Assert.Equal("clothes2", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
+            Assert.Contains("clothes2", save.AccessoryComponents);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Given back.", 60));
+            Assert.DoesNotContain("clothes2", save.AccessoryComponents);
+            Assert.Equal("", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
+        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
+    }
 }

@@ -53,6 +53,9 @@ public static class StoryChapter
         anthology.header.availableStories = new List<int> { Story };
         anthology.header.inkStatVariables = new List<string>();
         anthology.header.inkStatVariablesDefaultValues = new List<int>();
+        // The avatar editor shows the parts of avatar pack 1.
+        anthology.header.avatarScreenAvatarPacks = new List<int> { 1 };
+        anthology.header.avatarScreenAvatarExtensionPacks = new List<int>();
         AssetsManager.Instance.storyHeaderAssets.Add(header);
         AssetsManager.Instance.anthologyAssets.Add(anthology);
         // The shop view, from its own bundle scene, is kept loaded and inactive.

@@ -26,6 +26,19 @@ public static class EmotionLoopManager
 		loopDictionary.Clear();
 	}
 
+	// A loop starts (again) for the character that the step names, or for the player when it names none.
+	public static void RegisterEmotionLoop(EmotionLoopStep step)
+	{
+		if (string.IsNullOrEmpty(step.StepId)) loopHolder = new Loop { step = step };
+		else loopDictionary[step.StepId] = new Loop { step = step };
+	}
+
+	public static void UnregisterEmotionLoop(string id)
+	{
+		if (string.IsNullOrEmpty(id)) loopHolder = null;
+		else loopDictionary.Remove(id);
+	}
+
 	public static EmotionType AdvanceLoopOnPlayOnce(string id)
 	{
 		Loop loop = null;

@@ -930,6 +930,160 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
 				break;
+			// Characters and the player's avatar.
+			case StoryStep3.StepKind.npcFromAvatar:
+				// A character dressed as the player's avatar, in the parts the line names instead.
+				AvatarStep2 npcFromAvatar = step.AsGHBDFPINMNE();
+				Account.Current.GetActiveStory2(-1).Data.SetAvatarOutfit(npcFromAvatar.IdTag, npcFromAvatar.ClothesTag, npcFromAvatar.HairTag, npcFromAvatar.TrinketTag, npcFromAvatar.OverlayTag);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropEnable:
+				// The characters' props (their overlays) in the save's pool, worn from the next character shown on.
+				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsHLMDMAHCBKH().NpcIds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropDisable:
+				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsJFICCJNEHLL().Ids);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropIgnore:
+				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsAJODEJFJICN().TargetIds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropIgnoreClear:
+				Account.Current.GetActiveStory2(-1).Data.ClearIgnoredNpcs();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcHideDialog:
+				// The characters on screen lose their bubbles; the step goes on after its delay.
+				for (int i = 0; i < reserveCharactersF.Count; i++)
+				{
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().DestroyDialogs();
+				}
+				step.StartPulse(step.AsKJCFDJCKGKM().delaySeconds, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.start:
+				// The characters on screen fade out over the step's time, are removed, and the step waits its delay.
+				for (int i = 0; i < reserveCharactersF.Count; i++)
+				{
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsGLOOFHCHJHD().Duration);
+				}
+				step.StartPulse(step.AsGLOOFHCHJHD().Duration, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.fadeOutDone:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersF));
+				reserveCharactersF = new List<ViewEntry>();
+				step.StartPulse(step.AsGLOOFHCHJHD().Delay, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeIn:
+				// The next character to appear fades in over the step's time.
+				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFDABFDDHLGK().Duration);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.emotionLoopStart:
+				EmotionLoopManager.RegisterEmotionLoop(step.AsAPFAJHABDAG());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.emotionLoopEnd:
+				EmotionLoopManager.UnregisterEmotionLoop(step.AsFHAFNGCBPMI().ObjectId);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarConfig:
+				PlayAvatarConfigStep(step.AsGMMJLFCGCLK());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.tryAvatarConfig:
+				PlayTryAvatarConfigStep(step.AsENGACHKLHFN());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarSetup when step.AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.start:
+				// The avatar editor opens with the step's choices; its closing (HandleAvatarScreenClosed) moves on.
+				OnAvatarClick();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarSetup:
+				// avatarConfig: the editor is open.
+				break;
+			case StoryStep3.StepKind.avatarLock:
+				Account.Current.GetActiveStory2(-1).Data.LockState = 1;
+				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarUnlock:
+				Account.Current.GetActiveStory2(-1).Data.LockState = 0;
+				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.addAvatarComponent:
+				// The avatar wears each part that the step names, and those the story unlocks are the player's from then on.
+				AvatarOutfitStep add = step.AsMPIEKDIHLPJ();
+				ForEachAvatarPart((part, name) => ApplyAvatarComponent(part, name, ""), add.Body, add.Hair, add.Clothes, add.Face, add.Trinkets, add.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.removeAvatarComponent:
+				PlayRemoveAvatarComponentStep(step.AsONPCLALJGNE());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hideAvatarComponent:
+				AvatarHideStep hide = step.AsHFLGFPCLPNN();
+				ForEachAvatarPart(UpdateAvatarConfiguration, hide.Body, hide.Hair, hide.Clothes, hide.Face, hide.Trinkets, hide.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.unhideAvatarComponent:
+				AvatarOutfitStep2 unhide = step.AsNLGPGHNPECB();
+				ForEachAvatarPart((part, name) => Account.Current.GetActiveStory2(-1).Data.RemoveHiddenAccessory(name), unhide.Body, unhide.Hair, unhide.Clothes, unhide.Face, unhide.Trinkets, unhide.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.takeAvatarSnapshot:
+				// The chosen parts of the avatar into the snapshot; a persistent one outlives its restore.
+				AvatarSnapshotTask2 take = step.AsMJJNALDJADO();
+				Account.Current.GetActiveStory2(-1).Data.RestoreAvatar(take.PersistentId, take.TargetIndex, take.IncludeHair, take.IncludeBody, take.IncludeClothes, take.IncludeFace, take.IncludeTrinkets, take.IncludeOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.restoreAvatarSnapshot:
+				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsCDANABGMPBJ().SnapshotIndex);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.takeAndRestoreAvatarSnapshot:
+				// The current avatar gets the chosen parts of the avatar back, and only those.
+				AvatarTargetStep takeAndRestore = step.AsKLCOLKJDFHO();
+				Account.Current.GetActiveStory2(-1).Data.ClearAvatarSlots(takeAndRestore.HasHair, takeAndRestore.HasBody, takeAndRestore.HasClothes, takeAndRestore.HasFace, takeAndRestore.HasTrinket, takeAndRestore.HasOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setAvatar:
+				PlaySetAvatarStep(step.AsPPDLGNILMDL());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.syncAvatar:
+				SyncAvatarCommand sync = step.AsMIMILELNHEB();
+				Account.Current.GetActiveStory2(-1).Data.CopyAvatarSlots(sync.SourceIndex, sync.TargetIndex, sync.TargetsHair, sync.TargetsBody, sync.TargetsClothes, sync.TargetsFace, sync.TargetsTrinket, sync.TargetsOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setPov:
+				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsHEIKFBMIMFP().characterId;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.enableAvatarExtension:
+				if (!Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Contains(step.AsACELFJHEEAC().AvatarId))
+				{
+					Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Add(step.AsACELFJHEEAC().AvatarId);
+				}
+				ShowAvatarExtensions();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.disableAvatarExtension:
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Remove(step.AsIDBHKIPIELM().Identifier);
+				ShowAvatarExtensions();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.invokeAvatarExtension:
+				// The player's extension plays on screen; the step goes on after its time.
+				for (int i = 0; i < activeCharacters.Count; i++)
+				{
+					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsEEDGBFEMMFP().StepId);
+				}
+				step.StartPulse(step.AsEEDGBFEMMFP().TimeLimit, 1);
+				break;
 			default:
 				if (step.ComponentHasEnded())
 				{
@@ -1373,5 +1527,115 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyCurrentEnvironmentSelection()
 	{
 		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
+	}
+
+	/// <summary>
+	/// The avatar wears each part that the step names, or its fallback where the part is missing; a part the
+	/// story unlocks stays unlocked.
+	/// </summary>
+	private void PlayAvatarConfigStep(AvatarStep3 config)
+	{
+		ApplyAvatarComponent(AvatarPart.body, config.Body, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.face, config.Face, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.hair, config.Hair, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.clothes, config.Clothes, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.trinket, config.Trinket, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.overlay, config.Overlay, config.Fallback);
+	}
+
+	/// <summary>
+	/// Of each part's list the avatar wears the first that exists; with none there, the part stays as it is.
+	/// </summary>
+	private void PlayTryAvatarConfigStep(AvatarConfigTask config)
+	{
+		List<string>[] names = { config.Body, config.Hair, config.Clothes, config.Face, config.Trinkets, config.Overlays };
+		for (int part = 0; part < names.Length; part++)
+		{
+			// The lookup falls back to any unlocked part; only the part of that very name counts here.
+			string found = names[part].Find(name => AssetQueries.GetAvatarComponentAsset((AvatarPart)part, name)?.id == name);
+			if (found != null)
+			{
+				ApplyAvatarComponent((AvatarPart)part, found, "");
+			}
+			else if (names[part].Count > 0)
+			{
+				AppUtilities.DiscardNoticeJ("Could not find an existent component for tryAvatarConfig/" + (AvatarPart)part + ", forcing default option.");
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each name of a step's part lists, given in AvatarPart's order (body, hair, clothes, face, trinket, overlay),
+	/// with its part.
+	/// </summary>
+	private static void ForEachAvatarPart(Action<AvatarPart, string> action, params List<string>[] names)
+	{
+		for (int part = 0; part < names.Length; part++)
+		{
+			for (int i = 0; i < names[part].Count; i++)
+			{
+				action((AvatarPart)part, names[part][i]);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each part that the step names is no longer the player's, in the story or the anthology, and the avatar
+	/// takes it off.
+	/// </summary>
+	private void PlayRemoveAvatarComponentStep(AvatarDressingStep dressing)
+	{
+		string[] names = { dressing.Body, dressing.Hair, dressing.Clothes, dressing.Face, dressing.Trinket, dressing.Overlay };
+		for (int part = 0; part < names.Length; part++)
+		{
+			if (names[part].Length == 0) continue;
+			Account.Current.GetActiveStory2(-1).Data.RemoveAccessory(names[part]);
+			Account.Current.GetPreferredAnthology().RemoveComponent(names[part]);
+			if (Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part].Equals(names[part]))
+			{
+				Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part] = "";
+			}
+		}
+	}
+
+	/// <summary>
+	/// The player goes on as the avatar of the step's id, taking the parts the step copies from the one left
+	/// (body and face merged where it syncs them). With autosuffix on, the parts named from then on are those
+	/// of that avatar ("+id"), and no other avatar can be set: snapshots do that work then.
+	/// </summary>
+	private void PlaySetAvatarStep(AvatarSyncTask task)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		if (data.SceneIndex == 1)
+		{
+			AppUtilities.DiscardNoticeJ("SceneStoryManager.StoryStep.StoryStepType.setAvatar, using SETAVATAR is not allowed once autosuffix() had been enabled, use TAKE/RESTORE avatar snapshot");
+			return;
+		}
+		data.CopyAvatarSlots(data.AvatarIndex, task.Id12, task.CopyHair, task.CopyBody, task.CopyClothes, task.CopyFace, task.CopyTrinket, task.CopyOverlay);
+		if (task.SyncBodyFace)
+		{
+			data.MergeAvatarBodyFace(data.AvatarIndex, task.Id12);
+		}
+		data.AvatarIndex = task.Id12;
+		if (task.AutoSuffix)
+		{
+			data.SceneIndex = 1;
+			data.ResetIndex = task.Id12;
+		}
+		if (task.UpdateLobbyIndex)
+		{
+			Account.Current.GetPreferredAnthology().AvatarIndex = task.Id12;
+		}
+	}
+
+	/// <summary>
+	/// The player's avatar on screen wears the extensions of the current avatar.
+	/// </summary>
+	private void ShowAvatarExtensions()
+	{
+		for (int i = 0; i < activeCharacters.Count; i++)
+		{
+			activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InitializeExtensions(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions);
+		}
 	}
 }
