@@ -149,4 +149,47 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // The street set with its lamp layer shown, a delay, the lamp hidden, a subtitle, then the harbour set.
+    static readonly string Staging = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$ENVSET id(street), time(0.5)\",\"\\n\",\"^$LAYERSHOW id(streetlayerlamp), time(0.5)\",\"\\n\"," +
+        "\"^Narrator: A lamp lights the street. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$DELAY time(2)\",\"\\n\"," +
+        "\"^Narrator: Two hours pass. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$LAYERHIDE id(streetlayerlamp), time(0.5)\",\"\\n\"," +
+        "\"^$SUBTITLE body(The next morning)\",\"\\n\",\"^$ENVSET id(harbour), time(0.5)\",\"\\n\"," +
+        "\"^Narrator: The harbour wakes. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void EnvironmentsLayersADelayAndASubtitleStageTheChapterAndItsEnvironmentComesBackFromTheSave()
+    {
+        StoryChapter.Play(Staging, () =>
+        {
+            PlayerProfile save = Account.Current.GetActiveStory2(-1).Data;
+            Transform pivot = Object.FindObjectOfType<SceneStoryManager>().environmentsBackPivot.transform;
+            GameObject lamp = pivot.Find("street/streetlayerlamp").gameObject;
+            Assert.True(Engine.RunUntil(() => Shown() == "A lamp lights the street.", 120));
+            Assert.True(pivot.Find("street").gameObject.activeSelf && !pivot.Find("harbour").gameObject.activeSelf && lamp.activeSelf);
+            Assert.Equal("street", save.Environment);
+            Assert.Contains("streetlayerlamp", save.EnvironmentLayers);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            float tapped = Time.time;
+            Assert.True(Engine.RunUntil(() => Shown() == "Two hours pass.", 120));
+            Assert.True(Time.time - tapped >= 2f);
+
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<StorySubtitleManager>()?.bodyText.text == "The next morning", 60));
+            Assert.True(Engine.RunUntil(() => !lamp.activeSelf, 30));
+            Assert.DoesNotContain("streetlayerlamp", save.EnvironmentLayers);
+            Assert.True(Engine.RunUntil(() => Shown() == "The harbour wakes.", 180));
+            Assert.Null(Object.FindObjectOfType<StorySubtitleManager>());
+            Assert.True(pivot.Find("harbour").gameObject.activeSelf && !pivot.Find("street").gameObject.activeSelf);
+            Assert.Equal("harbour", save.Environment);
+
+            // Opened again, the chapter shows the environment of its save.
+            StoryChapter.Start();
+            pivot = Object.FindObjectOfType<SceneStoryManager>().environmentsBackPivot.transform;
+            Assert.True(pivot.Find("harbour").gameObject.activeSelf && !pivot.Find("street").gameObject.activeSelf);
+        });
+    }
 }

@@ -62,7 +62,7 @@ public static class StoryChapter
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+            Environments(new GameObject("pack").AddComponent<SceneStoryAssetPackManager>()).chapterInk = new TextAsset(Encrypt(inkJson, Key)));
         try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
@@ -79,6 +79,24 @@ public static class StoryChapter
         EventDispatcher.Instance.Dispatch("OnStorySplashManagerAssetsDownloadSuccess", 0f);
         SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
         if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load");
+    }
+
+    // The chapter pack's environments, hidden until the chapter sets one: the street, with its lamp layer, and the harbour.
+    static SceneStoryAssetPackManager Environments(SceneStoryAssetPackManager pack)
+    {
+        foreach (string name in new[] { "street", "harbour" })
+        {
+            var environment = new GameObject(name, typeof(RectTransform)).AddComponent<StoryEnvironmentManager>();
+            environment.mappings = new List<string>();
+            environment.transform.SetParent(pack.transform, false);
+            environment.gameObject.SetActive(false);
+            pack.environmentsBackList.Add(environment);
+        }
+        var lamp = new GameObject("streetlayerlamp", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<StoryEnvironmentLayerManager>();
+        lamp.transform.SetParent(pack.environmentsBackList[0].transform, false);
+        lamp.gameObject.SetActive(false);
+        pack.environmentsLayersList.Add(lamp);
+        return pack;
     }
 
     // Whether the story scene shows one object of the type (a dialog, the tap prompt), run until it does or the frames pass.
@@ -136,6 +154,10 @@ public static class StoryChapter
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
         m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
         m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
+        // The colour layers that cover an environment change, and the subtitles.
+        m.fadeLayers.Add(Child<Image>(root, "black").gameObject.AddComponent<FaderManager>());
+        m.subtitlesPivot = Child<RectTransform>(root, "subtitles").gameObject;
+        m.subtitleStoryPrefab = Fill(Prefab<StorySubtitleManager>(prefabs, "subtitle")).gameObject;
         root.SetActive(true);
         return m;
     }

@@ -930,6 +930,98 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
 				break;
+			// Staging: environments, layers, timing, titles and assets.
+			case StoryStep3.StepKind.chapterStart:
+				// The chapter's first line follows; its start shows nothing of its own.
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.environmentSet:
+				PlayEnvironmentSetStep(step, step.AsABNIKMLKJNM());
+				break;
+			case StoryStep3.StepKind.environmentFlip:
+				FlipEnvironmentByName(step.AsKHFANMGPILA().TargetId, step.AsKHFANMGPILA().ScaleFactor);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.environmentMove:
+				PlayEnvironmentMoveStep(step, step.AsFHLAGGOMHHE());
+				break;
+			case StoryStep3.StepKind.environmentMoveVertical:
+				PlayEnvironmentMoveVerticalStep(step, step.AsFDOIKPNIMGG());
+				break;
+			case StoryStep3.StepKind.environmentFade:
+				PlayEnvironmentFadeStep(step, step.AsBGFNHBBAIMO());
+				break;
+			case StoryStep3.StepKind.environmentFadeSrc:
+				// The colour layer covers the environment and stays.
+				FadeToLayer(step.AsHNAPCDKDFJL().FadeColor, step.AsHNAPCDKDFJL().FadeTime);
+				PlayStagingEffects(step.AsHNAPCDKDFJL().Music, false, "", step.AsHNAPCDKDFJL().Sfx, step.AsHNAPCDKDFJL().SfxLoop, -1f);
+				step.StartPulse(step.AsHNAPCDKDFJL().FadeTime, 1);
+				break;
+			case StoryStep3.StepKind.environmentFadeDst:
+				// The colour layer fades away from the environment.
+				FadeOutLayerByName(step.AsAABEBBMLBFA().FadeColor, step.AsAABEBBMLBFA().Duration);
+				PlayStagingEffects(step.AsAABEBBMLBFA().Music, false, "", step.AsAABEBBMLBFA().Sfx, step.AsAABEBBMLBFA().SfxLoop, -1f);
+				step.StartPulse(step.AsAABEBBMLBFA().Duration, 1);
+				break;
+			case StoryStep3.StepKind.layerShow:
+				PlayLayerShowStep(step, step.AsPPMMFLPHJMK());
+				break;
+			case StoryStep3.StepKind.layerHide:
+				PlayLayerHideStep(step, step.AsAKOBAEAHJCH());
+				break;
+			case StoryStep3.StepKind.layerUtil:
+				PlayLayerUtilStep(step, step.AsGIFPHOLBNAJ());
+				break;
+			case StoryStep3.StepKind.shakeScreen:
+				PlayStagingEffects("", false, "", step.AsLKLOGFLFCOL().SfxName, step.AsLKLOGFLFCOL().LoopSfx, step.AsLKLOGFLFCOL().Duration);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.delay:
+				step.StartPulse(step.AsJLFHJIHEEMA().Time, 1);
+				break;
+			case StoryStep3.StepKind.chatDelay:
+				step.StartPulse(step.AsOPMAEPMOBEM().Duration, 1);
+				break;
+			case StoryStep3.StepKind.subtitleShow:
+				PlaySubtitleStep(step, step.AsMPEKHFGHOIH());
+				break;
+			case StoryStep3.StepKind.storyLogo:
+				PlayStoryLogoStep(step, step.AsHJNPCNNFKOH());
+				break;
+			case StoryStep3.StepKind.takeEnvSnapshot:
+				// The environment, its position and the ambient are kept in the save until a restore.
+				Account.Current.GetActiveStory2(-1).Data.BuildEnvironmentSummary();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.restoreEnvSnapshot:
+				Account.Current.GetActiveStory2(-1).Data.ParseEnvironmentSummary();
+				ApplyInstantEnvironmentAndAmbient(Account.Current.GetActiveStory2(-1).Data.Environment, Account.Current.GetActiveStory2(-1).Data.Ambience, Account.Current.GetActiveStory2(-1).Data.EpisodePosition);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.prepareVideo:
+				// Each video layer is shown unseen, which only prepares its video; a later layer show plays it.
+				for (int i = 0; i < step.AsBKKGKCMIHNG().ExtractedIds.Count; i++)
+				{
+					ShowHideEnvironmentLayer3(step.AsBKKGKCMIHNG().ExtractedIds[i], 0f, 1f, 0f, true, true);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.preloadAsset:
+				// The chapter's packs are loaded with it, so there is nothing more to load here.
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.cacheAssetPack:
+				// The pack's bundle stays loaded when its last user lets it go, until it is uncached.
+				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsDJEJLFCMOIC().StoryNumber, step.AsDJEJLFCMOIC().Id5));
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.uncacheAssetPack:
+				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsJGEKGLHLDLI().AssetPackId));
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.onDemandResoucesCheckpointHit:
+				PlayCheckpointStep(step, step.AsLGDNMBBEFML());
+				break;
 			default:
 				if (step.ComponentHasEnded())
 				{
@@ -1373,5 +1465,303 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyCurrentEnvironmentSelection()
 	{
 		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
+	}
+
+	/// <summary>
+	/// The step's colour layer covers the scene; behind it the environment is shown at its position with its zoom,
+	/// flip, layers and sound, and kept in the save as the chapter's load reads it; the colour layer then
+	/// fades away. The intrusive ad and its remove-ads offer come after it where ads are on.
+	/// </summary>
+	private void PlayEnvironmentSetStep(ComponentWrapper step, EnvironmentSetStep set)
+	{
+		switch (set.state)
+		{
+			case EnvironmentSetStep.EnvironmentSetStepState.start:
+				FadeToLayer(set.fade2.Key, set.timeIn);
+				step.StartPulse(set.timeIn, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironment:
+				if (IsLayerNameMapped(set.id2))
+				{
+					ScrollToPage(CharacterRole.narrator, 0f);
+					ShowEnvironment3(set.id2);
+					MoveEnvironment2(set.id2, set.position, TextSpeed.immediate, Ease.InOutCubic);
+					MoveEnvironmentVertical3(set.id2, set.positionVertical, TextSpeed.immediate, Ease.InOutCubic);
+					if (set.flip2 != 0f)
+					{
+						FlipEnvironmentByName(set.id2, set.flip2);
+					}
+					Account.Current.GetActiveStory2(-1).Data.Environment = set.id2;
+					Account.Current.GetActiveStory2(-1).Data.EpisodePosition = (int)set.position;
+					Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = (int)set.positionVertical;
+					// The environment now covers the empty background that the pre-warm fader hid since the load.
+					preWarmFader.gameObject.SetActive(false);
+				}
+				else
+				{
+					AppUtilities.DiscardNoticeJ("Error. EnvironmentSet, environment not found:" + set.id2);
+				}
+				for (int i = 0; i < set.layersShown.Count; i++)
+				{
+					ShowStoryLayer(set.layersShown[i], 0f, 1f, 0f, true, false);
+				}
+				for (int i = 0; i < set.layersHidden.Count; i++)
+				{
+					ShowStoryLayer(set.layersHidden[i], 1f, 0f, 0f, false, false);
+				}
+				PlayStagingEffects(set.music, set.musicLoop, set.ambience, set.sfx2, set.sfxLoop, -1f);
+				step.StartPulse(0f, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironmentVideoPrepared:
+				FadeOutLayerByName(set.fade2.Value, set.timeOut);
+				if (set.zoom2 != null)
+				{
+					ZoomToEnvironment(set.id2, set.zoom2.ScaleX, set.timeOut);
+				}
+				step.StartPulse(set.timeOut, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.attemptToShowAd:
+				// Every environment change counts towards the next intrusive ad, which a player who pays never sees.
+				Account.Current.InAppCount++;
+				if (0 == Account.Current.SyncVersion && DeviceTierUtility.IsIapDisabled() && Account.Current.InAppCount >= GameBalanceConfig.Instance.GetIaiValue() && AdsManager.Instance.IsReadyNonRewarded())
+				{
+					// OnStoryAdsProviderAdSuccess steps on from showingAd once the ad is over.
+					OnReadyToWatchIntrusiveAd();
+					step.StartPulse(0f, 1);
+				}
+				else
+				{
+					step.StartPulse(0f, EnvironmentSetStep.EnvironmentSetStepState.done - set.state);
+				}
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.showRemoveAdsOffer:
+				// OnRemoveAdsManagerDismissed steps on from waitingForRemoveAdsOfferResponse.
+				CommonUserInterface.Instance.ShowPopupRemoveAds();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The shown environment pans to the step's position at its speed; the next line waits for the move, or for the
+	/// step's own wait.
+	/// </summary>
+	private void PlayEnvironmentMoveStep(ComponentWrapper step, EnvironmentMoveAction move)
+	{
+		float moveTime = MoveEnvironment2(Account.Current.GetActiveStory2(-1).Data.Environment, move.Position, move.MoveSpeed, Ease.InOutCubic);
+		Account.Current.GetActiveStory2(-1).Data.EpisodePosition = (int)move.Position;
+		PlayStagingEffects(move.MusicName, false, "", move.SfxName, move.SfxLoop, -1f);
+		step.StartPulse(move.WaitSeconds >= 0f ? move.WaitSeconds : moveTime, 1);
+	}
+
+	private void PlayEnvironmentMoveVerticalStep(ComponentWrapper step, StoryStep2 move)
+	{
+		float moveTime = MoveEnvironmentVertical3(Account.Current.GetActiveStory2(-1).Data.Environment, move.PositionVertical, move.MoveSpeed, Ease.InOutCubic);
+		Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = (int)move.PositionVertical;
+		PlayStagingEffects(move.MusicTrack, false, "", move.SfxName, move.SfxLoop, -1f);
+		step.StartPulse(move.WaitTime >= 0f ? move.WaitTime : moveTime, 1);
+	}
+
+	/// <summary>
+	/// The colour layer covers the environment and fades away again, each over the step's time.
+	/// </summary>
+	private void PlayEnvironmentFadeStep(ComponentWrapper step, EnvironmentFade fade)
+	{
+		if (fade.CurrentPhase == EnvironmentFade.FadePhase.fadeIn)
+		{
+			FadeToLayer(fade.FadeColor, fade.FadeTime);
+			PlayStagingEffects(fade.Music, false, "", fade.SoundEffect, fade.LoopSfx, -1f);
+		}
+		else
+		{
+			FadeOutLayerByName(fade.FadeColor, fade.FadeTime);
+		}
+		step.StartPulse(fade.FadeTime, 1);
+	}
+
+	/// <summary>
+	/// The layers fade from one alpha to the other over the step's time and are kept in the save (pinned when
+	/// persistent); the next line waits for the step's delay.
+	/// </summary>
+	private void PlayLayerShowStep(ComponentWrapper step, LayerShowCommand show)
+	{
+		for (int i = 0; i < show.Ids.Count; i++)
+		{
+			ShowStoryLayer(show.Ids[i], show.StartAlpha, show.EndAlpha, show.Duration, true, show.Persistent);
+		}
+		PlayStagingEffects(show.MusicFile, show.MusicLoop, show.AmbientFile, show.SfxFile, show.SfxLoop, show.ShakeIntensity);
+		step.StartPulse(show.Delay, 1);
+	}
+
+	private void PlayLayerHideStep(ComponentWrapper step, LayerHideCommand hide)
+	{
+		for (int i = 0; i < hide.Ids.Count; i++)
+		{
+			ShowStoryLayer(hide.Ids[i], hide.StartAlpha, hide.EndAlpha, hide.Time, false, hide.IsPersistent);
+		}
+		PlayStagingEffects(hide.Music, hide.MusicLoop, hide.Ambience, hide.Sfx, hide.SfxLoop, hide.ShakeScreen);
+		step.StartPulse(hide.Delay, 1);
+	}
+
+	private void PlayLayerUtilStep(ComponentWrapper step, SceneCommand layers)
+	{
+		for (int i = 0; i < layers.ShowTargets.Count; i++)
+		{
+			ShowStoryLayer(layers.ShowTargets[i], 0f, 1f, layers.Duration, true, layers.Persistent);
+		}
+		for (int i = 0; i < layers.HideTargets.Count; i++)
+		{
+			ShowStoryLayer(layers.HideTargets[i], 1f, 0f, layers.Duration, false, layers.Persistent);
+		}
+		PlayStagingEffects(layers.Music, layers.MusicLoop, layers.Ambience, layers.Sfx, layers.SfxLoop, layers.ShakeScreen);
+		step.StartPulse(layers.Delay, 1);
+	}
+
+	/// <summary>
+	/// Shows or hides an environment layer, fading from one alpha to the other over the time, and keeps it in the
+	/// save's shown or hidden layers.
+	/// </summary>
+	private void ShowStoryLayer(string layerName, float fromAlpha, float toAlpha, float time, bool show, bool pinned)
+	{
+		ShowHideEnvironmentLayer3(layerName, fromAlpha, toAlpha, time, show, false);
+		if (show)
+		{
+			Account.Current.GetActiveStory2(-1).Data.AddEnvironmentLayer(layerName, pinned);
+		}
+		else
+		{
+			Account.Current.GetActiveStory2(-1).Data.ToggleEnvironment(layerName, pinned);
+		}
+	}
+
+	/// <summary>
+	/// The music, ambient and sound effect that a staging step names start with it (music and ambient kept in the
+	/// save, as the chapter's load plays them), and the environments shake for the time given (none when negative).
+	/// </summary>
+	private void PlayStagingEffects(string music, bool musicLoop, string ambience, string sfx, bool sfxLoop, float shakeTime)
+	{
+		if (music.Length > 0)
+		{
+			AudioManager.Instance.PlayMusic(music, musicLoop, 1f, false);
+			Account.Current.GetActiveStory2(-1).Data.Music = music;
+		}
+		if (ambience.Length > 0)
+		{
+			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambience), 1f);
+			Account.Current.GetActiveStory2(-1).Data.Ambience = ambience;
+		}
+		if (sfx.Length > 0)
+		{
+			AudioManager.Instance.PlaySfx(sfx, sfxLoop);
+		}
+		if (shakeTime >= 0f)
+		{
+			animationShakeEnvironmentFront.animationTime = shakeTime;
+			animationShakeEnvironmentFront.PlayAnimation();
+			animationShakeEnvironmentBack.animationTime = shakeTime;
+			animationShakeEnvironmentBack.PlayAnimation();
+		}
+	}
+
+	/// <summary>
+	/// The subtitle shows for its reading time (or the step's wait), fades out and is removed.
+	/// </summary>
+	private void PlaySubtitleStep(ComponentWrapper step, SubtitleItem subtitle)
+	{
+		switch (subtitle.State)
+		{
+			case SubtitleItem.SubtitleState.show:
+				GameObject view = Instantiate(subtitleStoryPrefab);
+				view.transform.SetParent(subtitlesPivot.transform, false);
+				view.GetComponent<StorySubtitleManager>().Initialize(subtitle.GetDisplayText());
+				reserveCharactersE.Add(CreateDeletionEntry(subtitle.Id, view));
+				step.StartPulse(subtitle.WaitSeconds >= 0f ? subtitle.WaitSeconds : subtitle.ReadingTime, 1);
+				break;
+			case SubtitleItem.SubtitleState.disappear:
+				reserveCharactersE[reserveCharactersE.Count - 1].ViewObject.GetComponent<StorySubtitleManager>().DisappearAnimation();
+				step.StartPulse(StorySubtitleManager.fadeOutTime, 1);
+				break;
+			case SubtitleItem.SubtitleState.destroy:
+				FlushPendingDeletions();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The story's logo named by the step fades in over the title pivot, waits for a tap and fades out.
+	/// </summary>
+	private void PlayStoryLogoStep(ComponentWrapper step, DialogueStep logo)
+	{
+		switch (logo.currentState)
+		{
+			case DialogueStep.DialogueStepState.show:
+				GameObject view = Instantiate(storyLogoPrefab);
+				view.transform.SetParent(titleDialogPivot.transform, false);
+				view.GetComponent<StoryLogoManager>().Initialize(availableStoryLogos.Find(sprite => sprite.name.Equals(logo.targetId)));
+				view.GetComponent<StoryLogoManager>().AppearAnimation();
+				reserveCharactersA.Add(CreateDeletionEntry(logo.targetId, view));
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueStep.DialogueStepState.showDialog:
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueStep.DialogueStepState.waitForInput:
+				AdvanceOnTap(step);
+				break;
+			case DialogueStep.DialogueStepState.hide:
+				StartCoroutine(DisappearLogoRoutine(reserveCharactersA));
+				reserveCharactersA = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// At an on-demand checkpoint the environments and characters of another checkpoint's packs go, memory is
+	/// freed, this checkpoint's packs are downloaded (their download's success steps on) and joined to the story,
+	/// and the checkpoint is kept in the save for the splash to load its packs next time.
+	/// </summary>
+	private void PlayCheckpointStep(ComponentWrapper step, CheckpointLoader checkpoint)
+	{
+		switch (checkpoint.currentStage)
+		{
+			case CheckpointLoader.LoadStage.destroyAssets:
+				DestroyOtherCheckpointAssets(checkpoint.checkpointIndex);
+				step.StartPulse(0f, 1);
+				break;
+			case CheckpointLoader.LoadStage.cleanMemory:
+				Resources.UnloadUnusedAssets();
+				step.StartPulse(0f, 1);
+				// With nothing to download, ResetLoadState steps on at once.
+				ClearStoryEntities();
+				break;
+			case CheckpointLoader.LoadStage.downloadAssets:
+				break;
+			case CheckpointLoader.LoadStage.saveCheckpoint:
+				RegisterAssetPacks();
+				Account.Current.GetActiveStory2(-1).State.OrderCount = checkpoint.checkpointIndex;
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	private void DestroyOtherCheckpointAssets(int checkpointIndex)
+	{
+		List<MonoBehaviour> gone = new List<MonoBehaviour>();
+		gone.AddRange(backEnvironments.FindAll(environment => environment.GetOnDemandResourcesCheckpointIndex() >= 0 && environment.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		gone.AddRange(frontEnvironments.FindAll(environment => environment.GetOnDemandResourcesCheckpointIndex() >= 0 && environment.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		gone.AddRange(environmentLayers.FindAll(layer => layer.GetOnDemandResourcesCheckpointIndex() >= 0 && layer.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		for (int i = 0; i < gone.Count; i++)
+		{
+			Destroy(gone[i].gameObject);
+		}
+		backEnvironments.RemoveAll(environment => gone.Contains(environment));
+		frontEnvironments.RemoveAll(environment => gone.Contains(environment));
+		environmentLayers.RemoveAll(layer => gone.Contains(layer));
+		storyNpcs.RemoveAll(npc => npc.GetCheckpointIndex01() >= 0 && npc.GetCheckpointIndex01() != checkpointIndex);
 	}
 }
