@@ -48,15 +48,17 @@ namespace Ink.Runtime
             tags.Clear();
             var line = new StringBuilder();
             bool lineEnded = false;
+            string atNewline = null;
             while (canContinue)
             {
                 object obj = Current();
-                // After a line's newline the flow looks ahead (choices, diverts, logic) and stops where the next
-                // line's text or tags begin.
-                if (lineEnded && StartsOutput(obj)) break;
+                // After a line's newline the flow looks ahead (choices, diverts, logic); where the next line's text or
+                // tags begin, it goes back to the state at the newline, as ink does, so that logic runs again with
+                // what the game sets before the next line.
+                if (lineEnded && StartsOutput(obj)) { state.LoadJson(atNewline); break; }
                 if (obj is Container inner) { Enter(inner); continue; }
                 if (Step(obj, line)) Next();
-                if (!lineEnded && line.Length > 0 && line[line.Length - 1] == '\n' && line.ToString().Trim().Length > 0) lineEnded = true;
+                if (!lineEnded && line.Length > 0 && line[line.Length - 1] == '\n' && line.ToString().Trim().Length > 0) { lineEnded = true; atNewline = state.ToJson(); }
                 else if (lineEnded && (line.Length == 0 || line[line.Length - 1] != '\n')) lineEnded = false;
             }
             if (!canContinue) TakeInvisibleDefault();
