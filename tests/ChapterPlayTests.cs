@@ -149,4 +149,66 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // A variable set by $SETVAR, then a branch on it; a value exported by an earlier chapter read into gold and shown; the
+    // story's key given; the first stat (courage) raised by two and shown; then the chapter's end.
+    static readonly string ItemsAndVariables = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$SETVAR set(mood), value(brave)\",\"\\n\"," +
+        "\"ev\",{\"VAR?\":\"mood\"},\"str\",\"^brave\",\"/str\",\"==\",\"/ev\",{\"->\":\"0.brave\",\"c\":true}," +
+        "\"^Narrator: You hide. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"}," +
+        "{\"brave\":[\"^Narrator: You stand tall. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},null]," +
+        "\"g-0\":[\"^$GETVAR get(coins), set(gold)\",\"\\n\"," +
+        "\"^Narrator: You have \",\"ev\",{\"VAR?\":\"gold\"},\"out\",\"/ev\",\"^ coins. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$GIVEITEM id(key)\",\"\\n\",\"^$INCSTAT type(stat0), value(2)\",\"\\n\"," +
+        "\"^Narrator: Courage \",\"ev\",{\"VAR?\":\"courage\"},\"out\",\"/ev\",\"^. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}",
+        "\"str\",\"/str\",{\"VAR=\":\"mood\"},1,{\"VAR=\":\"courage\"},");
+
+    [Fact]
+    public void ItemsStatsAndVariablesReachTheChapterAndItsSave()
+    {
+        PlayerProfile save = null;
+        StoryChapter.Play(ItemsAndVariables, () =>
+        {
+            // The anthology's first stat is the chapter's courage; the text pack names it and the story's items.
+            AssetAnthologyHeader anthology = AssetQueries.GetAnthologyByStorySafe(StoryChapter.Story).header;
+            anthology.inkStatVariables.Add("courage");
+            anthology.inkStatVariablesDefaultValues.Add(1);
+            AssetQueries.AddScriptEntry(LoadingHintCategory.common, new TextAsset("{\"common\": [{\"id\": \"anthology0stat0short\", \"en\": \"Courage\"}]}") { name = "common" });
+            AssetQueries.AddScriptEntry(LoadingHintCategory.common, new TextAsset("{\"itemstitle0\": [{\"id\": \"key\", \"en\": \"Old key\"}]}") { name = "itemstitle0" });
+
+            Assert.True(Engine.RunUntil(() => Shown() == "You stand tall.", 60));
+            Assert.Contains("\"mood\":\"^brave\"", save.InkName);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "You have 12 coins.", 30));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Engine.RunFrames(5);
+            Input.Tap();
+
+            Assert.True(StoryChapter.One<DialogItemFoundManager>(30));
+            DialogItemFoundManager found = Object.FindObjectOfType<DialogItemFoundManager>();
+            Assert.Equal("Old key", found.textItem.text);
+            Assert.Same(AssetQueries.LoadStoryItem("key").sprite, found.imageItem.sprite);
+            Engine.RunFrames(10);
+            Assert.Empty(Object.FindObjectsOfType<StatPointManager>());
+            // A tap on the dialog (its button) closes it and the chapter goes on.
+            found.OnButtonClick();
+            Assert.True(StoryChapter.One<StatPointManager>(30));
+            Assert.Empty(Object.FindObjectsOfType<DialogItemFoundManager>());
+            Assert.Equal("+2 Courage", Object.FindObjectOfType<StatPointManager>().text.text);
+            Assert.Equal(2, save.GetStat(StatKind.stat0));
+            Assert.True(Engine.RunUntil(() => Shown() == "Courage 3.", 150));
+            Assert.Empty(Object.FindObjectsOfType<StatPointManager>());
+            Assert.Contains("\"courage\":3", save.InkName);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            StoryChapter.RatePopup();
+        }, before: _ =>
+        {
+            // An earlier chapter exported the coins (an int, type 0) to the story's save.
+            save = Account.Current.GetStorySave2(StoryChapter.Story).Data;
+            save.SetEventValue("coins0", "12");
+        });
+    }
 }

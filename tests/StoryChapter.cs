@@ -18,9 +18,10 @@ public static class StoryChapter
     public const int Story = 7;
     const string Key = "chapter-key-of-the-test";
 
-    // Compiled ink (format 21) of a chapter whose main flow is `content`, items of the root's first container.
-    public static string Ink(string content) =>
-        "{\"inkVersion\":21,\"root\":[[" + content + "],\"done\",{\"global decl\":[\"ev\",0,{\"VAR=\":\"gold\"},\"/ev\",\"end\",null],\"#f\":1}],\"listDefs\":{}}";
+    // Compiled ink (format 21) of a chapter whose main flow is `content`, items of the root's first container; `globals`
+    // declares more variables than gold (each a value, then its {"VAR=": name}, and a comma).
+    public static string Ink(string content, string globals = "") =>
+        "{\"inkVersion\":21,\"root\":[[" + content + "],\"done\",{\"global decl\":[\"ev\",0,{\"VAR=\":\"gold\"}," + globals + "\"/ev\",\"end\",null],\"#f\":1}],\"listDefs\":{}}";
 
     // As AppUtilities.DecryptAesBase64 reads a chapter: UTF-16 text, AES with key and IV derived from the password.
     static string Encrypt(string plain, string password)
@@ -62,7 +63,15 @@ public static class StoryChapter
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        {
+            var pack = new GameObject("pack").AddComponent<SceneStoryAssetPackManager>();
+            pack.chapterInk = new TextAsset(Encrypt(inkJson, Key));
+            // The story's item, a key, with its picture.
+            var key = ScriptableObject.CreateInstance<AssetStoryItem>();
+            key.id = "key";
+            key.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f);
+            pack.storyItemsAssets.Add(key);
+        });
         try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
@@ -136,6 +145,11 @@ public static class StoryChapter
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
         m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
         m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
+        // The item-found dialog and the first stat's rising label.
+        m.itemFoundDialogPivot = Child<RectTransform>(root, "itemFoundDialog").gameObject;
+        m.dialogItemFoundPrefab = Fill(Prefab<DialogItemFoundManager>(prefabs, "dialogItemFound")).gameObject;
+        m.statsPivot = Child<RectTransform>(root, "stats").gameObject;
+        m.stat0Prefab = Fill(Prefab<StatPointManager>(prefabs, "stat0")).gameObject;
         root.SetActive(true);
         return m;
     }

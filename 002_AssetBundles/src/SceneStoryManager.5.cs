@@ -930,6 +930,37 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
 				break;
+			// Items, stats and the ink variables.
+			case StoryStep3.StepKind.giveItem:
+			case StoryStep3.StepKind.useItem:
+			case StoryStep3.StepKind.showItem:
+				PlayItemDialogStep(step);
+				break;
+			case StoryStep3.StepKind.incStat:
+				PlayIncStatStep(step, step.AsBOGHJIDGMEM());
+				break;
+			case StoryStep3.StepKind.exportVars when step.AsODPLEGCOEDI().State == StoryStepExportVars.ExportState.start:
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setVar:
+			case StoryStep3.StepKind.getVar:
+			case StoryStep3.StepKind.strContains:
+			case StoryStep3.StepKind.getRandomInt:
+			case StoryStep3.StepKind.setBit:
+			case StoryStep3.StepKind.isBitSet:
+			case StoryStep3.StepKind.choiceExecuted:
+			case StoryStep3.StepKind.hasAvatarComponent:
+			case StoryStep3.StepKind.exportVars:
+			case StoryStep3.StepKind.importVars:
+			case StoryStep3.StepKind.importSettings:
+			case StoryStep3.StepKind.addMappingInfo:
+			case StoryStep3.StepKind.removeMappingInfo:
+			case StoryStep3.StepKind.achievementIsUnlocked:
+				PlayVariableStep(step);
+				break;
+			case StoryStep3.StepKind.achievementUnlock:
+				PlayAchievementUnlockStep(step, step.AsCFBCNDADDPH());
+				break;
 			default:
 				if (step.ComponentHasEnded())
 				{
@@ -1373,5 +1404,214 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyCurrentEnvironmentSelection()
 	{
 		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
+	}
+
+	/// <summary>
+	/// An item dialog (found, used, or shown, fullscreen or not) shows the chapter's item; its button moves the step on
+	/// through the collectable dialog handlers, and the dialog is removed.
+	/// </summary>
+	private void PlayItemDialogStep(ComponentWrapper step)
+	{
+		StoryStep3.StepKind kind = step.GetComponentStatus();
+		switch (step.GetComponentState().GetStateName())
+		{
+			case "show":
+				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsFAHOHJFPFLI().IsFullscreen;
+				GameObject view = Instantiate(kind == StoryStep3.StepKind.giveItem ? dialogItemFoundPrefab : kind == StoryStep3.StepKind.useItem ? dialogItemUsedPrefab : fullscreen ? dialogItemShownFullscreenPrefab : dialogItemShownPrefab);
+				view.transform.SetParent(itemFoundDialogPivot.transform, false);
+				int assetsIndex = anthology.header.GetResolvedAssetsIndex();
+				if (kind == StoryStep3.StepKind.giveItem)
+				{
+					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsBECFKKLHHDE(), assetsIndex);
+				}
+				else if (kind == StoryStep3.StepKind.useItem)
+				{
+					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsLHIBHPGEKFE(), assetsIndex);
+				}
+				else if (fullscreen)
+				{
+					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+				}
+				else
+				{
+					view.GetComponent<DialogItemShownManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+				}
+				reserveCharactersE.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
+				step.StartPulse(0f, 1);
+				break;
+			case "waitForInput":
+				break;
+			case "hide":
+				FlushPendingDeletions();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A stat rises by its value, or by the value of the ink variable that it names: the anthology's ink variable of
+	/// that stat and the chapter's gain in the save. Its label rises into view, stays for its animation and is removed.
+	/// </summary>
+	private void PlayIncStatStep(ComponentWrapper step, ElementStep stat)
+	{
+		int amount = stat.Value.Length > 0 ? StoryVariables.ReadIntOrZero(stat.Value) : stat.NumericValue;
+		switch (stat.Phase)
+		{
+			case ElementStep.StepPhase.show when stat.Type >= StatKind.none:
+				step.StartPulse(0f, 5);
+				break;
+			case ElementStep.StepPhase.show:
+				StoryVariables.WriteIntVariable(anthology.header.inkStatVariables[(int)stat.Type], GetCachedItems()[(int)stat.Type].GetValue() + amount);
+				Account.Current.GetActiveStory2(-1).Data.SetStat(stat.Type, amount, stat.Id4);
+				SaveStoryProgress();
+				step.StartPulse(0f, 1);
+				break;
+			case ElementStep.StepPhase.instantiate:
+				GameObject[] prefabs = { stat0Prefab, stat1Prefab, stat2Prefab, stat3Prefab, stat4Prefab, stat5Prefab, stat6Prefab };
+				GameObject view = Instantiate(prefabs[(int)stat.Type]);
+				view.transform.SetParent(statsPivot.transform, false);
+				view.GetComponent<StatPointManager>().Initialize(anthology.header.GetResolvedAssetsIndex(), stat.Type, amount);
+				reserveCharactersH.Add(CreateDeletionEntry(stat.Id4, view));
+				step.StartPulse(0f, 1);
+				break;
+			case ElementStep.StepPhase.delayBeforeHide:
+				step.StartPulse(StatPointManager.GetAnimationLength(), 1);
+				break;
+			case ElementStep.StepPhase.hide:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersH));
+				reserveCharactersH = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A command on the ink variables, on the variables that the story's save exports to later chapters and stories, on
+	/// the item mapping, the account's flags or its achievements does its work at once; the ink state is saved with the
+	/// result and the step is done.
+	/// </summary>
+	private void PlayVariableStep(ComponentWrapper step)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		switch (step.GetComponentStatus())
+		{
+			case StoryStep3.StepKind.setVar:
+				StoryVariables.WriteStringVariable(step.AsJLIHCPIJPBL().VariableName, step.AsJLIHCPIJPBL().LocalizedText1());
+				break;
+			case StoryStep3.StepKind.getVar:
+				// From the save of the story named, or of the anthology's latest story, else from this story's save.
+				VariableCondition read = step.AsHFIKIHBJOJF();
+				AssetAnthology scope = AssetQueries.GetAnthologyByIndex(read.AnthologyId);
+				SaveStateSync source = read.StoryId >= 0 ? Account.Current.GetStorySave(read.StoryId) : read.AnthologyId < 0 ? Account.Current.GetActiveStory2(-1) : scope != null ? Account.Current.FindLatestAvailableStory(scope.header) : null;
+				if (source != null)
+				{
+					WriteExportedVariable(source.Data, read.ReadVariableName, read.WriteVariableName);
+				}
+				break;
+			case StoryStep3.StepKind.strContains:
+				ScriptedStep contains = step.AsNOEJNMJIJPP();
+				StoryVariables.WriteBoolVariable(contains.SetBody, StoryVariables.ReadStringVariableOrEmpty(contains.GetBody).Contains(contains.GetEmptyValue()));
+				break;
+			case StoryStep3.StepKind.getRandomInt:
+				RangedRandomAction random = step.AsAOPEDCDFLCN();
+				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue + 1));
+				break;
+			case StoryStep3.StepKind.setBit:
+				Account.Current.SetFlagBit(step.AsKFNOACIDHFI().TargetIndex);
+				break;
+			case StoryStep3.StepKind.isBitSet:
+				StoryVariables.WriteBoolVariable(step.AsKFDMKOKJJMD().SetValue, Account.Current.IsCompletedFlagSet(step.AsKFDMKOKJJMD().Index));
+				break;
+			case StoryStep3.StepKind.choiceExecuted:
+				StoryVariables.WriteBoolVariable(step.AsJJIOKALPIME().SetValue, data.GetCmeEntries().Contains(step.AsJJIOKALPIME().Id9));
+				break;
+			case StoryStep3.StepKind.hasAvatarComponent:
+				AvatarQueryCommand query = step.AsAJJOBNIMMCB();
+				StoryVariables.WriteBoolVariable(query.SetKey, (query.TargetKey.Length == 0 || data.HasAccessory(query.TargetKey)) && (query.AnyKeys.Count == 0 || query.AnyKeys.Exists(data.HasAccessory)) && query.AllKeys.TrueForAll(data.HasAccessory));
+				break;
+			case StoryStep3.StepKind.exportVars:
+				// Each variable is kept under its name and type; an unset one is dropped.
+				StoryStepExportVars export = step.AsODPLEGCOEDI();
+				for (int i = 0; i < export.VariableNames.Count && i < export.VariableTypes.Count; i++)
+				{
+					data.SetEventValue(export.VariableNames[i] + export.VariableTypes[i], Convert.ToString(currentStory.variablesState[export.VariableNames[i]], System.Globalization.CultureInfo.InvariantCulture));
+				}
+				break;
+			case StoryStep3.StepKind.importVars:
+				foreach (string name in step.AsCOEOFEBGGME().VarNames)
+				{
+					WriteExportedVariable(data, name, name);
+				}
+				break;
+			case StoryStep3.StepKind.importSettings:
+				// What outlives an episode comes over from the prequel, as a new game of a synced story starts with it.
+				if (storyHeader.prequelIndex >= 0)
+				{
+					data.CopyFrom(Account.Current.GetStorySave2(storyHeader.prequelIndex, -1).Data);
+				}
+				break;
+			case StoryStep3.StepKind.addMappingInfo:
+				data.SetMaterialMapping(step.AsKGCIEFGIAOE().Source, step.AsKGCIEFGIAOE().Destination, step.AsKGCIEFGIAOE().IfMissing);
+				break;
+			case StoryStep3.StepKind.removeMappingInfo:
+				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
+				break;
+			case StoryStep3.StepKind.achievementIsUnlocked:
+				StoryVariables.WriteBoolVariable(step.AsFKEGFJADKFD().SetName, AchievementIsUnlocked(step.AsFKEGFJADKFD().Id7, achievements));
+				break;
+		}
+		SaveStoryProgress();
+		step.StartPulse(0f, 1);
+	}
+
+	/// <summary>
+	/// An exported variable of the save, if it has one, goes into the ink variable in that variable's type.
+	/// </summary>
+	private void WriteExportedVariable(PlayerProfile data, string exportedName, string variableName)
+	{
+		string value = data.FindEventValue(ref exportedName);
+		object current = currentStory.variablesState[variableName];
+		try
+		{
+			if (value != null)
+			{
+				currentStory.variablesState[variableName] = current == null ? value : Convert.ChangeType(value, current.GetType(), System.Globalization.CultureInfo.InvariantCulture);
+			}
+		}
+		catch (Exception e)
+		{
+			AppUtilities.LogExceptionWithPrefix(e);
+		}
+	}
+
+	/// <summary>
+	/// An achievement whose listed flags are all set is kept as the account's unsynced achievement with its token and
+	/// synced with the server; the sync's end steps it on (HideConnectionAndContinue, then ClaimAchievementReward, after
+	/// the achievements tip the first time). Without its flags the step is done at once.
+	/// </summary>
+	private void PlayAchievementUnlockStep(ComponentWrapper step, BackendWaitAction unlock)
+	{
+		switch (unlock.State)
+		{
+			case BackendWaitAction.BackendWaitState.start when !unlock.BitIndices.TrueForAll(Account.Current.IsCompletedFlagSet):
+				step.StartPulse(0f, 3);
+				break;
+			case BackendWaitAction.BackendWaitState.start:
+				Account.Current.Nickname = unlock.TargetId;
+				Account.Current.Region = unlock.Token;
+				step.StartPulse(0f, 1);
+				break;
+			case BackendWaitAction.BackendWaitState.delay:
+				CommonUserInterface.Instance.ShowConnectingAnimation();
+				BackendOperationsManager.Instance.RequestAchievementsSync(onAchievementSyncSuccess, onAchievementSyncException);
+				step.StartPulse(0f, 1);
+				break;
+		}
 	}
 }
