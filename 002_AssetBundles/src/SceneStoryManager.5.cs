@@ -918,6 +918,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				chatEntries = new List<ViewEntry>();
 				chatSequence = null;
 				Account.Current.GetActiveStory2(-1).Data.ChatOpening = "";
+				Account.Current.GetActiveStory2(-1).Data.ChatAttempt = 0;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chapterEnd:
