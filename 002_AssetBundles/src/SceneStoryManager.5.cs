@@ -931,6 +931,56 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
 				break;
+			// Ads, hints, notifications, saved cutscenes and the version switches.
+			case StoryStep3.StepKind.showAds:
+				// The save's flag for the chapter's ads; with ads off on this build, no ad shows.
+				Account.Current.GetActiveStory2(-1).Data.SceneIndex = 1;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hideAds:
+				Account.Current.GetActiveStory2(-1).Data.SceneIndex = 0;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.showHints:
+				// The save's hints flag: while it is on, the choices show their hint tags.
+				Account.Current.GetActiveStory2(-1).Data.ShotCount = 1;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hideHints:
+				Account.Current.GetActiveStory2(-1).Data.ShotCount = 0;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hintShow:
+				PlayHintStep(step, step.AsJLJIFLICJIA());
+				break;
+			case StoryStep3.StepKind.sendNotif:
+				// Queued for the game's scheduler of story notifications.
+				EntryQueue.PostponeStoryNotification(step.AsLFDBOEHPABA());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.saveCutscene:
+				// The scene from here on can be saved from the save-cutscene button (OnSaveCutsceneClick) until it hides.
+				interactionCounter = step.AsOBCGPCKMCNK();
+				if (null != saveCutsceneButton)
+				{
+					saveCutsceneButton.gameObject.SetActive(true);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.useLayersV2:
+			case StoryStep3.StepKind.useLayersV3:
+			case StoryStep3.StepKind.useDelayV2:
+			case StoryStep3.StepKind.useMappingV2:
+			case StoryStep3.StepKind.useEnvmoveV2:
+			case StoryStep3.StepKind.useFadersV2:
+			case StoryStep3.StepKind.useEmotionsV2:
+			case StoryStep3.StepKind.useAvatarConfigV2:
+			case StoryStep3.StepKind.useDynamicMeta:
+			case StoryStep3.StepKind.useVideoV2:
+			case StoryStep3.StepKind.useAnimV2:
+			case StoryStep3.StepKind.useTranslationV2:
+				PlayVersionStep(step);
+				break;
 			default:
 				if (step.ComponentHasEnded())
 				{
@@ -1374,5 +1424,81 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyCurrentEnvironmentSelection()
 	{
 		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
+	}
+
+	/// <summary>
+	/// The hint shows its text, stays for a time that grows with it, fades out and is hidden.
+	/// </summary>
+	private void PlayHintStep(ComponentWrapper step, HintBubble hint)
+	{
+		switch (hint.State)
+		{
+			case HintBubble.HintState.show:
+				hintText.text = hint.GetBodyForLength();
+				hintText.alpha = 1f;
+				hintText.gameObject.SetActive(true);
+				step.StartPulse(0f, 1);
+				break;
+			case HintBubble.HintState.delayBeforeDisappear:
+				step.StartPulse(hint.DisplayTime, 1);
+				break;
+			case HintBubble.HintState.disappear:
+				hintText.DOFade(0f, StoryNoteManager.fadeOutTime);
+				step.StartPulse(StoryNoteManager.fadeOutTime, 1);
+				break;
+			case HintBubble.HintState.destroy:
+				hintText.gameObject.SetActive(false);
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A version switch: the version goes into the story's save, which a chapter's load reads back, and into the
+	/// systems that read it while the chapter plays. The delay and dynamic meta switches have no version here.
+	/// </summary>
+	private void PlayVersionStep(ComponentWrapper step)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		switch (step.GetComponentStatus())
+		{
+			case StoryStep3.StepKind.useLayersV2:
+				data.SetLoadVersion(2);
+				StoryEnvironmentLayerManager.SetLayersSystemVersion(2);
+				break;
+			case StoryStep3.StepKind.useLayersV3:
+				data.SetLoadVersion(3);
+				StoryEnvironmentLayerManager.SetLayersSystemVersion(3);
+				break;
+			case StoryStep3.StepKind.useMappingV2:
+				data.SetMaterialVersion(2);
+				break;
+			case StoryStep3.StepKind.useEnvmoveV2:
+				data.SetEffectVersion(2);
+				break;
+			case StoryStep3.StepKind.useFadersV2:
+				data.SetDataVersion(2);
+				break;
+			case StoryStep3.StepKind.useEmotionsV2:
+				data.SetEmoteVersion(2);
+				NonPlayerCharacterManager.SetEmotionsSystemVersion(2);
+				PlayerCharacterManager.SetEmotionsSystemVersion(2);
+				break;
+			case StoryStep3.StepKind.useAvatarConfigV2:
+				data.SetAccessoryVersion(2);
+				break;
+			case StoryStep3.StepKind.useVideoV2:
+				data.SetVideoVersion(2);
+				break;
+			case StoryStep3.StepKind.useAnimV2:
+				data.SetAudioVersion(2);
+				ImageFrameAnimation.SetAnimationSystemVersionOverride(2);
+				break;
+			case StoryStep3.StepKind.useTranslationV2:
+				data.SetTransitionVersion(2);
+				AnimationTranslation.SetTranslationSystemVersion(2);
+				break;
+		}
+		step.StartPulse(0f, 1);
 	}
 }
