@@ -149,4 +149,66 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // A layers version switch, a hint, the save-cutscene command, a narrator line, a chat that opens and closes, then a
+    // line tagged as a chat item, which is the player's line once the chat is closed.
+    static readonly string SavedScene = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$USELAYERSV2\",\"\\n\"," +
+        "\"^$HINTSHOW body(Keep the scene with its button.)\",\"\\n\",\"^$SAVECUTSCENE id(harbour)\",\"\\n\"," +
+        "\"^Narrator: The harbour at night. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^CHATMETA title(Anna)\",\"\\n\",\"^CHATOPEN session(anna)\",\"\\n\",\"^CHATCLOSE\",\"\\n\"," +
+        "\"^Me: Off we go. \",\"#\",\"^storyitem\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void AVersionSwitchAndAHintPlayTheSceneIsSavedAsACutsceneAndAfterAChatAnItemTaggedLineGoesOn()
+    {
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        StoryChapter.Play(SavedScene, () =>
+        {
+            SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
+            Assert.True(Engine.RunUntil(() => story.hintText.gameObject.activeInHierarchy, 30));
+            Assert.Equal("Keep the scene with its button.", story.hintText.text);
+            // The layers version is in the save, and the layers read it.
+            Assert.Equal(2, Account.Current.GetActiveStory2(-1).Data.GetLoadVersion());
+            Assert.Equal(2, StoryEnvironmentLayerManager.layersSystemVersion);
+
+            // Once the hint has gone, the save-cutscene button shows; its first use explains it, then asks for a title.
+            Assert.True(Engine.RunUntil(() => Shown() == "The harbour at night.", 300));
+            Assert.False(story.hintText.gameObject.activeInHierarchy);
+            Assert.True(story.saveCutsceneButton.gameObject.activeInHierarchy);
+            story.saveCutsceneButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => ProfileScene.Popup()?.textBody.text == HostRun.Text("savecutsceneinfo"), 30));
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            PopupProfileSaveCutsceneInput input = CommonUserInterface.Instance.popupProfileSaveCutsceneInput;
+            Assert.True(Engine.RunUntil(() => input.gameObject.activeInHierarchy, 30));
+            input.textInput.text = "Night harbour";
+            input.OnEndEdit();
+            Assert.True(Engine.RunUntil(() => !story.saveCutsceneButton.gameObject.activeInHierarchy, 30));
+            Assert.Single(Account.Current.Messages);
+
+            // The chat opens and closes at a tap; the item-tagged line after it is the player's.
+            Input.Tap();
+            Assert.True(StoryChapter.One<StoryChatManager>(60));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<StoryChatManager>().GetComponent<CanvasGroup>().alpha >= 1f, 30));
+            Assert.True(StoryChapter.One<TapToContinueManager>(30));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogPlayerCharacterManager>().LastOrDefault()?.textBody.text.TrimEnd() == "Off we go.", 90));
+            Assert.Empty(Object.FindObjectsOfType<StoryChatManager>());
+            Assert.Equal(0, Account.Current.GetActiveStory2(-1).Data.ChatAttempt);
+            // The player puts the game aside, and it saves.
+            Engine.SendApplicationPause(true);
+        }, dataDir: dir);
+
+        // The profile's cutscene page lists the saved cutscene by its title.
+        using Cdn cdn = ProfileScene.Content();
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
+            Engine.RunFrames(5);
+            ContentCusceneSmallItem saved = Assert.Single(Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            Assert.Equal("\"Night harbour\"", ProfileScene.Get<TMPro.TextMeshProUGUI>(saved, "anthologyTitleText").text);
+        });
+    }
 }

@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -37,9 +38,9 @@ public static class StoryChapter
 
     // Boots the game through the host (then `before`, say to the lobby), opens the story scene, starts the chapter and
     // runs `more` once its ink is loaded; gives back the log.
-    public static string Play(string inkJson, Action more, Action<StringWriter> before = null)
+    public static string Play(string inkJson, Action more, Action<StringWriter> before = null, string dataDir = null)
     {
-        try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }); }
+        try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }, dataDir); }
         finally { SceneStoryManager.chapterSecurityKey = ""; }
     }
 
@@ -62,7 +63,12 @@ public static class StoryChapter
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        {
+            var pack = new GameObject("pack").AddComponent<SceneStoryAssetPackManager>();
+            pack.chapterInk = new TextAsset(Encrypt(inkJson, Key));
+            // The chapter's environment.
+            pack.environmentsBackList.Add(Child<StoryEnvironmentManager>(pack.gameObject, "harbour"));
+        });
         try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
@@ -136,6 +142,16 @@ public static class StoryChapter
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
         m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
         m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
+        // The save-cutscene button (its click is the manager's OnSaveCutsceneClick) and the hint text, hidden until used.
+        m.saveCutsceneButton = Child<SaveCutsceneButtonManager>(root, "saveCutscene");
+        m.saveCutsceneButton.gameObject.AddComponent<Button>().onClick.AddListener(m.OnSaveCutsceneClick);
+        m.saveCutsceneButton.gameObject.SetActive(false);
+        m.hintText = Child<TextMeshProUGUI>(root, "hint");
+        m.hintText.gameObject.SetActive(false);
+        // The chat opens in the item dialogs' pivot, fading out the pre-warm fader's image.
+        m.preWarmFader.gameObject.AddComponent<Image>();
+        m.itemFoundDialogPivot = Child<RectTransform>(root, "itemFoundDialogs").gameObject;
+        m.storyChatPrefab = Fill(Prefab<StoryChatManager>(prefabs, "storyChat")).gameObject;
         root.SetActive(true);
         return m;
     }
