@@ -41,6 +41,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ["startPlayChapter"] = (req, p, uid) => O("rsl", 0),
             ["premiumChoice"] = (req, p, uid) => O("rsl", 0),
             ["consumeEnergy"] = (req, p, uid) => O("rsl", ConsumeEnergy(A(uid))),
+            ["startFreePass"] = (req, p, uid) => { ServerLedger.Put(A(uid), "cfp", p["fpi"]); return O(); },
             ["getIncentAdReward"] = (req, p, uid) => O("rwt", p["rwt"].AsInt, "amt", Credit(A(uid), "h", L.Row("adRewards", "rwt", p["rwt"])["amt"].AsInt)),
             ["spinWheel"] = Spin,
             // The card and volume ids travel only in "spld", which the server cannot open: these fail.
@@ -109,13 +110,18 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             L.Refill(a);
             JSONObject daily = L.Daily(a);
             if (daily != null) { Credit(a, "h", daily["h"].AsInt); Credit(a, "e", daily["e"].AsInt); }
+            JSONObject back = L.ReturnReward(a);
+            if (back != null) { Credit(a, "h", back["h"].AsInt); Credit(a, "e", back["e"].AsInt); }
             long next = a["eat"].AsLong;
             JSONObject reply = O("h", a["h"].AsInt, "e", a["e"].AsInt, "eft", next > 0 ? (int)(next - ServerLedger.Now) : 0, "spns", a["spns"].AsInt,
                 "sp0", a["sp0"].AsInt, "sp1", a["sp1"].AsInt, "sp2", a["sp2"].AsInt, "colcds", a["colcds"].AsArray,
-                "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "", "off", L.Table("offers"));
+                "gftcds", a["gftcds"].AsArray, "cfp", a["cfp"].AsArray, "eml", (string)a["eml"] ?? "", "ahash", (string)req["ahash"] ?? "",
+                "off", L.Table("offers"));
             // The daily reward: the seconds to the next one, and the one this sync granted (its day, energy, diamonds).
             if (a["dat"].AsLong > 0) reply["drft"] = (int)(a["dat"].AsLong - ServerLedger.Now);
             if (daily != null) reply["dr"] = O("drs", a["day"].AsInt - 1, "e", daily["e"].AsInt, "h", daily["h"].AsInt);
+            // The reward for coming back after a while away (its energy, diamonds).
+            if (back != null) reply["rr"] = O("e", back["e"].AsInt, "h", back["h"].AsInt);
             return reply;
         }
 
@@ -224,11 +230,21 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (other != null && ServerLedger.Has(a["freq"], other["uid"])) Befriend(a, other);
             if (ops["frrjctpid"] != null) ServerLedger.Drop(a["freq"], ops["frrjctpid"]);
             if (L.Find(ops["frdelpid"]) is JSONObject gone) { ServerLedger.Drop(a["frds"], gone["uid"]); ServerLedger.Drop(gone["frds"], a["uid"]); }
-            // Letters and diamond gifts to a friend wait in the friend's inbox until read (frcmpid) or collected (frcgft).
+            // Letters and gifts (diamonds, a card) to a friend wait in the friend's inbox until read (frcmpid) or collected (frcgft).
             if (Friend(a, ops["frsmpid"]) is JSONObject reader) Post(reader, "msgs", a, "msg64", ops["frsmmsg64"]);
             if (ops["frsendh"] != null) result["frsendhres"] = GiveDiamonds(a, Friend(a, ops["frsendh"]));
+            if (ops["frsgccid"] != null)
+            {
+                JSONObject friend = Friend(a, ops["frsgcpid"] != null ? ops["frsgcpid"] : ops["frsgcuid"]);
+                if (GiveCard(a, friend, ops["frsgccid"].AsInt, ops["frsgcmsg64"])) result["frsendhres"] = 1;
+                else result["frsendhres2"] = 10;
+            }
             Take(a, "msgs", ops["frcmpid"], ops["frcmpidsuid"]);
-            if (Take(a, "gfts", ops["frcgft"], ops["frcgftsuid"]) is JSONObject gift) Credit(a, "h", gift["gft"]["h"].AsInt);
+            if (Take(a, "gfts", ops["frcgft"], ops["frcgftsuid"]) is JSONObject gift)
+            {
+                Credit(a, "h", gift["gft"]["h"].AsInt);
+                if (gift["gft"]["c"] != null) a["colcds"].Add(gift["gft"]["c"].AsInt.ToString());
+            }
             // The run of days in a row on which the account asked for its profile, less one.
             long day = ServerLedger.Now / 86400;
             if (a["pday"].AsLong != day) { a["drs"] = a["pday"].AsLong == day - 1 ? a["drs"].AsInt + 1 : 0; a["pday"] = day; }
@@ -236,6 +252,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             own["fdata"] = O("bdid", O("freq", Profiles(Uids(a["freq"])), "msgs", Inbox(a["msgs"], "msg64"), "gfts", Inbox(a["gfts"], "gft")), "fdiood", 1,
                 "fdid", O("frds", Profiles(Uids(a["frds"])), "ffav", a["ffav"] as JSONArray ?? new JSONArray()));
             JSONObject reply = O("prof", own);
+            // An uploaded profile holds the device's saved cutscenes: the device may drop its own list.
+            if (p["prof"]["cut"] != null) reply["syn"] = 1;
             if (result.Count > 0) reply["ops"] = result;
             if (L.Find(ops["cuspid"]) is JSONObject shown) { reply["profRand"] = Public(shown); reply["profRand"]["rand"] = 1; }
             return reply;
@@ -261,6 +279,21 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             Credit(a, "h", -amount);
             Post(friend, "gfts", a, "gft", O("type", 0, "h", amount));
             return 1;
+        }
+
+        // A gift of one of the giver's gift cards ("gftcds") to a friend, with the giver's message if any: true when it is sent,
+        // false (answered as "frsendhres2" 10, which the client shows as refused) when the other is no friend or the giver holds
+        // no such card.
+        static bool GiveCard(JSONObject a, JSONObject friend, int card, JSONNode message)
+        {
+            JSONNode cards = a["gftcds"];
+            int held = Enumerable.Range(0, cards.Count).FirstOrDefault(i => cards[i].AsInt == card, -1);
+            if (friend == null || held < 0) return false;
+            cards.Remove(held);
+            JSONObject gift = O("type", 1, "c", card);
+            if (message != null) gift["msg64"] = message;
+            Post(friend, "gfts", a, "gft", gift);
+            return true;
         }
 
         // An inbox entry: its sender's uid, its own id ("csuid", which the client names when it reads or collects it), its content.
@@ -297,7 +330,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             ServerLedger.Put(b, "frds", a["uid"]);
         }
 
-        // Another's view of an account: its uploaded profile with its uid as social and profile id, its day run and creation date.
+        // Another's view of an account: its uploaded profile with its uid as social and profile id, its day run, creation date
+        // and collected cards.
         static JSONObject Public(JSONObject a)
         {
             JSONObject prof = Copy(a["prof"]);
@@ -305,6 +339,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             prof["pid"] = a["uid"];
             prof["drs"] = a["drs"].AsInt;
             prof["acd"] = a["acd"];
+            prof["colcds"] = a["colcds"];
             return prof;
         }
 

@@ -67,6 +67,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             a["acd"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss");
             foreach (string key in new[] { "h", "e", "spns", "sp0", "sp1", "sp2" }) a[key] = start[key].AsInt;
             a["colcds"] = start["colcds"] as JSONArray ?? new JSONArray();
+            a["gftcds"] = start["gftcds"] as JSONArray ?? new JSONArray();
             accounts.Add(a);
             return a;
         }
@@ -109,6 +110,16 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             a["day"] = a["day"].AsInt + 1;
             a["dat"] = now + step;
             return row;
+        }
+
+        // The reward for coming back: the data file's "returnReward" (its energy "e" and diamonds "h") when at least its "days"
+        // have passed since the account's last sync, whose day ("sday") is kept. Null when it is not due.
+        internal JSONObject ReturnReward(JSONObject a)
+        {
+            JSONObject reward = tables["returnReward"] as JSONObject;
+            long today = Now / 86400, last = a["sday"].AsLong;
+            a["sday"] = today;
+            return reward != null && last > 0 && today - last >= reward["days"].AsLong ? reward : null;
         }
 
         internal static bool Has(JSONNode list, string value)
