@@ -313,4 +313,92 @@ public class LobbyTests
             Assert.NotEmpty(Account.Current.Email);
         });
     }
+
+    // The server's tables with more of them.
+    static string TablesWith(string more) => LobbyScene.ServerTables().Insert(1, more + ", ");
+
+    // The rewards panel as the lobby's scene file holds it, each time the lobby loads: in its fade, hidden until the rewards
+    // button shows it, with a free pass row for anthology 1.
+    static void RewardsPanelOnLoad() => UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+    {
+        if (scene.name != "SceneLobby2") return;
+        Lobby.rewardItem.transform.SetParent(Lobby.rewardFade.transform, false);
+        Lobby.rewardFade.SetActive(false);
+        RewardOption freePass = LobbyScene.Add<RewardsItem>(Lobby.rewardItem).rewardFreePass;
+        (freePass.rewardType, freePass.extraData) = (RewardSource.rewardFreePass, "1");
+    };
+
+    [Fact]
+    public void AFreePassStartedFromTheRewardsPanelOffersPlayAfterTheRestartAndPlayOpensItsStory()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        // The free pass of anthology 1 runs for a day, as an event with no lobby card of its own.
+        using var server = new ServerData(dataDir, TablesWith("\"liveEvents\": [{\"freePassIndex\": \"1\", \"eventIsHidden\": true, \"endsAt\": "
+            + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400) + "}]"));
+        LobbyScene.Run(dataDir, log =>
+        {
+            RewardsPanelOnLoad();
+            LobbyScene.ToLobby(log);
+            RewardOption Row() => Lobby.rewardItem.GetComponent<RewardsItem>().rewardFreePass;
+            Lobby.OnRewardsButtonClick();
+            Engine.RunFrames(30);
+            Assert.True(Row().button.gameObject.activeSelf);
+            Assert.False(Row().buttonSecondary.gameObject.activeSelf);
+            // Its start is confirmed, and the popup's button restarts the game.
+            Row().OnActionClick();
+            GenericPopupManager done = Popup(ui => ui.genericPopup, log);
+            Assert.Equal(HostRun.Text("freepasssuccess"), done.textBody.text);
+            done.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
+            LobbyScene.LobbyLoaded(log);
+
+            // The started pass offers play, which opens its story's focus card.
+            Lobby.OnRewardsButtonClick();
+            Engine.RunFrames(30);
+            Assert.False(Row().button.gameObject.activeSelf);
+            Assert.True(Row().buttonSecondary.gameObject.activeSelf);
+            Row().OnActionSecondaryClick();
+            Engine.RunFrames(30);
+            Assert.True(Lobby.focusFade.activeSelf);
+            Assert.Equal(1, Lobby.focusItem.GetComponent<FocusItem>().currentAnthologyIndex);
+        });
+    }
+
+    // The account on the server's ledger, its last sync moved the given days back.
+    static SimpleJSON.JSONNode ServerAccount(string dataDir, int daysBack = 0)
+    {
+        string path = Path.Combine(dataDir, "server-ledger.json");
+        SimpleJSON.JSONArray ledger = SimpleJSON.JSON.Parse(File.ReadAllText(path)).AsArray;
+        SimpleJSON.JSONNode account = Enumerable.Range(0, ledger.Count).Select(i => ledger[i]).Single(a => a["uid"] == Account.Current.Email);
+        account["sday"] = account["sday"].AsLong - daysBack;
+        File.WriteAllText(path, ledger.ToString());
+        return account;
+    }
+
+    [Fact]
+    public void APlayerBackAfterTheTablesDaysSeesTheWelcomeBackRewardAndOneBackSoonerSeesNone()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        // Three days away bring two energy and ten diamonds.
+        using var server = new ServerData(dataDir, TablesWith("\"returnReward\": {\"days\": 3, \"e\": 2, \"h\": 10}"));
+        LobbyScene.Run(dataDir, log =>
+        {
+            // The popup is hidden in the lobby's scene file.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "SceneLobby2") Lobby.returnRewardManager.gameObject.SetActive(false); };
+            LobbyScene.ToLobby(log);
+            ServerAccount(dataDir, 2);
+            LobbyScene.Restart(log);
+            Assert.False(Lobby.returnRewardManager.gameObject.activeSelf);
+            ServerAccount(dataDir, 3);
+            LobbyScene.Restart(log);
+            PopupReturnRewardManager popup = Lobby.returnRewardManager;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal(("+2", "+10"), (popup.teaText.text, popup.diamondsText.text));
+            Assert.Equal((5, 15), (Account.Current.FirstTypeSpent.GetValue(), Account.Current.FirstTypeGained.GetValue()));
+            SimpleJSON.JSONNode ledger = ServerAccount(dataDir);
+            Assert.Equal((5, 15), (ledger["e"].AsInt, ledger["h"].AsInt));
+        });
+    }
 }

@@ -3,6 +3,7 @@
 // object with its ProfileItem2, the prefabs that it instantiates, the components that its handlers look up, the social
 // popups), built on the host's blank placeholders as a scene file would have set them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -138,6 +139,22 @@ public static class ProfileScene
             uid = Account.Current.Email;
         });
         return uid;
+    }
+
+    // Bob, named in his profile, and Ann, who then asks him for friendship by uid, each on a device of the same server:
+    // Ann's uid and their devices' files (the folder holds Ann's).
+    public static (string ann, Dictionary<string, byte[]> bobsDevice, Dictionary<string, byte[]> annsDevice) BobAskedByAnn(string dataDir)
+    {
+        string bob = NamedAccount(dataDir, "Bob"), ann = null;
+        var bobsDevice = HostRun.DeviceFiles(dataDir);
+        HostRun.SwitchDevice(dataDir);
+        AccountWithAFinishedChapter(dataDir);
+        Lobby(dataDir, (log, lobby) =>
+        {
+            ann = Account.Current.Email;
+            RequestFriendByUid(OpenProfile(lobby), bob);
+        });
+        return (ann, bobsDevice, HostRun.DeviceFiles(dataDir));
     }
 
     // The profile's friends page (its first opening explains it in a popup, whose button goes on).
@@ -280,7 +297,8 @@ public static class ProfileScene
         Prefab<ContentTopMatchItem>(item, "topMatchItem");
         Prefab<ContentAnthologyAchievementsItem>(item, "anthologyAchievementItem");
         FlexibleName(Get<TMPro.TextMeshProUGUI>(Prefab<ContentHallOfFameItem>(item, "hallOfFameItem"), "nameText"));
-        Prefab<ContentCardItem>(item, "cardItem");
+        // A card's press button has its press animation.
+        Give<AnimationPress>(Prefab<ContentCardItem>(item, "cardItem").onCardPressButton.gameObject);
         Pressable(Get<Button>(item, "cardsExpandButton").gameObject);
         Pressable(Get<Button>(item, "anthologyAchievementsExpandButton").gameObject);
         Pressable(item.avatarHeader.avatarButton);

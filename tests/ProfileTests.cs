@@ -99,18 +99,9 @@ public class ProfileTests
     public void ALetterAndDiamondsToAFriendWaitInTheFriendsInboxAndOpenFromHerFriendsPage()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), ann = null;
+        string dir = ProfileScene.AccountWithAFinishedChapter();
         using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
-        string bob = ProfileScene.NamedAccount(dir, "Bob");
-        var bobsDevice = HostRun.DeviceFiles(dir);
-        HostRun.SwitchDevice(dir);
-        ProfileScene.AccountWithAFinishedChapter(dir);
-        ProfileScene.Lobby(dir, (log, lobby) =>
-        {
-            ann = Account.Current.Email;
-            ProfileScene.RequestFriendByUid(ProfileScene.OpenProfile(lobby), bob);
-        });
-        var annsDevice = HostRun.DeviceFiles(dir);
+        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
 
         // Bob answers her request with his own, then writes and gives through her options on his friends page.
         HostRun.SwitchDevice(dir, bobsDevice);
@@ -353,6 +344,129 @@ public class ProfileTests
         {
             string[] parts = AnthologyOne().EnsureAvatarEntry(AnthologyOne().AvatarIndex).Components;
             Assert.Equal(new[] { "body1", "hair2", "clothes2", "face1", "trinket1", "overlay1" }, parts);
+        });
+    }
+
+    [Fact]
+    public void AnotherPlayersProfileFromTheHallOfFameShowsTheCardsTheyWishFor()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        // A new account has collected card 0.
+        using var server = new ServerData(dir, "{\"start\": {\"colcds\": [\"0\"]}}");
+        // Cleo wishes for card 1 on her wished cards page.
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.TypeNickname(profile, "Cleo");
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentWishedCardsPage"));
+            Engine.RunFrames(30);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Transform page = ProfileScene.Get<Transform>(profile, "contentWishedCardsPageTransform");
+            page.GetChild(1).GetComponent<ContentCardItem>().onCardPressButton.onClick.Invoke();
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+        });
+
+        // Dan opens her profile from the hall of fame; back from her wished cards page, its main page draws her wish.
+        HostRun.SwitchDevice(dir);
+        ProfileScene.AccountWithAFinishedChapter(dir);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.OnHallOfFameClick();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            profile.OpenCustomProfileFromHallOfFame(Account.Current.Profiles.Find(p => p.Nickname == "Cleo"));
+            Assert.True(Engine.RunUntil(() => profile.activePageType == ProfileItem2.PageType.HallOfFameProfile, 120));
+            GameObject page = ProfileScene.Get<GameObject>(profile, "contentWishedCardsPage");
+            profile.FadeIn(page);
+            Engine.RunFrames(30);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            profile.FadeOut(page);
+            Engine.RunFrames(30);
+            GameObject wished = ProfileScene.Get<GameObject>(profile, "wishedCards");
+            Assert.True(wished.activeSelf);
+            Assert.Equal("userpublicprofilecard1", ProfileScene.Get<Image>(Assert.Single(wished.GetComponentsInChildren<ContentCardItem>()), "cardThumb").sprite.name);
+        });
+    }
+
+    [Fact]
+    public void ASavedCutsceneDeletedOnTheProfileStaysDeletedAfterTheNextStart()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
+        Account.Current.SaveProgress();
+        ContentCusceneSmallItem[] Listed(ProfileItem2 profile)
+        {
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
+            Engine.RunFrames(5);
+            return UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>();
+        }
+        // The cutscene saved while playing is deleted on the profile's cutscene page, which the profile's close uploads.
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.Get<Button>(Assert.Single(Listed(profile)), "deleteButton").onClick.Invoke();
+            Engine.RunFrames(5);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            profile.CloseFocus();
+            Engine.RunFrames(30);
+        });
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(Listed(ProfileScene.OpenProfile(lobby))));
+    }
+
+    // Bob gives his friend Ann his gift card from her row on his friends page; she collects it from hers.
+    [Fact]
+    public void ACardSentToAFriendLeavesTheSendersCardsAndOnceCollectedIsAmongTheFriends()
+    {
+        using Cdn cdn = ProfileScene.Content();
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        // Two cards of volume 0 in anthology 1; a new account holds card 1 as a gift card.
+        using var server = new ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
+            + " \"cardVolumes\": [{\"rev\": 0, \"qfb\": 1, \"avc\": \"0,1\"}], \"start\": {\"gftcds\": [\"1\"]}}");
+        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
+
+        // Bob answers her request with his own; his gift card leaves his cards.
+        HostRun.SwitchDevice(dir, bobsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.RequestFriendByUid(profile, ann);
+            ProfileScene.OpenFriendsPage(profile);
+            Assert.Equal(1, EntryNavigator.Instance.LookupEntryById(1).OffsetX);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton.onClick.Invoke();
+            LobbyUserInterface.Instance.friendsPopup.OnSendPrem();
+            PopupCardOptions card = LobbyUserInterface.Instance.popupCardOptions;
+            Assert.True(Engine.RunUntil(() => card.gameObject.activeInHierarchy, 300), log.ToString());
+            card.OnSendGiftClick();
+            Engine.RunFrames(20);
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            Engine.RunFrames(60);
+            Assert.Equal(HostRun.Text("socialrequestsharegr1"), ProfileScene.Popup().textBody.text);
+            Assert.Empty(Account.Current.CompletedChapters);
+        });
+
+        HostRun.SwitchDevice(dir, annsDevice);
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            ProfileScene.OpenFriendsPage(profile);
+            Assert.Empty(Account.Current.UnlockedChapters);
+            profile.CollectIncomingGifts();
+            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
+            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
+            Assert.Equal("Bob", gift.friendTitleText.text);
+            // Its card shows, and the card's collect takes it.
+            gift.OnProceedClick();
+            PopupCardOptions card = LobbyUserInterface.Instance.popupCardOptions;
+            Assert.True(Engine.RunUntil(() => card.gameObject.activeInHierarchy, 300), log.ToString());
+            card.OnCollectGiftClick();
+            Engine.RunFrames(60);
+            Assert.Equal(HostRun.Text("socialgiftcollectinfodone1"), ProfileScene.Popup().textBody.text);
+            Assert.Equal(new[] { 1 }, Account.Current.UnlockedChapters);
         });
     }
 }
