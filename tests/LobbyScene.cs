@@ -22,7 +22,7 @@ public static class LobbyScene
     {
         var cdn = new Cdn();
         object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
-        object Chapter() => new { inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
+        object Chapter() => new { assetPacks = new[] { new { index = 0 } }, inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
         object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
         string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
         string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));

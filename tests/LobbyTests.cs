@@ -173,6 +173,17 @@ public class LobbyTests
             Assert.EndsWith(" 2", splash.seasonEpisodeText.text);
             Assert.Contains(splash.tipsText.text, new[] { "Choices you make today shape the ending of the night.", "Some doors open only for the patient and the brave ones." });
             Assert.StartsWith(HostRun.Text("notgenuinecopy"), CommonUserInterface.Instance.genericPopup.textBody.text);
+
+            // The same start once the content no longer holds that story's anthology: the story is dropped, the lobby shows.
+            var pack = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(cdn.PathOf("abhp")));
+            var anthologies = pack["assets"][0]["fields"]["anthologiesList"].AsArray();
+            anthologies.Remove(anthologies.Single(a => (int)a["header"]["index"] == 1));
+            File.WriteAllText(cdn.PathOf("abhp"), pack.ToJsonString());
+            Assert.Equal(10, Account.Current.ActiveSlot);
+            Account.Current.LastSaveCounter = 1;
+            Account.Current.SaveProgress();
+            LobbyScene.Restart(log);
+            Assert.Equal(-1, Account.Current.ActiveSlot);
         });
     }
 
