@@ -1,5 +1,5 @@
 public enum LerpMode
 {
-	PingPong = 0,
+	PingPong = lerpFadeToZeroAtEndpoints,
 	lerpFadeToZeroAtEndpoints = 1,
 }
