@@ -65,7 +65,7 @@ public static class ProfileScene
             cdn.Bundle("abcc" + card, Cdn.Asset<AssetCollectableCard>("assetCollectableCard" + card, new { index = card, frames = new[] { "card" + card } }));
         cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
         {
-            index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
+            index = 0, publicProfileThemes = new[] { "theme0", "portrait0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
         }));
         // The avatar editor of anthology 1: its scene and keep-alive pack, and (in the anthology's folder, "2") an avatar
         // pack with one body and one face and two of each other part.
@@ -270,7 +270,8 @@ public static class ProfileScene
         // The profile sits on its fade background, which the lobby shows and the profile's close hides.
         go.transform.SetParent(lobby.profileFade2.transform, false);
         var item = Give<ProfileItem2>(go);
-        Prefab<ContentGridItem>(item, "gridItem");
+        // A grid tile's selected border is hidden until its content selects it.
+        Get<GameObject>(Prefab<ContentGridItem>(item, "gridItem"), "selectedBorder").SetActive(false);
         Prefab<ContentAnthologyAchievementGridItem>(item, "anthologyAchievementGridItem");
         // A cutscene group: its fold arrow's two images and the prefab of the cutscenes it unfolds.
         ContentCutsceneItem cutscenes = Prefab<ContentCutsceneItem>(item, "cutsceneItem");

@@ -2,6 +2,7 @@
 // from the host's start, with the scene content of tests/ProfileScene.cs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,7 +18,7 @@ public class ProfileTests
     public void TheOwnProfileOpensOnceAChapterIsFinishedShowsThePlayersDataAndUploadsAnEditedNickname()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
+        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null, picture = null;
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
@@ -26,14 +27,33 @@ public class ProfileTests
             Assert.Equal("<" + HostRun.Text("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
             ProfileScene.TypeNickname(profile, "Alice Wonder");
             Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
+            // The avatar page marks the current picture; a tap on another marks it alone, and the header shows it.
+            GameObject page = ProfileScene.Get<GameObject>(profile, "contentAvatarPage");
+            profile.FadeIn(page);
+            Engine.RunFrames(5);
+            ContentGridItem[] tiles = ProfileScene.Get<Transform>(profile, "contentAvatarTransform").GetComponentsInChildren<ContentGridItem>(true);
+            string[] Marked() => tiles.Where(t => ProfileScene.Get<GameObject>(t, "selectedBorder").activeSelf).Select(t => ProfileScene.Get<string>(t, "contentName")).ToArray();
+            Assert.Equal(new[] { Account.Current.CurrentSession.GetDecodedAvatarIcon() }, Marked());
+            ContentGridItem other = tiles.First(t => !t.isSelected);
+            other.OnItemSelect();
+            other.gridButton.onClick.Invoke();
+            picture = ProfileScene.Get<string>(other, "contentName");
+            Assert.Equal(new[] { picture }, Marked());
+            profile.FadeOut(page);
+            Assert.Equal(picture, profile.avatarHeader.avatarImageThumb.sprite.name);
             profile.CloseFocus();
             Engine.RunFrames(30);
             uid = Account.Current.Email;
         });
         // A clean nickname passes the profanity filter: the profile is not marked "off".
         Assert.Equal(("Alice Wonder", 0), (Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]), ProfileScene.ServerProfile(dir, uid)["off"].AsInt));
-        // The next start shows the nickname that the server gives back.
-        ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("Alice Wonder", ProfileScene.OpenProfile(lobby).avatarHeader.nickNameText.text));
+        Assert.Equal(picture, Decoded(ProfileScene.ServerProfile(dir, uid)["thmstr"]));
+        // The next start shows the nickname and the picture that the server gives back.
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ContentHeader header = ProfileScene.OpenProfile(lobby).avatarHeader;
+            Assert.Equal(("Alice Wonder", picture), (header.nickNameText.text, header.avatarImageThumb.sprite.name));
+        });
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Kinds of item shown in a profile grid.
 public enum AssetCategory
 {
-	Icon = 0,
+	Icon = Avatar,
 	Char = 1,
 	Story = 2,
 	Avatar = 3,
