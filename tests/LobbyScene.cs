@@ -18,14 +18,16 @@ public static class LobbyScene
     // Three anthologies of one story each (10, 20, 30) with three chapters; the third is offered in Russian only. The
     // balance gives their genres and ranks them in index order for a new player; the text pack holds their titles and
     // descriptions in English and Russian, and the first story's loading tips; the first story has its splash scene.
-    public static Cdn Content()
+    // `filters` gives each anthology's filter texts (lf0, lf1, ...) in the balance instead of its one genre.
+    public static Cdn Content(string[][] filters = null)
     {
         var cdn = new Cdn();
         object Anthology(int index, string languages) => new { header = new { index, availableStories = new[] { index * 10 }, maxStories = 1 }, supportedLanguages = languages };
         object Chapter() => new { assetPacks = new[] { new { index = 0 } }, inkRevisions = new[] { new { revision = 1, supportedLanguages = new[] { Language.en, Language.ru } } } };
         object Story(int index) => new { index, prequelIndex = -1, totalChaptersCount = 3, availableChaptersCount = 3, chapterAssetPacks = new[] { Chapter(), Chapter(), Chapter() } };
-        string Genre(int index, string genre) => $"{{\"aind\": {index}, \"lf0\": \"{genre}\", \"car\": -1, \"prir\": {index - 1}}}";
-        string balance = string.Join(", ", Genre(1, "supernatural"), Genre(2, "drama"), Genre(3, "fantasy"));
+        string Genre(int index, string[] texts) => $"{{\"aind\": {index}, " + string.Concat(texts.Select((text, i) => $"\"lf{i}\": \"{text}\", ")) + $"\"car\": -1, \"prir\": {index - 1}}}";
+        filters ??= new[] { new[] { "supernatural" }, new[] { "drama" }, new[] { "fantasy" } };
+        string balance = string.Join(", ", filters.Select((texts, i) => Genre(i + 1, texts)));
         cdn.Bundle("abhp", Cdn.Asset<AssetHeadersPack>("assetHeadersPack", new
         {
             anthologiesList = new[] { Anthology(1, ""), Anthology(2, "en,ru"), Anthology(3, "ru") },

@@ -80,15 +80,20 @@ public class LobbyTests
     [Fact]
     public void FilterTabsFollowProgressAClickShowsItsGridAndAFavouriteJoinsTheFavouritesGrid()
     {
-        using Cdn cdn = LobbyScene.Content();
+        // The balance names the second story new, and both stories of the English content among all stories.
+        using Cdn cdn = LobbyScene.Content(new[] { new[] { "supernatural", "all" }, new[] { "drama", "new", "all" }, new[] { "fantasy" } });
         LobbyScene.StartInLobby(log =>
         {
-            // A new player: the recommended stories and the server's ranking.
-            Assert.Equal(new[] { "filterTopRated", "filterMostPopular" }, Tabs());
+            // A new player: the new stories, selected, the recommended ones, the server's ranking and all stories.
+            Assert.Equal(new[] { "filterNew", "filterTopRated", "filterMostPopular", "filterAll" }, Tabs());
+            Assert.True(Tab(StoryFilter.filterNew).toggle.isOn);
+            Assert.True(Grid(StoryFilter.filterNew).gameObject.activeSelf);
+            Assert.Equal(new[] { 2 }, Cards(Grid(StoryFilter.filterNew).transform).Select(c => c.index));
+            Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterAll).transform).Select(c => c.index).OrderBy(i => i));
             LobbyScene.FirstChapterPlayed(2);
             LobbyScene.Restart(log);
             // A story started: favourites and continue playing too.
-            Assert.Equal(new[] { "filterTopRated", "filterMostPopular", "filterFavorites", "filterContinuePlaying" }, Tabs());
+            Assert.Equal(new[] { "filterNew", "filterTopRated", "filterMostPopular", "filterFavorites", "filterContinuePlaying", "filterAll" }, Tabs());
             Assert.Equal(new[] { 1, 2 }, Cards(Grid(StoryFilter.filterTopRated).transform).Select(c => c.index).OrderBy(i => i));
 
             // A click on a tab shows its grid alone.
@@ -97,6 +102,14 @@ public class LobbyTests
             Assert.True(Grid(StoryFilter.filterMostPopular).gameObject.activeSelf);
             Assert.False(Grid(StoryFilter.filterTopRated).gameObject.activeSelf);
             Assert.Equal(new[] { 2 }, Cards(Grid(StoryFilter.filterMostPopular).transform).Select(c => c.index));
+
+            // The "What's new" popup's button selects the new stories' tab.
+            CommonUserInterface.Instance.popupGenericNotification.animatedPopupManager = LobbyScene.Add<AnimatedPopupManager>(CommonUserInterface.Instance.popupGenericNotification.gameObject);
+            CommonUserInterface.Instance.ShowPopupUpdateWelcome();
+            CommonUserInterface.Instance.popupGenericNotification.OnProceedClick();
+            Engine.RunFrames(3);
+            Assert.True(Grid(StoryFilter.filterNew).gameObject.activeSelf);
+            Assert.False(Grid(StoryFilter.filterMostPopular).gameObject.activeSelf);
 
             // The other story, opened from the recommended grid and made a favourite, leads the favourites grid.
             Cards(Grid(StoryFilter.filterTopRated).transform).Single(c => c.index == 1).OpenFocusPanelOnPointerUp();

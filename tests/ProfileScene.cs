@@ -94,7 +94,7 @@ public static class ProfileScene
         dir ??= HostRun.NewDataDir("profile");
         HostRun.SavedAccount(dir, account =>
         {
-            account.AddUnlockedId(1);
+            account.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
             account.GetStorySave2(10, 0).State.Flags = 1;
         });
         return dir;

@@ -196,7 +196,7 @@ public class ProfileTests
         var cleosDevice = HostRun.DeviceFiles(dir);
         // Dan, who has finished two chapters, and Cleo become friends.
         HostRun.SwitchDevice(dir);
-        HostRun.SavedAccount(dir, account => { account.AddUnlockedId(1); account.GetStorySave2(10, 0).State.Flags = 3; });
+        HostRun.SavedAccount(dir, account => { account.AddUnlockedId((int)StoryFilter.newFilterSupernatural); account.GetStorySave2(10, 0).State.Flags = 3; });
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);

@@ -20,7 +20,7 @@ public class ServerTests
     static void Start(string dir, Action<StringWriter> more, bool pastOnboarding = false, Func<bool> until = null)
     {
         using var server = new ServerData(dir, Data);
-        if (pastOnboarding) HostRun.SavedAccount(dir, account => account.AddUnlockedId(1));
+        if (pastOnboarding) HostRun.SavedAccount(dir, account => account.AddUnlockedId((int)StoryFilter.newFilterSupernatural));
         HostRun.Run(30, log =>
         {
             Assert.True(Engine.RunUntil(until ?? PurchaseManagerBridge.Instance.GetPurchaseManager().IsInitialized, 900), log.ToString());
