@@ -149,4 +149,61 @@ public class ChapterPlayTests
         }, before: _ => GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"id\":\"midc\",\"v\":\"25\"}]")));
         Assert.Contains("premiumChoice", text);
     }
+
+    // An extended choice of the player's emotion, a branch line for each, then one of her clothes, a branch line for each,
+    // then the chapter's end.
+    static readonly string ExtendedChoices = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$CHOICEMETA type(emotion), asset(smile,sadness), title(How do you feel?)\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Glad\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Sad\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: You smile. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: You sigh. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"g-0\":[\"^$CHOICEMETA type(clothes), asset(clothes1,clothes2), title(What do you wear?)\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Coat\",\"/str\",\"/ev\",{\"*\":\".^.c-2\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Dress\",\"/str\",\"/ev\",{\"*\":\".^.c-3\",\"flg\":20}," +
+        "{\"c-2\":[\"^Narrator: The coat. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0.g-1\"},{\"#f\":5}]," +
+        "\"c-3\":[\"^Narrator: The dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0.g-1\"},{\"#f\":5}]," +
+        "\"g-1\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}]}");
+
+    // The open extended choice panel, once it shows its first option.
+    static ChoiceExtendedManager Panel(string title)
+    {
+        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<ChoiceExtendedManager>().Any(p => p.choiceTitle.text == title), 60));
+        return Object.FindObjectsOfType<ChoiceExtendedManager>().Single(p => p.choiceTitle.text == title);
+    }
+
+    // The player's previews that the panel has shown so far, one per option looked at, each by a part's sprite.
+    static string[] Previews(ChoiceExtendedManager panel, System.Func<PlayerCharacterManager, Image> part) =>
+        panel.characterPivot.GetComponentsInChildren<PlayerCharacterManager>(true).Select(p => part(p).sprite?.name).ToArray();
+
+    [Fact]
+    public void AnExtendedChoiceOfThePlayersEmotionOrClothesPreviewsEachOptionOnThePlayerAndGoesOnWithThePick()
+    {
+        StoryChapter.Play(ExtendedChoices, () =>
+        {
+            // Each option is previewed on the player as the panel's next button brings it up; the pick goes on in its branch.
+            ChoiceExtendedManager feelings = Panel("How do you feel?");
+            feelings.OnButtonNextClick();
+            Engine.RunFrames(20);
+            Assert.Equal(new[] { "face1smile", "face1sadness" }, Previews(feelings, p => p.faceImageCur));
+            Assert.Single(feelings.choicePivot.GetComponentsInChildren<Button>()).onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "You sigh.", 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+
+            ChoiceExtendedManager clothes = Panel("What do you wear?");
+            clothes.OnButtonNextClick();
+            Engine.RunFrames(20);
+            Assert.Equal(new[] { "clothes1", "clothes2" }, Previews(clothes, p => p.clothesImage));
+            clothes.OnButtonNextClick();
+            Engine.RunFrames(20);
+            Assert.Single(clothes.choicePivot.GetComponentsInChildren<Button>()).onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The coat.", 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            StoryChapter.RatePopup();
+            Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
+        }, before: _ => StoryChapter.AvatarPack(new[] { "neutral", "smile", "sadness" }, "clothes1", "clothes2"));
+    }
 }

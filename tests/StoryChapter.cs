@@ -136,8 +136,41 @@ public static class StoryChapter
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
         m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
         m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
+        // The extended choice panel: its choice buttons and currency info are the prefabs above, its particles scale as they
+        // play and its preview pivot slides out after a pick.
+        m.extendedChoicePivot = Child<RectTransform>(root, "extendedChoices").gameObject;
+        ChoiceExtendedManager extended = Prefab<ChoiceExtendedManager>(prefabs, "choiceExtended");
+        (extended.choiceStandardPrefab, extended.choicePremiumPrefab, extended.premiumInfoPrefab) = (standard, premium, premiumInfo);
+        Fill(extended);
+        extended.storyItemPivot.AddComponent<AnimationTranslation>();
+        extended.standardParticles.gameObject.AddComponent<AnimationScale>();
+        extended.premiumParticles.gameObject.AddComponent<AnimationScale>();
+        m.extendedChoicePrefab = extended.gameObject;
         root.SetActive(true);
         return m;
+    }
+
+    // The player's parts as the anthology's avatar pack holds them (each shown by its sprite of the same name): a body, a
+    // face with its emotions, and the clothes.
+    public static void AvatarPack(string[] emotions, params string[] clothes)
+    {
+        Sprite Art(string name) { Sprite art = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f); art.name = name; return art; }
+        AssetAvatarComponent Part(string id, AvatarPart type)
+        {
+            var part = ScriptableObject.CreateInstance<AssetAvatarComponent>();
+            (part.id, part.type, part.exposition, part.sprite) = (id, type, AvatarVisibility.unlocked, Art(id));
+            // Its lists, left out, come out empty, as the bundle loader fills them.
+            foreach (FieldInfo list in typeof(AssetAvatarComponent).GetFields())
+                if (list.FieldType.IsGenericType && list.GetValue(part) == null) list.SetValue(part, Activator.CreateInstance(list.FieldType));
+            return part;
+        }
+        var pack = ScriptableObject.CreateInstance<AssetAvatarPack>();
+        pack.header = ScriptableObject.CreateInstance<AssetAvatarPackHeader>();
+        pack.components = new List<AssetAvatarComponent> { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face) };
+        foreach (string emotion in emotions)
+            pack.components[1].emotions.Add(new AssetAvatarComponentEmotionDesc { type = AssetAvatarComponent.ParseEnumValue13(emotion), sprite = Art("face1" + emotion) });
+        foreach (string id in clothes) pack.components.Add(Part(id, AvatarPart.clothes));
+        AssetsManager.Instance.avatarPackAssets.Add(pack);
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

@@ -3,5 +3,5 @@ public enum AppearAnimation
 	appearImmediate = 0,
 	appearImmediateFade = 1,
 	appearDelayed = 2,
-	appearImmediatelyFadeIfNotSecondDelay = 3,
+	appearImmediatelyFadeIfNotSecondDelay = appearImmediate,
 }
