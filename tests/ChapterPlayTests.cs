@@ -150,6 +150,361 @@ public class ChapterPlayTests
         Assert.Contains("premiumChoice", text);
     }
 
+    // The chapter's language (French, English beside it), its music, ambience and an effect, then a line with a choice;
+    // the branch's first line in both languages, the music stops, and a last line.
+    static readonly string Sounds = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(fr)\",\"\\n\"," +
+        "\"^$PLAYMUS id(" + StoryChapter.Music + ") loop(1)\",\"\\n\",\"^$PLAYAMB id(" + StoryChapter.Ambience + ")\",\"\\n\"," +
+        "\"^$PLAYSFX id(" + StoryChapter.Sfx + ")\",\"\\n\"," +
+        "\"^Narrator: Rain on the harbour. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Walk on\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: La route. $en Narrator: The road. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$STOPMUS\",\"\\n\",\"^Narrator: Quiet. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\",{\"#f\":5}]}");
+
+    // Whether the audio manager plays a clip of this name (on any channel).
+    static bool Playing(string clip) => AudioManager.Instance.SfxPlaying(clip);
+
+    [Fact]
+    public void MusicAmbienceAndTheChapterLanguageAreKeptInTheSaveAndComeBackWhenTheChapterResumes()
+    {
+        StoryChapter.Play(Sounds, () =>
+        {
+            Assert.True(Engine.RunUntil(() => Shown() == "Rain on the harbour." && ChoicesShown(1, ChoiceButtons()), 60));
+            Assert.True(Playing(StoryChapter.Music) && Playing(StoryChapter.Ambience) && Playing(StoryChapter.Sfx));
+            PlayerProfile save = Account.Current.GetStorySave2(StoryChapter.Story).Data;
+            Assert.Equal(new[] { StoryChapter.Music, StoryChapter.Ambience, "fr" }, new[] { save.Music, save.Ambience, save.Language });
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The road.", 30));
+
+            // Opened again (its first chapter in play), the chapter goes on from the choice: the music and ambience of the
+            // save play again, and the line's untagged text is read as French again, so its English text shows.
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            StoryChapter.Start();
+            Assert.True(Engine.RunUntil(() => Shown() == "The road.", 60));
+            Assert.True(Playing(StoryChapter.Music) && Playing(StoryChapter.Ambience));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Quiet.", 30));
+            Assert.False(AudioManager.Instance.AudioSourceTypePlaying(AudioChannel.music));
+            Assert.True(Playing(StoryChapter.Ambience));
+            Assert.Equal("", save.Music);
+        });
+    }
+
+    // The lobby's content, with the preview of the chapter's anthology (0) that the lobby shows on the way back from it.
+    static Cdn LobbyContent()
+    {
+        Cdn cdn = LobbyScene.Content();
+        cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
+        return cdn;
+    }
+
+    [Fact]
+    public void AChapterLeftByTheBackButtonWhileItsChoicesShowComesBackWithThemAndGoesOn()
+    {
+        using Cdn cdn = LobbyContent();
+        using var server = new ServerData(HostRun.NewDataDir("resume"), LobbyScene.ServerTables());
+        StoryChapter.Play(Chapter, () =>
+        {
+            // Begun, as the server's start of a chapter marks it (a save of a chapter not begun is dropped as corrupt).
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            Assert.True(StoryChapter.One<TapToContinueManager>(60));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
+            Object.FindObjectOfType<SceneStoryManager>().OnBackClick();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+
+            StoryChapter.Start();
+            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The left road.", 30));
+        }, log => { LobbyScene.FillOnLoad(); LobbyScene.ToLobby(log); });
+    }
+
+    // The hair that the player character under the object wears.
+    static string Hair(Component owner) => owner.GetComponentInChildren<PlayerCharacterManager>()?.hairImage.sprite?.name;
+
+    [Fact]
+    public void TheAvatarButtonOpensTheEditorOverTheStoryAndTheLookItAppliesStaysAfterTheLobby()
+    {
+        // The lobby's content, the avatar editor of the chapter's anthology and the avatar pack of its editor.
+        using Cdn cdn = LobbyContent();
+        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
+        object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair),
+                Part("clothes1", AvatarPart.clothes), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
+        }));
+        using var server = new ServerData(HostRun.NewDataDir("storyavatar"), LobbyScene.ServerTables());
+        StoryChapter.Play(Characters, () =>
+        {
+            // The anthology's editor offers pack 1; the story's one chapter, begun as the server's start marks it.
+            AssetAnthologyHeader anthology = AssetQueries.GetAnthologyByStorySafe(StoryChapter.Story).header;
+            (anthology.avatarScreenAvatarPacks, anthology.defaultAvatarPacks, anthology.avatarScreenAvatarExtensionPacks) = (new() { 1 }, new(), new());
+            AssetQueries.GetStoryHeader(StoryChapter.Story).chapterAssetPacks.Add(new StoryChapterAssetPacksDesc { inkRevisions = new(), avatarPacks = new(), avatarExtensionPacks = new(), assetPacks = new() });
+            Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            Assert.True(StoryChapter.One<TapToContinueManager>(60));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()), 60));
+
+            // The header's avatar button opens the editor; the next hair, applied, is the story player's and the save's.
+            SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
+            story.OnAvatarClick();
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
+            editor.OnFilterHairClick();
+            editor.NextAssetOfComponentType();
+            editor.ApplyChanges();
+            Assert.True(Engine.RunUntil(() => !editor.gameObject.activeInHierarchy, 300));
+            Assert.True(Engine.RunUntil(() => Hair(story.playerCharacterPivot.transform) == "hair2", 30));
+            Assert.Equal("hair2", Account.Current.GetStorySave2(StoryChapter.Story).Data.GetCurrentAvatar().Components[(int)AvatarPart.hair]);
+
+            // Back to the lobby, which frees the avatar packs; the story's splash loads the story's packs again on the way in.
+            story.OnBackClick();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
+            AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
+            StoryChapter.Start();
+            story = Object.FindObjectOfType<SceneStoryManager>();
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()) && Hair(story.playerCharacterPivot.transform) == "hair2", 60));
+            story.OnAvatarClick();
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            Assert.True(Engine.RunUntil(() => Hair(AssetsManager.Instance.GetSceneAvatarManager(0)) == "hair2", 30));
+        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
+    }
+
+    // A character fades in at the time set before its line and fades out after it; the player's avatar wears a part that
+    // the story gives, the avatar editor opens and its closing goes on with the chapter, which then takes the part back.
+    static readonly string Staging = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$NPCFADEIN time(2)\",\"\\n\"," +
+        "\"^Anna: Good evening. \",\"#\",\"^story7char1\",\"/#\",\"\\n\"," +
+        "\"^$NPCFADEOUT time(1) delay(1)\",\"\\n\"," +
+        "\"^$AVATARSETUP\",\"\\n\"," +
+        "\"^ADDAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^Narrator: A new dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^REMOVEAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^Narrator: Given back. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void ACharacterFadesInAndOutAndTheAvatarEditorDressesThePlayer()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        // The avatar editor of the chapter's anthology, and its avatar pack: one of each part, and a second dress that the
+        // story gives.
+        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
+        object Part(string id, AvatarPart type, AvatarVisibility exposition = AvatarVisibility.unlocked) => new { id, type, exposition, sprite = id };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("clothes1", AvatarPart.clothes),
+                Part("clothes2", AvatarPart.clothes, AvatarVisibility.exposable), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
+        }));
+        using var server = new ServerData(HostRun.NewDataDir("staging"), LobbyScene.ServerTables());
+        StoryChapter.Play(Staging, () =>
+        {
+            Assert.True(StoryChapter.One<NonPlayerCharacterManager>(30));
+            CanvasGroup anna = Object.FindObjectOfType<NonPlayerCharacterManager>().GetComponent<CanvasGroup>();
+            Engine.RunFrames(15);
+            Assert.InRange(anna.alpha, 0.1f, 0.6f);
+            Assert.True(Engine.RunUntil(() => anna.alpha >= 1f, 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<NonPlayerCharacterManager>().Length == 0, 30));
+            // The fade-out's time and delay pass before the chapter goes on to open the avatar editor.
+            Engine.RunFrames(45);
+            Assert.Null(AssetsManager.Instance.GetSceneAvatarManager(0));
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            Engine.RunFrames(30);
+            Assert.Null(Shown());
+
+            // Its closing goes on with the chapter: the dress the story gives is worn and is the player's, in the save.
+            editor.ApplyChanges();
+            Assert.True(Engine.RunUntil(() => Shown() == "A new dress.", 120));
+            PlayerProfile save = Account.Current.GetActiveStory2().Data;
+            Assert.Equal("clothes2", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
+            Assert.Contains("clothes2", save.AccessoryComponents);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "Given back.", 60));
+            Assert.DoesNotContain("clothes2", save.AccessoryComponents);
+            Assert.Equal("", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
+        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
+    }
+
+    // The street set with its lamp layer shown, a delay, the lamp hidden, a subtitle, then the harbour set.
+    static readonly string Sets = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$ENVSET id(street), time(0.5)\",\"\\n\",\"^$LAYERSHOW id(streetlayerlamp), time(0.5)\",\"\\n\"," +
+        "\"^Narrator: A lamp lights the street. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$DELAY time(2)\",\"\\n\"," +
+        "\"^Narrator: Two hours pass. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$LAYERHIDE id(streetlayerlamp), time(0.5)\",\"\\n\"," +
+        "\"^$SUBTITLE body(The next morning)\",\"\\n\",\"^$ENVSET id(harbour), time(0.5)\",\"\\n\"," +
+        "\"^Narrator: The harbour wakes. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void EnvironmentsLayersADelayAndASubtitleStageTheChapterAndItsEnvironmentComesBackFromTheSave()
+    {
+        StoryChapter.Play(Sets, () =>
+        {
+            PlayerProfile save = Account.Current.GetActiveStory2(-1).Data;
+            Transform pivot = Object.FindObjectOfType<SceneStoryManager>().environmentsBackPivot.transform;
+            GameObject lamp = pivot.Find("street/streetlayerlamp").gameObject;
+            Assert.True(Engine.RunUntil(() => Shown() == "A lamp lights the street.", 120));
+            Assert.True(pivot.Find("street").gameObject.activeSelf && !pivot.Find("harbour").gameObject.activeSelf && lamp.activeSelf);
+            Assert.Equal("street", save.Environment);
+            Assert.Contains("streetlayerlamp", save.EnvironmentLayers);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            float tapped = Time.time;
+            Assert.True(Engine.RunUntil(() => Shown() == "Two hours pass.", 120));
+            Assert.True(Time.time - tapped >= 2f);
+
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<StorySubtitleManager>()?.bodyText.text == "The next morning", 60));
+            Assert.True(Engine.RunUntil(() => !lamp.activeSelf, 30));
+            Assert.DoesNotContain("streetlayerlamp", save.EnvironmentLayers);
+            Assert.True(Engine.RunUntil(() => Shown() == "The harbour wakes.", 180));
+            Assert.Null(Object.FindObjectOfType<StorySubtitleManager>());
+            Assert.True(pivot.Find("harbour").gameObject.activeSelf && !pivot.Find("street").gameObject.activeSelf);
+            Assert.Equal("harbour", save.Environment);
+
+            // Opened again, the chapter shows the environment of its save.
+            StoryChapter.Start();
+            pivot = Object.FindObjectOfType<SceneStoryManager>().environmentsBackPivot.transform;
+            Assert.True(pivot.Find("harbour").gameObject.activeSelf && !pivot.Find("street").gameObject.activeSelf);
+        });
+    }
+
+    // A variable set by $SETVAR, then a branch on it; a value exported by an earlier chapter read into gold and shown; the
+    // story's key given; the first stat (courage) raised by two and shown; then the chapter's end.
+    static readonly string ItemsAndVariables = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$SETVAR set(mood), value(brave)\",\"\\n\"," +
+        "\"ev\",{\"VAR?\":\"mood\"},\"str\",\"^brave\",\"/str\",\"==\",\"/ev\",{\"->\":\"0.brave\",\"c\":true}," +
+        "\"^Narrator: You hide. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"}," +
+        "{\"brave\":[\"^Narrator: You stand tall. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},null]," +
+        "\"g-0\":[\"^$GETVAR get(coins), set(gold)\",\"\\n\"," +
+        "\"^Narrator: You have \",\"ev\",{\"VAR?\":\"gold\"},\"out\",\"/ev\",\"^ coins. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$GIVEITEM id(key)\",\"\\n\",\"^$INCSTAT type(stat0), value(2)\",\"\\n\"," +
+        "\"^Narrator: Courage \",\"ev\",{\"VAR?\":\"courage\"},\"out\",\"/ev\",\"^. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}",
+        "\"str\",\"/str\",{\"VAR=\":\"mood\"},1,{\"VAR=\":\"courage\"},");
+
+    [Fact]
+    public void ItemsStatsAndVariablesReachTheChapterAndItsSave()
+    {
+        PlayerProfile save = null;
+        StoryChapter.Play(ItemsAndVariables, () =>
+        {
+            // The anthology's first stat is the chapter's courage; the text pack names it and the story's items.
+            AssetAnthologyHeader anthology = AssetQueries.GetAnthologyByStorySafe(StoryChapter.Story).header;
+            anthology.inkStatVariables.Add("courage");
+            anthology.inkStatVariablesDefaultValues.Add(1);
+            AssetQueries.AddScriptEntry(LoadingHintCategory.common, new TextAsset("{\"common\": [{\"id\": \"anthology0stat0short\", \"en\": \"Courage\"}]}") { name = "common" });
+            AssetQueries.AddScriptEntry(LoadingHintCategory.common, new TextAsset("{\"itemstitle0\": [{\"id\": \"key\", \"en\": \"Old key\"}]}") { name = "itemstitle0" });
+
+            Assert.True(Engine.RunUntil(() => Shown() == "You stand tall.", 60));
+            Assert.Contains("\"mood\":\"^brave\"", save.InkName);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "You have 12 coins.", 30));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Engine.RunFrames(5);
+            Input.Tap();
+
+            Assert.True(StoryChapter.One<DialogItemFoundManager>(30));
+            DialogItemFoundManager found = Object.FindObjectOfType<DialogItemFoundManager>();
+            Assert.Equal("Old key", found.textItem.text);
+            Assert.Same(AssetQueries.LoadStoryItem("key").sprite, found.imageItem.sprite);
+            Engine.RunFrames(10);
+            Assert.Empty(Object.FindObjectsOfType<StatPointManager>());
+            // A tap on the dialog (its button) closes it and the chapter goes on.
+            found.OnButtonClick();
+            Assert.True(StoryChapter.One<StatPointManager>(30));
+            Assert.Empty(Object.FindObjectsOfType<DialogItemFoundManager>());
+            Assert.Equal("+2 Courage", Object.FindObjectOfType<StatPointManager>().text.text);
+            Assert.Equal(2, save.GetStat(StatKind.stat0));
+            Assert.True(Engine.RunUntil(() => Shown() == "Courage 3.", 150));
+            Assert.Empty(Object.FindObjectsOfType<StatPointManager>());
+            Assert.Contains("\"courage\":3", save.InkName);
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            StoryChapter.RatePopup();
+        }, before: _ =>
+        {
+            // An earlier chapter exported the coins (an int, type 0) to the story's save.
+            save = Account.Current.GetStorySave2(StoryChapter.Story).Data;
+            save.SetEventValue("coins0", "12");
+        });
+    }
+
+    // A layers version switch, a hint, the save-cutscene command, a narrator line, a chat that opens and closes, then a
+    // line tagged as a chat item, which is the player's line once the chat is closed.
+    static readonly string SavedScene = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$USELAYERSV2\",\"\\n\"," +
+        "\"^$HINTSHOW body(Keep the scene with its button.)\",\"\\n\",\"^$SAVECUTSCENE id(harbour)\",\"\\n\"," +
+        "\"^Narrator: The harbour at night. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^CHATMETA title(Anna)\",\"\\n\",\"^CHATOPEN session(anna)\",\"\\n\",\"^CHATCLOSE\",\"\\n\"," +
+        "\"^Me: Off we go. \",\"#\",\"^storyitem\",\"/#\",\"\\n\"," +
+        "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    [Fact]
+    public void AVersionSwitchAndAHintPlayTheSceneIsSavedAsACutsceneAndAfterAChatAnItemTaggedLineGoesOn()
+    {
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        StoryChapter.Play(SavedScene, () =>
+        {
+            SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
+            Assert.True(Engine.RunUntil(() => story.hintText.gameObject.activeInHierarchy, 30));
+            Assert.Equal("Keep the scene with its button.", story.hintText.text);
+            // The layers version is in the save, and the layers read it.
+            Assert.Equal(2, Account.Current.GetActiveStory2(-1).Data.GetLoadVersion());
+            Assert.Equal(2, StoryEnvironmentLayerManager.layersSystemVersion);
+
+            // Once the hint has gone, the save-cutscene button shows; its first use explains it, then asks for a title.
+            Assert.True(Engine.RunUntil(() => Shown() == "The harbour at night.", 300));
+            Assert.False(story.hintText.gameObject.activeInHierarchy);
+            Assert.True(story.saveCutsceneButton.gameObject.activeInHierarchy);
+            story.saveCutsceneButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => ProfileScene.Popup()?.textBody.text == HostRun.Text("savecutsceneinfo"), 30));
+            ProfileScene.Popup().buttonPositive.onClick.Invoke();
+            PopupProfileSaveCutsceneInput input = CommonUserInterface.Instance.popupProfileSaveCutsceneInput;
+            Assert.True(Engine.RunUntil(() => input.gameObject.activeInHierarchy, 30));
+            input.textInput.text = "Night harbour";
+            input.OnEndEdit();
+            Assert.True(Engine.RunUntil(() => !story.saveCutsceneButton.gameObject.activeInHierarchy, 30));
+            Assert.Single(Account.Current.Messages);
+
+            // The chat opens and closes at a tap; the item-tagged line after it is the player's.
+            Input.Tap();
+            Assert.True(StoryChapter.One<StoryChatManager>(60));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<StoryChatManager>().GetComponent<CanvasGroup>().alpha >= 1f, 30));
+            Assert.True(StoryChapter.One<TapToContinueManager>(30));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogPlayerCharacterManager>().LastOrDefault()?.textBody.text.TrimEnd() == "Off we go.", 90));
+            Assert.Empty(Object.FindObjectsOfType<StoryChatManager>());
+            Assert.Equal(0, Account.Current.GetActiveStory2(-1).Data.ChatAttempt);
+            // The player puts the game aside, and it saves.
+            Engine.SendApplicationPause(true);
+        }, dataDir: dir);
+
+        // The profile's cutscene page lists the saved cutscene by its title.
+        using Cdn cdn = ProfileScene.Content();
+        ProfileScene.Lobby(dir, (log, lobby) =>
+        {
+            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
+            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
+            Engine.RunFrames(5);
+            ContentCusceneSmallItem saved = Assert.Single(Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            Assert.Equal("\"Night harbour\"", ProfileScene.Get<TMPro.TextMeshProUGUI>(saved, "anthologyTitleText").text);
+        });
+    }
+
     // An extended choice of the player's emotion, a branch line for each, then one of her clothes, a branch line for each,
     // then the chapter's end.
     static readonly string ExtendedChoices = StoryChapter.Ink(
@@ -180,6 +535,17 @@ public class ChapterPlayTests
     [Fact]
     public void AnExtendedChoiceOfThePlayersEmotionOrClothesPreviewsEachOptionOnThePlayerAndGoesOnWithThePick()
     {
+        // The player's avatar pack: a body, a face with its emotions, two clothes; the lobby loads it before the chapter.
+        using Cdn cdn = LobbyScene.Content();
+        object Part(string id, AvatarPart type, params EmotionType[] emotions) =>
+            new { id, type, exposition = AvatarVisibility.unlocked, sprite = id, emotions = emotions.Select(e => new { type = e, sprite = id + e }) };
+        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        {
+            header = new { index = 1 },
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face, EmotionType.neutral, EmotionType.smile, EmotionType.sadness),
+                Part("clothes1", AvatarPart.clothes), Part("clothes2", AvatarPart.clothes) },
+        }));
+        using var server = new ServerData(HostRun.NewDataDir("extended"), LobbyScene.ServerTables());
         StoryChapter.Play(ExtendedChoices, () =>
         {
             // Each option is previewed on the player as the panel's next button brings it up; the pick goes on in its branch.
@@ -204,6 +570,13 @@ public class ChapterPlayTests
             Input.Tap();
             StoryChapter.RatePopup();
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
-        }, before: _ => StoryChapter.AvatarPack(new[] { "neutral", "smile", "sadness" }, "clothes1", "clothes2"));
+        }, log =>
+        {
+            LobbyScene.FillOnLoad();
+            LobbyScene.ToLobby(log);
+            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
+            AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
+            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
+        });
     }
 }

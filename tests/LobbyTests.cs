@@ -337,4 +337,57 @@ public class LobbyTests
             Assert.NotEmpty(Account.Current.Email);
         });
     }
+
+    [Fact]
+    public void TheThemeButtonSwitchesTheThemeAndItsLabelWhichTheNextStartKeepsAndBack()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        string dataDir = HostRun.NewDataDir("lobby");
+        PopupSettingsManager Settings(StringWriter log)
+        {
+            Lobby.OnSettingsClick();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
+            return CommonUserInterface.Instance.settingsPopup;
+        }
+        string dark = null, bright = null;
+        LobbyScene.StartInLobby(log =>
+        {
+            PopupSettingsManager settings = Settings(log);
+            dark = settings.themeName.text;
+            settings.OnNextThemeClick();
+            bright = settings.themeName.text;
+            Assert.NotEqual(dark, bright);
+            settings.Hide();
+            LobbyScene.Restart(log);
+        }, dataDir: dataDir);
+
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
+        LobbyScene.Run(dataDir, log =>
+        {
+            LobbyScene.LobbyLoaded(log);
+            PopupSettingsManager settings = Settings(log);
+            Assert.Equal((ThemeVariant.bright, bright), (Account.Current.CurrentTheme, settings.themeName.text));
+            settings.OnNextThemeClick();
+            Assert.Equal((ThemeVariant.dark, dark), (Account.Current.CurrentTheme, settings.themeName.text));
+        });
+    }
+
+    [Fact]
+    public void TheShuffleButtonShowsWithSeveralStoriesNotWithOneAndATapDealsOtherStoriesToTheCarousel()
+    {
+        using (Cdn cdn = LobbyScene.Content())
+            LobbyScene.StartInLobby(log =>
+            {
+                Assert.True(Lobby.shuffleButton.activeSelf);
+                int[] before = Cards(Lobby.largeItemsParent).Select(c => c.index).ToArray();
+                // The first tap explains the shuffle; its continue shuffles.
+                Lobby.OnShuffleClick();
+                Assert.Equal(HostRun.Text("tutshufflebody"), Popup(ui => ui.genericPopup, log).textBody.text);
+                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+                Engine.RunFrames(30);
+                Assert.NotEqual(before, Cards(Lobby.largeItemsParent).Select(c => c.index));
+            });
+        using (Cdn cdn = ProfileScene.Content())
+            ProfileScene.Lobby(ProfileScene.AccountWithAFinishedChapter(), (log, lobby) => Assert.False(lobby.shuffleButton.activeSelf));
+    }
 }

@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -18,9 +19,10 @@ public static class StoryChapter
     public const int Story = 7;
     const string Key = "chapter-key-of-the-test";
 
-    // Compiled ink (format 21) of a chapter whose main flow is `content`, items of the root's first container.
-    public static string Ink(string content) =>
-        "{\"inkVersion\":21,\"root\":[[" + content + "],\"done\",{\"global decl\":[\"ev\",0,{\"VAR=\":\"gold\"},\"/ev\",\"end\",null],\"#f\":1}],\"listDefs\":{}}";
+    // Compiled ink (format 21) of a chapter whose main flow is `content`, items of the root's first container; `globals`
+    // declares more variables than gold (each a value, then its {"VAR=": name}, and a comma).
+    public static string Ink(string content, string globals = "") =>
+        "{\"inkVersion\":21,\"root\":[[" + content + "],\"done\",{\"global decl\":[\"ev\",0,{\"VAR=\":\"gold\"}," + globals + "\"/ev\",\"end\",null],\"#f\":1}],\"listDefs\":{}}";
 
     // As AppUtilities.DecryptAesBase64 reads a chapter: UTF-16 text, AES with key and IV derived from the password.
     static string Encrypt(string plain, string password)
@@ -37,9 +39,9 @@ public static class StoryChapter
 
     // Boots the game through the host (then `before`, say to the lobby), opens the story scene, starts the chapter and
     // runs `more` once its ink is loaded; gives back the log.
-    public static string Play(string inkJson, Action more, Action<StringWriter> before = null)
+    public static string Play(string inkJson, Action more, Action<StringWriter> before = null, string dataDir = null)
     {
-        try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }); }
+        try { return HostRun.Run(3, log => { before?.Invoke(log); Open(inkJson, more, log); }, dataDir); }
         finally { SceneStoryManager.chapterSecurityKey = ""; }
     }
 
@@ -53,6 +55,9 @@ public static class StoryChapter
         anthology.header.availableStories = new List<int> { Story };
         anthology.header.inkStatVariables = new List<string>();
         anthology.header.inkStatVariablesDefaultValues = new List<int>();
+        // The avatar editor shows the parts of avatar pack 1.
+        anthology.header.avatarScreenAvatarPacks = new List<int> { 1 };
+        anthology.header.avatarScreenAvatarExtensionPacks = new List<int>();
         AssetsManager.Instance.storyHeaderAssets.Add(header);
         AssetsManager.Instance.anthologyAssets.Add(anthology);
         // The shop view, from its own bundle scene, is kept loaded and inactive.
@@ -62,7 +67,16 @@ public static class StoryChapter
         AssetsManager.Instance.purchasingViewManager = shop.AddComponent<PurchasingViewManager>();
         Engine.RegisterScene("SceneStory" + Story, () => BuildStoryScene());
         Engine.RegisterScene("SceneStoryAssetPackSharedClient", () =>
-            new GameObject("pack").AddComponent<SceneStoryAssetPackManager>().chapterInk = new TextAsset(Encrypt(inkJson, Key)));
+        {
+            var pack = Environments(new GameObject("pack").AddComponent<SceneStoryAssetPackManager>());
+            pack.chapterInk = new TextAsset(Encrypt(inkJson, Key));
+            Sounds();
+            // The story's item, a key, with its picture.
+            var key = ScriptableObject.CreateInstance<AssetStoryItem>();
+            key.id = "key";
+            key.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f);
+            pack.storyItemsAssets.Add(key);
+        });
         try { Start(); more(); }
         catch (Exception e) { throw new Exception(e.Message + "\n" + log, e); }
     }
@@ -81,6 +95,24 @@ public static class StoryChapter
         if (!Engine.RunUntil(() => Loaded(story), 120)) throw new Exception("the chapter did not load");
     }
 
+    // The chapter pack's environments, hidden until the chapter sets one: the street, with its lamp layer, and the harbour.
+    static SceneStoryAssetPackManager Environments(SceneStoryAssetPackManager pack)
+    {
+        foreach (string name in new[] { "street", "harbour" })
+        {
+            var environment = new GameObject(name, typeof(RectTransform)).AddComponent<StoryEnvironmentManager>();
+            environment.mappings = new List<string>();
+            environment.transform.SetParent(pack.transform, false);
+            environment.gameObject.SetActive(false);
+            pack.environmentsBackList.Add(environment);
+        }
+        var lamp = new GameObject("streetlayerlamp", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<StoryEnvironmentLayerManager>();
+        lamp.transform.SetParent(pack.environmentsBackList[0].transform, false);
+        lamp.gameObject.SetActive(false);
+        pack.environmentsLayersList.Add(lamp);
+        return pack;
+    }
+
     // Whether the story scene shows one object of the type (a dialog, the tap prompt), run until it does or the frames pass.
     public static bool One<T>(int frames) where T : Object => Engine.RunUntil(() => Object.FindObjectsOfType<T>().Length == 1, frames);
 
@@ -94,6 +126,20 @@ public static class StoryChapter
 
     public static bool Loaded(SceneStoryManager story) =>
         (bool)typeof(SceneStoryManager).GetField("isStoryLoaded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(story);
+
+    // The chapter's sounds, as the audio container of its pack scene holds them: a music, an ambience, an effect.
+    public const string Music = "s7harbour", Ambience = "s7rain", Sfx = "s7door";
+
+    static void Sounds()
+    {
+        var holder = new GameObject("sounds");
+        holder.SetActive(false);
+        AudioContainer sounds = holder.AddComponent<AudioContainer>();
+        sounds.musicList = new List<AudioClip> { AudioClip.Create(Music, 120000, 1, 1000, false) };
+        sounds.ambientList = new List<AudioClip> { AudioClip.Create(Ambience, 120000, 1, 1000, false) };
+        sounds.sfxList = new List<AudioClip> { AudioClip.Create(Sfx, 5000, 1, 1000, false) };
+        holder.SetActive(true);   // Awake registers it with the AudioManager
+    }
 
     // The story scene's manager, with the objects and prefabs that its scene file sets.
     static SceneStoryManager BuildStoryScene()
@@ -136,6 +182,24 @@ public static class StoryChapter
         AssetsManager.Instance.playerCharacterPrefab = Fill(Prefab<PlayerCharacterManager>(prefabs, "playerCharacter")).gameObject;
         m.readInputPivot = Child<RectTransform>(root, "readInput").gameObject;
         m.dialogReadInputPrefab = Fill(Prefab<DialogReadInputManager>(prefabs, "dialogReadInput")).gameObject;
+        // The colour layers that cover an environment change, and the subtitles.
+        m.fadeLayers.Add(Child<Image>(root, "black").gameObject.AddComponent<FaderManager>());
+        m.subtitlesPivot = Child<RectTransform>(root, "subtitles").gameObject;
+        m.subtitleStoryPrefab = Fill(Prefab<StorySubtitleManager>(prefabs, "subtitle")).gameObject;
+        // The item-found dialog and the first stat's rising label.
+        m.itemFoundDialogPivot = Child<RectTransform>(root, "itemFoundDialog").gameObject;
+        m.dialogItemFoundPrefab = Fill(Prefab<DialogItemFoundManager>(prefabs, "dialogItemFound")).gameObject;
+        m.statsPivot = Child<RectTransform>(root, "stats").gameObject;
+        m.stat0Prefab = Fill(Prefab<StatPointManager>(prefabs, "stat0")).gameObject;
+        // The save-cutscene button (its click is the manager's OnSaveCutsceneClick) and the hint text, hidden until used.
+        m.saveCutsceneButton = Child<SaveCutsceneButtonManager>(root, "saveCutscene");
+        m.saveCutsceneButton.gameObject.AddComponent<Button>().onClick.AddListener(m.OnSaveCutsceneClick);
+        m.saveCutsceneButton.gameObject.SetActive(false);
+        m.hintText = Child<TextMeshProUGUI>(root, "hint");
+        m.hintText.gameObject.SetActive(false);
+        // The chat opens in the item dialogs' pivot, fading out the pre-warm fader's image.
+        m.preWarmFader.gameObject.AddComponent<Image>();
+        m.storyChatPrefab = Fill(Prefab<StoryChatManager>(prefabs, "storyChat")).gameObject;
         // The extended choice panel: its choice buttons and currency info are the prefabs above, its particles scale as they
         // play and its preview pivot slides out after a pick.
         m.extendedChoicePivot = Child<RectTransform>(root, "extendedChoices").gameObject;
@@ -148,29 +212,6 @@ public static class StoryChapter
         m.extendedChoicePrefab = extended.gameObject;
         root.SetActive(true);
         return m;
-    }
-
-    // The player's parts as the anthology's avatar pack holds them (each shown by its sprite of the same name): a body, a
-    // face with its emotions, and the clothes.
-    public static void AvatarPack(string[] emotions, params string[] clothes)
-    {
-        Sprite Art(string name) { Sprite art = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f); art.name = name; return art; }
-        AssetAvatarComponent Part(string id, AvatarPart type)
-        {
-            var part = ScriptableObject.CreateInstance<AssetAvatarComponent>();
-            (part.id, part.type, part.exposition, part.sprite) = (id, type, AvatarVisibility.unlocked, Art(id));
-            // Its lists, left out, come out empty, as the bundle loader fills them.
-            foreach (FieldInfo list in typeof(AssetAvatarComponent).GetFields())
-                if (list.FieldType.IsGenericType && list.GetValue(part) == null) list.SetValue(part, Activator.CreateInstance(list.FieldType));
-            return part;
-        }
-        var pack = ScriptableObject.CreateInstance<AssetAvatarPack>();
-        pack.header = ScriptableObject.CreateInstance<AssetAvatarPackHeader>();
-        pack.components = new List<AssetAvatarComponent> { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face) };
-        foreach (string emotion in emotions)
-            pack.components[1].emotions.Add(new AssetAvatarComponentEmotionDesc { type = AssetAvatarComponent.ParseEnumValue13(emotion), sprite = Art("face1" + emotion) });
-        foreach (string id in clothes) pack.components.Add(Part(id, AvatarPart.clothes));
-        AssetsManager.Instance.avatarPackAssets.Add(pack);
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component
@@ -196,7 +237,7 @@ public static class StoryChapter
         {
             Type t = f.FieldType;
             if (f.GetValue(c) as UnityEngine.Object || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
-            Component own = t == typeof(GameObject) ? null : c.gameObject.GetComponent(t);
+            Component own = t == typeof(GameObject) || t == typeof(Image) ? null : c.gameObject.GetComponent(t);
             if (own == null)
             {
                 var go = new GameObject(f.Name, typeof(RectTransform), typeof(CanvasGroup));

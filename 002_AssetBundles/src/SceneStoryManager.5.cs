@@ -833,6 +833,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Choices that no dialog line took follow a meta line: they are an extended choice panel.
 				gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
 			}
+			else if (currentStory.currentChoices.Count > 0 && gameSession.GetStepCount() == 0)
+			{
+				// A story loaded at its choices: the current line is made again with them.
+				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
+			}
 		}
 		if (gameSession.HasAnyPendingSteps())
 		{
@@ -918,6 +923,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				chatEntries = new List<ViewEntry>();
 				chatSequence = null;
 				Account.Current.GetActiveStory2(-1).Data.ChatOpening = "";
+				Account.Current.GetActiveStory2(-1).Data.ChatAttempt = 0;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chapterEnd:
@@ -929,6 +935,386 @@ public partial class SceneStoryManager : MonoBehaviour
 					StartCoroutine(BlurConnectingCoroutine());
 					StartCoroutine(LoadRewardSceneWhenDone(step));
 				}
+				break;
+			// Staging: environments, layers, timing, titles and assets.
+			case StoryStep3.StepKind.chapterStart:
+				// The chapter's first line follows; its start shows nothing of its own.
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.environmentSet:
+				PlayEnvironmentSetStep(step, step.AsABNIKMLKJNM());
+				break;
+			case StoryStep3.StepKind.environmentFlip:
+				FlipEnvironmentByName(step.AsKHFANMGPILA().TargetId, step.AsKHFANMGPILA().ScaleFactor);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.environmentMove:
+				PlayEnvironmentMoveStep(step, step.AsFHLAGGOMHHE());
+				break;
+			case StoryStep3.StepKind.environmentMoveVertical:
+				PlayEnvironmentMoveVerticalStep(step, step.AsFDOIKPNIMGG());
+				break;
+			case StoryStep3.StepKind.environmentFade:
+				PlayEnvironmentFadeStep(step, step.AsBGFNHBBAIMO());
+				break;
+			case StoryStep3.StepKind.environmentFadeSrc:
+				// The colour layer covers the environment and stays.
+				FadeToLayer(step.AsHNAPCDKDFJL().FadeColor, step.AsHNAPCDKDFJL().FadeTime);
+				PlayStagingEffects(step.AsHNAPCDKDFJL().Music, false, "", step.AsHNAPCDKDFJL().Sfx, step.AsHNAPCDKDFJL().SfxLoop, -1f);
+				step.StartPulse(step.AsHNAPCDKDFJL().FadeTime, 1);
+				break;
+			case StoryStep3.StepKind.environmentFadeDst:
+				// The colour layer fades away from the environment.
+				FadeOutLayerByName(step.AsAABEBBMLBFA().FadeColor, step.AsAABEBBMLBFA().Duration);
+				PlayStagingEffects(step.AsAABEBBMLBFA().Music, false, "", step.AsAABEBBMLBFA().Sfx, step.AsAABEBBMLBFA().SfxLoop, -1f);
+				step.StartPulse(step.AsAABEBBMLBFA().Duration, 1);
+				break;
+			case StoryStep3.StepKind.layerShow:
+				PlayLayerShowStep(step, step.AsPPMMFLPHJMK());
+				break;
+			case StoryStep3.StepKind.layerHide:
+				PlayLayerHideStep(step, step.AsAKOBAEAHJCH());
+				break;
+			case StoryStep3.StepKind.layerUtil:
+				PlayLayerUtilStep(step, step.AsGIFPHOLBNAJ());
+				break;
+			case StoryStep3.StepKind.shakeScreen:
+				PlayStagingEffects("", false, "", step.AsLKLOGFLFCOL().SfxName, step.AsLKLOGFLFCOL().LoopSfx, step.AsLKLOGFLFCOL().Duration);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.delay:
+				step.StartPulse(step.AsJLFHJIHEEMA().Time, 1);
+				break;
+			case StoryStep3.StepKind.chatDelay:
+				step.StartPulse(step.AsOPMAEPMOBEM().Duration, 1);
+				break;
+			case StoryStep3.StepKind.subtitleShow:
+				PlaySubtitleStep(step, step.AsMPEKHFGHOIH());
+				break;
+			case StoryStep3.StepKind.storyLogo:
+				PlayStoryLogoStep(step, step.AsHJNPCNNFKOH());
+				break;
+			case StoryStep3.StepKind.takeEnvSnapshot:
+				// The environment, its position and the ambient are kept in the save until a restore.
+				Account.Current.GetActiveStory2(-1).Data.BuildEnvironmentSummary();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.restoreEnvSnapshot:
+				Account.Current.GetActiveStory2(-1).Data.ParseEnvironmentSummary();
+				ApplyInstantEnvironmentAndAmbient(Account.Current.GetActiveStory2(-1).Data.Environment, Account.Current.GetActiveStory2(-1).Data.Ambience, Account.Current.GetActiveStory2(-1).Data.EpisodePosition);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.prepareVideo:
+				// Each video layer is shown unseen, which only prepares its video; a later layer show plays it.
+				for (int i = 0; i < step.AsBKKGKCMIHNG().ExtractedIds.Count; i++)
+				{
+					ShowHideEnvironmentLayer3(step.AsBKKGKCMIHNG().ExtractedIds[i], 0f, 1f, 0f, true, true);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.preloadAsset:
+				// The chapter's packs are loaded with it, so there is nothing more to load here.
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.cacheAssetPack:
+				// The pack's bundle stays loaded when its last user lets it go, until it is uncached.
+				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsDJEJLFCMOIC().StoryNumber, step.AsDJEJLFCMOIC().Id5));
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.uncacheAssetPack:
+				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsJGEKGLHLDLI().AssetPackId));
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.onDemandResoucesCheckpointHit:
+				PlayCheckpointStep(step, step.AsLGDNMBBEFML());
+				break;
+			// Audio and the chapter language: music, ambience and effects play at once, and the save keeps what a resumed chapter plays again.
+			case StoryStep3.StepKind.playAmbient:
+				// The ambience plays under its mapped name; the save keeps the chapter's own id, as the resume maps it again.
+				TimedSoundCue ambientCue = step.AsBAJKEDPHOFG();
+				AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambientCue.CueId), ambientCue.Duration);
+				Account.Current.GetActiveStory2(-1).Data.Ambience = ambientCue.CueId;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopAmbient:
+				AudioManager.Instance.KillAmbient("", step.AsPHMPMGFMAEK().TimeLimit);
+				Account.Current.GetActiveStory2(-1).Data.Ambience = "";
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.playMusic:
+				MusicCue musicCue = step.AsANGBCDIOCLJ();
+				AudioManager.Instance.PlayMusic(musicCue.Id3, musicCue.IsLooping, musicCue.Duration, false);
+				Account.Current.GetActiveStory2(-1).Data.Music = musicCue.Id3;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopMusic:
+				// Without an id every music stops; with one, only that music, and the save forgets only the music that stopped.
+				StopMusicStep musicStop = step.AsMNGNGAHDDAI();
+				AudioManager.Instance.KillMusic(musicStop.musicId, musicStop.fadeDuration);
+				if (musicStop.musicId.Length == 0 || musicStop.musicId.Equals(Account.Current.GetActiveStory2(-1).Data.Music))
+				{
+					Account.Current.GetActiveStory2(-1).Data.Music = "";
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.fadeMusic:
+				FadeMusicAction musicFade = step.AsEBHMIHONNDF();
+				AudioManager.Instance.FadeMusic(musicFade.TargetVolume, musicFade.FadeTime);
+				Account.Current.GetActiveStory2(-1).Data.MusicVolume = musicFade.TargetVolume;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.playSfx:
+				// An effect plays once or loops, over its fade time, after its delay; a copy of it still playing stops first.
+				SfxCommand sfxCue = step.AsABAGLNMBMLO();
+				if (sfxCue.Looping)
+				{
+					AudioManager.Instance.PlaySfxLooped(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
+				}
+				else
+				{
+					AudioManager.Instance.PlaySfxNoLoop(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.stopSfx:
+				AudioManager.Instance.KillSfx(step.AsBBBEGLFDCNF().TargetId, step.AsBBBEGLFDCNF().TimeoutSeconds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.defaultLang:
+				// Reading the line set the chapter's language; the save keeps it for a chapter resumed past that line.
+				Account.Current.GetActiveStory2(-1).Data.Language = step.AsIMOMCABKAGM().LanguageCode;
+				step.StartPulse(0f, 1);
+				break;
+			// Characters and the player's avatar.
+			case StoryStep3.StepKind.npcFromAvatar:
+				// A character dressed as the player's avatar, in the parts the line names instead.
+				AvatarStep2 npcFromAvatar = step.AsGHBDFPINMNE();
+				Account.Current.GetActiveStory2(-1).Data.SetAvatarOutfit(npcFromAvatar.IdTag, npcFromAvatar.ClothesTag, npcFromAvatar.HairTag, npcFromAvatar.TrinketTag, npcFromAvatar.OverlayTag);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropEnable:
+				// The characters' props (their overlays) in the save's pool, worn from the next character shown on.
+				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsHLMDMAHCBKH().NpcIds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropDisable:
+				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsJFICCJNEHLL().Ids);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropIgnore:
+				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsAJODEJFJICN().TargetIds);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcPropIgnoreClear:
+				Account.Current.GetActiveStory2(-1).Data.ClearIgnoredNpcs();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.npcHideDialog:
+				// The characters on screen lose their bubbles; the step goes on after its delay.
+				for (int i = 0; i < reserveCharactersF.Count; i++)
+				{
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().DestroyDialogs();
+				}
+				step.StartPulse(step.AsKJCFDJCKGKM().delaySeconds, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.start:
+				// The characters on screen fade out over the step's time, are removed, and the step waits its delay.
+				for (int i = 0; i < reserveCharactersF.Count; i++)
+				{
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsGLOOFHCHJHD().Duration);
+				}
+				step.StartPulse(step.AsGLOOFHCHJHD().Duration, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.fadeOutDone:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersF));
+				reserveCharactersF = new List<ViewEntry>();
+				step.StartPulse(step.AsGLOOFHCHJHD().Delay, 1);
+				break;
+			case StoryStep3.StepKind.npcFadeIn:
+				// The next character to appear fades in over the step's time.
+				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFDABFDDHLGK().Duration);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.emotionLoopStart:
+				EmotionLoopManager.RegisterEmotionLoop(step.AsAPFAJHABDAG());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.emotionLoopEnd:
+				EmotionLoopManager.UnregisterEmotionLoop(step.AsFHAFNGCBPMI().ObjectId);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarConfig:
+				PlayAvatarConfigStep(step.AsGMMJLFCGCLK());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.tryAvatarConfig:
+				PlayTryAvatarConfigStep(step.AsENGACHKLHFN());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarSetup when step.AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.start:
+				// The avatar editor opens with the step's choices; its closing (HandleAvatarScreenClosed) moves on.
+				OnAvatarClick();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarSetup:
+				// avatarConfig: the editor is open.
+				break;
+			case StoryStep3.StepKind.avatarLock:
+				Account.Current.GetActiveStory2(-1).Data.LockState = 1;
+				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.avatarUnlock:
+				Account.Current.GetActiveStory2(-1).Data.LockState = 0;
+				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.addAvatarComponent:
+				// The avatar wears each part that the step names, and those the story unlocks are the player's from then on.
+				AvatarOutfitStep add = step.AsMPIEKDIHLPJ();
+				ForEachAvatarPart((part, name) => ApplyAvatarComponent(part, name, ""), add.Body, add.Hair, add.Clothes, add.Face, add.Trinkets, add.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.removeAvatarComponent:
+				PlayRemoveAvatarComponentStep(step.AsONPCLALJGNE());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hideAvatarComponent:
+				AvatarHideStep hide = step.AsHFLGFPCLPNN();
+				ForEachAvatarPart(UpdateAvatarConfiguration, hide.Body, hide.Hair, hide.Clothes, hide.Face, hide.Trinkets, hide.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.unhideAvatarComponent:
+				AvatarOutfitStep2 unhide = step.AsNLGPGHNPECB();
+				ForEachAvatarPart((part, name) => Account.Current.GetActiveStory2(-1).Data.RemoveHiddenAccessory(name), unhide.Body, unhide.Hair, unhide.Clothes, unhide.Face, unhide.Trinkets, unhide.Overlays);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.takeAvatarSnapshot:
+				// The chosen parts of the avatar into the snapshot; a persistent one outlives its restore.
+				AvatarSnapshotTask2 take = step.AsMJJNALDJADO();
+				Account.Current.GetActiveStory2(-1).Data.RestoreAvatar(take.PersistentId, take.TargetIndex, take.IncludeHair, take.IncludeBody, take.IncludeClothes, take.IncludeFace, take.IncludeTrinkets, take.IncludeOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.restoreAvatarSnapshot:
+				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsCDANABGMPBJ().SnapshotIndex);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.takeAndRestoreAvatarSnapshot:
+				// The current avatar gets the chosen parts of the avatar back, and only those.
+				AvatarTargetStep takeAndRestore = step.AsKLCOLKJDFHO();
+				Account.Current.GetActiveStory2(-1).Data.ClearAvatarSlots(takeAndRestore.HasHair, takeAndRestore.HasBody, takeAndRestore.HasClothes, takeAndRestore.HasFace, takeAndRestore.HasTrinket, takeAndRestore.HasOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setAvatar:
+				PlaySetAvatarStep(step.AsPPDLGNILMDL());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.syncAvatar:
+				SyncAvatarCommand sync = step.AsMIMILELNHEB();
+				Account.Current.GetActiveStory2(-1).Data.CopyAvatarSlots(sync.SourceIndex, sync.TargetIndex, sync.TargetsHair, sync.TargetsBody, sync.TargetsClothes, sync.TargetsFace, sync.TargetsTrinket, sync.TargetsOverlay);
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setPov:
+				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsHEIKFBMIMFP().characterId;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.enableAvatarExtension:
+				if (!Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Contains(step.AsACELFJHEEAC().AvatarId))
+				{
+					Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Add(step.AsACELFJHEEAC().AvatarId);
+				}
+				ShowAvatarExtensions();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.disableAvatarExtension:
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Remove(step.AsIDBHKIPIELM().Identifier);
+				ShowAvatarExtensions();
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.invokeAvatarExtension:
+				// The player's extension plays on screen; the step goes on after its time.
+				for (int i = 0; i < activeCharacters.Count; i++)
+				{
+					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsEEDGBFEMMFP().StepId);
+				}
+				step.StartPulse(step.AsEEDGBFEMMFP().TimeLimit, 1);
+				break;
+			// Items, stats and the ink variables.
+			case StoryStep3.StepKind.giveItem:
+			case StoryStep3.StepKind.useItem:
+			case StoryStep3.StepKind.showItem:
+				PlayItemDialogStep(step);
+				break;
+			case StoryStep3.StepKind.incStat:
+				PlayIncStatStep(step, step.AsBOGHJIDGMEM());
+				break;
+			case StoryStep3.StepKind.exportVars when step.AsODPLEGCOEDI().State == StoryStepExportVars.ExportState.start:
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.setVar:
+			case StoryStep3.StepKind.getVar:
+			case StoryStep3.StepKind.strContains:
+			case StoryStep3.StepKind.getRandomInt:
+			case StoryStep3.StepKind.setBit:
+			case StoryStep3.StepKind.isBitSet:
+			case StoryStep3.StepKind.choiceExecuted:
+			case StoryStep3.StepKind.hasAvatarComponent:
+			case StoryStep3.StepKind.exportVars:
+			case StoryStep3.StepKind.importVars:
+			case StoryStep3.StepKind.importSettings:
+			case StoryStep3.StepKind.addMappingInfo:
+			case StoryStep3.StepKind.removeMappingInfo:
+			case StoryStep3.StepKind.achievementIsUnlocked:
+				PlayVariableStep(step);
+				break;
+			case StoryStep3.StepKind.achievementUnlock:
+				PlayAchievementUnlockStep(step, step.AsCFBCNDADDPH());
+				break;
+			// Ads, hints, notifications, saved cutscenes and the version switches.
+			case StoryStep3.StepKind.showAds:
+			case StoryStep3.StepKind.hideAds:
+				// The chapter's ads are off on this build (the ad system never starts): no ad shows or hides.
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.showHints:
+				// The save's hints flag: while it is on, the choices show their hint tags.
+				Account.Current.GetActiveStory2(-1).Data.ShotCount = 1;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hideHints:
+				Account.Current.GetActiveStory2(-1).Data.ShotCount = 0;
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.hintShow:
+				PlayHintStep(step, step.AsJLJIFLICJIA());
+				break;
+			case StoryStep3.StepKind.sendNotif:
+				// Queued for the game's scheduler of story notifications.
+				EntryQueue.PostponeStoryNotification(step.AsLFDBOEHPABA());
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.saveCutscene:
+				// The scene from here on can be saved from the save-cutscene button (OnSaveCutsceneClick) until it hides.
+				interactionCounter = step.AsOBCGPCKMCNK();
+				if (null != saveCutsceneButton)
+				{
+					saveCutsceneButton.gameObject.SetActive(true);
+				}
+				step.StartPulse(0f, 1);
+				break;
+			case StoryStep3.StepKind.useLayersV2:
+			case StoryStep3.StepKind.useLayersV3:
+			case StoryStep3.StepKind.useDelayV2:
+			case StoryStep3.StepKind.useMappingV2:
+			case StoryStep3.StepKind.useEnvmoveV2:
+			case StoryStep3.StepKind.useFadersV2:
+			case StoryStep3.StepKind.useEmotionsV2:
+			case StoryStep3.StepKind.useAvatarConfigV2:
+			case StoryStep3.StepKind.useDynamicMeta:
+			case StoryStep3.StepKind.useVideoV2:
+			case StoryStep3.StepKind.useAnimV2:
+			case StoryStep3.StepKind.useTranslationV2:
+				PlayVersionStep(step);
 				break;
 			default:
 				if (step.ComponentHasEnded())
@@ -1373,5 +1759,698 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyCurrentEnvironmentSelection()
 	{
 		ShowHideEnvironmentLayer3(EventDispatcher.Instance.GetStringPayload(), 1f, 0f, 1f, false, false);
+	}
+
+	/// <summary>
+	/// The step's colour layer covers the scene; behind it the environment is shown at its position with its zoom,
+	/// flip, layers and sound, and kept in the save as the chapter's load reads it; the colour layer then
+	/// fades away. The intrusive ad and its remove-ads offer come after it where ads are on.
+	/// </summary>
+	private void PlayEnvironmentSetStep(ComponentWrapper step, EnvironmentSetStep set)
+	{
+		switch (set.state)
+		{
+			case EnvironmentSetStep.EnvironmentSetStepState.start:
+				FadeToLayer(set.fade2.Key, set.timeIn);
+				step.StartPulse(set.timeIn, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironment:
+				if (IsLayerNameMapped(set.id2))
+				{
+					ScrollToPage(CharacterRole.narrator, 0f);
+					ShowEnvironment3(set.id2);
+					MoveEnvironment2(set.id2, set.position, TextSpeed.immediate, Ease.InOutCubic);
+					MoveEnvironmentVertical3(set.id2, set.positionVertical, TextSpeed.immediate, Ease.InOutCubic);
+					if (set.flip2 != 0f)
+					{
+						FlipEnvironmentByName(set.id2, set.flip2);
+					}
+					Account.Current.GetActiveStory2(-1).Data.Environment = set.id2;
+					Account.Current.GetActiveStory2(-1).Data.EpisodePosition = (int)set.position;
+					Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = (int)set.positionVertical;
+					// The environment now covers the empty background that the pre-warm fader hid since the load.
+					preWarmFader.gameObject.SetActive(false);
+				}
+				else
+				{
+					AppUtilities.DiscardNoticeJ("Error. EnvironmentSet, environment not found:" + set.id2);
+				}
+				for (int i = 0; i < set.layersShown.Count; i++)
+				{
+					ShowStoryLayer(set.layersShown[i], 0f, 1f, 0f, true, false);
+				}
+				for (int i = 0; i < set.layersHidden.Count; i++)
+				{
+					ShowStoryLayer(set.layersHidden[i], 1f, 0f, 0f, false, false);
+				}
+				PlayStagingEffects(set.music, set.musicLoop, set.ambience, set.sfx2, set.sfxLoop, -1f);
+				step.StartPulse(0f, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironmentVideoPrepared:
+				FadeOutLayerByName(set.fade2.Value, set.timeOut);
+				if (set.zoom2 != null)
+				{
+					ZoomToEnvironment(set.id2, set.zoom2.ScaleX, set.timeOut);
+				}
+				step.StartPulse(set.timeOut, 1);
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.attemptToShowAd:
+				// Every environment change counts towards the next intrusive ad, which a player who pays never sees.
+				Account.Current.InAppCount++;
+				if (0 == Account.Current.SyncVersion && DeviceTierUtility.IsIapDisabled() && Account.Current.InAppCount >= GameBalanceConfig.Instance.GetIaiValue() && AdsManager.Instance.IsReadyNonRewarded())
+				{
+					// OnStoryAdsProviderAdSuccess steps on from showingAd once the ad is over.
+					OnReadyToWatchIntrusiveAd();
+					step.StartPulse(0f, 1);
+				}
+				else
+				{
+					step.StartPulse(0f, EnvironmentSetStep.EnvironmentSetStepState.done - set.state);
+				}
+				break;
+			case EnvironmentSetStep.EnvironmentSetStepState.showRemoveAdsOffer:
+				// OnRemoveAdsManagerDismissed steps on from waitingForRemoveAdsOfferResponse.
+				CommonUserInterface.Instance.ShowPopupRemoveAds();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The shown environment pans to the step's position at its speed; the next line waits for the move, or for the
+	/// step's own wait.
+	/// </summary>
+	private void PlayEnvironmentMoveStep(ComponentWrapper step, EnvironmentMoveAction move)
+	{
+		float moveTime = MoveEnvironment2(Account.Current.GetActiveStory2(-1).Data.Environment, move.Position, move.MoveSpeed, Ease.InOutCubic);
+		Account.Current.GetActiveStory2(-1).Data.EpisodePosition = (int)move.Position;
+		PlayStagingEffects(move.MusicName, false, "", move.SfxName, move.SfxLoop, -1f);
+		step.StartPulse(move.WaitSeconds >= 0f ? move.WaitSeconds : moveTime, 1);
+	}
+
+	private void PlayEnvironmentMoveVerticalStep(ComponentWrapper step, StoryStep2 move)
+	{
+		float moveTime = MoveEnvironmentVertical3(Account.Current.GetActiveStory2(-1).Data.Environment, move.PositionVertical, move.MoveSpeed, Ease.InOutCubic);
+		Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = (int)move.PositionVertical;
+		PlayStagingEffects(move.MusicTrack, false, "", move.SfxName, move.SfxLoop, -1f);
+		step.StartPulse(move.WaitTime >= 0f ? move.WaitTime : moveTime, 1);
+	}
+
+	/// <summary>
+	/// The colour layer covers the environment and fades away again, each over the step's time.
+	/// </summary>
+	private void PlayEnvironmentFadeStep(ComponentWrapper step, EnvironmentFade fade)
+	{
+		if (fade.CurrentPhase == EnvironmentFade.FadePhase.fadeIn)
+		{
+			FadeToLayer(fade.FadeColor, fade.FadeTime);
+			PlayStagingEffects(fade.Music, false, "", fade.SoundEffect, fade.LoopSfx, -1f);
+		}
+		else
+		{
+			FadeOutLayerByName(fade.FadeColor, fade.FadeTime);
+		}
+		step.StartPulse(fade.FadeTime, 1);
+	}
+
+	/// <summary>
+	/// The layers fade from one alpha to the other over the step's time and are kept in the save (pinned when
+	/// persistent); the next line waits for the step's delay.
+	/// </summary>
+	private void PlayLayerShowStep(ComponentWrapper step, LayerShowCommand show)
+	{
+		for (int i = 0; i < show.Ids.Count; i++)
+		{
+			ShowStoryLayer(show.Ids[i], show.StartAlpha, show.EndAlpha, show.Duration, true, show.Persistent);
+		}
+		PlayStagingEffects(show.MusicFile, show.MusicLoop, show.AmbientFile, show.SfxFile, show.SfxLoop, show.ShakeIntensity);
+		step.StartPulse(show.Delay, 1);
+	}
+
+	private void PlayLayerHideStep(ComponentWrapper step, LayerHideCommand hide)
+	{
+		for (int i = 0; i < hide.Ids.Count; i++)
+		{
+			ShowStoryLayer(hide.Ids[i], hide.StartAlpha, hide.EndAlpha, hide.Time, false, hide.IsPersistent);
+		}
+		PlayStagingEffects(hide.Music, hide.MusicLoop, hide.Ambience, hide.Sfx, hide.SfxLoop, hide.ShakeScreen);
+		step.StartPulse(hide.Delay, 1);
+	}
+
+	private void PlayLayerUtilStep(ComponentWrapper step, SceneCommand layers)
+	{
+		for (int i = 0; i < layers.ShowTargets.Count; i++)
+		{
+			ShowStoryLayer(layers.ShowTargets[i], 0f, 1f, layers.Duration, true, layers.Persistent);
+		}
+		for (int i = 0; i < layers.HideTargets.Count; i++)
+		{
+			ShowStoryLayer(layers.HideTargets[i], 1f, 0f, layers.Duration, false, layers.Persistent);
+		}
+		PlayStagingEffects(layers.Music, layers.MusicLoop, layers.Ambience, layers.Sfx, layers.SfxLoop, layers.ShakeScreen);
+		step.StartPulse(layers.Delay, 1);
+	}
+
+	/// <summary>
+	/// Shows or hides an environment layer, fading from one alpha to the other over the time, and keeps it in the
+	/// save's shown or hidden layers.
+	/// </summary>
+	private void ShowStoryLayer(string layerName, float fromAlpha, float toAlpha, float time, bool show, bool pinned)
+	{
+		ShowHideEnvironmentLayer3(layerName, fromAlpha, toAlpha, time, show, false);
+		if (show)
+		{
+			Account.Current.GetActiveStory2(-1).Data.AddEnvironmentLayer(layerName, pinned);
+		}
+		else
+		{
+			Account.Current.GetActiveStory2(-1).Data.ToggleEnvironment(layerName, pinned);
+		}
+	}
+
+	/// <summary>
+	/// The music, ambient and sound effect that a staging step names start with it (music and ambient kept in the
+	/// save, as the chapter's load plays them), and the environments shake for the time given (none when negative).
+	/// </summary>
+	private void PlayStagingEffects(string music, bool musicLoop, string ambience, string sfx, bool sfxLoop, float shakeTime)
+	{
+		if (music.Length > 0)
+		{
+			AudioManager.Instance.PlayMusic(music, musicLoop, 1f, false);
+			Account.Current.GetActiveStory2(-1).Data.Music = music;
+		}
+		if (ambience.Length > 0)
+		{
+			AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambience), 1f);
+			Account.Current.GetActiveStory2(-1).Data.Ambience = ambience;
+		}
+		if (sfx.Length > 0)
+		{
+			AudioManager.Instance.PlaySfx(sfx, sfxLoop);
+		}
+		if (shakeTime >= 0f)
+		{
+			animationShakeEnvironmentFront.animationTime = shakeTime;
+			animationShakeEnvironmentFront.PlayAnimation();
+			animationShakeEnvironmentBack.animationTime = shakeTime;
+			animationShakeEnvironmentBack.PlayAnimation();
+		}
+	}
+
+	/// <summary>
+	/// The subtitle shows for its reading time (or the step's wait), fades out and is removed.
+	/// </summary>
+	private void PlaySubtitleStep(ComponentWrapper step, SubtitleItem subtitle)
+	{
+		switch (subtitle.State)
+		{
+			case SubtitleItem.SubtitleState.show:
+				GameObject view = Instantiate(subtitleStoryPrefab);
+				view.transform.SetParent(subtitlesPivot.transform, false);
+				view.GetComponent<StorySubtitleManager>().Initialize(subtitle.GetDisplayText());
+				reserveCharactersE.Add(CreateDeletionEntry(subtitle.Id, view));
+				step.StartPulse(subtitle.WaitSeconds >= 0f ? subtitle.WaitSeconds : subtitle.ReadingTime, 1);
+				break;
+			case SubtitleItem.SubtitleState.disappear:
+				reserveCharactersE[reserveCharactersE.Count - 1].ViewObject.GetComponent<StorySubtitleManager>().DisappearAnimation();
+				step.StartPulse(StorySubtitleManager.fadeOutTime, 1);
+				break;
+			case SubtitleItem.SubtitleState.destroy:
+				FlushPendingDeletions();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The story's logo named by the step fades in over the title pivot, waits for a tap and fades out.
+	/// </summary>
+	private void PlayStoryLogoStep(ComponentWrapper step, DialogueStep logo)
+	{
+		switch (logo.currentState)
+		{
+			case DialogueStep.DialogueStepState.show:
+				GameObject view = Instantiate(storyLogoPrefab);
+				view.transform.SetParent(titleDialogPivot.transform, false);
+				view.GetComponent<StoryLogoManager>().Initialize(availableStoryLogos.Find(sprite => sprite.name.Equals(logo.targetId)));
+				view.GetComponent<StoryLogoManager>().AppearAnimation();
+				reserveCharactersA.Add(CreateDeletionEntry(logo.targetId, view));
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueStep.DialogueStepState.showDialog:
+				step.StartPulse(0f, 1);
+				break;
+			case DialogueStep.DialogueStepState.waitForInput:
+				AdvanceOnTap(step);
+				break;
+			case DialogueStep.DialogueStepState.hide:
+				StartCoroutine(DisappearLogoRoutine(reserveCharactersA));
+				reserveCharactersA = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// At an on-demand checkpoint the environments and characters of another checkpoint's packs go, memory is
+	/// freed, this checkpoint's packs are downloaded (their download's success steps on) and joined to the story,
+	/// and the checkpoint is kept in the save for the splash to load its packs next time.
+	/// </summary>
+	private void PlayCheckpointStep(ComponentWrapper step, CheckpointLoader checkpoint)
+	{
+		switch (checkpoint.currentStage)
+		{
+			case CheckpointLoader.LoadStage.destroyAssets:
+				DestroyOtherCheckpointAssets(checkpoint.checkpointIndex);
+				step.StartPulse(0f, 1);
+				break;
+			case CheckpointLoader.LoadStage.cleanMemory:
+				Resources.UnloadUnusedAssets();
+				step.StartPulse(0f, 1);
+				// With nothing to download, ResetLoadState steps on at once.
+				ClearStoryEntities();
+				break;
+			case CheckpointLoader.LoadStage.downloadAssets:
+				break;
+			case CheckpointLoader.LoadStage.saveCheckpoint:
+				RegisterAssetPacks();
+				Account.Current.GetActiveStory2(-1).State.OrderCount = checkpoint.checkpointIndex;
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	private void DestroyOtherCheckpointAssets(int checkpointIndex)
+	{
+		List<MonoBehaviour> gone = new List<MonoBehaviour>();
+		gone.AddRange(backEnvironments.FindAll(environment => environment.GetOnDemandResourcesCheckpointIndex() >= 0 && environment.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		gone.AddRange(frontEnvironments.FindAll(environment => environment.GetOnDemandResourcesCheckpointIndex() >= 0 && environment.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		gone.AddRange(environmentLayers.FindAll(layer => layer.GetOnDemandResourcesCheckpointIndex() >= 0 && layer.GetOnDemandResourcesCheckpointIndex() != checkpointIndex));
+		for (int i = 0; i < gone.Count; i++)
+		{
+			Destroy(gone[i].gameObject);
+		}
+		backEnvironments.RemoveAll(environment => gone.Contains(environment));
+		frontEnvironments.RemoveAll(environment => gone.Contains(environment));
+		environmentLayers.RemoveAll(layer => gone.Contains(layer));
+		storyNpcs.RemoveAll(npc => npc.GetCheckpointIndex01() >= 0 && npc.GetCheckpointIndex01() != checkpointIndex);
+	}
+
+	/// <summary>
+	/// The avatar wears each part that the step names, or its fallback where the part is missing; a part the
+	/// story unlocks stays unlocked.
+	/// </summary>
+	private void PlayAvatarConfigStep(AvatarStep3 config)
+	{
+		ApplyAvatarComponent(AvatarPart.body, config.Body, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.face, config.Face, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.hair, config.Hair, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.clothes, config.Clothes, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.trinket, config.Trinket, config.Fallback);
+		ApplyAvatarComponent(AvatarPart.overlay, config.Overlay, config.Fallback);
+	}
+
+	/// <summary>
+	/// Of each part's list the avatar wears the first that exists; with none there, the part stays as it is.
+	/// </summary>
+	private void PlayTryAvatarConfigStep(AvatarConfigTask config)
+	{
+		List<string>[] names = { config.Body, config.Hair, config.Clothes, config.Face, config.Trinkets, config.Overlays };
+		for (int part = 0; part < names.Length; part++)
+		{
+			// The lookup falls back to any unlocked part; only the part of that very name counts here.
+			string found = names[part].Find(name => AssetQueries.GetAvatarComponentAsset((AvatarPart)part, name)?.id == name);
+			if (found != null)
+			{
+				ApplyAvatarComponent((AvatarPart)part, found, "");
+			}
+			else if (names[part].Count > 0)
+			{
+				AppUtilities.DiscardNoticeJ("Could not find an existent component for tryAvatarConfig/" + (AvatarPart)part + ", forcing default option.");
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each name of a step's part lists, given in AvatarPart's order (body, hair, clothes, face, trinket, overlay),
+	/// with its part.
+	/// </summary>
+	private static void ForEachAvatarPart(Action<AvatarPart, string> action, params List<string>[] names)
+	{
+		for (int part = 0; part < names.Length; part++)
+		{
+			for (int i = 0; i < names[part].Count; i++)
+			{
+				action((AvatarPart)part, names[part][i]);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each part that the step names is no longer the player's, in the story or the anthology, and the avatar
+	/// takes it off.
+	/// </summary>
+	private void PlayRemoveAvatarComponentStep(AvatarDressingStep dressing)
+	{
+		string[] names = { dressing.Body, dressing.Hair, dressing.Clothes, dressing.Face, dressing.Trinket, dressing.Overlay };
+		for (int part = 0; part < names.Length; part++)
+		{
+			if (names[part].Length == 0) continue;
+			Account.Current.GetActiveStory2(-1).Data.RemoveAccessory(names[part]);
+			Account.Current.GetPreferredAnthology().RemoveComponent(names[part]);
+			if (Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part].Equals(names[part]))
+			{
+				Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part] = "";
+			}
+		}
+	}
+
+	/// <summary>
+	/// The player goes on as the avatar of the step's id, taking the parts the step copies from the one left
+	/// (body and face merged where it syncs them). With autosuffix on, the parts named from then on are those
+	/// of that avatar ("+id"), and no other avatar can be set: snapshots do that work then.
+	/// </summary>
+	private void PlaySetAvatarStep(AvatarSyncTask task)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		if (data.SceneIndex == 1)
+		{
+			AppUtilities.DiscardNoticeJ("SceneStoryManager.StoryStep.StoryStepType.setAvatar, using SETAVATAR is not allowed once autosuffix() had been enabled, use TAKE/RESTORE avatar snapshot");
+			return;
+		}
+		data.CopyAvatarSlots(data.AvatarIndex, task.Id12, task.CopyHair, task.CopyBody, task.CopyClothes, task.CopyFace, task.CopyTrinket, task.CopyOverlay);
+		if (task.SyncBodyFace)
+		{
+			data.MergeAvatarBodyFace(data.AvatarIndex, task.Id12);
+		}
+		data.AvatarIndex = task.Id12;
+		if (task.AutoSuffix)
+		{
+			data.SceneIndex = 1;
+			data.ResetIndex = task.Id12;
+		}
+		if (task.UpdateLobbyIndex)
+		{
+			Account.Current.GetPreferredAnthology().AvatarIndex = task.Id12;
+		}
+	}
+
+	/// <summary>
+	/// The player's avatar on screen wears the extensions of the current avatar.
+	/// </summary>
+	private void ShowAvatarExtensions()
+	{
+		for (int i = 0; i < activeCharacters.Count; i++)
+		{
+			activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InitializeExtensions(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions);
+		}
+	}
+
+	/// <summary>
+	/// An item dialog (found, used, or shown, fullscreen or not) shows the chapter's item; its button moves the step on
+	/// through the collectable dialog handlers, and the dialog is removed.
+	/// </summary>
+	private void PlayItemDialogStep(ComponentWrapper step)
+	{
+		StoryStep3.StepKind kind = step.GetComponentStatus();
+		switch (step.GetComponentState().GetStateName())
+		{
+			case "show":
+				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsFAHOHJFPFLI().IsFullscreen;
+				GameObject view = Instantiate(kind == StoryStep3.StepKind.giveItem ? dialogItemFoundPrefab : kind == StoryStep3.StepKind.useItem ? dialogItemUsedPrefab : fullscreen ? dialogItemShownFullscreenPrefab : dialogItemShownPrefab);
+				view.transform.SetParent(itemFoundDialogPivot.transform, false);
+				int assetsIndex = anthology.header.GetResolvedAssetsIndex();
+				if (kind == StoryStep3.StepKind.giveItem)
+				{
+					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsBECFKKLHHDE(), assetsIndex);
+				}
+				else if (kind == StoryStep3.StepKind.useItem)
+				{
+					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsLHIBHPGEKFE(), assetsIndex);
+				}
+				else if (fullscreen)
+				{
+					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+				}
+				else
+				{
+					view.GetComponent<DialogItemShownManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+				}
+				reserveCharactersE.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
+				step.StartPulse(0f, 1);
+				break;
+			case "waitForInput":
+				break;
+			case "hide":
+				FlushPendingDeletions();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A stat rises by its value, or by the value of the ink variable that it names: the anthology's ink variable of
+	/// that stat and the chapter's gain in the save. Its label rises into view, stays for its animation and is removed.
+	/// </summary>
+	private void PlayIncStatStep(ComponentWrapper step, ElementStep stat)
+	{
+		int amount = stat.Value.Length > 0 ? StoryVariables.ReadIntOrZero(stat.Value) : stat.NumericValue;
+		switch (stat.Phase)
+		{
+			case ElementStep.StepPhase.show when stat.Type >= StatKind.none:
+				step.StartPulse(0f, 5);
+				break;
+			case ElementStep.StepPhase.show:
+				StoryVariables.WriteIntVariable(anthology.header.inkStatVariables[(int)stat.Type], GetCachedItems()[(int)stat.Type].GetValue() + amount);
+				Account.Current.GetActiveStory2(-1).Data.SetStat(stat.Type, amount, stat.Id4);
+				SaveStoryProgress();
+				step.StartPulse(0f, 1);
+				break;
+			case ElementStep.StepPhase.instantiate:
+				GameObject[] prefabs = { stat0Prefab, stat1Prefab, stat2Prefab, stat3Prefab, stat4Prefab, stat5Prefab, stat6Prefab };
+				GameObject view = Instantiate(prefabs[(int)stat.Type]);
+				view.transform.SetParent(statsPivot.transform, false);
+				view.GetComponent<StatPointManager>().Initialize(anthology.header.GetResolvedAssetsIndex(), stat.Type, amount);
+				reserveCharactersH.Add(CreateDeletionEntry(stat.Id4, view));
+				step.StartPulse(0f, 1);
+				break;
+			case ElementStep.StepPhase.delayBeforeHide:
+				step.StartPulse(StatPointManager.GetAnimationLength(), 1);
+				break;
+			case ElementStep.StepPhase.hide:
+				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersH));
+				reserveCharactersH = new List<ViewEntry>();
+				step.StartPulse(0f, 1);
+				break;
+			default:
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A command on the ink variables, on the variables that the story's save exports to later chapters and stories, on
+	/// the item mapping, the account's flags or its achievements does its work at once; the ink state is saved with the
+	/// result and the step is done.
+	/// </summary>
+	private void PlayVariableStep(ComponentWrapper step)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		switch (step.GetComponentStatus())
+		{
+			case StoryStep3.StepKind.setVar:
+				StoryVariables.WriteStringVariable(step.AsJLIHCPIJPBL().VariableName, step.AsJLIHCPIJPBL().LocalizedText1());
+				break;
+			case StoryStep3.StepKind.getVar:
+				// From the save of the story named, or of the anthology's latest story, else from this story's save.
+				VariableCondition read = step.AsHFIKIHBJOJF();
+				AssetAnthology scope = AssetQueries.GetAnthologyByIndex(read.AnthologyId);
+				SaveStateSync source = read.StoryId >= 0 ? Account.Current.GetStorySave(read.StoryId) : read.AnthologyId < 0 ? Account.Current.GetActiveStory2(-1) : scope != null ? Account.Current.FindLatestAvailableStory(scope.header) : null;
+				if (source != null)
+				{
+					WriteExportedVariable(source.Data, read.ReadVariableName, read.WriteVariableName);
+				}
+				break;
+			case StoryStep3.StepKind.strContains:
+				ScriptedStep contains = step.AsNOEJNMJIJPP();
+				StoryVariables.WriteBoolVariable(contains.SetBody, StoryVariables.ReadStringVariableOrEmpty(contains.GetBody).Contains(contains.GetEmptyValue()));
+				break;
+			case StoryStep3.StepKind.getRandomInt:
+				RangedRandomAction random = step.AsAOPEDCDFLCN();
+				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue + 1));
+				break;
+			case StoryStep3.StepKind.setBit:
+				Account.Current.SetFlagBit(step.AsKFNOACIDHFI().TargetIndex);
+				break;
+			case StoryStep3.StepKind.isBitSet:
+				StoryVariables.WriteBoolVariable(step.AsKFDMKOKJJMD().SetValue, Account.Current.IsCompletedFlagSet(step.AsKFDMKOKJJMD().Index));
+				break;
+			case StoryStep3.StepKind.choiceExecuted:
+				StoryVariables.WriteBoolVariable(step.AsJJIOKALPIME().SetValue, data.GetCmeEntries().Contains(step.AsJJIOKALPIME().Id9));
+				break;
+			case StoryStep3.StepKind.hasAvatarComponent:
+				AvatarQueryCommand query = step.AsAJJOBNIMMCB();
+				StoryVariables.WriteBoolVariable(query.SetKey, (query.TargetKey.Length == 0 || data.HasAccessory(query.TargetKey)) && (query.AnyKeys.Count == 0 || query.AnyKeys.Exists(data.HasAccessory)) && query.AllKeys.TrueForAll(data.HasAccessory));
+				break;
+			case StoryStep3.StepKind.exportVars:
+				// Each variable is kept under its name and type; an unset one is dropped.
+				StoryStepExportVars export = step.AsODPLEGCOEDI();
+				for (int i = 0; i < export.VariableNames.Count && i < export.VariableTypes.Count; i++)
+				{
+					data.SetEventValue(export.VariableNames[i] + export.VariableTypes[i], Convert.ToString(currentStory.variablesState[export.VariableNames[i]], System.Globalization.CultureInfo.InvariantCulture));
+				}
+				break;
+			case StoryStep3.StepKind.importVars:
+				foreach (string name in step.AsCOEOFEBGGME().VarNames)
+				{
+					WriteExportedVariable(data, name, name);
+				}
+				break;
+			case StoryStep3.StepKind.importSettings:
+				// What outlives an episode comes over from the prequel, as a new game of a synced story starts with it.
+				if (storyHeader.prequelIndex >= 0)
+				{
+					data.CopyFrom(Account.Current.GetStorySave2(storyHeader.prequelIndex, -1).Data);
+				}
+				break;
+			case StoryStep3.StepKind.addMappingInfo:
+				data.SetMaterialMapping(step.AsKGCIEFGIAOE().Source, step.AsKGCIEFGIAOE().Destination, step.AsKGCIEFGIAOE().IfMissing);
+				break;
+			case StoryStep3.StepKind.removeMappingInfo:
+				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
+				break;
+			case StoryStep3.StepKind.achievementIsUnlocked:
+				StoryVariables.WriteBoolVariable(step.AsFKEGFJADKFD().SetName, AchievementIsUnlocked(step.AsFKEGFJADKFD().Id7, achievements));
+				break;
+		}
+		SaveStoryProgress();
+		step.StartPulse(0f, 1);
+	}
+
+	/// <summary>
+	/// An exported variable of the save, if it has one, goes into the ink variable in that variable's type.
+	/// </summary>
+	private void WriteExportedVariable(PlayerProfile data, string exportedName, string variableName)
+	{
+		string value = data.FindEventValue(ref exportedName);
+		object current = currentStory.variablesState[variableName];
+		try
+		{
+			if (value != null)
+			{
+				currentStory.variablesState[variableName] = current == null ? value : Convert.ChangeType(value, current.GetType(), System.Globalization.CultureInfo.InvariantCulture);
+			}
+		}
+		catch (Exception e)
+		{
+			AppUtilities.LogExceptionWithPrefix(e);
+		}
+	}
+
+	/// <summary>
+	/// An achievement whose listed flags are all set is kept as the account's unsynced achievement with its token and
+	/// synced with the server; the sync's end steps it on (HideConnectionAndContinue, then ClaimAchievementReward, after
+	/// the achievements tip the first time). Without its flags the step is done at once.
+	/// </summary>
+	private void PlayAchievementUnlockStep(ComponentWrapper step, BackendWaitAction unlock)
+	{
+		switch (unlock.State)
+		{
+			case BackendWaitAction.BackendWaitState.start when !unlock.BitIndices.TrueForAll(Account.Current.IsCompletedFlagSet):
+				step.StartPulse(0f, 3);
+				break;
+			case BackendWaitAction.BackendWaitState.start:
+				Account.Current.Nickname = unlock.TargetId;
+				Account.Current.Region = unlock.Token;
+				step.StartPulse(0f, 1);
+				break;
+			case BackendWaitAction.BackendWaitState.delay:
+				CommonUserInterface.Instance.ShowConnectingAnimation();
+				BackendOperationsManager.Instance.RequestAchievementsSync(onAchievementSyncSuccess, onAchievementSyncException);
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The hint shows its text, stays for a time that grows with it, fades out and is hidden.
+	/// </summary>
+	private void PlayHintStep(ComponentWrapper step, HintBubble hint)
+	{
+		switch (hint.State)
+		{
+			case HintBubble.HintState.show:
+				hintText.text = hint.GetBodyForLength();
+				hintText.alpha = 1f;
+				hintText.gameObject.SetActive(true);
+				step.StartPulse(0f, 1);
+				break;
+			case HintBubble.HintState.delayBeforeDisappear:
+				step.StartPulse(hint.DisplayTime, 1);
+				break;
+			case HintBubble.HintState.disappear:
+				hintText.DOFade(0f, StoryNoteManager.fadeOutTime);
+				step.StartPulse(StoryNoteManager.fadeOutTime, 1);
+				break;
+			case HintBubble.HintState.destroy:
+				hintText.gameObject.SetActive(false);
+				step.StartPulse(0f, 1);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A version switch: the version goes into the story's save, which a chapter's load reads back, and into the
+	/// systems that read it while the chapter plays. The delay and dynamic meta switches have no version here.
+	/// </summary>
+	private void PlayVersionStep(ComponentWrapper step)
+	{
+		PlayerProfile data = Account.Current.GetActiveStory2(-1).Data;
+		switch (step.GetComponentStatus())
+		{
+			case StoryStep3.StepKind.useLayersV2:
+				data.SetLoadVersion(2);
+				StoryEnvironmentLayerManager.SetLayersSystemVersion(2);
+				break;
+			case StoryStep3.StepKind.useLayersV3:
+				data.SetLoadVersion(3);
+				StoryEnvironmentLayerManager.SetLayersSystemVersion(3);
+				break;
+			case StoryStep3.StepKind.useMappingV2:
+				data.SetMaterialVersion(2);
+				break;
+			case StoryStep3.StepKind.useEnvmoveV2:
+				data.SetEffectVersion(2);
+				break;
+			case StoryStep3.StepKind.useFadersV2:
+				data.SetDataVersion(2);
+				break;
+			case StoryStep3.StepKind.useEmotionsV2:
+				data.SetEmoteVersion(2);
+				NonPlayerCharacterManager.SetEmotionsSystemVersion(2);
+				PlayerCharacterManager.SetEmotionsSystemVersion(2);
+				break;
+			case StoryStep3.StepKind.useAvatarConfigV2:
+				data.SetAccessoryVersion(2);
+				break;
+			case StoryStep3.StepKind.useVideoV2:
+				data.SetVideoVersion(2);
+				break;
+			case StoryStep3.StepKind.useAnimV2:
+				data.SetAudioVersion(2);
+				ImageFrameAnimation.SetAnimationSystemVersionOverride(2);
+				break;
+			case StoryStep3.StepKind.useTranslationV2:
+				data.SetTransitionVersion(2);
+				AnimationTranslation.SetTranslationSystemVersion(2);
+				break;
+		}
+		step.StartPulse(0f, 1);
 	}
 }
