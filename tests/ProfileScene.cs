@@ -66,7 +66,7 @@ public static class ProfileScene
             cdn.Bundle("abcc" + card, Cdn.Asset<AssetCollectableCard>("assetCollectableCard" + card, new { index = card, frames = new[] { "card" + card } }));
         cdn.Bundle("abpp0", Cdn.Asset<AssetProfilePack>("assetProfilePack0", new
         {
-            index = 0, publicProfileThemes = new[] { "theme0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
+            index = 0, publicProfileThemes = new[] { "theme0", "portrait0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
         }));
         // The avatar editor of anthology 1: its scene and keep-alive pack, and (in the anthology's folder, "2") an avatar
         // pack with one body and one face and two of each other part.
@@ -95,7 +95,7 @@ public static class ProfileScene
         dir ??= HostRun.NewDataDir("profile");
         HostRun.SavedAccount(dir, account =>
         {
-            account.AddUnlockedId(1);
+            account.AddUnlockedId((int)StoryFilter.newFilterSupernatural);
             account.GetStorySave2(10, 0).State.Flags = 1;
         });
         return dir;

@@ -200,6 +200,16 @@ public static class StoryChapter
         // The chat opens in the item dialogs' pivot, fading out the pre-warm fader's image.
         m.preWarmFader.gameObject.AddComponent<Image>();
         m.storyChatPrefab = Fill(Prefab<StoryChatManager>(prefabs, "storyChat")).gameObject;
+        // The extended choice panel: its choice buttons and currency info are the prefabs above, its particles scale as they
+        // play and its preview pivot slides out after a pick.
+        m.extendedChoicePivot = Child<RectTransform>(root, "extendedChoices").gameObject;
+        ChoiceExtendedManager extended = Prefab<ChoiceExtendedManager>(prefabs, "choiceExtended");
+        (extended.choiceStandardPrefab, extended.choicePremiumPrefab, extended.premiumInfoPrefab) = (standard, premium, premiumInfo);
+        Fill(extended);
+        extended.storyItemPivot.AddComponent<AnimationTranslation>();
+        extended.standardParticles.gameObject.AddComponent<AnimationScale>();
+        extended.premiumParticles.gameObject.AddComponent<AnimationScale>();
+        m.extendedChoicePrefab = extended.gameObject;
         root.SetActive(true);
         return m;
     }
