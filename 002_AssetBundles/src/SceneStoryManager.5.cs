@@ -1764,7 +1764,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// <summary>
 	/// The step's colour layer covers the scene; behind it the environment is shown at its position with its zoom,
 	/// flip, layers and sound, and kept in the save as the chapter's load reads it; the colour layer then
-	/// fades away. The intrusive ad and its remove-ads offer come after it where ads are on.
+	/// fades away.
 	/// </summary>
 	private void PlayEnvironmentSetStep(ComponentWrapper step, EnvironmentSetStep set)
 	{
@@ -1775,25 +1775,17 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(set.timeIn, 1);
 				break;
 			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironment:
+				ApplyInstantEnvironmentAndAmbient(set.id2, set.ambience, (int)set.position);
 				if (IsLayerNameMapped(set.id2))
 				{
-					ScrollToPage(CharacterRole.narrator, 0f);
-					ShowEnvironment3(set.id2);
-					MoveEnvironment2(set.id2, set.position, TextSpeed.immediate, Ease.InOutCubic);
 					MoveEnvironmentVertical3(set.id2, set.positionVertical, TextSpeed.immediate, Ease.InOutCubic);
 					if (set.flip2 != 0f)
 					{
 						FlipEnvironmentByName(set.id2, set.flip2);
 					}
-					Account.Current.GetActiveStory2(-1).Data.Environment = set.id2;
-					Account.Current.GetActiveStory2(-1).Data.EpisodePosition = (int)set.position;
 					Account.Current.GetActiveStory2(-1).Data.EpisodePositionVersion = (int)set.positionVertical;
 					// The environment now covers the empty background that the pre-warm fader hid since the load.
 					preWarmFader.gameObject.SetActive(false);
-				}
-				else
-				{
-					AppUtilities.DiscardNoticeJ("Error. EnvironmentSet, environment not found:" + set.id2);
 				}
 				for (int i = 0; i < set.layersShown.Count; i++)
 				{
@@ -1803,7 +1795,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				{
 					ShowStoryLayer(set.layersHidden[i], 1f, 0f, 0f, false, false);
 				}
-				PlayStagingEffects(set.music, set.musicLoop, set.ambience, set.sfx2, set.sfxLoop, -1f);
+				PlayStagingEffects(set.music, set.musicLoop, "", set.sfx2, set.sfxLoop, -1f);
 				step.StartPulse(0f, 1);
 				break;
 			case EnvironmentSetStep.EnvironmentSetStepState.changeEnvironmentVideoPrepared:
@@ -1815,23 +1807,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(set.timeOut, 1);
 				break;
 			case EnvironmentSetStep.EnvironmentSetStepState.attemptToShowAd:
-				// Every environment change counts towards the next intrusive ad, which a player who pays never sees.
-				Account.Current.InAppCount++;
-				if (0 == Account.Current.SyncVersion && DeviceTierUtility.IsIapDisabled() && Account.Current.InAppCount >= GameBalanceConfig.Instance.GetIaiValue() && AdsManager.Instance.IsReadyNonRewarded())
-				{
-					// OnStoryAdsProviderAdSuccess steps on from showingAd once the ad is over.
-					OnReadyToWatchIntrusiveAd();
-					step.StartPulse(0f, 1);
-				}
-				else
-				{
-					step.StartPulse(0f, EnvironmentSetStep.EnvironmentSetStepState.done - set.state);
-				}
-				break;
-			case EnvironmentSetStep.EnvironmentSetStepState.showRemoveAdsOffer:
-				// OnRemoveAdsManagerDismissed steps on from waitingForRemoveAdsOfferResponse.
-				CommonUserInterface.Instance.ShowPopupRemoveAds();
-				step.StartPulse(0f, 1);
+				// The chapter's ads are off on this build (the ad system never starts): the step is done.
+				step.StartPulse(0f, EnvironmentSetStep.EnvironmentSetStepState.done - set.state);
 				break;
 		}
 	}
