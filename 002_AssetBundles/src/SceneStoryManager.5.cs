@@ -1219,15 +1219,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.enableAvatarExtension:
-				if (!Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Contains(step.AsACELFJHEEAC().AvatarId))
-				{
-					Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Add(step.AsACELFJHEEAC().AvatarId);
-				}
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().AddExtensionOnce(step.AsACELFJHEEAC().AvatarId);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.disableAvatarExtension:
-				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Extensions.Remove(step.AsIDBHKIPIELM().Identifier);
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().RemoveExtension(step.AsIDBHKIPIELM().Identifier);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
@@ -2223,9 +2220,6 @@ public partial class SceneStoryManager : MonoBehaviour
 		int amount = stat.Value.Length > 0 ? StoryVariables.ReadIntOrZero(stat.Value) : stat.NumericValue;
 		switch (stat.Phase)
 		{
-			case ElementStep.StepPhase.show when stat.Type >= StatKind.none:
-				step.StartPulse(0f, 5);
-				break;
 			case ElementStep.StepPhase.show:
 				StoryVariables.WriteIntVariable(anthology.header.inkStatVariables[(int)stat.Type], GetCachedItems()[(int)stat.Type].GetValue() + amount);
 				Account.Current.GetActiveStory2(-1).Data.SetStat(stat.Type, amount, stat.Id4);
@@ -2283,7 +2277,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.getRandomInt:
 				RangedRandomAction random = step.AsAOPEDCDFLCN();
-				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue + 1));
+				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue));
 				break;
 			case StoryStep3.StepKind.setBit:
 				Account.Current.SetFlagBit(step.AsKFNOACIDHFI().TargetIndex);
