@@ -2360,8 +2360,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 3);
 				break;
 			case BackendWaitAction.BackendWaitState.start:
-				Account.Current.Nickname = unlock.TargetId;
-				Account.Current.Region = unlock.Token;
+				Account.Current.SetCredentials(unlock.TargetId, unlock.Token);
 				step.StartPulse(0f, 1);
 				break;
 			case BackendWaitAction.BackendWaitState.delay:
