@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Screen, a fixed portrait display.
+// Stand-in of the Unity engine: Screen, a window on a fixed portrait display (1080 x 1920).
 namespace UnityEngine
 {
     public struct Resolution
@@ -20,7 +20,8 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { height = height };
+        // As in Unity: in full screen the resolution of its mode, else the display's, which a window's size leaves alone.
+        public static Resolution currentResolution => new Resolution { height = fullScreen ? height : 1920 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
