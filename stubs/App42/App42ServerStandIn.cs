@@ -243,7 +243,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (Take(a, "gfts", ops["frcgft"], ops["frcgftsuid"]) is JSONObject gift)
             {
                 Credit(a, "h", gift["gft"]["h"].AsInt);
-                if (gift["gft"]["c"] != null) a["colcds"].Add(gift["gft"]["c"].AsInt.ToString());
+                if (gift["gft"]["c"] != null) ServerLedger.Put(a, "colcds", gift["gft"]["c"].AsInt.ToString());
             }
             // The run of days in a row on which the account asked for its profile, less one.
             long day = ServerLedger.Now / 86400;
