@@ -202,6 +202,21 @@ public class LobbyTests
 
     static string[] Descriptions() => Cards(Lobby.largeItemsParent).Select(c => c.description.text).ToArray();
 
+    // The settings popup, opened from the lobby's settings button.
+    static PopupSettingsManager Settings(StringWriter log)
+    {
+        Lobby.OnSettingsClick();
+        Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
+        return CommonUserInterface.Instance.settingsPopup;
+    }
+
+    // The next start of the game on the same device (and server), run until the lobby has loaded.
+    static void NextStart(string dataDir, Action<StringWriter> more)
+    {
+        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
+        LobbyScene.Run(dataDir, log => { LobbyScene.LobbyLoaded(log); more(log); });
+    }
+
     [Fact]
     public void ALanguageChangedInSettingsReloadsTheCardTextsAndIsKeptOnTheNextStart()
     {
@@ -209,9 +224,7 @@ public class LobbyTests
         string dataDir = HostRun.NewDataDir("lobby");
         LobbyScene.StartInLobby(log =>
         {
-            Lobby.OnSettingsClick();
-            PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
-            Assert.True(Engine.RunUntil(() => settings.gameObject.activeSelf, 200), log.ToString());
+            PopupSettingsManager settings = Settings(log);
             // The language after English: the cards' texts come again from the text pack, in Russian.
             settings.OnNextLanguageClick();
             Engine.RunFrames(2);
@@ -228,11 +241,9 @@ public class LobbyTests
             Assert.Contains("Прогулка в лесу", Descriptions());
         }, dataDir: dataDir);
 
-        // The next start of the game on the same device (and server) is in Russian.
-        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
-        LobbyScene.Run(dataDir, log =>
+        // The next start is in Russian.
+        NextStart(dataDir, log =>
         {
-            LobbyScene.LobbyLoaded(log);
             Assert.Equal(Language.ru, LanguageManager.SharedInstance.GetSelectedLanguage());
             Assert.Contains("Ночь призраков", Descriptions());
         });
@@ -297,17 +308,14 @@ public class LobbyTests
             Assert.Equal(new[] { 0f, 0f }, new[] { Account.Current.PlaybackSpeed, Account.Current.ScrollOffset });
         }, dataDir: dataDir);
 
-        // The next start of the game on the same device (and server) keeps the lite mode.
-        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
-        LobbyScene.Run(dataDir, log =>
+        // The next start keeps the lite mode.
+        NextStart(dataDir, log =>
         {
-            LobbyScene.LobbyLoaded(log);
             Assert.Equal(BuildVariant.lite, Account.Current.CurrentUser);
 
             // Promo codes: an empty field sends nothing, an unknown code is refused, the table's code (in any letter case)
             // credits its diamonds and energy, each shown with its amount, once: its second use is refused.
-            Lobby.OnSettingsClick();
-            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
+            Settings(log);
             Assert.DoesNotContain("consumePromoCode", PromoCode("", log));
             Assert.Contains("consumePromoCode", PromoCode("nope", log));
             Assert.Equal(HostRun.Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
@@ -343,12 +351,6 @@ public class LobbyTests
     {
         using Cdn cdn = LobbyScene.Content();
         string dataDir = HostRun.NewDataDir("lobby");
-        PopupSettingsManager Settings(StringWriter log)
-        {
-            Lobby.OnSettingsClick();
-            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.settingsPopup.gameObject.activeSelf, 200), log.ToString());
-            return CommonUserInterface.Instance.settingsPopup;
-        }
         string dark = null, bright = null;
         LobbyScene.StartInLobby(log =>
         {
@@ -361,10 +363,8 @@ public class LobbyTests
             LobbyScene.Restart(log);
         }, dataDir: dataDir);
 
-        using var server = new ServerData(dataDir, LobbyScene.ServerTables());
-        LobbyScene.Run(dataDir, log =>
+        NextStart(dataDir, log =>
         {
-            LobbyScene.LobbyLoaded(log);
             PopupSettingsManager settings = Settings(log);
             Assert.Equal((ThemeVariant.bright, bright), (Account.Current.CurrentTheme, settings.themeName.text));
             settings.OnNextThemeClick();
