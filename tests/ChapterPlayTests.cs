@@ -1,4 +1,7 @@
-// A chapter of the test's own ink plays in the story scene, from its load to the reward scene.
+// A chapter of the test's own ink plays in the story scene (tests/StoryChapter.cs), from its load to the reward scene: its
+// lines, choices and typed answers, its staging, sounds, items, stats and variables, the player's avatar and the avatar
+// editor over the story, kept in its save and resumed from it; where a job goes through the lobby or the profile, the
+// chapter is played after the lobby, or the profile opened after the chapter.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -191,34 +194,58 @@ public class ChapterPlayTests
         });
     }
 
-    // The lobby's content, with the preview of the chapter's anthology (0) that the lobby shows on the way back from it.
-    static Cdn LobbyContent()
+    // A chapter played after the lobby (the lobby's and the avatar editor's scenes filled as they load) on the lobby's content
+    // and server tables, with the chapter's anthology (0): its preview, which the lobby shows on the way back from the
+    // chapter, its avatar editor, and the avatar pack that the editor shows. `inLobby` goes on in the lobby first.
+    static void PlayAfterLobby(string ink, System.Action more, System.Action inLobby = null)
     {
-        Cdn cdn = LobbyScene.Content();
+        using Cdn cdn = LobbyScene.Content();
         cdn.Bundle("aby0prw2", Cdn.Asset<AssetAnthologyPreview2>("assetAnthology0Preview2", new { index = 0, thumbnailLargeFrames = new[] { "frame" } }));
-        return cdn;
+        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
+        ProfileScene.AvatarPack(cdn);
+        using var server = new ServerData(HostRun.NewDataDir("chapter"), LobbyScene.ServerTables());
+        StoryChapter.Play(ink, more, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); inLobby?.Invoke(); });
+    }
+
+    // The story's back button, run until the lobby shows again.
+    static void BackToLobby()
+    {
+        Object.FindObjectOfType<SceneStoryManager>().OnBackClick();
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+    }
+
+    // Avatar pack 1 loaded, as the story's splash loads the story's packs on the way in.
+    static void LoadAvatarPack()
+    {
+        AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
+        AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
+        Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
+    }
+
+    // The avatar editor of the chapter's anthology, once it shows.
+    static SceneAvatarManager Editor()
+    {
+        Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
+        return AssetsManager.Instance.GetSceneAvatarManager(0);
     }
 
     [Fact]
     public void AChapterLeftByTheBackButtonWhileItsChoicesShowComesBackWithThemAndGoesOn()
     {
-        using Cdn cdn = LobbyContent();
-        using var server = new ServerData(HostRun.NewDataDir("resume"), LobbyScene.ServerTables());
-        StoryChapter.Play(Chapter, () =>
+        PlayAfterLobby(Chapter, () =>
         {
             // Begun, as the server's start of a chapter marks it (a save of a chapter not begun is dropped as corrupt).
             Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
             Assert.True(StoryChapter.One<TapToContinueManager>(60));
             Input.Tap();
             Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
-            Object.FindObjectOfType<SceneStoryManager>().OnBackClick();
-            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
+            BackToLobby();
 
             StoryChapter.Start();
             Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
             ChoiceButtons()[0].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The left road.", 30));
-        }, log => { LobbyScene.FillOnLoad(); LobbyScene.ToLobby(log); });
+        });
     }
 
     // The hair that the player character under the object wears.
@@ -227,23 +254,9 @@ public class ChapterPlayTests
     [Fact]
     public void TheAvatarButtonOpensTheEditorOverTheStoryAndTheLookItAppliesStaysAfterTheLobby()
     {
-        // The lobby's content, the avatar editor of the chapter's anthology and the avatar pack of its editor.
-        using Cdn cdn = LobbyContent();
-        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
-        object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
-        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
+        PlayAfterLobby(Characters, () =>
         {
-            header = new { index = 1 },
-            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair),
-                Part("clothes1", AvatarPart.clothes), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
-        }));
-        using var server = new ServerData(HostRun.NewDataDir("storyavatar"), LobbyScene.ServerTables());
-        StoryChapter.Play(Characters, () =>
-        {
-            // The anthology's editor offers pack 1; the story's one chapter, begun as the server's start marks it.
-            AssetAnthologyHeader anthology = AssetQueries.GetAnthologyByStorySafe(StoryChapter.Story).header;
-            (anthology.avatarScreenAvatarPacks, anthology.defaultAvatarPacks, anthology.avatarScreenAvatarExtensionPacks) = (new() { 1 }, new(), new());
-            AssetQueries.GetStoryHeader(StoryChapter.Story).chapterAssetPacks.Add(new StoryChapterAssetPacksDesc { inkRevisions = new(), avatarPacks = new(), avatarExtensionPacks = new(), assetPacks = new() });
+            // The story's one chapter, begun as the server's start marks it.
             Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
             Assert.True(StoryChapter.One<TapToContinueManager>(60));
             Input.Tap();
@@ -252,8 +265,7 @@ public class ChapterPlayTests
             // The header's avatar button opens the editor; the next hair, applied, is the story player's and the save's.
             SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
             story.OnAvatarClick();
-            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
-            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            SceneAvatarManager editor = Editor();
             Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
             editor.OnFilterHairClick();
             editor.NextAssetOfComponentType();
@@ -263,18 +275,14 @@ public class ChapterPlayTests
             Assert.Equal("hair2", Account.Current.GetStorySave2(StoryChapter.Story).Data.GetCurrentAvatar().Components[(int)AvatarPart.hair]);
 
             // Back to the lobby, which frees the avatar packs; the story's splash loads the story's packs again on the way in.
-            story.OnBackClick();
-            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SceneLobbyManager2>() != null && SceneLobbyManager2.lobbyIsActive, 900));
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
-            AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
-            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
+            BackToLobby();
+            LoadAvatarPack();
             StoryChapter.Start();
             story = Object.FindObjectOfType<SceneStoryManager>();
             Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()) && Hair(story.playerCharacterPivot.transform) == "hair2", 60));
             story.OnAvatarClick();
-            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
-            Assert.True(Engine.RunUntil(() => Hair(AssetsManager.Instance.GetSceneAvatarManager(0)) == "hair2", 30));
-        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
+            Assert.True(Engine.RunUntil(() => Hair(Editor()) == "hair2", 30));
+        });
     }
 
     // A character fades in at the time set before its line and fades out after it; the player's avatar wears a part that
@@ -285,28 +293,16 @@ public class ChapterPlayTests
         "\"^Anna: Good evening. \",\"#\",\"^story7char1\",\"/#\",\"\\n\"," +
         "\"^$NPCFADEOUT time(1) delay(1)\",\"\\n\"," +
         "\"^$AVATARSETUP\",\"\\n\"," +
-        "\"^ADDAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^ADDAVATARCOMPONENT clothes(clothes3)\",\"\\n\"," +
         "\"^Narrator: A new dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
-        "\"^REMOVEAVATARCOMPONENT clothes(clothes2)\",\"\\n\"," +
+        "\"^REMOVEAVATARCOMPONENT clothes(clothes3)\",\"\\n\"," +
         "\"^Narrator: Given back. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
         "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
 
     [Fact]
     public void ACharacterFadesInAndOutAndTheAvatarEditorDressesThePlayer()
     {
-        using Cdn cdn = LobbyScene.Content();
-        // The avatar editor of the chapter's anthology, and its avatar pack: one of each part, and a second dress that the
-        // story gives.
-        cdn.Bundle("aby0avt", Cdn.Scene("SceneAnthology0Avatar", new[] { "SceneAvatarManager" }));
-        object Part(string id, AvatarPart type, AvatarVisibility exposition = AvatarVisibility.unlocked) => new { id, type, exposition, sprite = id };
-        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
-        {
-            header = new { index = 1 },
-            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("clothes1", AvatarPart.clothes),
-                Part("clothes2", AvatarPart.clothes, AvatarVisibility.exposable), Part("trinket1", AvatarPart.trinket), Part("overlay1", AvatarPart.overlay) },
-        }));
-        using var server = new ServerData(HostRun.NewDataDir("staging"), LobbyScene.ServerTables());
-        StoryChapter.Play(Staging, () =>
+        PlayAfterLobby(Staging, () =>
         {
             Assert.True(StoryChapter.One<NonPlayerCharacterManager>(30));
             CanvasGroup anna = Object.FindObjectOfType<NonPlayerCharacterManager>().GetComponent<CanvasGroup>();
@@ -319,8 +315,7 @@ public class ChapterPlayTests
             // The fade-out's time and delay pass before the chapter goes on to open the avatar editor.
             Engine.RunFrames(45);
             Assert.Null(AssetsManager.Instance.GetSceneAvatarManager(0));
-            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.GetSceneAvatarManager(0)?.gameObject.activeInHierarchy == true, 600));
-            SceneAvatarManager editor = AssetsManager.Instance.GetSceneAvatarManager(0);
+            SceneAvatarManager editor = Editor();
             Engine.RunFrames(30);
             Assert.Null(Shown());
 
@@ -328,14 +323,14 @@ public class ChapterPlayTests
             editor.ApplyChanges();
             Assert.True(Engine.RunUntil(() => Shown() == "A new dress.", 120));
             PlayerProfile save = Account.Current.GetActiveStory2().Data;
-            Assert.Equal("clothes2", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
-            Assert.Contains("clothes2", save.AccessoryComponents);
+            Assert.Equal("clothes3", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
+            Assert.Contains("clothes3", save.AccessoryComponents);
             Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
             Assert.True(Engine.RunUntil(() => Shown() == "Given back.", 60));
-            Assert.DoesNotContain("clothes2", save.AccessoryComponents);
+            Assert.DoesNotContain("clothes3", save.AccessoryComponents);
             Assert.Equal("", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
-        }, log => { LobbyScene.FillOnLoad(); ProfileScene.FillAvatarSceneOnLoad(); LobbyScene.ToLobby(log); });
+        });
     }
 
     // The street set with its lamp layer shown, a delay, the lamp hidden, a subtitle, then the harbour set.
@@ -497,10 +492,7 @@ public class ChapterPlayTests
         using Cdn cdn = ProfileScene.Content();
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
-            Engine.RunFrames(5);
-            ContentCusceneSmallItem saved = Assert.Single(Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            ContentCusceneSmallItem saved = Assert.Single(ProfileScene.OpenCutscenesPage(ProfileScene.OpenProfile(lobby)));
             Assert.Equal("\"Night harbour\"", ProfileScene.Get<TMPro.TextMeshProUGUI>(saved, "anthologyTitleText").text);
         });
     }
@@ -535,18 +527,8 @@ public class ChapterPlayTests
     [Fact]
     public void AnExtendedChoiceOfThePlayersEmotionOrClothesPreviewsEachOptionOnThePlayerAndGoesOnWithThePick()
     {
-        // The player's avatar pack: a body, a face with its emotions, two clothes; the lobby loads it before the chapter.
-        using Cdn cdn = LobbyScene.Content();
-        object Part(string id, AvatarPart type, params EmotionType[] emotions) =>
-            new { id, type, exposition = AvatarVisibility.unlocked, sprite = id, emotions = emotions.Select(e => new { type = e, sprite = id + e }) };
-        cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
-        {
-            header = new { index = 1 },
-            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face, EmotionType.neutral, EmotionType.smile, EmotionType.sadness),
-                Part("clothes1", AvatarPart.clothes), Part("clothes2", AvatarPart.clothes) },
-        }));
-        using var server = new ServerData(HostRun.NewDataDir("extended"), LobbyScene.ServerTables());
-        StoryChapter.Play(ExtendedChoices, () =>
+        // The player's avatar pack, whose face has emotions, is loaded in the lobby before the chapter.
+        PlayAfterLobby(ExtendedChoices, () =>
         {
             // Each option is previewed on the player as the panel's next button brings it up; the pick goes on in its branch.
             ChoiceExtendedManager feelings = Panel("How do you feel?");
@@ -570,13 +552,6 @@ public class ChapterPlayTests
             Input.Tap();
             StoryChapter.RatePopup();
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
-        }, log =>
-        {
-            LobbyScene.FillOnLoad();
-            LobbyScene.ToLobby(log);
-            AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, 1, -1, DownloadProceedMode.startDownloadAndProceed, false, false, false, null, -1, false, "");
-            AssetsManager.Instance.DownloadQueuedAssetBundles("", "", false);
-            Assert.True(Engine.RunUntil(() => AssetsManager.Instance.avatarPackAssets.Count == 1, 60));
-        });
+        }, LoadAvatarPack);
     }
 }

@@ -1,9 +1,9 @@
-// Test setup for the social profile: the content its jobs load (JSON bundles in a CDN folder), an account that
-// has finished a chapter, and what the lobby's scene file holds for the profile (the profileItem2
-// object with its ProfileItem2, the prefabs that it instantiates, the components that its handlers look up, the social
-// popups), built on the host's blank placeholders as a scene file would have set them.
+// Test setup for the social profile: the content its jobs load (JSON bundles in a CDN folder; avatar pack 1 also serves
+// other tests), accounts (one that has finished a chapter, one named in its profile, two friends on devices of one
+// server), what the lobby's scene file holds for the profile (the profileItem2 object with its ProfileItem2, the prefabs
+// that it instantiates, the components that its handlers look up, the social popups) and the avatar editor's scene, built
+// on the host's blank placeholders as a scene file would have set them.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,24 +68,32 @@ public static class ProfileScene
         {
             index = 0, publicProfileThemes = new[] { "theme0", "portrait0" }, publicProfileChars = new[] { "char0" }, publicProfileCutscenes = new[] { "cut0" },
         }));
-        // The avatar editor of anthology 1: its scene and keep-alive pack, and (in the anthology's folder, "2") an avatar
-        // pack with one body and one face and two of each other part.
+        // The avatar editor of anthology 1: its scene and keep-alive pack, and (in the anthology's folder, "2") avatar pack 1.
         cdn.Bundle("abkap1", Cdn.Asset<AssetKeepAlivePack>("assetKeepAlivePack1", new { index = 1 }));
         cdn.Bundle("aby1avt", Cdn.Scene("SceneAnthology1Avatar", new[] { "SceneAvatarManager" }));
         // The cutscene view, and the story asset pack that a cutscene of story 10 is played from.
         cdn.Bundle("abcv", Cdn.Scene("SceneCutsceneView", new[] { "CutsceneViewManager" }));
         cdn.Folder = "2";
         cdn.Bundle("abs10asp1", Cdn.Scene("SceneStory10AssetPack1", new[] { "StoryEnvironmentLayerManager" }));
-        object Part(string id, AvatarPart type) => new { id, type, exposition = AvatarVisibility.unlocked, sprite = id };
+        AvatarPack(cdn);
+        cdn.Folder = "Common";
+        return cdn;
+    }
+
+    // Avatar pack 1, in the CDN's current folder: one body, one face with three emotions, two of each other part, and a
+    // third dress that only a story gives.
+    public static void AvatarPack(Cdn cdn)
+    {
+        object Part(string id, AvatarPart type, AvatarVisibility exposition = AvatarVisibility.unlocked, params EmotionType[] emotions) =>
+            new { id, type, exposition, sprite = id, emotions = emotions.Select(e => new { type = e, sprite = id + e }) };
         cdn.Bundle("abap1", Cdn.Asset<AssetAvatarPack>("assetAvatarPack1", new
         {
             header = new { index = 1 },
-            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face), Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair),
-                Part("clothes1", AvatarPart.clothes), Part("clothes2", AvatarPart.clothes), Part("trinket1", AvatarPart.trinket), Part("trinket2", AvatarPart.trinket),
+            components = new[] { Part("body1", AvatarPart.body), Part("face1", AvatarPart.face, AvatarVisibility.unlocked, EmotionType.neutral, EmotionType.smile, EmotionType.sadness),
+                Part("hair1", AvatarPart.hair), Part("hair2", AvatarPart.hair), Part("clothes1", AvatarPart.clothes), Part("clothes2", AvatarPart.clothes),
+                Part("clothes3", AvatarPart.clothes, AvatarVisibility.exposable), Part("trinket1", AvatarPart.trinket), Part("trinket2", AvatarPart.trinket),
                 Part("overlay1", AvatarPart.overlay), Part("overlay2", AvatarPart.overlay) },
         }));
-        cdn.Folder = "Common";
-        return cdn;
     }
 
     // An account that has finished the first chapter of story 10 (its progress flag set) and has a genre, so the lobby
@@ -141,20 +149,29 @@ public static class ProfileScene
         return uid;
     }
 
-    // Bob, named in his profile, and Ann, who then asks him for friendship by uid, each on a device of the same server:
-    // Ann's uid and their devices' files (the folder holds Ann's).
-    public static (string ann, Dictionary<string, byte[]> bobsDevice, Dictionary<string, byte[]> annsDevice) BobAskedByAnn(string dataDir)
+    // Bob, named in his profile, and Ann, who then asks him for friendship by uid, each on a device of the same server; Bob
+    // answers with his own request, and `bob` goes on from his friends page. The folder then holds Ann's device.
+    public static void BobAndAnnFriends(string dataDir, Action<StringWriter> bob)
     {
-        string bob = NamedAccount(dataDir, "Bob"), ann = null;
+        string bobsUid = NamedAccount(dataDir, "Bob"), ann = null;
         var bobsDevice = HostRun.DeviceFiles(dataDir);
         HostRun.SwitchDevice(dataDir);
         AccountWithAFinishedChapter(dataDir);
         Lobby(dataDir, (log, lobby) =>
         {
             ann = Account.Current.Email;
-            RequestFriendByUid(OpenProfile(lobby), bob);
+            RequestFriendByUid(OpenProfile(lobby), bobsUid);
         });
-        return (ann, bobsDevice, HostRun.DeviceFiles(dataDir));
+        var annsDevice = HostRun.DeviceFiles(dataDir);
+        HostRun.SwitchDevice(dataDir, bobsDevice);
+        Lobby(dataDir, (log, lobby) =>
+        {
+            ProfileItem2 profile = OpenProfile(lobby);
+            RequestFriendByUid(profile, ann);
+            OpenFriendsPage(profile);
+            bob(log);
+        });
+        HostRun.SwitchDevice(dataDir, annsDevice);
     }
 
     // The profile's friends page (its first opening explains it in a popup, whose button goes on).
@@ -165,6 +182,14 @@ public static class ProfileScene
         Engine.RunFrames(5);
         Popup()?.buttonPositive.onClick.Invoke();
         return page;
+    }
+
+    // The saved cutscenes that the profile's cutscene page lists.
+    public static ContentCusceneSmallItem[] OpenCutscenesPage(ProfileItem2 item)
+    {
+        item.FadeIn(Get<GameObject>(item, "contentCutscenesPage"));
+        Engine.RunFrames(5);
+        return UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>();
     }
 
     // The nickname typed into the nickname popup that the profile's header opens.

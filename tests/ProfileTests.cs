@@ -28,10 +28,7 @@ public class ProfileTests
             ProfileScene.TypeNickname(profile, "Alice Wonder");
             Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
             // The avatar page marks the current picture; a tap on another marks it alone, and the header shows it.
-            GameObject page = ProfileScene.Get<GameObject>(profile, "contentAvatarPage");
-            profile.FadeIn(page);
-            Engine.RunFrames(5);
-            ContentGridItem[] tiles = ProfileScene.Get<Transform>(profile, "contentAvatarTransform").GetComponentsInChildren<ContentGridItem>(true);
+            ContentGridItem[] tiles = OpenGrid(profile, "contentAvatarPage", "contentAvatarTransform");
             string[] Marked() => tiles.Where(t => ProfileScene.Get<GameObject>(t, "selectedBorder").activeSelf).Select(t => ProfileScene.Get<string>(t, "contentName")).ToArray();
             Assert.Equal(new[] { Account.Current.CurrentSession.GetDecodedAvatarIcon() }, Marked());
             ContentGridItem other = tiles.First(t => !t.isSelected);
@@ -39,7 +36,7 @@ public class ProfileTests
             other.gridButton.onClick.Invoke();
             picture = ProfileScene.Get<string>(other, "contentName");
             Assert.Equal(new[] { picture }, Marked());
-            profile.FadeOut(page);
+            profile.FadeOut(ProfileScene.Get<GameObject>(profile, "contentAvatarPage"));
             Assert.Equal(picture, profile.avatarHeader.avatarImageThumb.sprite.name);
             profile.CloseFocus();
             Engine.RunFrames(30);
@@ -113,6 +110,16 @@ public class ProfileTests
         });
     }
 
+    // Bob's gift, opened from the incoming gifts: its popup names him, and its button goes on.
+    static void BobsGift(ProfileItem2 profile)
+    {
+        profile.CollectIncomingGifts();
+        FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
+        Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
+        Assert.Equal("Bob", gift.friendTitleText.text);
+        gift.OnProceedClick();
+    }
+
     // Bob writes to his friend Ann and gives her five of his diamonds; her friends page opens his letter in the letter popup
     // and her incoming gift in the gift popup, and both leave her inbox once read and collected.
     [Fact]
@@ -121,15 +128,9 @@ public class ProfileTests
         using Cdn cdn = ProfileScene.Content();
         string dir = ProfileScene.AccountWithAFinishedChapter();
         using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
-        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
-
-        // Bob answers her request with his own, then writes and gives through her options on his friends page.
-        HostRun.SwitchDevice(dir, bobsDevice);
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        // Bob, her friend, writes and gives through her options on his friends page.
+        ProfileScene.BobAndAnnFriends(dir, log =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.RequestFriendByUid(profile, ann);
-            ProfileScene.OpenFriendsPage(profile);
             Button options() => Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton;
             options().onClick.Invoke();
             LobbyUserInterface.Instance.friendsPopup.OnSendMessage();
@@ -148,7 +149,6 @@ public class ProfileTests
             Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
         });
 
-        HostRun.SwitchDevice(dir, annsDevice);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
@@ -161,11 +161,7 @@ public class ProfileTests
             letter.OnProceedClick();
             Engine.RunFrames(60);
             Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(page, "incommingGiftsCountText").text);
-            profile.CollectIncomingGifts();
-            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
-            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
-            Assert.Equal("Bob", gift.friendTitleText.text);
-            gift.OnProceedClick();
+            BobsGift(profile);
             Engine.RunFrames(60);
             Assert.Equal(25, Account.Current.FirstTypeGained.GetValue());
             // What was read and collected is no longer in her inbox.
@@ -260,20 +256,24 @@ public class ProfileTests
         });
     }
 
+    // An account that has finished a chapter, with a cutscene saved while playing story 10: its id, name, story asset pack
+    // and anthology folder.
+    static string AccountWithASavedCutscene()
+    {
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
+        Account.Current.SaveProgress();
+        return dir;
+    }
+
     [Fact]
     public void ASavedCutsceneIsFavouredListedAmongTheFavouritesAndOpensInTheCutsceneView()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter();
-        // A cutscene saved while playing story 10: its id, name, story asset pack and anthology folder.
-        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
-        Account.Current.SaveProgress();
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.Lobby(AccountWithASavedCutscene(), (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
-            Engine.RunFrames(5);
-            ContentCusceneSmallItem saved = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            ContentCusceneSmallItem saved = Assert.Single(ProfileScene.OpenCutscenesPage(profile));
             ProfileScene.Get<Button>(saved, "addToFavButton").onClick.Invoke();
             profile.OnProfileClick();
             Engine.RunFrames(5);
@@ -480,26 +480,18 @@ public class ProfileTests
     public void ASavedCutsceneDeletedOnTheProfileStaysDeletedAfterTheNextStart()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter();
-        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
-        Account.Current.SaveProgress();
-        ContentCusceneSmallItem[] Listed(ProfileItem2 profile)
-        {
-            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
-            Engine.RunFrames(5);
-            return UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>();
-        }
+        string dir = AccountWithASavedCutscene();
         // The cutscene saved while playing is deleted on the profile's cutscene page, which the profile's close uploads.
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.Get<Button>(Assert.Single(Listed(profile)), "deleteButton").onClick.Invoke();
+            ProfileScene.Get<Button>(Assert.Single(ProfileScene.OpenCutscenesPage(profile)), "deleteButton").onClick.Invoke();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             profile.CloseFocus();
             Engine.RunFrames(30);
         });
-        ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(Listed(ProfileScene.OpenProfile(lobby))));
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(ProfileScene.OpenCutscenesPage(ProfileScene.OpenProfile(lobby))));
     }
 
     // Bob gives his friend Ann his gift card from her row on his friends page; she collects it from hers.
@@ -511,15 +503,9 @@ public class ProfileTests
         // Two cards of volume 0 in anthology 1; a new account holds card 1 as a gift card.
         using var server = new ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
             + " \"cardVolumes\": [{\"rev\": 0, \"qfb\": 1, \"avc\": \"0,1\"}], \"start\": {\"gftcds\": [\"1\"]}}");
-        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
-
-        // Bob answers her request with his own; his gift card leaves his cards.
-        HostRun.SwitchDevice(dir, bobsDevice);
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        // Bob, her friend: his gift card leaves his cards.
+        ProfileScene.BobAndAnnFriends(dir, log =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.RequestFriendByUid(profile, ann);
-            ProfileScene.OpenFriendsPage(profile);
             Assert.Equal(1, EntryNavigator.Instance.LookupEntryById(1).OffsetX);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton.onClick.Invoke();
             LobbyUserInterface.Instance.friendsPopup.OnSendPrem();
@@ -533,18 +519,13 @@ public class ProfileTests
             Assert.Empty(Account.Current.CompletedChapters);
         });
 
-        HostRun.SwitchDevice(dir, annsDevice);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.OpenFriendsPage(profile);
             Assert.Empty(Account.Current.UnlockedChapters);
-            profile.CollectIncomingGifts();
-            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
-            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
-            Assert.Equal("Bob", gift.friendTitleText.text);
             // Its card shows, and the card's collect takes it.
-            gift.OnProceedClick();
+            BobsGift(profile);
             PopupCardOptions card = LobbyUserInterface.Instance.popupCardOptions;
             Assert.True(Engine.RunUntil(() => card.gameObject.activeInHierarchy, 300), log.ToString());
             card.OnCollectGiftClick();

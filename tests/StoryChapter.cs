@@ -1,7 +1,8 @@
 // Test helper: a chapter of the test's own ink opened in the story scene. The story's header and anthology are
 // added as its bundles would hold them, the story scene's manager gets the views and prefabs that its scene file
-// would set, the shared asset pack scene holds the chapter encrypted as the game's chapters are, and the key that
-// the server's signed reply would give is set by the test. Then the splash's download success starts the chapter.
+// would set, the shared asset pack scene holds the chapter encrypted as the game's chapters are, with the chapter's
+// environments, sounds and the story's item, and the key that the server's signed reply would give is set by the test.
+// Then the splash's download success starts the chapter.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,15 +50,17 @@ public static class StoryChapter
     {
         var header = ScriptableObject.CreateInstance<AssetStoryHeader>();
         header.index = Story;
-        header.chapterAssetPacks = new List<StoryChapterAssetPacksDesc>();
+        // Its one chapter, with no packs of its own.
+        header.chapterAssetPacks = new List<StoryChapterAssetPacksDesc> { new StoryChapterAssetPacksDesc { inkRevisions = new(), avatarPacks = new(), avatarExtensionPacks = new(), assetPacks = new() } };
         var anthology = ScriptableObject.CreateInstance<AssetAnthology>();
         anthology.header = ScriptableObject.CreateInstance<AssetAnthologyHeader>();
         anthology.header.availableStories = new List<int> { Story };
         anthology.header.inkStatVariables = new List<string>();
         anthology.header.inkStatVariablesDefaultValues = new List<int>();
-        // The avatar editor shows the parts of avatar pack 1.
+        // The avatar editor shows the parts of avatar pack 1; the anthology has no default avatar packs.
         anthology.header.avatarScreenAvatarPacks = new List<int> { 1 };
         anthology.header.avatarScreenAvatarExtensionPacks = new List<int>();
+        anthology.header.defaultAvatarPacks = new List<int>();
         AssetsManager.Instance.storyHeaderAssets.Add(header);
         AssetsManager.Instance.anthologyAssets.Add(anthology);
         // The shop view, from its own bundle scene, is kept loaded and inactive.
@@ -100,14 +103,12 @@ public static class StoryChapter
     {
         foreach (string name in new[] { "street", "harbour" })
         {
-            var environment = new GameObject(name, typeof(RectTransform)).AddComponent<StoryEnvironmentManager>();
+            var environment = Child<StoryEnvironmentManager>(pack.gameObject, name);
             environment.mappings = new List<string>();
-            environment.transform.SetParent(pack.transform, false);
             environment.gameObject.SetActive(false);
             pack.environmentsBackList.Add(environment);
         }
-        var lamp = new GameObject("streetlayerlamp", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<StoryEnvironmentLayerManager>();
-        lamp.transform.SetParent(pack.environmentsBackList[0].transform, false);
+        var lamp = Child<StoryEnvironmentLayerManager>(pack.environmentsBackList[0].gameObject, "streetlayerlamp");
         lamp.gameObject.SetActive(false);
         pack.environmentsLayersList.Add(lamp);
         return pack;
@@ -157,7 +158,8 @@ public static class StoryChapter
         m.narratorDialogPivot = Child<RectTransform>(root, "narratorDialogs").gameObject;
         m.tapToContinuePivot = Child<RectTransform>(root, "tapToContinue").gameObject;
         m.avatarButton = Child<Button>(root, "avatar");
-        m.preWarmFader = Child<FaderManager>(root, "preWarmFader");
+        // The pre-warm fader's image, which a chat fades out.
+        m.preWarmFader = Child<Image>(root, "preWarmFader").gameObject.AddComponent<FaderManager>();
         m.tapToContinuePrefab = Prefab<TapToContinueManager>(prefabs, "tapToContinue").gameObject;
         GameObject standard = Fill(Prefab<ChoiceStandardManager>(prefabs, "choiceStandard", typeof(Button))).gameObject;
         GameObject premium = Fill(Prefab<ChoicePremiumManager>(prefabs, "choicePremium", typeof(Button))).gameObject;
@@ -197,8 +199,7 @@ public static class StoryChapter
         m.saveCutsceneButton.gameObject.SetActive(false);
         m.hintText = Child<TextMeshProUGUI>(root, "hint");
         m.hintText.gameObject.SetActive(false);
-        // The chat opens in the item dialogs' pivot, fading out the pre-warm fader's image.
-        m.preWarmFader.gameObject.AddComponent<Image>();
+        // The chat opens in the item dialogs' pivot.
         m.storyChatPrefab = Fill(Prefab<StoryChatManager>(prefabs, "storyChat")).gameObject;
         // The extended choice panel: its choice buttons and currency info are the prefabs above, its particles scale as they
         // play and its preview pivot slides out after a pick.
