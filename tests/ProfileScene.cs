@@ -134,20 +134,24 @@ public static class ProfileScene
         return item;
     }
 
-    // A start on the data folder whose player names itself in its profile (uploaded as the profile closes); its uid is given back.
-    public static string NamedAccount(string dataDir, string nickname)
+    // A start on the data folder whose player edits their profile, opened from the lobby (the edit is uploaded as the
+    // profile closes); the player's uid is given back.
+    public static string EditProfile(string dataDir, Action<ProfileItem2> edit)
     {
         string uid = null;
         Lobby(dataDir, (log, lobby) =>
         {
             ProfileItem2 profile = OpenProfile(lobby);
-            TypeNickname(profile, nickname);
+            edit(profile);
             profile.CloseFocus();
             Engine.RunFrames(30);
             uid = Account.Current.Email;
         });
         return uid;
     }
+
+    // A start on the data folder whose player names itself in its profile; its uid is given back.
+    public static string NamedAccount(string dataDir, string nickname) => EditProfile(dataDir, profile => TypeNickname(profile, nickname));
 
     // Bob, named in his profile, and Ann, who then asks him for friendship by uid, each on a device of the same server; Bob
     // answers with his own request, and `bob` goes on from his friends page. The folder then holds Ann's device.

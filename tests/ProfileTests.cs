@@ -18,10 +18,9 @@ public class ProfileTests
     public void TheOwnProfileOpensOnceAChapterIsFinishedShowsThePlayersDataAndUploadsAnEditedNickname()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null, picture = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter(), picture = null;
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             Assert.Equal(ProfileItem2.PageType.MyProfile, profile.activePageType);
             Assert.Equal("1", profile.totalChapters.text);
             Assert.Equal("<" + HostRun.Text("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
@@ -38,9 +37,6 @@ public class ProfileTests
             Assert.Equal(new[] { picture }, Marked());
             profile.FadeOut(ProfileScene.Get<GameObject>(profile, "contentAvatarPage"));
             Assert.Equal(picture, profile.avatarHeader.avatarImageThumb.sprite.name);
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         // A clean nickname passes the profanity filter: the profile is not marked "off".
         Assert.Equal(("Alice Wonder", 0), (Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]), ProfileScene.ServerProfile(dir, uid)["off"].AsInt));
@@ -388,18 +384,14 @@ public class ProfileTests
     public void TheCharactersPageOffersTheBundlesCharactersAndAChosenOneShowsOnTheMainPageOnTheServerAndAfterARestart()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             // The profile pack's character, chosen as its tile's button does.
             ContentGridItem character = Assert.Single(OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform"));
             Assert.Equal("char0", ProfileScene.Get<Image>(character, "imageThumb").sprite.name);
             character.OnItemSelect();
             Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         Assert.Equal("char0", Decoded(ProfileScene.ServerProfile(dir, uid)["favchrstr"][0]));
         ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("char0", FirstFavourite(ProfileScene.OpenProfile(lobby), "favoriteChars")));
@@ -409,10 +401,9 @@ public class ProfileTests
     public void ClearOnTheStoriesPageEmptiesTheFavouriteStoriesShownAndUploadedAndKeepsTheCharacters()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform")[0].OnItemSelect();
             ContentGridItem story = Assert.Single(OpenGrid(profile, "contentStoriesPage", "contentStoriesTransform"));
             story.OnItemSelect();
@@ -423,9 +414,6 @@ public class ProfileTests
             Assert.False(story.isSelected);
             Assert.Null(FirstFavourite(profile, "favoriteStories"));
             Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         SimpleJSON.JSONNode uploaded = ProfileScene.ServerProfile(dir, uid);
         Assert.Equal((0, "char0"), (uploaded["favstostr"].Count, Decoded(uploaded["favchrstr"][0])));
@@ -439,17 +427,14 @@ public class ProfileTests
         // A new account has collected card 0.
         using var server = new ServerData(dir, "{\"start\": {\"colcds\": [\"0\"]}}");
         // Cleo wishes for card 1 on her wished cards page.
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.TypeNickname(profile, "Cleo");
             profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentWishedCardsPage"));
             Engine.RunFrames(30);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Transform page = ProfileScene.Get<Transform>(profile, "contentWishedCardsPageTransform");
             page.GetChild(1).GetComponent<ContentCardItem>().onCardPressButton.onClick.Invoke();
-            profile.CloseFocus();
-            Engine.RunFrames(30);
         });
 
         // Dan opens her profile from the hall of fame; back from her wished cards page, its main page draws her wish.
@@ -482,14 +467,11 @@ public class ProfileTests
         using Cdn cdn = ProfileScene.Content();
         string dir = AccountWithASavedCutscene();
         // The cutscene saved while playing is deleted on the profile's cutscene page, which the profile's close uploads.
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.Get<Button>(Assert.Single(ProfileScene.OpenCutscenesPage(profile)), "deleteButton").onClick.Invoke();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
-            profile.CloseFocus();
-            Engine.RunFrames(30);
         });
         ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(ProfileScene.OpenCutscenesPage(ProfileScene.OpenProfile(lobby))));
     }
