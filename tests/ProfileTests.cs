@@ -18,20 +18,16 @@ public class ProfileTests
     public void TheOwnProfileOpensOnceAChapterIsFinishedShowsThePlayersDataAndUploadsAnEditedNickname()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null, picture = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter(), picture = null;
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             Assert.Equal(ProfileItem2.PageType.MyProfile, profile.activePageType);
             Assert.Equal("1", profile.totalChapters.text);
             Assert.Equal("<" + HostRun.Text("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
             ProfileScene.TypeNickname(profile, "Alice Wonder");
             Assert.Equal("Alice Wonder", profile.avatarHeader.nickNameText.text);
             // The avatar page marks the current picture; a tap on another marks it alone, and the header shows it.
-            GameObject page = ProfileScene.Get<GameObject>(profile, "contentAvatarPage");
-            profile.FadeIn(page);
-            Engine.RunFrames(5);
-            ContentGridItem[] tiles = ProfileScene.Get<Transform>(profile, "contentAvatarTransform").GetComponentsInChildren<ContentGridItem>(true);
+            ContentGridItem[] tiles = OpenGrid(profile, "contentAvatarPage", "contentAvatarTransform");
             string[] Marked() => tiles.Where(t => ProfileScene.Get<GameObject>(t, "selectedBorder").activeSelf).Select(t => ProfileScene.Get<string>(t, "contentName")).ToArray();
             Assert.Equal(new[] { Account.Current.CurrentSession.GetDecodedAvatarIcon() }, Marked());
             ContentGridItem other = tiles.First(t => !t.isSelected);
@@ -39,11 +35,8 @@ public class ProfileTests
             other.gridButton.onClick.Invoke();
             picture = ProfileScene.Get<string>(other, "contentName");
             Assert.Equal(new[] { picture }, Marked());
-            profile.FadeOut(page);
+            profile.FadeOut(ProfileScene.Get<GameObject>(profile, "contentAvatarPage"));
             Assert.Equal(picture, profile.avatarHeader.avatarImageThumb.sprite.name);
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         // A clean nickname passes the profanity filter: the profile is not marked "off".
         Assert.Equal(("Alice Wonder", 0), (Decoded(ProfileScene.ServerProfile(dir, uid)["nick"]), ProfileScene.ServerProfile(dir, uid)["off"].AsInt));
@@ -113,6 +106,16 @@ public class ProfileTests
         });
     }
 
+    // Bob's gift, opened from the incoming gifts: its popup names him, and its button goes on.
+    static void BobsGift(ProfileItem2 profile)
+    {
+        profile.CollectIncomingGifts();
+        FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
+        Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
+        Assert.Equal("Bob", gift.friendTitleText.text);
+        gift.OnProceedClick();
+    }
+
     // Bob writes to his friend Ann and gives her five of his diamonds; her friends page opens his letter in the letter popup
     // and her incoming gift in the gift popup, and both leave her inbox once read and collected.
     [Fact]
@@ -121,15 +124,9 @@ public class ProfileTests
         using Cdn cdn = ProfileScene.Content();
         string dir = ProfileScene.AccountWithAFinishedChapter();
         using var server = new ServerData(dir, "{\"generalBalance\": [{\"id\": \"shamt\", \"v\": 5}], \"start\": {\"h\": 20}}");
-        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
-
-        // Bob answers her request with his own, then writes and gives through her options on his friends page.
-        HostRun.SwitchDevice(dir, bobsDevice);
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        // Bob, her friend, writes and gives through her options on his friends page.
+        ProfileScene.BobAndAnnFriends(dir, log =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.RequestFriendByUid(profile, ann);
-            ProfileScene.OpenFriendsPage(profile);
             Button options() => Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton;
             options().onClick.Invoke();
             LobbyUserInterface.Instance.friendsPopup.OnSendMessage();
@@ -148,7 +145,6 @@ public class ProfileTests
             Assert.Equal(15, Account.Current.FirstTypeGained.GetValue());
         });
 
-        HostRun.SwitchDevice(dir, annsDevice);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
@@ -161,11 +157,7 @@ public class ProfileTests
             letter.OnProceedClick();
             Engine.RunFrames(60);
             Assert.Equal("1", ProfileScene.Get<TMPro.TextMeshProUGUI>(page, "incommingGiftsCountText").text);
-            profile.CollectIncomingGifts();
-            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
-            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
-            Assert.Equal("Bob", gift.friendTitleText.text);
-            gift.OnProceedClick();
+            BobsGift(profile);
             Engine.RunFrames(60);
             Assert.Equal(25, Account.Current.FirstTypeGained.GetValue());
             // What was read and collected is no longer in her inbox.
@@ -260,20 +252,24 @@ public class ProfileTests
         });
     }
 
+    // An account that has finished a chapter, with a cutscene saved while playing story 10: its id, name, story asset pack
+    // and anthology folder.
+    static string AccountWithASavedCutscene()
+    {
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
+        Account.Current.SaveProgress();
+        return dir;
+    }
+
     [Fact]
     public void ASavedCutsceneIsFavouredListedAmongTheFavouritesAndOpensInTheCutsceneView()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter();
-        // A cutscene saved while playing story 10: its id, name, story asset pack and anthology folder.
-        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
-        Account.Current.SaveProgress();
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.Lobby(AccountWithASavedCutscene(), (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
-            Engine.RunFrames(5);
-            ContentCusceneSmallItem saved = Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>());
+            ContentCusceneSmallItem saved = Assert.Single(ProfileScene.OpenCutscenesPage(profile));
             ProfileScene.Get<Button>(saved, "addToFavButton").onClick.Invoke();
             profile.OnProfileClick();
             Engine.RunFrames(5);
@@ -388,18 +384,14 @@ public class ProfileTests
     public void TheCharactersPageOffersTheBundlesCharactersAndAChosenOneShowsOnTheMainPageOnTheServerAndAfterARestart()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             // The profile pack's character, chosen as its tile's button does.
             ContentGridItem character = Assert.Single(OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform"));
             Assert.Equal("char0", ProfileScene.Get<Image>(character, "imageThumb").sprite.name);
             character.OnItemSelect();
             Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         Assert.Equal("char0", Decoded(ProfileScene.ServerProfile(dir, uid)["favchrstr"][0]));
         ProfileScene.Lobby(dir, (log, lobby) => Assert.Equal("char0", FirstFavourite(ProfileScene.OpenProfile(lobby), "favoriteChars")));
@@ -409,10 +401,9 @@ public class ProfileTests
     public void ClearOnTheStoriesPageEmptiesTheFavouriteStoriesShownAndUploadedAndKeepsTheCharacters()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter(), uid = null;
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        string dir = ProfileScene.AccountWithAFinishedChapter();
+        string uid = ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             OpenGrid(profile, "contentCharactersPage", "contentCharactersTransform")[0].OnItemSelect();
             ContentGridItem story = Assert.Single(OpenGrid(profile, "contentStoriesPage", "contentStoriesTransform"));
             story.OnItemSelect();
@@ -423,9 +414,6 @@ public class ProfileTests
             Assert.False(story.isSelected);
             Assert.Null(FirstFavourite(profile, "favoriteStories"));
             Assert.Equal("char0", FirstFavourite(profile, "favoriteChars"));
-            profile.CloseFocus();
-            Engine.RunFrames(30);
-            uid = Account.Current.Email;
         });
         SimpleJSON.JSONNode uploaded = ProfileScene.ServerProfile(dir, uid);
         Assert.Equal((0, "char0"), (uploaded["favstostr"].Count, Decoded(uploaded["favchrstr"][0])));
@@ -439,17 +427,14 @@ public class ProfileTests
         // A new account has collected card 0.
         using var server = new ServerData(dir, "{\"start\": {\"colcds\": [\"0\"]}}");
         // Cleo wishes for card 1 on her wished cards page.
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.TypeNickname(profile, "Cleo");
             profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentWishedCardsPage"));
             Engine.RunFrames(30);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Transform page = ProfileScene.Get<Transform>(profile, "contentWishedCardsPageTransform");
             page.GetChild(1).GetComponent<ContentCardItem>().onCardPressButton.onClick.Invoke();
-            profile.CloseFocus();
-            Engine.RunFrames(30);
         });
 
         // Dan opens her profile from the hall of fame; back from her wished cards page, its main page draws her wish.
@@ -480,26 +465,15 @@ public class ProfileTests
     public void ASavedCutsceneDeletedOnTheProfileStaysDeletedAfterTheNextStart()
     {
         using Cdn cdn = ProfileScene.Content();
-        string dir = ProfileScene.AccountWithAFinishedChapter();
-        Account.Current.Messages.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("kiss1$x$x$Under the moon$x$abs10asp1$x$x$x$x$2$1")));
-        Account.Current.SaveProgress();
-        ContentCusceneSmallItem[] Listed(ProfileItem2 profile)
-        {
-            profile.FadeIn(ProfileScene.Get<GameObject>(profile, "contentCutscenesPage"));
-            Engine.RunFrames(5);
-            return UnityEngine.Object.FindObjectsOfType<ContentCusceneSmallItem>();
-        }
+        string dir = AccountWithASavedCutscene();
         // The cutscene saved while playing is deleted on the profile's cutscene page, which the profile's close uploads.
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        ProfileScene.EditProfile(dir, profile =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.Get<Button>(Assert.Single(Listed(profile)), "deleteButton").onClick.Invoke();
+            ProfileScene.Get<Button>(Assert.Single(ProfileScene.OpenCutscenesPage(profile)), "deleteButton").onClick.Invoke();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
-            profile.CloseFocus();
-            Engine.RunFrames(30);
         });
-        ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(Listed(ProfileScene.OpenProfile(lobby))));
+        ProfileScene.Lobby(dir, (log, lobby) => Assert.Empty(ProfileScene.OpenCutscenesPage(ProfileScene.OpenProfile(lobby))));
     }
 
     // Bob gives his friend Ann his gift card from her row on his friends page; she collects it from hers.
@@ -511,15 +485,9 @@ public class ProfileTests
         // Two cards of volume 0 in anthology 1; a new account holds card 1 as a gift card.
         using var server = new ServerData(dir, "{\"cards\": [{\"vol\": 0, \"ant\": 1, \"rar\": 0, \"rev\": 0}, {\"vol\": 0, \"ant\": 1, \"rar\": 1, \"rev\": 0}],"
             + " \"cardVolumes\": [{\"rev\": 0, \"qfb\": 1, \"avc\": \"0,1\"}], \"start\": {\"gftcds\": [\"1\"]}}");
-        var (ann, bobsDevice, annsDevice) = ProfileScene.BobAskedByAnn(dir);
-
-        // Bob answers her request with his own; his gift card leaves his cards.
-        HostRun.SwitchDevice(dir, bobsDevice);
-        ProfileScene.Lobby(dir, (log, lobby) =>
+        // Bob, her friend: his gift card leaves his cards.
+        ProfileScene.BobAndAnnFriends(dir, log =>
         {
-            ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
-            ProfileScene.RequestFriendByUid(profile, ann);
-            ProfileScene.OpenFriendsPage(profile);
             Assert.Equal(1, EntryNavigator.Instance.LookupEntryById(1).OffsetX);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>()).showFriendRequestOptionsButton.onClick.Invoke();
             LobbyUserInterface.Instance.friendsPopup.OnSendPrem();
@@ -533,18 +501,13 @@ public class ProfileTests
             Assert.Empty(Account.Current.CompletedChapters);
         });
 
-        HostRun.SwitchDevice(dir, annsDevice);
         ProfileScene.Lobby(dir, (log, lobby) =>
         {
             ProfileItem2 profile = ProfileScene.OpenProfile(lobby);
             ProfileScene.OpenFriendsPage(profile);
             Assert.Empty(Account.Current.UnlockedChapters);
-            profile.CollectIncomingGifts();
-            FriendsMessagePopupManager gift = LobbyUserInterface.Instance.friendsMessagePopup;
-            Assert.True(Engine.RunUntil(() => gift.gameObject.activeSelf, 60));
-            Assert.Equal("Bob", gift.friendTitleText.text);
             // Its card shows, and the card's collect takes it.
-            gift.OnProceedClick();
+            BobsGift(profile);
             PopupCardOptions card = LobbyUserInterface.Instance.popupCardOptions;
             Assert.True(Engine.RunUntil(() => card.gameObject.activeInHierarchy, 300), log.ToString());
             card.OnCollectGiftClick();
