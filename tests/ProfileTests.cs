@@ -497,7 +497,7 @@ public class ProfileTests
             Engine.RunFrames(20);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Engine.RunFrames(60);
-            Assert.Equal(HostRun.Text("socialrequestsharegr1"), ProfileScene.Popup().textBody.text);
+            Assert.Equal(HostRun.Text("socialrequestsharegr2"), ProfileScene.Popup().textBody.text);
             Assert.Empty(Account.Current.CompletedChapters);
         });
 

@@ -236,7 +236,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             if (ops["frsgccid"] != null)
             {
                 JSONObject friend = Friend(a, ops["frsgcpid"] != null ? ops["frsgcpid"] : ops["frsgcuid"]);
-                if (GiveCard(a, friend, ops["frsgccid"].AsInt, ops["frsgcmsg64"])) result["frsendhres"] = 1;
+                if (GiveCard(a, friend, ops["frsgccid"].AsInt, ops["frsgcmsg64"])) result["frsendhres"] = 2;
                 else result["frsendhres2"] = 10;
             }
             Take(a, "msgs", ops["frcmpid"], ops["frcmpidsuid"]);
@@ -281,9 +281,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
             return 1;
         }
 
-        // A gift of one of the giver's gift cards ("gftcds") to a friend, with the giver's message if any: true when it is sent,
-        // false (answered as "frsendhres2" 10, which the client shows as refused) when the other is no friend or the giver holds
-        // no such card.
+        // A gift of one of the giver's gift cards ("gftcds") to a friend, with the giver's message if any: true when it is sent
+        // (answered as "frsendhres" 2, the client's card-sent text), false (answered as "frsendhres2" 10, which the client shows
+        // as refused) when the other is no friend or the giver holds no such card.
         static bool GiveCard(JSONObject a, JSONObject friend, int card, JSONNode message)
         {
             JSONNode cards = a["gftcds"];
