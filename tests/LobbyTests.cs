@@ -432,12 +432,10 @@ public class LobbyTests
 
             // The started pass offers play, which opens its story's focus card.
             Lobby.OnRewardsButtonClick();
-            Engine.RunFrames(30);
+            Assert.True(Engine.RunUntil(() => Row().buttonSecondary.gameObject.activeSelf, 300), log.ToString());
             Assert.False(Row().button.gameObject.activeSelf);
-            Assert.True(Row().buttonSecondary.gameObject.activeSelf);
             Row().OnActionSecondaryClick();
-            Engine.RunFrames(30);
-            Assert.True(Lobby.focusFade.activeSelf);
+            Assert.True(Engine.RunUntil(() => Lobby.focusFade.activeSelf, 300), log.ToString());
             Assert.Equal(1, Lobby.focusItem.GetComponent<FocusItem>().currentAnthologyIndex);
         });
     }
