@@ -294,10 +294,14 @@ public class ChapterPlayTests
         "\"^$NPCFADEOUT time(1) delay(1)\",\"\\n\"," +
         "\"^$AVATARSETUP\",\"\\n\"," +
         "\"^ADDAVATARCOMPONENT clothes(clothes3)\",\"\\n\"," +
-        "\"^Narrator: A new dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^Me: A new dress. \",\"\\n\"," +
         "\"^REMOVEAVATARCOMPONENT clothes(clothes3)\",\"\\n\"," +
-        "\"^Narrator: Given back. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^Me: Given back. \",\"\\n\"," +
         "\"^$CHAPTEND id(1)\",\"\\n\",\"end\"");
+
+    // The clothes of the player drawn with the line of this text, once it shows.
+    static string ClothesOnLine(string text) => Object.FindObjectsOfType<PlayerCharacterManager>()
+        .LastOrDefault(p => p.dialogPivot.GetComponentInChildren<DialogPlayerCharacterManager>()?.textBody.text.TrimEnd() == text)?.clothesImage.sprite?.name;
 
     [Fact]
     public void ACharacterFadesInAndOutAndTheAvatarEditorDressesThePlayer()
@@ -319,17 +323,16 @@ public class ChapterPlayTests
             Engine.RunFrames(30);
             Assert.Null(Shown());
 
-            // Its closing goes on with the chapter: the dress the story gives is worn and is the player's, in the save.
+            // Its closing goes on with the chapter: the dress the story gives is the player's, in the save, and she wears it
+            // on her next line; given back, it is off her on the line after.
             editor.ApplyChanges();
-            Assert.True(Engine.RunUntil(() => Shown() == "A new dress.", 120));
+            Assert.True(Engine.RunUntil(() => ClothesOnLine("A new dress.") == "clothes3", 120));
             PlayerProfile save = Account.Current.GetActiveStory2().Data;
-            Assert.Equal("clothes3", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
             Assert.Contains("clothes3", save.AccessoryComponents);
             Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => Shown() == "Given back.", 60));
+            Assert.True(Engine.RunUntil(() => ClothesOnLine("Given back.") == "clothes1", 60));
             Assert.DoesNotContain("clothes3", save.AccessoryComponents);
-            Assert.Equal("", save.GetDefaultAvatar().Components[(int)AvatarPart.clothes]);
         });
     }
 
@@ -497,10 +500,10 @@ public class ChapterPlayTests
         });
     }
 
-    // An extended choice of the player's emotion, a branch line for each, then one of her clothes, a branch line for each,
-    // then the chapter's end.
+    // The avatar editor, then an extended choice of the player's emotion, a branch line for each, then one of her clothes,
+    // a branch line for each, then the chapter's end.
     static readonly string ExtendedChoices = StoryChapter.Ink(
-        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$AVATARSETUP\",\"\\n\"," +
         "\"^$CHOICEMETA type(emotion), asset(smile,sadness), title(How do you feel?)\",\"\\n\"," +
         "\"ev\",\"str\",\"^Glad\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
         "\"ev\",\"str\",\"^Sad\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
@@ -530,11 +533,20 @@ public class ChapterPlayTests
         // The player's avatar pack, whose face has emotions, is loaded in the lobby before the chapter.
         PlayAfterLobby(ExtendedChoices, () =>
         {
-            // Each option is previewed on the player as the panel's next button brings it up; the pick goes on in its branch.
+            // The editor gives the player the next hair.
+            SceneAvatarManager editor = Editor();
+            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
+            editor.OnFilterHairClick();
+            editor.NextAssetOfComponentType();
+            editor.ApplyChanges();
+
+            // Each option is previewed on the player, in the editor's look, as the panel's next button brings it up; the pick
+            // goes on in its branch.
             ChoiceExtendedManager feelings = Panel("How do you feel?");
             feelings.OnButtonNextClick();
             Engine.RunFrames(20);
             Assert.Equal(new[] { "face1smile", "face1sadness" }, Previews(feelings, p => p.faceImageCur));
+            Assert.Equal(new[] { "hair2", "hair2" }, Previews(feelings, p => p.hairImage));
             Assert.Single(feelings.choicePivot.GetComponentsInChildren<Button>()).onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "You sigh.", 60));
             Assert.True(StoryChapter.One<TapToContinueManager>(5));

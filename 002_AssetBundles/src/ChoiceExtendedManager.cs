@@ -315,7 +315,7 @@ public class ChoiceExtendedManager : MonoBehaviour
 			{
                 if(step.SavedState.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
-                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetDefaultAvatar().Components[0]);
+                    AssetAvatarComponent finalAvatarComponentAsset = AssetQueries.GetAvatarComponentAssetGivenAlias(AvatarPart.face, storyDataManager.Data.ResolveAlias(step.SavedState.assetAliases[i]), storyDataManager.Data.GetCurrentAvatar().Components[0]);
                     if(null != finalAvatarComponentAsset)
                     {
                         step.SavedState.assets[i].CurrentLocale = finalAvatarComponentAsset.id;
@@ -795,7 +795,7 @@ public class ChoiceExtendedManager : MonoBehaviour
             {
                 // An asset id equal to "player" in any letter case shows the local player instead
                 // of an NPC.
-                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetDefaultAvatar(), SideAlignment.center);
+                AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
             }
             else
             {
@@ -866,7 +866,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         if(StoryStepChoiceMeta.AssetCategory.emotion == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.clothes == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.hair == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.face == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.body == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.trinket == step.SavedState.category || StoryStepChoiceMeta.AssetCategory.overlay == step.SavedState.category)
         {
             // Always show the master playable character (the player). Context-dependent display of NonPlayer.
-            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetDefaultAvatar(), SideAlignment.center);
+            AddPlayerComponent(true, finalPosition, storyDataManager.Data.GetCurrentAvatar(), SideAlignment.center);
 
             // Each change below targets the player panel just added, which is the last entry of
             // playerPanels.

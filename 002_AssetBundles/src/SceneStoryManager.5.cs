@@ -2095,9 +2095,9 @@ public partial class SceneStoryManager : MonoBehaviour
 			if (names[part].Length == 0) continue;
 			Account.Current.GetActiveStory2(-1).Data.RemoveAccessory(names[part]);
 			Account.Current.GetPreferredAnthology().RemoveComponent(names[part]);
-			if (Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part].Equals(names[part]))
+			if (Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Components[part].Equals(names[part]))
 			{
-				Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[part] = "";
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Components[part] = "";
 			}
 		}
 	}

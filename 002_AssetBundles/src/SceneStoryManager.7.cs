@@ -244,7 +244,7 @@ using DG.Tweening;
 			if (p_bSaveOnPersistent)
 			{
 				// The slot in componentNames is indexed by the AvatarPart value.
-				Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar().Components[(int)p_eAnimGroup] = p_sAnimName;
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().Components[(int)p_eAnimGroup] = p_sAnimName;
 			}
 		}
 
