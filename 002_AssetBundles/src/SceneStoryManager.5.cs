@@ -1346,6 +1346,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				view.GetComponent<DialogNarratorManager>().Initialize(dialog, chapterKey, GetCachedItems());
 				view.GetComponent<DialogNarratorManager>().AppearAnimation();
 				reserveCharactersD.Add(CreateDeletionEntry(dialog.GetSpeakingAvatar(), view));
+				AudioManager.Instance.PlaySfx(dialog.HintText);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryChoiceDialog.DialogState.showDialog:
@@ -1382,6 +1383,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				view.GetComponent<DialogTitleManager>().Initialize(title);
 				view.GetComponent<DialogTitleManager>().AppearAnimation();
 				pendingDeletes.Add(CreateDeletionEntry(title.Id, view));
+				AudioManager.Instance.PlaySfx(title.CombinedText, title.SfxLoop);
 				step.StartPulse(0f, 1);
 				break;
 			case DialogueCommand.DialogueState.showDialog:
@@ -1398,28 +1400,31 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The speaking character comes in from the right with the line's bubble, waits for a tap and leaves.
+	/// The other characters leave; the speaking character comes in from the right unless she is on screen, shows the line's
+	/// bubble, emotion and sound, waits for a tap and stays.
 	/// </summary>
 	private void PlayNonPlayerCharacterStep(ComponentWrapper step, DialogLine line)
 	{
 		switch (line.CurrentPhase)
 		{
 			case DialogLine.DialogPhase.showCharacter:
-				GameObject view = Instantiate(AssetsManager.Instance.nonPlayerCharacterPrefab);
-				view.transform.SetParent(nonPlayerCharacterPivot.transform, false);
-				NonPlayerCharacterManager character = view.GetComponent<NonPlayerCharacterManager>();
-				character.Initialize(chapterKey.Data.ResolveAlias(line.Flags), chapterKey.Data.FilterNpcPool(), SlideDirection.right);
-				character.AnimateAppearance(StoryAnimation.animationStoryAppearFromRight);
+				RemoveAssetPacksByName(line.Flags);
+				if (reserveCharactersF.Count == 0)
+				{
+					GameObject view = Instantiate(AssetsManager.Instance.nonPlayerCharacterPrefab);
+					view.transform.SetParent(nonPlayerCharacterPivot.transform, false);
+					view.GetComponent<NonPlayerCharacterManager>().Initialize(chapterKey.Data.ResolveAlias(line.Flags), chapterKey.Data.FilterNpcPool(), SlideDirection.right);
+					view.GetComponent<NonPlayerCharacterManager>().AnimateAppearance(StoryAnimation.animationStoryAppearFromRight);
+					reserveCharactersF.Add(CreateDeletionEntry(line.Flags, view));
+				}
+				NonPlayerCharacterManager character = reserveCharactersF[0].ViewObject.GetComponent<NonPlayerCharacterManager>();
 				character.ShowDialog(dialogNonPlayerCharacterPrefab, line, ViewAnimation.animationAppear);
-				reserveCharactersF.Add(CreateDeletionEntry(line.Flags, view));
+				character.SetEmotion(AssetAvatarComponent.ParseEnumValue13(line.FaceExpression), PopupAppearMode.appearDelayed, AssetAvatarComponent.ParseEnumValue13(line.BodyExpression));
+				AudioManager.Instance.PlaySfx(line.Tag);
 				step.StartPulse(0f, 1);
 				break;
 			case DialogLine.DialogPhase.waitForInput:
 				AdvanceOnTap(step);
-				break;
-			case DialogLine.DialogPhase.hide:
-				RemoveAssetPacksByName(null);
-				step.StartPulse(0f, 1);
 				break;
 			default:
 				step.StartPulse(0f, 1);
@@ -1428,8 +1433,8 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The player's avatar comes in from the left with the line's bubble and its choices, priced by the meta
-	/// before it; a tap or a choice moves on, and the avatar leaves.
+	/// The player's avatar comes in from the left with the line's bubble, emotion, sound and choices, priced by the
+	/// meta before it; a tap or a choice moves on, and the avatar leaves.
 	/// </summary>
 	private void PlayPlayerCharacterStep(ComponentWrapper step, DialogStep dialog)
 	{
@@ -1446,6 +1451,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				character.InitializeFromSaveData(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar(), SideAlignment.left, characterCanvasGroup);
 				character.AnimateAppearance(StoryAnimation.animationStoryAppearFromLeft);
 				character.ShowDialog(dialogPlayerCharacterPrefab, dialog, GetCachedItems(), 0, PopupAnimation.animationAppear);
+				character.SetEmotion(AssetAvatarComponent.ParseEnumValue13(dialog.SpeakerEmotion), AppearAnimation.appearDelayed, AssetAvatarComponent.ParseEnumValue13(dialog.PortraitEmotion));
+				AudioManager.Instance.PlaySfx(dialog.DialogText);
 				activeCharacters.Add(CreateDeletionEntry(dialog.Id, view));
 				EnableOffscreenRender();
 				step.StartPulse(0f, 1);
@@ -1567,7 +1574,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A chat line is posted in the open chat with its choices; it moves on after its posting time, at a tap
+	/// A chat line is posted in the open chat with its sound and choices; it moves on after its posting time, at a tap
 	/// where the chat waits for one, or by a choice, whose own message is posted before ink takes it.
 	/// </summary>
 	private void PlayChatMessageStep(ComponentWrapper step, StoryChoiceNode message)
@@ -1576,6 +1583,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			case StoryChoiceNode.DialogState.show:
 				step.StartPulse(FindCurrentChat().PushMessage(message, audioController), 1);
+				AudioManager.Instance.PlaySfx(message.Title);
 				if (message.choices.Count > 0)
 				{
 					message.Style = environmentController;
