@@ -105,7 +105,7 @@ public class ChapterPlayTests
             Input.Tap();
             Assert.True(Engine.RunUntil(() => ChoicesShown(2, PlayerChoiceButtons()), 60));
             Assert.Equal("Where to?", Object.FindObjectOfType<DialogPlayerCharacterManager>().textBody.text.TrimEnd());
-            Assert.Empty(Object.FindObjectsOfType<NonPlayerCharacterManager>());
+            Assert.Single(Object.FindObjectsOfType<NonPlayerCharacterManager>());
 
             PlayerChoiceButtons()[1].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The right road.", 30));
@@ -311,9 +311,9 @@ public class ChapterPlayTests
             Assert.True(Engine.RunUntil(() => anna.alpha >= 1f, 60));
             Assert.True(StoryChapter.One<TapToContinueManager>(5));
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<NonPlayerCharacterManager>().Length == 0, 30));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<NonPlayerCharacterManager>().Length == 0, 45));
             // The fade-out's time and delay pass before the chapter goes on to open the avatar editor.
-            Engine.RunFrames(45);
+            Engine.RunFrames(15);
             Assert.Null(AssetsManager.Instance.GetSceneAvatarManager(0));
             SceneAvatarManager editor = Editor();
             Engine.RunFrames(30);
@@ -435,6 +435,46 @@ public class ChapterPlayTests
             // An earlier chapter exported the coins (an int, type 0) to the story's save.
             save = Account.Current.GetStorySave2(StoryChapter.Story).Data;
             save.SetEventValue("coins0", "12");
+        });
+    }
+
+    // A character with faces speaks twice, sad with a sound, then smiling; then she fades out, and the narrator goes on.
+    static readonly string Emotions = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^Anna: The boat has gone. \",\"#\",\"^story7char1\",\"/#\",\"#\",\"^sadness\",\"/#\",\"#\",\"^" + StoryChapter.Sfx + "\",\"/#\",\"\\n\"," +
+        "\"^Anna: Another comes. \",\"#\",\"^story7char1\",\"/#\",\"#\",\"^smile\",\"/#\",\"\\n\"," +
+        "\"^$NPCFADEOUT time(2) delay(1)\",\"\\n\",\"^Narrator: Quiet. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\"");
+
+    // The character's face, once it shows in full.
+    static string Face(NonPlayerCharacterManager npc) => npc.faceImageCur.color.a >= 1f ? npc.faceImageCur.sprite?.name : null;
+
+    [Fact]
+    public void ACharacterStaysThroughHerLinesShowingEachLinesEmotionAndSoundAndFadesOutOverTheStepsTime()
+    {
+        StoryChapter.Play(Emotions, () =>
+        {
+            // Anna, as her pack holds her: a body and a neutral, a smiling and a sad face.
+            var anna = ScriptableObject.CreateInstance<AssetStoryNpc>();
+            (anna.id, anna.bodySprite) = ("story7char1", new Sprite { name = "anna" });
+            anna.emotions = new[] { EmotionType.neutral, EmotionType.smile, EmotionType.sadness }.Select(e => new AssetStoryNpcEmotionDesc { type = e, sprite = new Sprite { name = "anna" + e } }).ToList();
+            Object.FindObjectOfType<SceneStoryManager>().GetStoryNpcAssets().Add(anna);
+
+            Assert.True(StoryChapter.One<NonPlayerCharacterManager>(30));
+            NonPlayerCharacterManager npc = Object.FindObjectOfType<NonPlayerCharacterManager>();
+            Assert.True(Engine.RunUntil(() => Face(npc) == "annasadness", 60));
+            Assert.True(Playing(StoryChapter.Sfx));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Face(npc) == "annasmile", 60));
+            Assert.Same(npc, Assert.Single(Object.FindObjectsOfType<NonPlayerCharacterManager>()));
+
+            // The fade-out's two seconds: half way she is still there, fading; then she is removed.
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Engine.RunFrames(30);
+            Assert.InRange(npc.GetComponent<CanvasGroup>().alpha, 0.1f, 0.6f);
+            Assert.True(Engine.RunUntil(() => npc == null, 60));
+            Assert.True(Engine.RunUntil(() => Shown() == "Quiet.", 60));
         });
     }
 

@@ -128,8 +128,9 @@ public static class StoryChapter
     public static bool Loaded(SceneStoryManager story) =>
         (bool)typeof(SceneStoryManager).GetField("isStoryLoaded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(story);
 
-    // The chapter's sounds, as the audio container of its pack scene holds them: a music, an ambience, an effect.
-    public const string Music = "s7harbour", Ambience = "s7rain", Sfx = "s7door";
+    // The chapter's sounds, as the audio container of its pack scene holds them: a music, an ambience, an effect (whose name
+    // holds "sfx", as a line's sound tag does).
+    public const string Music = "s7harbour", Ambience = "s7rain", Sfx = "s7sfxdoor";
 
     static void Sounds()
     {
