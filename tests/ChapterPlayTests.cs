@@ -179,8 +179,10 @@ public class ChapterPlayTests
             ChoiceButtons()[0].onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Shown() == "The road.", 30));
 
-            // Opened again (its first chapter in play), the chapter goes on from the choice: the music and ambience of the
-            // save play again, and the line's untagged text is read as French again, so its English text shows.
+            // Put aside, which saves, and opened again (its first chapter in play), the chapter comes back on that line: the
+            // music and ambience of the save play again, and the line's untagged text is read as French again, so its English
+            // text shows.
+            Engine.SendApplicationPause(true);
             Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
             StoryChapter.Start();
             Assert.True(Engine.RunUntil(() => Shown() == "The road.", 60));
@@ -229,22 +231,41 @@ public class ChapterPlayTests
         return AssetsManager.Instance.GetSceneAvatarManager(0);
     }
 
+    // A narrator line, a choice meta that prices the first choice of the line after it at 4 diamonds ("low", the server's
+    // table) and leaves the second free, that line, then a branch line for each.
+    static readonly string Ford = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^Narrator: Night falls on the ford. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"^$CHOICEMETA type(text), id(s7id1,s7id2), cost(low,free)\",\"\\n\"," +
+        "\"^Narrator: The river runs high. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Pay the keeper\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Wade the shallows\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: The keeper rows you over. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\",{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: Cold water to the knees. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"end\",{\"#f\":5}]}");
+
     [Fact]
     public void AChapterLeftByTheBackButtonWhileItsChoicesShowComesBackWithThemAndGoesOn()
     {
-        PlayAfterLobby(Chapter, () =>
+        PlayAfterLobby(Ford, () =>
         {
             // Begun, as the server's start of a chapter marks it (a save of a chapter not begun is dropped as corrupt).
             Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
+            // Quit on a plain line (the game saves as it goes to the background), it reopens on that same line.
+            Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the ford.", 60));
+            Engine.SendApplicationPause(true);
+            StoryChapter.Start();
+            Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the ford.", 60));
             Assert.True(StoryChapter.One<TapToContinueManager>(60));
             Input.Tap();
-            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
+            Assert.True(Engine.RunUntil(() => Shown() == "The river runs high." && ChoicesShown(2, ChoiceButtons()), 90));
             BackToLobby();
 
+            // Left at the priced choice, it comes back with the line and both options, the first still priced.
             StoryChapter.Start();
-            Assert.True(Engine.RunUntil(() => Shown() == "Which road?" && ChoicesShown(2, ChoiceButtons()), 90));
-            ChoiceButtons()[0].onClick.Invoke();
-            Assert.True(Engine.RunUntil(() => Shown() == "The left road.", 30));
+            Assert.True(Engine.RunUntil(() => Shown() == "The river runs high." && ChoicesShown(2, ChoiceButtons()), 90));
+            Assert.NotNull(ChoiceButtons()[0].GetComponent<ChoicePremiumManager>());
+            ChoiceButtons()[1].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "Cold water to the knees.", 30));
         });
     }
 
@@ -474,6 +495,11 @@ public class ChapterPlayTests
             input.OnEndEdit();
             Assert.True(Engine.RunUntil(() => !story.saveCutsceneButton.gameObject.activeInHierarchy, 30));
             Assert.Single(Account.Current.Messages);
+            // The "saved" note shows beside the line and goes by itself.
+            Assert.True(StoryChapter.One<StoryNoteManager>(30));
+            Assert.Equal(HostRun.Text("savecutscenedone"), Object.FindObjectOfType<StoryNoteManager>().bodyText.text);
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<StoryNoteManager>().Length == 0, 300));
+            Assert.Equal("The harbour at night.", Shown());
 
             // The chat opens and closes at a tap; the item-tagged line after it is the player's.
             Input.Tap();

@@ -53,11 +53,11 @@ public static class LobbyScene
     public const string NewAccount = "{\"h\": 5, \"e\": 3}";
 
     // The server's tables: a new account's balances (`start`), the story ranking, the balance switch that shows the promo
-    // code button, three free save slots of a story and their product, a chapter's first reward (15 diamonds), one promo
-    // code, the daily rewards.
+    // code button, three free save slots of a story and their product, a chapter's first reward (15 diamonds), a choice's
+    // low price (4 diamonds), one promo code, the daily rewards.
     public static string ServerTables(string start = NewAccount) =>
         "{\"start\": " + start + ", \"rankings\": [{\"aind\": 2, \"cnt\": 7}], \"daily\": [{\"e\": 1, \"h\": 2}],"
-        + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}, {\"id\": \"ssfree\", \"v\": 3}, {\"id\": \"sssku\", \"v\": \"slots\"}, {\"id\": \"hcfc\", \"v\": 15}],"
+        + " \"generalBalance\": [{\"id\": \"epcb\", \"v\": 1}, {\"id\": \"ssfree\", \"v\": 3}, {\"id\": \"sssku\", \"v\": \"slots\"}, {\"id\": \"hcfc\", \"v\": 15}, {\"id\": \"lowc\", \"v\": 4}],"
         + " \"products\": [{\"pid\": \"slots\", \"t\": 0, \"dp\": \"2,99\", \"u\": \"Save slots\"}], \"promoCodes\": [{\"code\": \"GIFT10\", \"h\": 10, \"e\": 1}]}";
 
     // ---- runs ----

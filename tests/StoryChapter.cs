@@ -193,6 +193,9 @@ public static class StoryChapter
         m.dialogItemFoundPrefab = Fill(Prefab<DialogItemFoundManager>(prefabs, "dialogItemFound")).gameObject;
         m.statsPivot = Child<RectTransform>(root, "stats").gameObject;
         m.stat0Prefab = Fill(Prefab<StatPointManager>(prefabs, "stat0")).gameObject;
+        // The notes, which rise and fade in their pivot.
+        m.notesPivot = Child<RectTransform>(root, "notes").gameObject;
+        m.noteStoryPrefab = Fill(Prefab<StoryNoteManager>(prefabs, "note")).gameObject;
         // The save-cutscene button (its click is the manager's OnSaveCutsceneClick) and the hint text, hidden until used.
         m.saveCutsceneButton = Child<SaveCutsceneButtonManager>(root, "saveCutscene");
         m.saveCutsceneButton.gameObject.AddComponent<Button>().onClick.AddListener(m.OnSaveCutsceneClick);

@@ -815,15 +815,21 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Per frame: once the newest step is done and ink is not paused, ink's next line becomes a step; steps
-	/// queued by AddLine join the list once the frame's pulses have run; then the newest step plays the part of
-	/// its state, unless a delayed pulse is still on its way to it.
+	/// Per frame: once the newest step is done and ink is not paused, ink's next line becomes a step (a story
+	/// loaded at a line makes that line's step again first, with its choices); steps queued by AddLine join the
+	/// list once the frame's pulses have run; then each step plays the part of its state, unless it is done or a
+	/// delayed pulse is still on its way to it.
 	/// </summary>
 	private void UpdateStoryState()
 	{
 		if (gameSession.IsFinished() && !inkInterpretingIsPaused)
 		{
-			if (currentStory.canContinue)
+			if (gameSession.GetStepCount() == 0 && currentStory.currentText.Length > 0)
+			{
+				// A story loaded at a line (a new one has none): the line on screen is made again with its choices.
+				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
+			}
+			else if (currentStory.canContinue)
 			{
 				currentStory.Continue();
 				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
@@ -833,19 +839,17 @@ public partial class SceneStoryManager : MonoBehaviour
 				// Choices that no dialog line took follow a meta line: they are an extended choice panel.
 				gameSession.ApplyStoryLines(currentStory, ambientConfig == null, ambientConfig != null, true, true);
 			}
-			else if (currentStory.currentChoices.Count > 0 && gameSession.GetStepCount() == 0)
-			{
-				// A story loaded at its choices: the current line is made again with them.
-				gameSession.ApplyStoryLines(currentStory, false, false, true, true);
-			}
 		}
 		if (gameSession.HasAnyPendingSteps())
 		{
 			gameSession.MergeAllSteps();
 		}
-		if (gameSession.GetStepCount() > 0 && !gameSession.GetLastStep().IsDeferred() && !gameSession.GetLastStep().ComponentIsNullOrEnded())
+		for (int i = 0; i < gameSession.GetStepCount(); i++)
 		{
-			PlayStoryStep(gameSession.GetLastStep());
+			if (!gameSession.GetStep(i).IsDeferred() && !gameSession.GetStep(i).ComponentIsNullOrEnded())
+			{
+				PlayStoryStep(gameSession.GetStep(i));
+			}
 		}
 	}
 
