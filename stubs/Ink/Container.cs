@@ -11,7 +11,10 @@ namespace Ink.Runtime
     {
         public Container parent;
         public string path = "";
-        public bool countsVisits;
+        public int flags;
+        public bool countsVisits => (flags & 1) != 0;
+        public bool countsTurns => (flags & 2) != 0;
+        public bool countsAtStartOnly => (flags & 4) != 0;
         public readonly List<object> content = new List<object>();
         public readonly Dictionary<string, object> named = new Dictionary<string, object>();
 
@@ -45,7 +48,7 @@ namespace Ink.Runtime
         {
             foreach (JsonProperty p in obj.EnumerateObject())
             {
-                if (p.Name == "#f") countsVisits = (p.Value.GetInt32() & 1) != 0;
+                if (p.Name == "#f") flags = p.Value.GetInt32();
                 else if (p.Name == "#n") { if (parent != null) parent.named[p.Value.GetString()] = this; }
                 else named[p.Name] = Read(p.Value, story, this, Join(path, p.Name));
             }

@@ -1,6 +1,8 @@
 // Stand-in of the ink runtime: InkList, a list value held in the variable store (items as "Origin.item" with
-// their values, resolved against the story's list definitions); it runs no ink.
+// their values, resolved against the story's list definitions), printed and combined as ink's expressions do.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Ink.Runtime
@@ -20,6 +22,25 @@ namespace Ink.Runtime
         }
 
         internal void AddOrigin(string name) { if (!origins.Contains(name)) origins.Add(name); }
+
+        internal int Count => items.Count;
+
+        // As ink prints a list: its items' names in the order of their values.
+        public override string ToString() =>
+            string.Join(", ", items.OrderBy(kv => kv.Value).ThenBy(kv => kv.Key, StringComparer.Ordinal).Select(kv => kv.Key.Substring(kv.Key.IndexOf('.') + 1)));
+
+        // Ink's operators on two lists: union (+), without (-), holds every item of a list that is not empty (?, !?),
+        // the same items (==, !=).
+        internal object Operate(string op, InkList other)
+        {
+            if (op == "?" || op == "!?") return (items.Count > 0 && other.items.Count > 0 && other.items.Keys.All(items.ContainsKey)) == (op == "?");
+            if (op == "==" || op == "!=") return (items.Count == other.items.Count && other.items.Keys.All(items.ContainsKey)) == (op == "==");
+            if (op != "+" && op != "-") throw new StoryException("Operator " + op + " is not defined for lists");
+            var result = new InkList(story);
+            foreach (string origin in origins) result.AddOrigin(origin);
+            foreach (KeyValuePair<string, int> kv in op == "+" ? items.Concat(other.items) : items.Where(kv => !other.items.ContainsKey(kv.Key))) result.Set(kv.Key, kv.Value);
+            return result;
+        }
 
         public bool ContainsItemNamed(string itemName)
         {

@@ -1,8 +1,7 @@
 // Stand-in of the ink runtime: the story's flow. Continue() steps through the compiled containers from the current
 // position, writing text to the line and collecting its tags, evaluating expressions on a stack, following diverts,
 // tunnels and functions, and generating choices, until a line is complete or the flow stops (done, end, no more
-// content); ChooseChoiceIndex() goes on from the chosen choice. Threads, lists in expressions, external functions
-// and randomness are not read.
+// content); ChooseChoiceIndex() goes on from the chosen choice. Threads and external functions are not read.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,19 +18,26 @@ namespace Ink.Runtime
             public Container container;
             public int index;
             public FrameType type;
+            public bool evaluating;
+            // A function's text has begun: until then its newlines are dropped, and at its end its trailing ones are trimmed.
+            public bool printed;
             public readonly Dictionary<string, object> temps = new Dictionary<string, object>();
         }
 
         Container rootContainer;
         readonly List<Frame> frames = new List<Frame>();
         readonly Dictionary<string, int> visitCounts = new Dictionary<string, int>();
+        readonly Dictionary<string, int> turnIndices = new Dictionary<string, int>();
         readonly List<Choice> choices = new List<Choice>();
         int turnIndex;
         readonly List<object> evalStack = new List<object>();
         readonly List<StringBuilder> strings = new List<StringBuilder>();
         readonly List<string> tags = new List<string>();
         StringBuilder tag;
-        bool evaluating;
+        bool glued;
+        Random random = new Random();
+        // Each frame evaluates on its own, as in ink: a function called in an expression writes its text as content.
+        bool evaluating { get => Top.evaluating; set => Top.evaluating = value; }
         string text = "";
 
         public bool canContinue => Top.container != null;
@@ -46,20 +52,23 @@ namespace Ink.Runtime
             if (!canContinue) throw new StoryException("Can't continue - should check canContinue before calling Continue");
             choices.Clear();
             tags.Clear();
+            glued = false;
             var line = new StringBuilder();
-            bool lineEnded = false;
-            string atNewline = null;
+            string atNewline = null, lineAtNewline = null;
+            int tagsAtNewline = 0;
             while (canContinue)
             {
                 object obj = Current();
+                if (obj is Container inner) { Enter(inner); continue; }
+                if (Step(obj, line)) Next(line);
                 // After a line's newline the flow looks ahead (choices, diverts, logic); where the next line's text or
                 // tags begin, it goes back to the state at the newline, as ink does, so that logic runs again with
-                // what the game sets before the next line.
-                if (lineEnded && StartsOutput(obj)) { state.LoadJson(atNewline); break; }
-                if (obj is Container inner) { Enter(inner); continue; }
-                if (Step(obj, line)) Next();
-                if (!lineEnded && line.Length > 0 && line[line.Length - 1] == '\n' && line.ToString().Trim().Length > 0) { lineEnded = true; atNewline = state.ToJson(); }
-                else if (lineEnded && (line.Length == 0 || line[line.Length - 1] != '\n')) lineEnded = false;
+                // what the game sets before the next line. Glue or a function's end that takes the newline back
+                // drops that state.
+                string now = Clean(line.ToString());
+                if (atNewline != null && !now.StartsWith(lineAtNewline, StringComparison.Ordinal)) atNewline = null;
+                else if (atNewline != null && (tags.Count > tagsAtNewline || now.Substring(lineAtNewline.Length).Trim().Length > 0)) { state.LoadJson(atNewline); line.Clear().Append(lineAtNewline); break; }
+                if (atNewline == null && canContinue && now.EndsWith('\n')) { atNewline = state.ToJson(); lineAtNewline = now; tagsAtNewline = tags.Count; }
             }
             if (!canContinue) TakeInvisibleDefault();
             text = Clean(line.ToString());
@@ -72,7 +81,6 @@ namespace Ink.Runtime
             Choice choice = choices[choiceIdx];
             choices.Clear();
             turnIndex++;
-            frames.RemoveRange(1, frames.Count - 1);
             Enter(choice.target);
         }
 
@@ -80,13 +88,6 @@ namespace Ink.Runtime
         {
             Frame f = Top;
             return f.index < f.container.content.Count ? f.container.content[f.index] : null;
-        }
-
-        bool StartsOutput(object obj)
-        {
-            if (evaluating || strings.Count > 0 || tag != null) return false;
-            if (obj is string s) return s == "#" || (s.StartsWith("^") && s.Length > 1);
-            return obj is int || obj is float || obj is Tag;
         }
 
         // Runs one object; false when it moved the position itself.
@@ -99,7 +100,7 @@ namespace Ink.Runtime
                 case string s:
                     return Command(s, line);
                 case Divert d:
-                    return Follow(d);
+                    return Follow(d, line);
                 case ChoicePoint cp:
                     Offer(cp);
                     return true;
@@ -117,7 +118,7 @@ namespace Ink.Runtime
                     Push(Visits(Container.Resolve(Top.container, rootContainer, v.target) as Container));
                     return true;
                 case VariableWrite w:
-                    if (w.temporary) Top.temps[w.name] = Pop();
+                    if (w.temporary || Top.temps.ContainsKey(w.name)) Top.temps[w.name] = Pop();
                     else variablesState.Declare(w.name, Pop());
                     return true;
                 case Tag t:
@@ -138,10 +139,12 @@ namespace Ink.Runtime
             {
                 case "\n":
                     if (strings.Count > 0) strings[strings.Count - 1].Append('\n');
-                    else if (tag == null && line.ToString().Trim().Length > 0 && line[line.Length - 1] != '\n') line.Append('\n');
+                    // As in ink, none on a line without content or after a newline, after glue, or before a function's text.
+                    else if (tag == null && !glued && (Top.type != FrameType.Function || Top.printed) && (line.Length > 0 || tags.Count > 0) && !line.ToString().TrimEnd(' ', '\t').EndsWith('\n')) line.Append('\n');
                     return true;
                 case "<>":
                     TrimEnd(strings.Count > 0 ? strings[strings.Count - 1] : line);
+                    glued |= strings.Count == 0;
                     return true;
                 case "ev": evaluating = true; return true;
                 case "/ev": evaluating = false; return true;
@@ -164,10 +167,26 @@ namespace Ink.Runtime
                 case "void": Push(null); return true;
                 case "visit": Push(Math.Max(0, Visits(Top.container) - 1)); return true;
                 case "turn": Push(turnIndex); return true;
+                case "turns":
+                    Container since = Container.Resolve(Top.container, rootContainer, ((DivertTarget)Pop()).path) as Container;
+                    Push(since != null && turnIndices.TryGetValue(since.path, out int turn) ? turnIndex - turn : -1);
+                    return true;
+                case "choiceCnt": Push(choices.Count); return true;
+                case "rnd":
+                    int max = (int)Pop(), min = (int)Pop();
+                    Push(random.Next(min, max + 1));
+                    return true;
+                case "srnd": random = new Random((int)Pop()); Push(null); return true;
+                case "seq":
+                    // A shuffle: the number of its elements over its visit count, one of them at random.
+                    int elements = (int)Pop();
+                    Pop();
+                    Push(random.Next(elements));
+                    return true;
                 case "~ret":
                 case "->->":
                     if (frames.Count < 2) throw new StoryException("Found " + s + " with nothing to return to");
-                    frames.RemoveAt(frames.Count - 1);
+                    Return(line);
                     return false;
                 case "done":
                 case "end":
@@ -181,9 +200,16 @@ namespace Ink.Runtime
 
         void Write(string s, StringBuilder line)
         {
-            if (strings.Count > 0) strings[strings.Count - 1].Append(s);
-            else if (tag != null) tag.Append(s);
-            else line.Append(s);
+            if (tag != null) tag.Append(s);
+            else if (strings.Count > 0) strings[strings.Count - 1].Append(s);
+            else
+            {
+                line.Append(s);
+                if (s.Trim().Length == 0) return;
+                // Text ends glue and the start of the functions that print it.
+                glued = false;
+                for (int i = frames.Count - 1; frames[i].type == FrameType.Function; i--) frames[i].printed = true;
+            }
         }
 
         static void TrimEnd(StringBuilder sb)
@@ -191,7 +217,7 @@ namespace Ink.Runtime
             while (sb.Length > 0 && char.IsWhiteSpace(sb[sb.Length - 1]) && sb[sb.Length - 1] != ' ') sb.Length--;
         }
 
-        bool Follow(Divert d)
+        bool Follow(Divert d, StringBuilder line)
         {
             if (d.conditional && !Truthy(Pop())) return true;
             string path = d.target;
@@ -202,12 +228,13 @@ namespace Ink.Runtime
             }
             object found = Container.Resolve(Top.container, rootContainer, path);
             if (found == null) throw new StoryException("Divert target not found: " + path);
+            Container from = Top.container;
             if (d.pushes != FrameType.None)
             {
-                Next();
+                Next(line);
                 frames.Add(new Frame { type = d.pushes });
             }
-            if (found is Container c) Enter(c);
+            if (found is Container c) Enter(c, from);
             else
             {
                 // A path to an item inside a container: its container and index.
@@ -218,16 +245,35 @@ namespace Ink.Runtime
             return false;
         }
 
-        void Enter(Container c)
+        // Enters a container at its start and counts the visit. After a divert from `from`, ink counts each container
+        // newly entered: the target and those above it that do not hold `from`, and one that counts only at its start
+        // where the divert enters it there.
+        void Enter(Container c, Container from = null)
         {
             Top.container = c;
             Top.index = 0;
-            if (c.countsVisits) visitCounts[c.path] = Visits(c) + 1;
+            bool atStart = true;
+            for (Container child = null; c != null && (from == null ? child == null : !Holds(c, from) || c.countsAtStartOnly); child = c, c = c.parent)
+            {
+                atStart &= child == null || c.content.IndexOf(child) == 0;
+                if (!atStart && c.countsAtStartOnly) continue;
+                if (c.countsVisits) visitCounts[c.path] = Visits(c) + 1;
+                if (c.countsTurns) turnIndices[c.path] = turnIndex;
+            }
+        }
+
+        static bool Holds(Container c, Container inner) => inner != null && (inner == c || Holds(c, inner.parent));
+
+        // Leaves the top frame; a function that printed text ends it without its trailing whitespace, as ink trims it.
+        void Return(StringBuilder line)
+        {
+            if (Top.printed) while (line.Length > 0 && char.IsWhiteSpace(line[line.Length - 1])) line.Length--;
+            frames.RemoveAt(frames.Count - 1);
         }
 
         // Moves past the current object, leaving finished containers; a named container that ends, or the root,
         // ends the flow (a function frame returns).
-        void Next()
+        void Next(StringBuilder line)
         {
             Frame f = Top;
             f.index++;
@@ -239,7 +285,7 @@ namespace Ink.Runtime
                 {
                     if (f.type == FrameType.Function)
                     {
-                        frames.RemoveAt(frames.Count - 1);
+                        Return(line);
                         if (evaluating) Push(null);
                         return;
                     }
@@ -275,8 +321,18 @@ namespace Ink.Runtime
             for (int i = 0; i < choices.Count; i++) choices[i].index = i;
         }
 
-        // A temporary of the current frame, else a global; null when neither exists.
-        object Variable(string name) => Top.temps.TryGetValue(name, out object value) ? value : variablesState[name];
+        // A temporary of the current frame, else a global, else a list's item (by its name, alone or after its list's
+        // name) as a list of that item; null when none exists.
+        object Variable(string name) => Top.temps.TryGetValue(name, out object value) ? value : variablesState[name] ?? ListItem(name);
+
+        InkList ListItem(string name)
+        {
+            var list = new InkList(this);
+            foreach (KeyValuePair<string, Dictionary<string, int>> def in listDefinitions)
+                foreach (KeyValuePair<string, int> item in def.Value)
+                    if (name == item.Key || name == def.Key + "." + item.Key) list.Set(def.Key + "." + item.Key, item.Value);
+            return list.Count > 0 ? list : null;
+        }
 
         int Visits(Container c) => c != null && visitCounts.TryGetValue(c.path, out int n) ? n : 0;
 
@@ -291,7 +347,7 @@ namespace Ink.Runtime
         }
 
         static bool Truthy(object v) =>
-            v is bool b ? b : v is int i ? i != 0 : v is float f ? f != 0 : v is string s ? s.Length > 0 : v != null;
+            v is bool b ? b : v is int i ? i != 0 : v is float f ? f != 0 : v is string s ? s.Length > 0 : v is InkList l ? l.Count > 0 : v != null;
 
         static string Text(object v) =>
             v is float f ? f.ToString(CultureInfo.InvariantCulture) : v is bool b ? (b ? "true" : "false") : v == null ? "" : v.ToString();
@@ -305,7 +361,14 @@ namespace Ink.Runtime
                     object n = Pop();
                     Push(n is float nf ? (object)(-nf) : -(int)n);
                     return true;
-                case "+": case "-": case "*": case "/": case "%": case "==": case "!=":
+                case "LIST_COUNT": Push(((InkList)Pop()).Count); return true;
+                case "INT": Push((int)Convert.ToSingle(Pop(), CultureInfo.InvariantCulture)); return true;
+                case "FLOAT": Push(Convert.ToSingle(Pop(), CultureInfo.InvariantCulture)); return true;
+                case "FLOOR": case "CEILING":
+                    object x = Pop();
+                    Push(x is float xf ? (op == "FLOOR" ? MathF.Floor(xf) : MathF.Ceiling(xf)) : x);
+                    return true;
+                case "+": case "-": case "*": case "/": case "%": case "==": case "!=": case "?": case "!?": case "POW":
                 case "<": case ">": case "<=": case ">=": case "&&": case "||": case "MIN": case "MAX":
                     object b = Pop(), a = Pop();
                     Push(Binary(op, a, b));
@@ -318,6 +381,7 @@ namespace Ink.Runtime
         {
             if (op == "&&") return Truthy(a) && Truthy(b);
             if (op == "||") return Truthy(a) || Truthy(b);
+            if (a is InkList list) return list.Operate(op, (InkList)b);
             if (a is string || b is string)
             {
                 string x = Text(a), y = Text(b);
@@ -328,6 +392,7 @@ namespace Ink.Runtime
             }
             if (a is bool ab) a = ab ? 1 : 0;
             if (b is bool bb) b = bb ? 1 : 0;
+            if (op == "POW") return MathF.Pow(Convert.ToSingle(a, CultureInfo.InvariantCulture), Convert.ToSingle(b, CultureInfo.InvariantCulture));
             if (a is int i && b is int j) return Arithmetic(op, i, j);
             return Arithmetic(op, Convert.ToSingle(a, CultureInfo.InvariantCulture), Convert.ToSingle(b, CultureInfo.InvariantCulture));
         }
@@ -374,8 +439,9 @@ namespace Ink.Runtime
             return sb.ToString();
         }
 
-        // The position (every frame's container path and index, with its temporaries), visit counts, turn, the current
-        // line's text and tags and the choices on offer, written beside the variables.
+        // The position (every frame's container path and index, whether it evaluates, with its temporaries), visit counts,
+        // the turns of the visits, the turn, the current line's text and tags and the choices on offer, written beside the
+        // variables.
         internal void WriteFlow(Utf8JsonWriter w)
         {
             w.WriteStartArray("callstack");
@@ -384,6 +450,7 @@ namespace Ink.Runtime
                 w.WriteStartObject();
                 if (f.container != null) { w.WriteString("cPath", f.container.path); w.WriteNumber("idx", f.index); }
                 w.WriteNumber("type", (int)f.type);
+                w.WriteBoolean("exp", f.evaluating);
                 w.WritePropertyName("temp");
                 VariablesState.WriteValues(w, f.temps);
                 w.WriteEndObject();
@@ -406,6 +473,9 @@ namespace Ink.Runtime
             w.WriteStartObject("visitCounts");
             foreach (KeyValuePair<string, int> kv in visitCounts) w.WriteNumber(kv.Key, kv.Value);
             w.WriteEndObject();
+            w.WriteStartObject("turnIndices");
+            foreach (KeyValuePair<string, int> kv in turnIndices) w.WriteNumber(kv.Key, kv.Value);
+            w.WriteEndObject();
             w.WriteNumber("turnIdx", turnIndex);
         }
 
@@ -414,7 +484,7 @@ namespace Ink.Runtime
             frames.Clear();
             foreach (JsonElement f in root.GetProperty("callstack").EnumerateArray())
             {
-                var frame = new Frame { type = (FrameType)f.GetProperty("type").GetInt32() };
+                var frame = new Frame { type = (FrameType)f.GetProperty("type").GetInt32(), evaluating = f.GetProperty("exp").GetBoolean() };
                 if (f.TryGetProperty("cPath", out JsonElement path))
                 {
                     frame.container = Container.Resolve(null, rootContainer, path.GetString()) as Container;
@@ -432,6 +502,8 @@ namespace Ink.Runtime
             foreach (JsonElement t in root.GetProperty("currentTags").EnumerateArray()) tags.Add(t.GetString());
             visitCounts.Clear();
             foreach (JsonProperty v in root.GetProperty("visitCounts").EnumerateObject()) visitCounts[v.Name] = v.Value.GetInt32();
+            turnIndices.Clear();
+            foreach (JsonProperty t in root.GetProperty("turnIndices").EnumerateObject()) turnIndices[t.Name] = t.Value.GetInt32();
             turnIndex = root.GetProperty("turnIdx").GetInt32();
         }
     }
