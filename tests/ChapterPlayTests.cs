@@ -554,4 +554,47 @@ public class ChapterPlayTests
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
         }, LoadAvatarPack);
     }
+
+    // Compiled by the ink compiler (inkjs 2.4.0): the bag, a list of a lamp and a rope that holds nothing at first; a pier
+    // line that shuffles gulls and waves and shows the pier's count, whose tagged choice waits (back to the pier) and
+    // whose other choice walks on; the town's line that a function names and glue finishes; then, when the bag holds the
+    // lamp, a conditional divert to the choice of lighting it and its line, else a dark line and the end.
+    static readonly string CommonInk = """
+        {"inkVersion":21,"root":[["^$DEFAULTLANG lang(en)","\n",{"->":"pier"},["done",{"#n":"g-0"}],null],"done",
+        {"pier":[["^Narrator: ",["ev","visit",2,"seq","/ev","ev","du",0,"==","/ev",{"->":".^.s0","c":true},"ev",
+        "du",1,"==","/ev",{"->":".^.s1","c":true},"nop",{"s0":["pop","^Gulls",{"->":".^.^.17"},null],"s1":["pop",
+        "^Waves",{"->":".^.^.17"},null],"#f":5}],"^ at the pier, visit ","ev",{"CNT?":"pier"},"out","/ev","^. ",
+        "#","^narrator","/#","\n","ev","str","^Wait ","#","^slow","/#","/str","/ev",{"*":".^.c-0","flg":4},"ev",
+        "str","^Walk on","/str","/ev",{"*":".^.c-1","flg":4},{"c-0":["^ ",{"->":"pier"},"\n",null],"c-1":["^ ",
+        {"->":"town"},"\n",null]}],{"#f":1}],"town":["^Narrator: ","ev",{"f()":"sign"},"out","/ev","^ is ","<>",
+        "\n","^closed. ","#","^narrator","/#","\n","ev",{"VAR?":"bag"},{"VAR?":"lamp"},"?","/ev",[{"->":".^.b",
+        "c":true},{"b":["^ ",{"->":"town.lit"},{"->":"town.19"},null]}],"nop","\n","^Narrator: Too dark to go on. ",
+        "#","^narrator","/#","\n","end",{"lit":[["ev","str","^Light the lamp","/str","/ev",{"*":".^.c-0","flg":20},
+        {"c-0":["^ Narrator: The lamp shows the way. ","#","^narrator","/#","\n","end",{"#f":5}]}],null]}],"sign":["^The Old Anchor",
+        "\n",null],"global decl":["ev",{"list":{},"origins":["bag"]},{"VAR=":"bag"},"/ev","end",null]}],"listDefs":{"bag":{"lamp":1,
+        "rope":2}}}
+        """;
+
+    [Fact]
+    public void GlueAConditionalDivertATaggedChoiceAPrintingFunctionAListTheGameFillsALoopsCountAndAShufflePlayAsInkPlaysThem()
+    {
+        StoryChapter.Play(CommonInk, () =>
+        {
+            // The shuffle shows one of its words; a choice's tag is not in its text.
+            string[] pier = { "Gulls at the pier, visit 1.", "Waves at the pier, visit 1." };
+            Assert.True(Engine.RunUntil(() => pier.Contains(Shown()) && ChoicesShown(2, ChoiceButtons()), 60));
+            Assert.Equal(new[] { "Wait", "Walk on" }, ChoiceButtons().Select(b => b.GetComponent<ChoiceStandardManager>().choiceText.text));
+            // A knot that diverts to itself is not entered anew, so its count stays at one.
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<DialogNarratorManager>().Length == 2, 30));
+            Assert.True(Engine.RunUntil(() => pier.Contains(Shown()) && ChoicesShown(2, ChoiceButtons()), 60));
+
+            // The game puts the lamp in the bag; the town's line is one line, and the divert brings the lamp's choice to it.
+            StoryVariables.AddItemsToInkListFromZero("bag", "lamp");
+            ChoiceButtons()[1].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The Old Anchor is closed." && ChoicesShown(1, ChoiceButtons()), 60));
+            ChoiceButtons()[0].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "The lamp shows the way.", 30));
+        });
+    }
 }
