@@ -1164,12 +1164,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				// avatarConfig: the editor is open.
 				break;
 			case StoryStep3.StepKind.avatarLock:
-				Account.Current.GetActiveStory2(-1).Data.LockState = 1;
-				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
-				step.StartPulse(0f, 1);
-				break;
 			case StoryStep3.StepKind.avatarUnlock:
-				Account.Current.GetActiveStory2(-1).Data.LockState = 0;
+				Account.Current.GetActiveStory2(-1).Data.LockState = step.GetComponentStatus() == StoryStep3.StepKind.avatarLock ? 1 : 0;
 				SetAvatarInteractable(Account.Current.GetActiveStory2(-1).Data.LockState == 1 || Account.Current.GetActiveStory2(-1).Data.InkName.Length > 0);
 				step.StartPulse(0f, 1);
 				break;
@@ -1278,12 +1274,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.showHints:
-				// The save's hints flag: while it is on, the choices show their hint tags.
-				Account.Current.GetActiveStory2(-1).Data.ShotCount = 1;
-				step.StartPulse(0f, 1);
-				break;
 			case StoryStep3.StepKind.hideHints:
-				Account.Current.GetActiveStory2(-1).Data.ShotCount = 0;
+				// The save's hints flag: while it is on, the choices show their hint tags.
+				Account.Current.GetActiveStory2(-1).Data.ShotCount = step.GetComponentStatus() == StoryStep3.StepKind.showHints ? 1 : 0;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.hintShow:
