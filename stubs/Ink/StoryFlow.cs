@@ -1,7 +1,8 @@
 // Stand-in of the ink runtime: the story's flow. Continue() steps through the compiled containers from the current
 // position, writing text to the line and collecting its tags, evaluating expressions on a stack, following diverts,
 // tunnels and functions, and generating choices, until a line is complete or the flow stops (done, end, no more
-// content); ChooseChoiceIndex() goes on from the chosen choice. Threads and external functions are not read.
+// content); ChooseChoiceIndex() goes on from the chosen choice. Threads, external functions, READ_COUNT and the list
+// functions other than LIST_COUNT are not read.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
