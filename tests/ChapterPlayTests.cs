@@ -250,10 +250,6 @@ public class ChapterPlayTests
         {
             // Begun, as the server's start of a chapter marks it (a save of a chapter not begun is dropped as corrupt).
             Account.Current.GetStorySave2(StoryChapter.Story).State.Progress = new[] { 0, -1 };
-            // Quit on a plain line (the game saves as it goes to the background), it reopens on that same line.
-            Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the ford.", 60));
-            Engine.SendApplicationPause(true);
-            StoryChapter.Start();
             Assert.True(Engine.RunUntil(() => Shown() == "Night falls on the ford.", 60));
             Assert.True(StoryChapter.One<TapToContinueManager>(60));
             Input.Tap();

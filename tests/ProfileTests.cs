@@ -496,8 +496,7 @@ public class ProfileTests
             card.OnSendGiftClick();
             Engine.RunFrames(20);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
-            Engine.RunFrames(60);
-            Assert.Equal(HostRun.Text("socialrequestsharegr2"), ProfileScene.Popup().textBody.text);
+            Assert.True(Engine.RunUntil(() => ProfileScene.Popup()?.textBody.text == HostRun.Text("socialrequestsharegr2"), 60), log.ToString());
             Assert.Empty(Account.Current.CompletedChapters);
         });
 
@@ -511,8 +510,7 @@ public class ProfileTests
             PopupCardOptions card = LobbyUserInterface.Instance.popupCardOptions;
             Assert.True(Engine.RunUntil(() => card.gameObject.activeInHierarchy, 300), log.ToString());
             card.OnCollectGiftClick();
-            Engine.RunFrames(60);
-            Assert.Equal(HostRun.Text("socialgiftcollectinfodone1"), ProfileScene.Popup().textBody.text);
+            Assert.True(Engine.RunUntil(() => ProfileScene.Popup()?.textBody.text == HostRun.Text("socialgiftcollectinfodone1"), 60), log.ToString());
             Assert.Equal(new[] { 1 }, Account.Current.UnlockedChapters);
         });
     }
