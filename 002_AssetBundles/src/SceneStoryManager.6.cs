@@ -139,7 +139,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				if(_updateSaveBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/////////////////////////////////////////////////
 	private void InvokePlayerExtension(string _extension)
 	{
-		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetDefaultAvatar());
+		ViewEntry playerCharacter = FindCharacterByRecord(Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar());
 		if(playerCharacter != null)
 		{
 			playerCharacter.ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(_extension);
@@ -442,7 +442,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				if(_updateBackend)
 				{
-					Account.Current.GetSnapshot(-1).Data.GetDefaultAvatar().Components[(int)_assetType] = _storyAvatarID;
+					Account.Current.GetSnapshot(-1).Data.GetCurrentAvatar().Components[(int)_assetType] = _storyAvatarID;
 					return;
 				}
 			}
