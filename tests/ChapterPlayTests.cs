@@ -629,6 +629,42 @@ public class ChapterPlayTests
         }, LoadAvatarPack);
     }
 
+    // The avatar editor, then a one-to-many choice of the player before two choices, a branch line for each, then the
+    // chapter's end.
+    static readonly string OneToMany = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$AVATARSETUP\",\"\\n\"," +
+        "\"^$CHOICEMETAONETOMANY type(player), title(Where to now?), id(stay,leave)\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Stay\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Leave\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: You stay. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: You leave. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"g-0\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
+
+    [Fact]
+    public void AOneToManyChoiceOfThePlayerShowsHerInTheEditorsLookWithBothChoicesAndGoesOnWithThePick()
+    {
+        PlayAfterLobby(OneToMany, () =>
+        {
+            // The editor gives the player the next hair.
+            SceneAvatarManager editor = Editor();
+            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
+            editor.OnFilterHairClick();
+            editor.NextAssetOfComponentType();
+            editor.ApplyChanges();
+
+            // The panel shows its title, the player in the editor's look and both choices; the second goes on in its branch.
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<ChoiceExtendedOneToManyManager>()?.choiceTitle.text == "Where to now?", 60));
+            ChoiceExtendedOneToManyManager panel = Object.FindObjectOfType<ChoiceExtendedOneToManyManager>();
+            Assert.Equal("hair2", Hair(panel.characterPivot.transform));
+            Assert.True(Engine.RunUntil(() => ChoicesShown(2, panel.choicePivot.GetComponentsInChildren<Button>()), 60));
+            panel.choicePivot.GetComponentsInChildren<Button>()[1].onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Shown() == "You leave.", 60));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            StoryChapter.RatePopup();
+        }, LoadAvatarPack);
+    }
+
     // Compiled by the ink compiler (inkjs 2.4.0): the bag, a list of a lamp and a rope that holds nothing at first; a pier
     // line that shuffles gulls and waves and shows the pier's count, whose tagged choice waits (back to the pier) and
     // whose other choice walks on; the town's line that a function names and glue finishes; then, when the bag holds the

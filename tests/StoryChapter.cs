@@ -215,6 +215,15 @@ public static class StoryChapter
         extended.standardParticles.gameObject.AddComponent<AnimationScale>();
         extended.premiumParticles.gameObject.AddComponent<AnimationScale>();
         m.extendedChoicePrefab = extended.gameObject;
+        // The one-to-many choice panel, built as the extended one, which fades itself in and out.
+        m.extendedChoiceOneToManyPivot = Child<RectTransform>(root, "extendedChoicesOneToMany").gameObject;
+        ChoiceExtendedOneToManyManager oneToMany = Prefab<ChoiceExtendedOneToManyManager>(prefabs, "choiceExtendedOneToMany");
+        (oneToMany.choiceStandardPrefab, oneToMany.choicePremiumPrefab, oneToMany.premiumInfoPrefab) = (standard, premium, premiumInfo);
+        Fill(oneToMany).gameObject.AddComponent<AnimationCanvasGroupAlpha>();
+        oneToMany.storyItemPivot.AddComponent<AnimationTranslation>();
+        oneToMany.standardParticles.gameObject.AddComponent<AnimationScale>();
+        oneToMany.premiumParticles.gameObject.AddComponent<AnimationScale>();
+        m.extendedChoiceOneToManyPrefab = oneToMany.gameObject;
         root.SetActive(true);
         return m;
     }

@@ -424,7 +424,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             LayoutHelper.SetAnchor(playerObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
             playerObject.transform.SetParent(characterPivot.transform, false);
             playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
-            playerCharacterManager.InitializeFromSaveData(saveStateSync.Data.GetDefaultAvatar(), SideAlignment.center, null);
+            playerCharacterManager.InitializeFromSaveData(saveStateSync.Data.GetCurrentAvatar(), SideAlignment.center, null);
             playerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromLeft);
         }
         else if (step.Snapshot.Speaker == StoryStepChoice.ChoiceSpeaker.none) {
