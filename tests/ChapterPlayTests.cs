@@ -562,10 +562,11 @@ public class ChapterPlayTests
         });
     }
 
-    // The avatar editor, then an extended choice of the player's emotion, a branch line for each, then one of her clothes,
-    // a branch line for each, then the chapter's end.
+    // The avatar editor, then the player's nickname read into the chapter's variable with the player shown, then an extended
+    // choice of her emotion, a branch line for each, then one of her clothes, a branch line for each, then the chapter's end.
     static readonly string ExtendedChoices = StoryChapter.Ink(
         "\"^$DEFAULTLANG lang(en)\",\"\\n\",\"^$AVATARSETUP\",\"\\n\"," +
+        "\"^$READINPUT var(nick), title(What do sailors call you?), placeholder(Wren), show(player)\",\"\\n\"," +
         "\"^$CHOICEMETA type(emotion), asset(smile,sadness), title(How do you feel?)\",\"\\n\"," +
         "\"ev\",\"str\",\"^Glad\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
         "\"ev\",\"str\",\"^Sad\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
@@ -576,7 +577,7 @@ public class ChapterPlayTests
         "\"ev\",\"str\",\"^Dress\",\"/str\",\"/ev\",{\"*\":\".^.c-3\",\"flg\":20}," +
         "{\"c-2\":[\"^Narrator: The coat. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0.g-1\"},{\"#f\":5}]," +
         "\"c-3\":[\"^Narrator: The dress. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0.g-1\"},{\"#f\":5}]," +
-        "\"g-1\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}]}");
+        "\"g-1\":[\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}]}", "\"str\",\"^\",\"/str\",{\"VAR=\":\"nick\"},");
 
     // The open extended choice panel, once it shows its first option.
     static ChoiceExtendedManager Panel(string title)
@@ -601,6 +602,14 @@ public class ChapterPlayTests
             editor.OnFilterHairClick();
             editor.NextAssetOfComponentType();
             editor.ApplyChanges();
+
+            // The read-input dialog shows the player in the editor's look; the answer lets the chapter go on.
+            Assert.True(StoryChapter.One<DialogReadInputManager>(60));
+            DialogReadInputManager input = Object.FindObjectOfType<DialogReadInputManager>();
+            Assert.Equal("What do sailors call you?", input.textTitle.text);
+            Assert.Equal("hair2", Hair(input));
+            input.textInput.text = "Gull";
+            input.OnEndEdit();
 
             // Each option is previewed on the player, in the editor's look, as the panel's next button brings it up; the pick
             // goes on in its branch.

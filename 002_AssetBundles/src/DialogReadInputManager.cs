@@ -165,7 +165,7 @@ public class DialogReadInputManager : MonoBehaviour
                 LayoutHelper.ForceAnchor(pcmanager.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
                 pcmanager.transform.SetParent(characterPivot.transform, false);
                 playerCharacterManager = pcmanager.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeFromSaveData(gameSaveData.Data.GetDefaultAvatar(), SideAlignment.center, null);
+                playerCharacterManager.InitializeFromSaveData(gameSaveData.Data.GetCurrentAvatar(), SideAlignment.center, null);
                 playerCharacterManager.AnimateAppearance(StoryAnimation.animationChoiceMetaAppearFromLeft);
             }
             else
