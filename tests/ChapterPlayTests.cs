@@ -153,6 +153,32 @@ public class ChapterPlayTests
         Assert.Contains("premiumChoice", text);
     }
 
+    // A choice meta that times the line after it (4 seconds), that line with two choices, a branch line each, a last
+    // line, then the chapter's end.
+    static readonly string TimedChoice = StoryChapter.Ink(
+        "\"^$DEFAULTLANG lang(en)\",\"\\n\"," +
+        "\"^$CHOICEMETA timer(4)\",\"\\n\"," +
+        "\"^Narrator: The ferry horn sounds. \",\"#\",\"^narrator\",\"/#\",\"\\n\"," +
+        "\"ev\",\"str\",\"^Run for it\",\"/str\",\"/ev\",{\"*\":\".^.c-0\",\"flg\":20}," +
+        "\"ev\",\"str\",\"^Let it go\",\"/str\",\"/ev\",{\"*\":\".^.c-1\",\"flg\":20}," +
+        "{\"c-0\":[\"^Narrator: You run for the ferry. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"c-1\":[\"^Narrator: You stay on the pier. \",\"#\",\"^narrator\",\"/#\",\"\\n\",{\"->\":\"0.g-0\"},{\"#f\":5}]," +
+        "\"g-0\":[\"^Narrator: The ferry leaves. \",\"#\",\"^narrator\",\"/#\",\"\\n\",\"^$CHAPTEND id(1)\",\"\\n\",\"end\",null]}");
+
+    [Fact]
+    public void ANarratorLinesTimedChoiceLeftAloneTakesTheFirstChoiceOnceItsTimeRunsOutAndATapThenGoesOn()
+    {
+        StoryChapter.Play(TimedChoice, () =>
+        {
+            Assert.True(Engine.RunUntil(() => Shown() == "The ferry horn sounds." && ChoicesShown(2, ChoiceButtons()), 60));
+            // Its 4 seconds and the first choice's half-second flash, at 30 frames a second.
+            Assert.True(Engine.RunUntil(() => Shown() == "You run for the ferry.", 150));
+            Assert.True(StoryChapter.One<TapToContinueManager>(5));
+            Input.Tap();
+            Assert.True(Engine.RunUntil(() => Shown() == "The ferry leaves.", 30));
+        });
+    }
+
     // The chapter's language (French, English beside it), its music, ambience and an effect, then a line with a choice;
     // the branch's first line in both languages, the music stops, and a last line.
     static readonly string Sounds = StoryChapter.Ink(

@@ -176,6 +176,8 @@ public static class StoryChapter
             return dialog.gameObject;
         }
         m.dialogNarratorPrefab = Dialog<DialogNarratorManager>("dialogNarrator");
+        // The narrator dialog's timer fades out when its time runs out.
+        m.dialogNarratorPrefab.GetComponent<DialogNarratorManager>().timerParent.AddComponent<AnimationCanvasGroupAlpha>();
         m.dialogNonPlayerCharacterPrefab = Dialog<DialogNonPlayerCharacterManager>("dialogNonPlayerCharacter");
         m.dialogPlayerCharacterPrefab = Dialog<DialogPlayerCharacterManager>("dialogPlayerCharacter");
         // The characters: the assets manager's prefabs, shown in their pivots.

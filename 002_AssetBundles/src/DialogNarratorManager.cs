@@ -500,11 +500,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                 }
             }
 
-            // On timeout the reveal routine is started, and the UI is frozen through
+            // On timeout the auto-choice routine is started, and the UI is frozen through
             // CommonUserInterface. Both need the step index to be negative.
             if (countdownTimer.TryConsumeFlagE() && dialogState.GetStepIndex() < 0)
             {
-                StartCoroutine(CreateRevealRoutine());
+                StartCoroutine(AutoChoiceTimeoutEnumerator());
                 CommonUserInterface.Instance.FreezeUX();
             }
         }
