@@ -257,6 +257,17 @@ public class ChapterPlayTests
         return AssetsManager.Instance.GetSceneAvatarManager(0);
     }
 
+    // The editor, once it shows, gives the player the next hair (hair2) and applies it.
+    static SceneAvatarManager ApplyTheNextHair()
+    {
+        SceneAvatarManager editor = Editor();
+        Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
+        editor.OnFilterHairClick();
+        editor.NextAssetOfComponentType();
+        editor.ApplyChanges();
+        return editor;
+    }
+
     // A narrator line, a choice meta that prices the first choice of the line after it at 4 diamonds ("low", the server's
     // table) and leaves the second free, that line, then a branch line for each.
     static readonly string Ford = StoryChapter.Ink(
@@ -308,11 +319,7 @@ public class ChapterPlayTests
             // The header's avatar button opens the editor; the next hair, applied, is the story player's and the save's.
             SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
             story.OnAvatarClick();
-            SceneAvatarManager editor = Editor();
-            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
-            editor.OnFilterHairClick();
-            editor.NextAssetOfComponentType();
-            editor.ApplyChanges();
+            SceneAvatarManager editor = ApplyTheNextHair();
             Assert.True(Engine.RunUntil(() => !editor.gameObject.activeInHierarchy, 300));
             Assert.True(Engine.RunUntil(() => Hair(story.playerCharacterPivot.transform) == "hair2", 30));
             Assert.Equal("hair2", Account.Current.GetStorySave2(StoryChapter.Story).Data.GetCurrentAvatar().Components[(int)AvatarPart.hair]);
@@ -623,11 +630,7 @@ public class ChapterPlayTests
         PlayAfterLobby(ExtendedChoices, () =>
         {
             // The editor gives the player the next hair.
-            SceneAvatarManager editor = Editor();
-            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
-            editor.OnFilterHairClick();
-            editor.NextAssetOfComponentType();
-            editor.ApplyChanges();
+            ApplyTheNextHair();
 
             // The read-input dialog shows the player in the editor's look; the answer lets the chapter go on.
             Assert.True(StoryChapter.One<DialogReadInputManager>(60));
@@ -681,11 +684,7 @@ public class ChapterPlayTests
         PlayAfterLobby(OneToMany, () =>
         {
             // The editor gives the player the next hair.
-            SceneAvatarManager editor = Editor();
-            Assert.True(Engine.RunUntil(() => Hair(editor) == "hair1", 30));
-            editor.OnFilterHairClick();
-            editor.NextAssetOfComponentType();
-            editor.ApplyChanges();
+            ApplyTheNextHair();
 
             // The panel shows its title, the player in the editor's look and both choices; the second goes on in its branch.
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<ChoiceExtendedOneToManyManager>()?.choiceTitle.text == "Where to now?", 60));
