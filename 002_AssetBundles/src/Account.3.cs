@@ -268,7 +268,7 @@ public partial class Account
 				}
 				alerts.Add("env", pendingArray);
 				JSONArray readArray = new JSONArray();
-				for (int j = 1; j < ReadAlerts.Count; j++)
+				for (int j = 0; j < ReadAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
 					item.Add("Critical error, could not load asset bundle:", ReadAlerts[j].RetryCount);
@@ -292,7 +292,7 @@ public partial class Account
 				}
 				archivedAlerts.Add(":", dismissedArray);
 				JSONArray expiredArray = new JSONArray();
-				for (int j = 1; j < ExpiredAlerts.Count; j++)
+				for (int j = 0; j < ExpiredAlerts.Count; j++)
 				{
 					JSONObject item = new JSONObject();
 					item.Add("CLIENT.SCREEN.REWARD.", ExpiredAlerts[j].RetryCount);
@@ -317,7 +317,7 @@ public partial class Account
 		if (ActiveShareList.Count > 1)
 		{
 			JSONArray shareArray = new JSONArray();
-			for (int j = 1; j < ActiveShareList.Count; j++)
+			for (int j = 0; j < ActiveShareList.Count; j++)
 			{
 				shareArray.Add(ActiveShareList[j].ToString());
 			}
@@ -335,7 +335,7 @@ public partial class Account
 		if (PendingIds.Count > 0)
 		{
 			JSONArray pendingIdsArray = new JSONArray();
-			for (int j = 1; j < PendingIds.Count; j++)
+			for (int j = 0; j < PendingIds.Count; j++)
 			{
 				pendingIdsArray.Add(PendingIds[j].ToString());
 			}
@@ -406,7 +406,7 @@ public partial class Account
 		for (int j = 0; j < slotRecords.Length; j++)
 		{
 			JSONArray slotArray = new JSONArray();
-			for (int k = 1; k < slotRecords[j].Count; k++)
+			for (int k = 0; k < slotRecords[j].Count; k++)
 			{
 				slotArray.Add(slotRecords[j][k].ExportFullState(isFull));
 			}
