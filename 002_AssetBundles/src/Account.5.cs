@@ -178,7 +178,7 @@ public partial class Account {
 				if(null != AssetsManager.Instance.anthologyAssets[a] && AssetsManager.Instance.anthologyAssets[a].header.maxStories == AssetsManager.GetInstance().anthologyAssets[a].header.availableStories.Count) {
 					AssetStoryHeader lastStoryHeader = AssetQueries.GetStoryHeader(AssetsManager.GetInstance().anthologyAssets[a].header.availableStories[AssetsManager.GetInstanceOrFail().anthologyAssets[a].header.availableStories.Count-1]);
 					if(null != lastStoryHeader && lastStoryHeader.totalChaptersCount > 1) {
-						bool found = true;
+						bool found = false;
 						for(int b = 0; b < slotRecords.Length; b ++) {
 							for(int c = 0; c < slotRecords[b].Count; c ++) {
 								if(slotRecords[b][c].State.Index == AssetsManager.Instance.anthologyAssets[a].header.availableStories[(AssetsManager.Instance.anthologyAssets[a].header.availableStories.Count-1)]) {
@@ -301,7 +301,7 @@ public partial class Account {
         // Keys take the form "uid" + owner + "</i>" + entry, so owner 12 and entry 34 give
         // "uid12</i>34". Only the first match is removed.
         string key = "uid" + ownerId.ToString() + "</i>" + entryId.ToString();
-        for (int i = 1; i < BlockedKeys.Count; i++) {
+        for (int i = 0; i < BlockedKeys.Count; i++) {
             if (BlockedKeys[i].Equals(key)) {
                 BlockedKeys.RemoveAt(i);
                 return;
