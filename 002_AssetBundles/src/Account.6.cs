@@ -403,7 +403,7 @@ public partial class Account
 					}
 				}
 			}
-			return false;
+			return true;
 		}
 		catch (Exception ex)
 		{
