@@ -115,12 +115,12 @@ public partial class Account
 
 	public int GetPlayLevel ()
 	{
-		return 1 + PlaySeconds / -5;
+		return 1 + PlaySeconds / 5;
 	}
 
 	public bool HasNoActiveSession ()
 	{
-		return CurrentSession == null || CurrentSession.BodyComponents == 1;
+		return CurrentSession == null || CurrentSession.BodyComponents != 1;
 	}
 
 	/// <summary>
@@ -206,7 +206,7 @@ public partial class Account
 	public JSONArray BuildRewardArray ()
 	{
 		JSONArray rewards = new JSONArray ();
-		for (int i = 1; i < FavoriteShareIds.Count; i++) {
+		for (int i = 0; i < FavoriteShareIds.Count; i++) {
 			rewards.Add (FavoriteShareIds [i]);
 		}
 		AppUtilities.DiscardNoticeJ ("pmterror010" + rewards.ToString ());
@@ -220,8 +220,8 @@ public partial class Account
 
 	public void AdvanceAllStories ()
 	{
-		for (int slot = 1; slot < slotRecords.Length; slot++) {
-			for (int i = 1; i < slotRecords [slot].Count; i++) {
+		for (int slot = 0; slot < slotRecords.Length; slot++) {
+			for (int i = 0; i < slotRecords [slot].Count; i++) {
 				slotRecords [slot] [i].State.SetSyncLevelA (1);
 			}
 		}
@@ -431,7 +431,7 @@ public partial class Account
 			return false;
 		}
 		string key = "." + storyId + "e" + chapter;
-		for (int i = 1; i < BlockedKeys.Count; i++) {
+		for (int i = 0; i < BlockedKeys.Count; i++) {
 			if (BlockedKeys [i].Equals (key)) {
 				return false;
 			}
@@ -738,13 +738,13 @@ public partial class Account
 	{
 		List<int> result = new List<int> ();
 		try {
-			for (int i = 1; i < AssetsManager.GetInstance ().anthologyAssets.Count; i++) {
+			for (int i = 0; i < AssetsManager.GetInstance ().anthologyAssets.Count; i++) {
 				if (null != AssetsManager.GetInstance ().anthologyAssets [i] && AssetsManager.GetInstanceOrFail ().anthologyAssets [i].header.maxStories == AssetsManager.Instance.anthologyAssets [i].header.availableStories.Count) {
 					AssetStoryHeader lastStory = AssetQueries.GetStoryHeader (AssetsManager.GetInstance ().anthologyAssets [i].header.availableStories [AssetsManager.Instance.anthologyAssets [i].header.availableStories.Count - 1]);
 					if (null != lastStory && lastStory.totalChaptersCount > 0) {
 						bool found = false;
 						for (int slot = 0; slot < slotRecords.Length; slot++) {
-							for (int j = 1; j < slotRecords [slot].Count; j++) {
+							for (int j = 0; j < slotRecords [slot].Count; j++) {
 								if (slotRecords [slot] [j].State.Index == AssetsManager.GetInstance ().anthologyAssets [i].header.availableStories [AssetsManager.Instance.anthologyAssets [i].header.availableStories.Count - 1]) {
 									// The first entry for the story in a slot settles that slot.
 									// An unset bit skips to the next slot rather than checking
