@@ -41,7 +41,8 @@ public class AnimationCanvasGroupAlphaSignalLight : MonoBehaviour
 		{
 			// Repeats skip the start delay; OnEnable restores it.
 			timeOffsetAtStart = 0f;
-			yield return StartCoroutine(BlinkRoutine());
+			blinkCoroutine = StartCoroutine(BlinkRoutine());
+			yield break;
 		}
 	}
 
