@@ -72,7 +72,7 @@ public class AreaEFTests
         Assert.Equal("$+150", text.text);      // stops at the target
 
         inc.Increment(-20, 0f);                // the bare number is kept, so it adds on from 150
-        Assert.Equal("130", text.text);
+        Assert.Equal("$+130", text.text);      // shown with the same prefix and sign
     }
 
     [Fact]

@@ -139,6 +139,7 @@ public class AnimationTextIncrement : MonoBehaviour
             StopCoroutine(_incrementRoutine);
             _incrementRoutine = null;
         }
+        _canAnimate = false;
     }
 
     private void InitTextMeshProUGUI()
@@ -188,7 +189,7 @@ public class AnimationTextIncrement : MonoBehaviour
 
             _currentAmount = curAm.ToString();
 
-            _amountText.SetText(_currentAmount);
+            _amountText.SetText(prefix + (showSign && curAm > 0 ? "+" : "") + _currentAmount + suffix);
         }
         else
         {
@@ -217,7 +218,7 @@ public class AnimationTextIncrement : MonoBehaviour
         {
             _currentAmount = amount.ToString();
 
-            _amountText.SetText(_currentAmount);
+            _amountText.SetText(prefix + (showSign && amount > 0 ? "+" : "") + _currentAmount + suffix);
         }
         else
         {
