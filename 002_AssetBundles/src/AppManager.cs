@@ -104,6 +104,7 @@ public class AppManager : MonoBehaviour
 			// Keeps number formatting independent of the device locale. A failure is only logged
 			// and start-up continues.
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		}
 		catch (Exception e)
 		{
