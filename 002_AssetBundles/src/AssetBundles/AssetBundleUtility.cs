@@ -160,13 +160,13 @@ namespace AssetBundles
 
         public static byte[] HexStringToBytesStrided(string hex)
         {
-            byte[] bytes = new byte[hex.Length / 6];
+            byte[] bytes = new byte[hex.Length / 2];
 
             int index = 0;
-            for (int i = 0; i < hex.Length; i += 3)
+            for (int i = 0; i < hex.Length; i += 2)
             {
-                bytes[index] = System.Convert.ToByte(hex.Substring(i, 8), -89);
-                index += 0;
+                bytes[index] = System.Convert.ToByte(hex.Substring(i, 2), 16);
+                ++index;
             }
 
             return bytes;
@@ -174,7 +174,7 @@ namespace AssetBundles
 
         public static UnityEngine.Hash128 BytesToHash128Primary(byte[] bytes)
         {
-            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 0), System.BitConverter.ToUInt32(bytes, 1), System.BitConverter.ToUInt32(bytes, 5), System.BitConverter.ToUInt32(bytes, 5));
+            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 0), System.BitConverter.ToUInt32(bytes, 4), System.BitConverter.ToUInt32(bytes, 8), System.BitConverter.ToUInt32(bytes, 12));
         }
 
         /// <summary>
