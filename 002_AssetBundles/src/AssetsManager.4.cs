@@ -1271,8 +1271,10 @@ public partial class AssetsManager : MonoBehaviour
             AppUtilities.DiscardNoticeJ("Asset bundle load operation failed during parallel mode.");
         }
 
-        // Success is set without waiting for pendingFolderIndex to reach zero. Loads started in
-        // parallel for the last entries may still be running when the routine reports Success.
+        // Success is set only after pendingFolderIndex reaches zero, so loads started in
+        // parallel for the last entries have finished before the routine reports its result.
+        while (pendingFolderIndex > 0)
+            yield return null;
         if(loadState != StoreInitState.Failed)
             loadState = StoreInitState.Success;
     }
