@@ -36,11 +36,11 @@ public class AvatarState: System.Object  {
 
     public  bool DiffersFrom(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool DiffersFromState(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     /// <summary>
     /// True only when Mode, Index and Revision are all equal. other must not be null, because
@@ -52,7 +52,7 @@ public class AvatarState: System.Object  {
 
     public  bool DiffersFromIdentity(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     /// <summary>
     /// This is the same test as IsSameAs. MatchesState, MatchesIdentity, EqualsState,
@@ -65,7 +65,7 @@ public class AvatarState: System.Object  {
 
     public  bool IsDifferentFrom(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool MatchesState(AvatarState other) =>  other.Mode == Mode &&
                other.Index == Index &&
@@ -77,7 +77,7 @@ public class AvatarState: System.Object  {
 
     public  bool HasChanged(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool EqualsState(AvatarState other) =>  other.Mode == Mode &&
                other.Index == Index &&
@@ -89,15 +89,15 @@ public class AvatarState: System.Object  {
 
     public  bool HasChangedState(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool IsChangedFrom(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool ChangedSince(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;
+               other.Revision != Revision;
 
     public  bool HasSameValues(AvatarState other) =>  other.Mode == Mode &&
                other.Index == Index &&
@@ -105,5 +105,5 @@ public class AvatarState: System.Object  {
 
     public  bool IsNotEqualTo(AvatarState other) =>  other.Mode != Mode ||
                other.Index != Index ||
-               other.Revision == Revision;   
+               other.Revision != Revision;   
 }
