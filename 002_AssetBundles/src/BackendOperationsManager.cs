@@ -374,6 +374,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 			} catch (System.Exception e_) {
 				jsonObject = new JSONObject();
 				AppUtilities.LogExceptionWithPrefix(e_);
+				EventDispatcher.Instance.Dispatch(_onExceptionEvent, 0.0f);
+				return;
 			}
 		}
 
