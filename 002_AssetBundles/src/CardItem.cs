@@ -31,6 +31,7 @@ public class CardItem : MonoBehaviour
     private bool _isUnlockEventActive;
     private bool _isNews;
     private bool _isEventTimeless;
+    private UnityAction _focusCall;
 
     private void OnOpenPopUpClicked()
     {
@@ -90,10 +91,13 @@ public class CardItem : MonoBehaviour
             }
         }
         logo.rectTransform.anchoredPosition = new Vector2(aec.logoOffsetX + customX, aec.logoOffsetY + customY);
-        logo.rectTransform.localScale *= aec.logoScaleFactor;
+        logo.rectTransform.localScale = Vector3.one * aec.logoScaleFactor;
 
         // An empty Suffix makes the button run the caller's action. Otherwise the button opens the
         // link held in Suffix as Base64 text.
+        openFocusButton.onClick.RemoveListener(OnOpenFocusButtonClicked);
+        if (_focusCall != null) openFocusButton.onClick.RemoveListener(_focusCall);
+        _focusCall = theCall;
         if (assetLiveEventInfoBridge.Suffix.Length == 0)
         {
             openFocusButton.onClick.AddListener(theCall);
@@ -103,10 +107,11 @@ public class CardItem : MonoBehaviour
             openFocusButton.onClick.AddListener(OnOpenFocusButtonClicked);
         }
 
+        openPopUpButton.onClick.RemoveListener(OnOpenPopUpClicked);
         openPopUpButton.onClick.AddListener(OnOpenPopUpClicked);
 
 
-        if(null != liveEventLocked){liveEventLocked.onClick.AddListener(OnLiveEventLockedClicked);}
+        if(null != liveEventLocked){liveEventLocked.onClick.RemoveListener(OnLiveEventLockedClicked); liveEventLocked.onClick.AddListener(OnLiveEventLockedClicked);}
 
         // This call needs index and assetLiveEventInfoBridge already set, so it comes after them.
         OnLanguageChange();
@@ -300,7 +305,8 @@ public class CardItem : MonoBehaviour
 
         openPopUpButton.gameObject.SetActive(false);
         openFocusButton.gameObject.SetActive(true);
-        tagTimerCurrentValue.gameObject.SetActive(true);
+        _isNews = assetLiveEventInfoBridge.Kind == LiveEventReward.liveEventMessage;
+        tagTimerCurrentValue.gameObject.SetActive(!_isNews);
     }
 
     private void ShowEventSoonPopup()
