@@ -20,7 +20,7 @@ public class CompletableStep : StoryStep3
 	{
 		if (!IsDone())
 		{
-			phase += steps;
+			phase = (StepPhase)System.Math.Min((int)phase + steps, (int)StepPhase.done);
 		}
 	}
 
