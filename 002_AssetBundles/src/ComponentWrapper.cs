@@ -653,13 +653,11 @@ public class ComponentWrapper
 				// The pending pulse is faded before its advance is requested and before the
 				// reference is dropped.
 				pendingPulse.FadeSound1();
-				// pendingPulse is still set at this point, so StartPulse appends this advance to
-				// queuedPulses with zero delay instead of running it. It runs on a later call,
-				// after any requests queued earlier. Clearing pendingPulse before this call would
-				// run it here instead.
-				StartPulse(0f, pendingPulse.LoopCount);
-				// Clearing after StartPulse lets the next call drain the queue.
+				int loopCount = pendingPulse.LoopCount;
+				// Cleared before StartPulse so that this advance runs now, ahead of any requests
+				// queued behind it, and the next call drains the queue.
 				pendingPulse = null;
+				StartPulse(0f, loopCount);
 			}
 		}
 		else if (queuedPulses.Count > 0)
