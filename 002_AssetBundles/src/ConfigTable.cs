@@ -152,7 +152,7 @@ public class ConfigTable
         List<int> result = new List<int>();
         if (IsRowSourceSet())
         {
-            for (int i = 1; i < rows.Count; i++)
+            for (int i = 0; i < rows.Count; i++)
             {
                 JSONObject row = rows[i].AsObject;
                 if (!AppManager.Instance.UpdateAvailable(row["onThemeChange"].AsInt)
@@ -210,7 +210,7 @@ public class ConfigTable
         List<int> result = new List<int>();
         if (HasRowsActive())
         {
-            for (int i = 1; i < rows.Count; i++)
+            for (int i = 0; i < rows.Count; i++)
             {
                 JSONObject row = rows[i].AsObject;
                 if (!AppManager.Instance.UnsupportedRevision(row["ember"].AsInt) 
