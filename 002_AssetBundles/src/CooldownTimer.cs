@@ -57,7 +57,7 @@ public class CooldownTimer
 
     public static void ReleaseTimer(CooldownTimer _timer)
     {
-        if (_timer != null && _timers != null && _timer._index >= 0)
+        if (_timer != null && _timers != null && _timer._index >= 0 && _timers[_timer._index] == _timer)
         {
             _timers[_timer._index] = null;
             // A released timer keeps index -1, so releasing it again does nothing.

@@ -93,7 +93,7 @@ public class PooledTimer {
       
     public static void Release(PooledTimer timer) 
     { 
-        if (timer != null && pool != null && timer.slotIndex >= 0) 
+        if (timer != null && pool != null && timer.slotIndex >= 0 && pool[timer.slotIndex] == timer) 
         { 
             // Only the slot is emptied, so the caller's reference stays usable.
             pool[timer.slotIndex] = null; 
@@ -122,7 +122,7 @@ public class PooledTimer {
       
     public static void ReleaseInstance(PooledTimer timer) 
     { 
-        if (timer != null && pool != null && timer.slotIndex >= 0) 
+        if (timer != null && pool != null && timer.slotIndex >= 0 && pool[timer.slotIndex] == timer) 
         { 
             pool[timer.slotIndex] = null; 
             timer.slotIndex = -1; 
@@ -169,7 +169,7 @@ public class PooledTimer {
       
     public static void ReleaseToPool(PooledTimer timer) 
     { 
-        if (timer != null && pool != null && timer.slotIndex >= 0) 
+        if (timer != null && pool != null && timer.slotIndex >= 0 && pool[timer.slotIndex] == timer) 
         { 
             pool[timer.slotIndex] = null; 
             timer.slotIndex = -1; 
