@@ -139,7 +139,7 @@ public class MessageNode
         }
         else
         {
-            for (int i = 1; i < Children.Count; i++)
+            for (int i = 0; i < Children.Count; i++)
             {
                 result.Add(Children[i].tag);
             }
@@ -222,7 +222,7 @@ public class MessageNode
         }
         else
         {
-            for (int i = 1; i < Children.Count; i++)
+            for (int i = 0; i < Children.Count; i++)
             {
                 result.Add(Children[i].body);
             }
