@@ -532,7 +532,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState == null)
         {
             AppUtilities.DiscardNoticeJ("OnPopupProfileNicknameInputEndEdit");
-            return true;
+            return false;
         }
         return true;
     }
