@@ -178,7 +178,7 @@ public class EntryNavigator
     {
         for (int i = 0; i < ids.Count; i++)
         {
-            if (FindEntrySkipFirst(ids[i]) == null || (LookupEntrySkipFirst(ids[i]) != null && LookupEntryById(ids[i]).Width == 0))
+            if (FindEntryById(ids[i]) == null || (LookupEntryById(ids[i]) != null && LookupEntryById(ids[i]).Width == 0))
             {
                 return true;
             }
@@ -441,13 +441,13 @@ public class EntryNavigator
     /// </summary>
     public bool IsEntryExcluded(int id)
     {
-        ActionRecord record = FindEntrySkipFirst(id);
+        ActionRecord record = FindEntryById(id);
         return record == null || (!ConfigTable.GetCachedInstance().IsRevZero(id) || RecordCatalog.Instance.IsEnvelopePlusAt(record.Id));
     }
 
     public bool HasUnreviewedIds(List<int> ids)
     {
-        for (int i = 1; i < ids.Count; i++)
+        for (int i = 0; i < ids.Count; i++)
         {
             if (LookupEntryById(ids[i]) == null || (FindEntryById(ids[i]) != null && FindEntryById(ids[i]).Width == 0))
             {
