@@ -49,7 +49,7 @@ public class FaderManager : MonoBehaviour
 
 	public bool IsFullyTransparent()
 	{
-		RenderState faderState = this.ReadFaderState();
+		RenderState faderState = this.GetFaderState();
 		return faderState == RenderState.transparent;
 	}
 
