@@ -368,7 +368,7 @@ public class FocusItem : MonoBehaviour
 
         logo.sprite = anthologyItem.logo;
         logo.SetNativeSize();
-        logo.rectTransform.anchoredPosition = new Vector2(logo.rectTransform.anchoredPosition.x + anthologyItem.logoOffsetX, anthologyItem.logoOffsetY);
+        logo.rectTransform.anchoredPosition = new Vector2(anthologyItem.logoOffsetX, anthologyItem.logoOffsetY);
         // Every logo path applies the same extra 1.08 factor on top of the asset's scale factor.
         logo.rectTransform.localScale = new Vector3(anthologyItem.logoScaleFactor, anthologyItem.logoScaleFactor, anthologyItem.logoScaleFactor) * 1.08f;
 
@@ -1061,7 +1061,7 @@ public class FocusItem : MonoBehaviour
 
                     logo.sprite = currentPreview.logo;
                     logo.SetNativeSize();
-                    logo.rectTransform.anchoredPosition = new Vector2(logo.rectTransform.anchoredPosition.x + currentPreview.logoOffsetX, currentPreview.logoOffsetY);
+                    logo.rectTransform.anchoredPosition = new Vector2(currentPreview.logoOffsetX, currentPreview.logoOffsetY);
                     logo.rectTransform.localScale = new Vector3(currentPreview.logoScaleFactor, currentPreview.logoScaleFactor, currentPreview.logoScaleFactor) * 1.08f;
                     HideMiniLoadingAnimation();
                 }

@@ -68,7 +68,7 @@ public class ThumbnailItem : MonoBehaviour {
                 }
                 logo.sprite = anthologyPreview.logo;
                 logo.SetNativeSize ();
-                logo.rectTransform.anchoredPosition = new Vector2 (logo.rectTransform.anchoredPosition.x + anthologyPreview.logoOffsetX, anthologyPreview.logoOffsetY);
+                logo.rectTransform.anchoredPosition = new Vector2 (anthologyPreview.logoOffsetX, anthologyPreview.logoOffsetY);
                 logo.rectTransform.localScale = new Vector3 (1f, 1f, 1f);
                 logo.rectTransform.localScale = (logo.rectTransform.localScale * anthologyPreview.logoScaleFactor);
                 preview = anthologyPreview;
@@ -309,7 +309,7 @@ public class ThumbnailItem : MonoBehaviour {
             }
             logo.sprite = anthologyPreview.logo;
             logo.SetNativeSize ();
-            logo.rectTransform.anchoredPosition = new Vector2 (logo.rectTransform.anchoredPosition.x + anthologyPreview.logoOffsetX, anthologyPreview.logoOffsetY);
+            logo.rectTransform.anchoredPosition = new Vector2 (anthologyPreview.logoOffsetX, anthologyPreview.logoOffsetY);
             logo.rectTransform.localScale = (logo.rectTransform.localScale * anthologyPreview.logoScaleFactor);
             openFocusButton.onClick.AddListener (openFocusAction);
         } else {
