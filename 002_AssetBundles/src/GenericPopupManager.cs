@@ -161,13 +161,6 @@ public class GenericPopupManager : MonoBehaviour
         this.diamondsAmount = -1;
         this.energyAmount = -1;
         
-        this.actionPositive = null;
-        this.actionNegative = null;
-        this.actionClose = null;
-        this.actionOptional1 = null;
-        this.actionOptional2 = null;
-        this.actionOptional3 = null;
-        
         // Every enable adds Hide to each button again, so clearing all listeners here keeps Hide
         // from stacking up. It also stops one showing's callbacks from firing in the next showing.
         if (null != this.buttonPositive)
@@ -206,7 +199,7 @@ public class GenericPopupManager : MonoBehaviour
         }
         
         // When quitting, this returns before resetting the button text sizes and before touching
-        // EventDispatcher.Instance. Callbacks and listeners are already cleared above.
+        // EventDispatcher.Instance. Listeners are already cleared above.
         if (AppManager.isQuitting)
         {
             return;
@@ -228,6 +221,16 @@ public class GenericPopupManager : MonoBehaviour
         this.maxButtonsTextSize = -1;
 
         EventDispatcher.Instance.UnregisterHandler(onSystemBackButton, this.OnSystemBackButton);
+    }
+
+    private void OnDestroy()
+    {
+        this.actionPositive = null;
+        this.actionNegative = null;
+        this.actionClose = null;
+        this.actionOptional1 = null;
+        this.actionOptional2 = null;
+        this.actionOptional3 = null;
     }
 
     /// <summary>
@@ -564,8 +567,8 @@ public class GenericPopupManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This tells listeners that the popup closed, then deactivates it, which clears the callbacks
-    /// and buttons in OnDisable.
+    /// This tells listeners that the popup closed, then deactivates it, which clears the buttons'
+    /// listeners in OnDisable.
     /// </summary>
     public void Hide()
     {
