@@ -88,7 +88,14 @@ public class GeoLocationManager : MonoBehaviour
 
             if (string.IsNullOrEmpty(request.error))
             {
-                GeoLocationManager.jsonDict = (JSONObject)JSON.Parse(request.downloadHandler.text);
+                try
+                {
+                    GeoLocationManager.jsonDict = (JSONObject)JSON.Parse(request.downloadHandler.text);
+                }
+                catch (Exception e)
+                {
+                    AppUtilities.LogExceptionWithPrefix(e);
+                }
             }
             request.Dispose();
 
