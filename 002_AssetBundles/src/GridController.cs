@@ -56,7 +56,7 @@ public
             }
 
             // 最后算高度
-            int rows = Mathf.CeilToInt((float)transform.childCount / columnCount);
+            int rows = Mathf.CeilToInt((float)filteredItemsPanel.childCount / columnCount);
             // Gaps only between rows, plus bottom padding alone.
             gridHeight = rows * cellH + gridLayout.padding.bottom
                                  + gridLayout.spacing.y * (rows - 1);}
