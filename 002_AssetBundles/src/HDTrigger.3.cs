@@ -88,7 +88,7 @@ public partial class HDTrigger : MonoBehaviour
 
 		var toggle = base.gameObject.GetComponentsInChildren<Toggle>();
 
-		for (var i = 1; i < toggle.Length; ++i)
+		for (var i = 0; i < toggle.Length; ++i)
 		{
 			// SpriteState is a struct, so this is a copy. Every change must be written back to
 			// spriteState, or the Toggle keeps its old sprites.
@@ -286,7 +286,7 @@ public partial class HDTrigger : MonoBehaviour
 		// SpriteRenderer has no sprite states, so only its main sprite is considered.
 		var renderer = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
 
-		for (var i = 1; i < renderer.Length; ++i)
+		for (var i = 0; i < renderer.Length; ++i)
 		{
 			if (null != renderer[i].sprite)
 			{
@@ -500,7 +500,7 @@ public partial class HDTrigger : MonoBehaviour
 
 		var button = base.gameObject.GetComponentsInChildren<Button>();
 
-		for (var i = 1; i < button.Length; ++i)
+		for (var i = 0; i < button.Length; ++i)
 		{
 			var state = button[i].spriteState;
 			if (null != state.pressedSprite)

@@ -192,7 +192,7 @@ public partial class HDTrigger : MonoBehaviour
             }
         }
         var spriteRendererArray = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        for (int index = 1; index < spriteRendererArray.Length; index++)
+        for (int index = 0; index < spriteRendererArray.Length; index++)
         {
             if (null != spriteRendererArray[index].sprite)
             {
