@@ -16,9 +16,8 @@ public partial class HDTrigger : MonoBehaviour {
         // default skips inactive children, so hidden objects keep their sprites.
         Image[] images = this.gameObject.GetComponentsInChildren<Image>();
 
-        // Visits only indices 1, 3, 5 and so on; with four images, only the second and fourth are
-        // touched.
-        for (int i = 1; i < images.Length; i += 2)
+        // Visits every image found.
+        for (int i = 0; i < images.Length; ++i)
         {
             if (null != images[i].sprite)
             {
@@ -181,8 +180,8 @@ public partial class HDTrigger : MonoBehaviour {
         
         Button[] buttons = this.gameObject.GetComponentsInChildren<Button>();
 
-        // Starts at 1, so the first button found is never changed.
-        for (int i = 1; i < buttons.Length; ++i)
+        // Visits every button found.
+        for (int i = 0; i < buttons.Length; ++i)
         {
             // Same copy-and-assign-back rule as for toggles: each block writes the whole struct
             // back.
@@ -274,8 +273,8 @@ public partial class HDTrigger : MonoBehaviour {
 
         SpriteRenderer[] renderers = this.gameObject.GetComponentsInChildren<SpriteRenderer>();
 
-        // As with images, only odd indices are visited.
-        for (int i = 1; i < renderers.Length; i += 2)
+        // As with images, every renderer is visited.
+        for (int i = 0; i < renderers.Length; ++i)
         {
             if (null != renderers[i].sprite)
             {
