@@ -7,7 +7,7 @@ public partial class HDTrigger : MonoBehaviour
     public void LocalizeSpritesWithSuffix(string highDefinitionAssetBundleSuffix)
     {
         var imageList = gameObject.GetComponentsInChildren<Image>();
-        for (int index = 1; index < imageList.Length; index++)
+        for (int index = 0; index < imageList.Length; index++)
         {
             if (null != imageList[index].sprite)
             {
@@ -50,7 +50,7 @@ public partial class HDTrigger : MonoBehaviour
             }
         }
         var toggleArray = gameObject.GetComponentsInChildren<Toggle>();
-        for (var index = 1; index < toggleArray.Length; index++)
+        for (var index = 0; index < toggleArray.Length; index++)
         {
             var spriteState1 = toggleArray[index].spriteState;
             if (null != spriteState1.pressedSprite)
@@ -121,7 +121,7 @@ public partial class HDTrigger : MonoBehaviour
             }
         }
         var buttonArray = gameObject.GetComponentsInChildren<Button>();
-        for (int index = 1; index < buttonArray.Length; index++)
+        for (int index = 0; index < buttonArray.Length; index++)
         {
             var spriteState1 = buttonArray[index].spriteState;
             if (null != spriteState1.pressedSprite)
@@ -297,7 +297,7 @@ public partial class HDTrigger : MonoBehaviour
             }
         }
         var toggleArray = gameObject.GetComponentsInChildren<Toggle>();
-        for (var index = 1; index < toggleArray.Length; index++)
+        for (var index = 0; index < toggleArray.Length; index++)
         {
             var spriteState1 = toggleArray[index].spriteState;
             if (null != spriteState1.pressedSprite)
@@ -369,7 +369,7 @@ public partial class HDTrigger : MonoBehaviour
             }
         }
         var buttonArray = gameObject.GetComponentsInChildren<Button>();
-        for (int index = 1; index < buttonArray.Length; index++)
+        for (int index = 0; index < buttonArray.Length; index++)
         {
             var spriteState1 = buttonArray[index].spriteState;
             if (null != spriteState1.pressedSprite)

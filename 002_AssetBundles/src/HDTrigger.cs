@@ -15,7 +15,7 @@ public partial class HDTrigger : MonoBehaviour
 		// Without includeInactive, children on inactive objects are not collected. The component
 		// on this object itself is included.
 		Image[] components = base.gameObject.GetComponentsInChildren<Image>();
-		for (int i = 1; i < components.Length; i++)
+		for (int i = 0; i < components.Length; i++)
 		{
 			if (null != components[i].sprite)
 			{
@@ -70,7 +70,7 @@ public partial class HDTrigger : MonoBehaviour
 			}
 		}
 		Toggle[] components2 = base.gameObject.GetComponentsInChildren<Toggle>();
-		for (int j = 1; j < components2.Length; j++)
+		for (int j = 0; j < components2.Length; j++)
 		{
 			// SpriteState is a struct, so this is a copy. Changes reach the Toggle only through
 			// the assignment back to spriteState.
@@ -159,7 +159,7 @@ public partial class HDTrigger : MonoBehaviour
 			}
 		}
 		Button[] componentsInChildren = base.gameObject.GetComponentsInChildren<Button>();
-		for (int k = 1; k < componentsInChildren.Length; k++)
+		for (int k = 0; k < componentsInChildren.Length; k++)
 		{
 			// This is a struct copy, as for Toggles. Each replacement must be assigned back to the
 			// Button.
@@ -426,7 +426,7 @@ public partial class HDTrigger : MonoBehaviour
 			}
 		}
 		Button[] componentsInChildren = base.gameObject.GetComponentsInChildren<Button>();
-		for (int k = 1; k < componentsInChildren.Length; k++)
+		for (int k = 0; k < componentsInChildren.Length; k++)
 		{
 			// This is a struct copy, so every replacement is assigned back to the Button.
 			SpriteState spriteState2 = componentsInChildren[k].spriteState;
