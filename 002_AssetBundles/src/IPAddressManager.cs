@@ -210,6 +210,7 @@ public class IPAddressManager : MonoBehaviour {
         if (stopWatch > GameConfig2.HourInSeconds) {
             if (!eventIsRunning) {
                 cachedIpAddress = ""; // needs refreshing
+                RefreshOnce();
             }
             // The timer restarts even while a fetch runs, so that hour's drop is skipped.
             stopWatch = 0.0f;
@@ -219,8 +220,7 @@ public class IPAddressManager : MonoBehaviour {
         if (freePassIndex > 0) { // if > 0 then walk through the loop once
             --freePassIndex; // after loop is walked once and freePassIndex == 0, no additional actions will occur
             // A fetch starts only here, and only while a RefreshOnce pass is pending, so dropping
-            // the cache hourly or on resume does not start a fetch until RefreshOnce is called
-            // again.
+            // the cache hourly or on resume also requests a pass.
             if (cachedIpAddress.Length == 0 && !eventIsRunning) {
                 StartCoroutine(FetchRoutine());
             }
@@ -230,6 +230,7 @@ public class IPAddressManager : MonoBehaviour {
     private void OnApplicationPause(bool pauseStatus) {
         if (!pauseStatus) {
             Invalidate(); // get updated Ip address after every resume from background
+            RefreshOnce();
         }
     }
 }
