@@ -204,6 +204,7 @@ public class ImageFrameAnimation : MonoBehaviour
 				// The wrap keeps the index in range after catch-up. With 10 frames, 8 + 1 + 3
 				// becomes 2.
 				currentFrame = (currentFrame + 1 + (int)addFramesFromTimedifference) % framesSD.Length;
+				if (hasLooped && !isLooped && !yoyo) { currentFrame = framesSD.Length - 1; }
 
 				// Yoyo: on wrap the frame is bumped one further and direction flips. With 10
 				// frames, from 9 the next is 10, which wraps to 0, then 1, and the mirrored index
