@@ -256,9 +256,9 @@ public class KeyedInt
 
 	public void RefreshStored()
 	{
-		// Reads with the half-period reader and rewrites in same-index form; subtracting 0 leaves
+		// Reads with the half-period reader and rewrites in the same form; subtracting 0 leaves
 		// the number unchanged.
-		StorePlainValue(ReadValueZero() - 0);
+		SetValueRotated(ReadValueZero() - 0);
 	}
 
 	/// <summary>
@@ -366,7 +366,7 @@ public class KeyedInt
 
 	public void SubtractAndStore(int value)
 	{
-		SetValue(ReadValueAlt() - value);
+		SetValue(GetValue() - value);
 	}
 
 	public void StoreValueDirect(int value)
@@ -377,7 +377,7 @@ public class KeyedInt
 
 	public void ResetToZero()
 	{
-		// Rewrites the current half-period value (1 on mismatch) through the same-index writer;
+		// Rewrites the current half-period value (1 on mismatch) through a half-period writer;
 		// the number itself only changes when the copies disagreed.
 		AddToStore(0);
 	}
@@ -400,7 +400,7 @@ public class KeyedInt
 
 	public void SubtractFromStore(int value)
 	{
-		StorePlainValue(ReadKeyedOne() - value);
+		StoreKeyedValue(ReadKeyedOne() - value);
 	}
 
 	public void IncrementStoredOne()
@@ -410,12 +410,12 @@ public class KeyedInt
 
 	public void DecrementStored()
 	{
-		StorePlainValue(ReadValueOrOne() - 1);
+		SetValueRotated(ReadValueOrOne() - 1);
 	}
 
 	public void SubtractFromStoredPlain(int value)
 	{
-		StoreValueDirect(ReadPlainValue() - value);
+		StoreValueDirect(GetValue() - value);
 	}
 
 	public int ReadAltOneOnMismatch()
@@ -488,7 +488,7 @@ public class KeyedInt
 
 	public void AddToStore(int value)
 	{
-		StorePlainValue(ReadValueOrOne() + value);
+		SetValueRotated(ReadValueOrOne() + value);
 	}
 
 	public void IncrementValue()
@@ -498,7 +498,7 @@ public class KeyedInt
 
 	public void DecrementAlt()
 	{
-		StoreValueAlt(ReadAltOneOnMismatch() - 1);
+		SetValueRotated(ReadAltOneOnMismatch() - 1);
 	}
 
 	public void SetValueKeyed(int value)
@@ -572,7 +572,7 @@ public class KeyedInt
 
 	public void AddToValueRotated(int value)
 	{
-		StorePlainValue(GetValue() + value);
+		SetValueRotated(GetValue() + value);
 	}
 
 	/// <summary>
