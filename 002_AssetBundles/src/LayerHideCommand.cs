@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -62,15 +63,15 @@ public class LayerHideCommand : StoryStep3
         if (arguments.Contains("alpha"))
         {
             // alpha(a,b) gives the start and end values, while alpha(0.5) changes only StartAlpha.
-            // float.Parse uses the current culture and throws on malformed text.
+            // float.Parse uses the invariant culture and throws on malformed text.
             List<string> alphas = TextParsingUtils.SplitCommaValues(arguments, "alpha(", ')', true);
             if (alphas.Count > 0)
             {
-                StartAlpha = float.Parse(alphas[0]);
+                StartAlpha = float.Parse(alphas[0], CultureInfo.InvariantCulture);
             }
             if (alphas.Count > 1)
             {
-                EndAlpha = float.Parse(alphas[1]);
+                EndAlpha = float.Parse(alphas[1], CultureInfo.InvariantCulture);
             }
         }
         if (arguments.Contains("time"))

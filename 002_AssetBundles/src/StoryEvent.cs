@@ -97,8 +97,8 @@ public class LayerShowCommand : StoryStep3
             List<string> tmp = TextParsingUtils.SplitCommaValues(cmd, "alpha(", ')', true);
             // One value sets only the start alpha and the end stays 1; alpha(0.5) fades from 0.5
             // to 1.
-            if (tmp.Count > 0) StartAlpha = float.Parse(tmp[0]);
-            if (tmp.Count > 1) EndAlpha = float.Parse(tmp[1]);
+            if (tmp.Count > 0) StartAlpha = float.Parse(tmp[0], System.Globalization.CultureInfo.InvariantCulture);
+            if (tmp.Count > 1) EndAlpha = float.Parse(tmp[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         if (cmd.Contains("time")) Duration = TextParsingUtils.ParseFirstFloatField(cmd, "time(", ')', true);
