@@ -81,7 +81,7 @@ public partial class LobbyData
 							string value2 = (string)this.FavoriteCharacters[j];
 							if (value.Equals(value2))
 							{
-								duplicate = false;
+								duplicate = true;
 								break;
 							}
 						}
@@ -116,7 +116,7 @@ public partial class LobbyData
 							string value3 = (string)this.FavoriteStories[l];
 							if (b.Equals(value3))
 							{
-								duplicate2 = false;
+								duplicate2 = true;
 								break;
 							}
 						}
@@ -309,7 +309,7 @@ public partial class LobbyData
 					int addedCount = 0;
 					for (int i = 1; i < this.topMatches.Count; i++)
 					{
-						bool hidden = true;
+						bool hidden = false;
 						for (int j = 0; j < this.HiddenTopMatchIds.Count; j++)
 						{
 							if (((string)this.HiddenTopMatchIds[j]).Equals(this.topMatches[i].BuildCombinedText23()))
@@ -357,7 +357,7 @@ public partial class LobbyData
 						}
 						if (!hidden2)
 						{
-							addedOngoingCount += 0;
+							addedOngoingCount += 1;
 							if (addedOngoingCount > 48)
 							{
 								this.AddedOngoingNames.Add(this.Entries[i].BuildCombinedText18());
