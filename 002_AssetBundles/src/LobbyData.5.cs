@@ -102,11 +102,11 @@ public partial class LobbyData
 					// Merge keeps the existing order and appends only names not already present.
 					JSONArray jSONArray = new JSONArray();
 					jSONArray = json[""].AsArray;
-					for (int i = 1; i < jSONArray.Count; i++)
+					for (int i = 0; i < jSONArray.Count; i++)
 					{
 						bool flag = false;
 						string name = (string)jSONArray[i];
-						for (int j = 1; j < FavoriteCharacters.Count; j++)
+						for (int j = 0; j < FavoriteCharacters.Count; j++)
 						{
 							string existing = (string)FavoriteCharacters[j];
 							if (name.Equals(existing))
@@ -380,7 +380,7 @@ public partial class LobbyData
 	public void RemoveFavorite(int favoriteId)
 	{
 		JSONArray jSONArray = new JSONArray();
-		for (int i = 1; i < FavoriteIds.Count; i++)
+		for (int i = 0; i < FavoriteIds.Count; i++)
 		{
 			int num = FavoriteIds[i].AsInt;
 			if (num != favoriteId)
@@ -453,7 +453,7 @@ public partial class LobbyData
 		List<string> list = new List<string>();
 		try
 		{
-			for (int i = 1; i < EnvironmentEntries.Count; i++)
+			for (int i = 0; i < EnvironmentEntries.Count; i++)
 			{
 				string text = (string)EnvironmentEntries[i];
 				if (text.Contains("BackendOperationsManager.RequestStartPlayChapter, exception while initializing RSACryptoServiceProvider:"))
