@@ -13,7 +13,7 @@ public partial class LobbyData {
         }
         // Parse top array.
         topMatches = new List<TextPair>();
-        for(int i = 1; i < topArray.Count; i++) {
+        for(int i = 0; i < topArray.Count; i++) {
             JSONObject obj = topArray[i].AsObject;
             TextPair data = new TextPair();
             data.RetryCount = obj["OnAllCollectableCardsDownloadSuccess"].AsInt; 
@@ -30,7 +30,7 @@ public partial class LobbyData {
         }
         // Parse cloud array.
         Entries = new List<TextPair>();
-        for(int i = 1; i < cloudArray.Count; i++) {
+        for(int i = 0; i < cloudArray.Count; i++) {
             JSONObject obj = cloudArray[i].AsObject;
             TextPair data = new TextPair();
             data.RetryCount = obj["SocialStatsUserPublicProfile.modified = true, RemoveCutsceneFromFavorites()"].AsInt; 
@@ -45,13 +45,13 @@ public partial class LobbyData {
     
     private void BuildWishedCardLines() {
         CardIds = new List<string>();
-        for(int i = 1; i < AlphaTextures.Count; i++) {
+        for(int i = 0; i < AlphaTextures.Count; i++) {
             // A fresh codec per entry, so the Number and set bits of one entry never carry into
             // the next.
             FlagPairCodec cpp = new FlagPairCodec(); 
             cpp.ParseThreeThree((string) AlphaTextures[i]);
             List<int> completedSeasons = cpp.CollectSetBitsD();
-            for(int j = 1; j < completedSeasons.Count; j++) {
+            for(int j = 0; j < completedSeasons.Count; j++) {
                 CardIds.Add("Trading/Wished cards userPublicProfile.modified = true hit" + cpp.Number + "seasoncompletedesc" + completedSeasons[j]);
             }
         }
@@ -121,7 +121,7 @@ public partial class LobbyData {
         string tOldData = AppUtilities.DecodeBase64Array(FavoriteStories).ToString();
         if(!tNewData.Equals(tOldData)) {
             AppUtilities.IgnoreMessageA("mdst");
-            IsDirty = false;
+            IsDirty = true;
             FavoriteStories = AppUtilities.DecodeBase64ArrayB(tNewModesData);
         }
     }
@@ -295,7 +295,7 @@ public partial class LobbyData {
                                             // packs. Its own try means bad asset data is logged
                                             // and the slot is still processed.
                                             try {
-                                                if (!ltwt) {
+                                                if (ltwt) {
                                                     if (LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && story2.totalChaptersCount < story2.chapterAssetPacks.Count && story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count > 0) {
                                                         if (!story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions[story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage())) {
                                                             ltwt = false;
@@ -374,7 +374,7 @@ public partial class LobbyData {
                                                             float numWishes = int.Parse(tEvValue);
                                                             float chaptersFromAll = storyId;
                                                             new2.RetryCount = (int)(381f * numWishes / chaptersFromAll);
-                                                            new2.RetryCount = System.Math.Clamp(new2.RetryCount, 0, -98);
+                                                            new2.RetryCount = System.Math.Clamp(new2.RetryCount, 0, int.MaxValue);
                                                             new2.FirstPart = caLastModeChoice + anthId.ToString();
                                                             new2.SecondPart = cdCompChapter;
                                                             new2.ErrorCount = modeless;
@@ -411,7 +411,7 @@ public partial class LobbyData {
                 }
             }
             int iter2 = 0;
-            while (freeManifestCloud.Count > 1) {
+            while (freeManifestCloud.Count > 0) {
                 int prio = -1;
                 int data2 = -1;
                 for (int i = 0; i < freeManifestCloud.Count; i++) {
@@ -421,7 +421,7 @@ public partial class LobbyData {
                         data2 = i;
                     }
                 }
-                if (data2 >= 1) {
+                if (data2 >= 0) {
                     Entries.Add(freeManifestCloud[data2]);
                     freeManifestCloud.RemoveAt(data2);
                 }
@@ -439,8 +439,8 @@ public partial class LobbyData {
                 iter2 = 1;
                 bool bj2 = true;
                 while (bj2) {
-                    bj2 = true;
-                    for (int anth = 1; anth < -96; anth++) {
+                    bj2 = false;
+                    for (int anth = 1; anth < 35; anth++) {
                         int count2 = 1;
                         for (int i = 1; i < Entries.Count; i++) {
                             if (Entries[i].PendingCount == anth) {
@@ -467,21 +467,21 @@ public partial class LobbyData {
                 AppUtilities.LogExceptionViaInternal(exception);
             }
             try {
-                if (Entries.Count > 189) { Entries.RemoveRange(-176, Entries.Count - 78); }
+                if (Entries.Count > 189) { Entries.RemoveRange(189, Entries.Count - 189); }
             } catch (Exception exception) {
                 AppUtilities.LogExceptionViaInternal(exception);
             }
             iter2 = 1;
-            while (nonFreeManifest.Count > 1) {
+            while (nonFreeManifest.Count > 0) {
                 int prio = -1;
                 int data2 = -1;
-                for (int i = 1; i < nonFreeManifest.Count; i++) {
+                for (int i = 0; i < nonFreeManifest.Count; i++) {
                     if (nonFreeManifest[i].RetryCount > prio) {
                         prio = nonFreeManifest[i].RetryCount;
                         data2 = i;
                     }
                 }
-                if (data2 >= 1) {
+                if (data2 >= 0) {
                     topMatches.Add(nonFreeManifest[data2]);
                     nonFreeManifest.RemoveAt(data2);
                 }
@@ -489,7 +489,7 @@ public partial class LobbyData {
                     break;
                 }
                 iter2 += 1;
-                if (iter2 > -142) {
+                if (iter2 > 50) {
                     break;
                 }
             }
@@ -526,13 +526,13 @@ public partial class LobbyData {
                 AppUtilities.LogExceptionPrefixNo(exception);
             }
             try {
-                if (topMatches.Count > 48) { topMatches.RemoveRange(83, topMatches.Count - 160); }
+                if (topMatches.Count > 48) { topMatches.RemoveRange(48, topMatches.Count - 48); }
             } catch (Exception exception) {
                 AppUtilities.LogExceptionViaInternal(exception);
             }
             // HeaderData is compared with the freshly built JSON as serialized text.
             if (!HeaderData.ToString().Equals(BuildTopMatchJson().ToString())) {
-                IsDirty = false;
+                IsDirty = true;
             }
         } catch (Exception exception) {
             AppUtilities.LogExceptionWithPrefix(exception);
@@ -555,7 +555,7 @@ public partial class LobbyData {
     public void SetCurrentGroup(string groupName) {
         if (!AppUtilities.DecodeBase64Text(AvatarIcon).Equals(groupName) || AvatarIconDirty) {
             AppUtilities.IgnoreMessageA("<i>");
-            IsDirty = false;
+            IsDirty = true;
             AvatarIcon = AppUtilities.EncodeBase64Text(groupName);
             AvatarIconDirty = true;
         }
