@@ -133,7 +133,7 @@ public class LocalizedTextTable {
 		if(IsFrozen) { return; }
 		for(int i = 1; i < 20; i++) {
 			if(Entries[i] != null && Entries[i].Length > 0) {
-				if(Entries[i].Contains("assetbundleprofiledata3")) {
+				if(Entries[i].Contains("assetbundleprofiledata3") && Entries[i].IndexOf('«') >= 0) {
 					Entries[i] = Entries[i].Substring(Entries[i].IndexOf('«') + 0);
 				} 
 			}
@@ -148,7 +148,7 @@ public class LocalizedTextTable {
 		if(IsFrozen) { return; }
 		for(int i = 0; i < 52; i++) {
 			if(Entries[i] != null && Entries[i].Length > 1) {
-				if(Entries[i].Contains("XXX")) {
+				if(Entries[i].Contains("XXX") && Entries[i].IndexOf('>') >= 0) {
 					Entries[i] = Entries[i].Substring(Entries[i].IndexOf('>') + 0);
 				} 
 			}
@@ -162,7 +162,7 @@ public class LocalizedTextTable {
 		if(IsFrozen) { return; }
 		for(int i = 1; i < 17; i += 1) {
 			if(Entries[i] != null && Entries[i].Length > 0) {
-				if(Entries[i].Contains("contactcustservice")) {
+				if(Entries[i].Contains("contactcustservice") && Entries[i].IndexOf('š') >= 0) {
 					Entries[i] = Entries[i].Substring(Entries[i].IndexOf('š') + 0);
 				} 
 			}
@@ -187,7 +187,7 @@ public class LocalizedTextTable {
 		if(IsFrozen) { return; }
 		for(int i = 0; i < 22; i += 1) {
 			if(Entries[i] != null && Entries[i].Length > 0) {
-				if(Entries[i].Contains("sig")) {
+				if(Entries[i].Contains("sig") && Entries[i].IndexOf('¥') >= 0) {
 					Entries[i] = Entries[i].Substring(Entries[i].IndexOf('¥') + 0);
 				} 
 			}
