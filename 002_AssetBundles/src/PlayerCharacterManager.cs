@@ -56,6 +56,9 @@ public class PlayerCharacterManager : MonoBehaviour
 	private float etc1AlphaOffsetX = 0f;
 	private float etc1AlphaOffsetY = 0f;
 
+	private float lastAppliedEtc1AlphaOffsetX = 0f;
+	private float lastAppliedEtc1AlphaOffsetY = 0f;
+
 	public Material genericEtc1AlphaSplitMaterial;
 
 	private Material defaultBodyMaterial;
@@ -753,19 +756,22 @@ public class PlayerCharacterManager : MonoBehaviour
 			// root offset here.
 			if (sideAlignment == SideAlignment.left)
 			{
-				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), 0, -etc1AlphaOffsetY);
+				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), 0, -(etc1AlphaOffsetY - lastAppliedEtc1AlphaOffsetY));
+				lastAppliedEtc1AlphaOffsetY = etc1AlphaOffsetY;
 			}
 			else if (sideAlignment == SideAlignment.none)
 			{
 				// Only the change from the previous body's centred offset is applied, because the
 				// root keeps earlier shifts. For example, going from 10 to 25 moves it by 15, plus
-				// half of etc1AlphaOffsetX.
-				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), bodyAsset.offsetWhenCenteredX - lastCenteredOffsetX + etc1AlphaOffsetX * 1 / 2, bodyAsset.offsetWhenCenteredY - lastCenteredOffsetY - etc1AlphaOffsetY);
+				// half of the change in etc1AlphaOffsetX.
+				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), bodyAsset.offsetWhenCenteredX - lastCenteredOffsetX + (etc1AlphaOffsetX - lastAppliedEtc1AlphaOffsetX) * 1 / 2, bodyAsset.offsetWhenCenteredY - lastCenteredOffsetY - (etc1AlphaOffsetY - lastAppliedEtc1AlphaOffsetY));
 
 				// Remember the applied centred offset so the next body change can subtract it
 				// again.
 				lastCenteredOffsetX = bodyAsset.offsetWhenCenteredX;
 				lastCenteredOffsetY = bodyAsset.offsetWhenCenteredY;
+				lastAppliedEtc1AlphaOffsetX = etc1AlphaOffsetX;
+				lastAppliedEtc1AlphaOffsetY = etc1AlphaOffsetY;
 			}
 		}
 		else
@@ -1409,20 +1415,23 @@ public class PlayerCharacterManager : MonoBehaviour
 
 			if (sideAlignment == SideAlignment.left)
 			{
-				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), 0, -etc1AlphaOffsetY);
+				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), 0, -(etc1AlphaOffsetY - lastAppliedEtc1AlphaOffsetY));
+				lastAppliedEtc1AlphaOffsetY = etc1AlphaOffsetY;
 			}
 			else if (sideAlignment == SideAlignment.none)
 			{
 				// Only the change from the previous body's centred offset is applied, because the
 				// root keeps earlier shifts. For example, a previous offsetWhenCenteredX of 10 and
-				// a new one of 25 move the root by 15, plus half of etc1AlphaOffsetX (an offset of
-				// 30 adds 15).
-				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), bodyAsset.offsetWhenCenteredX - lastCenteredOffsetX + etc1AlphaOffsetX * 1 / 2, bodyAsset.offsetWhenCenteredY - lastCenteredOffsetY - etc1AlphaOffsetY);
+				// a new one of 25 move the root by 15, plus half of the change in etc1AlphaOffsetX
+				// (a change of 30 adds 15).
+				LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), bodyAsset.offsetWhenCenteredX - lastCenteredOffsetX + (etc1AlphaOffsetX - lastAppliedEtc1AlphaOffsetX) * 1 / 2, bodyAsset.offsetWhenCenteredY - lastCenteredOffsetY - (etc1AlphaOffsetY - lastAppliedEtc1AlphaOffsetY));
 
 				// Remember the applied centred offset so the next body change can subtract it
 				// again.
 				lastCenteredOffsetX = bodyAsset.offsetWhenCenteredX;
 				lastCenteredOffsetY = bodyAsset.offsetWhenCenteredY;
+				lastAppliedEtc1AlphaOffsetX = etc1AlphaOffsetX;
+				lastAppliedEtc1AlphaOffsetY = etc1AlphaOffsetY;
 			}
 		}
 
