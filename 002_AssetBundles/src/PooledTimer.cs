@@ -8,6 +8,8 @@ public class PooledTimer {
     private const int PoolSize = 200;        
     private System.DateTime endTime; 
       
+    private System.DateTime startTime; 
+      
     private int tag; 
       
     private bool finished; 
@@ -46,7 +48,12 @@ public class PooledTimer {
     public float GetProgress() 
     { 
         // Clamped so the result always stays within 0 to 1.
-        return UnityEngine.Mathf.Clamp(1f - (System.DateTime.Now.Ticks / endTime.Ticks), 0f, 1f); 
+        double total = (double)(endTime - startTime).Ticks; 
+        if (total <= 0.0) 
+        { 
+            return 1f; 
+        } 
+        return UnityEngine.Mathf.Clamp(1f - (float)((endTime - System.DateTime.Now).Ticks / total), 0f, 1f); 
     } 
       
     public bool PeekFinishPending() 
@@ -149,8 +156,9 @@ public class PooledTimer {
       
     public void StartCountdown(float seconds) 
     { 
-        finished = (finishPending = true); 
-        endTime = System.DateTime.Now.AddSeconds((double)seconds); 
+        finished = (finishPending = false); 
+        startTime = System.DateTime.Now; 
+        endTime = startTime.AddSeconds((double)seconds); 
     } 
       
     /// <summary>
@@ -275,7 +283,8 @@ public class PooledTimer {
         // Clearing both flags lets the timer fire its signal again. For example, 2.5 makes the
         // timer end 2.5 seconds from now.
         finished = (finishPending = false); 
-        endTime = System.DateTime.Now.AddSeconds((double)seconds); 
+        startTime = System.DateTime.Now; 
+        endTime = startTime.AddSeconds((double)seconds); 
     } 
       
     private static void EnsurePool() 
