@@ -1059,7 +1059,7 @@ public class PopupSettingsManager : MonoBehaviour
         if(f == 1) {
             fpsOn.SetActive(true);
             fpsOff.SetActive(false);
-            fpsBlock.SetActive(false);
+            fpsBlock.SetActive(true);
         
             return;
         }
