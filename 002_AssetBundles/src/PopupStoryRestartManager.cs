@@ -107,8 +107,8 @@ public class PopupStoryRestartManager : MonoBehaviour
         // The progress checks come first and return early. A progress of k (1 to 5) that equals
         // the anthology's maxStories shows var(4k-1), for example 3 shows var11. This is the same
         // group that saveIndex k-1 shows when the chapter is neither free nor at maxStories 0.
-        SaveSlotData storyDates = Account.Current.GetOrAddStory(sha.header.index);
-        if (storyDates.ReadProgress(-1) == 1 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        SaveSlotData storyDates = null != sha ? Account.Current.GetOrAddStory(sha.header.index) : null;
+        if (null != sha && storyDates.ReadProgress(-1) == 1 && storyDates.ReadProgress(-1) == sha.header.maxStories)
         {
             for (int i1 = 0; i1 < var3Objects.Count; i1++)
             {
@@ -118,7 +118,7 @@ public class PopupStoryRestartManager : MonoBehaviour
             return;
         }
 
-        if (storyDates.ReadProgress(-1) == 2 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != sha && storyDates.ReadProgress(-1) == 2 && storyDates.ReadProgress(-1) == sha.header.maxStories)
         {
             for (int i2 = 0; i2 < var7Objects.Count; i2++)
             {
@@ -128,7 +128,7 @@ public class PopupStoryRestartManager : MonoBehaviour
             return;
         }
 
-        if (storyDates.ReadProgress(-1) == 3 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != sha && storyDates.ReadProgress(-1) == 3 && storyDates.ReadProgress(-1) == sha.header.maxStories)
         {
             for (int i3 = 0; i3 < var11Objects.Count; i3++)
             {
@@ -138,7 +138,7 @@ public class PopupStoryRestartManager : MonoBehaviour
             return;
         }
 
-        if (storyDates.ReadProgress(-1) == 4 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != sha && storyDates.ReadProgress(-1) == 4 && storyDates.ReadProgress(-1) == sha.header.maxStories)
         {
             for (int i4 = 0; i4 < var15Objects.Count; i4++)
             {
@@ -148,7 +148,7 @@ public class PopupStoryRestartManager : MonoBehaviour
             return;
         }
 
-        if (storyDates.ReadProgress(-1) == 5 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != sha && storyDates.ReadProgress(-1) == 5 && storyDates.ReadProgress(-1) == sha.header.maxStories)
         {
             for (int i5 = 0; i5 < var19Objects.Count; i5++)
             {
