@@ -14,7 +14,10 @@ public class PrefsChecksumStore
         {
             this.keys.Add(item);
         }
-        SaveChecksumToken();
+        if (!PlayerPrefs.HasKey("CHECKSUM" + keySuffix))
+        {
+            SaveChecksumToken();
+        }
     }
 
     public void SaveChecksumToken()
