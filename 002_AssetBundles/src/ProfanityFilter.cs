@@ -31,11 +31,11 @@ public class ProfanityFilter
         {
             string bad_words_string;
 
-            // For none, or the language already loaded, the primary list is emptied and
-            // currentLanguage is kept, so only the English list applies.
-            if (language == Language.none || language == currentLanguage)
+            // For none, the primary list is emptied and currentLanguage is kept, so only the
+            // English list applies. The language already loaded keeps its list.
+            if (language == Language.none)
                 WordList = new();
-            else
+            else if (language != currentLanguage || WordList.Count == 0)
             {
                 bad_words_string = AssetsManager.Instance.profileDataAsset.FindOffensiveWordsByType(language).text;
                 WordList = AppUtilities.SplitLinesTrimmed(bad_words_string, '\n');
