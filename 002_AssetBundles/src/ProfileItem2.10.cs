@@ -527,7 +527,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			return;
 		}
 
-		if (Account.Current.CurrentSession.IsAvatarComplete)
+		if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.IsAvatarComplete)
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetSelectedTextByKey("VAR"),
 				LocalizedTextProvider.UidInstance().GetOutlinedTextByKey("ver"),

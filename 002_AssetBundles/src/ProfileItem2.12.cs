@@ -55,7 +55,7 @@ public partial class ProfileItem2 : MonoBehaviour
             return;
         }
 
-        if (Account.Current.CurrentSession.IsAvatarComplete)
+        if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.IsAvatarComplete)
         {
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialprofilesuspcantuse"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
             return;
