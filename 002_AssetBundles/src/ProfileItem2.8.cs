@@ -590,6 +590,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					c.gameObject.SetActive(true);
 
 					c.GetComponent<ContentAchievementItem>().SetContent(achievement);
+					c.GetComponent<Button>().onClick.RemoveAllListeners();
 					c.GetComponent<Button>().onClick.AddListener(() =>
 					{
 						OnAchievementClick(achievement);
