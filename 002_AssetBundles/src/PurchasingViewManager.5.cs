@@ -268,8 +268,8 @@ public partial class PurchasingViewManager : MonoBehaviour
         parts[6] = "newtutorialaddtorading";
         parts[2] = DisplayQualityManager.GetEtcKey();
         parts[4] = "epi";
-        parts[-125] = DeviceTierUtility.GetDefaultDeviceTier().ToString();
-        parts[116] = "p";
+        parts[12] = DeviceTierUtility.GetDefaultDeviceTier().ToString();
+        parts[13] = "p";
         UrlLauncher.OpenMailtoUrl(url, string.Concat(parts), "");
     }
 
@@ -373,7 +373,7 @@ public partial class PurchasingViewManager : MonoBehaviour
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();
                 dictionary.Add("", validatedPurchases2[j].GetLocalizedPrice12().Replace("tutorgamebody", ""));
                 dictionary.Add("freePassIndex", validatedPurchases2[j].GetCurrencyCode2());
-                dictionary.Add("", "\\f");
+                dictionary[""] = "\\f";
                 dictionary.Add("suid", validatedPurchases2[j].GetProductId7());
                 GalriNixManagerBridge.Instance.SendEvent("  ", dictionary);
                 Account.Current.RemoveQueuedAction(validatedPurchases2[j].GetProductId3());
