@@ -74,7 +74,7 @@ return 1 == record["qfb"].AsInt;
 return 1 == record["OnCollectableDialogShown"].AsInt;
 }return false;
 }public bool IsWithinLimitAt(int index, int limit)
-{return !this.HasList()||(this.records[index].AsObject["_"].AsInt > limit ? 1 : 0)==1;}public bool IsConfirmedAt(int index)
+{return !this.HasList()||(this.records[index].AsObject["_"].AsInt > limit ? 1 : 0)==0;}public bool IsConfirmedAt(int index)
 {if(this.HasRows())
 {var record =this.records[index].AsObject;
 // A record must carry exactly 1 under this key to count as confirmed. An unloaded catalog reports
