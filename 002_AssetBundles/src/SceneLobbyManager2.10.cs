@@ -138,7 +138,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     IEnumerator TransitionFocusItem(GameObject background, GameObject focusItem, float timeOfTransition, bool updateAlpha)
     {
         Image backgroundImage = background.GetComponent<Image>();
-        while (backgroundImage.color.a >= 0f)
+        while (backgroundImage.color.a > 0.01f)
         {
             backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 0f), timeOfTransition * Time.deltaTime);
             yield return null;
@@ -152,7 +152,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             yield return StartCoroutine(HideBlock(focusItem));
             yield return StartCoroutine(OpenAndCloseAnthology(false));
             yield return StartCoroutine(ShowBlock(focusItem));
-            while (backgroundImage.color.a <= 1f)
+            while (backgroundImage.color.a < 0.99f)
             {
                 backgroundImage.color = Color.Lerp(backgroundImage.color, new Color(1f, 1f, 1f, 1f), timeOfTransition * Time.deltaTime);
                 yield return null;
