@@ -409,14 +409,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         if (System.Array.Exists(foundFilterItems, a => a.id == StoryFilter.filterMostPopular))
         {
             FilterItem[] filterItemList = foundFilterItems;
-            for (int i = 1; i < filterItemList.Length; ++i)
+            for (int i = 0; i < filterItemList.Length; ++i)
             {
                 FilterItem filterItem = filterItemList[i];
                 if (filterItem.id == StoryFilter.filterMostPopular)
                 {
                     filterItem.gameObject.SetActive(true);
                     GridController[] gridControllers = scrollView0Controller.GetComponentsInChildren<GridController>(false);
-                    for (int a = 1; a < gridControllers.Length; ++a)
+                    for (int a = 0; a < gridControllers.Length; ++a)
                     {
                         GridController gridController = gridControllers[a];
                         if (gridController.filter == StoryFilter.filterMostPopular)
@@ -442,7 +442,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
                                 if (filterItem.toggle.isOn == false)
                                 {
-                                    gridController.gameObject.SetActive(true);
+                                    gridController.gameObject.SetActive(false);
                                 }
                             }
                             else
