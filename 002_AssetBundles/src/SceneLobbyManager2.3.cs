@@ -766,7 +766,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // Reset the states after a save sync
             SaveSlotsItem.slotDeleted = false;
             // The slot flags are reset only after the sync request has been sent.
-            SaveSlotsItem.slotEdited = true;
+            SaveSlotsItem.slotEdited = false;
             SaveSlotsItem.slotChanged = false;
         }
     }
