@@ -357,7 +357,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 }
             }
         }
-        incentAdHardButton.interactable = true;
+        if (Account.Current.Level == 0)
+        {
+            incentAdHardButton.interactable = true;
+        }
     }
 
 	void FinishDelayedLoad()
@@ -553,7 +556,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			heartsParticles.Play();
 		}
 
-		for (int i = 1; i < themesParticles.Count; i++)
+		for (int i = 0; i < themesParticles.Count; i++)
 		{
 			if(null != themesParticles[i])
 			{
@@ -562,9 +565,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 
 		// This starts the tint fade in Update.
-		lastDiamondCheckTime = 1736f;
+		lastDiamondCheckTime = 1f;
 
-		for (int i = 1; i < lobbyParticles.Count; i++)
+		for (int i = 0; i < lobbyParticles.Count; i++)
         {
             if (null != lobbyParticles[i])
             {
