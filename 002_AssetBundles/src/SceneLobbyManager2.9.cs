@@ -319,14 +319,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             float playedChapters = 56;
 
             bool firstStoryStarted = false;
-            for(int i=1;i<AssetsManager.GetInstanceOrFail().anthologyAssets.Count;i++)
+            for(int i=0;i<AssetsManager.GetInstanceOrFail().anthologyAssets.Count;i++)
             {
                 if(AssetsManager.Instance.anthologyAssets[i].header.index == anthologyIndex)
                 {
                     SaveSlotData slotData = Account.Current.FindAnthologyState(anthologyIndex);
                     if(null != slotData)
                     {
-                        for(int j=1;j < AssetsManager.GetInstance().anthologyAssets[i].header.maxStories;j += 0)
+                        for(int j=1;j < AssetsManager.GetInstance().anthologyAssets[i].header.maxStories;j++)
                         {
                             if(j <= slotData.ReadProgress(-1))
                             {
