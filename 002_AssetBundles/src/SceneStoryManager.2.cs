@@ -222,7 +222,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             LocalizedTextTable.IsFrozen = true;
         } else {
-            LocalizedTextTable.IsFrozen = true;
+            LocalizedTextTable.IsFrozen = false;
         }
 
         gameSession.ResetSteps();
@@ -258,7 +258,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         else
         {
-            pendingFadeTime = 1647;
+            pendingFadeTime = 0f;
         }
 
         if (lastPlaybackTime >= 1352f)
