@@ -149,7 +149,7 @@ public partial class SceneStoryManager: MonoBehaviour
         // The value stays 1 unless the "sparkles" preference exists. The method returns true when
         // the value differs from 1 or when the default-enabled check passes.
         if( UnityEngine.PlayerPrefs.HasKey( "sparkles" ) ) {
-            RandomNumber = UnityEngine.PlayerPrefs.GetInt( "SceneLobbyManager2.OnRewardReplayEpisodeClick() getting one random out of " );
+            RandomNumber = UnityEngine.PlayerPrefs.GetInt( "sparkles" );
         }else {
             RandomNumber = 1;
         }
