@@ -158,9 +158,9 @@ public class ScreenNavigator
 
     public static void CloseIfActive(ViewId screen)
     {
-        // GetCurrentScreen reads as screenHub when nothing is open, so passing screenHub then
-        // reaches Pop on an empty Stack, which throws InvalidOperationException.
-        if (ScreenNavigator.GetCurrentScreen() == screen)
+        // GetCurrentScreen reads as screenHub when nothing is open, so the stack must hold an
+        // entry before Pop runs, since Pop on an empty Stack throws InvalidOperationException.
+        if (ScreenNavigator.screenStack.Count > 0 && ScreenNavigator.GetCurrentScreen() == screen)
         {
             ScreenNavigator.screenStack.Pop();
             historyStack.Pop();
@@ -205,7 +205,7 @@ public class ScreenNavigator
 
     public static void CloseIfHead(ViewId screen)
     {
-        if (ScreenNavigator.GetLatestScreen() == screen)
+        if (ScreenNavigator.screenStack.Count > 0 && ScreenNavigator.GetLatestScreen() == screen)
         {
             ScreenNavigator.screenStack.Pop();
             historyStack.Pop();
@@ -269,7 +269,7 @@ public class ScreenNavigator
 
     public static void HideIfVisible(ViewId screen)
     {
-        if (ScreenNavigator.GetActiveScreen() == screen)
+        if (ScreenNavigator.screenStack.Count > 0 && ScreenNavigator.GetActiveScreen() == screen)
         {
             ScreenNavigator.screenStack.Pop();
             historyStack.Pop();
@@ -290,7 +290,7 @@ public class ScreenNavigator
 
     public static void CloseIfVisible(ViewId screen)
     {
-        if (ScreenNavigator.GetActiveScreen() == screen)
+        if (ScreenNavigator.screenStack.Count > 0 && ScreenNavigator.GetActiveScreen() == screen)
         {
             ScreenNavigator.screenStack.Pop();
             historyStack.Pop();
