@@ -69,8 +69,11 @@ public class ScrollView1Controller : MonoBehaviour, IBeginDragHandler, IDragHand
         }
         // Read before SnapTo, because SnapTo applies these values to every card as its resting
         // look.
-        cur_scale = largeItemsParent.GetChild(snapToIndex).GetComponent<RectTransform>().localScale.x;
-        cur_alpha = largeItemsParent.GetChild(snapToIndex).GetComponent<CanvasGroup>().alpha;
+        if (cur_snap_Obj == null)
+        {
+            cur_scale = largeItemsParent.GetChild(snapToIndex).GetComponent<RectTransform>().localScale.x;
+            cur_alpha = largeItemsParent.GetChild(snapToIndex).GetComponent<CanvasGroup>().alpha;
+        }
 
         scrollView1.onValueChanged.AddListener(SetScrollDirection);
 
@@ -470,6 +473,9 @@ public class ScrollView1Controller : MonoBehaviour, IBeginDragHandler, IDragHand
     /// </summary>
     public void SnapToByButtons(int snapToIndex)
     {
+        if (isPauseCalled)
+            StopAnimationOnShuffleCoroutine();
+
         this.snapToIndex = snapToIndex;
 
         SnapTo(largeItemsParent.GetChild(this.snapToIndex).GetComponent<RectTransform>());
