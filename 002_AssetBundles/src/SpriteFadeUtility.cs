@@ -6,7 +6,7 @@ using DG.Tweening;
 public static class SpriteFadeUtility
 {
     /// <summary>
-    /// Raises alpha from 0 toward 1 over duration seconds, then calls back once.
+    /// Lowers alpha from 1 toward 0 over duration seconds, then calls back once.
     /// </summary>
     private static IEnumerator FadeCoroutine(SpriteRenderer renderer, float duration, System.Action<SpriteRenderer> callback)
     {
@@ -15,8 +15,8 @@ public static class SpriteFadeUtility
         while (Time.time <= startTime + duration)
         {
             Color color = renderer.color;
-            // Elapsed share of duration: a 2 s duration with 0.5 s elapsed gives 0.25.
-            color.a = Mathf.Clamp01((Time.time - startTime) / duration);
+            // Remaining share of duration: a 2 s duration with 0.5 s elapsed gives 0.75.
+            color.a = 1f - Mathf.Clamp01((Time.time - startTime) / duration);
             renderer.color = color;
 
             // wait until end of frame to start next check
