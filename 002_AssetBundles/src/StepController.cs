@@ -29,7 +29,7 @@ public class StepController : StoryStep3
 	{
 		if (!IsDone())
 		{
-			CurrentPhase += steps;
+			CurrentPhase = (StepPhase)Mathf.Min((int)CurrentPhase + steps, (int)StepPhase.done);
 		}
 	}
 
