@@ -177,7 +177,6 @@ public class StoryChatMessage : StoryStep3
         if (arguments.Contains("speed"))
         {
             Speed = StoryChatManager.StringToChatMessageInputSpeed(TextParsingUtils.ExtractTokenText(arguments, "speed(", ')', true));
-            Speed = AnimationSpeed.fast;
         }
         if (arguments.Contains("showtimestamps"))
         {
