@@ -359,8 +359,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 	public void Hide(float valueAlpha, float valueTarget, float valueTime)
 	{
 		// Clearing notify lets Update resume its countdown and alpha sync for a layer that was
-		// shown with the movement flag.
-		notify = false;
+		// shown with the movement flag. It is set instead while the clip is still preparing, so
+		// OnVideoPrepared does not start playback on a layer being hidden.
+		notify = null != player && null != player.clip && !player.isPrepared;
 		
 		AddLayerImageIfNeeded();
 		
