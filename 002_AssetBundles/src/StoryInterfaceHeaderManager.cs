@@ -166,7 +166,10 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
         
         // just for safety
         if(null != changeVisibilityHideCoroutine)
+        {
             StopCoroutine( changeVisibilityHideCoroutine );
+            changeVisibilityHideCoroutine = null;
+        }
         
         // handle showing
         changeVisibilityShowCoroutine = StartCoroutine( HandleShow() );
@@ -189,7 +192,10 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
         
         // just for safety
         if(null != changeVisibilityShowCoroutine)
+        {
             StopCoroutine( changeVisibilityShowCoroutine );
+            changeVisibilityShowCoroutine = null;
+        }
         
         // handle hid
         changeVisibilityHideCoroutine = StartCoroutine( HandleHide() );
