@@ -573,54 +573,54 @@ public class StoryStepChoiceMeta : StoryStep3
 	}
 
 	/// <summary>
-	/// A list is trimmed only when it is strictly longer than count. With count 2, a list of
-	/// exactly 2 stays whole, so parallel lists can end up out of step.
+	/// A list is trimmed when it has at least count entries. With count 2, a list of
+	/// exactly 2 is emptied; a shorter list stays whole.
 	/// </summary>
 	public void TrimChoicesFromStartByCount(int count)
 	{
 		if (count > 0)
 		{
-			if (assets.Count > count)
+			if (assets.Count >= count)
 			{
 				assets.RemoveRange(0, count);
 			}
-			if (assetAliases.Count > count)
+			if (assetAliases.Count >= count)
 			{
 				assetAliases.RemoveRange(0, count);
 			}
-			if (costs.Count > count)
+			if (costs.Count >= count)
 			{
 				costs.RemoveRange(0, count);
 			}
-			if (costStrings.Count > count)
+			if (costStrings.Count >= count)
 			{
 				costStrings.RemoveRange(0, count);
 			}
-			if (statTypes.Count > count)
+			if (statTypes.Count >= count)
 			{
 				statTypes.RemoveRange(0, count);
 			}
-			if (stats.Count > count)
+			if (stats.Count >= count)
 			{
 				stats.RemoveRange(0, count);
 			}
-			if (choices.Count > count)
+			if (choices.Count >= count)
 			{
 				choices.RemoveRange(0, count);
 			}
-			if (emotions.Count > count)
+			if (emotions.Count >= count)
 			{
 				emotions.RemoveRange(0, count);
 			}
-			if (clothing2.Count > count)
+			if (clothing2.Count >= count)
 			{
 				clothing2.RemoveRange(0, count);
 			}
-			if (npcProps.Count > count)
+			if (npcProps.Count >= count)
 			{
 				npcProps.RemoveRange(0, count);
 			}
-			if (ambientSounds.Count > count)
+			if (ambientSounds.Count >= count)
 			{
 				ambientSounds.RemoveRange(0, count);
 			}
@@ -632,7 +632,7 @@ public class StoryStepChoiceMeta : StoryStep3
 	}
 
 	/// <summary>
-	/// Like the start trim, a list is left whole unless it has more than count entries.
+	/// A list is left whole unless it has more than count entries.
 	/// </summary>
 	public void TrimChoicesFromEndLogged(int count)
 	{
