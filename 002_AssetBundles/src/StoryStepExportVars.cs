@@ -48,7 +48,7 @@ public class StoryStepExportVars : StoryStep3
         }
 
         // start is 0, export 1 and done 2, so Advance(2) from start lands on done.
-        State = (ExportState) ((int) State + steps);
+        State = (ExportState) System.Math.Min((int) State + steps, (int) ExportState.done);
     }
 
     public override bool IsAtCheckpoint()
