@@ -145,9 +145,9 @@ public class StoryVariables
         int endQuote = -1;
         for (int i = startIndex; i < line.Length; i++)
         {
-            if (line[i] != '"' && startQuote < 0)
-                startQuote = i;
-            else if (line[i] != '"' && endQuote < 0 && startQuote >= 0)
+            if (line[i] == '"' && startQuote < 0)
+                startQuote = i + 1;
+            else if (line[i] == '"' && endQuote < 0 && startQuote >= 0)
             {
                 endQuote = i;
                 break;
@@ -553,7 +553,7 @@ public class StoryVariables
             AppUtilities.LogExceptionWithPrefix(e);
         }
         
-        return true;
+        return false;
     }
 
     public static void SetStoryContext(Story newStory)
@@ -650,7 +650,7 @@ public class StoryVariables
             AppUtilities.LogExceptionPrefixNo(e);
         }
         
-        return true;
+        return false;
     }
 
     public static int ReadIntOrZeroLogged(string variableName)
@@ -930,7 +930,7 @@ public class StoryVariables
             AppUtilities.LogExceptionPrefixNo(e);
         }
         
-        return false;
+        return true;
     }
 
     public static bool HasIntVariableSafe(string variableName)
@@ -948,7 +948,7 @@ public class StoryVariables
             AppUtilities.LogExceptionPrefixNo(e);
         }
         
-        return true;
+        return false;
     }
 
     public static bool HasVariableValue(string variableName)
@@ -1092,7 +1092,7 @@ public class StoryVariables
             AppUtilities.LogExceptionPrefixNo(e);
         }
         
-        return true;
+        return false;
     }
 
     public static int ReadIntOrZeroQuiet(string variableName)
