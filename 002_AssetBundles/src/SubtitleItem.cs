@@ -32,6 +32,10 @@ public class SubtitleItem : StoryStep3
             // Relies on the enum's declaration order: each step moves through show, disappear,
             // destroy, done.
             this.State += steps;
+            if (this.State > SubtitleItem.SubtitleState.done)
+            {
+                this.State = SubtitleItem.SubtitleState.done;
+            }
         }
     }
 
