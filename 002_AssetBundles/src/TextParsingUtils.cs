@@ -536,7 +536,7 @@ public class TextParsingUtils {
         for (int i = 0; i < parts.Count; i++) {
             if (parts[i].Length > 0) {
                 try {
-                    values.Add((float)System.Convert.ToDouble(parts[i]));
+                    values.Add((float)System.Convert.ToDouble(parts[i], System.Globalization.CultureInfo.InvariantCulture));
                 } catch (System.Exception ex) {
                     values.Add(0f);
                     AppUtilities.LogExceptionWithPrefix(ex);
