@@ -6,7 +6,8 @@ public class RangeStringParser
     public int EndValue = -1;
 
     /// <summary>
-    /// Succeeds only on exactly two parts; int.Parse throws on non-numeric text.
+    /// Succeeds only on exactly two numeric parts; otherwise returns false and leaves both values
+    /// as they were.
     /// </summary>
     public bool TryParseCommaPair(string CIEIOKHMOHL)
     {
@@ -15,8 +16,13 @@ public class RangeStringParser
         {
             if (_text.Length == 2)
             {
-                this.StartValue = int.Parse(_text[0]);
-                EndValue = int.Parse(_text[1]);
+                int start, end;
+                if (!int.TryParse(_text[0], out start) || !int.TryParse(_text[1], out end))
+                {
+                    return false;
+                }
+                this.StartValue = start;
+                EndValue = end;
                 return true;
             }
         }

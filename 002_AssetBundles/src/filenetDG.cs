@@ -9,12 +9,17 @@ public class RecordParser2
         // -1, except SecondValue, which stays 0.
         if (parts != null && parts.Length == 4)
         {
-            // int.Parse throws on an empty or non-numeric field, and fields already assigned keep
-            // their new values.
-            FirstValue = int.Parse(parts[0]);
-            SecondValue = int.Parse(parts[1]);
-            ThirdValue = int.Parse(parts[2]);
-            FourthValue = int.Parse(parts[3]);
+            // An empty or non-numeric field returns false and leaves all four values as they were.
+            int first, second, third, fourth;
+            if (!int.TryParse(parts[0], out first) || !int.TryParse(parts[1], out second) ||
+                !int.TryParse(parts[2], out third) || !int.TryParse(parts[3], out fourth))
+            {
+                return false;
+            }
+            FirstValue = first;
+            SecondValue = second;
+            ThirdValue = third;
+            FourthValue = fourth;
             return true;
         }
         return false;
