@@ -45,6 +45,21 @@ public class AreaATests
     }
 
     [Fact]
+    public void AStartedCountdownRunsUntilItsEndUnderTheAppManagersTick()
+    {
+        Fresh();
+        StartAppManager();
+        PooledTimer hint = PooledTimer.Acquire(877f);
+        hint.StartCountdown(60f);
+        Engine.RunFrames(5);
+
+        Assert.False(hint.IsFinished());
+        Assert.False(hint.ConsumeFinishPending());
+        Assert.InRange(hint.GetProgress(), 0f, 0.1f);
+        PooledTimer.ReleaseToPool(hint);
+    }
+
+    [Fact]
     public void PausingTheAppSavesTheAccountAndASavedProfileLoadsBack()
     {
         Fresh();
