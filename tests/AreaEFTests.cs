@@ -73,6 +73,30 @@ public class AreaEFTests
 
         inc.Increment(-20, 0f);                // the bare number is kept, so it adds on from 150
         Assert.Equal("$+130", text.text);      // shown with the same prefix and sign
+
+        inc.Increment(100, 0.5f);
+        Assert.True(Engine.RunUntil(() => text.text != "$+130", 30));
+        inc.Set(7, 0f);                        // set at once while counting
+        Engine.RunFrames(20);
+        Assert.Equal("$+7", text.text);        // the stopped count does not write over it
+    }
+
+    [Fact]
+    public void ImageFrameAnimationNotLoopedEndsOnItsLastFrameAfterCatchUp()
+    {
+        Fresh();
+        var frames = new Sprite[11];
+        for (int i = 0; i < frames.Length; i++)
+        {
+            frames[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+            frames[i].name = "frame" + i;
+        }
+        var go = new GameObject("anim");
+        var image = go.AddComponent<UnityEngine.UI.Image>();
+        // An interval shorter than a frame: each step catches up two frames more (0, 3, 6, 9, then past the end).
+        LobbyScene.Add<ImageFrameAnimation>(go, a => { a.framesSD = frames; a.isLooped = false; a.frameChangeInterval = 0.01f; });
+        Engine.RunFrames(30);
+        Assert.Equal("frame10", image.sprite.name);
     }
 
     [Fact]
