@@ -121,6 +121,23 @@ public class AreaEFTests
         Assert.Equal(1f, group.alpha);
     }
 
+    [Fact]
+    public void AnimationCanvasGroupAlphaSignalLightStopsBlinkingWhenDisabledAfterARepeat()
+    {
+        Fresh();
+        var go = new GameObject("light");
+        var group = go.AddComponent<CanvasGroup>();
+        var light = LobbyScene.Add<AnimationCanvasGroupAlphaSignalLight>(go, l =>
+        {
+            l.signals = 1; l.timeOffsetAtStart = 0.1f; l.lightTimelifeAtEnd = 0.1f; l.timeUpdateInterval = 0.3f;
+        });
+        Engine.RunFrames(30);                  // one 0.6 s cycle done, the repeat is blinking
+        light.enabled = false;
+        group.alpha = 0.5f;
+        Engine.RunFrames(30);
+        Assert.Equal(0.5f, group.alpha);
+    }
+
     static Ink.Runtime.Story StoryWith(string decl) =>
         new Ink.Runtime.Story("{\"inkVersion\":21,\"root\":[[\"done\",null],\"done\",{\"global decl\":[" + decl + ",\"end\",null]}],\"listDefs\":{}}");
 
