@@ -87,4 +87,22 @@ public class ServerTests
             Assert.True(Account.Current.IsCompletedFlagSet(3));
         }, until: () => CommonUserInterface.Instance.genericPopup.textBody.text == restored);
     }
+
+    [Fact]
+    public void AFriendsBatchTooLongToSealFailsInsteadOfReportingSuccess()
+    {
+        Start(HostRun.NewDataDir("server"), _ =>
+        {
+            // Ten friends' uids are more than one RSA block can seal.
+            var friends = new SimpleJSON.JSONArray();
+            for (int i = 0; i < 10; i++) friends.Add("friend" + i + "uid000000000000000000");
+            bool ok = false, failed = false;
+            EventDispatcher.Instance.RegisterListener("OnServerTestFriendsOk", () => ok = true);
+            EventDispatcher.Instance.RegisterListener("OnServerTestFriendsFailed", () => failed = true);
+            WaitFree();
+            BackendOperationsManager.Instance.RequestUpdateUserPublicProfileFriends(friends, false, "OnServerTestFriendsOk", "OnServerTestFriendsFailed");
+            Engine.RunFrames(120);
+            Assert.Equal((false, true), (ok, failed));
+        });
+    }
 }
