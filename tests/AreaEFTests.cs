@@ -138,6 +138,26 @@ public class AreaEFTests
         Assert.Equal(0.5f, group.alpha);
     }
 
+    [Fact]
+    public void TheStoryHeaderEndsAsTheLastOfQuickShowAndHideCallsAsks()
+    {
+        Fresh();
+        // The header as the story scene holds it: its canvas group faded in and out by its alpha animation on call.
+        var go = new GameObject("storyInterfaceHeader");
+        var group = go.AddComponent<CanvasGroup>();
+        LobbyScene.Add<AnimationCanvasGroupAlpha>(go, a => { a.endAlpha = 1f; a.animationTime = 0.3f; a.playOnEnable = false; });
+        var header = LobbyScene.Add<StoryInterfaceHeaderManager>(go);
+        Engine.RunFrame();
+        Assert.Equal(0f, group.alpha);
+
+        header.Show(0f); header.Hide(); header.Show(0f);          // shown, hidden, shown again: it shows
+        Engine.RunFrames(30);
+        Assert.Equal(1f, group.alpha);
+        header.Hide(); header.Show(0f); header.Hide();            // hidden, shown, hidden again: it hides, long before 8 s
+        Engine.RunFrames(30);
+        Assert.Equal(0f, group.alpha);
+    }
+
     static Ink.Runtime.Story StoryWith(string decl) =>
         new Ink.Runtime.Story("{\"inkVersion\":21,\"root\":[[\"done\",null],\"done\",{\"global decl\":[" + decl + ",\"end\",null]}],\"listDefs\":{}}");
 
@@ -173,6 +193,11 @@ public class AreaEFTests
         export.Advance(2);                                         // start -> done
         Assert.True(export.IsDone());
         Assert.True(list.IsFinished());                            // the last merged step decides
+
+        var chat = new StoryStepList();                            // a chat's metadata line keeps its speed
+        chat.AddLine("CHATMETA speed(slow)", none, null, false, false, true, false);
+        chat.MergeAllSteps();
+        Assert.Equal(AnimationSpeed.slow, Assert.IsType<StoryChatMessage>(chat.GetStep(0).GetComponentState()).Speed);
     }
 
     [Fact]
