@@ -287,6 +287,8 @@ public class LobbyTests
             CommonUserInterface.Instance.ShowSettings(false, false, false);
             PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
             Assert.True(settings.soundOn.activeSelf && settings.sfxOn.activeSelf);
+            // The frame-rate row shows with its default, on, so it can be switched off.
+            Assert.True(settings.fpsBlock.activeSelf && settings.fpsOn.activeSelf);
             settings.OnSfxOnClick();
             Engine.RunFrames(5);
             Assert.True(settings.sfxOff.activeSelf);
@@ -343,6 +345,25 @@ public class LobbyTests
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null, 900), log.ToString());
             Assert.NotEqual(uid, Account.Current.Email);
             Assert.NotEmpty(Account.Current.Email);
+        });
+    }
+
+    [Fact]
+    public void TheRestartAskedWhileARefusedPromoCodeNoticeShowsStillRestartsOnItsButton()
+    {
+        using Cdn cdn = LobbyScene.Content();
+        LobbyScene.StartInLobby(log =>
+        {
+            Settings(log);
+            PromoCode("nope", log);
+            Assert.Equal(HostRun.Text("promocodeinvalid2"), Popup(ui => ui.genericPopup, log).textBody.text);
+            // With the notice still open, a language change asks on closing settings for the restart in the same popup.
+            PopupSettingsManager settings = Settings(log);
+            settings.OnNextLanguageClick();
+            settings.Hide();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.textBody.text == HostRun.Text("needtorestartgeneric"), 60), log.ToString());
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !SceneLobbyManager2.lobbyIsActive, 300), log.ToString());
         });
     }
 
