@@ -389,7 +389,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                         choicePrefab.transform.SetParent(choicesPivot.transform, false);
 
-                        LayoutHelper.EGPHJOOFKLF(choicePrefab.GetComponent<RectTransform>(),
+                        LayoutHelper.AddToAnchoredPosition(choicePrefab.GetComponent<RectTransform>(),
                             maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 
                         choicePrefab.GetComponent<ChoiceStatManager>().Initialize(storyStep.Choices[choicesDynamicSequence[i]],
@@ -473,7 +473,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                         choicePrefab.transform.SetParent(choicesPivot.transform, false);
 
-                        LayoutHelper.EGPHJOOFKLF(choicePrefab.GetComponent<RectTransform>(),
+                        LayoutHelper.AddToAnchoredPosition(choicePrefab.GetComponent<RectTransform>(),
                             maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 
                         if (SceneStoryManager.ArePremiumChoicesPurchased(storyStep.LineSettings.choices[choicesDynamicSequence[i]], storyStep.LineSettings.hasAvatarAsset, storyStep.LineSettings.ignoredEventId))
@@ -514,7 +514,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                         choicePrefab.transform.SetParent(choicesPivot.transform, false);
 
-                        LayoutHelper.EGPHJOOFKLF(choicePrefab.GetComponent<RectTransform>(),
+                        LayoutHelper.AddToAnchoredPosition(choicePrefab.GetComponent<RectTransform>(),
                             maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeRatioCurveD());
 
                         choicePrefab.GetComponent<ChoiceStandardManager>().Initialize(storyStep.Choices[choicesDynamicSequence[i]], -1);
@@ -670,7 +670,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
             rectTransform.DOScale(DisplayQualityManager.ComputeLerpRatio(), buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed()).SetDelay(buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed());
 
             // INTRO ANIMATION START STATE
-            LayoutHelper.EGPHJOOFKLF(rectTransform, -50, 25);
+            LayoutHelper.AddToAnchoredPosition(rectTransform, -50, 25);
 
             rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(50, -25), buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed(), false)
                 .SetEase(Ease.InSine).SetDelay(buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed());
@@ -684,7 +684,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
             }
 
             // INTRO ANIMATION START STATE
-            LayoutHelper.EGPHJOOFKLF(rectTransform, -60, -20);
+            LayoutHelper.AddToAnchoredPosition(rectTransform, -60, -20);
 
             rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(60, 20), buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed(), false)
                 .SetEase(Ease.OutQuad).SetDelay(buttonWaitInLine * GameBalanceConfig.Instance.GetBaseSpeed());

@@ -20,6 +20,6 @@ public class HeaderNotchManager : MonoBehaviour
 		// Reset first so offsets from earlier enables never stack.
 		rectTransform.anchoredPosition = originalAnchoredPosition;
 		// Fraction 0.5 with maxOffset -26 passes -13.
-		LayoutHelper.EGPHJOOFKLF(rectTransform, 0f, DeviceTierUtility.GetBottomInsetFraction() * maxOffset);
+		LayoutHelper.AddToAnchoredPosition(rectTransform, 0f, DeviceTierUtility.GetBottomInsetFraction() * maxOffset);
 	}
 }

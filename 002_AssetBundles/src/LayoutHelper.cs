@@ -14,8 +14,8 @@ public static class LayoutHelper
 
 	public static void OffsetAnchoredPosition(RectTransform rt, float x, float y) { Add(rt, x, y); }
 	public static void OffsetAnchoredPosition(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
-	public static void EGPHJOOFKLF(RectTransform rt, float x, float y) { Add(rt, x, y); }
-	public static void EGPHJOOFKLF(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
+	public static void AddToAnchoredPosition(RectTransform rt, float x, float y) { Add(rt, x, y); }
+	public static void AddToAnchoredPosition(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
 	public static void AdjustRect(RectTransform rt, float x, float y) { Add(rt, x, y); }
 	public static void AdjustRect(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
 	public static void ApplyOffset(RectTransform rt, float x, float y) { Add(rt, x, y); }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps a two-axis offset for the RectTransform on this object. LayoutHelper.EGPHJOOFKLF is only
+/// Keeps a two-axis offset for the RectTransform on this object. LayoutHelper.AddToAnchoredPosition is only
 /// ever handed a change, never an absolute value. So offsetX and offsetY must always equal the
 /// total already passed to it, or later absolute sets will move by the wrong amount.
 /// </summary>
@@ -21,7 +21,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         offsetX = x;
         offsetY = y;
         // Repeating the same target passes (0, 0), because the stored offset already matches it.
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy1(float x, float y)
@@ -30,7 +30,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         // 5), AddOffsetBy1(3, -2) stores (13, 3) and passes (3, -2).
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo2(float x, float y)
@@ -39,7 +39,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo3(float x, float y)
@@ -48,7 +48,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo4(float x, float y)
@@ -57,7 +57,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo5(float x, float y)
@@ -66,7 +66,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo6(float x, float y)
@@ -75,21 +75,21 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy2(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void AddOffsetBy3(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo7(float x, float y)
@@ -98,21 +98,21 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy4(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void AddOffsetBy5(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo8(float x, float y)
@@ -121,7 +121,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     /// <summary>
@@ -132,14 +132,14 @@ public class RectTransformOffsetManager : MonoBehaviour
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void AddOffsetBy13(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     /// <summary>
@@ -152,14 +152,14 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy6(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo9(float x, float y)
@@ -168,7 +168,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo10(float x, float y)
@@ -177,7 +177,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo11(float x, float y)
@@ -186,7 +186,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo12(float x, float y)
@@ -195,14 +195,14 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy7(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo13(float x, float y)
@@ -211,7 +211,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo14(float x, float y)
@@ -220,14 +220,14 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy8(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo15(float x, float y)
@@ -236,7 +236,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo16(float x, float y)
@@ -245,7 +245,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     /// <summary>
@@ -260,14 +260,14 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy12(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void SetOffsetTo18(float x, float y)
@@ -276,7 +276,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo19(float x, float y)
@@ -285,7 +285,7 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void SetOffsetTo20(float x, float y)
@@ -294,27 +294,27 @@ public class RectTransformOffsetManager : MonoBehaviour
         float deltaY = y - offsetY;
         offsetX = x;
         offsetY = y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, deltaX, deltaY);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, deltaX, deltaY);
     }
 
     public void AddOffsetBy9(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void AddOffsetBy10(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 
     public void AddOffsetBy11(float x, float y)
     {
         offsetX += x;
         offsetY += y;
-        LayoutHelper.EGPHJOOFKLF(rectTransform, x, y);
+        LayoutHelper.AddToAnchoredPosition(rectTransform, x, y);
     }
 }

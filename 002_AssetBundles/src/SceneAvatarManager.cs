@@ -814,7 +814,7 @@ public class SceneAvatarManager : MonoBehaviour
                 characters[characters.Count - 1].GetComponent<RectTransform>().DOScale(characters[characters.Count - 1].GetAnimationScaleCoefficient(), 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);
                 characters[characters.Count - 1].GetComponent<RectTransform>().DOAnchorPos(characters[characters.Count - 1].GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             }
-            LayoutHelper.EGPHJOOFKLF(characterObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * direction);
+            LayoutHelper.AddToAnchoredPosition(characterObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * direction);
             characterObject.GetComponent<RectTransform>().DOAnchorPos(characterObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             characterObject.GetComponent<RectTransform>().localScale = new Vector3(character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient());
             characterObject.GetComponent<RectTransform>().DOScale(1f, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);

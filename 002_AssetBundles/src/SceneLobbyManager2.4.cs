@@ -228,11 +228,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					scale = Mathf.Clamp01(scale);
 					// The y offset follows the scroll at 60%, so a scroll of 100 moves the item by
 					// 60.
-					LayoutHelper.EGPHJOOFKLF(profileFadeRect, 300f * scale, scrollView0Content.offsetMax.y * 0.6f);
+					LayoutHelper.AddToAnchoredPosition(profileFadeRect, 300f * scale, scrollView0Content.offsetMax.y * 0.6f);
 				}
 				else
 				{
-					LayoutHelper.EGPHJOOFKLF(profileFadeRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
+					LayoutHelper.AddToAnchoredPosition(profileFadeRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
 				}
 			}
 
@@ -270,7 +270,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 				LayoutHelper.DEHLAAFJIEB(profileItemRect, focusStartPosition);
 
-				LayoutHelper.EGPHJOOFKLF(profileItemRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
+				LayoutHelper.AddToAnchoredPosition(profileItemRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
 			}
 		}
 
