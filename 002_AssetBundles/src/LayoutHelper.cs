@@ -38,8 +38,8 @@ public static class LayoutHelper
 
 	public static void SetAnchoredPosition(RectTransform rt, float x, float y) { Set(rt, x, y); }
 	public static void SetAnchoredPosition(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
-	public static void DEHLAAFJIEB(RectTransform rt, float x, float y) { Set(rt, x, y); }
-	public static void DEHLAAFJIEB(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
+	public static void SetAnchoredPositionTo(RectTransform rt, float x, float y) { Set(rt, x, y); }
+	public static void SetAnchoredPositionTo(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void ResetAnchoredPosition(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void ForceAnchorOffset(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void Move(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }

@@ -255,7 +255,7 @@ public class SceneAvatarManager : MonoBehaviour
             // Showing snaps the panel down by the slide amount, then tweens it up to its start
             // position in 0.5 s. The buttons stay non-interactable until the tween completes, so a
             // second press cannot interrupt it.
-            LayoutHelper.DEHLAAFJIEB(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y - narrowOffset - slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225));
+            LayoutHelper.SetAnchoredPositionTo(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y - narrowOffset - slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225));
             slidingPanelRect.DOAnchorPos(slidingPanelStartPosition, 0.5f, false).SetEase(Ease.OutSine).OnComplete(EnableHideButton);
         }
         else
@@ -263,7 +263,7 @@ public class SceneAvatarManager : MonoBehaviour
             slidingPanelButtonShow.gameObject.SetActive(true);
             slidingPanelButtonHide.gameObject.SetActive(false);
             slidingPanelButtonShow.interactable = false;
-            LayoutHelper.DEHLAAFJIEB(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y);
+            LayoutHelper.SetAnchoredPositionTo(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y);
             // Hiding snaps to the start position, then tweens down by the narrow offset plus 412
             // units by default, scaled for the screen.
             slidingPanelRect.DOAnchorPos(slidingPanelStartPosition - new Vector2(0f, narrowOffset + slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225)), 0.5f, false).SetEase(Ease.OutSine).OnComplete(EnableShowButton);

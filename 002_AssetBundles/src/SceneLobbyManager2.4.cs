@@ -215,7 +215,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					shuffleButtonButton.interactable = false;
 				}
 
-				LayoutHelper.DEHLAAFJIEB(profileFadeRect, focusEndPosition);
+				LayoutHelper.SetAnchoredPositionTo(profileFadeRect, focusEndPosition);
 
                 if(NarrowScreenScaler.ScreenIsTooNarrow(850f))
 				{
@@ -268,7 +268,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					focusCanvasGroup.alpha = 1f;
 				}
 
-				LayoutHelper.DEHLAAFJIEB(profileItemRect, focusStartPosition);
+				LayoutHelper.SetAnchoredPositionTo(profileItemRect, focusStartPosition);
 
 				LayoutHelper.AddToAnchoredPosition(profileItemRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
 			}
