@@ -56,7 +56,7 @@ public class AnimationPress : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 		if (NarrowScreenScaler.ScreenIsTooNarrow(822f) && null != this.narrowScreenScaler)
 		{
 			Vector3 vector = NarrowScreenScaler.CalculateNewScaleUtil(this.mcomponentRectTransform.localScale, 822f, AspectRatioOverride.doNotOverride);
-			LayoutHelper.GAEDJLGJHJG(this.mcomponentRectTransform, vector.x, vector.y, vector.z);
+			LayoutHelper.SetLocalScaleTo(this.mcomponentRectTransform, vector.x, vector.y, vector.z);
 			// The adapted size becomes the resting size that presses scale from.
 			this.initScaleCoefficient = this.mcomponentRectTransform.localScale.x;
 		}

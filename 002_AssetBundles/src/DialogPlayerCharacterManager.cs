@@ -709,7 +709,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
             choices[i].GetComponent<CanvasGroup>().DOFade(1, buttonFadeInTime * GameBalanceConfig.Instance.GetCachedFloat1());
 
             RectTransform currentRectTransform = choices[i].GetComponent<RectTransform>();
-            LayoutHelper.GAEDJLGJHJG(currentRectTransform, 0.65f, 0.65f, 0.65f);
+            LayoutHelper.SetLocalScaleTo(currentRectTransform, 0.65f, 0.65f, 0.65f);
 
             currentRectTransform.DOScale(choicesScaleCoefficient, buttonFadeInTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutBack);
         }

@@ -64,7 +64,7 @@ public static class LayoutHelper
 
 	public static void SetScale(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
 	public static void SetLocalScale(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
-	public static void GAEDJLGJHJG(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
+	public static void SetLocalScaleTo(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
 
 	public static void RectSizeSetter(RectTransform rt, float width) { rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width); }
 	public static void SetHeight(RectTransform rt, float height) { rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height); }

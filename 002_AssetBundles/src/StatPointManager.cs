@@ -85,7 +85,7 @@ public class StatPointManager : MonoBehaviour
     {
         if (null != cg) cg.DOFade(1f, fadeInTime);
         rt.DOAnchorPos(rt.anchoredPosition + new Vector2(0f, translationAmountY), fadeInTime).SetEase(Ease.OutQuad);
-        LayoutHelper.GAEDJLGJHJG(rt, 1.2f, 1.2f, 1.2f);
+        LayoutHelper.SetLocalScaleTo(rt, 1.2f, 1.2f, 1.2f);
         rt.DOScale(1f, fadeInTime).SetEase(Ease.OutQuad);
     }
 
