@@ -90,7 +90,7 @@ public static class LayoutHelper
 
 	public static void SetAnchor(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
 	public static void ForceAnchor(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
-	public static void HENGCEBELGP(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
+	public static void SetAnchorsTo(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
 	public static void SetPivotPosition(RectTransform rt, ScreenAnchor anchor) { rt.pivot = AnchorPoint(anchor); }
 
 	private static Vector2 AnchorPoint(ScreenAnchor anchor)

@@ -795,7 +795,7 @@ public class SceneAvatarManager : MonoBehaviour
     private void SpawnCharacter(bool animate, int direction, AssetAvatarComponent body, AssetAvatarComponent hair, AssetAvatarComponent clothes, AssetAvatarComponent face, AssetAvatarComponent trinket, AssetAvatarComponent overlay, SideAlignment alignment)
     {
         GameObject characterObject = Object.Instantiate(AssetsManager.Instance.playerCharacterPrefab);
-        LayoutHelper.HENGCEBELGP(characterObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
+        LayoutHelper.SetAnchorsTo(characterObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
         characterObject.transform.SetParent(characterPivot.transform, false);
         PlayerCharacterManager character = characterObject.GetComponent<PlayerCharacterManager>();
         character.InitializeFromComponents(body, hair, clothes, face, trinket, overlay, alignment, null);
