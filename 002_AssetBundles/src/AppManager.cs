@@ -167,12 +167,12 @@ public class AppManager : MonoBehaviour
 
 		// Either flag clears the backend cache.
 		if(_invalidateAssetBundleManager) {
-			BackendResponseCache.GPMGBPBCHJH();
+			BackendResponseCache.ClearCache();
 			AssetsManager.Instance.SetDirty();
 		}
 
 		if(_cleanAssetBundleCache) {
-			BackendResponseCache.GPMGBPBCHJH();
+			BackendResponseCache.ClearCache();
 			AssetsManager.Instance.SetCacheDirty();
 		}
 

@@ -23,7 +23,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // result empties the whole response cache.
         if (result == CallResult.exception)
         {
-            BackendResponseCache.GPMGBPBCHJH();
+            BackendResponseCache.ClearCache();
         }
     }
 

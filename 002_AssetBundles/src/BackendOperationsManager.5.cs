@@ -16,7 +16,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         // The cache is cleared and sync state prepared before the payload is built and before any
         // request is queued.
-        BackendResponseCache.GPMGBPBCHJH();
+        BackendResponseCache.ClearCache();
         PrepareSyncState();
 
         var additionalParams = new JSONObject();

@@ -392,7 +392,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 
 		// The local backend response cache is cleared before the deletion request is built, even
 		// if the request later fails.
-		BackendResponseCache.GPMGBPBCHJH();
+		BackendResponseCache.ClearCache();
 
 		PrepareSyncState();
 

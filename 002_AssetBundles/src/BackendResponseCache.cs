@@ -9,7 +9,7 @@ public class BackendResponseCache
     /// </summary>
     private static List<ApiResponse> cachedResponses = new List<ApiResponse>();
 
-    public static void GPMGBPBCHJH()
+    public static void ClearCache()
     {
         cachedResponses.Clear();
         AppUtilities.IgnoreMessageA("BackendCacheManager: Cleaning cache.");

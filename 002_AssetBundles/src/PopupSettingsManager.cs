@@ -1159,7 +1159,7 @@ public class PopupSettingsManager : MonoBehaviour
     {
         isLanguageUpdate = true;
 
-        BackendResponseCache.GPMGBPBCHJH();
+        BackendResponseCache.ClearCache();
 
         if(excludeCurrentChapterMissingLanguages)
         {

@@ -344,7 +344,7 @@ public class RewardsItem : MonoBehaviour
             AppUtilities.LogExceptionWithPrefix(ex);
         }
         SceneLobbyManager2.returnedFromCompletedStoryChapter = true;
-        BackendResponseCache.GPMGBPBCHJH();
+        BackendResponseCache.ClearCache();
         // Both popup actions restart the app, so dismissing the popup cannot skip the restart.
         CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("freepasssuccess"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), new UnityAction(this.RestartApp), new UnityAction(this.RestartApp), ViewId.popupSignInSuccess, 0f);
     }
