@@ -113,7 +113,7 @@ public partial class AssetsManager : MonoBehaviour
 
             if (qab.Mode == AssetBundleKind._deprecated0) // depricated pack type
             {
-                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStorySplash, qab.Index, qab.Revision, -1), qab.IsEnabled);
+                AssetBundles.AssetBundleManager.UnloadBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStorySplash, qab.Index, qab.Revision, -1), qab.IsEnabled);
             }
         }
     }
@@ -350,7 +350,7 @@ public partial class AssetsManager : MonoBehaviour
             // as a story bundle with locale, with -1 as the last argument.
             if (qab.Mode == AssetBundleKind._deprecated1) // depricated pack type
             {
-                AssetBundles.AssetBundleManager.OHGHHFHCBMF(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStory, qab.Index, qab.Revision, -1), qab.IsEnabled);
+                AssetBundles.AssetBundleManager.UnloadBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStory, qab.Index, qab.Revision, -1), qab.IsEnabled);
             }
         }
     }

@@ -278,7 +278,7 @@ namespace AssetBundles
 			}
 		}
 
-		public static void OHGHHFHCBMF(string assetBundleName, bool unloadAllLoadedObjects)
+		public static void UnloadBundle(string assetBundleName, bool unloadAllLoadedObjects)
 		{
 			UnloadAssetBundle(assetBundleName, unloadAllLoadedObjects);
 		}
