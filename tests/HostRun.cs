@@ -19,7 +19,7 @@ public static class HostRun
     public static void NewProcess(string dataDir)
     {
         Engine.Reset();
-        AssetBundles.AssetBundleManager.PDMNHFAKOMB();
+        AssetBundles.AssetBundleManager.ResetAll();
         foreach (FirstStatic first in FirstStatics) first.Restore();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
     }

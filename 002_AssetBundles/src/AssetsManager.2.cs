@@ -327,7 +327,7 @@ public partial class AssetsManager : MonoBehaviour
 
     public void ResetAssetBundleManager()
     {
-        AssetBundles.AssetBundleManager.PDMNHFAKOMB();
+        AssetBundles.AssetBundleManager.ResetAll();
     }
 
     /// <summary>

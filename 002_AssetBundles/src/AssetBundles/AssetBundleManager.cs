@@ -322,7 +322,7 @@ namespace AssetBundles
 			manifests.Clear();
 		}
 
-		public static void PDMNHFAKOMB()
+		public static void ResetAll()
 		{
 			UnloadAllAssetBundles();
 			inProgressOperations.Clear();
