@@ -47,7 +47,7 @@ public class StoryChapterAssetPacksDesc
     /// Drops the on-demand checkpoints of the chapter's story asset packs, before the chapter's
     /// on-demand hints add them again.
     /// </summary>
-    public void CEKMHDMHFOO()
+    public void ClearOnDemandCheckpoints()
     {
         for (int i = 0; i < assetPacks.Count; i++)
         {
@@ -61,7 +61,7 @@ public class StoryChapterAssetPacksDesc
     /// another story's hint to the packs that carry that story number. Hints are appended in the
     /// order given, which keeps minInkRevision rising as the readers expect.
     /// </summary>
-    public void BDFCLIHHJIM(int packIndex, int minInkRevision, int storyIndex, int checkpointIndex, bool isCurrentStory)
+    public void AddOnDemandCheckpoint(int packIndex, int minInkRevision, int storyIndex, int checkpointIndex, bool isCurrentStory)
     {
         for (int i = 0; i < assetPacks.Count; i++)
         {

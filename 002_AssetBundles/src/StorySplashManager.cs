@@ -276,7 +276,7 @@ public class StorySplashManager : MonoBehaviour
 
 		if ( DisplayQualityManager.IsAssetPackDisabled( CurrentStory.chapterAssetPacks[_i]) == true)
 		{
-			CurrentStory.chapterAssetPacks[_i].CEKMHDMHFOO();
+			CurrentStory.chapterAssetPacks[_i].ClearOnDemandCheckpoints();
 
 			if ( null != CurrentStory.chapterAssetPacks[_i].onDemandResourcesHints)
 			{
@@ -292,7 +292,7 @@ public class StorySplashManager : MonoBehaviour
 				
 				for ( int _h = 0; _h < onDemandHints.Count; _h++)
 				{
-					CurrentStory.chapterAssetPacks[_i].BDFCLIHHJIM( onDemandHints[_h].FirstValue, onDemandHints[_h].SecondValue, onDemandHints[_h].ThirdValue, onDemandHints[_h].FourthValue, onDemandHints[_h].ThirdValue == CurrentStory.index);
+					CurrentStory.chapterAssetPacks[_i].AddOnDemandCheckpoint( onDemandHints[_h].FirstValue, onDemandHints[_h].SecondValue, onDemandHints[_h].ThirdValue, onDemandHints[_h].FourthValue, onDemandHints[_h].ThirdValue == CurrentStory.index);
 				}
 			}
 			
