@@ -8,7 +8,7 @@ public partial class HDTrigger : MonoBehaviour {
     /// localized name first. Sprites are loaded synchronously from Resources, so a large hierarchy
     /// can stall a frame.
     /// </summary>
-    public void SetQuality (string AFKMCNGNEBL ){
+    public void SetQuality (string quality ){
 		// Searches this object and its active children only; inactive children keep their old
 		// sprites until this runs again.
 		var allImagesInChildren = gameObject.GetComponentsInChildren<Image>();
@@ -18,18 +18,18 @@ public partial class HDTrigger : MonoBehaviour {
 				// requested quality, or whenever the name is localizable, even if it already
 				// matches, so a language change is picked up. Names with no '@' that are not
 				// localizable are never touched.
-				if(allImagesInChildren[i].sprite.name.Contains("@") && !allImagesInChildren[i].sprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(allImagesInChildren[i].sprite.name)){  
+				if(allImagesInChildren[i].sprite.name.Contains("@") && !allImagesInChildren[i].sprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(allImagesInChildren[i].sprite.name)){  
 					// Text before the first '@' is the base name; with no '@' the whole name is
 					// used. E.g. "icon@a" with quality "b" loads "<localized icon>@b".
 					var strName = allImagesInChildren[i].sprite.name.Split('@')[0];
 					strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					// Fall back to the unlocalized base name, but only for localizable sprites;
 					// otherwise a failed load leaves the current sprite in place.
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(allImagesInChildren[i].sprite.name)){						
 						strName = allImagesInChildren[i].sprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					// Unity's object bool check is false for a missing resource, so nothing is
@@ -69,14 +69,14 @@ public partial class HDTrigger : MonoBehaviour {
 			// Only the pressed, highlighted and disabled sprites live here; the normal look is the
 			// Image sprite, which the first loop already swapped.
 			if(null != spriteState.pressedSprite) {
-				if(spriteState.pressedSprite.name.Contains("@") && !spriteState.pressedSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){  
+				if(spriteState.pressedSprite.name.Contains("@") && !spriteState.pressedSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){  
 					var strName = spriteState.pressedSprite.name.Split('@')[0];
 					strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){						
 						strName = spriteState.pressedSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -86,14 +86,14 @@ public partial class HDTrigger : MonoBehaviour {
 				}
 			}
 			if(null != spriteState.highlightedSprite) {
-				if(spriteState.highlightedSprite.name.Contains("@") && !spriteState.highlightedSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){  
+				if(spriteState.highlightedSprite.name.Contains("@") && !spriteState.highlightedSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){  
 					var strName = spriteState.highlightedSprite.name.Split('@')[0];
 				strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){						
 						strName = spriteState.highlightedSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -103,14 +103,14 @@ public partial class HDTrigger : MonoBehaviour {
 				}
 			}
 			if(null != spriteState.disabledSprite) {
-				if(spriteState.disabledSprite.name.Contains("@") && !spriteState.disabledSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){  
+				if(spriteState.disabledSprite.name.Contains("@") && !spriteState.disabledSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){  
 					var strName = spriteState.disabledSprite.name.Split('@')[0];
 				strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){						
 						strName = spriteState.disabledSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -125,14 +125,14 @@ public partial class HDTrigger : MonoBehaviour {
 			SpriteState spriteState = allButtonInChildren[i].spriteState;
 			
 			if(null != spriteState.pressedSprite) {
-				if(spriteState.pressedSprite.name.Contains("@") && !spriteState.pressedSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){  
+				if(spriteState.pressedSprite.name.Contains("@") && !spriteState.pressedSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){  
 					var strName = spriteState.pressedSprite.name.Split('@')[0];
 					strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name)){						
 						strName = spriteState.pressedSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -142,14 +142,14 @@ public partial class HDTrigger : MonoBehaviour {
 				}
 			}
 			if(null != spriteState.highlightedSprite) {
-				if(spriteState.highlightedSprite.name.Contains("@") && !spriteState.highlightedSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){  
+				if(spriteState.highlightedSprite.name.Contains("@") && !spriteState.highlightedSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){  
 					var strName = spriteState.highlightedSprite.name.Split('@')[0];
 					strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name)){						
 						strName = spriteState.highlightedSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -159,14 +159,14 @@ public partial class HDTrigger : MonoBehaviour {
 				}
 			}
 			if(null != spriteState.disabledSprite) {
-				if(spriteState.disabledSprite.name.Contains("@") && !spriteState.disabledSprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){  
+				if(spriteState.disabledSprite.name.Contains("@") && !spriteState.disabledSprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){  
 					var strName = spriteState.disabledSprite.name.Split('@')[0];
 				strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name)){						
 						strName = spriteState.disabledSprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
@@ -181,15 +181,15 @@ public partial class HDTrigger : MonoBehaviour {
 		var allChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
 		for (int i=0; i<allChildren.Length; i++)  {
 			if(null != allChildren[i].sprite)       {
-				if(allChildren[i].sprite.name.Contains("@") && !allChildren[i].sprite.name.Contains("@" + AFKMCNGNEBL) || LanguageManager.SharedInstance.Localizable(allChildren[i].sprite.name)){  
+				if(allChildren[i].sprite.name.Contains("@") && !allChildren[i].sprite.name.Contains("@" + quality) || LanguageManager.SharedInstance.Localizable(allChildren[i].sprite.name)){  
 					var strName = allChildren[i].sprite.name.Split('@')[0];
 					strName = LanguageManager.SharedInstance.LocalizeFileName(strName);
-					strName = strName + "@" + AFKMCNGNEBL;
+					strName = strName + "@" + quality;
 					Sprite loadedResource = Resources.Load<Sprite>(strName);				
 					if (null == loadedResource && LanguageManager.SharedInstance.Localizable(allChildren[i].sprite.name)){
 						
 						strName = allChildren[i].sprite.name.Split('@')[0];							
-						strName = strName+"@"+AFKMCNGNEBL;
+						strName = strName+"@"+quality;
 						loadedResource = Resources.Load<Sprite>(strName);
 					}
 					if (loadedResource){
