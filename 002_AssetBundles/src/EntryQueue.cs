@@ -87,19 +87,19 @@ public class EntryQueue {
         }
         return result;
     }
-    public static void PostponeStoryNotification(NotificationTask HBKAIGBDPEL) {
+    public static void PostponeStoryNotification(NotificationTask notification) {
         try {
             DataRecord item = new DataRecord();
-            item.Name = HBKAIGBDPEL.GetTitleInSelectedLanguage();
+            item.Name = notification.GetTitleInSelectedLanguage();
             if (item.Name == null || item.Name.Length == 0) {
                 item.Name = "";
             }
-            item.Description = HBKAIGBDPEL.GetBodyInSelectedLanguageAlt();
+            item.Description = notification.GetBodyInSelectedLanguageAlt();
             if (item.Description == null || item.Description.Length == 0) {
                 item.Description = "";
             }
-            item.Count = HBKAIGBDPEL.Delay;
-            item.Category = HBKAIGBDPEL.LiSprite;
+            item.Count = notification.Delay;
+            item.Category = notification.LiSprite;
             // Null becomes "" so the Category.Length checks in DrainStoryNotifications never
             // dereference null.
             if (item.Category == null || item.Category.Length == 0) {
