@@ -294,11 +294,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("app42error") + " (" + Account.Current.Email + ")", LocalizedTextProvider.Default.GetDecodedTextByKeySelected("retry"), new UnityEngine.Events.UnityAction(OnRefreshRequested), new UnityEngine.Events.UnityAction(OnRefreshRequested), ViewId.popupBackendErrorGetDefaultBundles, 0f);
     }
 
-    private bool CanShowStorySplash(AssetAnthology LMIDAPCMBKH)
+    private bool CanShowStorySplash(AssetAnthology anthology)
     {
         try
         {
-            if (null == LMIDAPCMBKH)
+            if (null == anthology)
             {
                 return false;
             }
@@ -308,7 +308,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 return true;
             }
 
-            if (!LMIDAPCMBKH.splashLowEndVersionAvailable)
+            if (!anthology.splashLowEndVersionAvailable)
             {
                 return true;
             }
