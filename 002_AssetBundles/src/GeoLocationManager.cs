@@ -32,9 +32,9 @@ public class GeoLocationManager : MonoBehaviour
         }
     }
 
-    public static bool ConfirmGeo(string GAHGGLOOPNO)
+    public static bool ConfirmGeo(string countryCode)
     {
-        return GetCountryCode().Equals(GAHGGLOOPNO);
+        return GetCountryCode().Equals(countryCode);
     }
 
     public static bool IsRussia()
