@@ -8,9 +8,9 @@ public class RangeStringParser
     /// <summary>
     /// Succeeds only on exactly two parts; int.Parse throws on non-numeric text.
     /// </summary>
-    public bool TryParseCommaPair(string CIEIOKHMOHL)
+    public bool TryParseCommaPair(string text)
     {
-        string[] _text = AppUtilities.SplitKeepEmptyB(CIEIOKHMOHL, ',');
+        string[] _text = AppUtilities.SplitKeepEmptyB(text, ',');
         if (_text != null)
         {
             if (_text.Length == 2)
