@@ -328,7 +328,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 
                     int choiceType = 0;
 
-                    if (storyStep.LineSettings != null && (MICANIEMHGA)storyStep.LineSettings.category == MICANIEMHGA.choice)
+                    if (storyStep.LineSettings != null && (LineCategory)storyStep.LineSettings.category == LineCategory.choice)
                     {
                         if (choicesDynamicSequence[i] < storyStep.LineSettings.costs.Count && storyStep.LineSettings.costs[choicesDynamicSequence[i]] > 0)
                         {

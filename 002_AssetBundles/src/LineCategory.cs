@@ -1,0 +1,4 @@
+public enum LineCategory
+{
+	choice = 0,
+}

@@ -1,4 +1,0 @@
-public enum MICANIEMHGA
-{
-	choice = 0,
-}
