@@ -1,4 +1,3 @@
-using LGJHNBJMDCB = LobbyData;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
@@ -54,7 +53,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         }
     }
 
-	public void ShowLetterReceivedAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void ShowLetterReceivedAnimation (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
         animatedPopupManager.SetAnimationProperties (1, -1, false);
@@ -95,7 +94,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         friendImage.sprite = null;
     }
 
-	public void ShowLetterBothOpenAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void ShowLetterBothOpenAnimation (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, false);
@@ -113,7 +112,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(DelayedMessageRoutine(message, button, oursProfile, theirsProfile));
     }
 
-	public void HideLetterWithDelay (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void HideLetterWithDelay (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, false);
@@ -131,7 +130,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(DelayedMessageRoutine(message, button, oursProfile, theirsProfile));
     }
 
-	public void HideLetterDelayed (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void HideLetterDelayed (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties (0, -1, false);
@@ -149,7 +148,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(DelayedMessageRoutine(message, button, oursProfile, theirsProfile));
     }
 
-	public void HideLetterImmediately (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void HideLetterImmediately (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties (1, -1, true);
@@ -188,7 +187,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	/// Message and profile appear 1 s after start and the button 2 s after that, 3 s in all.
 	/// WaitForSeconds uses scaled time, so a timeScale of 0 holds both waits.
 	/// </summary>
-	IEnumerator ShowMessageRoutine (string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	IEnumerator ShowMessageRoutine (string message, string button, LobbyData oursProfile, LobbyData theirsProfile)
     {
         yield return new WaitForSeconds(1);
         messageContainer.SetActive(true);
@@ -202,7 +201,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	/// <summary>
 	/// Returns ShowMessageRoutine's enumerator unchanged, so the timing is the same 1 s plus 2 s.
 	/// </summary>
-	IEnumerator DelayedMessageRoutine (string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	IEnumerator DelayedMessageRoutine (string message, string button, LobbyData oursProfile, LobbyData theirsProfile)
     {
 		return ShowMessageRoutine(message, button, oursProfile, theirsProfile);
     }
@@ -245,7 +244,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	}
 	
     
-	public void ShowLetterAnimatedRoutine (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void ShowLetterAnimatedRoutine (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties (1, -1, true);
@@ -266,7 +265,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 	/// <summary>
 	/// No initial wait here: the message shows at once and the button 2 s later.
 	/// </summary>
-	IEnumerator ImmediateMessageRoutine (string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	IEnumerator ImmediateMessageRoutine (string message, string button, LobbyData oursProfile, LobbyData theirsProfile)
     {
         messageContainer.SetActive(true);
 		ShowMessage(message, button, oursProfile, theirsProfile);
@@ -276,7 +275,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         buttonText.SetText(button);
     }
 
-	IEnumerator RevealMessageRoutine (string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	IEnumerator RevealMessageRoutine (string message, string button, LobbyData oursProfile, LobbyData theirsProfile)
     {
 		return ShowMessageRoutine(message, button, oursProfile, theirsProfile);
     }
@@ -377,7 +376,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         friendImage.sprite = null;
     }
 	
-    public void ShowLetterWithRevealAnimation(bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+    public void ShowLetterWithRevealAnimation(bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, true);
@@ -395,7 +394,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(RevealMessageRoutine(message, button, oursProfile, theirsProfile));
     }
     
-	public void HideLetterAnimated (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void HideLetterAnimated (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(0, -1, true);
@@ -413,7 +412,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(RevealMessageRoutine(message, button, oursProfile, theirsProfile));
     }
     
-	public void ShowLetterClosingAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void ShowLetterClosingAnimation (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, false);
@@ -431,7 +430,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(RevealMessageRoutine(message, button, oursProfile, theirsProfile));
     }
     
-	public void ShowLetterOpenedAnimation (bool isClosed, string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile, string eventName)
+	public void ShowLetterOpenedAnimation (bool isClosed, string message, string button, LobbyData oursProfile, LobbyData theirsProfile, string eventName)
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, false);
@@ -449,14 +448,14 @@ public class FriendsLetterPopupManager : MonoBehaviour
         StartCoroutine(ShowMessageRoutine(message, button, oursProfile, theirsProfile));
     }
 
-	private void ShowMessage (string message, string button, LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	private void ShowMessage (string message, string button, LobbyData oursProfile, LobbyData theirsProfile)
     {
 		ShowFriendProfile(oursProfile, theirsProfile);
 		messageText.text = message;
 		messageText.SetText(message);
 	}
 
-	private void ShowFriendProfile (LGJHNBJMDCB oursProfile, LGJHNBJMDCB theirsProfile)
+	private void ShowFriendProfile (LobbyData oursProfile, LobbyData theirsProfile)
     {
 		// With no profile for them, picture, name, heart and score keep whatever they held before.
 		if (theirsProfile != null)
