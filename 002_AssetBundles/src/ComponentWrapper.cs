@@ -1,4 +1,3 @@
-using ODPLEGCOEDI = StoryStepExportVars;
 using GLOOFHCHJHD = FadeOutAction;
 using UnityEngine;
 
@@ -1935,11 +1934,11 @@ public class ComponentWrapper
 		}
 	}
 
-	public ODPLEGCOEDI AsODPLEGCOEDI()
+	public StoryStepExportVars AsStoryStepExportVars()
 	{
 		try
 		{
-			return (ODPLEGCOEDI)(object)step;
+			return (StoryStepExportVars)(object)step;
 		}
 		catch (System.Exception ex)
 		{

@@ -1245,7 +1245,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			case StoryStep3.StepKind.incStat:
 				PlayIncStatStep(step, step.AsBOGHJIDGMEM());
 				break;
-			case StoryStep3.StepKind.exportVars when step.AsODPLEGCOEDI().State == StoryStepExportVars.ExportState.start:
+			case StoryStep3.StepKind.exportVars when step.AsStoryStepExportVars().State == StoryStepExportVars.ExportState.start:
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setVar:
@@ -2276,7 +2276,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.exportVars:
 				// Each variable is kept under its name and type; an unset one is dropped.
-				StoryStepExportVars export = step.AsODPLEGCOEDI();
+				StoryStepExportVars export = step.AsStoryStepExportVars();
 				for (int i = 0; i < export.VariableNames.Count && i < export.VariableTypes.Count; i++)
 				{
 					data.SetEventValue(export.VariableNames[i] + export.VariableTypes[i], Convert.ToString(currentStory.variablesState[export.VariableNames[i]], System.Globalization.CultureInfo.InvariantCulture));
