@@ -1,4 +1,3 @@
-using GLOOFHCHJHD = FadeOutAction;
 using UnityEngine;
 
 /// <summary>
@@ -2432,11 +2431,11 @@ public class ComponentWrapper
 		}
 	}
 
-	public GLOOFHCHJHD AsGLOOFHCHJHD()
+	public FadeOutAction AsFadeOutAction()
 	{
 		try
 		{
-			return (GLOOFHCHJHD)(object)step;
+			return (FadeOutAction)(object)step;
 		}
 		catch (System.Exception ex)
 		{

@@ -1121,18 +1121,18 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				step.StartPulse(step.AsKJCFDJCKGKM().delaySeconds, 1);
 				break;
-			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.start:
+			case StoryStep3.StepKind.npcFadeOut when step.AsFadeOutAction().State == FadeOutAction.FadeOutState.start:
 				// The characters on screen fade out over the step's time, are removed, and the step waits its delay.
 				for (int i = 0; i < reserveCharactersF.Count; i++)
 				{
-					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsGLOOFHCHJHD().Duration);
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsFadeOutAction().Duration);
 				}
-				step.StartPulse(step.AsGLOOFHCHJHD().Duration, 1);
+				step.StartPulse(step.AsFadeOutAction().Duration, 1);
 				break;
-			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.fadeOutDone:
+			case StoryStep3.StepKind.npcFadeOut when step.AsFadeOutAction().State == FadeOutAction.FadeOutState.fadeOutDone:
 				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersF));
 				reserveCharactersF = new List<ViewEntry>();
-				step.StartPulse(step.AsGLOOFHCHJHD().Delay, 1);
+				step.StartPulse(step.AsFadeOutAction().Delay, 1);
 				break;
 			case StoryStep3.StepKind.npcFadeIn:
 				// The next character to appear fades in over the step's time.
