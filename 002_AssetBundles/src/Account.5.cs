@@ -259,7 +259,7 @@ public partial class Account {
     
     /// <summary>
     /// Completed anthologies are excluded first. An anthology is counted as started only when a
-    /// record for its first available story returns false from NKPMDNANOLL. A matching record that
+    /// record for its first available story returns false from AreBothSlotsUnset. A matching record that
     /// returns true stops that bucket's scan, but later buckets are still searched.
     /// </summary>
     public List<int> FindUnstartedAnthologies() {

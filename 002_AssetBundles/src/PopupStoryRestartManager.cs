@@ -437,7 +437,7 @@ public class PopupStoryRestartManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The restart may proceed if FirstTypeSpent.NMNHIMAKJJO() is positive, or if the free-tea
+    /// The restart may proceed if FirstTypeSpent.GetValue() is positive, or if the free-tea
     /// event or the free-story event for currentChapter is active. Otherwise the backend result is
     /// reset to -1, the out-of-energy popup is requested, and this popup closes. currentChapter is
     /// only set by Initialize; before that it is 0.
@@ -686,7 +686,7 @@ public class PopupStoryRestartManager : MonoBehaviour
         }
 
         // This block runs last and overrides everything else. For a one-chapter story where
-        // ch.State.NKPMDNANOLL() is false, a free chapter leaves only the chapter restart.
+        // ch.State.AreBothSlotsUnset() is false, a free chapter leaves only the chapter restart.
         // Otherwise the story button is reused with the episode text and a season cost tag, even
         // while a free event is active.
         if (sh.totalChaptersCount == 1 && !ch.State.AreBothSlotsUnset())

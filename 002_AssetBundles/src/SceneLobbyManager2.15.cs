@@ -236,7 +236,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 else
                 {
                     pendingAction = ItemUseAction.none;
-                    // The loop ends only when nothing selected is missing and HIMPEPCLBCK() is
+                    // The loop ends only when nothing selected is missing and IsAnthologyPreview2Complete() is
                     // true. Otherwise it keeps polling every pass.
                     if (AssetQueries.IsAnthologyPreview2Complete())
                     {
@@ -289,7 +289,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         yield return new WaitForSeconds(1f);
         string message = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("saveslotsswitchdone");
         string slotName = Account.Current.GetOrAddStory(focusedPreview.index).GetSlotText(-1);
-        // An empty slot name falls back to the slot number counted from 1, e.g. DNDCDOHDIPM 0
+        // An empty slot name falls back to the slot number counted from 1, e.g. DefaultSlot 0
         // shows "1".
         if (slotName.Length == 0)
         {

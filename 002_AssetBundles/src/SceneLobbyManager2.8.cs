@@ -101,7 +101,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     var storyHeader = AssetQueries.GetStoryHeader(Account.Current.ActiveSlot);
                     if (null != storyHeader)
                     {
-                        // The value PLBEBAKBAIK returns is used directly as an index into
+                        // The value ComputeNextIndexE returns is used directly as an index into
                         // chapterAssetPacks. An index past the end throws, and the catch below
                         // then keeps the current entry mode.
                         var chapter = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
