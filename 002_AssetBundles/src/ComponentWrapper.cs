@@ -71,7 +71,7 @@ public class ComponentWrapper
 	/// step casts to null with no exception and no log entry, so null can mean either "no step" or
 	/// "wrong kind".
 	/// </summary>
-	public AvatarStep2 AsGHBDFPINMNE()
+	public AvatarStep2 AsAvatarStep2()
 	{
 		try
 		{
@@ -92,7 +92,7 @@ public class ComponentWrapper
 	/// Same cast pattern, logged through LogExceptionViaInternal. Accessors with the same target
 	/// type differ only in which AppUtilities logging helper they call.
 	/// </summary>
-	public AvatarHideStep AsHFLGFPCLPNNAlt()
+	public AvatarHideStep AsAvatarHideStepLogViaInternal()
 	{
 		try
 		{
@@ -330,7 +330,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep AsACELFJHEEAC()
+	public AvatarStep AsAvatarStep()
 	{
 		try
 		{
@@ -382,7 +382,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSyncTask AsPPDLGNILMDLAlt()
+	public AvatarSyncTask AsAvatarSyncTaskLogPrefixNo()
 	{
 		try
 		{
@@ -408,7 +408,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask AsCDANABGMPBJAlt()
+	public AvatarSnapshotTask AsAvatarSnapshotTaskAlt()
 	{
 		try
 		{
@@ -468,7 +468,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarUnlockAction AsMEOHDBDIPLLAlt()
+	public AvatarUnlockAction AsAvatarUnlockActionAlt()
 	{
 		try
 		{
@@ -905,7 +905,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask AsCDANABGMPBJ()
+	public AvatarSnapshotTask AsAvatarSnapshotTask()
 	{
 		try
 		{
@@ -981,7 +981,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLK()
+	public AvatarStep3 AsAvatarStep3()
 	{
 		try
 		{
@@ -1176,7 +1176,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarQueryCommand AsAJJOBNIMMCB()
+	public AvatarQueryCommand AsAvatarQueryCommand()
 	{
 		try
 		{
@@ -1215,7 +1215,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarDressingStep AsONPCLALJGNE()
+	public AvatarDressingStep AsAvatarDressingStep()
 	{
 		try
 		{
@@ -1245,7 +1245,7 @@ public class ComponentWrapper
 	/// Unlike the plain casts, this accepts only the exact type AvatarSetupAction. A derived type
 	/// returns null without logging.
 	/// </summary>
-	public AvatarSetupAction AsOEHNCELHPAOAlt2()
+	public AvatarSetupAction AsAvatarSetupActionLogPrefixNoAlt2()
 	{
 		try
 		{
@@ -1291,7 +1291,7 @@ public class ComponentWrapper
 	}
 
 	/// <summary>
-	/// Same exact-type check as AsOEHNCELHPAO, logged through LogExceptionWithPrefix.
+	/// Same exact-type check as AsAvatarSetupAction, logged through LogExceptionWithPrefix.
 	/// </summary>
 	public AvatarSetupAction AsAvatarSetupActionAlt3()
 	{
@@ -1427,7 +1427,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBN()
+	public AvatarConfigStep AsAvatarConfigStepLogViaInternal()
 	{
 		try
 		{
@@ -1466,7 +1466,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt()
+	public AvatarConfigStep AsAvatarConfigStepLogViaInternalAlt()
 	{
 		try
 		{
@@ -1505,7 +1505,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep AsMPIEKDIHLPJ()
+	public AvatarOutfitStep AsAvatarOutfitStep()
 	{
 		try
 		{
@@ -1687,7 +1687,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarHideStep AsHFLGFPCLPNN()
+	public AvatarHideStep AsAvatarHideStep()
 	{
 		try
 		{
@@ -1890,7 +1890,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSetupAction AsOEHNCELHPAO()
+	public AvatarSetupAction AsAvatarSetupAction()
 	{
 		try
 		{
@@ -1907,7 +1907,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt2()
+	public AvatarConfigStep AsAvatarConfigStep()
 	{
 		try
 		{
@@ -2050,7 +2050,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSetupAction AsOEHNCELHPAOAlt()
+	public AvatarSetupAction AsAvatarSetupActionLogPrefixNo()
 	{
 		try
 		{
@@ -2119,7 +2119,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep2 AsNLGPGHNPECB()
+	public AvatarOutfitStep2 AsAvatarOutfitStep2()
 	{
 		try
 		{
@@ -2132,7 +2132,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSyncTask AsPPDLGNILMDL()
+	public AvatarSyncTask AsAvatarSyncTask()
 	{
 		try
 		{
@@ -2145,7 +2145,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigTask AsENGACHKLHFN()
+	public AvatarConfigTask AsAvatarConfigTask()
 	{
 		try
 		{
@@ -2158,7 +2158,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarUnlockAction AsMEOHDBDIPLL()
+	public AvatarUnlockAction AsAvatarUnlockAction()
 	{
 		try
 		{
@@ -2236,7 +2236,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarTargetStep AsKLCOLKJDFHO()
+	public AvatarTargetStep AsAvatarTargetStep()
 	{
 		try
 		{
@@ -2314,7 +2314,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLKAlt()
+	public AvatarStep3 AsAvatarStep3Alt()
 	{
 		try
 		{
@@ -2340,7 +2340,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep AsMPIEKDIHLPJAlt()
+	public AvatarOutfitStep AsAvatarOutfitStepAlt()
 	{
 		try
 		{
@@ -2496,7 +2496,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AchievementRequirement AsFKEGFJADKFD()
+	public AchievementRequirement AsAchievementRequirement()
 	{
 		try
 		{
@@ -2600,7 +2600,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask2 AsMJJNALDJADO()
+	public AvatarSnapshotTask2 AsAvatarSnapshotTask2()
 	{
 		try
 		{
@@ -2652,7 +2652,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt3()
+	public AvatarConfigStep AsAvatarConfigStepAlt3()
 	{
 		try
 		{
@@ -2821,7 +2821,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep AsACELFJHEEACAlt()
+	public AvatarStep AsAvatarStepLogPrefixNo()
 	{
 		try
 		{
@@ -2886,7 +2886,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLKAlt2()
+	public AvatarStep3 AsAvatarStep3LogViaInternal()
 	{
 		try
 		{

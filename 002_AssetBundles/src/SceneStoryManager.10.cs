@@ -182,7 +182,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		AssetsManager.Instance.GetLoadingProgressSnapshot().SetBatchSizeClear(0);
 		
 		// The progress overlay is shown only when this lookup returns null.
-		if (gameSession.GetLastStep().AsOEHNCELHPAO() == null)
+		if (gameSession.GetLastStep().AsAvatarSetupAction() == null)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 		}

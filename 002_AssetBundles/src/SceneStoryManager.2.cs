@@ -406,7 +406,7 @@ public partial class SceneStoryManager : MonoBehaviour
     void HandleAvatarScreenClosed()
     {
         // Advances out of avatar setup only when the flow is waiting in avatarConfig.
-        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetLastStep().AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.avatarSetup && gameSession.GetLastStep().AsAvatarSetupAction().State == AvatarSetupAction.AvatarSetupState.avatarConfig)
         {
             gameSession.GetLastStep().StartPulse(0, 1);
         }

@@ -537,7 +537,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
         // With no current event, video layers are paused and audio is paused only if a video layer
         // was paused. The avatar is then shown without scene objects.
-        if ( gameSession.GetLastStep().AsOEHNCELHPAO() == null )
+        if ( gameSession.GetLastStep().AsAvatarSetupAction() == null )
         {
             if ( PauseActiveVideoLayers() )
             {
@@ -546,9 +546,9 @@ public partial class SceneStoryManager: MonoBehaviour
             DisableCameras();
             AssetsManager.Instance.GetSceneAvatarManager( 0 ).Show( null, null, null, null, null, true, false, true, false );
         }
-        else if ( null == FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName ) )
+        else if ( null == FindEnvironmentObject2( gameSession.GetLastStep().AsAvatarSetupAction().EnvironmentName ) )
         {
-            AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, false);
+            AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsAvatarSetupAction().Clothes, gameSession.GetLastStep().AsAvatarSetupAction().Hair, gameSession.GetLastStep().AsAvatarSetupAction().Trinkets, gameSession.GetLastStep().AsAvatarSetupAction().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsAvatarSetupAction().EnvironmentName), false, true, false, false);
         }
         else
         {
@@ -557,12 +557,12 @@ public partial class SceneStoryManager: MonoBehaviour
             if ( IsPostProcessingEnabled() && null != imageEffects)
             {
                 imageEffects.ShowAllEffectsWithTag( "blur" );
-                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, false);
+                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsAvatarSetupAction().Clothes, gameSession.GetLastStep().AsAvatarSetupAction().Hair, gameSession.GetLastStep().AsAvatarSetupAction().Trinkets, gameSession.GetLastStep().AsAvatarSetupAction().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsAvatarSetupAction().EnvironmentName), false, true, false, false);
             }
             else
             {
                 // Force no post effects
-                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsOEHNCELHPAO().Clothes, gameSession.GetLastStep().AsOEHNCELHPAO().Hair, gameSession.GetLastStep().AsOEHNCELHPAO().Trinkets, gameSession.GetLastStep().AsOEHNCELHPAO().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsOEHNCELHPAO().EnvironmentName), false, true, false, true );
+                AssetsManager.Instance.GetSceneAvatarManager(0).Show( gameSession.GetLastStep().AsAvatarSetupAction().Clothes, gameSession.GetLastStep().AsAvatarSetupAction().Hair, gameSession.GetLastStep().AsAvatarSetupAction().Trinkets, gameSession.GetLastStep().AsAvatarSetupAction().Overlays, FindEnvironmentObject2( gameSession.GetLastStep().AsAvatarSetupAction().EnvironmentName), false, true, false, true );
             }
         }
 

@@ -1092,7 +1092,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			// Characters and the player's avatar.
 			case StoryStep3.StepKind.npcFromAvatar:
 				// A character dressed as the player's avatar, in the parts the line names instead.
-				AvatarStep2 npcFromAvatar = step.AsGHBDFPINMNE();
+				AvatarStep2 npcFromAvatar = step.AsAvatarStep2();
 				Account.Current.GetActiveStory2(-1).Data.SetAvatarOutfit(npcFromAvatar.IdTag, npcFromAvatar.ClothesTag, npcFromAvatar.HairTag, npcFromAvatar.TrinketTag, npcFromAvatar.OverlayTag);
 				step.StartPulse(0f, 1);
 				break;
@@ -1148,14 +1148,14 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.avatarConfig:
-				PlayAvatarConfigStep(step.AsGMMJLFCGCLK());
+				PlayAvatarConfigStep(step.AsAvatarStep3());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.tryAvatarConfig:
-				PlayTryAvatarConfigStep(step.AsENGACHKLHFN());
+				PlayTryAvatarConfigStep(step.AsAvatarConfigTask());
 				step.StartPulse(0f, 1);
 				break;
-			case StoryStep3.StepKind.avatarSetup when step.AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.start:
+			case StoryStep3.StepKind.avatarSetup when step.AsAvatarSetupAction().State == AvatarSetupAction.AvatarSetupState.start:
 				// The avatar editor opens with the step's choices; its closing (HandleAvatarScreenClosed) moves on.
 				OnAvatarClick();
 				step.StartPulse(0f, 1);
@@ -1171,42 +1171,42 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.addAvatarComponent:
 				// The avatar wears each part that the step names, and those the story unlocks are the player's from then on.
-				AvatarOutfitStep add = step.AsMPIEKDIHLPJ();
+				AvatarOutfitStep add = step.AsAvatarOutfitStep();
 				ForEachAvatarPart((part, name) => ApplyAvatarComponent(part, name, ""), add.Body, add.Hair, add.Clothes, add.Face, add.Trinkets, add.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.removeAvatarComponent:
-				PlayRemoveAvatarComponentStep(step.AsONPCLALJGNE());
+				PlayRemoveAvatarComponentStep(step.AsAvatarDressingStep());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.hideAvatarComponent:
-				AvatarHideStep hide = step.AsHFLGFPCLPNN();
+				AvatarHideStep hide = step.AsAvatarHideStep();
 				ForEachAvatarPart(UpdateAvatarConfiguration, hide.Body, hide.Hair, hide.Clothes, hide.Face, hide.Trinkets, hide.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.unhideAvatarComponent:
-				AvatarOutfitStep2 unhide = step.AsNLGPGHNPECB();
+				AvatarOutfitStep2 unhide = step.AsAvatarOutfitStep2();
 				ForEachAvatarPart((part, name) => Account.Current.GetActiveStory2(-1).Data.RemoveHiddenAccessory(name), unhide.Body, unhide.Hair, unhide.Clothes, unhide.Face, unhide.Trinkets, unhide.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.takeAvatarSnapshot:
 				// The chosen parts of the avatar into the snapshot; a persistent one outlives its restore.
-				AvatarSnapshotTask2 take = step.AsMJJNALDJADO();
+				AvatarSnapshotTask2 take = step.AsAvatarSnapshotTask2();
 				Account.Current.GetActiveStory2(-1).Data.RestoreAvatar(take.PersistentId, take.TargetIndex, take.IncludeHair, take.IncludeBody, take.IncludeClothes, take.IncludeFace, take.IncludeTrinkets, take.IncludeOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.restoreAvatarSnapshot:
-				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsCDANABGMPBJ().SnapshotIndex);
+				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsAvatarSnapshotTask().SnapshotIndex);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.takeAndRestoreAvatarSnapshot:
 				// The current avatar gets the chosen parts of the avatar back, and only those.
-				AvatarTargetStep takeAndRestore = step.AsKLCOLKJDFHO();
+				AvatarTargetStep takeAndRestore = step.AsAvatarTargetStep();
 				Account.Current.GetActiveStory2(-1).Data.ClearAvatarSlots(takeAndRestore.HasHair, takeAndRestore.HasBody, takeAndRestore.HasClothes, takeAndRestore.HasFace, takeAndRestore.HasTrinket, takeAndRestore.HasOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setAvatar:
-				PlaySetAvatarStep(step.AsPPDLGNILMDL());
+				PlaySetAvatarStep(step.AsAvatarSyncTask());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.syncAvatar:
@@ -1219,7 +1219,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.enableAvatarExtension:
-				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().AddExtensionOnce(step.AsACELFJHEEAC().AvatarId);
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().AddExtensionOnce(step.AsAvatarStep().AvatarId);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
@@ -2271,7 +2271,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				StoryVariables.WriteBoolVariable(step.AsJJIOKALPIME().SetValue, data.GetCmeEntries().Contains(step.AsJJIOKALPIME().Id9));
 				break;
 			case StoryStep3.StepKind.hasAvatarComponent:
-				AvatarQueryCommand query = step.AsAJJOBNIMMCB();
+				AvatarQueryCommand query = step.AsAvatarQueryCommand();
 				StoryVariables.WriteBoolVariable(query.SetKey, (query.TargetKey.Length == 0 || data.HasAccessory(query.TargetKey)) && (query.AnyKeys.Count == 0 || query.AnyKeys.Exists(data.HasAccessory)) && query.AllKeys.TrueForAll(data.HasAccessory));
 				break;
 			case StoryStep3.StepKind.exportVars:
@@ -2302,7 +2302,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
 				break;
 			case StoryStep3.StepKind.achievementIsUnlocked:
-				StoryVariables.WriteBoolVariable(step.AsFKEGFJADKFD().SetName, AchievementIsUnlocked(step.AsFKEGFJADKFD().Id7, achievements));
+				StoryVariables.WriteBoolVariable(step.AsAchievementRequirement().SetName, AchievementIsUnlocked(step.AsAchievementRequirement().Id7, achievements));
 				break;
 		}
 		SaveStoryProgress();

@@ -207,7 +207,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 			// Without an on-demand CDN config the one-button popup is used. Otherwise the
 			// two-button popup is shown, with both buttons routed to OnAvatarClick.
-			if (gameSession.GetLastStep().AsOEHNCELHPAO() == null)
+			if (gameSession.GetLastStep().AsAvatarSetupAction() == null)
 			{
 				CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("errortitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cdnerror"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("retry"), OnAvatarClick, ViewId.popupCdnDownloadFailed, 0f, 28);
 				return;
