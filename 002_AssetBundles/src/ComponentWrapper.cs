@@ -218,7 +218,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatStep AsLEILEFBLPPDAlt()
+	public ChatStep AsChatStepAlt()
 	{
 		try
 		{
@@ -244,7 +244,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ClearStep AsCLEHBKPMEOKAlt()
+	public ClearStep AsClearStepAlt()
 	{
 		try
 		{
@@ -257,7 +257,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayStep AsKJCFDJCKGKM()
+	public DelayStep AsDelayStep()
 	{
 		try
 		{
@@ -369,7 +369,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand2 AsOPMAEPMOBEM()
+	public DelayCommand2 AsDelayCommand2LogPrefixNo()
 	{
 		try
 		{
@@ -434,7 +434,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogReadInputStep AsJIFIGDAEOHL()
+	public DialogReadInputStep AsDialogReadInputStep()
 	{
 		try
 		{
@@ -520,7 +520,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CheckpointLoader AsLGDNMBBEFML()
+	public CheckpointLoader AsCheckpointLoader()
 	{
 		try
 		{
@@ -570,7 +570,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatOpenCommand AsJJLFKJJLPJC()
+	public ChatOpenCommand AsChatOpenCommand()
 	{
 		try
 		{
@@ -744,7 +744,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatOpenCommand AsJJLFKJJLPJCAlt()
+	public ChatOpenCommand AsChatOpenCommandAlt()
 	{
 		try
 		{
@@ -840,7 +840,7 @@ public class ComponentWrapper
 		return timer;
 	}
 
-	public DummyStep AsMFPIBFOMILO()
+	public DummyStep AsDummyStep()
 	{
 		try
 		{
@@ -955,7 +955,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueCommand AsLPKMJLLFNPPAlt()
+	public DialogueCommand AsDialogueCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1007,7 +1007,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt2()
+	public CompletableStep AsCompletableStepLogPrefixNo()
 	{
 		try
 		{
@@ -1020,7 +1020,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CheckpointLoader AsLGDNMBBEFMLAlt()
+	public CheckpointLoader AsCheckpointLoaderAlt()
 	{
 		try
 		{
@@ -1189,7 +1189,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CutsceneStep AsOBCGPCKMCNK()
+	public CutsceneStep AsCutsceneStepLogViaInternal()
 	{
 		try
 		{
@@ -1336,7 +1336,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt()
+	public CompletableStep AsCompletableStepLogViaInternal()
 	{
 		try
 		{
@@ -1349,7 +1349,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand AsJLFHJIHEEMA()
+	public DelayCommand AsDelayCommand()
 	{
 		try
 		{
@@ -1531,7 +1531,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogStep AsCFBGJNAICCD()
+	public DialogStep AsDialogStep()
 	{
 		try
 		{
@@ -1557,7 +1557,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public BackendWaitAction AsCFBCNDADDPH()
+	public BackendWaitAction AsBackendWaitAction()
 	{
 		try
 		{
@@ -1661,7 +1661,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueStep AsHJNPCNNFKOH()
+	public DialogueStep AsDialogueStep()
 	{
 		try
 		{
@@ -1700,7 +1700,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep2 AsHHECEPMPGBN()
+	public ChapterStep2 AsChapterStep2LogViaInternal()
 	{
 		try
 		{
@@ -1752,7 +1752,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueStep AsHJNPCNNFKOHAlt()
+	public DialogueStep AsDialogueStepAlt()
 	{
 		try
 		{
@@ -1812,7 +1812,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep2 AsHHECEPMPGBNAlt()
+	public ChapterStep2 AsChapterStep2()
 	{
 		try
 		{
@@ -1825,7 +1825,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFA()
+	public CompletableStep AsCompletableStep()
 	{
 		try
 		{
@@ -1838,7 +1838,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep AsFJKDDMAJACD()
+	public ChapterStep AsChapterStep()
 	{
 		try
 		{
@@ -1851,7 +1851,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ClearStep AsCLEHBKPMEOK()
+	public ClearStep AsClearStep()
 	{
 		try
 		{
@@ -1877,7 +1877,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayAction AsAOJPOKIMDMB()
+	public DelayAction AsDelayAction()
 	{
 		try
 		{
@@ -1998,7 +1998,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt3()
+	public CompletableStep AsCompletableStepAlt3()
 	{
 		try
 		{
@@ -2067,7 +2067,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt4()
+	public CompletableStep AsCompletableStepAlt4()
 	{
 		try
 		{
@@ -2093,7 +2093,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueCommand AsLPKMJLLFNPP()
+	public DialogueCommand AsDialogueCommand()
 	{
 		try
 		{
@@ -2184,7 +2184,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep AsFJKDDMAJACDAlt()
+	public ChapterStep AsChapterStepLogViaInternal()
 	{
 		try
 		{
@@ -2262,7 +2262,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public BackendWaitAction AsCFBCNDADDPHAlt()
+	public BackendWaitAction AsBackendWaitActionAlt()
 	{
 		try
 		{
@@ -2366,7 +2366,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DummyStep AsMFPIBFOMILOAlt()
+	public DummyStep AsDummyStepLogViaInternal()
 	{
 		try
 		{
@@ -2392,7 +2392,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DummyStep AsMFPIBFOMILOAlt2()
+	public DummyStep AsDummyStepLogPrefixNo()
 	{
 		try
 		{
@@ -2418,7 +2418,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatStep AsLEILEFBLPPD()
+	public ChatStep AsChatStep()
 	{
 		try
 		{
@@ -2587,7 +2587,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceSequence AsMNEHGNEOONE()
+	public ChoiceSequence AsChoiceSequence()
 	{
 		try
 		{
@@ -2665,7 +2665,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceStep AsJJIOKALPIME()
+	public ChoiceStep AsChoiceStep()
 	{
 		try
 		{
@@ -2743,7 +2743,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CutsceneStep AsOBCGPCKMCNKAlt()
+	public CutsceneStep AsCutsceneStep()
 	{
 		try
 		{
@@ -2795,7 +2795,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand AsJLFHJIHEEMAAlt()
+	public DelayCommand AsDelayCommandLogViaInternal()
 	{
 		try
 		{
@@ -2847,7 +2847,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogLine AsHPCAPPIKENI()
+	public DialogLine AsDialogLine()
 	{
 		try
 		{
@@ -2873,7 +2873,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceController AsNKIINDEMILO()
+	public ChoiceController AsChoiceController()
 	{
 		try
 		{
@@ -2899,7 +2899,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceStep AsJJIOKALPIMEAlt()
+	public ChoiceStep AsChoiceStepLogPrefixNo()
 	{
 		try
 		{
@@ -2938,7 +2938,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand2 AsOPMAEPMOBEMAlt()
+	public DelayCommand2 AsDelayCommand2()
 	{
 		try
 		{

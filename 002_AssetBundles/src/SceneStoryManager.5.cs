@@ -522,7 +522,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads()
 	{
 		int queuedCount = 0;
-		int checkpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
+		int checkpointIndex = gameSession.GetLastStep().AsCheckpointLoader().checkpointIndex;
 		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
@@ -866,19 +866,19 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayNarratorStep(step, step.AsPPJLDNGBBBJ());
 				break;
 			case StoryStep3.StepKind.dialogTitle:
-				PlayTitleStep(step, step.AsLPKMJLLFNPP());
+				PlayTitleStep(step, step.AsDialogueCommand());
 				break;
 			case StoryStep3.StepKind.dialogNonPlayerCharacter:
-				PlayNonPlayerCharacterStep(step, step.AsHPCAPPIKENI());
+				PlayNonPlayerCharacterStep(step, step.AsDialogLine());
 				break;
 			case StoryStep3.StepKind.dialogPlayerCharacter:
-				PlayPlayerCharacterStep(step, step.AsCFBGJNAICCD());
+				PlayPlayerCharacterStep(step, step.AsDialogStep());
 				break;
 			case StoryStep3.StepKind.noteShow:
 				PlayNoteStep(step, step.AsMEBDAEFDBND());
 				break;
 			case StoryStep3.StepKind.readInput:
-				PlayReadInputStep(step, step.AsJIFIGDAEOHL());
+				PlayReadInputStep(step, step.AsDialogReadInputStep());
 				break;
 			case StoryStep3.StepKind.choiceMeta:
 				// The meta prices the choices of the next dialog; it is kept in the save until a choice is made.
@@ -897,10 +897,10 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.choiceExtended:
-				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE(), null);
+				PlayExtendedChoiceStep(step, step.AsChoiceSequence(), null);
 				break;
 			case StoryStep3.StepKind.choiceExtendedOneToMany:
-				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
+				PlayExtendedChoiceStep(step, null, step.AsChoiceController());
 				break;
 			case StoryStep3.StepKind.chatMeta:
 				// The chat's settings, kept in the save for the chat that opens after it.
@@ -909,7 +909,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chatOpen:
-				chatSequence = step.AsJJLFKJJLPJC();
+				chatSequence = step.AsChatOpenCommand();
 				Account.Current.GetActiveStory2(-1).Data.ChatOpening = chatSequence.RawArguments;
 				ShowStoryChat(0);
 				step.StartPulse(0f, 1);
@@ -917,11 +917,11 @@ public partial class SceneStoryManager : MonoBehaviour
 			case StoryStep3.StepKind.chatMessage:
 				PlayChatMessageStep(step, step.AsAHKJIKNEOEC());
 				break;
-			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.delay:
+			case StoryStep3.StepKind.chatClose when step.AsChatStep().CurrentState == ChatStep.ChatStepState.delay:
 				FindCurrentChat().DisappearAnimation();
 				step.StartPulse(0.35f * GameBalanceConfig.Instance.GetBaseSpeed(), 1);
 				break;
-			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.destroy:
+			case StoryStep3.StepKind.chatClose when step.AsChatStep().CurrentState == ChatStep.ChatStepState.destroy:
 				// The closed chat is removed, and so is its opening from the save.
 				StartCoroutine(DeleteObjectsCoroutine2(chatEntries));
 				chatEntries = new List<ViewEntry>();
@@ -987,16 +987,16 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.delay:
-				step.StartPulse(step.AsJLFHJIHEEMA().Time, 1);
+				step.StartPulse(step.AsDelayCommand().Time, 1);
 				break;
 			case StoryStep3.StepKind.chatDelay:
-				step.StartPulse(step.AsOPMAEPMOBEM().Duration, 1);
+				step.StartPulse(step.AsDelayCommand2LogPrefixNo().Duration, 1);
 				break;
 			case StoryStep3.StepKind.subtitleShow:
 				PlaySubtitleStep(step, step.AsMPEKHFGHOIH());
 				break;
 			case StoryStep3.StepKind.storyLogo:
-				PlayStoryLogoStep(step, step.AsHJNPCNNFKOH());
+				PlayStoryLogoStep(step, step.AsDialogueStep());
 				break;
 			case StoryStep3.StepKind.takeEnvSnapshot:
 				// The environment, its position and the ambient are kept in the save until a restore.
@@ -1030,7 +1030,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.onDemandResoucesCheckpointHit:
-				PlayCheckpointStep(step, step.AsLGDNMBBEFML());
+				PlayCheckpointStep(step, step.AsCheckpointLoader());
 				break;
 			// Audio and the chapter language: music, ambience and effects play at once, and the save keeps what a resumed chapter plays again.
 			case StoryStep3.StepKind.playAmbient:
@@ -1119,7 +1119,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				{
 					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().DestroyDialogs();
 				}
-				step.StartPulse(step.AsKJCFDJCKGKM().delaySeconds, 1);
+				step.StartPulse(step.AsDelayStep().delaySeconds, 1);
 				break;
 			case StoryStep3.StepKind.npcFadeOut when step.AsFadeOutAction().State == FadeOutAction.FadeOutState.start:
 				// The characters on screen fade out over the step's time, are removed, and the step waits its delay.
@@ -1265,7 +1265,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayVariableStep(step);
 				break;
 			case StoryStep3.StepKind.achievementUnlock:
-				PlayAchievementUnlockStep(step, step.AsCFBCNDADDPH());
+				PlayAchievementUnlockStep(step, step.AsBackendWaitAction());
 				break;
 			// Ads, hints, notifications, saved cutscenes and the version switches.
 			case StoryStep3.StepKind.showAds:
@@ -1289,7 +1289,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.saveCutscene:
 				// The scene from here on can be saved from the save-cutscene button (OnSaveCutsceneClick) until it hides.
-				interactionCounter = step.AsOBCGPCKMCNK();
+				interactionCounter = step.AsCutsceneStepLogViaInternal();
 				if (null != saveCutsceneButton)
 				{
 					saveCutsceneButton.gameObject.SetActive(true);
@@ -2268,7 +2268,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				StoryVariables.WriteBoolVariable(step.AsKFDMKOKJJMD().SetValue, Account.Current.IsCompletedFlagSet(step.AsKFDMKOKJJMD().Index));
 				break;
 			case StoryStep3.StepKind.choiceExecuted:
-				StoryVariables.WriteBoolVariable(step.AsJJIOKALPIME().SetValue, data.GetCmeEntries().Contains(step.AsJJIOKALPIME().Id9));
+				StoryVariables.WriteBoolVariable(step.AsChoiceStep().SetValue, data.GetCmeEntries().Contains(step.AsChoiceStep().Id9));
 				break;
 			case StoryStep3.StepKind.hasAvatarComponent:
 				AvatarQueryCommand query = step.AsAvatarQueryCommand();

@@ -465,41 +465,41 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// A value is written only if the Ink variable already exists. Integer variables go
 			// through ParseIntOrDefaultA, and any other format stores the text.
-			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] != null)
 			{
-				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsDialogReadInputStep().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(answerText));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName, AppUtilities.ParseIntOrDefaultA(answerText));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = answerText;
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] = answerText;
 				}
 			}
 		}
 		else if (DialogReadInputManager.GetPlaceholderText() != null && DialogReadInputManager.GetPlaceholderText().Length > 0)
 		{
-			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
+			if(currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] != null)
 			{
-				if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
+				if(gameSession.FindLastReadInputStep().AsDialogReadInputStep().GetDialogContentType() == NumberFormat.integer)
 				{
-					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
+					StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName, AppUtilities.ParseIntOrDefaultA(DialogReadInputManager.GetPlaceholderText()));
 				}
 				else
 				{
-					currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = DialogReadInputManager.GetPlaceholderText();
+					currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] = DialogReadInputManager.GetPlaceholderText();
 				}
 			}
 		}
-		else if (currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] != null)
+		else if (currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] != null)
 		{
-			if(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().GetDialogContentType() == NumberFormat.integer)
+			if(gameSession.FindLastReadInputStep().AsDialogReadInputStep().GetDialogContentType() == NumberFormat.integer)
 			{
-				StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName, 123456);
+				StoryVariables.WriteIntVariableSilently(gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName, 123456);
 			}
 			else
 			{
-				currentStory.variablesState[gameSession.FindLastReadInputStep().AsJIFIGDAEOHL().VariableName] = "error";
+				currentStory.variablesState[gameSession.FindLastReadInputStep().AsDialogReadInputStep().VariableName] = "error";
 			}
 		}
 		// The story action and the dialog continue always run, whether or not a variable was
@@ -759,7 +759,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads2()
 	{
 		int numNonKeepAliveBundles = 0;
-		int currentCheckpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
+		int currentCheckpointIndex = gameSession.GetLastStep().AsCheckpointLoader().checkpointIndex;
 
 		// Only the first entry of ChapterIndices selects the chapter whose packs are scanned.
 		int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0];
