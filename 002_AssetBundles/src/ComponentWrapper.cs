@@ -205,7 +205,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMKAlt2()
+	public LayerShowCommand AsLayerShowCommandLogViaInternal()
 	{
 		try
 		{
@@ -270,7 +270,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentFade AsBGFNHBBAIMO()
+	public EnvironmentFade AsEnvironmentFade()
 	{
 		try
 		{
@@ -304,7 +304,7 @@ public class ComponentWrapper
 		return step.WaitsForInput();
 	}
 
-	public HideAdsStep AsOGNEBGCOKOF()
+	public HideAdsStep AsHideAdsStep()
 	{
 		try
 		{
@@ -395,7 +395,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentSetStep AsABNIKMLKJNM()
+	public EnvironmentSetStep AsEnvironmentSetStep()
 	{
 		try
 		{
@@ -507,7 +507,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IdentifiedChoice AsOFGBOMAGCJJ()
+	public IdentifiedChoice AsIdentifiedChoice()
 	{
 		try
 		{
@@ -705,7 +705,7 @@ public class ComponentWrapper
 		return isDeferred;
 	}
 
-	public HideHintsAction AsJIOEJBNNBAIAlt()
+	public HideHintsAction AsHideHintsAction()
 	{
 		try
 		{
@@ -731,7 +731,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideHintsAction AsJIOEJBNNBAIAlt2()
+	public HideHintsAction AsHideHintsActionAlt2()
 	{
 		try
 		{
@@ -804,7 +804,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep2 AsHNAPCDKDFJL()
+	public FadeStep2 AsFadeStep2()
 	{
 		try
 		{
@@ -866,7 +866,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionStep AsOBDELBMLBCB()
+	public EmotionStep AsEmotionStep()
 	{
 		try
 		{
@@ -892,7 +892,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedSetStep AsKFDMKOKJJMD()
+	public IndexedSetStep AsIndexedSetStep()
 	{
 		try
 		{
@@ -918,7 +918,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideHintsAction AsJIOEJBNNBAI()
+	public HideHintsAction AsHideHintsActionLogViaInternal()
 	{
 		try
 		{
@@ -968,7 +968,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LocalizedTextCommand AsJLIHCPIJPBLAlt()
+	public LocalizedTextCommand AsLocalizedTextCommandAlt()
 	{
 		try
 		{
@@ -994,7 +994,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HintBubble AsJLJIFLICJIA()
+	public HintBubble AsHintBubble()
 	{
 		try
 		{
@@ -1033,7 +1033,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideAdsStep AsOGNEBGCOKOFAlt2()
+	public HideAdsStep AsHideAdsStepAlt2()
 	{
 		try
 		{
@@ -1072,7 +1072,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerLoadTask AsLBBOEDODNHP()
+	public LayerLoadTask AsLayerLoadTask()
 	{
 		try
 		{
@@ -1098,7 +1098,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeInAction AsFDABFDDHLGK()
+	public FadeInAction AsFadeInAction()
 	{
 		try
 		{
@@ -1137,7 +1137,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMK()
+	public LayerShowCommand AsLayerShowCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1202,7 +1202,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public InputStep AsCIIPKBNDKCE()
+	public InputStep AsInputStep()
 	{
 		try
 		{
@@ -1310,7 +1310,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LanguageCondition AsIMOMCABKAGMAlt()
+	public LanguageCondition AsLanguageConditionLogPrefixNo()
 	{
 		try
 		{
@@ -1323,7 +1323,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeMusicAction AsEBHMIHONNDF()
+	public FadeMusicAction AsFadeMusicAction()
 	{
 		try
 		{
@@ -1362,7 +1362,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IdentifiedStep AsIDBHKIPIELM()
+	public IdentifiedStep AsIdentifiedStep()
 	{
 		try
 		{
@@ -1375,7 +1375,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep AsAABEBBMLBFAAlt()
+	public FadeStep AsFadeStepAlt()
 	{
 		try
 		{
@@ -1479,7 +1479,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportVarsStep AsCOEOFEBGGME()
+	public ImportVarsStep AsImportVarsStep()
 	{
 		try
 		{
@@ -1492,7 +1492,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionIdStep AsFHAFNGCBPMI()
+	public EmotionIdStep AsEmotionIdStepLogPrefixNo()
 	{
 		try
 		{
@@ -1544,7 +1544,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LanguageCondition AsIMOMCABKAGM()
+	public LanguageCondition AsLanguageCondition()
 	{
 		try
 		{
@@ -1648,7 +1648,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideAdsStep AsOGNEBGCOKOFAlt()
+	public HideAdsStep AsHideAdsStepLogViaInternal()
 	{
 		try
 		{
@@ -1765,7 +1765,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep AsAABEBBMLBFA()
+	public FadeStep AsFadeStep()
 	{
 		try
 		{
@@ -1799,7 +1799,7 @@ public class ComponentWrapper
 		return step == null || step.IsDone();
 	}
 
-	public ImportVarsStep AsCOEOFEBGGMEAlt()
+	public ImportVarsStep AsImportVarsStepLogViaInternal()
 	{
 		try
 		{
@@ -1920,7 +1920,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ElementStep AsBOGHJIDGMEM()
+	public ElementStep AsElementStep()
 	{
 		try
 		{
@@ -1959,7 +1959,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionLoopStep AsAPFAJHABDAG()
+	public EmotionLoopStep AsEmotionLoopStep()
 	{
 		try
 		{
@@ -2011,7 +2011,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJO()
+	public ImportStep AsImportStep()
 	{
 		try
 		{
@@ -2024,7 +2024,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFI()
+	public IndexedStep AsIndexedStep()
 	{
 		try
 		{
@@ -2080,7 +2080,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJOAlt()
+	public ImportStep AsImportStepAlt()
 	{
 		try
 		{
@@ -2106,7 +2106,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentMoveAction AsFHLAGGOMHHE()
+	public EnvironmentMoveAction AsEnvironmentMoveAction()
 	{
 		try
 		{
@@ -2171,7 +2171,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFIAlt()
+	public IndexedStep AsIndexedStepLogPrefixNo()
 	{
 		try
 		{
@@ -2197,7 +2197,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerHideCommand AsAKOBAEAHJCH()
+	public LayerHideCommand AsLayerHideCommand()
 	{
 		try
 		{
@@ -2210,7 +2210,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LocalizedTextCommand AsJLIHCPIJPBL()
+	public LocalizedTextCommand AsLocalizedTextCommand()
 	{
 		try
 		{
@@ -2301,7 +2301,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ItemUseAction2 AsLHIBHPGEKFE()
+	public ItemUseAction2 AsItemUseAction2()
 	{
 		try
 		{
@@ -2483,7 +2483,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentMoveAction AsFHLAGGOMHHEAlt()
+	public EnvironmentMoveAction AsEnvironmentMoveActionLogPrefixNo()
 	{
 		try
 		{
@@ -2509,7 +2509,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFIAlt2()
+	public IndexedStep AsIndexedStepLogPrefixNoAlt2()
 	{
 		try
 		{
@@ -2548,7 +2548,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMKAlt()
+	public LayerShowCommand AsLayerShowCommand()
 	{
 		try
 		{
@@ -2626,7 +2626,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionIdStep AsFHAFNGCBPMIAlt()
+	public EmotionIdStep AsEmotionIdStep()
 	{
 		try
 		{
@@ -2925,7 +2925,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJOAlt2()
+	public ImportStep AsImportStepLogViaInternal()
 	{
 		try
 		{

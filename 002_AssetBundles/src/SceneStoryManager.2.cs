@@ -44,7 +44,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void OnRemoveAdsManagerDismissed()
     {
-        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsABNIKMLKJNM().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
+        if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsEnvironmentSetStep().state == EnvironmentSetStep.EnvironmentSetStepState.waitingForRemoveAdsOfferResponse)
         {
             gameSession.GetLastStep().StartPulse(0, 1);
         }

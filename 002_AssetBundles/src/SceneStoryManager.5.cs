@@ -946,38 +946,38 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.environmentSet:
-				PlayEnvironmentSetStep(step, step.AsABNIKMLKJNM());
+				PlayEnvironmentSetStep(step, step.AsEnvironmentSetStep());
 				break;
 			case StoryStep3.StepKind.environmentFlip:
 				FlipEnvironmentByName(step.AsKHFANMGPILA().TargetId, step.AsKHFANMGPILA().ScaleFactor);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.environmentMove:
-				PlayEnvironmentMoveStep(step, step.AsFHLAGGOMHHE());
+				PlayEnvironmentMoveStep(step, step.AsEnvironmentMoveAction());
 				break;
 			case StoryStep3.StepKind.environmentMoveVertical:
 				PlayEnvironmentMoveVerticalStep(step, step.AsFDOIKPNIMGG());
 				break;
 			case StoryStep3.StepKind.environmentFade:
-				PlayEnvironmentFadeStep(step, step.AsBGFNHBBAIMO());
+				PlayEnvironmentFadeStep(step, step.AsEnvironmentFade());
 				break;
 			case StoryStep3.StepKind.environmentFadeSrc:
 				// The colour layer covers the environment and stays.
-				FadeToLayer(step.AsHNAPCDKDFJL().FadeColor, step.AsHNAPCDKDFJL().FadeTime);
-				PlayStagingEffects(step.AsHNAPCDKDFJL().Music, false, "", step.AsHNAPCDKDFJL().Sfx, step.AsHNAPCDKDFJL().SfxLoop, -1f);
-				step.StartPulse(step.AsHNAPCDKDFJL().FadeTime, 1);
+				FadeToLayer(step.AsFadeStep2().FadeColor, step.AsFadeStep2().FadeTime);
+				PlayStagingEffects(step.AsFadeStep2().Music, false, "", step.AsFadeStep2().Sfx, step.AsFadeStep2().SfxLoop, -1f);
+				step.StartPulse(step.AsFadeStep2().FadeTime, 1);
 				break;
 			case StoryStep3.StepKind.environmentFadeDst:
 				// The colour layer fades away from the environment.
-				FadeOutLayerByName(step.AsAABEBBMLBFA().FadeColor, step.AsAABEBBMLBFA().Duration);
-				PlayStagingEffects(step.AsAABEBBMLBFA().Music, false, "", step.AsAABEBBMLBFA().Sfx, step.AsAABEBBMLBFA().SfxLoop, -1f);
-				step.StartPulse(step.AsAABEBBMLBFA().Duration, 1);
+				FadeOutLayerByName(step.AsFadeStep().FadeColor, step.AsFadeStep().Duration);
+				PlayStagingEffects(step.AsFadeStep().Music, false, "", step.AsFadeStep().Sfx, step.AsFadeStep().SfxLoop, -1f);
+				step.StartPulse(step.AsFadeStep().Duration, 1);
 				break;
 			case StoryStep3.StepKind.layerShow:
-				PlayLayerShowStep(step, step.AsPPMMFLPHJMK());
+				PlayLayerShowStep(step, step.AsLayerShowCommandLogPrefixNo());
 				break;
 			case StoryStep3.StepKind.layerHide:
-				PlayLayerHideStep(step, step.AsAKOBAEAHJCH());
+				PlayLayerHideStep(step, step.AsLayerHideCommand());
 				break;
 			case StoryStep3.StepKind.layerUtil:
 				PlayLayerUtilStep(step, step.AsGIFPHOLBNAJ());
@@ -1062,7 +1062,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.fadeMusic:
-				FadeMusicAction musicFade = step.AsEBHMIHONNDF();
+				FadeMusicAction musicFade = step.AsFadeMusicAction();
 				AudioManager.Instance.FadeMusic(musicFade.TargetVolume, musicFade.FadeTime);
 				Account.Current.GetActiveStory2(-1).Data.MusicVolume = musicFade.TargetVolume;
 				step.StartPulse(0f, 1);
@@ -1086,7 +1086,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.defaultLang:
 				// Reading the line set the chapter's language; the save keeps it for a chapter resumed past that line.
-				Account.Current.GetActiveStory2(-1).Data.Language = step.AsIMOMCABKAGM().LanguageCode;
+				Account.Current.GetActiveStory2(-1).Data.Language = step.AsLanguageCondition().LanguageCode;
 				step.StartPulse(0f, 1);
 				break;
 			// Characters and the player's avatar.
@@ -1136,15 +1136,15 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.npcFadeIn:
 				// The next character to appear fades in over the step's time.
-				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFDABFDDHLGK().Duration);
+				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFadeInAction().Duration);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.emotionLoopStart:
-				EmotionLoopManager.RegisterEmotionLoop(step.AsAPFAJHABDAG());
+				EmotionLoopManager.RegisterEmotionLoop(step.AsEmotionLoopStep());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.emotionLoopEnd:
-				EmotionLoopManager.UnregisterEmotionLoop(step.AsFHAFNGCBPMI().ObjectId);
+				EmotionLoopManager.UnregisterEmotionLoop(step.AsEmotionIdStepLogPrefixNo().ObjectId);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.avatarConfig:
@@ -1224,7 +1224,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.disableAvatarExtension:
-				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().RemoveExtension(step.AsIDBHKIPIELM().Identifier);
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().RemoveExtension(step.AsIdentifiedStep().Identifier);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
@@ -1243,7 +1243,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayItemDialogStep(step);
 				break;
 			case StoryStep3.StepKind.incStat:
-				PlayIncStatStep(step, step.AsBOGHJIDGMEM());
+				PlayIncStatStep(step, step.AsElementStep());
 				break;
 			case StoryStep3.StepKind.exportVars when step.AsStoryStepExportVars().State == StoryStepExportVars.ExportState.start:
 				step.StartPulse(0f, 1);
@@ -1280,7 +1280,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.hintShow:
-				PlayHintStep(step, step.AsJLJIFLICJIA());
+				PlayHintStep(step, step.AsHintBubble());
 				break;
 			case StoryStep3.StepKind.sendNotif:
 				// Queued for the game's scheduler of story notifications.
@@ -2168,7 +2168,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				else if (kind == StoryStep3.StepKind.useItem)
 				{
-					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsLHIBHPGEKFE(), assetsIndex);
+					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsItemUseAction2(), assetsIndex);
 				}
 				else if (fullscreen)
 				{
@@ -2241,7 +2241,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentStatus())
 		{
 			case StoryStep3.StepKind.setVar:
-				StoryVariables.WriteStringVariable(step.AsJLIHCPIJPBL().VariableName, step.AsJLIHCPIJPBL().LocalizedText1());
+				StoryVariables.WriteStringVariable(step.AsLocalizedTextCommand().VariableName, step.AsLocalizedTextCommand().LocalizedText1());
 				break;
 			case StoryStep3.StepKind.getVar:
 				// From the save of the story named, or of the anthology's latest story, else from this story's save.
@@ -2262,10 +2262,10 @@ public partial class SceneStoryManager : MonoBehaviour
 				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue));
 				break;
 			case StoryStep3.StepKind.setBit:
-				Account.Current.SetFlagBit(step.AsKFNOACIDHFI().TargetIndex);
+				Account.Current.SetFlagBit(step.AsIndexedStep().TargetIndex);
 				break;
 			case StoryStep3.StepKind.isBitSet:
-				StoryVariables.WriteBoolVariable(step.AsKFDMKOKJJMD().SetValue, Account.Current.IsCompletedFlagSet(step.AsKFDMKOKJJMD().Index));
+				StoryVariables.WriteBoolVariable(step.AsIndexedSetStep().SetValue, Account.Current.IsCompletedFlagSet(step.AsIndexedSetStep().Index));
 				break;
 			case StoryStep3.StepKind.choiceExecuted:
 				StoryVariables.WriteBoolVariable(step.AsChoiceStep().SetValue, data.GetCmeEntries().Contains(step.AsChoiceStep().Id9));
@@ -2283,7 +2283,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 			case StoryStep3.StepKind.importVars:
-				foreach (string name in step.AsCOEOFEBGGME().VarNames)
+				foreach (string name in step.AsImportVarsStep().VarNames)
 				{
 					WriteExportedVariable(data, name, name);
 				}

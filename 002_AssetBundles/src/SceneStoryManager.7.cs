@@ -366,7 +366,7 @@ using DG.Tweening;
 		{
 			// The advance happens only while the environment step is showing an ad, so a late or
 			// repeated callback does nothing.
-			if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsABNIKMLKJNM().state == EnvironmentSetStep.EnvironmentSetStepState.showingAd)
+			if (gameSession.GetLastStep().GetComponentState().Kind == StoryStep3.StepKind.environmentSet && gameSession.GetLastStep().AsEnvironmentSetStep().state == EnvironmentSetStep.EnvironmentSetStepState.showingAd)
 			{
 				gameSession.GetLastStep().StartPulse(0f, 1);
 			}
