@@ -143,7 +143,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABC()
+	public PhaseTrack AsPhaseTrack()
 	{
 		try
 		{
@@ -533,7 +533,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt()
+	public PhaseTrack AsPhaseTrackLogViaInternal()
 	{
 		try
 		{
@@ -718,7 +718,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NoteDialog AsMEBDAEFDBND()
+	public NoteDialog AsNoteDialog()
 	{
 		try
 		{
@@ -817,7 +817,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public OneShotStep AsOIKNHAPABJE()
+	public OneShotStep AsOneShotStep()
 	{
 		try
 		{
@@ -879,7 +879,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NpcPropDisableTask AsJFICCJNEHLL()
+	public NpcPropDisableTask AsNpcPropDisableTask()
 	{
 		try
 		{
@@ -1111,7 +1111,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressStep AsFHFDJEILIEN()
+	public ProgressStep AsProgressStep()
 	{
 		try
 		{
@@ -1277,7 +1277,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public RangedRandomAction AsAOPEDCDFLCN()
+	public RangedRandomAction AsRangedRandomAction()
 	{
 		try
 		{
@@ -1388,7 +1388,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MappingAction AsKGCIEFGIAOEAlt()
+	public MappingAction AsMappingAction()
 	{
 		try
 		{
@@ -1401,7 +1401,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NotificationTask AsLFDBOEHPABA()
+	public NotificationTask AsNotificationTask()
 	{
 		try
 		{
@@ -1596,7 +1596,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PrepareVideoStep AsBKKGKCMIHNG()
+	public PrepareVideoStep AsPrepareVideoStepLogPrefixNo()
 	{
 		try
 		{
@@ -1609,7 +1609,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressStep2 AsKHFANMGPILA()
+	public ProgressStep2 AsProgressStep2()
 	{
 		try
 		{
@@ -1739,7 +1739,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MappingAction AsKGCIEFGIAOE()
+	public MappingAction AsMappingActionLogPrefixNo()
 	{
 		try
 		{
@@ -1864,7 +1864,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressTracker2 AsNALPOFMLJBK()
+	public ProgressTracker2 AsProgressTracker2()
 	{
 		try
 		{
@@ -2405,7 +2405,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public OneShotStep AsOIKNHAPABJEAlt()
+	public OneShotStep AsOneShotStepAlt()
 	{
 		try
 		{
@@ -2457,7 +2457,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public RestoreStep AsJHDNKNBPKAK()
+	public RestoreStep AsRestoreStep()
 	{
 		try
 		{
@@ -2470,7 +2470,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt2()
+	public PhaseTrack AsPhaseTrackAlt2()
 	{
 		try
 		{
@@ -2522,7 +2522,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PopupCommand AsFAHOHJFPFLI()
+	public PopupCommand AsPopupCommand()
 	{
 		try
 		{
@@ -2574,7 +2574,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt3()
+	public PhaseTrack AsPhaseTrackAlt3()
 	{
 		try
 		{
@@ -2639,7 +2639,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MusicCue AsANGBCDIOCLJ()
+	public MusicCue AsMusicCue()
 	{
 		try
 		{
@@ -2678,7 +2678,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PrepareVideoStep AsBKKGKCMIHNGAlt()
+	public PrepareVideoStep AsPrepareVideoStep()
 	{
 		try
 		{
@@ -2782,7 +2782,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NpcPropEnableAction AsHLMDMAHCBKH()
+	public NpcPropEnableAction AsNpcPropEnableAction()
 	{
 		try
 		{
@@ -2912,7 +2912,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PopupCommand AsFAHOHJFPFLIAlt()
+	public PopupCommand AsPopupCommandAlt()
 	{
 		try
 		{

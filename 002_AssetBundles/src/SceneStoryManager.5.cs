@@ -875,7 +875,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayPlayerCharacterStep(step, step.AsDialogStep());
 				break;
 			case StoryStep3.StepKind.noteShow:
-				PlayNoteStep(step, step.AsMEBDAEFDBND());
+				PlayNoteStep(step, step.AsNoteDialog());
 				break;
 			case StoryStep3.StepKind.readInput:
 				PlayReadInputStep(step, step.AsDialogReadInputStep());
@@ -949,7 +949,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayEnvironmentSetStep(step, step.AsEnvironmentSetStep());
 				break;
 			case StoryStep3.StepKind.environmentFlip:
-				FlipEnvironmentByName(step.AsKHFANMGPILA().TargetId, step.AsKHFANMGPILA().ScaleFactor);
+				FlipEnvironmentByName(step.AsProgressStep2().TargetId, step.AsProgressStep2().ScaleFactor);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.environmentMove:
@@ -1010,9 +1010,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.prepareVideo:
 				// Each video layer is shown unseen, which only prepares its video; a later layer show plays it.
-				for (int i = 0; i < step.AsBKKGKCMIHNG().ExtractedIds.Count; i++)
+				for (int i = 0; i < step.AsPrepareVideoStepLogPrefixNo().ExtractedIds.Count; i++)
 				{
-					ShowHideEnvironmentLayer3(step.AsBKKGKCMIHNG().ExtractedIds[i], 0f, 1f, 0f, true, true);
+					ShowHideEnvironmentLayer3(step.AsPrepareVideoStepLogPrefixNo().ExtractedIds[i], 0f, 1f, 0f, true, true);
 				}
 				step.StartPulse(0f, 1);
 				break;
@@ -1046,7 +1046,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.playMusic:
-				MusicCue musicCue = step.AsANGBCDIOCLJ();
+				MusicCue musicCue = step.AsMusicCue();
 				AudioManager.Instance.PlayMusic(musicCue.Id3, musicCue.IsLooping, musicCue.Duration, false);
 				Account.Current.GetActiveStory2(-1).Data.Music = musicCue.Id3;
 				step.StartPulse(0f, 1);
@@ -1098,11 +1098,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.npcPropEnable:
 				// The characters' props (their overlays) in the save's pool, worn from the next character shown on.
-				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsHLMDMAHCBKH().NpcIds);
+				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsNpcPropEnableAction().NpcIds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropDisable:
-				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsJFICCJNEHLL().Ids);
+				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsNpcPropDisableTask().Ids);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropIgnore:
@@ -1284,7 +1284,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.sendNotif:
 				// Queued for the game's scheduler of story notifications.
-				EntryQueue.PostponeStoryNotification(step.AsLFDBOEHPABA());
+				EntryQueue.PostponeStoryNotification(step.AsNotificationTask());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.saveCutscene:
@@ -2158,7 +2158,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentState().GetStateName())
 		{
 			case "show":
-				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsFAHOHJFPFLI().IsFullscreen;
+				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsPopupCommand().IsFullscreen;
 				GameObject view = Instantiate(kind == StoryStep3.StepKind.giveItem ? dialogItemFoundPrefab : kind == StoryStep3.StepKind.useItem ? dialogItemUsedPrefab : fullscreen ? dialogItemShownFullscreenPrefab : dialogItemShownPrefab);
 				view.transform.SetParent(itemFoundDialogPivot.transform, false);
 				int assetsIndex = anthology.header.GetResolvedAssetsIndex();
@@ -2172,11 +2172,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				else if (fullscreen)
 				{
-					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsPopupCommand(), assetsIndex);
 				}
 				else
 				{
-					view.GetComponent<DialogItemShownManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+					view.GetComponent<DialogItemShownManager>().Initialize(step.AsPopupCommand(), assetsIndex);
 				}
 				reserveCharactersE.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
 				step.StartPulse(0f, 1);
@@ -2258,7 +2258,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				StoryVariables.WriteBoolVariable(contains.SetBody, StoryVariables.ReadStringVariableOrEmpty(contains.GetBody).Contains(contains.GetEmptyValue()));
 				break;
 			case StoryStep3.StepKind.getRandomInt:
-				RangedRandomAction random = step.AsAOPEDCDFLCN();
+				RangedRandomAction random = step.AsRangedRandomAction();
 				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue));
 				break;
 			case StoryStep3.StepKind.setBit:
@@ -2296,7 +2296,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 			case StoryStep3.StepKind.addMappingInfo:
-				data.SetMaterialMapping(step.AsKGCIEFGIAOE().Source, step.AsKGCIEFGIAOE().Destination, step.AsKGCIEFGIAOE().IfMissing);
+				data.SetMaterialMapping(step.AsMappingActionLogPrefixNo().Source, step.AsMappingActionLogPrefixNo().Destination, step.AsMappingActionLogPrefixNo().IfMissing);
 				break;
 			case StoryStep3.StepKind.removeMappingInfo:
 				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
