@@ -117,7 +117,7 @@ public class ComponentWrapper
 		return step;
 	}
 
-	public TutorialStep AsBECFKKLHHDEAlt()
+	public TutorialStep AsTutorialStepAlt()
 	{
 		try
 		{
@@ -130,7 +130,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICN()
+	public StepTracker AsStepTrackerLogPrefixNo()
 	{
 		try
 		{
@@ -166,7 +166,7 @@ public class ComponentWrapper
 		return timer;
 	}
 
-	public TimedSoundCue AsBAJKEDPHOFG()
+	public TimedSoundCue AsTimedSoundCue()
 	{
 		try
 		{
@@ -179,7 +179,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TutorialStep2 AsHHGPGNBKOJI()
+	public TutorialStep2 AsTutorialStep2()
 	{
 		try
 		{
@@ -192,7 +192,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChatMessage AsAIENIIOGNNEAlt()
+	public StoryChatMessage AsStoryChatMessage()
 	{
 		try
 		{
@@ -231,7 +231,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SourceLoadCommand AsCDPJLFOMPHEAlt()
+	public SourceLoadCommand AsSourceLoadCommandAlt()
 	{
 		try
 		{
@@ -283,7 +283,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChatMessage AsAIENIIOGNNE()
+	public StoryChatMessage AsStoryChatMessageLogPrefixNo()
 	{
 		try
 		{
@@ -317,7 +317,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJFAlt()
+	public VariableCondition AsVariableConditionLogPrefixNo()
 	{
 		try
 		{
@@ -343,7 +343,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoiceMeta AsOOMPODJFMKK()
+	public StoryStepChoiceMeta AsStoryStepChoiceMeta()
 	{
 		try
 		{
@@ -356,7 +356,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SyncAvatarCommand AsMIMILELNHEB()
+	public SyncAvatarCommand AsSyncAvatarCommand()
 	{
 		try
 		{
@@ -421,7 +421,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedStep AsEEDGBFEMMFP()
+	public TimedStep AsTimedStepLogViaInternal()
 	{
 		try
 		{
@@ -455,7 +455,7 @@ public class ComponentWrapper
 		return step != null && step.IsAtCheckpoint();
 	}
 
-	public StepController AsCJGBGHGMACIAlt2()
+	public StepController AsStepControllerLogViaInternalAlt2()
 	{
 		try
 		{
@@ -481,7 +481,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseLayersStep AsIFEOHJJIHDF()
+	public UseLayersStep AsUseLayersStep()
 	{
 		try
 		{
@@ -494,7 +494,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StopMusicStep AsMNGNGAHDDAIAlt()
+	public StopMusicStep AsStopMusicStepAlt()
 	{
 		try
 		{
@@ -557,7 +557,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPPAlt2()
+	public ScriptedStep AsScriptedStepAlt2()
 	{
 		try
 		{
@@ -583,7 +583,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SubtitleItem AsMPEKHFGHOIH()
+	public SubtitleItem AsSubtitleItem()
 	{
 		try
 		{
@@ -853,7 +853,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICNAlt2()
+	public StepTracker AsStepTracker()
 	{
 		try
 		{
@@ -931,7 +931,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOL()
+	public ScreenShakeStep AsScreenShakeStepLogPrefixNo()
 	{
 		try
 		{
@@ -1046,7 +1046,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt2()
+	public SceneCommand AsSceneCommandAlt2()
 	{
 		try
 		{
@@ -1059,7 +1059,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJAlt()
+	public StoryChoiceDialog AsStoryChoiceDialogAlt()
 	{
 		try
 		{
@@ -1085,7 +1085,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceNode AsAHKJIKNEOEC()
+	public StoryChoiceNode AsStoryChoiceNode()
 	{
 		try
 		{
@@ -1124,7 +1124,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJ()
+	public StoryChoiceDialog AsStoryChoiceDialog()
 	{
 		try
 		{
@@ -1150,7 +1150,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SetPovStep AsHEIKFBMIMFPAlt()
+	public SetPovStep AsSetPovStepLogPrefixNo()
 	{
 		try
 		{
@@ -1163,7 +1163,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UncacheAssetPackTask AsJGEKGLHLDLI()
+	public UncacheAssetPackTask AsUncacheAssetPackTask()
 	{
 		try
 		{
@@ -1228,7 +1228,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepController AsCJGBGHGMACI()
+	public StepController AsStepControllerLogViaInternal()
 	{
 		try
 		{
@@ -1264,7 +1264,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceNode AsAHKJIKNEOECAlt()
+	public StoryChoiceNode AsStoryChoiceNodeLogPrefixNo()
 	{
 		try
 		{
@@ -1414,7 +1414,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TutorialStep AsBECFKKLHHDE()
+	public TutorialStep AsTutorialStep()
 	{
 		try
 		{
@@ -1440,7 +1440,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SnapshotProgress AsLKADIADJDIN()
+	public SnapshotProgress AsSnapshotProgress()
 	{
 		try
 		{
@@ -1453,7 +1453,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedCondition AsPHMPMGFMAEK()
+	public TimedCondition AsTimedCondition()
 	{
 		try
 		{
@@ -1518,7 +1518,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOB()
+	public StoryStepChoice AsStoryStepChoice()
 	{
 		try
 		{
@@ -1570,7 +1570,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJ()
+	public SceneCommand AsSceneCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1583,7 +1583,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt()
+	public SceneCommand AsSceneCommand()
 	{
 		try
 		{
@@ -1622,7 +1622,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseAnimV2Step AsMFOADHHMOJP()
+	public UseAnimV2Step AsUseAnimV2StepLogPrefixNo()
 	{
 		try
 		{
@@ -1635,7 +1635,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGG()
+	public StoryStep2 AsStoryStep2()
 	{
 		try
 		{
@@ -1674,7 +1674,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SnapshotProgress AsLKADIADJDINAlt()
+	public SnapshotProgress AsSnapshotProgressLogPrefixNo()
 	{
 		try
 		{
@@ -1713,7 +1713,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICNAlt()
+	public StepTracker AsStepTrackerLogViaInternal()
 	{
 		try
 		{
@@ -1726,7 +1726,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOLAlt()
+	public ScreenShakeStep AsScreenShakeStepLogViaInternal()
 	{
 		try
 		{
@@ -1778,7 +1778,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SourceLoadCommand AsCDPJLFOMPHE()
+	public SourceLoadCommand AsSourceLoadCommand()
 	{
 		try
 		{
@@ -1946,7 +1946,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SfxCommand AsABAGLNMBMLO()
+	public SfxCommand AsSfxCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1972,7 +1972,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public WaitCondition AsBBBEGLFDCNF()
+	public WaitCondition AsWaitConditionLogPrefixNo()
 	{
 		try
 		{
@@ -1985,7 +1985,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOLAlt2()
+	public ScreenShakeStep AsScreenShakeStep()
 	{
 		try
 		{
@@ -2037,7 +2037,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOBAlt()
+	public StoryStepChoice AsStoryStepChoiceAlt()
 	{
 		try
 		{
@@ -2223,7 +2223,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt()
+	public StoryStep2 AsStoryStep2Alt()
 	{
 		try
 		{
@@ -2249,7 +2249,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StopMusicStep AsMNGNGAHDDAI()
+	public StopMusicStep AsStopMusicStep()
 	{
 		try
 		{
@@ -2275,7 +2275,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJF()
+	public VariableCondition AsVariableCondition()
 	{
 		try
 		{
@@ -2288,7 +2288,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPP()
+	public ScriptedStep AsScriptedStep()
 	{
 		try
 		{
@@ -2327,7 +2327,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseAnimV2Step AsMFOADHHMOJPAlt()
+	public UseAnimV2Step AsUseAnimV2Step()
 	{
 		try
 		{
@@ -2353,7 +2353,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VideoV2Action AsOJPGCAJFGJP()
+	public VideoV2Action AsVideoV2Action()
 	{
 		try
 		{
@@ -2379,7 +2379,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SetPovStep AsHEIKFBMIMFP()
+	public SetPovStep AsSetPovStep()
 	{
 		try
 		{
@@ -2444,7 +2444,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt3()
+	public SceneCommand AsSceneCommandAlt3()
 	{
 		try
 		{
@@ -2535,7 +2535,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TranslationOperation AsLLAEDBEOAOA()
+	public TranslationOperation AsTranslationOperation()
 	{
 		try
 		{
@@ -2561,7 +2561,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepController AsCJGBGHGMACIAlt()
+	public StepController AsStepController()
 	{
 		try
 		{
@@ -2613,7 +2613,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedStep AsEEDGBFEMMFPAlt()
+	public TimedStep AsTimedStep()
 	{
 		try
 		{
@@ -2691,7 +2691,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt2()
+	public StoryStep2 AsStoryStep2Alt2()
 	{
 		try
 		{
@@ -2704,7 +2704,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJAlt2()
+	public StoryChoiceDialog AsStoryChoiceDialogAlt2()
 	{
 		try
 		{
@@ -2717,7 +2717,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOBAlt2()
+	public StoryStepChoice AsStoryStepChoiceAlt2()
 	{
 		try
 		{
@@ -2730,7 +2730,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep AsDJEJLFCMOIC()
+	public StoryStep AsStoryStep()
 	{
 		try
 		{
@@ -2756,7 +2756,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJFAlt2()
+	public VariableCondition AsVariableConditionAlt2()
 	{
 		try
 		{
@@ -2769,7 +2769,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt3()
+	public StoryStep2 AsStoryStep2Alt3()
 	{
 		try
 		{
@@ -2808,7 +2808,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ShowAdsTask AsELGNJJMBCDI()
+	public ShowAdsTask AsShowAdsTask()
 	{
 		try
 		{
@@ -2834,7 +2834,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPPAlt()
+	public ScriptedStep AsScriptedStepLogPrefixNo()
 	{
 		try
 		{
@@ -2860,7 +2860,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public WaitCondition AsBBBEGLFDCNFAlt()
+	public WaitCondition AsWaitCondition()
 	{
 		try
 		{
@@ -2959,7 +2959,7 @@ public class ComponentWrapper
 		return step.WaitsForInput();
 	}
 
-	public SfxCommand AsABAGLNMBMLOAlt()
+	public SfxCommand AsSfxCommand()
 	{
 		try
 		{

@@ -863,7 +863,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentStatus())
 		{
 			case StoryStep3.StepKind.dialogNarrator:
-				PlayNarratorStep(step, step.AsPPJLDNGBBBJ());
+				PlayNarratorStep(step, step.AsStoryChoiceDialog());
 				break;
 			case StoryStep3.StepKind.dialogTitle:
 				PlayTitleStep(step, step.AsDialogueCommand());
@@ -882,7 +882,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.choiceMeta:
 				// The meta prices the choices of the next dialog; it is kept in the save until a choice is made.
-				environmentController = step.AsOOMPODJFMKK();
+				environmentController = step.AsStoryStepChoiceMeta();
 				Account.Current.GetActiveStory2(-1).Data.SetChatMetadata(environmentController.rawData);
 				if (environmentController.HasPositiveCost())
 				{
@@ -892,7 +892,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.choiceMetaOneToMany:
 				// The same for the choices of a one-to-many panel.
-				ambientConfig = step.AsBOCJKFELPOB();
+				ambientConfig = step.AsStoryStepChoice();
 				Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(ambientConfig.RawData);
 				step.StartPulse(0f, 1);
 				break;
@@ -904,7 +904,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.chatMeta:
 				// The chat's settings, kept in the save for the chat that opens after it.
-				audioController = step.AsAIENIIOGNNE();
+				audioController = step.AsStoryChatMessageLogPrefixNo();
 				Account.Current.GetActiveStory2(-1).Data.ChatMeta = audioController.RawArguments;
 				step.StartPulse(0f, 1);
 				break;
@@ -915,7 +915,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chatMessage:
-				PlayChatMessageStep(step, step.AsAHKJIKNEOEC());
+				PlayChatMessageStep(step, step.AsStoryChoiceNode());
 				break;
 			case StoryStep3.StepKind.chatClose when step.AsChatStep().CurrentState == ChatStep.ChatStepState.delay:
 				FindCurrentChat().DisappearAnimation();
@@ -956,7 +956,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayEnvironmentMoveStep(step, step.AsEnvironmentMoveAction());
 				break;
 			case StoryStep3.StepKind.environmentMoveVertical:
-				PlayEnvironmentMoveVerticalStep(step, step.AsFDOIKPNIMGG());
+				PlayEnvironmentMoveVerticalStep(step, step.AsStoryStep2());
 				break;
 			case StoryStep3.StepKind.environmentFade:
 				PlayEnvironmentFadeStep(step, step.AsEnvironmentFade());
@@ -980,10 +980,10 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayLayerHideStep(step, step.AsLayerHideCommand());
 				break;
 			case StoryStep3.StepKind.layerUtil:
-				PlayLayerUtilStep(step, step.AsGIFPHOLBNAJ());
+				PlayLayerUtilStep(step, step.AsSceneCommandLogPrefixNo());
 				break;
 			case StoryStep3.StepKind.shakeScreen:
-				PlayStagingEffects("", false, "", step.AsLKLOGFLFCOL().SfxName, step.AsLKLOGFLFCOL().LoopSfx, step.AsLKLOGFLFCOL().Duration);
+				PlayStagingEffects("", false, "", step.AsScreenShakeStepLogPrefixNo().SfxName, step.AsScreenShakeStepLogPrefixNo().LoopSfx, step.AsScreenShakeStepLogPrefixNo().Duration);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.delay:
@@ -993,7 +993,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(step.AsDelayCommand2LogPrefixNo().Duration, 1);
 				break;
 			case StoryStep3.StepKind.subtitleShow:
-				PlaySubtitleStep(step, step.AsMPEKHFGHOIH());
+				PlaySubtitleStep(step, step.AsSubtitleItem());
 				break;
 			case StoryStep3.StepKind.storyLogo:
 				PlayStoryLogoStep(step, step.AsDialogueStep());
@@ -1022,11 +1022,11 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.cacheAssetPack:
 				// The pack's bundle stays loaded when its last user lets it go, until it is uncached.
-				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsDJEJLFCMOIC().StoryNumber, step.AsDJEJLFCMOIC().Id5));
+				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsStoryStep().StoryNumber, step.AsStoryStep().Id5));
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.uncacheAssetPack:
-				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsJGEKGLHLDLI().AssetPackId));
+				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsUncacheAssetPackTask().AssetPackId));
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.onDemandResoucesCheckpointHit:
@@ -1035,13 +1035,13 @@ public partial class SceneStoryManager : MonoBehaviour
 			// Audio and the chapter language: music, ambience and effects play at once, and the save keeps what a resumed chapter plays again.
 			case StoryStep3.StepKind.playAmbient:
 				// The ambience plays under its mapped name; the save keeps the chapter's own id, as the resume maps it again.
-				TimedSoundCue ambientCue = step.AsBAJKEDPHOFG();
+				TimedSoundCue ambientCue = step.AsTimedSoundCue();
 				AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambientCue.CueId), ambientCue.Duration);
 				Account.Current.GetActiveStory2(-1).Data.Ambience = ambientCue.CueId;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.stopAmbient:
-				AudioManager.Instance.KillAmbient("", step.AsPHMPMGFMAEK().TimeLimit);
+				AudioManager.Instance.KillAmbient("", step.AsTimedCondition().TimeLimit);
 				Account.Current.GetActiveStory2(-1).Data.Ambience = "";
 				step.StartPulse(0f, 1);
 				break;
@@ -1053,7 +1053,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.stopMusic:
 				// Without an id every music stops; with one, only that music, and the save forgets only the music that stopped.
-				StopMusicStep musicStop = step.AsMNGNGAHDDAI();
+				StopMusicStep musicStop = step.AsStopMusicStep();
 				AudioManager.Instance.KillMusic(musicStop.musicId, musicStop.fadeDuration);
 				if (musicStop.musicId.Length == 0 || musicStop.musicId.Equals(Account.Current.GetActiveStory2(-1).Data.Music))
 				{
@@ -1069,7 +1069,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.playSfx:
 				// An effect plays once or loops, over its fade time, after its delay; a copy of it still playing stops first.
-				SfxCommand sfxCue = step.AsABAGLNMBMLO();
+				SfxCommand sfxCue = step.AsSfxCommandLogPrefixNo();
 				if (sfxCue.Looping)
 				{
 					AudioManager.Instance.PlaySfxLooped(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
@@ -1081,7 +1081,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.stopSfx:
-				AudioManager.Instance.KillSfx(step.AsBBBEGLFDCNF().TargetId, step.AsBBBEGLFDCNF().TimeoutSeconds);
+				AudioManager.Instance.KillSfx(step.AsWaitConditionLogPrefixNo().TargetId, step.AsWaitConditionLogPrefixNo().TimeoutSeconds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.defaultLang:
@@ -1106,7 +1106,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropIgnore:
-				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsAJODEJFJICN().TargetIds);
+				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsStepTrackerLogPrefixNo().TargetIds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropIgnoreClear:
@@ -1210,12 +1210,12 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.syncAvatar:
-				SyncAvatarCommand sync = step.AsMIMILELNHEB();
+				SyncAvatarCommand sync = step.AsSyncAvatarCommand();
 				Account.Current.GetActiveStory2(-1).Data.CopyAvatarSlots(sync.SourceIndex, sync.TargetIndex, sync.TargetsHair, sync.TargetsBody, sync.TargetsClothes, sync.TargetsFace, sync.TargetsTrinket, sync.TargetsOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setPov:
-				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsHEIKFBMIMFP().characterId;
+				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsSetPovStep().characterId;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.enableAvatarExtension:
@@ -1232,9 +1232,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				// The player's extension plays on screen; the step goes on after its time.
 				for (int i = 0; i < activeCharacters.Count; i++)
 				{
-					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsEEDGBFEMMFP().StepId);
+					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsTimedStepLogViaInternal().StepId);
 				}
-				step.StartPulse(step.AsEEDGBFEMMFP().TimeLimit, 1);
+				step.StartPulse(step.AsTimedStepLogViaInternal().TimeLimit, 1);
 				break;
 			// Items, stats and the ink variables.
 			case StoryStep3.StepKind.giveItem:
@@ -2164,7 +2164,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				int assetsIndex = anthology.header.GetResolvedAssetsIndex();
 				if (kind == StoryStep3.StepKind.giveItem)
 				{
-					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsBECFKKLHHDE(), assetsIndex);
+					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsTutorialStep(), assetsIndex);
 				}
 				else if (kind == StoryStep3.StepKind.useItem)
 				{
@@ -2245,7 +2245,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.getVar:
 				// From the save of the story named, or of the anthology's latest story, else from this story's save.
-				VariableCondition read = step.AsHFIKIHBJOJF();
+				VariableCondition read = step.AsVariableCondition();
 				AssetAnthology scope = AssetQueries.GetAnthologyByIndex(read.AnthologyId);
 				SaveStateSync source = read.StoryId >= 0 ? Account.Current.GetStorySave(read.StoryId) : read.AnthologyId < 0 ? Account.Current.GetActiveStory2(-1) : scope != null ? Account.Current.FindLatestAvailableStory(scope.header) : null;
 				if (source != null)
@@ -2254,7 +2254,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 			case StoryStep3.StepKind.strContains:
-				ScriptedStep contains = step.AsNOEJNMJIJPP();
+				ScriptedStep contains = step.AsScriptedStep();
 				StoryVariables.WriteBoolVariable(contains.SetBody, StoryVariables.ReadStringVariableOrEmpty(contains.GetBody).Contains(contains.GetEmptyValue()));
 				break;
 			case StoryStep3.StepKind.getRandomInt:
@@ -2299,7 +2299,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				data.SetMaterialMapping(step.AsMappingActionLogPrefixNo().Source, step.AsMappingActionLogPrefixNo().Destination, step.AsMappingActionLogPrefixNo().IfMissing);
 				break;
 			case StoryStep3.StepKind.removeMappingInfo:
-				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
+				data.RemoveMaterialMapping(step.AsSourceLoadCommand().SourcePath);
 				break;
 			case StoryStep3.StepKind.achievementIsUnlocked:
 				StoryVariables.WriteBoolVariable(step.AsAchievementRequirement().SetName, AchievementIsUnlocked(step.AsAchievementRequirement().Id7, achievements));
