@@ -1,5 +1,3 @@
-using ODPLEGCOEDI = StoryStepExportVars;
-using GLOOFHCHJHD = FadeOutAction;
 using UnityEngine;
 
 /// <summary>
@@ -73,7 +71,7 @@ public class ComponentWrapper
 	/// step casts to null with no exception and no log entry, so null can mean either "no step" or
 	/// "wrong kind".
 	/// </summary>
-	public AvatarStep2 AsGHBDFPINMNE()
+	public AvatarStep2 AsAvatarStep2()
 	{
 		try
 		{
@@ -94,7 +92,7 @@ public class ComponentWrapper
 	/// Same cast pattern, logged through LogExceptionViaInternal. Accessors with the same target
 	/// type differ only in which AppUtilities logging helper they call.
 	/// </summary>
-	public AvatarHideStep AsHFLGFPCLPNNAlt()
+	public AvatarHideStep AsAvatarHideStepLogViaInternal()
 	{
 		try
 		{
@@ -119,7 +117,7 @@ public class ComponentWrapper
 		return step;
 	}
 
-	public TutorialStep AsBECFKKLHHDEAlt()
+	public TutorialStep AsTutorialStepAlt()
 	{
 		try
 		{
@@ -132,7 +130,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICN()
+	public StepTracker AsStepTrackerLogPrefixNo()
 	{
 		try
 		{
@@ -145,7 +143,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABC()
+	public PhaseTrack AsPhaseTrack()
 	{
 		try
 		{
@@ -168,7 +166,7 @@ public class ComponentWrapper
 		return timer;
 	}
 
-	public TimedSoundCue AsBAJKEDPHOFG()
+	public TimedSoundCue AsTimedSoundCue()
 	{
 		try
 		{
@@ -181,7 +179,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TutorialStep2 AsHHGPGNBKOJI()
+	public TutorialStep2 AsTutorialStep2()
 	{
 		try
 		{
@@ -194,7 +192,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChatMessage AsAIENIIOGNNEAlt()
+	public StoryChatMessage AsStoryChatMessage()
 	{
 		try
 		{
@@ -207,7 +205,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMKAlt2()
+	public LayerShowCommand AsLayerShowCommandLogViaInternal()
 	{
 		try
 		{
@@ -220,7 +218,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatStep AsLEILEFBLPPDAlt()
+	public ChatStep AsChatStepAlt()
 	{
 		try
 		{
@@ -233,7 +231,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SourceLoadCommand AsCDPJLFOMPHEAlt()
+	public SourceLoadCommand AsSourceLoadCommandAlt()
 	{
 		try
 		{
@@ -246,7 +244,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ClearStep AsCLEHBKPMEOKAlt()
+	public ClearStep AsClearStepAlt()
 	{
 		try
 		{
@@ -259,7 +257,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayStep AsKJCFDJCKGKM()
+	public DelayStep AsDelayStep()
 	{
 		try
 		{
@@ -272,7 +270,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentFade AsBGFNHBBAIMO()
+	public EnvironmentFade AsEnvironmentFade()
 	{
 		try
 		{
@@ -285,7 +283,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChatMessage AsAIENIIOGNNE()
+	public StoryChatMessage AsStoryChatMessageLogPrefixNo()
 	{
 		try
 		{
@@ -306,7 +304,7 @@ public class ComponentWrapper
 		return step.WaitsForInput();
 	}
 
-	public HideAdsStep AsOGNEBGCOKOF()
+	public HideAdsStep AsHideAdsStep()
 	{
 		try
 		{
@@ -319,7 +317,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJFAlt()
+	public VariableCondition AsVariableConditionLogPrefixNo()
 	{
 		try
 		{
@@ -332,7 +330,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep AsACELFJHEEAC()
+	public AvatarStep AsAvatarStep()
 	{
 		try
 		{
@@ -345,7 +343,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoiceMeta AsOOMPODJFMKK()
+	public StoryStepChoiceMeta AsStoryStepChoiceMeta()
 	{
 		try
 		{
@@ -358,7 +356,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SyncAvatarCommand AsMIMILELNHEB()
+	public SyncAvatarCommand AsSyncAvatarCommand()
 	{
 		try
 		{
@@ -371,7 +369,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand2 AsOPMAEPMOBEM()
+	public DelayCommand2 AsDelayCommand2LogPrefixNo()
 	{
 		try
 		{
@@ -384,7 +382,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSyncTask AsPPDLGNILMDLAlt()
+	public AvatarSyncTask AsAvatarSyncTaskLogPrefixNo()
 	{
 		try
 		{
@@ -397,7 +395,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentSetStep AsABNIKMLKJNM()
+	public EnvironmentSetStep AsEnvironmentSetStep()
 	{
 		try
 		{
@@ -410,7 +408,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask AsCDANABGMPBJAlt()
+	public AvatarSnapshotTask AsAvatarSnapshotTaskAlt()
 	{
 		try
 		{
@@ -423,7 +421,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedStep AsEEDGBFEMMFP()
+	public TimedStep AsTimedStepLogViaInternal()
 	{
 		try
 		{
@@ -436,7 +434,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogReadInputStep AsJIFIGDAEOHL()
+	public DialogReadInputStep AsDialogReadInputStep()
 	{
 		try
 		{
@@ -457,7 +455,7 @@ public class ComponentWrapper
 		return step != null && step.IsAtCheckpoint();
 	}
 
-	public StepController AsCJGBGHGMACIAlt2()
+	public StepController AsStepControllerLogViaInternalAlt2()
 	{
 		try
 		{
@@ -470,7 +468,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarUnlockAction AsMEOHDBDIPLLAlt()
+	public AvatarUnlockAction AsAvatarUnlockActionAlt()
 	{
 		try
 		{
@@ -483,7 +481,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseLayersStep AsIFEOHJJIHDF()
+	public UseLayersStep AsUseLayersStep()
 	{
 		try
 		{
@@ -496,7 +494,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StopMusicStep AsMNGNGAHDDAIAlt()
+	public StopMusicStep AsStopMusicStepAlt()
 	{
 		try
 		{
@@ -509,7 +507,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IdentifiedChoice AsOFGBOMAGCJJ()
+	public IdentifiedChoice AsIdentifiedChoice()
 	{
 		try
 		{
@@ -522,7 +520,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CheckpointLoader AsLGDNMBBEFML()
+	public CheckpointLoader AsCheckpointLoader()
 	{
 		try
 		{
@@ -535,7 +533,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt()
+	public PhaseTrack AsPhaseTrackLogViaInternal()
 	{
 		try
 		{
@@ -559,7 +557,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPPAlt2()
+	public ScriptedStep AsScriptedStepAlt2()
 	{
 		try
 		{
@@ -572,7 +570,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatOpenCommand AsJJLFKJJLPJC()
+	public ChatOpenCommand AsChatOpenCommand()
 	{
 		try
 		{
@@ -585,7 +583,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SubtitleItem AsMPEKHFGHOIH()
+	public SubtitleItem AsSubtitleItem()
 	{
 		try
 		{
@@ -705,7 +703,7 @@ public class ComponentWrapper
 		return isDeferred;
 	}
 
-	public HideHintsAction AsJIOEJBNNBAIAlt()
+	public HideHintsAction AsHideHintsAction()
 	{
 		try
 		{
@@ -718,7 +716,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NoteDialog AsMEBDAEFDBND()
+	public NoteDialog AsNoteDialog()
 	{
 		try
 		{
@@ -731,7 +729,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideHintsAction AsJIOEJBNNBAIAlt2()
+	public HideHintsAction AsHideHintsActionAlt2()
 	{
 		try
 		{
@@ -744,7 +742,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatOpenCommand AsJJLFKJJLPJCAlt()
+	public ChatOpenCommand AsChatOpenCommandAlt()
 	{
 		try
 		{
@@ -804,7 +802,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep2 AsHNAPCDKDFJL()
+	public FadeStep2 AsFadeStep2()
 	{
 		try
 		{
@@ -817,7 +815,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public OneShotStep AsOIKNHAPABJE()
+	public OneShotStep AsOneShotStep()
 	{
 		try
 		{
@@ -840,7 +838,7 @@ public class ComponentWrapper
 		return timer;
 	}
 
-	public DummyStep AsMFPIBFOMILO()
+	public DummyStep AsDummyStep()
 	{
 		try
 		{
@@ -853,7 +851,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICNAlt2()
+	public StepTracker AsStepTracker()
 	{
 		try
 		{
@@ -866,7 +864,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionStep AsOBDELBMLBCB()
+	public EmotionStep AsEmotionStep()
 	{
 		try
 		{
@@ -879,7 +877,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NpcPropDisableTask AsJFICCJNEHLL()
+	public NpcPropDisableTask AsNpcPropDisableTask()
 	{
 		try
 		{
@@ -892,7 +890,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedSetStep AsKFDMKOKJJMD()
+	public IndexedSetStep AsIndexedSetStep()
 	{
 		try
 		{
@@ -905,7 +903,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask AsCDANABGMPBJ()
+	public AvatarSnapshotTask AsAvatarSnapshotTask()
 	{
 		try
 		{
@@ -918,7 +916,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideHintsAction AsJIOEJBNNBAI()
+	public HideHintsAction AsHideHintsActionLogViaInternal()
 	{
 		try
 		{
@@ -931,7 +929,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOL()
+	public ScreenShakeStep AsScreenShakeStepLogPrefixNo()
 	{
 		try
 		{
@@ -955,7 +953,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueCommand AsLPKMJLLFNPPAlt()
+	public DialogueCommand AsDialogueCommandLogPrefixNo()
 	{
 		try
 		{
@@ -968,7 +966,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LocalizedTextCommand AsJLIHCPIJPBLAlt()
+	public LocalizedTextCommand AsLocalizedTextCommandAlt()
 	{
 		try
 		{
@@ -981,7 +979,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLK()
+	public AvatarStep3 AsAvatarStep3()
 	{
 		try
 		{
@@ -994,7 +992,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HintBubble AsJLJIFLICJIA()
+	public HintBubble AsHintBubble()
 	{
 		try
 		{
@@ -1007,7 +1005,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt2()
+	public CompletableStep AsCompletableStepLogPrefixNo()
 	{
 		try
 		{
@@ -1020,7 +1018,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CheckpointLoader AsLGDNMBBEFMLAlt()
+	public CheckpointLoader AsCheckpointLoaderAlt()
 	{
 		try
 		{
@@ -1033,7 +1031,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideAdsStep AsOGNEBGCOKOFAlt2()
+	public HideAdsStep AsHideAdsStepAlt2()
 	{
 		try
 		{
@@ -1046,7 +1044,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt2()
+	public SceneCommand AsSceneCommandAlt2()
 	{
 		try
 		{
@@ -1059,7 +1057,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJAlt()
+	public StoryChoiceDialog AsStoryChoiceDialogAlt()
 	{
 		try
 		{
@@ -1072,7 +1070,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerLoadTask AsLBBOEDODNHP()
+	public LayerLoadTask AsLayerLoadTask()
 	{
 		try
 		{
@@ -1085,7 +1083,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceNode AsAHKJIKNEOEC()
+	public StoryChoiceNode AsStoryChoiceNode()
 	{
 		try
 		{
@@ -1098,7 +1096,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeInAction AsFDABFDDHLGK()
+	public FadeInAction AsFadeInAction()
 	{
 		try
 		{
@@ -1111,7 +1109,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressStep AsFHFDJEILIEN()
+	public ProgressStep AsProgressStep()
 	{
 		try
 		{
@@ -1124,7 +1122,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJ()
+	public StoryChoiceDialog AsStoryChoiceDialog()
 	{
 		try
 		{
@@ -1137,7 +1135,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMK()
+	public LayerShowCommand AsLayerShowCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1150,7 +1148,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SetPovStep AsHEIKFBMIMFPAlt()
+	public SetPovStep AsSetPovStepLogPrefixNo()
 	{
 		try
 		{
@@ -1163,7 +1161,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UncacheAssetPackTask AsJGEKGLHLDLI()
+	public UncacheAssetPackTask AsUncacheAssetPackTask()
 	{
 		try
 		{
@@ -1176,7 +1174,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarQueryCommand AsAJJOBNIMMCB()
+	public AvatarQueryCommand AsAvatarQueryCommand()
 	{
 		try
 		{
@@ -1189,7 +1187,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CutsceneStep AsOBCGPCKMCNK()
+	public CutsceneStep AsCutsceneStepLogViaInternal()
 	{
 		try
 		{
@@ -1202,7 +1200,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public InputStep AsCIIPKBNDKCE()
+	public InputStep AsInputStep()
 	{
 		try
 		{
@@ -1215,7 +1213,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarDressingStep AsONPCLALJGNE()
+	public AvatarDressingStep AsAvatarDressingStep()
 	{
 		try
 		{
@@ -1228,7 +1226,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepController AsCJGBGHGMACI()
+	public StepController AsStepControllerLogViaInternal()
 	{
 		try
 		{
@@ -1245,7 +1243,7 @@ public class ComponentWrapper
 	/// Unlike the plain casts, this accepts only the exact type AvatarSetupAction. A derived type
 	/// returns null without logging.
 	/// </summary>
-	public AvatarSetupAction AsOEHNCELHPAOAlt2()
+	public AvatarSetupAction AsAvatarSetupActionLogPrefixNoAlt2()
 	{
 		try
 		{
@@ -1264,7 +1262,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceNode AsAHKJIKNEOECAlt()
+	public StoryChoiceNode AsStoryChoiceNodeLogPrefixNo()
 	{
 		try
 		{
@@ -1277,7 +1275,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public RangedRandomAction AsAOPEDCDFLCN()
+	public RangedRandomAction AsRangedRandomAction()
 	{
 		try
 		{
@@ -1291,7 +1289,7 @@ public class ComponentWrapper
 	}
 
 	/// <summary>
-	/// Same exact-type check as AsOEHNCELHPAO, logged through LogExceptionWithPrefix.
+	/// Same exact-type check as AsAvatarSetupAction, logged through LogExceptionWithPrefix.
 	/// </summary>
 	public AvatarSetupAction AsAvatarSetupActionAlt3()
 	{
@@ -1310,7 +1308,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LanguageCondition AsIMOMCABKAGMAlt()
+	public LanguageCondition AsLanguageConditionLogPrefixNo()
 	{
 		try
 		{
@@ -1323,7 +1321,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeMusicAction AsEBHMIHONNDF()
+	public FadeMusicAction AsFadeMusicAction()
 	{
 		try
 		{
@@ -1336,7 +1334,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt()
+	public CompletableStep AsCompletableStepLogViaInternal()
 	{
 		try
 		{
@@ -1349,7 +1347,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand AsJLFHJIHEEMA()
+	public DelayCommand AsDelayCommand()
 	{
 		try
 		{
@@ -1362,7 +1360,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IdentifiedStep AsIDBHKIPIELM()
+	public IdentifiedStep AsIdentifiedStep()
 	{
 		try
 		{
@@ -1375,7 +1373,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep AsAABEBBMLBFAAlt()
+	public FadeStep AsFadeStepAlt()
 	{
 		try
 		{
@@ -1388,7 +1386,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MappingAction AsKGCIEFGIAOEAlt()
+	public MappingAction AsMappingAction()
 	{
 		try
 		{
@@ -1401,7 +1399,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NotificationTask AsLFDBOEHPABA()
+	public NotificationTask AsNotificationTask()
 	{
 		try
 		{
@@ -1414,7 +1412,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TutorialStep AsBECFKKLHHDE()
+	public TutorialStep AsTutorialStep()
 	{
 		try
 		{
@@ -1427,7 +1425,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBN()
+	public AvatarConfigStep AsAvatarConfigStepLogViaInternal()
 	{
 		try
 		{
@@ -1440,7 +1438,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SnapshotProgress AsLKADIADJDIN()
+	public SnapshotProgress AsSnapshotProgress()
 	{
 		try
 		{
@@ -1453,7 +1451,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedCondition AsPHMPMGFMAEK()
+	public TimedCondition AsTimedCondition()
 	{
 		try
 		{
@@ -1466,7 +1464,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt()
+	public AvatarConfigStep AsAvatarConfigStepLogViaInternalAlt()
 	{
 		try
 		{
@@ -1479,7 +1477,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportVarsStep AsCOEOFEBGGME()
+	public ImportVarsStep AsImportVarsStep()
 	{
 		try
 		{
@@ -1492,7 +1490,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionIdStep AsFHAFNGCBPMI()
+	public EmotionIdStep AsEmotionIdStepLogPrefixNo()
 	{
 		try
 		{
@@ -1505,7 +1503,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep AsMPIEKDIHLPJ()
+	public AvatarOutfitStep AsAvatarOutfitStep()
 	{
 		try
 		{
@@ -1518,7 +1516,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOB()
+	public StoryStepChoice AsStoryStepChoice()
 	{
 		try
 		{
@@ -1531,7 +1529,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogStep AsCFBGJNAICCD()
+	public DialogStep AsDialogStep()
 	{
 		try
 		{
@@ -1544,7 +1542,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LanguageCondition AsIMOMCABKAGM()
+	public LanguageCondition AsLanguageCondition()
 	{
 		try
 		{
@@ -1557,7 +1555,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public BackendWaitAction AsCFBCNDADDPH()
+	public BackendWaitAction AsBackendWaitAction()
 	{
 		try
 		{
@@ -1570,7 +1568,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJ()
+	public SceneCommand AsSceneCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1583,7 +1581,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt()
+	public SceneCommand AsSceneCommand()
 	{
 		try
 		{
@@ -1596,7 +1594,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PrepareVideoStep AsBKKGKCMIHNG()
+	public PrepareVideoStep AsPrepareVideoStepLogPrefixNo()
 	{
 		try
 		{
@@ -1609,7 +1607,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressStep2 AsKHFANMGPILA()
+	public ProgressStep2 AsProgressStep2()
 	{
 		try
 		{
@@ -1622,7 +1620,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseAnimV2Step AsMFOADHHMOJP()
+	public UseAnimV2Step AsUseAnimV2StepLogPrefixNo()
 	{
 		try
 		{
@@ -1635,7 +1633,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGG()
+	public StoryStep2 AsStoryStep2()
 	{
 		try
 		{
@@ -1648,7 +1646,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public HideAdsStep AsOGNEBGCOKOFAlt()
+	public HideAdsStep AsHideAdsStepLogViaInternal()
 	{
 		try
 		{
@@ -1661,7 +1659,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueStep AsHJNPCNNFKOH()
+	public DialogueStep AsDialogueStep()
 	{
 		try
 		{
@@ -1674,7 +1672,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SnapshotProgress AsLKADIADJDINAlt()
+	public SnapshotProgress AsSnapshotProgressLogPrefixNo()
 	{
 		try
 		{
@@ -1687,7 +1685,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarHideStep AsHFLGFPCLPNN()
+	public AvatarHideStep AsAvatarHideStep()
 	{
 		try
 		{
@@ -1700,7 +1698,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep2 AsHHECEPMPGBN()
+	public ChapterStep2 AsChapterStep2LogViaInternal()
 	{
 		try
 		{
@@ -1713,7 +1711,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepTracker AsAJODEJFJICNAlt()
+	public StepTracker AsStepTrackerLogViaInternal()
 	{
 		try
 		{
@@ -1726,7 +1724,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOLAlt()
+	public ScreenShakeStep AsScreenShakeStepLogViaInternal()
 	{
 		try
 		{
@@ -1739,7 +1737,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MappingAction AsKGCIEFGIAOE()
+	public MappingAction AsMappingActionLogPrefixNo()
 	{
 		try
 		{
@@ -1752,7 +1750,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueStep AsHJNPCNNFKOHAlt()
+	public DialogueStep AsDialogueStepAlt()
 	{
 		try
 		{
@@ -1765,7 +1763,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public FadeStep AsAABEBBMLBFA()
+	public FadeStep AsFadeStep()
 	{
 		try
 		{
@@ -1778,7 +1776,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SourceLoadCommand AsCDPJLFOMPHE()
+	public SourceLoadCommand AsSourceLoadCommand()
 	{
 		try
 		{
@@ -1799,7 +1797,7 @@ public class ComponentWrapper
 		return step == null || step.IsDone();
 	}
 
-	public ImportVarsStep AsCOEOFEBGGMEAlt()
+	public ImportVarsStep AsImportVarsStepLogViaInternal()
 	{
 		try
 		{
@@ -1812,7 +1810,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep2 AsHHECEPMPGBNAlt()
+	public ChapterStep2 AsChapterStep2()
 	{
 		try
 		{
@@ -1825,7 +1823,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFA()
+	public CompletableStep AsCompletableStep()
 	{
 		try
 		{
@@ -1838,7 +1836,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep AsFJKDDMAJACD()
+	public ChapterStep AsChapterStep()
 	{
 		try
 		{
@@ -1851,7 +1849,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ClearStep AsCLEHBKPMEOK()
+	public ClearStep AsClearStep()
 	{
 		try
 		{
@@ -1864,7 +1862,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ProgressTracker2 AsNALPOFMLJBK()
+	public ProgressTracker2 AsProgressTracker2()
 	{
 		try
 		{
@@ -1877,7 +1875,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayAction AsAOJPOKIMDMB()
+	public DelayAction AsDelayAction()
 	{
 		try
 		{
@@ -1890,7 +1888,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSetupAction AsOEHNCELHPAO()
+	public AvatarSetupAction AsAvatarSetupAction()
 	{
 		try
 		{
@@ -1907,7 +1905,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt2()
+	public AvatarConfigStep AsAvatarConfigStep()
 	{
 		try
 		{
@@ -1920,7 +1918,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ElementStep AsBOGHJIDGMEM()
+	public ElementStep AsElementStep()
 	{
 		try
 		{
@@ -1933,11 +1931,11 @@ public class ComponentWrapper
 		}
 	}
 
-	public ODPLEGCOEDI AsODPLEGCOEDI()
+	public StoryStepExportVars AsStoryStepExportVars()
 	{
 		try
 		{
-			return (ODPLEGCOEDI)(object)step;
+			return (StoryStepExportVars)(object)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1946,7 +1944,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SfxCommand AsABAGLNMBMLO()
+	public SfxCommand AsSfxCommandLogPrefixNo()
 	{
 		try
 		{
@@ -1959,7 +1957,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionLoopStep AsAPFAJHABDAG()
+	public EmotionLoopStep AsEmotionLoopStep()
 	{
 		try
 		{
@@ -1972,7 +1970,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public WaitCondition AsBBBEGLFDCNF()
+	public WaitCondition AsWaitConditionLogPrefixNo()
 	{
 		try
 		{
@@ -1985,7 +1983,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScreenShakeStep AsLKLOGFLFCOLAlt2()
+	public ScreenShakeStep AsScreenShakeStep()
 	{
 		try
 		{
@@ -1998,7 +1996,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt3()
+	public CompletableStep AsCompletableStepAlt3()
 	{
 		try
 		{
@@ -2011,7 +2009,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJO()
+	public ImportStep AsImportStep()
 	{
 		try
 		{
@@ -2024,7 +2022,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFI()
+	public IndexedStep AsIndexedStep()
 	{
 		try
 		{
@@ -2037,7 +2035,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOBAlt()
+	public StoryStepChoice AsStoryStepChoiceAlt()
 	{
 		try
 		{
@@ -2050,7 +2048,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSetupAction AsOEHNCELHPAOAlt()
+	public AvatarSetupAction AsAvatarSetupActionLogPrefixNo()
 	{
 		try
 		{
@@ -2067,7 +2065,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CompletableStep AsFGMEMIKMBFAAlt4()
+	public CompletableStep AsCompletableStepAlt4()
 	{
 		try
 		{
@@ -2080,7 +2078,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJOAlt()
+	public ImportStep AsImportStepAlt()
 	{
 		try
 		{
@@ -2093,7 +2091,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogueCommand AsLPKMJLLFNPP()
+	public DialogueCommand AsDialogueCommand()
 	{
 		try
 		{
@@ -2106,7 +2104,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentMoveAction AsFHLAGGOMHHE()
+	public EnvironmentMoveAction AsEnvironmentMoveAction()
 	{
 		try
 		{
@@ -2119,7 +2117,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep2 AsNLGPGHNPECB()
+	public AvatarOutfitStep2 AsAvatarOutfitStep2()
 	{
 		try
 		{
@@ -2132,7 +2130,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSyncTask AsPPDLGNILMDL()
+	public AvatarSyncTask AsAvatarSyncTask()
 	{
 		try
 		{
@@ -2145,7 +2143,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigTask AsENGACHKLHFN()
+	public AvatarConfigTask AsAvatarConfigTask()
 	{
 		try
 		{
@@ -2158,7 +2156,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarUnlockAction AsMEOHDBDIPLL()
+	public AvatarUnlockAction AsAvatarUnlockAction()
 	{
 		try
 		{
@@ -2171,7 +2169,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFIAlt()
+	public IndexedStep AsIndexedStepLogPrefixNo()
 	{
 		try
 		{
@@ -2184,7 +2182,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChapterStep AsFJKDDMAJACDAlt()
+	public ChapterStep AsChapterStepLogViaInternal()
 	{
 		try
 		{
@@ -2197,7 +2195,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerHideCommand AsAKOBAEAHJCH()
+	public LayerHideCommand AsLayerHideCommand()
 	{
 		try
 		{
@@ -2210,7 +2208,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LocalizedTextCommand AsJLIHCPIJPBL()
+	public LocalizedTextCommand AsLocalizedTextCommand()
 	{
 		try
 		{
@@ -2223,7 +2221,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt()
+	public StoryStep2 AsStoryStep2Alt()
 	{
 		try
 		{
@@ -2236,7 +2234,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarTargetStep AsKLCOLKJDFHO()
+	public AvatarTargetStep AsAvatarTargetStep()
 	{
 		try
 		{
@@ -2249,7 +2247,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StopMusicStep AsMNGNGAHDDAI()
+	public StopMusicStep AsStopMusicStep()
 	{
 		try
 		{
@@ -2262,7 +2260,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public BackendWaitAction AsCFBCNDADDPHAlt()
+	public BackendWaitAction AsBackendWaitActionAlt()
 	{
 		try
 		{
@@ -2275,7 +2273,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJF()
+	public VariableCondition AsVariableCondition()
 	{
 		try
 		{
@@ -2288,7 +2286,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPP()
+	public ScriptedStep AsScriptedStep()
 	{
 		try
 		{
@@ -2301,7 +2299,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ItemUseAction2 AsLHIBHPGEKFE()
+	public ItemUseAction2 AsItemUseAction2()
 	{
 		try
 		{
@@ -2314,7 +2312,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLKAlt()
+	public AvatarStep3 AsAvatarStep3Alt()
 	{
 		try
 		{
@@ -2327,7 +2325,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public UseAnimV2Step AsMFOADHHMOJPAlt()
+	public UseAnimV2Step AsUseAnimV2Step()
 	{
 		try
 		{
@@ -2340,7 +2338,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarOutfitStep AsMPIEKDIHLPJAlt()
+	public AvatarOutfitStep AsAvatarOutfitStepAlt()
 	{
 		try
 		{
@@ -2353,7 +2351,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VideoV2Action AsOJPGCAJFGJP()
+	public VideoV2Action AsVideoV2Action()
 	{
 		try
 		{
@@ -2366,7 +2364,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DummyStep AsMFPIBFOMILOAlt()
+	public DummyStep AsDummyStepLogViaInternal()
 	{
 		try
 		{
@@ -2379,7 +2377,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SetPovStep AsHEIKFBMIMFP()
+	public SetPovStep AsSetPovStep()
 	{
 		try
 		{
@@ -2392,7 +2390,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DummyStep AsMFPIBFOMILOAlt2()
+	public DummyStep AsDummyStepLogPrefixNo()
 	{
 		try
 		{
@@ -2405,7 +2403,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public OneShotStep AsOIKNHAPABJEAlt()
+	public OneShotStep AsOneShotStepAlt()
 	{
 		try
 		{
@@ -2418,7 +2416,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChatStep AsLEILEFBLPPD()
+	public ChatStep AsChatStep()
 	{
 		try
 		{
@@ -2431,11 +2429,11 @@ public class ComponentWrapper
 		}
 	}
 
-	public GLOOFHCHJHD AsGLOOFHCHJHD()
+	public FadeOutAction AsFadeOutAction()
 	{
 		try
 		{
-			return (GLOOFHCHJHD)(object)step;
+			return (FadeOutAction)(object)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2444,7 +2442,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public SceneCommand AsGIFPHOLBNAJAlt3()
+	public SceneCommand AsSceneCommandAlt3()
 	{
 		try
 		{
@@ -2457,7 +2455,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public RestoreStep AsJHDNKNBPKAK()
+	public RestoreStep AsRestoreStep()
 	{
 		try
 		{
@@ -2470,7 +2468,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt2()
+	public PhaseTrack AsPhaseTrackAlt2()
 	{
 		try
 		{
@@ -2483,7 +2481,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EnvironmentMoveAction AsFHLAGGOMHHEAlt()
+	public EnvironmentMoveAction AsEnvironmentMoveActionLogPrefixNo()
 	{
 		try
 		{
@@ -2496,7 +2494,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AchievementRequirement AsFKEGFJADKFD()
+	public AchievementRequirement AsAchievementRequirement()
 	{
 		try
 		{
@@ -2509,7 +2507,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public IndexedStep AsKFNOACIDHFIAlt2()
+	public IndexedStep AsIndexedStepLogPrefixNoAlt2()
 	{
 		try
 		{
@@ -2522,7 +2520,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PopupCommand AsFAHOHJFPFLI()
+	public PopupCommand AsPopupCommand()
 	{
 		try
 		{
@@ -2535,7 +2533,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TranslationOperation AsLLAEDBEOAOA()
+	public TranslationOperation AsTranslationOperation()
 	{
 		try
 		{
@@ -2548,7 +2546,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public LayerShowCommand AsPPMMFLPHJMKAlt()
+	public LayerShowCommand AsLayerShowCommand()
 	{
 		try
 		{
@@ -2561,7 +2559,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StepController AsCJGBGHGMACIAlt()
+	public StepController AsStepController()
 	{
 		try
 		{
@@ -2574,7 +2572,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PhaseTrack AsMAKLPNFOABCAlt3()
+	public PhaseTrack AsPhaseTrackAlt3()
 	{
 		try
 		{
@@ -2587,7 +2585,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceSequence AsMNEHGNEOONE()
+	public ChoiceSequence AsChoiceSequence()
 	{
 		try
 		{
@@ -2600,7 +2598,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarSnapshotTask2 AsMJJNALDJADO()
+	public AvatarSnapshotTask2 AsAvatarSnapshotTask2()
 	{
 		try
 		{
@@ -2613,7 +2611,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public TimedStep AsEEDGBFEMMFPAlt()
+	public TimedStep AsTimedStep()
 	{
 		try
 		{
@@ -2626,7 +2624,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public EmotionIdStep AsFHAFNGCBPMIAlt()
+	public EmotionIdStep AsEmotionIdStep()
 	{
 		try
 		{
@@ -2639,7 +2637,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public MusicCue AsANGBCDIOCLJ()
+	public MusicCue AsMusicCue()
 	{
 		try
 		{
@@ -2652,7 +2650,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarConfigStep AsIJHNIHGINBNAlt3()
+	public AvatarConfigStep AsAvatarConfigStepAlt3()
 	{
 		try
 		{
@@ -2665,7 +2663,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceStep AsJJIOKALPIME()
+	public ChoiceStep AsChoiceStep()
 	{
 		try
 		{
@@ -2678,7 +2676,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PrepareVideoStep AsBKKGKCMIHNGAlt()
+	public PrepareVideoStep AsPrepareVideoStep()
 	{
 		try
 		{
@@ -2691,7 +2689,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt2()
+	public StoryStep2 AsStoryStep2Alt2()
 	{
 		try
 		{
@@ -2704,7 +2702,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryChoiceDialog AsPPJLDNGBBBJAlt2()
+	public StoryChoiceDialog AsStoryChoiceDialogAlt2()
 	{
 		try
 		{
@@ -2717,7 +2715,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStepChoice AsBOCJKFELPOBAlt2()
+	public StoryStepChoice AsStoryStepChoiceAlt2()
 	{
 		try
 		{
@@ -2730,7 +2728,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep AsDJEJLFCMOIC()
+	public StoryStep AsStoryStep()
 	{
 		try
 		{
@@ -2743,7 +2741,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public CutsceneStep AsOBCGPCKMCNKAlt()
+	public CutsceneStep AsCutsceneStep()
 	{
 		try
 		{
@@ -2756,7 +2754,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public VariableCondition AsHFIKIHBJOJFAlt2()
+	public VariableCondition AsVariableConditionAlt2()
 	{
 		try
 		{
@@ -2769,7 +2767,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public StoryStep2 AsFDOIKPNIMGGAlt3()
+	public StoryStep2 AsStoryStep2Alt3()
 	{
 		try
 		{
@@ -2782,7 +2780,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public NpcPropEnableAction AsHLMDMAHCBKH()
+	public NpcPropEnableAction AsNpcPropEnableAction()
 	{
 		try
 		{
@@ -2795,7 +2793,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand AsJLFHJIHEEMAAlt()
+	public DelayCommand AsDelayCommandLogViaInternal()
 	{
 		try
 		{
@@ -2808,7 +2806,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ShowAdsTask AsELGNJJMBCDI()
+	public ShowAdsTask AsShowAdsTask()
 	{
 		try
 		{
@@ -2821,7 +2819,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep AsACELFJHEEACAlt()
+	public AvatarStep AsAvatarStepLogPrefixNo()
 	{
 		try
 		{
@@ -2834,7 +2832,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ScriptedStep AsNOEJNMJIJPPAlt()
+	public ScriptedStep AsScriptedStepLogPrefixNo()
 	{
 		try
 		{
@@ -2847,7 +2845,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DialogLine AsHPCAPPIKENI()
+	public DialogLine AsDialogLine()
 	{
 		try
 		{
@@ -2860,7 +2858,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public WaitCondition AsBBBEGLFDCNFAlt()
+	public WaitCondition AsWaitCondition()
 	{
 		try
 		{
@@ -2873,7 +2871,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceController AsNKIINDEMILO()
+	public ChoiceController AsChoiceController()
 	{
 		try
 		{
@@ -2886,7 +2884,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public AvatarStep3 AsGMMJLFCGCLKAlt2()
+	public AvatarStep3 AsAvatarStep3LogViaInternal()
 	{
 		try
 		{
@@ -2899,7 +2897,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ChoiceStep AsJJIOKALPIMEAlt()
+	public ChoiceStep AsChoiceStepLogPrefixNo()
 	{
 		try
 		{
@@ -2912,7 +2910,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public PopupCommand AsFAHOHJFPFLIAlt()
+	public PopupCommand AsPopupCommandAlt()
 	{
 		try
 		{
@@ -2925,7 +2923,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public ImportStep AsFJDOHIECCJOAlt2()
+	public ImportStep AsImportStepLogViaInternal()
 	{
 		try
 		{
@@ -2938,7 +2936,7 @@ public class ComponentWrapper
 		}
 	}
 
-	public DelayCommand2 AsOPMAEPMOBEMAlt()
+	public DelayCommand2 AsDelayCommand2()
 	{
 		try
 		{
@@ -2959,7 +2957,7 @@ public class ComponentWrapper
 		return step.WaitsForInput();
 	}
 
-	public SfxCommand AsABAGLNMBMLOAlt()
+	public SfxCommand AsSfxCommand()
 	{
 		try
 		{

@@ -14,8 +14,8 @@ public static class LayoutHelper
 
 	public static void OffsetAnchoredPosition(RectTransform rt, float x, float y) { Add(rt, x, y); }
 	public static void OffsetAnchoredPosition(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
-	public static void EGPHJOOFKLF(RectTransform rt, float x, float y) { Add(rt, x, y); }
-	public static void EGPHJOOFKLF(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
+	public static void AddToAnchoredPosition(RectTransform rt, float x, float y) { Add(rt, x, y); }
+	public static void AddToAnchoredPosition(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
 	public static void AdjustRect(RectTransform rt, float x, float y) { Add(rt, x, y); }
 	public static void AdjustRect(RectTransform rt, Vector2 offset) { Add(rt, offset.x, offset.y); }
 	public static void ApplyOffset(RectTransform rt, float x, float y) { Add(rt, x, y); }
@@ -38,8 +38,8 @@ public static class LayoutHelper
 
 	public static void SetAnchoredPosition(RectTransform rt, float x, float y) { Set(rt, x, y); }
 	public static void SetAnchoredPosition(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
-	public static void DEHLAAFJIEB(RectTransform rt, float x, float y) { Set(rt, x, y); }
-	public static void DEHLAAFJIEB(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
+	public static void SetAnchoredPositionTo(RectTransform rt, float x, float y) { Set(rt, x, y); }
+	public static void SetAnchoredPositionTo(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void ResetAnchoredPosition(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void ForceAnchorOffset(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
 	public static void Move(RectTransform rt, Vector2 position) { Set(rt, position.x, position.y); }
@@ -64,7 +64,7 @@ public static class LayoutHelper
 
 	public static void SetScale(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
 	public static void SetLocalScale(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
-	public static void GAEDJLGJHJG(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
+	public static void SetLocalScaleTo(RectTransform rt, float x, float y, float z) { rt.localScale = new Vector3(x, y, z); }
 
 	public static void RectSizeSetter(RectTransform rt, float width) { rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width); }
 	public static void SetHeight(RectTransform rt, float height) { rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height); }
@@ -90,7 +90,7 @@ public static class LayoutHelper
 
 	public static void SetAnchor(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
 	public static void ForceAnchor(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
-	public static void HENGCEBELGP(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
+	public static void SetAnchorsTo(RectTransform rt, ScreenAnchor anchor) { rt.anchorMin = rt.anchorMax = AnchorPoint(anchor); }
 	public static void SetPivotPosition(RectTransform rt, ScreenAnchor anchor) { rt.pivot = AnchorPoint(anchor); }
 
 	private static Vector2 AnchorPoint(ScreenAnchor anchor)

@@ -9,9 +9,9 @@ public class RangeStringParser
     /// Succeeds only on exactly two numeric parts; otherwise returns false and leaves both values
     /// as they were.
     /// </summary>
-    public bool TryParseCommaPair(string CIEIOKHMOHL)
+    public bool TryParseCommaPair(string text)
     {
-        string[] _text = AppUtilities.SplitKeepEmptyB(CIEIOKHMOHL, ',');
+        string[] _text = AppUtilities.SplitKeepEmptyB(text, ',');
         if (_text != null)
         {
             if (_text.Length == 2)

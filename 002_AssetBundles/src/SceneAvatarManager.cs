@@ -255,7 +255,7 @@ public class SceneAvatarManager : MonoBehaviour
             // Showing snaps the panel down by the slide amount, then tweens it up to its start
             // position in 0.5 s. The buttons stay non-interactable until the tween completes, so a
             // second press cannot interrupt it.
-            LayoutHelper.DEHLAAFJIEB(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y - narrowOffset - slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225));
+            LayoutHelper.SetAnchoredPositionTo(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y - narrowOffset - slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225));
             slidingPanelRect.DOAnchorPos(slidingPanelStartPosition, 0.5f, false).SetEase(Ease.OutSine).OnComplete(EnableHideButton);
         }
         else
@@ -263,7 +263,7 @@ public class SceneAvatarManager : MonoBehaviour
             slidingPanelButtonShow.gameObject.SetActive(true);
             slidingPanelButtonHide.gameObject.SetActive(false);
             slidingPanelButtonShow.interactable = false;
-            LayoutHelper.DEHLAAFJIEB(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y);
+            LayoutHelper.SetAnchoredPositionTo(slidingPanelRect, (int)slidingPanelStartPosition.x, (int)slidingPanelStartPosition.y);
             // Hiding snaps to the start position, then tweens down by the narrow offset plus 412
             // units by default, scaled for the screen.
             slidingPanelRect.DOAnchorPos(slidingPanelStartPosition - new Vector2(0f, narrowOffset + slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225)), 0.5f, false).SetEase(Ease.OutSine).OnComplete(EnableShowButton);
@@ -795,7 +795,7 @@ public class SceneAvatarManager : MonoBehaviour
     private void SpawnCharacter(bool animate, int direction, AssetAvatarComponent body, AssetAvatarComponent hair, AssetAvatarComponent clothes, AssetAvatarComponent face, AssetAvatarComponent trinket, AssetAvatarComponent overlay, SideAlignment alignment)
     {
         GameObject characterObject = Object.Instantiate(AssetsManager.Instance.playerCharacterPrefab);
-        LayoutHelper.HENGCEBELGP(characterObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
+        LayoutHelper.SetAnchorsTo(characterObject.GetComponent<RectTransform>(), ScreenAnchor.BottomCenter);
         characterObject.transform.SetParent(characterPivot.transform, false);
         PlayerCharacterManager character = characterObject.GetComponent<PlayerCharacterManager>();
         character.InitializeFromComponents(body, hair, clothes, face, trinket, overlay, alignment, null);
@@ -814,7 +814,7 @@ public class SceneAvatarManager : MonoBehaviour
                 characters[characters.Count - 1].GetComponent<RectTransform>().DOScale(characters[characters.Count - 1].GetAnimationScaleCoefficient(), 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);
                 characters[characters.Count - 1].GetComponent<RectTransform>().DOAnchorPos(characters[characters.Count - 1].GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             }
-            LayoutHelper.EGPHJOOFKLF(characterObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * direction);
+            LayoutHelper.AddToAnchoredPosition(characterObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * direction);
             characterObject.GetComponent<RectTransform>().DOAnchorPos(characterObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1(), false).SetEase(Ease.OutQuad);
             characterObject.GetComponent<RectTransform>().localScale = new Vector3(character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient(), character.GetAnimationScaleCoefficient());
             characterObject.GetComponent<RectTransform>().DOScale(1f, 0.4f * AppManager.Instance.debugSettings.GetPresetValue1()).SetEase(Ease.OutQuad);

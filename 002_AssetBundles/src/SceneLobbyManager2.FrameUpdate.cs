@@ -215,7 +215,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					shuffleButtonButton.interactable = false;
 				}
 
-				LayoutHelper.DEHLAAFJIEB(profileFadeRect, focusEndPosition);
+				LayoutHelper.SetAnchoredPositionTo(profileFadeRect, focusEndPosition);
 
                 if(NarrowScreenScaler.ScreenIsTooNarrow(850f))
 				{
@@ -228,11 +228,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					scale = Mathf.Clamp01(scale);
 					// The y offset follows the scroll at 60%, so a scroll of 100 moves the item by
 					// 60.
-					LayoutHelper.EGPHJOOFKLF(profileFadeRect, 300f * scale, scrollView0Content.offsetMax.y * 0.6f);
+					LayoutHelper.AddToAnchoredPosition(profileFadeRect, 300f * scale, scrollView0Content.offsetMax.y * 0.6f);
 				}
 				else
 				{
-					LayoutHelper.EGPHJOOFKLF(profileFadeRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
+					LayoutHelper.AddToAnchoredPosition(profileFadeRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
 				}
 			}
 
@@ -268,9 +268,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					focusCanvasGroup.alpha = 1f;
 				}
 
-				LayoutHelper.DEHLAAFJIEB(profileItemRect, focusStartPosition);
+				LayoutHelper.SetAnchoredPositionTo(profileItemRect, focusStartPosition);
 
-				LayoutHelper.EGPHJOOFKLF(profileItemRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
+				LayoutHelper.AddToAnchoredPosition(profileItemRect, 0f, scrollView0Content.offsetMax.y * 0.6f);
 			}
 		}
 

@@ -522,7 +522,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private int QueueChapterAssetDownloads()
 	{
 		int queuedCount = 0;
-		int checkpointIndex = gameSession.GetLastStep().AsLGDNMBBEFML().checkpointIndex;
+		int checkpointIndex = gameSession.GetLastStep().AsCheckpointLoader().checkpointIndex;
 		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
@@ -863,26 +863,26 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentStatus())
 		{
 			case StoryStep3.StepKind.dialogNarrator:
-				PlayNarratorStep(step, step.AsPPJLDNGBBBJ());
+				PlayNarratorStep(step, step.AsStoryChoiceDialog());
 				break;
 			case StoryStep3.StepKind.dialogTitle:
-				PlayTitleStep(step, step.AsLPKMJLLFNPP());
+				PlayTitleStep(step, step.AsDialogueCommand());
 				break;
 			case StoryStep3.StepKind.dialogNonPlayerCharacter:
-				PlayNonPlayerCharacterStep(step, step.AsHPCAPPIKENI());
+				PlayNonPlayerCharacterStep(step, step.AsDialogLine());
 				break;
 			case StoryStep3.StepKind.dialogPlayerCharacter:
-				PlayPlayerCharacterStep(step, step.AsCFBGJNAICCD());
+				PlayPlayerCharacterStep(step, step.AsDialogStep());
 				break;
 			case StoryStep3.StepKind.noteShow:
-				PlayNoteStep(step, step.AsMEBDAEFDBND());
+				PlayNoteStep(step, step.AsNoteDialog());
 				break;
 			case StoryStep3.StepKind.readInput:
-				PlayReadInputStep(step, step.AsJIFIGDAEOHL());
+				PlayReadInputStep(step, step.AsDialogReadInputStep());
 				break;
 			case StoryStep3.StepKind.choiceMeta:
 				// The meta prices the choices of the next dialog; it is kept in the save until a choice is made.
-				environmentController = step.AsOOMPODJFMKK();
+				environmentController = step.AsStoryStepChoiceMeta();
 				Account.Current.GetActiveStory2(-1).Data.SetChatMetadata(environmentController.rawData);
 				if (environmentController.HasPositiveCost())
 				{
@@ -892,36 +892,36 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.choiceMetaOneToMany:
 				// The same for the choices of a one-to-many panel.
-				ambientConfig = step.AsBOCJKFELPOB();
+				ambientConfig = step.AsStoryStepChoice();
 				Account.Current.GetActiveStory2(-1).Data.SetChatMetaOther(ambientConfig.RawData);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.choiceExtended:
-				PlayExtendedChoiceStep(step, step.AsMNEHGNEOONE(), null);
+				PlayExtendedChoiceStep(step, step.AsChoiceSequence(), null);
 				break;
 			case StoryStep3.StepKind.choiceExtendedOneToMany:
-				PlayExtendedChoiceStep(step, null, step.AsNKIINDEMILO());
+				PlayExtendedChoiceStep(step, null, step.AsChoiceController());
 				break;
 			case StoryStep3.StepKind.chatMeta:
 				// The chat's settings, kept in the save for the chat that opens after it.
-				audioController = step.AsAIENIIOGNNE();
+				audioController = step.AsStoryChatMessageLogPrefixNo();
 				Account.Current.GetActiveStory2(-1).Data.ChatMeta = audioController.RawArguments;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chatOpen:
-				chatSequence = step.AsJJLFKJJLPJC();
+				chatSequence = step.AsChatOpenCommand();
 				Account.Current.GetActiveStory2(-1).Data.ChatOpening = chatSequence.RawArguments;
 				ShowStoryChat(0);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.chatMessage:
-				PlayChatMessageStep(step, step.AsAHKJIKNEOEC());
+				PlayChatMessageStep(step, step.AsStoryChoiceNode());
 				break;
-			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.delay:
+			case StoryStep3.StepKind.chatClose when step.AsChatStep().CurrentState == ChatStep.ChatStepState.delay:
 				FindCurrentChat().DisappearAnimation();
 				step.StartPulse(0.35f * GameBalanceConfig.Instance.GetBaseSpeed(), 1);
 				break;
-			case StoryStep3.StepKind.chatClose when step.AsLEILEFBLPPD().CurrentState == ChatStep.ChatStepState.destroy:
+			case StoryStep3.StepKind.chatClose when step.AsChatStep().CurrentState == ChatStep.ChatStepState.destroy:
 				// The closed chat is removed, and so is its opening from the save.
 				StartCoroutine(DeleteObjectsCoroutine2(chatEntries));
 				chatEntries = new List<ViewEntry>();
@@ -946,57 +946,57 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.environmentSet:
-				PlayEnvironmentSetStep(step, step.AsABNIKMLKJNM());
+				PlayEnvironmentSetStep(step, step.AsEnvironmentSetStep());
 				break;
 			case StoryStep3.StepKind.environmentFlip:
-				FlipEnvironmentByName(step.AsKHFANMGPILA().TargetId, step.AsKHFANMGPILA().ScaleFactor);
+				FlipEnvironmentByName(step.AsProgressStep2().TargetId, step.AsProgressStep2().ScaleFactor);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.environmentMove:
-				PlayEnvironmentMoveStep(step, step.AsFHLAGGOMHHE());
+				PlayEnvironmentMoveStep(step, step.AsEnvironmentMoveAction());
 				break;
 			case StoryStep3.StepKind.environmentMoveVertical:
-				PlayEnvironmentMoveVerticalStep(step, step.AsFDOIKPNIMGG());
+				PlayEnvironmentMoveVerticalStep(step, step.AsStoryStep2());
 				break;
 			case StoryStep3.StepKind.environmentFade:
-				PlayEnvironmentFadeStep(step, step.AsBGFNHBBAIMO());
+				PlayEnvironmentFadeStep(step, step.AsEnvironmentFade());
 				break;
 			case StoryStep3.StepKind.environmentFadeSrc:
 				// The colour layer covers the environment and stays.
-				FadeToLayer(step.AsHNAPCDKDFJL().FadeColor, step.AsHNAPCDKDFJL().FadeTime);
-				PlayStagingEffects(step.AsHNAPCDKDFJL().Music, false, "", step.AsHNAPCDKDFJL().Sfx, step.AsHNAPCDKDFJL().SfxLoop, -1f);
-				step.StartPulse(step.AsHNAPCDKDFJL().FadeTime, 1);
+				FadeToLayer(step.AsFadeStep2().FadeColor, step.AsFadeStep2().FadeTime);
+				PlayStagingEffects(step.AsFadeStep2().Music, false, "", step.AsFadeStep2().Sfx, step.AsFadeStep2().SfxLoop, -1f);
+				step.StartPulse(step.AsFadeStep2().FadeTime, 1);
 				break;
 			case StoryStep3.StepKind.environmentFadeDst:
 				// The colour layer fades away from the environment.
-				FadeOutLayerByName(step.AsAABEBBMLBFA().FadeColor, step.AsAABEBBMLBFA().Duration);
-				PlayStagingEffects(step.AsAABEBBMLBFA().Music, false, "", step.AsAABEBBMLBFA().Sfx, step.AsAABEBBMLBFA().SfxLoop, -1f);
-				step.StartPulse(step.AsAABEBBMLBFA().Duration, 1);
+				FadeOutLayerByName(step.AsFadeStep().FadeColor, step.AsFadeStep().Duration);
+				PlayStagingEffects(step.AsFadeStep().Music, false, "", step.AsFadeStep().Sfx, step.AsFadeStep().SfxLoop, -1f);
+				step.StartPulse(step.AsFadeStep().Duration, 1);
 				break;
 			case StoryStep3.StepKind.layerShow:
-				PlayLayerShowStep(step, step.AsPPMMFLPHJMK());
+				PlayLayerShowStep(step, step.AsLayerShowCommandLogPrefixNo());
 				break;
 			case StoryStep3.StepKind.layerHide:
-				PlayLayerHideStep(step, step.AsAKOBAEAHJCH());
+				PlayLayerHideStep(step, step.AsLayerHideCommand());
 				break;
 			case StoryStep3.StepKind.layerUtil:
-				PlayLayerUtilStep(step, step.AsGIFPHOLBNAJ());
+				PlayLayerUtilStep(step, step.AsSceneCommandLogPrefixNo());
 				break;
 			case StoryStep3.StepKind.shakeScreen:
-				PlayStagingEffects("", false, "", step.AsLKLOGFLFCOL().SfxName, step.AsLKLOGFLFCOL().LoopSfx, step.AsLKLOGFLFCOL().Duration);
+				PlayStagingEffects("", false, "", step.AsScreenShakeStepLogPrefixNo().SfxName, step.AsScreenShakeStepLogPrefixNo().LoopSfx, step.AsScreenShakeStepLogPrefixNo().Duration);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.delay:
-				step.StartPulse(step.AsJLFHJIHEEMA().Time, 1);
+				step.StartPulse(step.AsDelayCommand().Time, 1);
 				break;
 			case StoryStep3.StepKind.chatDelay:
-				step.StartPulse(step.AsOPMAEPMOBEM().Duration, 1);
+				step.StartPulse(step.AsDelayCommand2LogPrefixNo().Duration, 1);
 				break;
 			case StoryStep3.StepKind.subtitleShow:
-				PlaySubtitleStep(step, step.AsMPEKHFGHOIH());
+				PlaySubtitleStep(step, step.AsSubtitleItem());
 				break;
 			case StoryStep3.StepKind.storyLogo:
-				PlayStoryLogoStep(step, step.AsHJNPCNNFKOH());
+				PlayStoryLogoStep(step, step.AsDialogueStep());
 				break;
 			case StoryStep3.StepKind.takeEnvSnapshot:
 				// The environment, its position and the ambient are kept in the save until a restore.
@@ -1010,9 +1010,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.prepareVideo:
 				// Each video layer is shown unseen, which only prepares its video; a later layer show plays it.
-				for (int i = 0; i < step.AsBKKGKCMIHNG().ExtractedIds.Count; i++)
+				for (int i = 0; i < step.AsPrepareVideoStepLogPrefixNo().ExtractedIds.Count; i++)
 				{
-					ShowHideEnvironmentLayer3(step.AsBKKGKCMIHNG().ExtractedIds[i], 0f, 1f, 0f, true, true);
+					ShowHideEnvironmentLayer3(step.AsPrepareVideoStepLogPrefixNo().ExtractedIds[i], 0f, 1f, 0f, true, true);
 				}
 				step.StartPulse(0f, 1);
 				break;
@@ -1022,38 +1022,38 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.cacheAssetPack:
 				// The pack's bundle stays loaded when its last user lets it go, until it is uncached.
-				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsDJEJLFCMOIC().StoryNumber, step.AsDJEJLFCMOIC().Id5));
+				AssetsManager.CacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, step.AsStoryStep().StoryNumber, step.AsStoryStep().Id5));
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.uncacheAssetPack:
-				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsJGEKGLHLDLI().AssetPackId));
+				AssetsManager.UncacheAssetBundle(AssetBundleNameFormatter.BuildBundleNameWithSlots(AssetBundleKind.AssetBundleStoryAssetPack, storyHeader.index, step.AsUncacheAssetPackTask().AssetPackId));
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.onDemandResoucesCheckpointHit:
-				PlayCheckpointStep(step, step.AsLGDNMBBEFML());
+				PlayCheckpointStep(step, step.AsCheckpointLoader());
 				break;
 			// Audio and the chapter language: music, ambience and effects play at once, and the save keeps what a resumed chapter plays again.
 			case StoryStep3.StepKind.playAmbient:
 				// The ambience plays under its mapped name; the save keeps the chapter's own id, as the resume maps it again.
-				TimedSoundCue ambientCue = step.AsBAJKEDPHOFG();
+				TimedSoundCue ambientCue = step.AsTimedSoundCue();
 				AudioManager.Instance.PlayAmbient(chapterKey.Data.ResolveAlias(ambientCue.CueId), ambientCue.Duration);
 				Account.Current.GetActiveStory2(-1).Data.Ambience = ambientCue.CueId;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.stopAmbient:
-				AudioManager.Instance.KillAmbient("", step.AsPHMPMGFMAEK().TimeLimit);
+				AudioManager.Instance.KillAmbient("", step.AsTimedCondition().TimeLimit);
 				Account.Current.GetActiveStory2(-1).Data.Ambience = "";
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.playMusic:
-				MusicCue musicCue = step.AsANGBCDIOCLJ();
+				MusicCue musicCue = step.AsMusicCue();
 				AudioManager.Instance.PlayMusic(musicCue.Id3, musicCue.IsLooping, musicCue.Duration, false);
 				Account.Current.GetActiveStory2(-1).Data.Music = musicCue.Id3;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.stopMusic:
 				// Without an id every music stops; with one, only that music, and the save forgets only the music that stopped.
-				StopMusicStep musicStop = step.AsMNGNGAHDDAI();
+				StopMusicStep musicStop = step.AsStopMusicStep();
 				AudioManager.Instance.KillMusic(musicStop.musicId, musicStop.fadeDuration);
 				if (musicStop.musicId.Length == 0 || musicStop.musicId.Equals(Account.Current.GetActiveStory2(-1).Data.Music))
 				{
@@ -1062,14 +1062,14 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.fadeMusic:
-				FadeMusicAction musicFade = step.AsEBHMIHONNDF();
+				FadeMusicAction musicFade = step.AsFadeMusicAction();
 				AudioManager.Instance.FadeMusic(musicFade.TargetVolume, musicFade.FadeTime);
 				Account.Current.GetActiveStory2(-1).Data.MusicVolume = musicFade.TargetVolume;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.playSfx:
 				// An effect plays once or loops, over its fade time, after its delay; a copy of it still playing stops first.
-				SfxCommand sfxCue = step.AsABAGLNMBMLO();
+				SfxCommand sfxCue = step.AsSfxCommandLogPrefixNo();
 				if (sfxCue.Looping)
 				{
 					AudioManager.Instance.PlaySfxLooped(sfxCue.Id2, true, sfxCue.Time, sfxCue.Delay);
@@ -1081,32 +1081,32 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.stopSfx:
-				AudioManager.Instance.KillSfx(step.AsBBBEGLFDCNF().TargetId, step.AsBBBEGLFDCNF().TimeoutSeconds);
+				AudioManager.Instance.KillSfx(step.AsWaitConditionLogPrefixNo().TargetId, step.AsWaitConditionLogPrefixNo().TimeoutSeconds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.defaultLang:
 				// Reading the line set the chapter's language; the save keeps it for a chapter resumed past that line.
-				Account.Current.GetActiveStory2(-1).Data.Language = step.AsIMOMCABKAGM().LanguageCode;
+				Account.Current.GetActiveStory2(-1).Data.Language = step.AsLanguageCondition().LanguageCode;
 				step.StartPulse(0f, 1);
 				break;
 			// Characters and the player's avatar.
 			case StoryStep3.StepKind.npcFromAvatar:
 				// A character dressed as the player's avatar, in the parts the line names instead.
-				AvatarStep2 npcFromAvatar = step.AsGHBDFPINMNE();
+				AvatarStep2 npcFromAvatar = step.AsAvatarStep2();
 				Account.Current.GetActiveStory2(-1).Data.SetAvatarOutfit(npcFromAvatar.IdTag, npcFromAvatar.ClothesTag, npcFromAvatar.HairTag, npcFromAvatar.TrinketTag, npcFromAvatar.OverlayTag);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropEnable:
 				// The characters' props (their overlays) in the save's pool, worn from the next character shown on.
-				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsHLMDMAHCBKH().NpcIds);
+				Account.Current.GetActiveStory2(-1).Data.AddNpcPoolEntries(step.AsNpcPropEnableAction().NpcIds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropDisable:
-				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsJFICCJNEHLL().Ids);
+				Account.Current.GetActiveStory2(-1).Data.PruneNpcPool(step.AsNpcPropDisableTask().Ids);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropIgnore:
-				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsAJODEJFJICN().TargetIds);
+				Account.Current.GetActiveStory2(-1).Data.AddIgnoredNpcs(step.AsStepTrackerLogPrefixNo().TargetIds);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.npcPropIgnoreClear:
@@ -1119,43 +1119,43 @@ public partial class SceneStoryManager : MonoBehaviour
 				{
 					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().DestroyDialogs();
 				}
-				step.StartPulse(step.AsKJCFDJCKGKM().delaySeconds, 1);
+				step.StartPulse(step.AsDelayStep().delaySeconds, 1);
 				break;
-			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.start:
+			case StoryStep3.StepKind.npcFadeOut when step.AsFadeOutAction().State == FadeOutAction.FadeOutState.start:
 				// The characters on screen fade out over the step's time, are removed, and the step waits its delay.
 				for (int i = 0; i < reserveCharactersF.Count; i++)
 				{
-					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsGLOOFHCHJHD().Duration);
+					reserveCharactersF[i].ViewObject.GetComponent<NonPlayerCharacterManager>().FadeOut(step.AsFadeOutAction().Duration);
 				}
-				step.StartPulse(step.AsGLOOFHCHJHD().Duration, 1);
+				step.StartPulse(step.AsFadeOutAction().Duration, 1);
 				break;
-			case StoryStep3.StepKind.npcFadeOut when step.AsGLOOFHCHJHD().State == FadeOutAction.FadeOutState.fadeOutDone:
+			case StoryStep3.StepKind.npcFadeOut when step.AsFadeOutAction().State == FadeOutAction.FadeOutState.fadeOutDone:
 				StartCoroutine(DeleteObjectsCoroutine2(reserveCharactersF));
 				reserveCharactersF = new List<ViewEntry>();
-				step.StartPulse(step.AsGLOOFHCHJHD().Delay, 1);
+				step.StartPulse(step.AsFadeOutAction().Delay, 1);
 				break;
 			case StoryStep3.StepKind.npcFadeIn:
 				// The next character to appear fades in over the step's time.
-				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFDABFDDHLGK().Duration);
+				NonPlayerCharacterManager.SetCustomFadeInTime(step.AsFadeInAction().Duration);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.emotionLoopStart:
-				EmotionLoopManager.RegisterEmotionLoop(step.AsAPFAJHABDAG());
+				EmotionLoopManager.RegisterEmotionLoop(step.AsEmotionLoopStep());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.emotionLoopEnd:
-				EmotionLoopManager.UnregisterEmotionLoop(step.AsFHAFNGCBPMI().ObjectId);
+				EmotionLoopManager.UnregisterEmotionLoop(step.AsEmotionIdStepLogPrefixNo().ObjectId);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.avatarConfig:
-				PlayAvatarConfigStep(step.AsGMMJLFCGCLK());
+				PlayAvatarConfigStep(step.AsAvatarStep3());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.tryAvatarConfig:
-				PlayTryAvatarConfigStep(step.AsENGACHKLHFN());
+				PlayTryAvatarConfigStep(step.AsAvatarConfigTask());
 				step.StartPulse(0f, 1);
 				break;
-			case StoryStep3.StepKind.avatarSetup when step.AsOEHNCELHPAO().State == AvatarSetupAction.AvatarSetupState.start:
+			case StoryStep3.StepKind.avatarSetup when step.AsAvatarSetupAction().State == AvatarSetupAction.AvatarSetupState.start:
 				// The avatar editor opens with the step's choices; its closing (HandleAvatarScreenClosed) moves on.
 				OnAvatarClick();
 				step.StartPulse(0f, 1);
@@ -1171,60 +1171,60 @@ public partial class SceneStoryManager : MonoBehaviour
 				break;
 			case StoryStep3.StepKind.addAvatarComponent:
 				// The avatar wears each part that the step names, and those the story unlocks are the player's from then on.
-				AvatarOutfitStep add = step.AsMPIEKDIHLPJ();
+				AvatarOutfitStep add = step.AsAvatarOutfitStep();
 				ForEachAvatarPart((part, name) => ApplyAvatarComponent(part, name, ""), add.Body, add.Hair, add.Clothes, add.Face, add.Trinkets, add.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.removeAvatarComponent:
-				PlayRemoveAvatarComponentStep(step.AsONPCLALJGNE());
+				PlayRemoveAvatarComponentStep(step.AsAvatarDressingStep());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.hideAvatarComponent:
-				AvatarHideStep hide = step.AsHFLGFPCLPNN();
+				AvatarHideStep hide = step.AsAvatarHideStep();
 				ForEachAvatarPart(UpdateAvatarConfiguration, hide.Body, hide.Hair, hide.Clothes, hide.Face, hide.Trinkets, hide.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.unhideAvatarComponent:
-				AvatarOutfitStep2 unhide = step.AsNLGPGHNPECB();
+				AvatarOutfitStep2 unhide = step.AsAvatarOutfitStep2();
 				ForEachAvatarPart((part, name) => Account.Current.GetActiveStory2(-1).Data.RemoveHiddenAccessory(name), unhide.Body, unhide.Hair, unhide.Clothes, unhide.Face, unhide.Trinkets, unhide.Overlays);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.takeAvatarSnapshot:
 				// The chosen parts of the avatar into the snapshot; a persistent one outlives its restore.
-				AvatarSnapshotTask2 take = step.AsMJJNALDJADO();
+				AvatarSnapshotTask2 take = step.AsAvatarSnapshotTask2();
 				Account.Current.GetActiveStory2(-1).Data.RestoreAvatar(take.PersistentId, take.TargetIndex, take.IncludeHair, take.IncludeBody, take.IncludeClothes, take.IncludeFace, take.IncludeTrinkets, take.IncludeOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.restoreAvatarSnapshot:
-				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsCDANABGMPBJ().SnapshotIndex);
+				Account.Current.GetActiveStory2(-1).Data.CommitAvatar(step.AsAvatarSnapshotTask().SnapshotIndex);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.takeAndRestoreAvatarSnapshot:
 				// The current avatar gets the chosen parts of the avatar back, and only those.
-				AvatarTargetStep takeAndRestore = step.AsKLCOLKJDFHO();
+				AvatarTargetStep takeAndRestore = step.AsAvatarTargetStep();
 				Account.Current.GetActiveStory2(-1).Data.ClearAvatarSlots(takeAndRestore.HasHair, takeAndRestore.HasBody, takeAndRestore.HasClothes, takeAndRestore.HasFace, takeAndRestore.HasTrinket, takeAndRestore.HasOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setAvatar:
-				PlaySetAvatarStep(step.AsPPDLGNILMDL());
+				PlaySetAvatarStep(step.AsAvatarSyncTask());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.syncAvatar:
-				SyncAvatarCommand sync = step.AsMIMILELNHEB();
+				SyncAvatarCommand sync = step.AsSyncAvatarCommand();
 				Account.Current.GetActiveStory2(-1).Data.CopyAvatarSlots(sync.SourceIndex, sync.TargetIndex, sync.TargetsHair, sync.TargetsBody, sync.TargetsClothes, sync.TargetsFace, sync.TargetsTrinket, sync.TargetsOverlay);
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setPov:
-				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsHEIKFBMIMFP().characterId;
+				Account.Current.GetActiveStory2(-1).Data.PointOfView = step.AsSetPovStep().characterId;
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.enableAvatarExtension:
-				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().AddExtensionOnce(step.AsACELFJHEEAC().AvatarId);
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().AddExtensionOnce(step.AsAvatarStep().AvatarId);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.disableAvatarExtension:
-				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().RemoveExtension(step.AsIDBHKIPIELM().Identifier);
+				Account.Current.GetActiveStory2(-1).Data.GetCurrentAvatar().RemoveExtension(step.AsIdentifiedStep().Identifier);
 				ShowAvatarExtensions();
 				step.StartPulse(0f, 1);
 				break;
@@ -1232,9 +1232,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				// The player's extension plays on screen; the step goes on after its time.
 				for (int i = 0; i < activeCharacters.Count; i++)
 				{
-					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsEEDGBFEMMFP().StepId);
+					activeCharacters[i].ViewObject.GetComponent<PlayerCharacterManager>().InvokeExtension(step.AsTimedStepLogViaInternal().StepId);
 				}
-				step.StartPulse(step.AsEEDGBFEMMFP().TimeLimit, 1);
+				step.StartPulse(step.AsTimedStepLogViaInternal().TimeLimit, 1);
 				break;
 			// Items, stats and the ink variables.
 			case StoryStep3.StepKind.giveItem:
@@ -1243,9 +1243,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayItemDialogStep(step);
 				break;
 			case StoryStep3.StepKind.incStat:
-				PlayIncStatStep(step, step.AsBOGHJIDGMEM());
+				PlayIncStatStep(step, step.AsElementStep());
 				break;
-			case StoryStep3.StepKind.exportVars when step.AsODPLEGCOEDI().State == StoryStepExportVars.ExportState.start:
+			case StoryStep3.StepKind.exportVars when step.AsStoryStepExportVars().State == StoryStepExportVars.ExportState.start:
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.setVar:
@@ -1265,7 +1265,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				PlayVariableStep(step);
 				break;
 			case StoryStep3.StepKind.achievementUnlock:
-				PlayAchievementUnlockStep(step, step.AsCFBCNDADDPH());
+				PlayAchievementUnlockStep(step, step.AsBackendWaitAction());
 				break;
 			// Ads, hints, notifications, saved cutscenes and the version switches.
 			case StoryStep3.StepKind.showAds:
@@ -1280,16 +1280,16 @@ public partial class SceneStoryManager : MonoBehaviour
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.hintShow:
-				PlayHintStep(step, step.AsJLJIFLICJIA());
+				PlayHintStep(step, step.AsHintBubble());
 				break;
 			case StoryStep3.StepKind.sendNotif:
 				// Queued for the game's scheduler of story notifications.
-				EntryQueue.PostponeStoryNotification(step.AsLFDBOEHPABA());
+				EntryQueue.PostponeStoryNotification(step.AsNotificationTask());
 				step.StartPulse(0f, 1);
 				break;
 			case StoryStep3.StepKind.saveCutscene:
 				// The scene from here on can be saved from the save-cutscene button (OnSaveCutsceneClick) until it hides.
-				interactionCounter = step.AsOBCGPCKMCNK();
+				interactionCounter = step.AsCutsceneStepLogViaInternal();
 				if (null != saveCutsceneButton)
 				{
 					saveCutsceneButton.gameObject.SetActive(true);
@@ -2158,25 +2158,25 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentState().GetStateName())
 		{
 			case "show":
-				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsFAHOHJFPFLI().IsFullscreen;
+				bool fullscreen = kind == StoryStep3.StepKind.showItem && step.AsPopupCommand().IsFullscreen;
 				GameObject view = Instantiate(kind == StoryStep3.StepKind.giveItem ? dialogItemFoundPrefab : kind == StoryStep3.StepKind.useItem ? dialogItemUsedPrefab : fullscreen ? dialogItemShownFullscreenPrefab : dialogItemShownPrefab);
 				view.transform.SetParent(itemFoundDialogPivot.transform, false);
 				int assetsIndex = anthology.header.GetResolvedAssetsIndex();
 				if (kind == StoryStep3.StepKind.giveItem)
 				{
-					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsBECFKKLHHDE(), assetsIndex);
+					view.GetComponent<DialogItemFoundManager>().Initialize(step.AsTutorialStep(), assetsIndex);
 				}
 				else if (kind == StoryStep3.StepKind.useItem)
 				{
-					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsLHIBHPGEKFE(), assetsIndex);
+					view.GetComponent<DialogItemUsedManager>().Initialize(step.AsItemUseAction2(), assetsIndex);
 				}
 				else if (fullscreen)
 				{
-					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+					view.GetComponent<DialogItemShownFullscreenManager>().Initialize(step.AsPopupCommand(), assetsIndex);
 				}
 				else
 				{
-					view.GetComponent<DialogItemShownManager>().Initialize(step.AsFAHOHJFPFLI(), assetsIndex);
+					view.GetComponent<DialogItemShownManager>().Initialize(step.AsPopupCommand(), assetsIndex);
 				}
 				reserveCharactersE.Add(CreateDeletionEntry(step.GetComponentState().Id, view));
 				step.StartPulse(0f, 1);
@@ -2241,11 +2241,11 @@ public partial class SceneStoryManager : MonoBehaviour
 		switch (step.GetComponentStatus())
 		{
 			case StoryStep3.StepKind.setVar:
-				StoryVariables.WriteStringVariable(step.AsJLIHCPIJPBL().VariableName, step.AsJLIHCPIJPBL().LocalizedText1());
+				StoryVariables.WriteStringVariable(step.AsLocalizedTextCommand().VariableName, step.AsLocalizedTextCommand().LocalizedText1());
 				break;
 			case StoryStep3.StepKind.getVar:
 				// From the save of the story named, or of the anthology's latest story, else from this story's save.
-				VariableCondition read = step.AsHFIKIHBJOJF();
+				VariableCondition read = step.AsVariableCondition();
 				AssetAnthology scope = AssetQueries.GetAnthologyByIndex(read.AnthologyId);
 				SaveStateSync source = read.StoryId >= 0 ? Account.Current.GetStorySave(read.StoryId) : read.AnthologyId < 0 ? Account.Current.GetActiveStory2(-1) : scope != null ? Account.Current.FindLatestAvailableStory(scope.header) : null;
 				if (source != null)
@@ -2254,36 +2254,36 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 			case StoryStep3.StepKind.strContains:
-				ScriptedStep contains = step.AsNOEJNMJIJPP();
+				ScriptedStep contains = step.AsScriptedStep();
 				StoryVariables.WriteBoolVariable(contains.SetBody, StoryVariables.ReadStringVariableOrEmpty(contains.GetBody).Contains(contains.GetEmptyValue()));
 				break;
 			case StoryStep3.StepKind.getRandomInt:
-				RangedRandomAction random = step.AsAOPEDCDFLCN();
+				RangedRandomAction random = step.AsRangedRandomAction();
 				StoryVariables.WriteIntVariable(random.SetExpression, AppUtilities.RandomIntInRange(random.MinValue, random.MaxValue));
 				break;
 			case StoryStep3.StepKind.setBit:
-				Account.Current.SetFlagBit(step.AsKFNOACIDHFI().TargetIndex);
+				Account.Current.SetFlagBit(step.AsIndexedStep().TargetIndex);
 				break;
 			case StoryStep3.StepKind.isBitSet:
-				StoryVariables.WriteBoolVariable(step.AsKFDMKOKJJMD().SetValue, Account.Current.IsCompletedFlagSet(step.AsKFDMKOKJJMD().Index));
+				StoryVariables.WriteBoolVariable(step.AsIndexedSetStep().SetValue, Account.Current.IsCompletedFlagSet(step.AsIndexedSetStep().Index));
 				break;
 			case StoryStep3.StepKind.choiceExecuted:
-				StoryVariables.WriteBoolVariable(step.AsJJIOKALPIME().SetValue, data.GetCmeEntries().Contains(step.AsJJIOKALPIME().Id9));
+				StoryVariables.WriteBoolVariable(step.AsChoiceStep().SetValue, data.GetCmeEntries().Contains(step.AsChoiceStep().Id9));
 				break;
 			case StoryStep3.StepKind.hasAvatarComponent:
-				AvatarQueryCommand query = step.AsAJJOBNIMMCB();
+				AvatarQueryCommand query = step.AsAvatarQueryCommand();
 				StoryVariables.WriteBoolVariable(query.SetKey, (query.TargetKey.Length == 0 || data.HasAccessory(query.TargetKey)) && (query.AnyKeys.Count == 0 || query.AnyKeys.Exists(data.HasAccessory)) && query.AllKeys.TrueForAll(data.HasAccessory));
 				break;
 			case StoryStep3.StepKind.exportVars:
 				// Each variable is kept under its name and type; an unset one is dropped.
-				StoryStepExportVars export = step.AsODPLEGCOEDI();
+				StoryStepExportVars export = step.AsStoryStepExportVars();
 				for (int i = 0; i < export.VariableNames.Count && i < export.VariableTypes.Count; i++)
 				{
 					data.SetEventValue(export.VariableNames[i] + export.VariableTypes[i], Convert.ToString(currentStory.variablesState[export.VariableNames[i]], System.Globalization.CultureInfo.InvariantCulture));
 				}
 				break;
 			case StoryStep3.StepKind.importVars:
-				foreach (string name in step.AsCOEOFEBGGME().VarNames)
+				foreach (string name in step.AsImportVarsStep().VarNames)
 				{
 					WriteExportedVariable(data, name, name);
 				}
@@ -2296,13 +2296,13 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 				break;
 			case StoryStep3.StepKind.addMappingInfo:
-				data.SetMaterialMapping(step.AsKGCIEFGIAOE().Source, step.AsKGCIEFGIAOE().Destination, step.AsKGCIEFGIAOE().IfMissing);
+				data.SetMaterialMapping(step.AsMappingActionLogPrefixNo().Source, step.AsMappingActionLogPrefixNo().Destination, step.AsMappingActionLogPrefixNo().IfMissing);
 				break;
 			case StoryStep3.StepKind.removeMappingInfo:
-				data.RemoveMaterialMapping(step.AsCDPJLFOMPHE().SourcePath);
+				data.RemoveMaterialMapping(step.AsSourceLoadCommand().SourcePath);
 				break;
 			case StoryStep3.StepKind.achievementIsUnlocked:
-				StoryVariables.WriteBoolVariable(step.AsFKEGFJADKFD().SetName, AchievementIsUnlocked(step.AsFKEGFJADKFD().Id7, achievements));
+				StoryVariables.WriteBoolVariable(step.AsAchievementRequirement().SetName, AchievementIsUnlocked(step.AsAchievementRequirement().Id7, achievements));
 				break;
 		}
 		SaveStoryProgress();

@@ -278,7 +278,7 @@ namespace AssetBundles
 			}
 		}
 
-		public static void OHGHHFHCBMF(string assetBundleName, bool unloadAllLoadedObjects)
+		public static void UnloadBundle(string assetBundleName, bool unloadAllLoadedObjects)
 		{
 			UnloadAssetBundle(assetBundleName, unloadAllLoadedObjects);
 		}
@@ -322,7 +322,7 @@ namespace AssetBundles
 			manifests.Clear();
 		}
 
-		public static void PDMNHFAKOMB()
+		public static void ResetAll()
 		{
 			UnloadAllAssetBundles();
 			inProgressOperations.Clear();
