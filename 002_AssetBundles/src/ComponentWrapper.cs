@@ -79,7 +79,7 @@ public class ComponentWrapper
 		{
 			// Casting through object lets this compile however the target type relates to
 			// StoryStep3. The type is checked only at run time.
-			return (AvatarStep2)(object)step;
+			return (AvatarStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -98,7 +98,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarHideStep)(object)step;
+			return (AvatarHideStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -123,7 +123,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep)(object)step;
+			return (TutorialStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -136,7 +136,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -149,7 +149,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -172,7 +172,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedSoundCue)(object)step;
+			return (TimedSoundCue)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -185,7 +185,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep2)(object)step;
+			return (TutorialStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -198,7 +198,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChatMessage)(object)step;
+			return (StoryChatMessage)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -211,7 +211,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -224,7 +224,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatStep)(object)step;
+			return (ChatStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -237,7 +237,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SourceLoadCommand)(object)step;
+			return (SourceLoadCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -250,7 +250,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ClearStep)(object)step;
+			return (ClearStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -263,7 +263,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayStep)(object)step;
+			return (DelayStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -276,7 +276,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentFade)(object)step;
+			return (EnvironmentFade)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -289,7 +289,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChatMessage)(object)step;
+			return (StoryChatMessage)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -310,7 +310,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -323,7 +323,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -336,7 +336,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep)(object)step;
+			return (AvatarStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -349,7 +349,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoiceMeta)(object)step;
+			return (StoryStepChoiceMeta)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -362,7 +362,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SyncAvatarCommand)(object)step;
+			return (SyncAvatarCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -375,7 +375,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand2)(object)step;
+			return (DelayCommand2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -388,7 +388,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSyncTask)(object)step;
+			return (AvatarSyncTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -401,7 +401,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentSetStep)(object)step;
+			return (EnvironmentSetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -414,7 +414,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask)(object)step;
+			return (AvatarSnapshotTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -427,7 +427,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedStep)(object)step;
+			return (TimedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -440,7 +440,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogReadInputStep)(object)step;
+			return (DialogReadInputStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -461,7 +461,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -474,7 +474,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarUnlockAction)(object)step;
+			return (AvatarUnlockAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -487,7 +487,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseLayersStep)(object)step;
+			return (UseLayersStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -500,7 +500,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StopMusicStep)(object)step;
+			return (StopMusicStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -513,7 +513,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IdentifiedChoice)(object)step;
+			return (IdentifiedChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -526,7 +526,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CheckpointLoader)(object)step;
+			return (CheckpointLoader)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -539,7 +539,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -563,7 +563,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -576,7 +576,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatOpenCommand)(object)step;
+			return (ChatOpenCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -589,7 +589,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SubtitleItem)(object)step;
+			return (SubtitleItem)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -711,7 +711,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -724,7 +724,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NoteDialog)(object)step;
+			return (NoteDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -737,7 +737,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -750,7 +750,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatOpenCommand)(object)step;
+			return (ChatOpenCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -810,7 +810,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep2)(object)step;
+			return (FadeStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -823,7 +823,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (OneShotStep)(object)step;
+			return (OneShotStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -846,7 +846,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -859,7 +859,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -872,7 +872,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionStep)(object)step;
+			return (EmotionStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -885,7 +885,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NpcPropDisableTask)(object)step;
+			return (NpcPropDisableTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -898,7 +898,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedSetStep)(object)step;
+			return (IndexedSetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -911,7 +911,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask)(object)step;
+			return (AvatarSnapshotTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -924,7 +924,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -937,7 +937,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -961,7 +961,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueCommand)(object)step;
+			return (DialogueCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -974,7 +974,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LocalizedTextCommand)(object)step;
+			return (LocalizedTextCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -987,7 +987,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1000,7 +1000,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HintBubble)(object)step;
+			return (HintBubble)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1013,7 +1013,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1026,7 +1026,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CheckpointLoader)(object)step;
+			return (CheckpointLoader)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1039,7 +1039,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1052,7 +1052,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1065,7 +1065,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1078,7 +1078,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerLoadTask)(object)step;
+			return (LayerLoadTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1091,7 +1091,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceNode)(object)step;
+			return (StoryChoiceNode)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1104,7 +1104,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeInAction)(object)step;
+			return (FadeInAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1117,7 +1117,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressStep)(object)step;
+			return (ProgressStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1130,7 +1130,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1143,7 +1143,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1156,7 +1156,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SetPovStep)(object)step;
+			return (SetPovStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1169,7 +1169,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UncacheAssetPackTask)(object)step;
+			return (UncacheAssetPackTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1182,7 +1182,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarQueryCommand)(object)step;
+			return (AvatarQueryCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1195,7 +1195,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CutsceneStep)(object)step;
+			return (CutsceneStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1208,7 +1208,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (InputStep)(object)step;
+			return (InputStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1221,7 +1221,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarDressingStep)(object)step;
+			return (AvatarDressingStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1234,7 +1234,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1255,7 +1255,7 @@ public class ComponentWrapper
 			// logs, not a cast failure.
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1270,7 +1270,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceNode)(object)step;
+			return (StoryChoiceNode)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1283,7 +1283,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (RangedRandomAction)(object)step;
+			return (RangedRandomAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1301,7 +1301,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1316,7 +1316,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LanguageCondition)(object)step;
+			return (LanguageCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1329,7 +1329,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeMusicAction)(object)step;
+			return (FadeMusicAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1342,7 +1342,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1355,7 +1355,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand)(object)step;
+			return (DelayCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1368,7 +1368,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IdentifiedStep)(object)step;
+			return (IdentifiedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1381,7 +1381,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep)(object)step;
+			return (FadeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1394,7 +1394,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MappingAction)(object)step;
+			return (MappingAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1407,7 +1407,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NotificationTask)(object)step;
+			return (NotificationTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1420,7 +1420,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep)(object)step;
+			return (TutorialStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1433,7 +1433,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1446,7 +1446,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SnapshotProgress)(object)step;
+			return (SnapshotProgress)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1459,7 +1459,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedCondition)(object)step;
+			return (TimedCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1472,7 +1472,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1485,7 +1485,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportVarsStep)(object)step;
+			return (ImportVarsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1498,7 +1498,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionIdStep)(object)step;
+			return (EmotionIdStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1511,7 +1511,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep)(object)step;
+			return (AvatarOutfitStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1524,7 +1524,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1537,7 +1537,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogStep)(object)step;
+			return (DialogStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1550,7 +1550,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LanguageCondition)(object)step;
+			return (LanguageCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1563,7 +1563,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (BackendWaitAction)(object)step;
+			return (BackendWaitAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1576,7 +1576,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1589,7 +1589,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1602,7 +1602,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PrepareVideoStep)(object)step;
+			return (PrepareVideoStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1615,7 +1615,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressStep2)(object)step;
+			return (ProgressStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1628,7 +1628,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseAnimV2Step)(object)step;
+			return (UseAnimV2Step)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1641,7 +1641,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1654,7 +1654,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1667,7 +1667,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueStep)(object)step;
+			return (DialogueStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1680,7 +1680,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SnapshotProgress)(object)step;
+			return (SnapshotProgress)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1693,7 +1693,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarHideStep)(object)step;
+			return (AvatarHideStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1706,7 +1706,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep2)(object)step;
+			return (ChapterStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1719,7 +1719,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1732,7 +1732,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1745,7 +1745,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MappingAction)(object)step;
+			return (MappingAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1758,7 +1758,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueStep)(object)step;
+			return (DialogueStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1771,7 +1771,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep)(object)step;
+			return (FadeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1784,7 +1784,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SourceLoadCommand)(object)step;
+			return (SourceLoadCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1805,7 +1805,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportVarsStep)(object)step;
+			return (ImportVarsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1818,7 +1818,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep2)(object)step;
+			return (ChapterStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1831,7 +1831,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1844,7 +1844,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep)(object)step;
+			return (ChapterStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1857,7 +1857,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ClearStep)(object)step;
+			return (ClearStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1870,7 +1870,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressTracker2)(object)step;
+			return (ProgressTracker2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1883,7 +1883,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayAction)(object)step;
+			return (DelayAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1898,7 +1898,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1913,7 +1913,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1926,7 +1926,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ElementStep)(object)step;
+			return (ElementStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1939,7 +1939,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ODPLEGCOEDI)(object)step;
+			return (ODPLEGCOEDI)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1952,7 +1952,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SfxCommand)(object)step;
+			return (SfxCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1965,7 +1965,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionLoopStep)(object)step;
+			return (EmotionLoopStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1978,7 +1978,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (WaitCondition)(object)step;
+			return (WaitCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1991,7 +1991,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2004,7 +2004,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2017,7 +2017,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2030,7 +2030,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2043,7 +2043,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2058,7 +2058,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -2073,7 +2073,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2086,7 +2086,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2099,7 +2099,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueCommand)(object)step;
+			return (DialogueCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2112,7 +2112,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentMoveAction)(object)step;
+			return (EnvironmentMoveAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2125,7 +2125,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep2)(object)step;
+			return (AvatarOutfitStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2138,7 +2138,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSyncTask)(object)step;
+			return (AvatarSyncTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2151,7 +2151,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigTask)(object)step;
+			return (AvatarConfigTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2164,7 +2164,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarUnlockAction)(object)step;
+			return (AvatarUnlockAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2177,7 +2177,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2190,7 +2190,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep)(object)step;
+			return (ChapterStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2203,7 +2203,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerHideCommand)(object)step;
+			return (LayerHideCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2216,7 +2216,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LocalizedTextCommand)(object)step;
+			return (LocalizedTextCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2229,7 +2229,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2242,7 +2242,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarTargetStep)(object)step;
+			return (AvatarTargetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2255,7 +2255,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StopMusicStep)(object)step;
+			return (StopMusicStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2268,7 +2268,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (BackendWaitAction)(object)step;
+			return (BackendWaitAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2281,7 +2281,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2294,7 +2294,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2307,7 +2307,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ItemUseAction2)(object)step;
+			return (ItemUseAction2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2320,7 +2320,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2333,7 +2333,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseAnimV2Step)(object)step;
+			return (UseAnimV2Step)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2346,7 +2346,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep)(object)step;
+			return (AvatarOutfitStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2359,7 +2359,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VideoV2Action)(object)step;
+			return (VideoV2Action)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2372,7 +2372,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2385,7 +2385,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SetPovStep)(object)step;
+			return (SetPovStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2398,7 +2398,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2411,7 +2411,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (OneShotStep)(object)step;
+			return (OneShotStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2424,7 +2424,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatStep)(object)step;
+			return (ChatStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2437,7 +2437,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (GLOOFHCHJHD)(object)step;
+			return (GLOOFHCHJHD)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2450,7 +2450,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2463,7 +2463,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (RestoreStep)(object)step;
+			return (RestoreStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2476,7 +2476,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2489,7 +2489,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentMoveAction)(object)step;
+			return (EnvironmentMoveAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2502,7 +2502,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AchievementRequirement)(object)step;
+			return (AchievementRequirement)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2515,7 +2515,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2528,7 +2528,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PopupCommand)(object)step;
+			return (PopupCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2541,7 +2541,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TranslationOperation)(object)step;
+			return (TranslationOperation)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2554,7 +2554,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2567,7 +2567,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2580,7 +2580,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2593,7 +2593,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceSequence)(object)step;
+			return (ChoiceSequence)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2606,7 +2606,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask2)(object)step;
+			return (AvatarSnapshotTask2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2619,7 +2619,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedStep)(object)step;
+			return (TimedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2632,7 +2632,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionIdStep)(object)step;
+			return (EmotionIdStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2645,7 +2645,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MusicCue)(object)step;
+			return (MusicCue)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2658,7 +2658,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2671,7 +2671,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceStep)(object)step;
+			return (ChoiceStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2684,7 +2684,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PrepareVideoStep)(object)step;
+			return (PrepareVideoStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2697,7 +2697,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2710,7 +2710,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2723,7 +2723,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2736,7 +2736,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep)(object)step;
+			return (StoryStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2749,7 +2749,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CutsceneStep)(object)step;
+			return (CutsceneStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2762,7 +2762,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2775,7 +2775,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2788,7 +2788,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NpcPropEnableAction)(object)step;
+			return (NpcPropEnableAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2801,7 +2801,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand)(object)step;
+			return (DelayCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2814,7 +2814,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ShowAdsTask)(object)step;
+			return (ShowAdsTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2827,7 +2827,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep)(object)step;
+			return (AvatarStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2840,7 +2840,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2853,7 +2853,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogLine)(object)step;
+			return (DialogLine)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2866,7 +2866,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (WaitCondition)(object)step;
+			return (WaitCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2879,7 +2879,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceController)(object)step;
+			return (ChoiceController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2892,7 +2892,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2905,7 +2905,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceStep)(object)step;
+			return (ChoiceStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2918,7 +2918,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PopupCommand)(object)step;
+			return (PopupCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2931,7 +2931,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2944,7 +2944,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand2)(object)step;
+			return (DelayCommand2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2965,7 +2965,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SfxCommand)(object)step;
+			return (SfxCommand)step;
 		}
 		catch (System.Exception ex)
 		{
