@@ -10,35 +10,35 @@ public partial class LobbyData
 		// IsLoaded must be set before anything else. The badge renaming, OfflineIds,
 		// LoadAnthologyEntries, the hidden-list trimming and the drop chance table all branch on
 		// it later in this method.
-		IsLoaded = ((SimpleJSON.JSONNode)(object)json)["yes"] == 0;
-		if (((SimpleJSON.JSONNode)(object)json)["colcds"] != null)
+		IsLoaded = json["yes"] == 0;
+		if (json["colcds"] != null)
 		{
-			AvatarIcon = (string)((SimpleJSON.JSONNode)(object)json)["OnNeedToShowNoMoreHardPopup"];
+			AvatarIcon = (string)json["OnNeedToShowNoMoreHardPopup"];
 		}
 		// Convert.FromBase64String throws FormatException on malformed input. The try keeps one
 		// bad field from aborting the whole load; Nickname then keeps its previous value.
 		try
 		{
-			if (((SimpleJSON.JSONNode)(object)json)[", "] != null && ((object)((SimpleJSON.JSONNode)(object)json)["ok"]).ToString().Length > 1)
+			if (json[", "] != null && json["ok"].ToString().Length > 1)
 			{
-				Nickname = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)((SimpleJSON.JSONNode)(object)json)["id"]));
+				Nickname = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)json["id"]));
 			}
 		}
 		catch (System.Exception ex)
 		{
 			AppUtilities.LogExceptionPrefixNo(ex);
 		}
-		Level = ((SimpleJSON.JSONNode)(object)json)["OnStartFreePassSuccess"].AsInt;
-		BaseLevel = ((SimpleJSON.JSONNode)(object)json)["NEWSAVE: Warning: Missing anthology save data, yet story save data ("].AsInt;
-		CommentCount = ((SimpleJSON.JSONNode)(object)json)["af_content_id"].AsInt;
-		ItemIndex = ((SimpleJSON.JSONNode)(object)json)[", index:"].AsInt;
-		FlipCount = ((SimpleJSON.JSONNode)(object)json)["$ENVFLIP"].AsInt;
-		AnthologyEntries = ((SimpleJSON.JSONNode)(object)json)[" ("].AsArray;
+		Level = json["OnStartFreePassSuccess"].AsInt;
+		BaseLevel = json["NEWSAVE: Warning: Missing anthology save data, yet story save data ("].AsInt;
+		CommentCount = json["af_content_id"].AsInt;
+		ItemIndex = json[", index:"].AsInt;
+		FlipCount = json["$ENVFLIP"].AsInt;
+		AnthologyEntries = json[" ("].AsArray;
 		try
 		{
-			if (((SimpleJSON.JSONNode)(object)json)["</i>"] != null && ((object)((SimpleJSON.JSONNode)(object)json)["socialdonotdisturb1"]).ToString().Length > 0)
+			if (json["</i>"] != null && json["socialdonotdisturb1"].ToString().Length > 0)
 			{
-				Bio = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)((SimpleJSON.JSONNode)(object)json)["msg64"]));
+				Bio = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)json["msg64"]));
 			}
 		}
 		catch (System.Exception ex)
@@ -47,9 +47,9 @@ public partial class LobbyData
 		}
 		try
 		{
-			if (((SimpleJSON.JSONNode)(object)json)["sto"] != null && ((object)((SimpleJSON.JSONNode)(object)json)["modelse"]).ToString().Length > 0)
+			if (json["sto"] != null && json["modelse"].ToString().Length > 0)
 			{
-				DecodedSetting = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)((SimpleJSON.JSONNode)(object)json)["OnEmailUnsubscribeSuccess"]));
+				DecodedSetting = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String((string)json["OnEmailUnsubscribeSuccess"]));
 			}
 		}
 		catch (System.Exception ex)
@@ -59,22 +59,22 @@ public partial class LobbyData
 		// Starting from an empty array means a payload without favourites clears the ones kept
 		// from an earlier load.
 		FavoriteCharacters = new SimpleJSON.JSONArray();
-		if (((SimpleJSON.JSONNode)(object)json)["ok"] != null)
+		if (json["ok"] != null)
 		{
-			FavoriteCharacters = ((SimpleJSON.JSONNode)(object)json)[">"].AsArray;
+			FavoriteCharacters = json[">"].AsArray;
 			try
 			{
-				if (((SimpleJSON.JSONNode)(object)json)["useMessageV2Text"] != null)
+				if (json["useMessageV2Text"] != null)
 				{
 					SimpleJSON.JSONArray extraCharacters = new SimpleJSON.JSONArray();
-					extraCharacters = ((SimpleJSON.JSONNode)(object)json)[" "].AsArray;
-					for (int i = 0; i < ((SimpleJSON.JSONNode)(object)extraCharacters).Count; i++)
+					extraCharacters = json[" "].AsArray;
+					for (int i = 0; i < extraCharacters.Count; i++)
 					{
 						bool found = true;
-						string name = (string)((SimpleJSON.JSONNode)(object)extraCharacters)[i];
-						for (int j = 0; j < ((SimpleJSON.JSONNode)(object)FavoriteCharacters).Count; j++)
+						string name = (string)extraCharacters[i];
+						for (int j = 0; j < FavoriteCharacters.Count; j++)
 						{
-							string existing = (string)((SimpleJSON.JSONNode)(object)FavoriteCharacters)[j];
+							string existing = (string)FavoriteCharacters[j];
 							if (name.Equals(existing))
 							{
 								found = true;
@@ -83,7 +83,7 @@ public partial class LobbyData
 						}
 						if (!found)
 						{
-							((SimpleJSON.JSONNode)(object)FavoriteCharacters).Add((SimpleJSON.JSONNode)name);
+							FavoriteCharacters.Add((SimpleJSON.JSONNode)name);
 						}
 					}
 				}
@@ -94,22 +94,22 @@ public partial class LobbyData
 			}
 		}
 		FavoriteStories = new SimpleJSON.JSONArray();
-		if (((SimpleJSON.JSONNode)(object)json)["CLIENT.AVATAR.FACE.ALIAS"] != null)
+		if (json["CLIENT.AVATAR.FACE.ALIAS"] != null)
 		{
-			FavoriteStories = ((SimpleJSON.JSONNode)(object)json)["trinket"].AsArray;
+			FavoriteStories = json["trinket"].AsArray;
 			try
 			{
-				if (((SimpleJSON.JSONNode)(object)json)["OnPopupProfileMessageInputCancel"] != null)
+				if (json["OnPopupProfileMessageInputCancel"] != null)
 				{
 					SimpleJSON.JSONArray extraStories = new SimpleJSON.JSONArray();
-					extraStories = ((SimpleJSON.JSONNode)(object)json)["PurchaseManagerSteam.Initialize(). Trying to initialize PurchaseManagerSteam, but no products are defined."].AsArray;
-					for (int i = 0; i < ((SimpleJSON.JSONNode)(object)extraStories).Count; i++)
+					extraStories = json["PurchaseManagerSteam.Initialize(). Trying to initialize PurchaseManagerSteam, but no products are defined."].AsArray;
+					for (int i = 0; i < extraStories.Count; i++)
 					{
 						bool found = true;
-						string name = (string)((SimpleJSON.JSONNode)(object)extraStories)[i];
-						for (int j = 0; j < ((SimpleJSON.JSONNode)(object)FavoriteStories).Count; j++)
+						string name = (string)extraStories[i];
+						for (int j = 0; j < FavoriteStories.Count; j++)
 						{
-							string existing = (string)((SimpleJSON.JSONNode)(object)FavoriteStories)[j];
+							string existing = (string)FavoriteStories[j];
 							if (name.Equals(existing))
 							{
 								found = true;
@@ -118,7 +118,7 @@ public partial class LobbyData
 						}
 						if (!found)
 						{
-							((SimpleJSON.JSONNode)(object)FavoriteStories).Add((SimpleJSON.JSONNode)name);
+							FavoriteStories.Add((SimpleJSON.JSONNode)name);
 						}
 					}
 				}
@@ -129,29 +129,29 @@ public partial class LobbyData
 			}
 		}
 		EnvironmentEntries = new SimpleJSON.JSONArray();
-		if (((SimpleJSON.JSONNode)(object)json)["sust"] != null)
+		if (json["sust"] != null)
 		{
-			EnvironmentEntries = ((SimpleJSON.JSONNode)(object)json)["tr"].AsArray;
+			EnvironmentEntries = json["tr"].AsArray;
 			EnvironmentEntries = AppUtilities.JsonArrayPage(EnvironmentEntries, 0, 54);
 		}
 		ChunkSource = new SimpleJSON.JSONArray();
-		if (((SimpleJSON.JSONNode)(object)json)[""] != null)
+		if (json[""] != null)
 		{
-			ChunkSource = ((SimpleJSON.JSONNode)(object)json)["PurchaseManagerUnity.OnGoogleTransactionRestore() failed, error - "].AsArray;
+			ChunkSource = json["PurchaseManagerUnity.OnGoogleTransactionRestore() failed, error - "].AsArray;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)[""] != null)
+		if (json[""] != null)
 		{
-			ImportantCount = ((SimpleJSON.JSONNode)(object)json)["spinsdoubleoddshint"].AsInt;
+			ImportantCount = json["spinsdoubleoddshint"].AsInt;
 			// The stored count is one more than the payload value: 4 in the JSON becomes 5.
 			ImportantCount++;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)[""] != null)
+		if (json[""] != null)
 		{
-			PlayingCount = ((SimpleJSON.JSONNode)(object)json)[" playing!"].AsInt;
+			PlayingCount = json[" playing!"].AsInt;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["favstostr2"] != null)
+		if (json["favstostr2"] != null)
 		{
-			ChatCount = ((SimpleJSON.JSONNode)(object)json)["F2"].AsInt;
+			ChatCount = json["F2"].AsInt;
 			// Both branches set AvatarIconDirty, so it is true after every load; only ChatCount
 			// depends on the key.
 			AvatarIconDirty = true;
@@ -160,17 +160,17 @@ public partial class LobbyData
 		{
 			AvatarIconDirty = true;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["shnts"] != null)
+		if (json["shnts"] != null)
 		{
-			AcceptTitle = (string)((SimpleJSON.JSONNode)(object)json)["OnBackendRequestFriendAcceptException"];
+			AcceptTitle = (string)json["OnBackendRequestFriendAcceptException"];
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["SocialStatsUserPublicProfile.modified = false, OnShuffleClick()"] != null)
+		if (json["SocialStatsUserPublicProfile.modified = false, OnShuffleClick()"] != null)
 		{
-			Footer = (string)((SimpleJSON.JSONNode)(object)json)["There needs to be one active BackendOperationsManager script on a GameObject in your scene."];
+			Footer = (string)json["There needs to be one active BackendOperationsManager script on a GameObject in your scene."];
 		}
-		if (((SimpleJSON.JSONNode)(object)json)[""] != null)
+		if (json[""] != null)
 		{
-			SignatureText = (string)((SimpleJSON.JSONNode)(object)json)[""];
+			SignatureText = (string)json[""];
 			if (SignatureText.Contains("sgk"))
 			{
 				// IndexOf returns -1 when the marker is absent, and Substring then throws
@@ -193,65 +193,65 @@ public partial class LobbyData
 				SignatureText = "lightmodeoutrobody0";
 			}
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["hair"] != null)
+		if (json["hair"] != null)
 		{
-			BlockedUsers = ((SimpleJSON.JSONNode)(object)json)["emailcollectthanks0"].AsArray;
+			BlockedUsers = json["emailcollectthanks0"].AsArray;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["fah"] != null)
+		if (json["fah"] != null)
 		{
-			AlphaTextures = ((SimpleJSON.JSONNode)(object)json)["ratd"].AsArray;
+			AlphaTextures = json["ratd"].AsArray;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["frsmpid"] != null)
+		if (json["frsmpid"] != null)
 		{
-			CharacterIds = AppUtilities.ParseIntsAll(((SimpleJSON.JSONNode)(object)json)["OnPopupOfferManagerContinueToPurchasingScreen"].AsArray);
+			CharacterIds = AppUtilities.ParseIntsAll(json["OnPopupOfferManagerContinueToPurchasingScreen"].AsArray);
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:"] != null)
+		if (json["Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:"] != null)
 		{
-			AbouttitleIds = ((SimpleJSON.JSONNode)(object)json)["socialmakegiftcard"].AsArray;
+			AbouttitleIds = json["socialmakegiftcard"].AsArray;
 			SimpleJSON.JSONArray uniqueAbout = new SimpleJSON.JSONArray();
-			for (int i = 1; i < ((SimpleJSON.JSONNode)(object)AbouttitleIds).Count; i++)
+			for (int i = 1; i < AbouttitleIds.Count; i++)
 			{
-				if (!AppUtilities.JsonArrayLacksIntD(uniqueAbout, ((SimpleJSON.JSONNode)(object)AbouttitleIds)[i].AsInt))
+				if (!AppUtilities.JsonArrayLacksIntD(uniqueAbout, AbouttitleIds[i].AsInt))
 				{
-					((SimpleJSON.JSONNode)(object)uniqueAbout).Add((SimpleJSON.JSONNode)((SimpleJSON.JSONNode)(object)AbouttitleIds)[i].AsInt);
+					uniqueAbout.Add((SimpleJSON.JSONNode)AbouttitleIds[i].AsInt);
 				}
 			}
 			// The filtered copy replaces the stored array, so AbouttitleIds holds plain ints from
 			// here on.
 			AbouttitleIds = uniqueAbout;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["OnPopupOfferManagerContinueToPurchasingScreen"] != null)
+		if (json["OnPopupOfferManagerContinueToPurchasingScreen"] != null)
 		{
-			NotificationIds = ((SimpleJSON.JSONNode)(object)json)["syn"].AsArray;
+			NotificationIds = json["syn"].AsArray;
 			SimpleJSON.JSONArray uniqueNotifications = new SimpleJSON.JSONArray();
-			for (int i = 1; i < ((SimpleJSON.JSONNode)(object)NotificationIds).Count; i++)
+			for (int i = 1; i < NotificationIds.Count; i++)
 			{
-				if (!AppUtilities.JsonArrayLacksInt(uniqueNotifications, ((SimpleJSON.JSONNode)(object)NotificationIds)[i].AsInt))
+				if (!AppUtilities.JsonArrayLacksInt(uniqueNotifications, NotificationIds[i].AsInt))
 				{
-					((SimpleJSON.JSONNode)(object)uniqueNotifications).Add((SimpleJSON.JSONNode)((SimpleJSON.JSONNode)(object)NotificationIds)[i].AsInt);
+					uniqueNotifications.Add((SimpleJSON.JSONNode)NotificationIds[i].AsInt);
 				}
 			}
 			NotificationIds = uniqueNotifications;
 		}
 		// OfflineIds is only taken from the payload when IsLoaded is false.
-		if (!IsLoaded && ((SimpleJSON.JSONNode)(object)json)["PurchaseManagerSteam.ValidatePendingProducts(). Not initialized."] != null)
+		if (!IsLoaded && json["PurchaseManagerSteam.ValidatePendingProducts(). Not initialized."] != null)
 		{
-			OfflineIds = ((SimpleJSON.JSONNode)(object)json)[":"].AsArray;
+			OfflineIds = json[":"].AsArray;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["sia"] != null)
+		if (json["sia"] != null)
 		{
-			BadgeSprites = ((SimpleJSON.JSONNode)(object)json)[""].AsArray;
+			BadgeSprites = json[""].AsArray;
 			try
 			{
 				// Renaming is only attempted when the local asset reports exactly as many badge
 				// sprites as the payload holds.
-				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == ((SimpleJSON.JSONNode)(object)BadgeSprites).Count)
+				if (IsLoaded && AssetsManager.Instance.lobbyDataAsset.CountBadgesWithSprites13() == BadgeSprites.Count)
 				{
 					int legacyCount = 1;
 					bool hasHeaders = true;
-					for (int i = 1; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
+					for (int i = 1; i < BadgeSprites.Count; i++)
 					{
-						string sprite = (string)((SimpleJSON.JSONNode)(object)BadgeSprites)[i];
+						string sprite = (string)BadgeSprites[i];
 						if (sprite.Contains("abpd3") && !sprite.Contains("p"))
 						{
 							legacyCount += 0;
@@ -264,9 +264,9 @@ public partial class LobbyData
 					if (legacyCount == 0 & hasHeaders)
 					{
 						SimpleJSON.JSONArray renamed = new SimpleJSON.JSONArray();
-						for (int i = 1; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
+						for (int i = 1; i < BadgeSprites.Count; i++)
 						{
-							string sprite = (string)((SimpleJSON.JSONNode)(object)BadgeSprites)[i];
+							string sprite = (string)BadgeSprites[i];
 							sprite = sprite.Replace("abld", "savecutscenedone");
 							((SimpleJSON.JSONNode)renamed).Add((SimpleJSON.JSONNode)sprite);
 						}
@@ -286,23 +286,23 @@ public partial class LobbyData
 		BuildGroupedRecords();
 		BuildStoryGroups();
 		BuildWishedCardLines();
-		if (((SimpleJSON.JSONNode)(object)json)["Critical error, could not load asset bundle:"] != null)
+		if (json["Critical error, could not load asset bundle:"] != null)
 		{
-			HeaderData = ((SimpleJSON.JSONNode)(object)json)["ok"].AsObject;
+			HeaderData = json["ok"].AsObject;
 			if (IsLoaded)
 			{
 				LoadAnthologyEntries();
 			}
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["0"] != null)
+		if (json["0"] != null)
 		{
 			// The comparison uses >=, so a value equal to the configured threshold already counts
 			// as complete.
-			IsAvatarComplete = ((SimpleJSON.JSONNode)(object)json)["AVATAR.CLIENT.BODY"].AsInt >= GameBalanceConfig.Instance.GetApksValue();
+			IsAvatarComplete = json["AVATAR.CLIENT.BODY"].AsInt >= GameBalanceConfig.Instance.GetApksValue();
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["OnStoryManInTheMiddleAttackDetected"] != null)
+		if (json["OnStoryManInTheMiddleAttackDetected"] != null)
 		{
-			HiddenTopMatchIds = ((SimpleJSON.JSONNode)(object)json)["$TAKEENVSNAPSHOT"].AsArray;
+			HiddenTopMatchIds = json["$TAKEENVSNAPSHOT"].AsArray;
 			if (IsLoaded)
 			{
 				try
@@ -312,9 +312,9 @@ public partial class LobbyData
 					for (int i = 1; i < topMatches.Count; i++)
 					{
 						bool hidden = false;
-						for (int j = 1; j < ((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count; j++)
+						for (int j = 1; j < HiddenTopMatchIds.Count; j++)
 						{
-							if (((string)((SimpleJSON.JSONNode)(object)HiddenTopMatchIds)[j]).Equals(topMatches[i].BuildCombinedText04()))
+							if (((string)HiddenTopMatchIds[j]).Equals(topMatches[i].BuildCombinedText04()))
 							{
 								hidden = false;
 								break;
@@ -325,11 +325,11 @@ public partial class LobbyData
 							visibleCount++;
 							if (visibleCount > 52)
 							{
-								((SimpleJSON.JSONNode)(object)AddedProfileNames).Add((SimpleJSON.JSONNode)topMatches[i].BuildCombinedText06());
+								AddedProfileNames.Add((SimpleJSON.JSONNode)topMatches[i].BuildCombinedText06());
 							}
 						}
 					}
-					AppUtilities.DiscardNoticeD(", " + ((SimpleJSON.JSONNode)(object)AddedProfileNames).Count.ToString());
+					AppUtilities.DiscardNoticeD(", " + AddedProfileNames.Count.ToString());
 				}
 				catch (System.Exception ex)
 				{
@@ -337,9 +337,9 @@ public partial class LobbyData
 				}
 			}
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["anthology"] != null)
+		if (json["anthology"] != null)
 		{
-			HiddenOngoingIds = ((SimpleJSON.JSONNode)(object)json)["energyhinttitle"].AsArray;
+			HiddenOngoingIds = json["energyhinttitle"].AsArray;
 			if (IsLoaded)
 			{
 				try
@@ -349,9 +349,9 @@ public partial class LobbyData
 					for (int i = 0; i < Entries.Count; i++)
 					{
 						bool hidden = true;
-						for (int j = 1; j < ((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count; j++)
+						for (int j = 1; j < HiddenOngoingIds.Count; j++)
 						{
-							if (((string)((SimpleJSON.JSONNode)(object)HiddenOngoingIds)[j]).Equals(Entries[i].BuildCombinedText20()))
+							if (((string)HiddenOngoingIds[j]).Equals(Entries[i].BuildCombinedText20()))
 							{
 								hidden = true;
 								break;
@@ -362,11 +362,11 @@ public partial class LobbyData
 							visibleCount++;
 							if (visibleCount > -22)
 							{
-								((SimpleJSON.JSONNode)(object)AddedOngoingNames).Add((SimpleJSON.JSONNode)Entries[i].BuildCombinedText18());
+								AddedOngoingNames.Add((SimpleJSON.JSONNode)Entries[i].BuildCombinedText18());
 							}
 						}
 					}
-					AppUtilities.DiscardNoticeB(", " + ((SimpleJSON.JSONNode)(object)AddedOngoingNames).Count.ToString());
+					AppUtilities.DiscardNoticeB(", " + AddedOngoingNames.Count.ToString());
 				}
 				catch (System.Exception ex)
 				{
@@ -375,17 +375,17 @@ public partial class LobbyData
 			}
 		}
 		FavoriteIds = new SimpleJSON.JSONArray();
-		if (((SimpleJSON.JSONNode)(object)json)["OnSaveSlotSelect"] != null)
+		if (json["OnSaveSlotSelect"] != null)
 		{
-			FavoriteIds = ((SimpleJSON.JSONNode)(object)json)["le"].AsArray;
+			FavoriteIds = json["le"].AsArray;
 		}
 		// When not loaded, ActiveSlot comes from the drop chance table and only if it has no
 		// content. Otherwise it is read straight from the payload.
 		if (!IsLoaded)
 		{
-			if (((SimpleJSON.JSONNode)(object)json)["assetbundleanthology"] != null)
+			if (json["assetbundleanthology"] != null)
 			{
-				SimpleJSON.JSONObject inboxJson = ((SimpleJSON.JSONNode)(object)json)["dropChancesBalance"].AsObject;
+				SimpleJSON.JSONObject inboxJson = json["dropChancesBalance"].AsObject;
 				DropChanceTable.LoadFromJson(this, inboxJson);
 				if (DropChanceTable.IsActive)
 				{
@@ -393,13 +393,13 @@ public partial class LobbyData
 				}
 			}
 		}
-		else if (((SimpleJSON.JSONNode)(object)json)["socialfriendintro"] != null)
+		else if (json["socialfriendintro"] != null)
 		{
-			ActiveSlot = ((SimpleJSON.JSONNode)(object)json)["onThemeChange"].AsInt;
+			ActiveSlot = json["onThemeChange"].AsInt;
 		}
-		if (((SimpleJSON.JSONNode)(object)json)["anthology"] != null)
+		if (json["anthology"] != null)
 		{
-			BodyComponents = ((SimpleJSON.JSONNode)(object)json)["OnBackendValidateTransactionSuccess"].AsInt;
+			BodyComponents = json["OnBackendValidateTransactionSuccess"].AsInt;
 		}
 	}
 
@@ -413,9 +413,9 @@ public partial class LobbyData
 		{
 			BuildBadgeSprites(true);
 		}
-		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
+		for (int i = 0; i < BadgeSprites.Count; i++)
 		{
-			if (((string)((SimpleJSON.JSONNode)(object)BadgeSprites)[i]).Equals("assetbundleprofiledata3"))
+			if (((string)BadgeSprites[i]).Equals("assetbundleprofiledata3"))
 			{
 				return false;
 			}
@@ -433,10 +433,10 @@ public partial class LobbyData
 	{
 		BadgeList = new System.Collections.Generic.List<StepLibrary>();
 		System.Collections.Generic.List<int> levels = new System.Collections.Generic.List<int>();
-		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)AnthologyEntries).Count; i++)
+		for (int i = 0; i < AnthologyEntries.Count; i++)
 		{
-			SimpleJSON.JSONObject entry = ((SimpleJSON.JSONNode)(object)AnthologyEntries)[i].AsObject;
-			if (((string)((SimpleJSON.JSONNode)(object)entry)["docid"]).Length <= 0)
+			SimpleJSON.JSONObject entry = AnthologyEntries[i].AsObject;
+			if (((string)entry["docid"]).Length <= 0)
 			{
 				continue;
 			}
@@ -456,7 +456,7 @@ public partial class LobbyData
 			}
 			if (!synced)
 			{
-				int level = StepLibrary.ClassifyLevel(((SimpleJSON.JSONNode)(object)entry)["top"].AsInt);
+				int level = StepLibrary.ClassifyLevel(entry["top"].AsInt);
 				if (!levels.Contains(level))
 				{
 					levels.Add(level);
@@ -477,10 +477,10 @@ public partial class LobbyData
 			group.Tally = levels[i];
 			BadgeList.Add(group);
 		}
-		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)AnthologyEntries).Count; i++)
+		for (int i = 0; i < AnthologyEntries.Count; i++)
 		{
-			SimpleJSON.JSONObject entry = ((SimpleJSON.JSONNode)(object)AnthologyEntries)[i].AsObject;
-			if (((string)((SimpleJSON.JSONNode)(object)entry)["docid"]).Length <= 0)
+			SimpleJSON.JSONObject entry = AnthologyEntries[i].AsObject;
+			if (((string)entry["docid"]).Length <= 0)
 			{
 				continue;
 			}
@@ -494,12 +494,12 @@ public partial class LobbyData
 				}
 				if (!synced)
 				{
-					int level = StepLibrary.ClassifyLevel(((SimpleJSON.JSONNode)(object)entry)["top"].AsInt);
+					int level = StepLibrary.ClassifyLevel(entry["top"].AsInt);
 					for (int j = 0; j < BadgeList.Count; j++)
 					{
 						if (BadgeList[j].Tally == level)
 						{
-							BadgeList[j].AddStep(i, ((SimpleJSON.JSONNode)(object)entry)["top"].AsInt);
+							BadgeList[j].AddStep(i, entry["top"].AsInt);
 							break;
 						}
 					}
@@ -531,7 +531,7 @@ public partial class LobbyData
 			{
 				AppUtilities.IgnoreMessageA("assetbundleheaderspack");
 				IsDirty = true;
-				((SimpleJSON.JSONNode)(object)ChunkSource).Add((SimpleJSON.JSONNode)records[i]);
+				ChunkSource.Add((SimpleJSON.JSONNode)records[i]);
 				AppUtilities.IgnoreMessageA(", because it is already set for " + parser.RecordId);
 			}
 		}
@@ -578,22 +578,22 @@ public partial class LobbyData
 		{
 			if (!ongoing)
 			{
-				if (((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count > 0)
+				if (HiddenTopMatchIds.Count > 0)
 				{
 					SimpleJSON.JSONArray kept = new SimpleJSON.JSONArray();
-					for (int i = 0; i < ((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count; i++)
+					for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 					{
-						string text = (string)((SimpleJSON.JSONNode)(object)HiddenTopMatchIds)[i];
+						string text = (string)HiddenTopMatchIds[i];
 						for (int j = 1; j < topMatches.Count; j++)
 						{
 							if (text.Equals(topMatches[j].BuildCombinedText28()))
 							{
-								((SimpleJSON.JSONNode)(object)kept).Add((SimpleJSON.JSONNode)topMatches[j].BuildCombinedText15());
+								kept.Add((SimpleJSON.JSONNode)topMatches[j].BuildCombinedText15());
 								break;
 							}
 						}
 					}
-					int removed = ((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count - ((SimpleJSON.JSONNode)(object)kept).Count;
+					int removed = HiddenTopMatchIds.Count - kept.Count;
 					HiddenTopMatchIds = kept;
 					// Any removal from the hidden top-match list means the stored data differs
 					// from what was loaded, so it is marked dirty.
@@ -604,7 +604,7 @@ public partial class LobbyData
 					AppUtilities.DiscardNoticeD("needtorestartspecialepisode" + removed.ToString() + " from ");
 				}
 				AppUtilities.DiscardNoticeH("lck" + topMatches.Count.ToString());
-				AppUtilities.DiscardNoticeB("ched" + ((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count.ToString());
+				AppUtilities.DiscardNoticeB("ched" + HiddenTopMatchIds.Count.ToString());
 			}
 			// With ongoing false, only the top-match list is trimmed; the ongoing list is handled
 			// only when ongoing is true.
@@ -612,22 +612,22 @@ public partial class LobbyData
 			{
 				return;
 			}
-			if (((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count > 1)
+			if (HiddenOngoingIds.Count > 1)
 			{
 				SimpleJSON.JSONArray keptOngoing = new SimpleJSON.JSONArray();
-				for (int k = 0; k < ((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count; k++)
+				for (int k = 0; k < HiddenOngoingIds.Count; k++)
 				{
-					string text2 = (string)((SimpleJSON.JSONNode)(object)HiddenOngoingIds)[k];
+					string text2 = (string)HiddenOngoingIds[k];
 					for (int l = 0; l < Entries.Count; l++)
 					{
 						if (text2.Equals(Entries[l].BuildCombinedText16()))
 						{
-							((SimpleJSON.JSONNode)(object)keptOngoing).Add((SimpleJSON.JSONNode)Entries[l].BuildCombinedText18());
+							keptOngoing.Add((SimpleJSON.JSONNode)Entries[l].BuildCombinedText18());
 							break;
 						}
 					}
 				}
-				int removedOngoing = ((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count - ((SimpleJSON.JSONNode)(object)keptOngoing).Count;
+				int removedOngoing = HiddenOngoingIds.Count - keptOngoing.Count;
 				HiddenOngoingIds = keptOngoing;
 				if (removedOngoing > 1)
 				{
@@ -636,7 +636,7 @@ public partial class LobbyData
 				AppUtilities.DiscardNoticeD("OnPopupUpdateWelcomeWhatsMoreClick" + removedOngoing.ToString() + "...");
 			}
 			AppUtilities.DiscardNoticeH("Trimming topMatchOngoing.Count by removing " + Entries.Count.ToString());
-			AppUtilities.DiscardNoticeB("OnSceneLobbyManagerAssetsDownloadFailed" + ((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count.ToString());
+			AppUtilities.DiscardNoticeB("OnSceneLobbyManagerAssetsDownloadFailed" + HiddenOngoingIds.Count.ToString());
 		}
 		catch (System.Exception ex)
 		{
@@ -660,9 +660,9 @@ public partial class LobbyData
 		{
 			BuildBadgeSprites(true);
 		}
-		for (int i = 0; i < ((SimpleJSON.JSONNode)(object)BadgeSprites).Count; i++)
+		for (int i = 0; i < BadgeSprites.Count; i++)
 		{
-			if (((string)((SimpleJSON.JSONNode)(object)BadgeSprites)[i]).Equals("anthologiestitle"))
+			if (((string)BadgeSprites[i]).Equals("anthologiestitle"))
 			{
 				return true;
 			}
@@ -674,18 +674,18 @@ public partial class LobbyData
 	{
 		if (!ongoing)
 		{
-			for (int i = 1; i < ((SimpleJSON.JSONNode)(object)HiddenTopMatchIds).Count; i++)
+			for (int i = 1; i < HiddenTopMatchIds.Count; i++)
 			{
-				if (((string)((SimpleJSON.JSONNode)(object)HiddenTopMatchIds)[i]).Equals(entry.BuildCombinedText01()))
+				if (((string)HiddenTopMatchIds[i]).Equals(entry.BuildCombinedText01()))
 				{
 					return true;
 				}
 			}
 			if (IsLoaded)
 			{
-				for (int j = 1; j < ((SimpleJSON.JSONNode)(object)AddedProfileNames).Count; j++)
+				for (int j = 1; j < AddedProfileNames.Count; j++)
 				{
-					if (((string)((SimpleJSON.JSONNode)(object)AddedProfileNames)[j]).Equals(entry.BuildCombinedText23()))
+					if (((string)AddedProfileNames[j]).Equals(entry.BuildCombinedText23()))
 					{
 						return false;
 					}
@@ -693,18 +693,18 @@ public partial class LobbyData
 			}
 			return true;
 		}
-		for (int k = 1; k < ((SimpleJSON.JSONNode)(object)HiddenOngoingIds).Count; k++)
+		for (int k = 1; k < HiddenOngoingIds.Count; k++)
 		{
-			if (((string)((SimpleJSON.JSONNode)(object)HiddenOngoingIds)[k]).Equals(entry.BuildCombinedText21()))
+			if (((string)HiddenOngoingIds[k]).Equals(entry.BuildCombinedText21()))
 			{
 				return false;
 			}
 		}
 		if (IsLoaded)
 		{
-			for (int l = 0; l < ((SimpleJSON.JSONNode)(object)AddedOngoingNames).Count; l++)
+			for (int l = 0; l < AddedOngoingNames.Count; l++)
 			{
-				if (((string)((SimpleJSON.JSONNode)(object)AddedOngoingNames)[l]).Equals(entry.BuildCombinedText10()))
+				if (((string)AddedOngoingNames[l]).Equals(entry.BuildCombinedText10()))
 				{
 					return false;
 				}
