@@ -73,7 +73,7 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
         }
 
         UnityEngine.Vector3[] array = new UnityEngine.Vector3[5];
-        ((UnityEngine.RectTransform)(object)base.transform).GetWorldCorners(array);
+        ((UnityEngine.RectTransform)base.transform).GetWorldCorners(array);
 
         UnityEngine.Vector3 vector = array[0];
         objHeight = array[1].y - vector.y;
@@ -223,7 +223,7 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
         }
 
         UnityEngine.Vector3[] array = new UnityEngine.Vector3[7];
-        ((UnityEngine.RectTransform)(object)base.transform).GetWorldCorners(array);
+        ((UnityEngine.RectTransform)base.transform).GetWorldCorners(array);
 
         UnityEngine.Vector3 vector = array[1];
         objHeight = array[1].y - vector.y;
@@ -346,7 +346,7 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
         }
 
         UnityEngine.Vector3[] array = new UnityEngine.Vector3[4];
-        ((UnityEngine.RectTransform)(object)base.transform).GetWorldCorners(array);
+        ((UnityEngine.RectTransform)base.transform).GetWorldCorners(array);
 
         UnityEngine.Vector3 vector = array[0];
         objHeight = array[1].y - vector.y;
