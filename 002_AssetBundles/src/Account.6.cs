@@ -23,15 +23,15 @@ public partial class Account
 		// omitted. A loader must read a missing key as that default.
 		if (this.Notifications != 1)
 		{
-			result["not"] = ((int)this.Notifications).ToString();
+			result["not"] = this.Notifications.ToString();
 		}
 		if (this.LoadVersion != 1)
 		{
-			result["soci"] = ((int)this.LoadVersion).ToString();
+			result["soci"] = this.LoadVersion.ToString();
 		}
 		if (this.ChapterIndex != 0)
 		{
-			result["sim"] = ((int)this.ChapterIndex).ToString();
+			result["sim"] = this.ChapterIndex.ToString();
 		}
 		result["ltt"] = ((int)this.CurrentTheme).ToString();
 		result["ltwt"] = ((int)this.CurrentMode).ToString();
@@ -39,19 +39,19 @@ public partial class Account
 		PlayerPrefs.Save();
 		if (this.FirstDayStreak != 0)
 		{
-			result["fdst"] = ((int)this.FirstDayStreak).ToString();
+			result["fdst"] = this.FirstDayStreak.ToString();
 		}
 		if (this.LoyaltyPoints != 0)
 		{
-			result["sac"] = ((int)this.LoyaltyPoints).ToString();
+			result["sac"] = this.LoyaltyPoints.ToString();
 		}
 		if (this.FlagsPrimary != 0)
 		{
-			result["tbits"] = ((int)this.FlagsPrimary).ToString();
+			result["tbits"] = this.FlagsPrimary.ToString();
 		}
 		if (this.BonusPoints != 0)
 		{
-			result["tbits2"] = ((int)this.BonusPoints).ToString();
+			result["tbits2"] = this.BonusPoints.ToString();
 		}
 		if (this.CurrentUser != 0)
 		{
@@ -59,19 +59,19 @@ public partial class Account
 		}
 		if (this.CoinCount != 0)
 		{
-			result["hqb"] = ((int)this.CoinCount).ToString();
+			result["hqb"] = this.CoinCount.ToString();
 		}
 		if (this.InAppCount != 0)
 		{
-			result["iac"] = ((int)this.InAppCount).ToString();
+			result["iac"] = this.InAppCount.ToString();
 		}
 		if (this.ChapterScore != 0)
 		{
-			result["chs"] = ((int)this.ChapterScore).ToString();
+			result["chs"] = this.ChapterScore.ToString();
 		}
 		if (this.ChapterCount != 0)
 		{
-			result["chc"] = ((int)this.ChapterCount).ToString();
+			result["chc"] = this.ChapterCount.ToString();
 		}
 		if (!this.HasNoNotGenuineCopies())
 		{
