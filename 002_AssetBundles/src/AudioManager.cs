@@ -88,7 +88,7 @@ public class AudioManager : MonoBehaviour
 		AudioClip clip = GetAudioClip(AudioChannel.sfx, name);
 		if (null != clip)
 		{
-			GameObject obj = (GameObject)Instantiate(audioSourcePlayerPrefab);
+			GameObject obj = Instantiate(audioSourcePlayerPrefab);
 			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, GetNextFreeMixer(AudioChannel.sfx), clip, true, fadeTime, pitch, null);
 			audioSources.Add(obj.GetComponent<AudioSourcePlayer>());
 			PlaySoundEffectLevelData();
@@ -202,7 +202,7 @@ public class AudioManager : MonoBehaviour
 		AudioClip clip = GetAudioClip(AudioChannel.sfx, name);
 		if (null != clip)
 		{
-			GameObject obj = (GameObject)Instantiate(audioSourcePlayerPrefab);
+			GameObject obj = Instantiate(audioSourcePlayerPrefab);
 			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, GetNextFreeMixer(AudioChannel.sfx), clip, false, fadeTime, pitch, null);
 			audioSources.Add(obj.GetComponent<AudioSourcePlayer>());
 			PlaySoundEffectLevelData();
@@ -259,7 +259,7 @@ public class AudioManager : MonoBehaviour
 		AudioClip clip = GetAudioClip(AudioChannel.sfx, name);
 		if (null != clip)
 		{
-			GameObject obj = (GameObject)Instantiate(audioSourcePlayerPrefab);
+			GameObject obj = Instantiate(audioSourcePlayerPrefab);
 			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, GetNextFreeMixer(AudioChannel.sfx), clip, false, fadeTime, -1f, null);
 			audioSources.Add(obj.GetComponent<AudioSourcePlayer>());
 			PlaySoundEffectLevelData();
@@ -333,7 +333,7 @@ public class AudioManager : MonoBehaviour
 		if (null != clip)
 		{
 			ambientMixerParent.audioMixer.DOSetFloat(ambientMixerParent.name + "Vol", GameConfig2.MinPositionOffset, GameConfig2.DefaultScale).SetEase(Ease.InCubic);
-			GameObject obj = (GameObject)Instantiate(audioSourcePlayerPrefab);
+			GameObject obj = Instantiate(audioSourcePlayerPrefab);
 			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.music, GetNextFreeMixer(AudioChannel.music), clip, looping, fadeTime, -1f, MUSIC_ENDED_EVENT_NAME);
 			audioSources.Add(obj.GetComponent<AudioSourcePlayer>());
 			if (dontDestroyOnLoad)
@@ -737,7 +737,7 @@ public class AudioManager : MonoBehaviour
 		clip = GetAudioClip(AudioChannel.ambient, name);
 		if (null != clip)
 		{
-			GameObject obj = (GameObject)Instantiate(audioSourcePlayerPrefab);
+			GameObject obj = Instantiate(audioSourcePlayerPrefab);
 			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.ambient, GetNextFreeMixer(AudioChannel.ambient), clip, true, fadeTime, -1f, null);
 			audioSources.Add(obj.GetComponent<AudioSourcePlayer>());
 			PlaySoundEffectLevelData();

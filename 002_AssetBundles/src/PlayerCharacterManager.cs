@@ -2043,7 +2043,7 @@ public class PlayerCharacterManager : MonoBehaviour
 		// StartCoroutine runs up to the first yield immediately, so activeDialogs is emptied
 		// before the new dialog is added below.
 		StartCoroutine(DisappearDialogs());
-		GameObject _storyDialog = (GameObject)Instantiate(dialogPrefab);
+		GameObject _storyDialog = Instantiate(dialogPrefab);
 		_storyDialog.transform.SetParent(dialogPivot.transform, false);
 
 		if ((sideAlignment != SideAlignment.none) && (null != bodyAsset))
