@@ -19,7 +19,7 @@ public class AvatarStep : StoryStep3 {
 
 	public override void Advance(int steps = 1) {
 		if (!IsDone()) {
-			State = (AvatarState)(State + steps);
+			State = State + steps;
 		}
 	}
 

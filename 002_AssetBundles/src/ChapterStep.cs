@@ -23,7 +23,7 @@ public class ChapterStep : StoryStep3 {
 	/// </summary>
 	public override void Advance(int steps = 1) {
 		if (!IsDone()) {
-			State = (ChapterState)(State + steps);
+			State = State + steps;
 		}
 	}
 

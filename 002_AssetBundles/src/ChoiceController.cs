@@ -71,7 +71,7 @@ public class ChoiceController : StoryStep3
 
 	public override void Advance(int steps = 1)
 	{
-		if (!IsDone()) State = (PresentationState)(State + steps);
+		if (!IsDone()) State = State + steps;
 	}
 
 	public override bool IsAtCheckpoint()

@@ -12,7 +12,7 @@ public class DelayStep : StoryStep3
     {
         if (!IsDone())
         {
-            currentState = (StepState)(currentState + steps);
+            currentState = currentState + steps;
         }
     }
 
