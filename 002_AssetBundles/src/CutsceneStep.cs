@@ -157,7 +157,7 @@ public class CutsceneStep : StoryStep3
     public override bool IsAtCheckpoint()
     {
         // Compares the state number (start 0, done 1) with the inherited StepIndex.
-        return ((int)State == (int)StepIndex);
+        return ((int)State == StepIndex);
     }
 
 

@@ -14,7 +14,7 @@ public class MusicCue : StoryStep3 {
   }
 
   public override bool IsDone() { return State == PlaybackState.done; }
-  public override bool IsAtCheckpoint() { return (Int32)State == (Int32)StepIndex; }
+  public override bool IsAtCheckpoint() { return (Int32)State == StepIndex; }
   public override bool WaitsForInput() { return false; }
 
   public string Id3 = "";

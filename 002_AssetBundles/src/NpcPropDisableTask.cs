@@ -33,7 +33,7 @@ public class NpcPropDisableTask : StoryStep3
     /// </summary>
     public override bool IsAtCheckpoint()
     {
-        return (int)Stage == (int)StepIndex;
+        return (int)Stage == StepIndex;
     }
 
     public override bool IsDone()

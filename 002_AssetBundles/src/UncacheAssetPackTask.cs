@@ -26,7 +26,7 @@ public class UncacheAssetPackTask : StoryStep3
     public override bool IsAtCheckpoint()
     {
         // Compares the stage ordinal (start 0, done 1) with StepIndex.
-        return (int)Stage == (int)StepIndex;
+        return (int)Stage == StepIndex;
     }
 
     public override bool IsDone()
