@@ -189,6 +189,6 @@ public class AnthologyDescriptor
         Quality = json["qual"].AsInt;
         AgeRating = (string)json["age"];
         SlotIndex = json["car"].AsInt;
-        Rating = (float)json["rat"].AsFloat;
+        Rating = json["rat"].AsFloat;
     }
 }

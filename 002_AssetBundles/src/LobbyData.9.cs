@@ -50,14 +50,14 @@ public partial class LobbyData
 				{
 				   continue;
 				}
-				int antValue = (int)item["ant"].AsInt;
-				int maxValue = (int)item["max"].AsInt;
+				int antValue = item["ant"].AsInt;
+				int maxValue = item["max"].AsInt;
 				string varConditionString = (string)item["varCondition"];
 				varConditionString = varConditionString.Replace(" ","");
-				int varConditionValue = (int)item["varConditionValue"].AsInt;
+				int varConditionValue = item["varConditionValue"].AsInt;
 				string varConditionLockedString = (string)item["varConditionLocked"];
 				varConditionLockedString = varConditionLockedString.Replace(" ","");
-				int varConditionLockedValue = (int)item["varConditionLockedValue"].AsInt;
+				int varConditionLockedValue = item["varConditionLockedValue"].AsInt;
 
 				AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(antValue);
 				if(null == anthology)
