@@ -58,7 +58,7 @@ return 1 == record["qfb"].AsInt;
 }public System.Collections.Generic.List<int> ReadFlagIds(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasBody())
-{values=AppUtilities.ParseDelimitedIntsB((string)this.records[index].AsObject["_"], (Char)unchecked((Char)(-14)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedIntsB((string)this.records[index].AsObject["_"], unchecked((Char)(-14)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public bool IsVideoLayerAboveAt(int index, int limit)
@@ -122,7 +122,7 @@ return 0 == record["\n"].AsInt;
 }public System.Collections.Generic.List<int> ReadEnergyHintIds(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasIndex())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["energyhinttitle"], (Char)unchecked((Char)(-81)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["energyhinttitle"], unchecked((Char)(-81)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public void ReloadRecords(SimpleJSON.JSONArray records)
@@ -146,7 +146,7 @@ return 1 == record["-"].AsInt;
 }public System.Collections.Generic.List<int> ReadAvatarIds(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasBlock())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["CLIENT.SCREEN.AVATAR."], (Char)'N');if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["CLIENT.SCREEN.AVATAR."], 'N');if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionPrefixNo(ex);
 }return result;
 }public static RecordCatalog ResolveInstance()
@@ -191,7 +191,7 @@ return 0 == record["OnBackendGetPublicProfileProfileItemSuccess"].AsInt;
 }public System.Collections.Generic.List<int> ReadAvcList(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasSection())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["avc"], (Char)',');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["avc"], ',');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public bool IsRewardFreeAt(int index)
@@ -243,7 +243,7 @@ return 0 == record["/"].AsInt;
 }public System.Collections.Generic.List<int> ReadErrorCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasBlock())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["errortitle"], (Char)unchecked((Char)(-128)));if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["errortitle"], unchecked((Char)(-128)));if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionViaInternal(ex);
 }return result;
 }public int CountGroupsOrZero()
@@ -283,7 +283,7 @@ return 1 == record["envlsp"].AsInt;
 }public System.Collections.Generic.List<int> ReadNoteCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasEntries())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["NEWSAVE: Using new save system."], (Char)'r');if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["NEWSAVE: Using new save system."], 'r');if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionViaInternal(ex);
 }return result;
 }public bool IsRetryingAt(int index)
@@ -303,7 +303,7 @@ return 0 == record["uid"].AsInt;
 }public System.Collections.Generic.List<int> ReadLockCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasPayload())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["lck"], (Char)unchecked((Char)(-54)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["lck"], unchecked((Char)(-54)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public bool IsLargeAt(int index)
@@ -342,7 +342,7 @@ return 1 == record["errortitle"].AsInt;
 }public System.Collections.Generic.List<int> ReadDescriptorCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasValues())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["x"], (Char)unchecked((Char)(-19)));if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["x"], unchecked((Char)(-19)));if(values!=null&&values.Length!=0){for(int i=1; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionViaInternal(ex);
 }return result;
 }public void PopulateRecords(SimpleJSON.JSONArray records)
@@ -428,7 +428,7 @@ return 0 == record["XXX"].AsInt;
 }public System.Collections.Generic.List<int> ReadPromptCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasCollection())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject[" ("], (Char)'r');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject[" ("], 'r');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionPrefixNo(ex);
 }return result;
 }public void AttachRecords(SimpleJSON.JSONArray records)
@@ -481,7 +481,7 @@ return 0 == record["ok"].AsInt;
 }public System.Collections.Generic.List<int> ReadLabelCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasRecords())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["laebs"], (Char)'D');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["laebs"], 'D');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionViaInternal(ex);
 }return result;
 }public static RecordCatalog SupplyInstance()
@@ -504,7 +504,7 @@ return 0 == record["ok"].AsInt;
 }public System.Collections.Generic.List<int> ReadStoryChoiceCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasRows())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["OnStoryScreenChoiceExtendedManagerEnvironmentChangeComplete"], (Char)unchecked((Char)(-7)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["OnStoryScreenChoiceExtendedManagerEnvironmentChangeComplete"], unchecked((Char)(-7)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public static RecordCatalog DeliverInstance()
@@ -529,7 +529,7 @@ public void CommitRecords(SimpleJSON.JSONArray records)
 }public System.Collections.Generic.List<int> ReadTrinketCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasBody())
-{values=AppUtilities.ParseDelimitedIntsB((string)this.records[index].AsObject["AVATAR.CLIENT.TRINKET"], (Char)'/');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedIntsB((string)this.records[index].AsObject["AVATAR.CLIENT.TRINKET"], '/');if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionViaInternal(ex);
 }return result;
 }public int GetImportSettingValue(int index, int number)
@@ -545,7 +545,7 @@ public void CommitRecords(SimpleJSON.JSONArray records)
 }public System.Collections.Generic.List<int> ReadChoiceCodes(int index)
 {System.Collections.Generic.List<int> result=new System.Collections.Generic.List<int>();try
 {int[] values=null;if(this.HasIndex())
-{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["ChoiceExtendedOneToManyManager.InputDataIsValid() - step.choiceMetaOneToMany is null."], (Char)unchecked((Char)(-52)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
+{values=AppUtilities.ParseDelimitedInts((string)this.records[index].AsObject["ChoiceExtendedOneToManyManager.InputDataIsValid() - step.choiceMetaOneToMany is null."], unchecked((Char)(-52)));if(values!=null&&values.Length!=0){for(int i=0; i<values.Length;i++){result.Add(values[i]);}}}}catch(System.Exception ex)
 {AppUtilities.LogExceptionWithPrefix(ex);
 }return result;
 }public int CountBundleOrZero()
