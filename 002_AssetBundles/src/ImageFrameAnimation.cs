@@ -196,14 +196,14 @@ public class ImageFrameAnimation : MonoBehaviour
 
 				// Completion is flagged on the step that reaches the last index. With 10 frames,
 				// stepping from 8 to 9 sets hasLooped.
-				if (currentFrame + 1 + (int)addFramesFromTimedifference >= framesSD.Length - 1) { 
+				if (currentFrame + 1 + addFramesFromTimedifference >= framesSD.Length - 1) { 
 					if (disableOnComplete && Application.isPlaying) { gameObject.SetActive(false); }
 					hasLooped = true;
 				}
 
 				// The wrap keeps the index in range after catch-up. With 10 frames, 8 + 1 + 3
 				// becomes 2.
-				currentFrame = (currentFrame + 1 + (int)addFramesFromTimedifference) % framesSD.Length;
+				currentFrame = (currentFrame + 1 + addFramesFromTimedifference) % framesSD.Length;
 
 				// Yoyo: on wrap the frame is bumped one further and direction flips. With 10
 				// frames, from 9 the next is 10, which wraps to 0, then 1, and the mirrored index

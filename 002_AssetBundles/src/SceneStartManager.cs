@@ -37,7 +37,7 @@ public class SceneStartManager : MonoBehaviour {
        }
        else
        {
-          Screen.SetResolution((int)(1080), 1920, false);
+          Screen.SetResolution(1080, 1920, false);
        }
        sceneStartHit = true;
    }

@@ -38,18 +38,18 @@ public class SceneCommand : StoryStep3
         if (line.Contains("mus"))
             Music = TextParsingUtils.ExtractTokenText(line, "mus(", ')', true);
         if (line.Contains("musloop"))
-            MusicLoop = (bool)(TextParsingUtils.ParseFirstIntToken(line, "musloop(", ')', true) == 1);
+            MusicLoop = TextParsingUtils.ParseFirstIntToken(line, "musloop(", ')', true) == 1;
 
         if (line.Contains("shakescreen"))
             ShakeScreen = TextParsingUtils.ParseFirstFloatField(line, "shakescreen(", ')', true);
 
         if (line.Contains("persistent"))
-            Persistent = (bool)(TextParsingUtils.ParseFirstIntToken(line, "persistent(", ')', true) == 1);
+            Persistent = TextParsingUtils.ParseFirstIntToken(line, "persistent(", ')', true) == 1;
 
         if (line.Contains("sfx"))
             Sfx = TextParsingUtils.ExtractTokenText(line, "sfx(", ')', true);
         if (line.Contains("sfxloop"))
-            SfxLoop = (bool)(TextParsingUtils.ParseFirstIntToken(line, "sfxloop(", ')', true) == 1);
+            SfxLoop = TextParsingUtils.ParseFirstIntToken(line, "sfxloop(", ')', true) == 1;
     }
 
     public override bool IsDone()
