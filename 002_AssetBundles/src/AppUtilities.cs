@@ -358,8 +358,7 @@ public class AppUtilities
 
     public static string[] SplitKeepEmptyA(string text, char delimiter)
     {
-        string[] parts = text.Split(delimiter, System.StringSplitOptions.RemoveEmptyEntries);
-        return parts;
+        return text.Split(delimiter, System.StringSplitOptions.RemoveEmptyEntries);
     }
 
     public static void DiscardNoticeC(string message)
@@ -1464,8 +1463,7 @@ public class AppUtilities
 
     public static string[] SplitKeepEmptyB(string text, char delimiter)
     {
-        string[] parts = text.Split(delimiter, System.StringSplitOptions.None);
-        return parts;
+        return text.Split(delimiter, System.StringSplitOptions.None);
     }
 
     public static void DiscardNoticeF(string message)
@@ -1750,8 +1748,7 @@ public class AppUtilities
 
     public static string[] SplitKeepEmptyC(string text, char delimiter)
     {
-        string[] parts = text.Split(delimiter, System.StringSplitOptions.None);
-        return parts;
+        return text.Split(delimiter, System.StringSplitOptions.None);
     }
 
     public static void OpenForumFromDefault()

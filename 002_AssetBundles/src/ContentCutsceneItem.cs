@@ -156,8 +156,7 @@ public class ContentCutsceneItem : MonoBehaviour
         Vector3 bottomLeft = anchor[0];
         // The x component holds the top edge and the y component the bottom edge, both as
         // world-space y values.
-        Vector2 cornerYPositions = new Vector2(anchor[1].y, bottomLeft.y);
-        return cornerYPositions;
+        return new Vector2(anchor[1].y, bottomLeft.y);
     }
 
     private void OnExpandAndShowSmallCutscene(LobbyData favouriteCutsceneManager, UnityAction<GameObject> onListeningToCutsceneClick, UnityAction<RecordParser, GameObject, GameObject> onStoryCutsceneClick, UnityAction<RecordParser> onRemoveFromFavourites, RectTransform rectTransform)
