@@ -23,47 +23,38 @@ public class LocalizedTextTable {
      public string GetLocalizedStringSecondary() {
 		// Calls apply innermost first: the marker block is resolved before either normalizer sees
 		// the text.
-		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 	public string GetLocalizedStringTertiary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringNonary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringQuinary() {
-		string localized = TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringPrimary() {
-		string localized = TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveSlotBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizePostText(TextParsingUtils.ResolveSlotBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringSeptenary() {
-		string localized = TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeLegacyKey(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringQuaternary() {
-		string localized = TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeBitsText(TextParsingUtils.NormalizeErrorTitle(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringOctonary() {
-		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeNewlineTokens(TextParsingUtils.ResolveMarkerBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public string GetLocalizedStringSenary() {
-		string localized = TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
-		return localized;
+		return TextParsingUtils.NormalizeStoryLoadError(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(Entries[(int)LanguageManager.SharedInstance.GetSelectedLanguage()])));
 	}
 
 	public void TrimAfterControlChar() {
