@@ -31,8 +31,7 @@ public class AnimationCanvasGroupAlphaSignalLight : MonoBehaviour
 			yield return new WaitForSeconds(num);
 			canvasGroup.alpha = 0f;
 			yield return new WaitForSeconds(num);
-			int num2 = i + 1;
-			i = num2;
+			i = i + 1;
 		}
 		i = 0;
 		canvasGroup.alpha = 1f;

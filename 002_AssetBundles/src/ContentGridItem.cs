@@ -132,8 +132,7 @@ public class ContentGridItem : MonoBehaviour
 				{
 					while (enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						((Transform)obj).GetComponent<ContentGridItem>().selectedBorder.SetActive(false);
+						((Transform)enumerator.Current).GetComponent<ContentGridItem>().selectedBorder.SetActive(false);
 					}
 				}
 				this.lobbyData.SetAvatarIcon2(this.contentName);

@@ -117,8 +117,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			StoryFilter.filterAll
 		};
 		Transform transform = null;
-		StoryFilter[] array2 = array;
-		foreach (StoryFilter storyFilter in array2)
+		foreach (StoryFilter storyFilter in array)
 		{
 			if (!HasAnthologiesForFilter(storyFilter))
 			{
