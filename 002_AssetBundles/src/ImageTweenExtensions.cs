@@ -33,8 +33,7 @@ public static class ImageTweenExtensions
     var color = image.color;
     image.color = color;
     // Duration scales with the alpha gap: from 0.4 to 1 with duration 2 takes 1.2 seconds.
-    var num = Mathf.Clamp01(Mathf.Abs(color.a - toAlpha));
-    duration *= num;
+    duration *= Mathf.Clamp01(Mathf.Abs(color.a - toAlpha));
     color.a = toAlpha;
     // Stops earlier tweens on this image so they do not compete with this one.
     image.DOKill();

@@ -458,8 +458,7 @@ public partial class LobbyData
 				string text = (string)EnvironmentEntries[i];
 				if (text.Contains("BackendOperationsManager.RequestStartPlayChapter, exception while initializing RSACryptoServiceProvider:"))
 				{
-					string[] array = AppUtilities.SplitKeepEmptyB(text, '\uFF68');
-					list.Add(array[1]);
+					list.Add(AppUtilities.SplitKeepEmptyB(text, '\uFF68')[1]);
 				}
 			}
 		}
