@@ -193,7 +193,7 @@ public class PooledTimer {
     { 
         if (pool != null) 
         { 
-            for (int i = 0; i < 200; i++) 
+            for (int i = 0; i < PoolSize; i++) 
             { 
                 if (pool[i] != null) 
                 { 
@@ -206,7 +206,7 @@ public class PooledTimer {
     private static int FindFreeSlot() 
     { 
         // Returns the lowest empty index in 0..199.
-        for (int i = 0; i < 200; i++) 
+        for (int i = 0; i < PoolSize; i++) 
         { 
             int freeSlot; 
             if (pool[freeSlot = i] == null) 
@@ -282,8 +282,8 @@ public class PooledTimer {
     { 
         if (pool == null) 
         { 
-            pool = new PooledTimer[200]; 
-            for (int i = 0; i < 200; i++) 
+            pool = new PooledTimer[PoolSize]; 
+            for (int i = 0; i < PoolSize; i++) 
             { 
                 pool[i] = null; 
             } 
