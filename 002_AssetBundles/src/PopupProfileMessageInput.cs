@@ -24,7 +24,7 @@ public class PopupProfileMessageInput : MonoBehaviour
         inputField.Select();
         // The wait matches fadeInTime, so the caret and keyboard input start once the popup has
         // faded in.
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(fadeInTime);
         inputField.ActivateInputField();
     }
 
@@ -72,7 +72,7 @@ public class PopupProfileMessageInput : MonoBehaviour
     {
         if (null != _canvasGroup)
         {
-            _canvasGroup.DOFade(0f, 0.5f);
+            _canvasGroup.DOFade(0f, fadeOutTime);
         }
     }
 

@@ -78,7 +78,7 @@ public class PopupPromoCodes : MonoBehaviour
 		inputField.Select();
 		// The field is activated only after the same 0.5 seconds as the fade-in, once the popup is
 		// visible.
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(fadeInTime);
 		inputField.ActivateInputField();
 	}
 

@@ -81,7 +81,7 @@ public class PopupSaveSlotInput : MonoBehaviour
         this.inputField.Select();
         // This wait equals fadeInTime, so the field becomes active only once the fade-in has
         // finished.
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(fadeInTime);
 
         // Input becomes active that is what we want.
         this.inputField.ActivateInputField();
@@ -91,7 +91,7 @@ public class PopupSaveSlotInput : MonoBehaviour
     {
         // Set the focus on our InputField. It's our element with a selectable interface
         this.inputField.Select();
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(fadeInTime);
 
         // Input becomes active that is what we want.
         this.inputField.ActivateInputField();
