@@ -666,7 +666,7 @@ public class ChoiceExtendedManager : MonoBehaviour
         {
            return 2.5f;
         }
-        return 0.5f;
+        return TRANSITION_TIME;
     }
     // ----------------------------------------------------------------------------------------------
     private void Start()

@@ -151,7 +151,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             return 2.5f;
         }
 
-        return 0.5f;
+        return panelAnimationTime;
     }
 
     private void Awake() {
@@ -253,7 +253,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
             LayoutHelper.SetAnchoredPosition(slidingPanelRectTransform, (int)slidingPanelStartPosition.x,
                 (int)slidingPanelStartPosition.y - offset - (PanelSlideDistance + extraPanelHeight) *
                 NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225));
-            slidingPanelRectTransform.DOAnchorPos(slidingPanelStartPosition, 0.5f).SetEase(Ease.OutSine)
+            slidingPanelRectTransform.DOAnchorPos(slidingPanelStartPosition, panelAnimationTime).SetEase(Ease.OutSine)
                 .OnComplete(EnableSlidingPanelButtons);
         }
         else {
@@ -271,7 +271,7 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 (int)slidingPanelStartPosition.y);
             slidingPanelRectTransform.DOAnchorPos(slidingPanelStartPosition - new Vector2(0f,
                     offset + (PanelSlideDistance + extraPanelHeight) *
-                    NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225)), 0.5f)
+                    NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioOverride.aspectRatio225)), panelAnimationTime)
                 .SetEase(Ease.OutSine).OnComplete(EnableBackPanelButton);
         }
     }
