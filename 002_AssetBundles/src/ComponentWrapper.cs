@@ -77,7 +77,7 @@ public class ComponentWrapper
 		{
 			// Casting through object lets this compile however the target type relates to
 			// StoryStep3. The type is checked only at run time.
-			return (AvatarStep2)(object)step;
+			return (AvatarStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -96,7 +96,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarHideStep)(object)step;
+			return (AvatarHideStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -121,7 +121,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep)(object)step;
+			return (TutorialStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -134,7 +134,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -147,7 +147,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -170,7 +170,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedSoundCue)(object)step;
+			return (TimedSoundCue)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -183,7 +183,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep2)(object)step;
+			return (TutorialStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -196,7 +196,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChatMessage)(object)step;
+			return (StoryChatMessage)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -209,7 +209,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -222,7 +222,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatStep)(object)step;
+			return (ChatStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -235,7 +235,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SourceLoadCommand)(object)step;
+			return (SourceLoadCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -248,7 +248,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ClearStep)(object)step;
+			return (ClearStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -261,7 +261,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayStep)(object)step;
+			return (DelayStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -274,7 +274,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentFade)(object)step;
+			return (EnvironmentFade)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -287,7 +287,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChatMessage)(object)step;
+			return (StoryChatMessage)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -308,7 +308,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -321,7 +321,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -334,7 +334,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep)(object)step;
+			return (AvatarStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -347,7 +347,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoiceMeta)(object)step;
+			return (StoryStepChoiceMeta)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -360,7 +360,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SyncAvatarCommand)(object)step;
+			return (SyncAvatarCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -373,7 +373,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand2)(object)step;
+			return (DelayCommand2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -386,7 +386,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSyncTask)(object)step;
+			return (AvatarSyncTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -399,7 +399,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentSetStep)(object)step;
+			return (EnvironmentSetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -412,7 +412,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask)(object)step;
+			return (AvatarSnapshotTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -425,7 +425,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedStep)(object)step;
+			return (TimedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -438,7 +438,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogReadInputStep)(object)step;
+			return (DialogReadInputStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -459,7 +459,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -472,7 +472,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarUnlockAction)(object)step;
+			return (AvatarUnlockAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -485,7 +485,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseLayersStep)(object)step;
+			return (UseLayersStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -498,7 +498,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StopMusicStep)(object)step;
+			return (StopMusicStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -511,7 +511,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IdentifiedChoice)(object)step;
+			return (IdentifiedChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -524,7 +524,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CheckpointLoader)(object)step;
+			return (CheckpointLoader)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -537,7 +537,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -561,7 +561,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -574,7 +574,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatOpenCommand)(object)step;
+			return (ChatOpenCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -587,7 +587,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SubtitleItem)(object)step;
+			return (SubtitleItem)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -707,7 +707,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -720,7 +720,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NoteDialog)(object)step;
+			return (NoteDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -733,7 +733,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -746,7 +746,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatOpenCommand)(object)step;
+			return (ChatOpenCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -806,7 +806,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep2)(object)step;
+			return (FadeStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -819,7 +819,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (OneShotStep)(object)step;
+			return (OneShotStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -842,7 +842,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -855,7 +855,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -868,7 +868,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionStep)(object)step;
+			return (EmotionStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -881,7 +881,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NpcPropDisableTask)(object)step;
+			return (NpcPropDisableTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -894,7 +894,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedSetStep)(object)step;
+			return (IndexedSetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -907,7 +907,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask)(object)step;
+			return (AvatarSnapshotTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -920,7 +920,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideHintsAction)(object)step;
+			return (HideHintsAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -933,7 +933,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -957,7 +957,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueCommand)(object)step;
+			return (DialogueCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -970,7 +970,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LocalizedTextCommand)(object)step;
+			return (LocalizedTextCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -983,7 +983,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -996,7 +996,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HintBubble)(object)step;
+			return (HintBubble)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1009,7 +1009,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1022,7 +1022,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CheckpointLoader)(object)step;
+			return (CheckpointLoader)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1035,7 +1035,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1048,7 +1048,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1061,7 +1061,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1074,7 +1074,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerLoadTask)(object)step;
+			return (LayerLoadTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1087,7 +1087,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceNode)(object)step;
+			return (StoryChoiceNode)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1100,7 +1100,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeInAction)(object)step;
+			return (FadeInAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1113,7 +1113,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressStep)(object)step;
+			return (ProgressStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1126,7 +1126,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1139,7 +1139,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1152,7 +1152,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SetPovStep)(object)step;
+			return (SetPovStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1165,7 +1165,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UncacheAssetPackTask)(object)step;
+			return (UncacheAssetPackTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1178,7 +1178,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarQueryCommand)(object)step;
+			return (AvatarQueryCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1191,7 +1191,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CutsceneStep)(object)step;
+			return (CutsceneStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1204,7 +1204,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (InputStep)(object)step;
+			return (InputStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1217,7 +1217,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarDressingStep)(object)step;
+			return (AvatarDressingStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1230,7 +1230,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1251,7 +1251,7 @@ public class ComponentWrapper
 			// logs, not a cast failure.
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1266,7 +1266,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceNode)(object)step;
+			return (StoryChoiceNode)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1279,7 +1279,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (RangedRandomAction)(object)step;
+			return (RangedRandomAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1297,7 +1297,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1312,7 +1312,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LanguageCondition)(object)step;
+			return (LanguageCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1325,7 +1325,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeMusicAction)(object)step;
+			return (FadeMusicAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1338,7 +1338,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1351,7 +1351,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand)(object)step;
+			return (DelayCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1364,7 +1364,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IdentifiedStep)(object)step;
+			return (IdentifiedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1377,7 +1377,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep)(object)step;
+			return (FadeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1390,7 +1390,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MappingAction)(object)step;
+			return (MappingAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1403,7 +1403,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NotificationTask)(object)step;
+			return (NotificationTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1416,7 +1416,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TutorialStep)(object)step;
+			return (TutorialStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1429,7 +1429,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1442,7 +1442,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SnapshotProgress)(object)step;
+			return (SnapshotProgress)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1455,7 +1455,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedCondition)(object)step;
+			return (TimedCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1468,7 +1468,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1481,7 +1481,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportVarsStep)(object)step;
+			return (ImportVarsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1494,7 +1494,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionIdStep)(object)step;
+			return (EmotionIdStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1507,7 +1507,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep)(object)step;
+			return (AvatarOutfitStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1520,7 +1520,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1533,7 +1533,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogStep)(object)step;
+			return (DialogStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1546,7 +1546,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LanguageCondition)(object)step;
+			return (LanguageCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1559,7 +1559,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (BackendWaitAction)(object)step;
+			return (BackendWaitAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1572,7 +1572,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1585,7 +1585,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1598,7 +1598,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PrepareVideoStep)(object)step;
+			return (PrepareVideoStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1611,7 +1611,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressStep2)(object)step;
+			return (ProgressStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1624,7 +1624,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseAnimV2Step)(object)step;
+			return (UseAnimV2Step)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1637,7 +1637,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1650,7 +1650,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (HideAdsStep)(object)step;
+			return (HideAdsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1663,7 +1663,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueStep)(object)step;
+			return (DialogueStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1676,7 +1676,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SnapshotProgress)(object)step;
+			return (SnapshotProgress)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1689,7 +1689,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarHideStep)(object)step;
+			return (AvatarHideStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1702,7 +1702,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep2)(object)step;
+			return (ChapterStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1715,7 +1715,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepTracker)(object)step;
+			return (StepTracker)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1728,7 +1728,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1741,7 +1741,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MappingAction)(object)step;
+			return (MappingAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1754,7 +1754,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueStep)(object)step;
+			return (DialogueStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1767,7 +1767,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeStep)(object)step;
+			return (FadeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1780,7 +1780,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SourceLoadCommand)(object)step;
+			return (SourceLoadCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1801,7 +1801,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportVarsStep)(object)step;
+			return (ImportVarsStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1814,7 +1814,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep2)(object)step;
+			return (ChapterStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1827,7 +1827,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1840,7 +1840,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep)(object)step;
+			return (ChapterStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1853,7 +1853,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ClearStep)(object)step;
+			return (ClearStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1866,7 +1866,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ProgressTracker2)(object)step;
+			return (ProgressTracker2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1879,7 +1879,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayAction)(object)step;
+			return (DelayAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1894,7 +1894,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -1909,7 +1909,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1922,7 +1922,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ElementStep)(object)step;
+			return (ElementStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1935,7 +1935,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepExportVars)(object)step;
+			return (StoryStepExportVars)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1948,7 +1948,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SfxCommand)(object)step;
+			return (SfxCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1961,7 +1961,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionLoopStep)(object)step;
+			return (EmotionLoopStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1974,7 +1974,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (WaitCondition)(object)step;
+			return (WaitCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -1987,7 +1987,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScreenShakeStep)(object)step;
+			return (ScreenShakeStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2000,7 +2000,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2013,7 +2013,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2026,7 +2026,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2039,7 +2039,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2054,7 +2054,7 @@ public class ComponentWrapper
 		{
 			if (step.GetType() == typeof(AvatarSetupAction))
 			{
-				return (AvatarSetupAction)(object)step;
+				return (AvatarSetupAction)step;
 			}
 			return null;
 		}
@@ -2069,7 +2069,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CompletableStep)(object)step;
+			return (CompletableStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2082,7 +2082,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2095,7 +2095,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogueCommand)(object)step;
+			return (DialogueCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2108,7 +2108,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentMoveAction)(object)step;
+			return (EnvironmentMoveAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2121,7 +2121,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep2)(object)step;
+			return (AvatarOutfitStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2134,7 +2134,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSyncTask)(object)step;
+			return (AvatarSyncTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2147,7 +2147,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigTask)(object)step;
+			return (AvatarConfigTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2160,7 +2160,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarUnlockAction)(object)step;
+			return (AvatarUnlockAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2173,7 +2173,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2186,7 +2186,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChapterStep)(object)step;
+			return (ChapterStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2199,7 +2199,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerHideCommand)(object)step;
+			return (LayerHideCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2212,7 +2212,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LocalizedTextCommand)(object)step;
+			return (LocalizedTextCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2225,7 +2225,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2238,7 +2238,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarTargetStep)(object)step;
+			return (AvatarTargetStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2251,7 +2251,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StopMusicStep)(object)step;
+			return (StopMusicStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2264,7 +2264,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (BackendWaitAction)(object)step;
+			return (BackendWaitAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2277,7 +2277,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2290,7 +2290,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2303,7 +2303,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ItemUseAction2)(object)step;
+			return (ItemUseAction2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2316,7 +2316,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2329,7 +2329,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (UseAnimV2Step)(object)step;
+			return (UseAnimV2Step)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2342,7 +2342,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarOutfitStep)(object)step;
+			return (AvatarOutfitStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2355,7 +2355,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VideoV2Action)(object)step;
+			return (VideoV2Action)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2368,7 +2368,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2381,7 +2381,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SetPovStep)(object)step;
+			return (SetPovStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2394,7 +2394,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DummyStep)(object)step;
+			return (DummyStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2407,7 +2407,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (OneShotStep)(object)step;
+			return (OneShotStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2420,7 +2420,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChatStep)(object)step;
+			return (ChatStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2433,7 +2433,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (FadeOutAction)(object)step;
+			return (FadeOutAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2446,7 +2446,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SceneCommand)(object)step;
+			return (SceneCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2459,7 +2459,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (RestoreStep)(object)step;
+			return (RestoreStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2472,7 +2472,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2485,7 +2485,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EnvironmentMoveAction)(object)step;
+			return (EnvironmentMoveAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2498,7 +2498,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AchievementRequirement)(object)step;
+			return (AchievementRequirement)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2511,7 +2511,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (IndexedStep)(object)step;
+			return (IndexedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2524,7 +2524,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PopupCommand)(object)step;
+			return (PopupCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2537,7 +2537,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TranslationOperation)(object)step;
+			return (TranslationOperation)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2550,7 +2550,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (LayerShowCommand)(object)step;
+			return (LayerShowCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2563,7 +2563,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StepController)(object)step;
+			return (StepController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2576,7 +2576,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PhaseTrack)(object)step;
+			return (PhaseTrack)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2589,7 +2589,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceSequence)(object)step;
+			return (ChoiceSequence)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2602,7 +2602,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarSnapshotTask2)(object)step;
+			return (AvatarSnapshotTask2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2615,7 +2615,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (TimedStep)(object)step;
+			return (TimedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2628,7 +2628,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (EmotionIdStep)(object)step;
+			return (EmotionIdStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2641,7 +2641,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (MusicCue)(object)step;
+			return (MusicCue)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2654,7 +2654,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarConfigStep)(object)step;
+			return (AvatarConfigStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2667,7 +2667,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceStep)(object)step;
+			return (ChoiceStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2680,7 +2680,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PrepareVideoStep)(object)step;
+			return (PrepareVideoStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2693,7 +2693,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2706,7 +2706,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryChoiceDialog)(object)step;
+			return (StoryChoiceDialog)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2719,7 +2719,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStepChoice)(object)step;
+			return (StoryStepChoice)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2732,7 +2732,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep)(object)step;
+			return (StoryStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2745,7 +2745,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (CutsceneStep)(object)step;
+			return (CutsceneStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2758,7 +2758,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (VariableCondition)(object)step;
+			return (VariableCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2771,7 +2771,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (StoryStep2)(object)step;
+			return (StoryStep2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2784,7 +2784,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (NpcPropEnableAction)(object)step;
+			return (NpcPropEnableAction)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2797,7 +2797,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand)(object)step;
+			return (DelayCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2810,7 +2810,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ShowAdsTask)(object)step;
+			return (ShowAdsTask)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2823,7 +2823,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep)(object)step;
+			return (AvatarStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2836,7 +2836,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ScriptedStep)(object)step;
+			return (ScriptedStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2849,7 +2849,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DialogLine)(object)step;
+			return (DialogLine)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2862,7 +2862,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (WaitCondition)(object)step;
+			return (WaitCondition)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2875,7 +2875,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceController)(object)step;
+			return (ChoiceController)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2888,7 +2888,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (AvatarStep3)(object)step;
+			return (AvatarStep3)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2901,7 +2901,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ChoiceStep)(object)step;
+			return (ChoiceStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2914,7 +2914,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (PopupCommand)(object)step;
+			return (PopupCommand)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2927,7 +2927,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (ImportStep)(object)step;
+			return (ImportStep)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2940,7 +2940,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (DelayCommand2)(object)step;
+			return (DelayCommand2)step;
 		}
 		catch (System.Exception ex)
 		{
@@ -2961,7 +2961,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			return (SfxCommand)(object)step;
+			return (SfxCommand)step;
 		}
 		catch (System.Exception ex)
 		{
