@@ -75,8 +75,7 @@ public class ComponentWrapper
 	{
 		try
 		{
-			// Casting through object lets this compile however the target type relates to
-			// StoryStep3. The type is checked only at run time.
+			// The type is checked only at run time.
 			return (AvatarStep2)step;
 		}
 		catch (System.Exception ex)
