@@ -696,8 +696,8 @@ public partial class AssetsManager : MonoBehaviour
         }
 
         downloader = ProcessingStatus.Busy;
-        downloadFailedEvent = successEvent;
-        downloadSuccessEvent = failEvent;
+        downloadSuccessEvent = successEvent;
+        downloadFailedEvent = failEvent;
         AssetBundles.SceneLoadOperation.IsPaused = false;
         lastOperationReported = false;
         isStarted = _forceSkipCacheClean;

@@ -443,14 +443,14 @@ public partial class AssetsManager : MonoBehaviour {
                     // A stored event name, when set, replaces the default event. It is cleared
                     // before dispatch so it fires only once and a later run falls back to the
                     // default.
-                    if (null == manager.downloadFailedEvent)
+                    if (null == manager.downloadSuccessEvent)
                     {
                         EventDispatcher.Instance.Dispatch(onAssetsManagerDownloadSuccess, 0f);
                     }
                     else
                     {
-                        string eventName = manager.downloadFailedEvent;
-                        manager.downloadFailedEvent = null;
+                        string eventName = manager.downloadSuccessEvent;
+                        manager.downloadSuccessEvent = null;
                         EventDispatcher.Instance.Dispatch(eventName, 0f);
                     }
                     
@@ -526,14 +526,14 @@ public partial class AssetsManager : MonoBehaviour {
                     
                     // A stored event name replaces the default failure event. It is cleared before
                     // dispatch so it is used only once.
-                    if (null == manager.downloadSuccessEvent)
+                    if (null == manager.downloadFailedEvent)
                     {
                         EventDispatcher.Instance.Dispatch(onAssetsManagerDownloadFailed, 0f);
                     }
                     else
                     {
-                        string eventName = manager.downloadSuccessEvent;
-                        manager.downloadSuccessEvent = null;
+                        string eventName = manager.downloadFailedEvent;
+                        manager.downloadFailedEvent = null;
                         EventDispatcher.Instance.Dispatch(eventName, 0f);
                     }
                     

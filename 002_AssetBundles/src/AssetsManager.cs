@@ -19,8 +19,8 @@ public partial class AssetsManager : MonoBehaviour
     private bool resetRequested;
     public const string onAssetsManagerDownloadFailed = "OnAssetsManagerDownloadFailed";
     public const string onAssetsManagerDownloadSuccess = "OnAssetsManagerDownloadSuccess";
-    private string downloadSuccessEvent;
     private string downloadFailedEvent;
+    private string downloadSuccessEvent;
     private List<AvatarState> downloadQueue = new List<AvatarState>();
     private ResourceProducer loadTracker = new ResourceProducer();
     private List<string> persistentBundleNames = new List<string>();
