@@ -298,17 +298,17 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((components[i].sprite.name.Contains("OnValidatePendingProcessed") && !components[i].sprite.name.Contains("retry" + newExt)) || LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 				{
-					string text = components[i].sprite.name.Split('\uFF94', StringSplitOptions.None)[1];
-					text = LanguageManager.SharedInstance.LocalizeFileName(text);
-					text += "Video:";
-					text += newExt;
-					Sprite sprite = Resources.Load<Sprite>(text);
+					string imagePath = components[i].sprite.name.Split('\uFF94', StringSplitOptions.None)[1];
+					imagePath = LanguageManager.SharedInstance.LocalizeFileName(imagePath);
+					imagePath += "Video:";
+					imagePath += newExt;
+					Sprite sprite = Resources.Load<Sprite>(imagePath);
 					if (null == sprite && LanguageManager.SharedInstance.Localizable(components[i].sprite.name))
 					{
-						text = components[i].sprite.name.Split('W', StringSplitOptions.RemoveEmptyEntries)[0];
-						text += "There needs to be one active GooglePlayServicesManager script on a GameObject in your scene.";
-						text += newExt;
-						sprite = Resources.Load<Sprite>(text);
+						imagePath = components[i].sprite.name.Split('W', StringSplitOptions.RemoveEmptyEntries)[0];
+						imagePath += "There needs to be one active GooglePlayServicesManager script on a GameObject in your scene.";
+						imagePath += newExt;
+						sprite = Resources.Load<Sprite>(imagePath);
 					}
 					// Images without a replacement skip the resizing as well, so only newly
 					// assigned sprites change the rect.
@@ -321,21 +321,21 @@ public partial class HDTrigger : MonoBehaviour
 					{
 						components[i].SetNativeSize();
 					}
-					HDTriggerPostProcess component = components[i].gameObject.GetComponent<HDTriggerPostProcess>();
+					HDTriggerPostProcess postProcess = components[i].gameObject.GetComponent<HDTriggerPostProcess>();
 					// A width of 1406 or more always passes the inner check, so the height branch
 					// runs only for width below 1100 with height of at least 1743. For example,
 					// width 1200 with height 1800 is resized by width. Width 1000 with height 1800
 					// is resized by height.
-					if (null != component && (component.rectTransformHeight >= 1743f || component.rectTransformWidth >= 1406f))
+					if (null != postProcess && (postProcess.rectTransformHeight >= 1743f || postProcess.rectTransformWidth >= 1406f))
 					{
-						RectTransform component2 = components[i].gameObject.GetComponent<RectTransform>();
-						if (component.rectTransformWidth >= 1100f)
+						RectTransform rectTransform = components[i].gameObject.GetComponent<RectTransform>();
+						if (postProcess.rectTransformWidth >= 1100f)
 						{
-							LayoutHelper.RectSizeSetter(component2, DisplayQualityManager.ScaleByFactor309(component.rectTransformWidth));
+							LayoutHelper.RectSizeSetter(rectTransform, DisplayQualityManager.ScaleByFactor309(postProcess.rectTransformWidth));
 						}
 						else
 						{
-							LayoutHelper.RectHeightSetter(component2, DisplayQualityManager.ScaleByFactor309(component.rectTransformHeight));
+							LayoutHelper.RectHeightSetter(rectTransform, DisplayQualityManager.ScaleByFactor309(postProcess.rectTransformHeight));
 						}
 					}
 				}
@@ -350,19 +350,19 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((spriteState.pressedSprite.name.Contains("importanttitle") && !spriteState.pressedSprite.name.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 				{
-					string text2 = spriteState.pressedSprite.name.Split('\uFFFF', StringSplitOptions.RemoveEmptyEntries)[0];
-					text2 = LanguageManager.SharedInstance.LocalizeFileName(text2);
-					text2 += "fhva";
-					text2 += newExt;
-					Sprite sprite2 = Resources.Load<Sprite>(text2);
+					string togglePressedPath = spriteState.pressedSprite.name.Split('\uFFFF', StringSplitOptions.RemoveEmptyEntries)[0];
+					togglePressedPath = LanguageManager.SharedInstance.LocalizeFileName(togglePressedPath);
+					togglePressedPath += "fhva";
+					togglePressedPath += newExt;
+					Sprite sprite2 = Resources.Load<Sprite>(togglePressedPath);
 					if (null == sprite2 && LanguageManager.SharedInstance.Localizable(spriteState.pressedSprite.name))
 					{
 						// Index 1 requires the separator to occur in the name. Otherwise the
 						// indexing throws.
-						text2 = spriteState.pressedSprite.name.Split('\uFFB2', StringSplitOptions.None)[1];
-						text2 += "%";
-						text2 += newExt;
-						sprite2 = Resources.Load<Sprite>(text2);
+						togglePressedPath = spriteState.pressedSprite.name.Split('\uFFB2', StringSplitOptions.None)[1];
+						togglePressedPath += "%";
+						togglePressedPath += newExt;
+						sprite2 = Resources.Load<Sprite>(togglePressedPath);
 					}
 					if ((bool)sprite2)
 					{
@@ -375,17 +375,17 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((spriteState.highlightedSprite.name.Contains("retry") && !spriteState.highlightedSprite.name.Contains("OnCutsceneViewAssetBundleFolderInitializeSuccess" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 				{
-					string text3 = spriteState.highlightedSprite.name.Split('Y', StringSplitOptions.RemoveEmptyEntries)[0];
-					text3 = LanguageManager.SharedInstance.LocalizeFileName(text3);
-					text3 += "profilenametitleshort";
-					text3 += newExt;
-					Sprite sprite3 = Resources.Load<Sprite>(text3);
+					string toggleHighlightedPath = spriteState.highlightedSprite.name.Split('Y', StringSplitOptions.RemoveEmptyEntries)[0];
+					toggleHighlightedPath = LanguageManager.SharedInstance.LocalizeFileName(toggleHighlightedPath);
+					toggleHighlightedPath += "profilenametitleshort";
+					toggleHighlightedPath += newExt;
+					Sprite sprite3 = Resources.Load<Sprite>(toggleHighlightedPath);
 					if (null == sprite3 && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 					{
-						text3 = spriteState.highlightedSprite.name.Split('q', StringSplitOptions.None)[0];
-						text3 += "yes";
-						text3 += newExt;
-						sprite3 = Resources.Load<Sprite>(text3);
+						toggleHighlightedPath = spriteState.highlightedSprite.name.Split('q', StringSplitOptions.None)[0];
+						toggleHighlightedPath += "yes";
+						toggleHighlightedPath += newExt;
+						sprite3 = Resources.Load<Sprite>(toggleHighlightedPath);
 					}
 					if ((bool)sprite3)
 					{
@@ -407,17 +407,17 @@ public partial class HDTrigger : MonoBehaviour
 					continue;
 				}
 			}
-			string text4 = spriteState.disabledSprite.name.Split('\uFFC0', StringSplitOptions.None)[1];
-			text4 = LanguageManager.SharedInstance.LocalizeFileName(text4);
-			text4 += "lightmodebtn1";
-			text4 += newExt;
-			Sprite sprite4 = Resources.Load<Sprite>(text4);
+			string toggleDisabledPath = spriteState.disabledSprite.name.Split('\uFFC0', StringSplitOptions.None)[1];
+			toggleDisabledPath = LanguageManager.SharedInstance.LocalizeFileName(toggleDisabledPath);
+			toggleDisabledPath += "lightmodebtn1";
+			toggleDisabledPath += newExt;
+			Sprite sprite4 = Resources.Load<Sprite>(toggleDisabledPath);
 			if (null == sprite4 && LanguageManager.SharedInstance.Localizable(spriteState.disabledSprite.name))
 			{
-				text4 = spriteState.disabledSprite.name.Split('f', StringSplitOptions.None)[1];
-				text4 += "OnCutsceneViewAssetsDownloadFailed";
-				text4 += newExt;
-				sprite4 = Resources.Load<Sprite>(text4);
+				toggleDisabledPath = spriteState.disabledSprite.name.Split('f', StringSplitOptions.None)[1];
+				toggleDisabledPath += "OnCutsceneViewAssetsDownloadFailed";
+				toggleDisabledPath += newExt;
+				sprite4 = Resources.Load<Sprite>(toggleDisabledPath);
 			}
 			if ((bool)sprite4)
 			{
@@ -434,17 +434,17 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((spriteState2.pressedSprite.name.Contains("comcc2") && !spriteState2.pressedSprite.name.Contains("/" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 				{
-					string text5 = spriteState2.pressedSprite.name.Split('\uFFD0', StringSplitOptions.RemoveEmptyEntries)[0];
-					text5 = LanguageManager.SharedInstance.LocalizeFileName(text5);
-					text5 += "YYY";
-					text5 += newExt;
-					Sprite sprite5 = Resources.Load<Sprite>(text5);
+					string buttonPressedPath = spriteState2.pressedSprite.name.Split('\uFFD0', StringSplitOptions.RemoveEmptyEntries)[0];
+					buttonPressedPath = LanguageManager.SharedInstance.LocalizeFileName(buttonPressedPath);
+					buttonPressedPath += "YYY";
+					buttonPressedPath += newExt;
+					Sprite sprite5 = Resources.Load<Sprite>(buttonPressedPath);
 					if (null == sprite5 && LanguageManager.SharedInstance.Localizable(spriteState2.pressedSprite.name))
 					{
-						text5 = spriteState2.pressedSprite.name.Split('\uFFE8', StringSplitOptions.None)[0];
-						text5 += "rsl";
-						text5 += newExt;
-						sprite5 = Resources.Load<Sprite>(text5);
+						buttonPressedPath = spriteState2.pressedSprite.name.Split('\uFFE8', StringSplitOptions.None)[0];
+						buttonPressedPath += "rsl";
+						buttonPressedPath += newExt;
+						sprite5 = Resources.Load<Sprite>(buttonPressedPath);
 					}
 					if ((bool)sprite5)
 					{
@@ -457,17 +457,17 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((spriteState2.highlightedSprite.name.Contains(")") && !spriteState2.highlightedSprite.name.Contains("" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 				{
-					string text6 = spriteState2.highlightedSprite.name.Split('\uFFD9', StringSplitOptions.RemoveEmptyEntries)[0];
-					text6 = LanguageManager.SharedInstance.LocalizeFileName(text6);
-					text6 += "";
-					text6 += newExt;
-					Sprite sprite6 = Resources.Load<Sprite>(text6);
+					string buttonHighlightedPath = spriteState2.highlightedSprite.name.Split('\uFFD9', StringSplitOptions.RemoveEmptyEntries)[0];
+					buttonHighlightedPath = LanguageManager.SharedInstance.LocalizeFileName(buttonHighlightedPath);
+					buttonHighlightedPath += "";
+					buttonHighlightedPath += newExt;
+					Sprite sprite6 = Resources.Load<Sprite>(buttonHighlightedPath);
 					if (null == sprite6 && LanguageManager.SharedInstance.Localizable(spriteState2.highlightedSprite.name))
 					{
-						text6 = spriteState2.highlightedSprite.name.Split('\uFFD7', StringSplitOptions.None)[1];
-						text6 += "sparkles";
-						text6 += newExt;
-						sprite6 = Resources.Load<Sprite>(text6);
+						buttonHighlightedPath = spriteState2.highlightedSprite.name.Split('\uFFD7', StringSplitOptions.None)[1];
+						buttonHighlightedPath += "sparkles";
+						buttonHighlightedPath += newExt;
+						sprite6 = Resources.Load<Sprite>(buttonHighlightedPath);
 					}
 					if ((bool)sprite6)
 					{
@@ -489,17 +489,17 @@ public partial class HDTrigger : MonoBehaviour
 			}
 			// With RemoveEmptyEntries, index 1 needs at least two non-empty pieces around the
 			// separator.
-			string text7 = spriteState2.disabledSprite.name.Split('\uFFF8', StringSplitOptions.RemoveEmptyEntries)[1];
-			text7 = LanguageManager.SharedInstance.LocalizeFileName(text7);
-			text7 += "Opened from Gley Notification";
-			text7 += newExt;
-			Sprite sprite7 = Resources.Load<Sprite>(text7);
+			string buttonDisabledPath = spriteState2.disabledSprite.name.Split('\uFFF8', StringSplitOptions.RemoveEmptyEntries)[1];
+			buttonDisabledPath = LanguageManager.SharedInstance.LocalizeFileName(buttonDisabledPath);
+			buttonDisabledPath += "Opened from Gley Notification";
+			buttonDisabledPath += newExt;
+			Sprite sprite7 = Resources.Load<Sprite>(buttonDisabledPath);
 			if (null == sprite7 && LanguageManager.SharedInstance.Localizable(spriteState2.disabledSprite.name))
 			{
-				text7 = spriteState2.disabledSprite.name.Split('?', StringSplitOptions.None)[0];
-				text7 += "@";
-				text7 += newExt;
-				sprite7 = Resources.Load<Sprite>(text7);
+				buttonDisabledPath = spriteState2.disabledSprite.name.Split('?', StringSplitOptions.None)[0];
+				buttonDisabledPath += "@";
+				buttonDisabledPath += newExt;
+				sprite7 = Resources.Load<Sprite>(buttonDisabledPath);
 			}
 			if ((bool)sprite7)
 			{
@@ -516,19 +516,19 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				continue;
 			}
-			string text8 = componentsInChildren2[l].sprite.name.Split('j', StringSplitOptions.RemoveEmptyEntries)[0];
-			text8 = LanguageManager.SharedInstance.LocalizeFileName(text8);
-			text8 += "pmterror100";
-			text8 += newExt;
-			Sprite sprite8 = Resources.Load<Sprite>(text8);
+			string rendererPath = componentsInChildren2[l].sprite.name.Split('j', StringSplitOptions.RemoveEmptyEntries)[0];
+			rendererPath = LanguageManager.SharedInstance.LocalizeFileName(rendererPath);
+			rendererPath += "pmterror100";
+			rendererPath += newExt;
+			Sprite sprite8 = Resources.Load<Sprite>(rendererPath);
 			if (null == sprite8 && LanguageManager.SharedInstance.Localizable(componentsInChildren2[l].sprite.name))
 			{
 				// Index 1 needs two non-empty pieces after splitting, or the fallback lookup
 				// throws.
-				text8 = componentsInChildren2[l].sprite.name.Split('\uFFBA', StringSplitOptions.RemoveEmptyEntries)[1];
-				text8 += "ok";
-				text8 += newExt;
-				sprite8 = Resources.Load<Sprite>(text8);
+				rendererPath = componentsInChildren2[l].sprite.name.Split('\uFFBA', StringSplitOptions.RemoveEmptyEntries)[1];
+				rendererPath += "ok";
+				rendererPath += newExt;
+				sprite8 = Resources.Load<Sprite>(rendererPath);
 			}
 			if ((bool)sprite8)
 			{
