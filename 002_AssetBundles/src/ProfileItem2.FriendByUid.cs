@@ -269,16 +269,16 @@ public partial class ProfileItem2 : MonoBehaviour{
             DestroyImmediate(parent.GetChild(0).gameObject);
         }
         Vector2 viewportUpDownMargins = CalculateViewportUpDownMargins(mainScrollView);
-        List<int> list = Account.Current.GetMatchingIds(profile);
-        List<int> list2 = profile.GetWishCodeNumbers();
+        List<int> matchingIds = Account.Current.GetMatchingIds(profile);
+        List<int> wishedCardIds = profile.GetWishCodeNumbers();
 
-        if (list2.Count != 0) {
+        if (wishedCardIds.Count != 0) {
             titleWishedCards.SetActive(true);
             noWishedCards.SetActive(false);
             wishedCards.SetActive(true);
-            foreach (int num in list2) {
+            foreach (int wishedCardId in wishedCardIds) {
                 // Each listener captures its own card ID, so every item opens the card it shows.
-                int cardId = num;
+                int cardId = wishedCardId;
                 ContentCardItem contentCardItem = Instantiate(cardItem, parent).GetComponent<ContentCardItem>();
                 contentCardItem.SetContent(cardId, profile.IsLoaded, viewportUpDownMargins, false, false);
                 contentCardItem.onCardPressButton.onClick.AddListener(delegate () {
@@ -287,7 +287,7 @@ public partial class ProfileItem2 : MonoBehaviour{
                 if (profile.IsLoaded) {
                     // The trade frame appears only on loaded profiles whose Footer differs from
                     // the current session's, and only for cards in the matching list.
-                    if (!Account.Current.CurrentSession.Footer.Equals(profile.Footer) && list.Contains(cardId)) {
+                    if (!Account.Current.CurrentSession.Footer.Equals(profile.Footer) && matchingIds.Contains(cardId)) {
                         contentCardItem.tradingFrameAnimation.gameObject.SetActive(true);
                         contentCardItem.tradingFrameAnimation.framesSD = AssetsManager.Instance.profileDataAsset3.tradeMatchSprites.ToArray();
                     }
@@ -326,22 +326,22 @@ public partial class ProfileItem2 : MonoBehaviour{
 	public void OnBackendRequestSendGiftCardSuccess (){
         CommonUserInterface.Instance.HideConnectingAnimation();
 		LobbyUserInterface.Instance.ShowLetterDisappearAnimation("");
-		int num = 2;
+		int sendResult = 2;
 		// The session is marked dirty, so the next profile request sends the updated snapshot.
 		Account.Current.CurrentSession.IsDirty = true;
 		if (Account.Current.ServerConfig["frsendhres"] != null) {
-			num = Account.Current.ServerConfig["frsendhres"].AsInt;
+			sendResult = Account.Current.ServerConfig["frsendhres"].AsInt;
 		}
-		int num2 = -1;
+		int sendResultOverride = -1;
 		if (Account.Current.ServerConfig["frsendhres2"] != null) {
-			num2 = Account.Current.ServerConfig["frsendhres2"].AsInt;
+			sendResultOverride = Account.Current.ServerConfig["frsendhres2"].AsInt;
 		}
 		// Any frsendhres2 value of 0 or more takes priority. It shows that result key and reopens
 		// the card options, with no badge grants.
-		if (num2 >= 0) {
-			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num2), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0f);
-		} else if (num < 10) {
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
+		if (sendResultOverride >= 0) {
+			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResultOverride), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0f);
+		} else if (sendResult < 10) {
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResult), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f, 28);
             BadgeProgressTracker.Instance.GrantSocialBadge(2);
             BadgeProgressTracker.Instance.GrantFinalBadgeIfReady();
             BadgeProgressTracker.Instance.FlagIfLockedMismatch();
@@ -350,7 +350,7 @@ public partial class ProfileItem2 : MonoBehaviour{
             selectedProfile = null;
             friendOptionsAnchor = null;
         } else {
-            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0f);
+            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResult), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ReopenCardOptions, ReopenCardOptions, ViewId.popupEnergyHint, 0f);
         }
 
         OnNeedToUpdateCollectedCardsSection();
