@@ -83,8 +83,8 @@ public class ApplicationFocusManager : MonoBehaviour
 
 	private void OnApplicationFocus(bool pIsFocus)
 	{
-		float num = Time.realtimeSinceStartup - mlPauseTimeLast;
-		if (pIsFocus && mlIsActive && num > 15f && !AssetsManager.Instance.IsBusy() && !App42Manager.Instance.IsBusy() && !CommonUserInterface.Instance.ConnectionAnimationEnabled())
+		float secondsSincePause = Time.realtimeSinceStartup - mlPauseTimeLast;
+		if (pIsFocus && mlIsActive && secondsSincePause > 15f && !AssetsManager.Instance.IsBusy() && !App42Manager.Instance.IsBusy() && !CommonUserInterface.Instance.ConnectionAnimationEnabled())
 		{
 			StartCoroutine(ForceBasicSyncParallel());
 		}
@@ -110,28 +110,28 @@ public class ApplicationFocusManager : MonoBehaviour
 	private void OnApplicationFocusBasicSyncSuccess()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		int num = Account.Current.GetNetBalance(CurrencyType.hardCurrency);
-		int num2 = Account.Current.GetNetBalance(CurrencyType.energy);
+		int diamondBalance = Account.Current.GetNetBalance(CurrencyType.hardCurrency);
+		int energyBalance = Account.Current.GetNetBalance(CurrencyType.energy);
 		if (!CommonUserInterface.Instance.AnyGenericPopupIsActive())
 		{
-			if (num <= 0 && num2 <= 0)
+			if (diamondBalance <= 0 && energyBalance <= 0)
 			{
 				return;
 			}
-			if (num > 0 && num2 > 0)
+			if (diamondBalance > 0 && energyBalance > 0)
 			{
-				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(num, num2);
+				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowDiamondsAndEnergy(diamondBalance, energyBalance);
 			}
-			else if (num > 0)
+			else if (diamondBalance > 0)
 			{
-				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(num);
+				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowDiamonds(diamondBalance);
 			}
-			else if (num2 > 0)
+			else if (energyBalance > 0)
 			{
-				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(num2);
+				CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("youreceived"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), OnApplicationFocusNeedToUpdateCurrencyDelayed, OnApplicationFocusNeedToUpdateCurrencyDelayed, ViewId.popupPurchaseSuccess, 0f).ShowEnergy(energyBalance);
 			}
 		}
-		else if (num > 0 || num2 > 0)
+		else if (diamondBalance > 0 || energyBalance > 0)
 		{
 			EventDispatcher.Instance.Dispatch("OnApplicationFocusNeedToUpdateCurrency", 0f);
 		}
