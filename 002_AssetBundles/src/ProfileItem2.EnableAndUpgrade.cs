@@ -242,18 +242,18 @@ public partial class ProfileItem2 : MonoBehaviour
     
     private void HideOtherTopMatchItems(Transform exceptItem)
     {
-        foreach (Transform transform2 in topMatchOngoingItemsParent.transform)
+        foreach (Transform ongoingEntry in topMatchOngoingItemsParent.transform)
         {
-            if (transform2 != exceptItem)
+            if (ongoingEntry != exceptItem)
             {
-                transform2.GetComponent<ContentTopMatchItem>().UpdateHideState();
+                ongoingEntry.GetComponent<ContentTopMatchItem>().UpdateHideState();
             }
         }
-        foreach (Transform transform3 in topMatchItemsParent.transform)
+        foreach (Transform topMatchEntry in topMatchItemsParent.transform)
         {
-            if (transform3 != exceptItem)
+            if (topMatchEntry != exceptItem)
             {
-                transform3.GetComponent<ContentTopMatchItem>().UpdateHideState();
+                topMatchEntry.GetComponent<ContentTopMatchItem>().UpdateHideState();
             }
         }
     }
@@ -300,8 +300,8 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         try
         {
-            int num = int.Parse(AppUtilities.ExtractDigits(anthologyKey));
-            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetString("anthology" + num, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
+            int anthologyIndex = int.Parse(AppUtilities.ExtractDigits(anthologyKey));
+            string stringToReturn = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("randomprofclickanth").Replace("XXX", "<i>" + AssetQueries.GetString("anthology" + anthologyIndex, "anthologiestitle", LanguageManager.SharedInstance.GetSelectedLanguage()) + "</i>");
             CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("energyhinttitle"),
                 stringToReturn, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint);
         } catch (Exception ex) {
@@ -311,14 +311,14 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void ResetTopMatchIndexOrder(Transform parent)
     {
-        int num = 0;
+        int visibleIndex = 0;
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform child = parent.GetChild(i);
             if (child.gameObject.activeSelf)
             {
-                child.GetComponent<ContentTopMatchItem>().ResetIndexOrder(num);
-                num++;
+                child.GetComponent<ContentTopMatchItem>().ResetIndexOrder(visibleIndex);
+                visibleIndex++;
             }
         }
     }
@@ -329,17 +329,17 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             achievementId = achievementId.Replace("achiev", "");
         }
-        int num = 0;
+        int anthologyIndex = 0;
         try
         {
-            num = int.Parse(achievementId.Substring(0, achievementId.IndexOf("id")).Replace("a", ""));
+            anthologyIndex = int.Parse(achievementId.Substring(0, achievementId.IndexOf("id")).Replace("a", ""));
         }
         catch (Exception ex)
         {
-            num = 0;
+            anthologyIndex = 0;
             AppUtilities.LogExceptionWithPrefix(ex);
         }
-        return num;
+        return anthologyIndex;
     }
 
     private IEnumerator BuildProfileRoutine()
@@ -356,16 +356,16 @@ public partial class ProfileItem2 : MonoBehaviour
         avatarScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
         wishedCardScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
         contentFriendsPage.friendsScrollView.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Clamped;
-        List<string> list = new List<string>();
+        List<string> backButtonKeys = new List<string>();
         foreach (string item in backButtonHolder)
         {
-            list.Add(item);
+            backButtonKeys.Add(item);
         }
-        foreach (string text in list)
+        foreach (string backButtonKey in backButtonKeys)
         {
-            if (text.Contains("Empty___"))
+            if (backButtonKey.Contains("Empty___"))
             {
-                backButtonHolder.Remove(text);
+                backButtonHolder.Remove(backButtonKey);
             }
         }
         if (backButtonHolder.Count > 0)
@@ -391,13 +391,13 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void RefreshAnthologyAchievementsHeader()
     {
-        string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
+        string headerText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("mypachievtitle");
         int count = profileData.GetValidCardIds().Count;
-        text = text.Replace("XXX", count.ToString() ?? "");
-        int count2 = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), true).Count;
-        text = text.Replace("YYY", count2.ToString() ?? "");
-        contentAnthologyAchievementsHeaderStatus.SetText(text, true);
-        contentAnthologyAchievementsHeaderStatus.text = text;
+        headerText = headerText.Replace("XXX", count.ToString() ?? "");
+        int achievementCount = AssetQueries.GetAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), true).Count;
+        headerText = headerText.Replace("YYY", achievementCount.ToString() ?? "");
+        contentAnthologyAchievementsHeaderStatus.SetText(headerText, true);
+        contentAnthologyAchievementsHeaderStatus.text = headerText;
         StartCoroutine(BlinkHeaderStatus(contentAnthologyAchievementsHeaderStatus.transform));
     }
 
