@@ -96,9 +96,9 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 		onDemandResourcesCheckpointIndex = index;
 	}
 	
-	public void StoreCheckpointIndex(int v)
+	public void StoreCheckpointIndex(int checkpointIndex)
 	{
-		onDemandResourcesCheckpointIndex = v;
+		onDemandResourcesCheckpointIndex = checkpointIndex;
 	}
 	
 	public int PauseVideoIfPlaying()
@@ -288,34 +288,34 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
 		}
 	}
 	
-	public static void SetLayersSystemVersion(int v)
+	public static void SetLayersSystemVersion(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
-	public static void SetLayerSystemLevel(int v)
+	public static void SetLayerSystemLevel(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
-	public static void SetLayerSystemRevision(int v)
+	public static void SetLayerSystemRevision(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
-	public static void AssignLayersSystemVersion(int v)
+	public static void AssignLayersSystemVersion(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
-	public static void OverrideLayerSystemVersion(int v)
+	public static void OverrideLayerSystemVersion(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
-	public static void ForceLayersSystemVersion(int v)
+	public static void ForceLayersSystemVersion(int version)
 	{
-		layersSystemVersion = v;
+		layersSystemVersion = version;
 	}
 	
 	public void PlayParticles()
