@@ -24,15 +24,15 @@ public class AnimationCanvasGroupAlphaClone : MonoBehaviour {
 			targetGroup.alpha = source.alpha;
 		}
 		else if (sourceListAverage != null && 0 < sourceListAverage.Count && null != targetGroup) {
-			float num = 0f;
+			float alphaSum = 0f;
 			for (int i = 0; i < sourceListAverage.Count; i++) {
 				if (null != sourceListAverage[i]) {
-					num += sourceListAverage[i].alpha;
+					alphaSum += sourceListAverage[i].alpha;
 				}
 			}
 			// Null entries add nothing but still count in the divisor: alphas 1, 0.5 and null give
 			// 1.5 / 3 = 0.5.
-			targetGroup.alpha = num / (float)sourceListAverage.Count;
+			targetGroup.alpha = alphaSum / (float)sourceListAverage.Count;
 		}
 	}
 }
