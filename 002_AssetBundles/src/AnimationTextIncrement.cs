@@ -185,11 +185,11 @@ public class AnimationTextIncrement : MonoBehaviour
         if (animationTime <= 0f)
         {
             // Addition is unchecked by default, so passing int.MaxValue wraps to a negative value.
-            int curAm = Convert.ToInt32(_currentAmount) + amount;
+            int newAmount = Convert.ToInt32(_currentAmount) + amount;
 
-            _currentAmount = curAm.ToString();
+            _currentAmount = newAmount.ToString();
 
-            _amountText.SetText(prefix + (showSign && curAm > 0 ? "+" : "") + _currentAmount + suffix);
+            _amountText.SetText(prefix + (showSign && newAmount > 0 ? "+" : "") + _currentAmount + suffix);
         }
         else
         {
