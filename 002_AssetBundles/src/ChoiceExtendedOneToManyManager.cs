@@ -407,8 +407,8 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     }
                 }
             }
-            catch (Exception ex2) {
-                AppUtilities.LogExceptionWithPrefix(ex2);
+            catch (Exception ex) {
+                AppUtilities.LogExceptionWithPrefix(ex);
             }
 
             var npcObject = Instantiate(AssetsManager.Instance.nonPlayerCharacterPrefab);
@@ -530,13 +530,13 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                                     statInfo.SetActive(false);
                                 }
                             }
-                            catch (Exception ex3) {
-                                AppUtilities.LogExceptionWithPrefix(ex3);
+                            catch (Exception ex) {
+                                AppUtilities.LogExceptionWithPrefix(ex);
                             }
                         }
                     }
-                    catch (Exception ex4) {
-                        AppUtilities.LogExceptionWithPrefix(ex4);
+                    catch (Exception ex) {
+                        AppUtilities.LogExceptionWithPrefix(ex);
                     }
                 }
                 else if (choiceType == 1) {
@@ -637,8 +637,8 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     LayoutHelper.MoveAnchoredPosition(currencyPivotRect, 0, extraPanelHeight);
                 }
             }
-            catch (Exception ex5) {
-                AppUtilities.LogExceptionWithPrefix(ex5);
+            catch (Exception ex) {
+                AppUtilities.LogExceptionWithPrefix(ex);
             }
         }
         else if (version >= 2 && choiceButtons.Count == 1) {
@@ -661,8 +661,8 @@ public class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     LayoutHelper.MoveAnchoredPosition(currencyPivotRect, 0, extraPanelHeight);
                 }
             }
-            catch (Exception ex6) {
-                AppUtilities.LogExceptionWithPrefix(ex6);
+            catch (Exception ex) {
+                AppUtilities.LogExceptionWithPrefix(ex);
             }
         }
     }
