@@ -458,31 +458,31 @@ public class FocusItem : MonoBehaviour
                         textIcons[i].fontSize = 24;
                     }
                     
-                    string ckey = currentAnth.inkStatVariables[i];
+                    string statVariable = currentAnth.inkStatVariables[i];
 
-                    string myOut;
-                    int myNum = 0;
+                    string statText;
+                    int statValue = 0;
                     if (currentMax != null)
                     {
-                        myOut = currentMax.Data.FindEventValue(ref ckey);
+                        statText = currentMax.Data.FindEventValue(ref statVariable);
                        
                     }
                     else
                     {
-                        myOut = last.Data.FindEventValue(ref ckey);
+                        statText = last.Data.FindEventValue(ref statVariable);
                     }
                         
                     // A missing variable counts as 0. A value that fails int.Parse is logged and
                     // also leaves 0.
-                    if (myOut == null)
+                    if (statText == null)
                     {
-                        myNum = 0;
+                        statValue = 0;
                     }
                     else
                     {
                         try
                         {
-                            myNum = int.Parse(myOut);
+                            statValue = int.Parse(statText);
                         }
                         catch (Exception error)
                         {
@@ -496,7 +496,7 @@ public class FocusItem : MonoBehaviour
                         // The index i is cast to StatKind, so the stat order must match that enum.
                         if (last.State.AreSlotsEqualSetNotUnset())
                         {
-                            myNum += last.Data.GetStat((StatKind)i);
+                            statValue += last.Data.GetStat((StatKind)i);
                         }
                     }
                     catch (Exception e)
@@ -505,9 +505,9 @@ public class FocusItem : MonoBehaviour
 
                     }
 
-                    total += myNum;
-                    textIcons[i].text = myNum.ToString();
-                    textIcons[i].SetText(myNum.ToString(), true);
+                    total += statValue;
+                    textIcons[i].text = statValue.ToString();
+                    textIcons[i].SetText(statValue.ToString(), true);
 
                 }
 
@@ -830,13 +830,13 @@ public class FocusItem : MonoBehaviour
                 }
                 else
                 {
-                    AssetAnthology result = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
+                    AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
 
                     bool isVolume = false;
 
                     // An anthology with a single story is treated as a volume, which drops the
                     // season part of the label.
-                    if (result != null && result.header.maxStories == 1)
+                    if (anthology != null && anthology.header.maxStories == 1)
                     {
                         isVolume = true;
                     }
@@ -867,7 +867,7 @@ public class FocusItem : MonoBehaviour
 
                 AssetStoryHeader storyHeader = AssetQueries.GetStoryHeader(currentStoryIndex);
 
-                AssetAnthology result = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
+                AssetAnthology anthology = AssetQueries.GetAnthologyByIndex(currentAnthologyIndex);
 
                 // A custom episode-and-season string on the story header takes precedence over the
                 // computed label.
@@ -880,7 +880,7 @@ public class FocusItem : MonoBehaviour
                 {
                     bool isVolume = false;
 
-                    if (result != null && result.header.maxStories == 1)
+                    if (anthology != null && anthology.header.maxStories == 1)
                     {
                         isVolume = true;
                     }
@@ -900,44 +900,44 @@ public class FocusItem : MonoBehaviour
                 }
 
 
-                string tmp = "";
+                string descriptionString = "";
 
                 // The very first episode shows the anthology description. Any other episode shows
                 // its own chapter description.
                 if (currentChapterIndex == 0 && currentSeasonIndex == 0)
                 {
-                    tmp = AssetQueries.GetString("anthology" + currentAnthologyIndex, "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
+                    descriptionString = AssetQueries.GetString("anthology" + currentAnthologyIndex, "anthologiesdesc", LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
                 else
                 {
-                    tmp = AssetQueries.GetString("story" + currentStoryIndex + "chapter" + currentChapterIndex, "chaptersdesc" + currentAnthologyIndex, LanguageManager.SharedInstance.GetSelectedLanguage());
+                    descriptionString = AssetQueries.GetString("story" + currentStoryIndex + "chapter" + currentChapterIndex, "chaptersdesc" + currentAnthologyIndex, LanguageManager.SharedInstance.GetSelectedLanguage());
                 }
 
                 // A lookup that returns null or ends in "_not_found" leaves the previous
                 // description in place.
-                if (tmp != null && !tmp.EndsWith("_not_found"))
+                if (descriptionString != null && !descriptionString.EndsWith("_not_found"))
                 {
-                    description.text = tmp;
-                    description.SetText(tmp, true);
+                    description.text = descriptionString;
+                    description.SetText(descriptionString, true);
                 }
 
                 // Genres----------------
-                if (result != null && null != genresObject)
+                if (anthology != null && null != genresObject)
                 {
-                    AnthologyDescriptor gDesc = JsonRecordLoader.FindEntryByIdF(result.header.index);
+                    AnthologyDescriptor anthologyDescriptor = JsonRecordLoader.FindEntryByIdF(anthology.header.index);
                     
-                    if (gDesc != null)
+                    if (anthologyDescriptor != null)
                     {
-                        string cprt = "";
-                        if (gDesc.AgeRating.Length > 0)
+                        string ageRating = "";
+                        if (anthologyDescriptor.AgeRating.Length > 0)
                         {
-                            cprt = gDesc.AgeRating;
+                            ageRating = anthologyDescriptor.AgeRating;
                         }
 
                         List<string> genresNames = new List<string>();
-                        genresNames.Add(gDesc.PrimaryFilter.ToString());
-                        genresNames.Add(gDesc.SecondaryFilter.ToString());
-                        genresNames.Add(gDesc.TertiaryFilter.ToString());
+                        genresNames.Add(anthologyDescriptor.PrimaryFilter.ToString());
+                        genresNames.Add(anthologyDescriptor.SecondaryFilter.ToString());
+                        genresNames.Add(anthologyDescriptor.TertiaryFilter.ToString());
 
                         // Remove drops one match per call, so three calls clear up to three
                         // filterNone entries. At most two genres are then kept.
@@ -964,9 +964,9 @@ public class FocusItem : MonoBehaviour
                             }
                         }
 
-                        if (cprt.Length > 0)
+                        if (ageRating.Length > 0)
                         {
-                            genreString = genreString + " • " + cprt;
+                            genreString = genreString + " • " + ageRating;
                         }
 
                         genresText.text = genreString;
