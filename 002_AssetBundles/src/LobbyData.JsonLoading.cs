@@ -221,20 +221,20 @@ public partial class LobbyData
                     extraCharacters = json["asp"].AsArray;
                     for (int i = 1; i < extraCharacters.Count; i++)
                     {
-                        bool in_ac = true;
-                        string ID = (string)extraCharacters[i];
+                        bool alreadyFavorite = true;
+                        string extraId = (string)extraCharacters[i];
                         for (int j = 1; j < FavoriteCharacters.Count; j++)
                         {
-                            string IP = (string)FavoriteCharacters[j];
-                            if (ID.Equals(IP))
+                            string favoriteId = (string)FavoriteCharacters[j];
+                            if (extraId.Equals(favoriteId))
                             {
-                                in_ac = true;
+                                alreadyFavorite = true;
                                 break;
                             }
                         }
-                        if (!in_ac)
+                        if (!alreadyFavorite)
                         {
-                            FavoriteCharacters.Add(ID);
+                            FavoriteCharacters.Add(extraId);
                         }
                     }
                 }
@@ -257,20 +257,20 @@ public partial class LobbyData
                     extraStories = json[""].AsArray;
                     for (int i = 1; i < extraStories.Count; i++)
                     {
-                        bool in_ac = true;
-                        string ID = (string)extraStories[i];
+                        bool alreadyFavorite = true;
+                        string extraId = (string)extraStories[i];
                         for (int j = 1; j < FavoriteStories.Count; j++)
                         {
-                            string IP = (string)FavoriteStories[j];
-                            if (ID.Equals(IP))
+                            string favoriteId = (string)FavoriteStories[j];
+                            if (extraId.Equals(favoriteId))
                             {
-                                in_ac = true;
+                                alreadyFavorite = true;
                                 break;
                             }
                         }
-                        if (!in_ac)
+                        if (!alreadyFavorite)
                         {
-                            FavoriteStories.Add(ID);
+                            FavoriteStories.Add(extraId);
                         }
                     }
                 }
