@@ -586,19 +586,19 @@ public partial class ProfileItem2 : MonoBehaviour
                     int reversedCounter = pData.GetFavoriteStories().Count - 1 - j;
                     Sprite thumbSprite = AssetsManager.Instance.profileDataLocalizedAsset.FindSpriteByKey(pData.GetFavoriteStories()[reversedCounter]);
                     child.GetComponent<ContentFavoriteItem>().imageThumb.sprite = thumbSprite;
-                    Button b = child.GetComponent<Button>();
+                    Button favoriteButton = child.GetComponent<Button>();
                     // Children are reused across refreshes, so old listeners are removed before
                     // the new one is added.
-                    b.onClick.RemoveAllListeners();
+                    favoriteButton.onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
                     {
-                        b.onClick.AddListener(FadeInStoriesPage);
+                        favoriteButton.onClick.AddListener(FadeInStoriesPage);
                     }
                     else
                     {
                         // Avoid closure by declaring a copy within scope
                         Sprite saveThumbSprite = thumbSprite;
-                        b.onClick.AddListener(() => ShowAnthologyClickPopup(saveThumbSprite.name));
+                        favoriteButton.onClick.AddListener(() => ShowAnthologyClickPopup(saveThumbSprite.name));
                     }
                 }
             }
