@@ -34,19 +34,19 @@ public class StatTable
 		int i = 0;
 		while (i < ( this.rows ) .Count)
 		{
-			SimpleJSON.JSONObject jSONObject = this.rows[i].AsObject;
-			if (((string)jSONObject["it"]).Equals(resource.ToString()))
+			SimpleJSON.JSONObject row = this.rows[i].AsObject;
+			if (((string)row["it"]).Equals(resource.ToString()))
 			{
-				float num = 0f;
+				float rowBonus = 0f;
 				if (!extended)
 				{
-					num = (float)jSONObject["dc"];
+					rowBonus = (float)row["dc"];
 				}
 				else
 				{
-					num = (float)jSONObject["dcx"];
+					rowBonus = (float)row["dcx"];
 				}
-				result += num;
+				result += rowBonus;
 			}
 			i++;
 		}
