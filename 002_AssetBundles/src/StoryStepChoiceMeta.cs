@@ -292,9 +292,9 @@ public class StoryStepChoiceMeta : StoryStep3
 					}
 				}
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				AppUtilities.LogExceptionWithPrefix(ex2);
+				AppUtilities.LogExceptionWithPrefix(ex);
 				stats.Add(0);
 			}
 		}
@@ -499,23 +499,23 @@ public class StoryStepChoiceMeta : StoryStep3
 			{
 				return;
 			}
-			List<int> list = new List<int>();
+			List<int> removalIndices = new List<int>();
 			for (int i = 0; i < entries.Count; i++)
 			{
 				if (!entries[i].Contains(chmtPrefix + "+"))
 				{
 					continue;
 				}
-				string text = entries[i];
-				text = text.Replace(chmtPrefix + "+", string.Empty);
-				list.Add(int.Parse(text));
+				string indexText = entries[i];
+				indexText = indexText.Replace(chmtPrefix + "+", string.Empty);
+				removalIndices.Add(int.Parse(indexText));
 			}
 			// Indices are removed one at a time in listed order, each against the already
 			// shortened lists. Removing 1 then 3 from five items drops the original items 1 and 4.
 			// Layer, cached-pack, flag and hint lists are not touched.
-			while (list.Count > 0)
+			while (removalIndices.Count > 0)
 			{
-				int index = list[0];
+				int index = removalIndices[0];
 				if (index >= 0)
 				{
 					if (index < assets.Count)
@@ -563,7 +563,7 @@ public class StoryStepChoiceMeta : StoryStep3
 						ambientSounds.RemoveAt(index);
 					}
 				}
-				list.RemoveAt(0);
+				removalIndices.RemoveAt(0);
 			}
 		}
 		catch (System.Exception ex)
