@@ -145,15 +145,15 @@ public partial class SceneStoryManager: MonoBehaviour
 
     private bool ShouldShowReplay()
     {
-        int RandomNumber = 1;
+        int sparklesPreference = 1;
         // The value stays 1 unless the "sparkles" preference exists. The method returns true when
         // the value differs from 1 or when the default-enabled check passes.
         if( UnityEngine.PlayerPrefs.HasKey( "sparkles" ) ) {
-            RandomNumber = UnityEngine.PlayerPrefs.GetInt( "sparkles" );
+            sparklesPreference = UnityEngine.PlayerPrefs.GetInt( "sparkles" );
         }else {
-            RandomNumber = 1;
+            sparklesPreference = 1;
         }
-        return ( RandomNumber != 1 || DisplayQualityManager.IsEnabledByDefaultF() );
+        return ( sparklesPreference != 1 || DisplayQualityManager.IsEnabledByDefaultF() );
     }
 
     private bool HasLanguageSupport( int chapterIndex, int revision, Language storyLanguage )
