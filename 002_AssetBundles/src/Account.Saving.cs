@@ -75,8 +75,8 @@ public partial class Account
 		}
 		if (!this.HasNoNotGenuineCopies())
 		{
-			int num = 0;
-			JSONArray jsonarray = new JSONArray();
+			int offloadedComponentCount = 0;
+			JSONArray anthologyStatesJson = new JSONArray();
 			for (int i = 0; i < this.AnthologyStates.Count; i++)
 			{
 				// In a partial export, avatar data moves from the anthology state into the save of
@@ -97,17 +97,17 @@ public partial class Account
 						// Only saves with status 0 add to the logged count.
 						if (saveState.State.GetSyncLevelA() == 0)
 						{
-							num += saveState.Extra.Labels.Count;
+							offloadedComponentCount += saveState.Extra.Labels.Count;
 						}
 					}
 				}
-				jsonarray.Add(this.AnthologyStates[i].ToJson(fullExport));
+				anthologyStatesJson.Add(this.AnthologyStates[i].ToJson(fullExport));
 			}
-			result["ans"] = jsonarray;
+			result["ans"] = anthologyStatesJson;
 			if (!fullExport)
 			{
 				AppUtilities.DiscardNoticeB("NEWSAVE: Using new save system.");
-				AppUtilities.DiscardNoticeB("NEWSAVE: Account.ToJSONObject(), anthologies offloaded total components a->s:" + num.ToString());
+				AppUtilities.DiscardNoticeB("NEWSAVE: Account.ToJSONObject(), anthologies offloaded total components a->s:" + offloadedComponentCount.ToString());
 			}
 		}
 		result["uid"] = this.Email;
@@ -118,54 +118,54 @@ public partial class Account
 			// the keys that follow are still written.
 			try
 			{
-				JSONObject jsonobject = new JSONObject();
-				JSONArray jsonarray2 = new JSONArray();
+				JSONObject activeAlertsJson = new JSONObject();
+				JSONArray pendingAlertsJson = new JSONArray();
 				for (int j = 0; j < this.PendingAlerts.Count; j++)
 				{
-					JSONObject @object = new JSONObject();
-					@object.Add("per", this.PendingAlerts[j].RetryCount);
-					@object.Add("nam", this.PendingAlerts[j].FirstPart);
-					@object.Add("lck", this.PendingAlerts[j].ErrorCount);
-					@object.Add("spr", this.PendingAlerts[j].SecondPart);
-					jsonarray2.Add(@object);
+					JSONObject alertJson = new JSONObject();
+					alertJson.Add("per", this.PendingAlerts[j].RetryCount);
+					alertJson.Add("nam", this.PendingAlerts[j].FirstPart);
+					alertJson.Add("lck", this.PendingAlerts[j].ErrorCount);
+					alertJson.Add("spr", this.PendingAlerts[j].SecondPart);
+					pendingAlertsJson.Add(alertJson);
 				}
-				jsonobject.Add("tm", jsonarray2);
-				JSONArray jsonarray3 = new JSONArray();
+				activeAlertsJson.Add("tm", pendingAlertsJson);
+				JSONArray readAlertsJson = new JSONArray();
 				for (int k = 0; k < this.ReadAlerts.Count; k++)
 				{
-					JSONObject object2 = new JSONObject();
-					object2.Add("per", this.ReadAlerts[k].RetryCount);
-					object2.Add("nam", this.ReadAlerts[k].FirstPart);
-					object2.Add("lck", this.ReadAlerts[k].ErrorCount);
-					object2.Add("spr", this.ReadAlerts[k].SecondPart);
-					jsonarray3.Add(object2);
+					JSONObject alertJson = new JSONObject();
+					alertJson.Add("per", this.ReadAlerts[k].RetryCount);
+					alertJson.Add("nam", this.ReadAlerts[k].FirstPart);
+					alertJson.Add("lck", this.ReadAlerts[k].ErrorCount);
+					alertJson.Add("spr", this.ReadAlerts[k].SecondPart);
+					readAlertsJson.Add(alertJson);
 				}
-				jsonobject.Add("tmo", jsonarray3);
-				result["tmd"] = jsonobject;
-				JSONObject jsonobject2 = new JSONObject();
-				JSONArray jsonarray4 = new JSONArray();
+				activeAlertsJson.Add("tmo", readAlertsJson);
+				result["tmd"] = activeAlertsJson;
+				JSONObject closedAlertsJson = new JSONObject();
+				JSONArray dismissedAlertsJson = new JSONArray();
 				for (int l = 0; l < this.DismissedAlerts.Count; l++)
 				{
-					JSONObject object3 = new JSONObject();
-					object3.Add("per", this.DismissedAlerts[l].RetryCount);
-					object3.Add("nam", this.DismissedAlerts[l].FirstPart);
-					object3.Add("lck", this.DismissedAlerts[l].ErrorCount);
-					object3.Add("spr", this.DismissedAlerts[l].SecondPart);
-					jsonarray4.Add(object3);
+					JSONObject alertJson = new JSONObject();
+					alertJson.Add("per", this.DismissedAlerts[l].RetryCount);
+					alertJson.Add("nam", this.DismissedAlerts[l].FirstPart);
+					alertJson.Add("lck", this.DismissedAlerts[l].ErrorCount);
+					alertJson.Add("spr", this.DismissedAlerts[l].SecondPart);
+					dismissedAlertsJson.Add(alertJson);
 				}
-				jsonobject2.Add("tmp", jsonarray4);
-				JSONArray jsonarray5 = new JSONArray();
+				closedAlertsJson.Add("tmp", dismissedAlertsJson);
+				JSONArray expiredAlertsJson = new JSONArray();
 				for (int m = 0; m < this.ExpiredAlerts.Count; m++)
 				{
-					JSONObject object4 = new JSONObject();
-					object4.Add("per", this.ExpiredAlerts[m].RetryCount);
-					object4.Add("nam", this.ExpiredAlerts[m].FirstPart);
-					object4.Add("lck", this.ExpiredAlerts[m].ErrorCount);
-					object4.Add("spr", this.ExpiredAlerts[m].SecondPart);
-					jsonarray5.Add(object4);
+					JSONObject alertJson = new JSONObject();
+					alertJson.Add("per", this.ExpiredAlerts[m].RetryCount);
+					alertJson.Add("nam", this.ExpiredAlerts[m].FirstPart);
+					alertJson.Add("lck", this.ExpiredAlerts[m].ErrorCount);
+					alertJson.Add("spr", this.ExpiredAlerts[m].SecondPart);
+					expiredAlertsJson.Add(alertJson);
 				}
-				jsonobject2.Add("tmop", jsonarray5);
-				result["tmdp"] = jsonobject2;
+				closedAlertsJson.Add("tmop", expiredAlertsJson);
+				result["tmdp"] = closedAlertsJson;
 			}
 			catch (Exception ex)
 			{
@@ -179,66 +179,66 @@ public partial class Account
 		result["actant"] = this.ActiveAnthologySlot.ToString();
 		if (this.ActiveShareList.Count > 0)
 		{
-			JSONArray jsonarray6 = new JSONArray();
+			JSONArray shareListJson = new JSONArray();
 			for (int n = 0; n < this.ActiveShareList.Count; n++)
 			{
-				jsonarray6.Add(this.ActiveShareList[n].ToString());
+				shareListJson.Add(this.ActiveShareList[n].ToString());
 			}
-			result["actshl"] = jsonarray6;
+			result["actshl"] = shareListJson;
 		}
 		if (this.ActiveShareListV2.Count > 0)
 		{
-			JSONArray jsonarray7 = new JSONArray();
-			for (int num2 = 0; num2 < this.ActiveShareListV2.Count; num2++)
+			JSONArray shareListV2Json = new JSONArray();
+			for (int shareIndex = 0; shareIndex < this.ActiveShareListV2.Count; shareIndex++)
 			{
-				jsonarray7.Add(this.ActiveShareListV2[num2].ToString());
+				shareListV2Json.Add(this.ActiveShareListV2[shareIndex].ToString());
 			}
-			result["actshlv2"] = jsonarray7;
+			result["actshlv2"] = shareListV2Json;
 		}
 		if (this.PendingIds.Count > 0)
 		{
-			JSONArray jsonarray8 = new JSONArray();
-			for (int num3 = 0; num3 < this.PendingIds.Count; num3++)
+			JSONArray pendingIdsJson = new JSONArray();
+			for (int pendingIndex = 0; pendingIndex < this.PendingIds.Count; pendingIndex++)
 			{
-				jsonarray8.Add(this.PendingIds[num3].ToString());
+				pendingIdsJson.Add(this.PendingIds[pendingIndex].ToString());
 			}
-			result["sraogv2"] = jsonarray8;
+			result["sraogv2"] = pendingIdsJson;
 		}
 		if (this.FavoriteIds.Count > 0)
 		{
-			JSONArray jsonarray9 = new JSONArray();
-			for (int num4 = 0; num4 < this.FavoriteIds.Count; num4++)
+			JSONArray favoriteIdsJson = new JSONArray();
+			for (int favoriteIndex = 0; favoriteIndex < this.FavoriteIds.Count; favoriteIndex++)
 			{
-				jsonarray9.Add(this.FavoriteIds[num4].ToString());
+				favoriteIdsJson.Add(this.FavoriteIds[favoriteIndex].ToString());
 			}
-			result["fah"] = jsonarray9;
+			result["fah"] = favoriteIdsJson;
 		}
 		if (this.FlaggedEntries.Count > 0)
 		{
-			JSONArray jsonarray10 = new JSONArray();
-			for (int num5 = 0; num5 < this.FlaggedEntries.Count; num5++)
+			JSONArray flaggedEntriesJson = new JSONArray();
+			for (int flaggedIndex = 0; flaggedIndex < this.FlaggedEntries.Count; flaggedIndex++)
 			{
-				jsonarray10.Add(this.FlaggedEntries[num5].ToString());
+				flaggedEntriesJson.Add(this.FlaggedEntries[flaggedIndex].ToString());
 			}
-			result["flehv2"] = jsonarray10;
+			result["flehv2"] = flaggedEntriesJson;
 		}
 		if (this.FavoriteShareIds.Count > 0)
 		{
-			JSONArray jsonarray11 = new JSONArray();
-			for (int num6 = 0; num6 < this.FavoriteShareIds.Count; num6++)
+			JSONArray favoriteShareIdsJson = new JSONArray();
+			for (int favoriteShareIndex = 0; favoriteShareIndex < this.FavoriteShareIds.Count; favoriteShareIndex++)
 			{
-				jsonarray11.Add(this.FavoriteShareIds[num6]);
+				favoriteShareIdsJson.Add(this.FavoriteShareIds[favoriteShareIndex]);
 			}
-			result["fsharv2"] = jsonarray11;
+			result["fsharv2"] = favoriteShareIdsJson;
 		}
 		if (this.Messages.Count > 0)
 		{
-			JSONArray jsonarray12 = new JSONArray();
-			for (int num7 = 0; num7 < this.Messages.Count; num7++)
+			JSONArray messagesJson = new JSONArray();
+			for (int messageIndex = 0; messageIndex < this.Messages.Count; messageIndex++)
 			{
-				jsonarray12.Add(this.Messages[num7].ToString());
+				messagesJson.Add(this.Messages[messageIndex].ToString());
 			}
-			result["usyncs"] = jsonarray12;
+			result["usyncs"] = messagesJson;
 		}
 		if (this.Nickname.Length > 0)
 		{
@@ -264,22 +264,22 @@ public partial class Account
 		{
 			result["tdgcds"] = this.TradeGiftCodes;
 		}
-		for (int num8 = 0; num8 < this.slotRecords.Length; num8++)
+		for (int slotIndex = 0; slotIndex < this.slotRecords.Length; slotIndex++)
 		{
-			JSONArray jsonarray13 = new JSONArray();
-			for (int num9 = 0; num9 < this.slotRecords[num8].Count; num9++)
+			JSONArray slotJson = new JSONArray();
+			for (int recordIndex = 0; recordIndex < this.slotRecords[slotIndex].Count; recordIndex++)
 			{
-				jsonarray13.Add(this.slotRecords[num8][num9].ExportFullState(fullExport));
+				slotJson.Add(this.slotRecords[slotIndex][recordIndex].ExportFullState(fullExport));
 			}
 			// Slot 0 is always written, even when empty. Other slots get "sto" plus their index
 			// only when they have entries.
-			if (num8 == 0)
+			if (slotIndex == 0)
 			{
-				result["sto"] = jsonarray13;
+				result["sto"] = slotJson;
 			}
-			else if (jsonarray13.Count > 0)
+			else if (slotJson.Count > 0)
 			{
-				result["sto" + num8.ToString()] = jsonarray13;
+				result["sto" + slotIndex.ToString()] = slotJson;
 			}
 		}
 		// Dates are stored as tick counts in strings.
@@ -318,7 +318,7 @@ public partial class Account
 	public List<int> GetPlayableAnthologyIds()
 	{
 		List<int> list = this.FindFinishedAnthologyIds();
-		List<int> list2 = new List<int>();
+		List<int> playableIds = new List<int>();
 		try
 		{
 			for (int i = 0; i < AssetsManager.Instance.anthologyAssets.Count; i++)
@@ -337,9 +337,9 @@ public partial class Account
 								{
 									break;
 								}
-								if (!list2.Contains(AssetsManager.Instance.anthologyAssets[i].header.index))
+								if (!playableIds.Contains(AssetsManager.Instance.anthologyAssets[i].header.index))
 								{
-									list2.Add(AssetsManager.GetInstance().anthologyAssets[i].header.index);
+									playableIds.Add(AssetsManager.GetInstance().anthologyAssets[i].header.index);
 								}
 								flag = false;
 								break;
@@ -357,7 +357,7 @@ public partial class Account
 		{
 			AppUtilities.LogExceptionWithPrefix(ex);
 		}
-		return list2;
+		return playableIds;
 	}
 
 	public void SetSoundMuted(bool muted)
@@ -481,17 +481,17 @@ public partial class Account
 		{
 			return false;
 		}
-		int num = 0;
+		int listedCount = 0;
 		// Duplicates in FavoriteIds are counted. A story can be replayed while its count is below
 		// ItemCount, so an ItemCount of 0 or less always returns false.
 		for (int i = 0; i < this.FavoriteIds.Count; i++)
 		{
 			if (this.FavoriteIds[i] == storyId)
 			{
-				num++;
+				listedCount++;
 			}
 		}
-		return num < anthology.ItemCount;
+		return listedCount < anthology.ItemCount;
 	}
 
 	public void ImportAccountData(JSONArray data)
@@ -548,15 +548,15 @@ public partial class Account
 	public void RefreshAnthologyQueues(List<AssetAnthology> anthologies)
 	{
 		// Starts at 1, so an empty or all-zero list still passes a maximum of 1.
-		int num = 1;
+		int highestIndex = 1;
 		for (int i = 0; i < anthologies.Count; i++)
 		{
-			if (anthologies[i].header.index > num)
+			if (anthologies[i].header.index > highestIndex)
 			{
-				num = anthologies[i].header.index;
+				highestIndex = anthologies[i].header.index;
 			}
 		}
-		JsonRecordLoader.PropagateFourthSelection(this.PendingIds, this.GetCompletedAnthologyIds(anthologies), num);
+		JsonRecordLoader.PropagateFourthSelection(this.PendingIds, this.GetCompletedAnthologyIds(anthologies), highestIndex);
 		// Scores are adjusted by view hits before the ranked list is fetched below.
 		for (int j = 0; j < this.AnthologyStates.Count; j++)
 		{
@@ -619,7 +619,7 @@ public partial class Account
 						{
 							if (!saveState.State.AreBothSlotsUnset())
 							{
-								bool flag = false;
+								bool storyAtEnd = false;
 								try
 								{
 									if (anthologyState2 != null && anthologyState2.ReadProgress(-1) < anthologies[n].header.availableStories.Count)
@@ -635,7 +635,7 @@ public partial class Account
 											// no chapters also counts.
 											if ((null != assetStoryHeader && saveState2.State.Progress[0] == saveState2.State.Progress[1] && saveState2.State.Progress[0] >= assetStoryHeader.availableChaptersCount - 1) || assetStoryHeader.availableChaptersCount == 0)
 											{
-												flag = true;
+												storyAtEnd = true;
 											}
 										}
 									}
@@ -645,9 +645,9 @@ public partial class Account
 									AppUtilities.DiscardNoticeJ("Account.SRAInitialize(), exception:" + ex.ToString());
 								}
 								// Released anthologies stay out of pendingStories only when their
-								// current story is at its end. If the check above throws, the flag
+								// current story is at its end. If the check above throws, storyAtEnd
 								// stays false and the anthology is kept pending.
-								if (!flag)
+								if (!storyAtEnd)
 								{
 									this.pendingStories.Add(listOfDecodedSchedules[m].AnthologyIndex);
 								}
@@ -683,39 +683,39 @@ public partial class Account
 				}
 			}
 		}
-		for (int num2 = 0; num2 < this.pendingStories.Count; num2++)
+		for (int pass = 0; pass < this.pendingStories.Count; pass++)
 		{
-			int num3 = -1;
-			int num4 = -1;
-			for (int num5 = 0; num5 < this.pendingStories.Count; num5++)
+			int highestLimit = -1;
+			int bestAnthologyId = -1;
+			for (int candidateIndex = 0; candidateIndex < this.pendingStories.Count; candidateIndex++)
 			{
-				SaveSlotData anthologyState3 = this.FindAnthologyState(this.pendingStories[num5]);
-				if (anthologyState3 != null && anthologyState3.PlaceholderLimit > num3 && !this.neverFinishedAnthologies.Contains(this.pendingStories[num5]))
+				SaveSlotData candidateState = this.FindAnthologyState(this.pendingStories[candidateIndex]);
+				if (candidateState != null && candidateState.PlaceholderLimit > highestLimit && !this.neverFinishedAnthologies.Contains(this.pendingStories[candidateIndex]))
 				{
-					num3 = anthologyState3.PlaceholderLimit;
-					num4 = this.pendingStories[num5];
+					highestLimit = candidateState.PlaceholderLimit;
+					bestAnthologyId = this.pendingStories[candidateIndex];
 				}
-				if (num4 > -1 && !this.neverFinishedAnthologies.Contains(num4))
+				if (bestAnthologyId > -1 && !this.neverFinishedAnthologies.Contains(bestAnthologyId))
 				{
-					this.neverFinishedAnthologies.Add(num4);
+					this.neverFinishedAnthologies.Add(bestAnthologyId);
 				}
 			}
 		}
-		for (int num6 = 0; num6 < this.LinkedIds.Count; num6++)
+		for (int pass = 0; pass < this.LinkedIds.Count; pass++)
 		{
-			int num7 = -1;
-			int num8 = -1;
-			for (int num9 = 0; num9 < this.LinkedIds.Count; num9++)
+			int highestLimit = -1;
+			int bestAnthologyId = -1;
+			for (int candidateIndex = 0; candidateIndex < this.LinkedIds.Count; candidateIndex++)
 			{
-				SaveSlotData anthologyState4 = this.FindAnthologyState(this.LinkedIds[num9]);
-				if (anthologyState4 != null && anthologyState4.PlaceholderLimit > num7 && !this.UnlockedIds.Contains(this.LinkedIds[num9]))
+				SaveSlotData candidateState = this.FindAnthologyState(this.LinkedIds[candidateIndex]);
+				if (candidateState != null && candidateState.PlaceholderLimit > highestLimit && !this.UnlockedIds.Contains(this.LinkedIds[candidateIndex]))
 				{
-					num7 = anthologyState4.PlaceholderLimit;
-					num8 = this.LinkedIds[num9];
+					highestLimit = candidateState.PlaceholderLimit;
+					bestAnthologyId = this.LinkedIds[candidateIndex];
 				}
-				if (num8 > -1 && !this.UnlockedIds.Contains(num8))
+				if (bestAnthologyId > -1 && !this.UnlockedIds.Contains(bestAnthologyId))
 				{
-					this.UnlockedIds.Add(num8);
+					this.UnlockedIds.Add(bestAnthologyId);
 				}
 			}
 		}
