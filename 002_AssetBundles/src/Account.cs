@@ -130,27 +130,27 @@ public partial class Account
 	/// </summary>
 	public int ResolveEntryOrder (string firstKey, string secondKey)
 	{
-		int slot1 = -1;
-		int slot2 = -1;
+		int firstRetryCount = -1;
+		int secondRetryCount = -1;
 		try {
 			for (int i = 0; i < DismissedAlerts.Count; i ++) {
-				if (slot1 < 0 && DismissedAlerts [i].SecondPart.Equals (firstKey)) {
-					slot1 = DismissedAlerts [i].RetryCount;
+				if (firstRetryCount < 0 && DismissedAlerts [i].SecondPart.Equals (firstKey)) {
+					firstRetryCount = DismissedAlerts [i].RetryCount;
 				}
-				if (slot2 < 0 && DismissedAlerts [i].SecondPart.Equals (secondKey)) {
-					slot2 = DismissedAlerts [i].RetryCount;
+				if (secondRetryCount < 0 && DismissedAlerts [i].SecondPart.Equals (secondKey)) {
+					secondRetryCount = DismissedAlerts [i].RetryCount;
 				}
 			}
 			for (int i = 0; i < ExpiredAlerts.Count; i ++) {
-				if (slot1 < 0 && ExpiredAlerts [i].SecondPart.Equals (firstKey)) {
-					slot1 = ExpiredAlerts [i].RetryCount;
+				if (firstRetryCount < 0 && ExpiredAlerts [i].SecondPart.Equals (firstKey)) {
+					firstRetryCount = ExpiredAlerts [i].RetryCount;
 				}
-				if (slot2 < 0 && ExpiredAlerts [i].SecondPart.Equals (secondKey)) {
-					slot2 = ExpiredAlerts [i].RetryCount;
+				if (secondRetryCount < 0 && ExpiredAlerts [i].SecondPart.Equals (secondKey)) {
+					secondRetryCount = ExpiredAlerts [i].RetryCount;
 				}
 			}
-			if (slot1 >= slot2) {
-				return slot1;
+			if (firstRetryCount >= secondRetryCount) {
+				return firstRetryCount;
 			}
 			return -1;
 		}
