@@ -21,16 +21,16 @@ public class AnimationCanvasGroupAlphaSignalLight : MonoBehaviour
 	private IEnumerator BlinkRoutine()
 	{
 		int i = 0;
-		// With the defaults, num = |3 - 2| / 3 ≈ 0.33 s for each on and each off, so three blinks
+		// With the defaults, phaseSeconds = |3 - 2| / 3 ≈ 0.33 s for each on and each off, so three blinks
 		// take about 2 s.
-		float num = Mathf.Abs(timeUpdateInterval - lightTimelifeAtEnd) / (float)signals;
+		float phaseSeconds = Mathf.Abs(timeUpdateInterval - lightTimelifeAtEnd) / (float)signals;
 		yield return new WaitForSeconds(timeOffsetAtStart);
 		while (i < signals)
 		{
 			canvasGroup.alpha = 1f;
-			yield return new WaitForSeconds(num);
+			yield return new WaitForSeconds(phaseSeconds);
 			canvasGroup.alpha = 0f;
-			yield return new WaitForSeconds(num);
+			yield return new WaitForSeconds(phaseSeconds);
 			i = i + 1;
 		}
 		i = 0;
