@@ -157,25 +157,25 @@ public class AnimationTextType : MonoBehaviour
 	{
 		string[] array = null;
 		char c = ' ';
-		bool flag = false;
+		bool hasTags = false;
 		// Spaces inside rich-text tags become a placeholder, so the split on spaces never cuts a
 		// tag apart. The placeholder is turned back into a space below.
 		if (source.Contains("<") && source.Contains(">"))
 		{
-			flag = true;
-			bool flag2 = false;
+			hasTags = true;
+			bool insideTag = false;
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			for (int i = 0; i < source.Length; i++)
 			{
 				if (source[i] == '<')
 				{
-					flag2 = true;
+					insideTag = true;
 				}
 				else if (source[i] == '>')
 				{
-					flag2 = false;
+					insideTag = false;
 				}
-				if (flag2 && source[i] == ' ')
+				if (insideTag && source[i] == ' ')
 				{
 					stringBuilder.Append("≡");
 				}
@@ -196,7 +196,7 @@ public class AnimationTextType : MonoBehaviour
 			// full reveal ends with an extra space. An empty source splits into one empty word and
 			// yields " ".
 			array[j] += " ";
-			if (flag && array[j].Contains("≡"))
+			if (hasTags && array[j].Contains("≡"))
 			{
 				array[j] = array[j].Replace("≡", " ");
 			}
