@@ -168,8 +168,8 @@ public class BadgeProgressTracker {
                     // Rounding up can reach 100 before the set is complete (199 of 200 gives 99.5,
                     // rounded to 100), so an unfinished badge is held at 99 and 100 only marks a
                     // grant.
-                    double proggectProcentual = ((double)completedEpisodesCount / (double)badgeAnthologyIds.Length * 100);
-                    badgeProgress[8] = (int)Mathf.Ceil((float)proggectProcentual);
+                    double progressPercent = ((double)completedEpisodesCount / (double)badgeAnthologyIds.Length * 100);
+                    badgeProgress[8] = (int)Mathf.Ceil((float)progressPercent);
                     if (badgeProgress[8] >= 100) {
                         badgeProgress[8] = 99;
                     }
@@ -238,8 +238,8 @@ public class BadgeProgressTracker {
                     GrantSocialBadge(5);
                     badgeProgress[5] = 100;
                 } else {
-                    double proggectProcentual = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
-                    badgeProgress[5] = (int)Mathf.Ceil((float)proggectProcentual);
+                    double progressPercent = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
+                    badgeProgress[5] = (int)Mathf.Ceil((float)progressPercent);
                     if (badgeProgress[5] >= 100) {
                         badgeProgress[5] = 99;
                     }
@@ -260,8 +260,8 @@ public class BadgeProgressTracker {
                     GrantSocialBadge(6);
                     badgeProgress[6] = 100;
                 } else {
-                    double proggectProcentual = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
-                    badgeProgress[6] = (int)Mathf.Ceil((float)proggectProcentual);
+                    double progressPercent = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
+                    badgeProgress[6] = (int)Mathf.Ceil((float)progressPercent);
                     if (badgeProgress[6] >= 100) {
                         badgeProgress[6] = 99;
                     }
@@ -282,8 +282,8 @@ public class BadgeProgressTracker {
                     GrantSocialBadge(7);
                     badgeProgress[7] = 100;
                 } else {
-                    double proggectProcentual = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
-                    badgeProgress[7] = (int)Mathf.Ceil((float)proggectProcentual);
+                    double progressPercent = ((double)completedEpisodesCount / (double)anthologyCounters.Length * 100);
+                    badgeProgress[7] = (int)Mathf.Ceil((float)progressPercent);
                     if (badgeProgress[7] >= 100) {
                         badgeProgress[7] = 99;
                     }
@@ -346,13 +346,13 @@ public class BadgeProgressTracker {
     }
     void UpdateProfileCollectionBadge() {
         try {
-            int isbactfnd = Account.Current.CurrentSession.CountOwnedCards(badgeAnthologyIds);
-            int isbactt = AssetQueries.CountAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), badgeAnthologyIds);
+            int ownedCardCount = Account.Current.CurrentSession.CountOwnedCards(badgeAnthologyIds);
+            int achievementCount = AssetQueries.CountAchievements(AssetsManager.Instance.profileDataAsset.LoadAvailableAchievementNames(), badgeAnthologyIds);
             // Progress is worked out before the grant check. A grant then overwrites it with 100,
             // and anything else is held below 100.
-            double proggectProcentual = ((double)isbactfnd / (double)isbactt * 100);
-            badgeProgress[3] = (int)Mathf.Ceil((float)proggectProcentual);
-            if (isbactfnd >= isbactt) {
+            double progressPercent = ((double)ownedCardCount / (double)achievementCount * 100);
+            badgeProgress[3] = (int)Mathf.Ceil((float)progressPercent);
+            if (ownedCardCount >= achievementCount) {
                 GrantSocialBadge(3);
                 badgeProgress[3] = 100;
             } else if (badgeProgress[3] >= 100) {
@@ -391,8 +391,8 @@ public class BadgeProgressTracker {
             GrantSocialBadge(4);
             badgeProgress[4] = 100;
         } else {
-            double proggectProcentual = ((double)reachedEpisodesCount / (double)badgeAnthologyIds.Length * 100);
-            badgeProgress[4] = (int)Mathf.Ceil((float)proggectProcentual);
+            double progressPercent = ((double)reachedEpisodesCount / (double)badgeAnthologyIds.Length * 100);
+            badgeProgress[4] = (int)Mathf.Ceil((float)progressPercent);
             if (badgeProgress[4] >= 100) {
                 badgeProgress[4] = 99;
             }
