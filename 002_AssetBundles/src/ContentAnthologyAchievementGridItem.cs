@@ -325,13 +325,13 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour
         float y = parentUpperBootomRange.y;
 
         float posY = base.transform.position.y;
-        float num = posY - objHeight;
-        float num2 = posY + objHeight;
+        float lowerEdge = posY - objHeight;
+        float upperEdge = posY + objHeight;
 
-        bool flag = num < x;
-        bool flag2 = num2 > y;
+        bool belowUpperBound = lowerEdge < x;
+        bool aboveLowerBound = upperEdge > y;
 
-        return flag && flag2;
+        return belowUpperBound && aboveLowerBound;
     }
 
     /// <summary>
