@@ -46,7 +46,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 				// Premium-cost choices come first, then every other choice in source order.
 				// Example: premiumCosts [0,5,0] and statCosts [0,0,3] give the order 1, 0, 2.
 				if (choiceIndices.Count == 0) {
-					for (int flag = 0; flag < 2; flag++) {
+					for (int pass = 0; pass < 2; pass++) {
 						for (int i = 0; i < dialogState.Choices.Count; i++) {
 							int included = 0;
 							if (dialogState.Presenter != null) {
@@ -59,7 +59,7 @@ public partial class DialogNarratorManager : MonoBehaviour {
 
 							// && binds tighter than ||, so pass 0 takes only premium choices and
 							// pass 1 takes stat and standard ones.
-							if (flag == 0 && included == 1 || flag != 0 && included != 1) {
+							if (pass == 0 && included == 1 || pass != 0 && included != 1) {
 								choiceIndices.Add(i);
 							}
 						}
