@@ -32,9 +32,9 @@ public partial class LobbyData
 				Bio = Encoding.UTF8.GetString(Convert.FromBase64String((string)json[""]));
 			}
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			AppUtilities.LogExceptionPrefixNo(ex2);
+			AppUtilities.LogExceptionPrefixNo(ex);
 		}
 		try
 		{
@@ -43,9 +43,9 @@ public partial class LobbyData
 				DecodedSetting = Encoding.UTF8.GetString(Convert.FromBase64String((string)json["envlsav"]));
 			}
 		}
-		catch (Exception ex3)
+		catch (Exception ex)
 		{
-			AppUtilities.LogExceptionViaInternal(ex3);
+			AppUtilities.LogExceptionViaInternal(ex);
 		}
 		Level = json[" "].AsInt;
 		BaseLevel = json[" US$"].AsInt;
@@ -70,11 +70,11 @@ public partial class LobbyData
 				Gift.ParseBlock32(giftJson);
 			}
 		}
-		catch (Exception ex4)
+		catch (Exception ex)
 		{
 			// Cleared so a partly parsed gift is never kept.
 			Gift = null;
-			AppUtilities.LogExceptionViaInternal(ex4);
+			AppUtilities.LogExceptionViaInternal(ex);
 		}
 		try
 		{
@@ -83,11 +83,11 @@ public partial class LobbyData
 				Message = AppUtilities.DecodeBase64Text((string)json["pid"]);
 			}
 		}
-		catch (Exception ex5)
+		catch (Exception ex)
 		{
 			// A failed decode leaves a fixed fallback text rather than the previous message.
 			Message = "ok";
-			AppUtilities.LogExceptionPrefixNo(ex5);
+			AppUtilities.LogExceptionPrefixNo(ex);
 		}
 		// Reset first so a missing key leaves an empty list instead of the previous profile's
 		// list.
@@ -104,27 +104,27 @@ public partial class LobbyData
 					jSONArray = json[""].AsArray;
 					for (int i = 0; i < jSONArray.Count; i++)
 					{
-						bool flag = false;
+						bool alreadyListed = false;
 						string name = (string)jSONArray[i];
 						for (int j = 0; j < FavoriteCharacters.Count; j++)
 						{
 							string existing = (string)FavoriteCharacters[j];
 							if (name.Equals(existing))
 							{
-								flag = true;
+								alreadyListed = true;
 								break;
 							}
 						}
-						if (!flag)
+						if (!alreadyListed)
 						{
 							FavoriteCharacters.Add(name);
 						}
 					}
 				}
 			}
-			catch (Exception ex6)
+			catch (Exception ex)
 			{
-				AppUtilities.LogExceptionPrefixNo(ex6);
+				AppUtilities.LogExceptionPrefixNo(ex);
 			}
 		}
 		FavoriteStories = new JSONArray();
@@ -139,27 +139,27 @@ public partial class LobbyData
 					jSONArray2 = json["Warning. Import variable not found in ink file:"].AsArray;
 					for (int k = 0; k < jSONArray2.Count; k++)
 					{
-						bool flag2 = true;
+						bool isNewStory = true;
 						string story = (string)jSONArray2[k];
 						for (int l = 0; l < FavoriteStories.Count; l++)
 						{
 							string existingStory = (string)FavoriteStories[l];
 							if (story.Equals(existingStory))
 							{
-								flag2 = false;
+								isNewStory = false;
 								break;
 							}
 						}
-						if (flag2)
+						if (isNewStory)
 						{
 							FavoriteStories.Add(story);
 						}
 					}
 				}
 			}
-			catch (Exception ex7)
+			catch (Exception ex)
 			{
-				AppUtilities.LogExceptionViaInternal(ex7);
+				AppUtilities.LogExceptionViaInternal(ex);
 			}
 		}
 		if (json["+"] != null)
@@ -177,34 +177,34 @@ public partial class LobbyData
 	/// </summary>
 	private void SplitCutsIntoChunks(JSONObject json)
 	{
-		int num = 200;
-		JSONArray jSONArray = new JSONArray();
-		JSONArray jSONArray2 = new JSONArray();
+		int chunkSize = 200;
+		JSONArray chunk = new JSONArray();
+		JSONArray laterChunks = new JSONArray();
 		for (int i = 0; i < ChunkSource.Count; i++)
 		{
-			if (jSONArray.Count == num)
+			if (chunk.Count == chunkSize)
 			{
 				if (json["cut"] == null)
 				{
-					json.Add("cut", jSONArray);
+					json.Add("cut", chunk);
 				}
 				else
 				{
-					jSONArray2.Add(jSONArray);
+					laterChunks.Add(chunk);
 				}
-				jSONArray = new JSONArray();
+				chunk = new JSONArray();
 			}
-			jSONArray.Add(ChunkSource[i]);
+			chunk.Add(ChunkSource[i]);
 		}
 		if (json["cut"] == null)
 		{
-			json.Add("cut", jSONArray);
+			json.Add("cut", chunk);
 		}
-		else if (jSONArray.Count > 0)
+		else if (chunk.Count > 0)
 		{
-			jSONArray2.Add(jSONArray);
+			laterChunks.Add(chunk);
 		}
-		json.Add("cuta", jSONArray2);
+		json.Add("cuta", laterChunks);
 	}
 
 	/// <summary>
@@ -222,32 +222,32 @@ public partial class LobbyData
 		MatchedIds = new List<int>();
 		try
 		{
-			List<string> list = null;
-			List<string> list2 = null;
+			List<string> shorterList = null;
+			List<string> longerList = null;
 			if (GetFavoriteStories().Count > other.GetFavoriteStories().Count)
 			{
-				list = other.GetFavoriteStories();
-				list2 = GetFavoriteStories();
+				shorterList = other.GetFavoriteStories();
+				longerList = GetFavoriteStories();
 			}
 			else
 			{
-				list = GetFavoriteStories();
-				list2 = other.GetFavoriteStories();
+				shorterList = GetFavoriteStories();
+				longerList = other.GetFavoriteStories();
 			}
-			if (list.Count > 0)
+			if (shorterList.Count > 0)
 			{
-				float num = 0f;
-				for (int i = 0; i < list2.Count; i++)
+				float sharedCount = 0f;
+				for (int i = 0; i < longerList.Count; i++)
 				{
-					if (list.Contains(list2[i]))
+					if (shorterList.Contains(longerList[i]))
 					{
-						num += 1f;
+						sharedCount += 1f;
 						// int.Parse throws on text that is not numeric once the prefix is
 						// stripped, and the catch below then leaves Compatibility at 0.
-						MatchedIds.Add(int.Parse(list2[i].Replace("userpublicprofileanthology", "")));
+						MatchedIds.Add(int.Parse(longerList[i].Replace("userpublicprofileanthology", "")));
 					}
 				}
-				Compatibility = (int)(num / (float)list.Count * 100f);
+				Compatibility = (int)(sharedCount / (float)shorterList.Count * 100f);
 			}
 			else
 			{
@@ -382,10 +382,10 @@ public partial class LobbyData
 		JSONArray jSONArray = new JSONArray();
 		for (int i = 0; i < FavoriteIds.Count; i++)
 		{
-			int num = FavoriteIds[i].AsInt;
-			if (num != favoriteId)
+			int storedId = FavoriteIds[i].AsInt;
+			if (storedId != favoriteId)
 			{
-				jSONArray.Add(num);
+				jSONArray.Add(storedId);
 			}
 		}
 		// Replaced wholesale and marked dirty even when no id matched.
@@ -404,7 +404,7 @@ public partial class LobbyData
 	/// </summary>
 	public int CountOwnedCards(int[] ownedIds)
 	{
-		int num = 0;
+		int ownedCount = 0;
 		try
 		{
 			for (int i = 0; i < CardIds.Count; i++)
@@ -413,30 +413,30 @@ public partial class LobbyData
 				// Throws when "id" is absent, and the catch then returns the count reached so far.
 				text = text.Substring(0, text.IndexOf("id"));
 				text = text.Replace("a", "");
-				int num2 = int.Parse(text);
-				bool flag = false;
+				int cardId = int.Parse(text);
+				bool isOwned = false;
 				if (ownedIds != null)
 				{
 					for (int j = 0; j < ownedIds.Length; j++)
 					{
-						if (ownedIds[j] == num2)
+						if (ownedIds[j] == cardId)
 						{
-							flag = true;
+							isOwned = true;
 							break;
 						}
 					}
 				}
-				if (flag && null != AssetQueries.GetAnthologyByIndex(num2))
+				if (isOwned && null != AssetQueries.GetAnthologyByIndex(cardId))
 				{
-					num++;
+					ownedCount++;
 				}
 			}
-			return num;
+			return ownedCount;
 		}
 		catch (Exception ex)
 		{
 			AppUtilities.LogExceptionWithPrefix(ex);
-			return num;
+			return ownedCount;
 		}
 	}
 
