@@ -24,7 +24,7 @@ public class LobbyTopMatchManager : MonoBehaviour
 	{
 	}
 
-	public void UpdatePlayerPrefsWithTopMatchData(List<TextPair> ddPopularDecksArri_1, List<string> characters)
+	public void UpdatePlayerPrefsWithTopMatchData(List<TextPair> popularDecks, List<string> characters)
 	{
 		// Clearing every panel key to 0 first stops an earlier winner from staying marked. Items
 		// with the same name share one key across lists.
@@ -35,70 +35,70 @@ public class LobbyTopMatchManager : MonoBehaviour
 				PlayerPrefs.SetInt(item.name, 0);
 			}
 		}
-		foreach (GameObject item2 in center)
+		foreach (GameObject centerItem in center)
 		{
-			if (null != item2)
+			if (null != centerItem)
 			{
-				PlayerPrefs.SetInt(item2.name, 0);
+				PlayerPrefs.SetInt(centerItem.name, 0);
 			}
 		}
-		foreach (GameObject item3 in right)
+		foreach (GameObject rightItem in right)
 		{
-			if (null != item3)
+			if (null != rightItem)
 			{
-				PlayerPrefs.SetInt(item3.name, 0);
+				PlayerPrefs.SetInt(rightItem.name, 0);
 			}
 		}
-		// Index 0, 1 and 2 stand for left, centre and right. array holds the best RetryCount so
-		// far and array2 the winning item index, with -1 meaning none.
-		int[] array = new int[3] { -1, -1, -1 };
-		int[] array2 = new int[3] { -1, -1, -1 };
-		for (int i = 0; i < ddPopularDecksArri_1.Count; i++)
+		// Index 0, 1 and 2 stand for left, centre and right. bestRetryCounts holds the best RetryCount so
+		// far and winnerIndexes the winning item index, with -1 meaning none.
+		int[] bestRetryCounts = new int[3] { -1, -1, -1 };
+		int[] winnerIndexes = new int[3] { -1, -1, -1 };
+		for (int i = 0; i < popularDecks.Count; i++)
 		{
 			for (int j = 0; j < left.Count; j++)
 			{
 				// The strict comparison keeps the earliest deck on a tie, and a RetryCount of -1
 				// or lower can never win.
-				if (null != left[j] && ddPopularDecksArri_1[i].SecondPart.Equals(left[j].name) && !ContainsCharacter(characters, left[j].name) && ddPopularDecksArri_1[i].RetryCount > array[0])
+				if (null != left[j] && popularDecks[i].SecondPart.Equals(left[j].name) && !ContainsCharacter(characters, left[j].name) && popularDecks[i].RetryCount > bestRetryCounts[0])
 				{
-					array[0] = ddPopularDecksArri_1[i].RetryCount;
-					array2[0] = j;
+					bestRetryCounts[0] = popularDecks[i].RetryCount;
+					winnerIndexes[0] = j;
 				}
 			}
 			for (int k = 0; k < center.Count; k++)
 			{
-				if (null != center[k] && ddPopularDecksArri_1[i].SecondPart.Equals(center[k].name) && !ContainsCharacter(characters, center[k].name) && ddPopularDecksArri_1[i].RetryCount > array[1])
+				if (null != center[k] && popularDecks[i].SecondPart.Equals(center[k].name) && !ContainsCharacter(characters, center[k].name) && popularDecks[i].RetryCount > bestRetryCounts[1])
 				{
-					array[1] = ddPopularDecksArri_1[i].RetryCount;
-					array2[1] = k;
+					bestRetryCounts[1] = popularDecks[i].RetryCount;
+					winnerIndexes[1] = k;
 				}
 			}
 			for (int l = 0; l < right.Count; l++)
 			{
-				if (null != right[l] && ddPopularDecksArri_1[i].SecondPart.Equals(right[l].name) && !ContainsCharacter(characters, right[l].name) && ddPopularDecksArri_1[i].RetryCount > array[2])
+				if (null != right[l] && popularDecks[i].SecondPart.Equals(right[l].name) && !ContainsCharacter(characters, right[l].name) && popularDecks[i].RetryCount > bestRetryCounts[2])
 				{
-					array[2] = ddPopularDecksArri_1[i].RetryCount;
-					array2[2] = l;
+					bestRetryCounts[2] = popularDecks[i].RetryCount;
+					winnerIndexes[2] = l;
 				}
 			}
 		}
-		for (int m = 0; m < array2.Length; m++)
+		for (int m = 0; m < winnerIndexes.Length; m++)
 		{
-			if (array2[m] < 0)
+			if (winnerIndexes[m] < 0)
 			{
 				continue;
 			}
-			if (m == 0 && array2[m] < left.Count && null != left[array2[m]])
+			if (m == 0 && winnerIndexes[m] < left.Count && null != left[winnerIndexes[m]])
 			{
-				PlayerPrefs.SetInt(left[array2[m]].name, 1);
+				PlayerPrefs.SetInt(left[winnerIndexes[m]].name, 1);
 			}
-			if (m == 1 && array2[m] < center.Count && null != center[array2[m]])
+			if (m == 1 && winnerIndexes[m] < center.Count && null != center[winnerIndexes[m]])
 			{
-				PlayerPrefs.SetInt(center[array2[m]].name, 1);
+				PlayerPrefs.SetInt(center[winnerIndexes[m]].name, 1);
 			}
-			if (m == 2 && array2[m] < right.Count && null != right[array2[m]])
+			if (m == 2 && winnerIndexes[m] < right.Count && null != right[winnerIndexes[m]])
 			{
-				PlayerPrefs.SetInt(right[array2[m]].name, 1);
+				PlayerPrefs.SetInt(right[winnerIndexes[m]].name, 1);
 			}
 		}
 		PlayerPrefs.Save();
@@ -113,109 +113,109 @@ public class LobbyTopMatchManager : MonoBehaviour
 				item.SetActive(false);
 			}
 		}
-		bool flag = false;
+		bool shownFromPrefs = false;
 		// Only the first item stored as 1 is shown, even if several are. When none is, the first
 		// non-null item is shown.
-		foreach (GameObject item2 in left)
+		foreach (GameObject leftItem in left)
 		{
-			if (null != item2 && PlayerPrefs.HasKey(item2.name) && PlayerPrefs.GetInt(item2.name) == 1)
+			if (null != leftItem && PlayerPrefs.HasKey(leftItem.name) && PlayerPrefs.GetInt(leftItem.name) == 1)
 			{
-				flag = true;
-				item2.SetActive(true);
+				shownFromPrefs = true;
+				leftItem.SetActive(true);
 				break;
 			}
 		}
-		if (!flag)
+		if (!shownFromPrefs)
 		{
-			foreach (GameObject item3 in left)
+			foreach (GameObject leftItem in left)
 			{
-				if (null != item3)
+				if (null != leftItem)
 				{
-					item3.SetActive(true);
+					leftItem.SetActive(true);
 					break;
 				}
 			}
 		}
-		foreach (GameObject item4 in center)
+		foreach (GameObject centerItem in center)
 		{
-			if (null != item4)
+			if (null != centerItem)
 			{
-				item4.SetActive(false);
+				centerItem.SetActive(false);
 			}
 		}
-		flag = false;
-		foreach (GameObject item5 in center)
+		shownFromPrefs = false;
+		foreach (GameObject centerItem in center)
 		{
-			if (null != item5 && PlayerPrefs.HasKey(item5.name) && PlayerPrefs.GetInt(item5.name) == 1)
+			if (null != centerItem && PlayerPrefs.HasKey(centerItem.name) && PlayerPrefs.GetInt(centerItem.name) == 1)
 			{
-				flag = true;
-				item5.SetActive(true);
+				shownFromPrefs = true;
+				centerItem.SetActive(true);
 				break;
 			}
 		}
-		if (!flag)
+		if (!shownFromPrefs)
 		{
-			foreach (GameObject item6 in center)
+			foreach (GameObject centerItem in center)
 			{
-				if (null != item6)
+				if (null != centerItem)
 				{
-					item6.SetActive(true);
+					centerItem.SetActive(true);
 					break;
 				}
 			}
 		}
-		foreach (GameObject item7 in right)
+		foreach (GameObject rightItem in right)
 		{
-			if (null != item7)
+			if (null != rightItem)
 			{
-				item7.SetActive(false);
+				rightItem.SetActive(false);
 			}
 		}
-		flag = false;
-		foreach (GameObject item8 in right)
+		shownFromPrefs = false;
+		foreach (GameObject rightItem in right)
 		{
-			if (null != item8 && PlayerPrefs.HasKey(item8.name) && PlayerPrefs.GetInt(item8.name) == 1)
+			if (null != rightItem && PlayerPrefs.HasKey(rightItem.name) && PlayerPrefs.GetInt(rightItem.name) == 1)
 			{
-				flag = true;
-				item8.SetActive(true);
+				shownFromPrefs = true;
+				rightItem.SetActive(true);
 				break;
 			}
 		}
-		if (!flag)
+		if (!shownFromPrefs)
 		{
-			foreach (GameObject item9 in right)
+			foreach (GameObject rightItem in right)
 			{
-				if (null != item9)
+				if (null != rightItem)
 				{
-					item9.SetActive(true);
+					rightItem.SetActive(true);
 					break;
 				}
 			}
 		}
-		foreach (GameObject item10 in avatar)
+		foreach (GameObject avatarItem in avatar)
 		{
-			if (null != item10)
+			if (null != avatarItem)
 			{
-				item10.SetActive(false);
+				avatarItem.SetActive(false);
 			}
 		}
-		flag = false;
-		foreach (GameObject item11 in avatar)
+		shownFromPrefs = false;
+		foreach (GameObject avatarItem in avatar)
 		{
-			if (null != item11 && PlayerPrefs.HasKey(item11.name) && PlayerPrefs.GetInt(item11.name) == 1)
+			if (null != avatarItem && PlayerPrefs.HasKey(avatarItem.name) && PlayerPrefs.GetInt(avatarItem.name) == 1)
 			{
-				flag = true;
-				item11.SetActive(true);
+				shownFromPrefs = true;
+				avatarItem.SetActive(true);
 				break;
 			}
 		}
-		if (!flag)
+		if (!shownFromPrefs)
 		{
-			foreach (GameObject item12 in avatar)
+			foreach (GameObject avatarItem in avatar)
 			{
-				if (null != item12)
+				if (null != avatarItem)
 				{
-					item12.SetActive(true);
+					avatarItem.SetActive(true);
 					break;
 				}
 			}
