@@ -32,16 +32,16 @@ public class LocalizationManagerImage : MonoBehaviour
             {
                 // Only the part before '@' is localized; the part after it is kept.
                 string text = image.sprite.name.Split('@')[0];
-                string text2 = image.sprite.name.Split('@')[1];
+                string suffix = image.sprite.name.Split('@')[1];
                 text = LanguageManager.SharedInstance.LocalizeFileName(text);
                 // Loads only when the localized name differs from the current sprite.
-                if (!image.sprite.name.Equals(text + "@" + text2))
+                if (!image.sprite.name.Equals(text + "@" + suffix))
                 {
-                    Sprite val = Resources.Load<Sprite>(text + "@" + text2);
+                    Sprite localizedSprite = Resources.Load<Sprite>(text + "@" + suffix);
                     // A missing resource leaves the current sprite in place.
-                    if (val)
+                    if (localizedSprite)
                     {
-                        image.sprite = val;
+                        image.sprite = localizedSprite;
                         if (setNativeSize)
                         {
                             ((Graphic)image).SetNativeSize();
