@@ -5,24 +5,24 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     private void PopulateCutscenes(LobbyData profile) {
         // Entries are grouped by LastItemIndex and counted, so one item is made per distinct
         // index. Entries with indices 3, 3 and 7 give two items, (3, 2) and (7, 1).
-        Dictionary<int, int> dictionary = new Dictionary<int, int>();
+        Dictionary<int, int> countByIndex = new Dictionary<int, int>();
         foreach (RecordParser cutscene in profile.GetCutsceneEntries()) {
             // A repeated LastItemIndex raises the count instead of adding a second key.
-            if (dictionary.ContainsKey(cutscene.LastItemIndex)) {
-                dictionary[cutscene.LastItemIndex]++;
+            if (countByIndex.ContainsKey(cutscene.LastItemIndex)) {
+                countByIndex[cutscene.LastItemIndex]++;
             } else {
-                dictionary.Add(cutscene.LastItemIndex, 1);
+                countByIndex.Add(cutscene.LastItemIndex, 1);
             }
         }
 
         UnityEngine.RectTransform viewport = cutscenesScrollView.GetComponent<UnityEngine.UI.ScrollRect>().viewport;
 
-        foreach (KeyValuePair<int, int> cutscene in dictionary) {
-            UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(cutsceneItem, contentCutscenesTransform);
+        foreach (KeyValuePair<int, int> cutscene in countByIndex) {
+            UnityEngine.GameObject cutsceneObject = UnityEngine.Object.Instantiate(cutsceneItem, contentCutscenesTransform);
             (int, int, LobbyData, UnityEngine.Events.UnityAction<UnityEngine.GameObject>, UnityEngine.Events.UnityAction<RecordParser, UnityEngine.GameObject, UnityEngine.GameObject>,
              UnityEngine.Events.UnityAction<RecordParser>, UnityEngine.Events.UnityAction, (UnityEngine.RectTransform, bool)) tuple = (cutscene.Key, cutscene.Value, profile,
                 OnCutsceneRenameClick, ConfirmCutsceneDelete, ViewCutscene, UpdateFriendsHeaderStatus, (viewport, profile.ContainsFoldedCutscene(cutscene.Key)));
-            gameObject.GetComponent<ContentCutsceneItem>().SetContent(tuple);
+            cutsceneObject.GetComponent<ContentCutsceneItem>().SetContent(tuple);
         }
 
         // The layout is forced now rather than at the end of the frame, so the header status
@@ -48,18 +48,18 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     private void ExpandCollectedCards(LobbyData profile) {
         expandCollectedCardsByDefault = true;
         UnityEngine.Vector2 viewportUpDownMargins = CalculateViewportUpDownMargins(mainScrollView);
-        UnityEngine.Transform transform = cards.transform;
+        UnityEngine.Transform cardsParent = cards.transform;
         List<int> cardCollection = profile.CollectActiveIds();
         // The first maxShownItems cards count as already shown, so only the rest are added. With
         // 10 cards and maxShownItems 6, indices 6 to 9 add four items. With fewer cards nothing is
         // added, but the button below is still disabled.
         for (int index = maxShownItems; index < cardCollection.Count; index++) {
             int id = cardCollection[index];
-            UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(cardItem, transform);
-            gameObject.GetComponent<ContentCardItem>().SetContent(id, profile.IsLoaded, viewportUpDownMargins, false, false);
+            UnityEngine.GameObject cardObject = UnityEngine.Object.Instantiate(cardItem, cardsParent);
+            cardObject.GetComponent<ContentCardItem>().SetContent(id, profile.IsLoaded, viewportUpDownMargins, false, false);
             // The handler reads profileData.IsLoaded at click time, not the profile passed in.
             // Because id is declared inside the loop, each card opens its own info.
-            gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(()
+            cardObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(()
                 => OnTradingCardClickFromMyProfile(id));
         }
 
@@ -70,37 +70,37 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         cardsExpandButton.GetComponent<UnityEngine.UI.Button>().enabled = false;
 
         // The card grid is rebuilt first so that the outer content measures its new height.
-        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(transform.GetComponent<UnityEngine.RectTransform>());
+        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(cardsParent.GetComponent<UnityEngine.RectTransform>());
         UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(contentMainTransform.GetComponent<UnityEngine.RectTransform>());
     }
 
     private void PopulateFavoriteChars(LobbyData profile) {
         // Slots are reused between calls, so all are hidden first and only those given an id are
         // shown again. Ids beyond the slot count are dropped.
-        foreach (UnityEngine.Transform transform in favoriteChars.transform)
-            transform.gameObject.SetActive(false);
+        foreach (UnityEngine.Transform child in favoriteChars.transform)
+            child.gameObject.SetActive(false);
         if (profile.GetFavoriteCharacters().Count != 0) {
             titleFavoriteChars.SetActive(true);
             favoriteChars.SetActive(true);
             noFavoriteChars.SetActive(false);
             for (int index = 0; index < profile.GetFavoriteCharacters().Count; ++index) {
                 if (index < favoriteChars.transform.childCount) {
-                    UnityEngine.Component component = favoriteChars.transform.GetChild(index);
-                    component.gameObject.SetActive(true);
+                    UnityEngine.Component slot = favoriteChars.transform.GetChild(index);
+                    slot.gameObject.SetActive(true);
                     // Slots are filled in reverse list order, so the last id lands in the first
                     // slot. With 5 ids and 3 slots, the slots show the ids at positions 4, 3 and
                     // 2, and the first two ids are not shown.
-                    int index1 = profile.GetFavoriteCharacters().Count - 1 - index;
-                    UnityEngine.Sprite charSprite = AssetsManager.Instance.profileDataAsset.FindCharSpriteByIndexChecked(profile.GetFavoriteCharacters()[index1]);
-                    component.GetComponent<ContentFavoriteItem>().imageThumb.sprite = charSprite;
-                    UnityEngine.UI.Button component2 = component.GetComponent<UnityEngine.UI.Button>();
+                    int reversedIndex = profile.GetFavoriteCharacters().Count - 1 - index;
+                    UnityEngine.Sprite charSprite = AssetsManager.Instance.profileDataAsset.FindCharSpriteByIndexChecked(profile.GetFavoriteCharacters()[reversedIndex]);
+                    slot.GetComponent<ContentFavoriteItem>().imageThumb.sprite = charSprite;
+                    UnityEngine.UI.Button slotButton = slot.GetComponent<UnityEngine.UI.Button>();
                     // Listeners are cleared because the slot objects persist across calls and
                     // would otherwise stack handlers.
-                    component2.onClick.RemoveAllListeners();
+                    slotButton.onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
-                        component2.onClick.AddListener(ShowCharactersPage);
+                        slotButton.onClick.AddListener(ShowCharactersPage);
                     else
-                        component2.onClick.AddListener(() => OnProfileHintRequested(charSprite.name));
+                        slotButton.onClick.AddListener(() => OnProfileHintRequested(charSprite.name));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(favoriteChars.GetComponent<UnityEngine.RectTransform>());
@@ -160,8 +160,8 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     }
 
     private void PopulateFavoriteCutscenes(LobbyData profile) {
-        foreach (UnityEngine.Transform transform in favoriteCutscenes.transform)
-            transform.gameObject.SetActive(false);
+        foreach (UnityEngine.Transform child in favoriteCutscenes.transform)
+            child.gameObject.SetActive(false);
         if (profile.GetCutsceneNames().Count != 0) {
             titleFavoriteCutscenes.SetActive(true);
             this.favoriteCutscenes.SetActive(true);
@@ -172,28 +172,28 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             // name list.
             for (int index = 0; index < cutscenesKeys.Count; ++index) {
                 if (index < this.favoriteCutscenes.transform.childCount) {
-                    UnityEngine.Transform transform = this.favoriteCutscenes.transform.GetChild(index);
-                    transform.gameObject.SetActive(true);
+                    UnityEngine.Transform slot = this.favoriteCutscenes.transform.GetChild(index);
+                    slot.gameObject.SetActive(true);
                     string uniqueId = cutscenesKeys[index];
-                    string str = "";
+                    string cutsceneEnv = "";
                     // A label with no name at the same index gets an empty name for the sprite
                     // lookup.
                     if (index < favoriteCutscenes.Count)
-                        str = favoriteCutscenes[index];
-                    UnityEngine.Sprite cutsceneSprite = AssetsManager.Instance.profileDataAsset.FindCutsceneSpriteByEnv(str);
-                    transform.GetComponent<ContentFavoriteItem>().imageThumb.sprite = cutsceneSprite;
+                        cutsceneEnv = favoriteCutscenes[index];
+                    UnityEngine.Sprite cutsceneSprite = AssetsManager.Instance.profileDataAsset.FindCutsceneSpriteByEnv(cutsceneEnv);
+                    slot.GetComponent<ContentFavoriteItem>().imageThumb.sprite = cutsceneSprite;
                     // Find returns null when no entry has this RecordId; ViewCutscene then does
                     // nothing.
                     RecordParser cutscene = profileData.GetCutsceneEntries().Find(x => x.RecordId.Equals(uniqueId));
-                    transform.GetComponent<UnityEngine.UI.Button>();
-                    transform.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
+                    slot.GetComponent<UnityEngine.UI.Button>();
+                    slot.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
                     if (!profileData.IsLoaded)
-                        transform.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
+                        slot.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
                             => ViewCutscene(cutscene));
                     else
-                        transform.GetComponent<UnityEngine.UI.Button>().onClick
+                        slot.GetComponent<UnityEngine.UI.Button>().onClick
                                  .AddListener(()
-                                                  => ShowAnthologyCutPopup(str));
+                                                  => ShowAnthologyCutPopup(cutsceneEnv));
                 }
             }
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(this.favoriteCutscenes.GetComponent<UnityEngine.RectTransform>());
@@ -214,11 +214,11 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
     }
 
     private void PopulateTradingCards(LobbyData profile) {
-        UnityEngine.Transform transform = this.tradingCards.transform;
+        UnityEngine.Transform cardsParent = this.tradingCards.transform;
         // DestroyImmediate is needed here. Object.Destroy is deferred to the end of the frame, so
         // childCount would never drop and this loop would not end.
-        while (transform.childCount > 0)
-            UnityEngine.Object.DestroyImmediate(transform.GetChild(0).gameObject);
+        while (cardsParent.childCount > 0)
+            UnityEngine.Object.DestroyImmediate(cardsParent.GetChild(0).gameObject);
         UnityEngine.Vector2 viewportUpDownMargins = CalculateViewportUpDownMargins(mainScrollView);
         List<int> allCollectibleCardPrototypeIds = Account.Current.GetMatchingIds(profile);
         List<int> tradingCards = profile.GetPrimaryIds();
@@ -227,7 +227,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             this.tradingCards.SetActive(true);
             foreach (int id in tradingCards) {
                 ContentCardItem contentCardItem =
-                    UnityEngine.Object.Instantiate(cardItem, transform).GetComponent<ContentCardItem>();
+                    UnityEngine.Object.Instantiate(cardItem, cardsParent).GetComponent<ContentCardItem>();
                 contentCardItem.SetContent(id, profile.IsLoaded, viewportUpDownMargins, false, false);
                 contentCardItem.onCardPressButton.onClick.AddListener(()
                     => OnTradingCardClickFromMyProfile(id));
@@ -244,21 +244,21 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
             titleTradingCards.SetActive(false);
             this.tradingCards.SetActive(false);
         }
-        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(transform.GetComponent<UnityEngine.RectTransform>());
+        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(cardsParent.GetComponent<UnityEngine.RectTransform>());
         UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(contentMainTransform.GetComponent<UnityEngine.RectTransform>());
     }
 
     private void OnAnthologyAchievementShowMore() {
-        UnityEngine.Transform transform = anthologyAchievements.transform;
+        UnityEngine.Transform achievementsParent = anthologyAchievements.transform;
         List<string> availableAchievementIds = profileData.GetValidCardIds();
         // The last maxShownItems ids count as already shown, and the rest are added from the
         // highest index down. With 10 ids and maxShownItems 4, indices 5 down to 0 add six items.
         // With no more than maxShownItems ids the start index is negative and nothing is added.
         for (int index = availableAchievementIds.Count - maxShownItems - 1; index >= 0; index--) {
             string achievementId = availableAchievementIds[index];
-            UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(anthologyAchievementItem, transform);
-            gameObject.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
-            gameObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
+            UnityEngine.GameObject achievementObject = UnityEngine.Object.Instantiate(anthologyAchievementItem, achievementsParent);
+            achievementObject.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
+            achievementObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(()
                 => OnAnthologyAchievementClick(achievementId));
         }
 
@@ -268,7 +268,7 @@ public partial class ProfileItem2 : UnityEngine.MonoBehaviour {
         anthologyAchievementsExpandButton.GetComponent<AnimationPress>().enabled = false;
         anthologyAchievementsExpandButton.GetComponent<UnityEngine.UI.Button>().enabled = false;
 
-        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(transform.GetComponent<UnityEngine.RectTransform>());
+        UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(achievementsParent.GetComponent<UnityEngine.RectTransform>());
         UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(contentMainTransform.GetComponent<UnityEngine.RectTransform>());
     }
 
