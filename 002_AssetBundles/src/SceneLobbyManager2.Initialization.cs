@@ -211,15 +211,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	/// </summary>
 	private int CountItemsBelowThreshold()
 	{
-		int num = 0;
+		int itemCount = 0;
 		for (int i = 0; i < this.anthologyProgressSnapshot.Length; i++)
 		{
 			if (this.anthologyProgressSnapshot[i] > 0 && this.anthologyProgressSnapshot[i] < 48)
 			{
-				num++;
+				itemCount++;
 			}
 		}
-		return num;
+		return itemCount;
 	}
 
 	/// <summary>
