@@ -188,15 +188,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
             if (0 < totalChapters)
             {
-                float ret = (playedChapters / totalChapters);
+                float playedFraction = (playedChapters / totalChapters);
                 if (false == prologueStarted)
                 {
-                    return (int)(ret * 100);
+                    return (int)(playedFraction * 100);
                 }
                 // A started prologue adds one point so it never shows as 0%. Example: progress 0,
                 // first story has 5 total chapters and state 2, maxStories 3: played 3, total 5 +
                 // 10 + 10 = 25, giving 12, then 13 with the prologue.
-                return (int)(ret * 100) + 1;
+                return (int)(playedFraction * 100) + 1;
             }
             
             if(false == prologueStarted)
