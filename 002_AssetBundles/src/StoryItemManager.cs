@@ -30,11 +30,11 @@ public class StoryItemManager : MonoBehaviour
 				{
 					FindAllObjectsInChildren(base.gameObject);
 				}
-				for (int num = 0; num < objectsInChildren.Count; num++)
+				for (int objectIndex = 0; objectIndex < objectsInChildren.Count; objectIndex++)
 				{
-					if (objectsInChildren[num].name.ToLowerInvariant().Contains("flash"))
+					if (objectsInChildren[objectIndex].name.ToLowerInvariant().Contains("flash"))
 					{
-						objectsInChildren[num].SetActive(false);
+						objectsInChildren[objectIndex].SetActive(false);
 						// Only the first match in depth-first order is hidden.
 						break;
 					}
@@ -54,9 +54,9 @@ public class StoryItemManager : MonoBehaviour
 			return;
 		}
 		objectsInChildren.Add(go);
-		for (int num = 0; num < go.transform.childCount; num++)
+		for (int childIndex = 0; childIndex < go.transform.childCount; childIndex++)
 		{
-			FindAllObjectsInChildren(go.transform.GetChild(num).gameObject);
+			FindAllObjectsInChildren(go.transform.GetChild(childIndex).gameObject);
 		}
 	}
 }
