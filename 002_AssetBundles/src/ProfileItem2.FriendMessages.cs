@@ -21,31 +21,31 @@ public partial class ProfileItem2 : MonoBehaviour {
 	private void HandleSendRequestSuccess()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		int num = 1;
+		int sendResult = 1;
 		Account.Current.CurrentSession.IsDirty = true;
 		if (Account.Current.ServerConfig["frsendhres"] != null)
 		{
-			num = Account.Current.ServerConfig["frsendhres"].AsInt;
+			sendResult = Account.Current.ServerConfig["frsendhres"].AsInt;
 		}
-		int num2 = -1;
+		int sendResultOverride = -1;
 		if (Account.Current.ServerConfig["frsendhres2"] != null)
 		{
-			num2 = Account.Current.ServerConfig["frsendhres2"].AsInt;
+			sendResultOverride = Account.Current.ServerConfig["frsendhres2"].AsInt;
 		}
-		if (num2 >= 0)
+		if (sendResultOverride >= 0)
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num2), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResultOverride), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 		}
-		else if (num < 10)
+		else if (sendResult < 10)
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("congratstitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResult), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 			BadgeProgressTracker.Instance.GrantSocialBadge(2);
 			BadgeProgressTracker.Instance.GrantFinalBadgeIfReady();
 			BadgeProgressTracker.Instance.FlagIfLockedMismatch();
 		}
 		else
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegr" + sendResult), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 		}
 		selectedProfile = null;
 		friendOptionsAnchor = null;
@@ -167,8 +167,8 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	public void OnSpecialCurrencyClick2()
 	{
-		int num = pendingCardCount;
-		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("specialcurrencytitle" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("specialcurrencydesc" + num), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+		int cardCount = pendingCardCount;
+		CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("specialcurrencytitle" + cardCount), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("specialcurrencydesc" + cardCount), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 	}
 
 	private void RefreshFriendsSection(LobbyData profile)
@@ -289,16 +289,16 @@ public partial class ProfileItem2 : MonoBehaviour {
 		if (selectedProfile != null && selectedProfile.Footer.Length > 0)
 		{
 			string text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestsharegbody");
-			string text2 = "";
+			string displayName = "";
 			if (selectedProfile.Nickname.Length == 0)
 			{
-				text2 = "<" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenametitleshort") + ">";
+				displayName = "<" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("profilenametitleshort") + ">";
 			}
 			else
 			{
-				text2 = selectedProfile.Nickname;
+				displayName = selectedProfile.Nickname;
 			}
-			text = text.Replace("XXX", "<i>" + text2 + "</i>");
+			text = text.Replace("XXX", "<i>" + displayName + "</i>");
 			text = text.Replace("YYY", GameBalanceConfig.Instance.GetShamtValue().ToString() + GameConfig2.EmojiIconIndex108);
 			CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("areyousure"), text, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("yes"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("no"), SendFriendRequest, PlaceholderHandler, ViewId.popupQuitConfirm, 0f);
 		}
@@ -307,22 +307,22 @@ public partial class ProfileItem2 : MonoBehaviour {
 	private void ShowFriendRequestResult()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		int num = 1;
+		int requestResult = 1;
 		if (Account.Current.ServerConfig["fruidres"] != null)
 		{
-			num = Account.Current.ServerConfig["fruidres"].AsInt;
+			requestResult = Account.Current.ServerConfig["fruidres"].AsInt;
 		}
-		int num2 = -1;
+		int requestResultOverride = -1;
 		if (Account.Current.ServerConfig["fruidres2"] != null)
 		{
-			num2 = Account.Current.ServerConfig["fruidres2"].AsInt;
+			requestResultOverride = Account.Current.ServerConfig["fruidres2"].AsInt;
 		}
-		if (num2 >= 0)
+		if (requestResultOverride >= 0)
 		{
-			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendrequestfailed" + num2), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialfriendrequestfailed" + requestResultOverride), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 			return;
 		}
-		if (1 == num)
+		if (1 == requestResult)
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialrequestfriendconfirm"), LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 		}
@@ -337,84 +337,84 @@ public partial class ProfileItem2 : MonoBehaviour {
 		try
 		{
 			string text = badgeId;
-			bool flag = false;
+			bool badgeLocked = false;
 			if (text.Contains("locked"))
 			{
-				flag = true;
+				badgeLocked = true;
 				text = text.Replace("locked", "");
 			}
 			if (text.Length > 14)
 			{
 				text = text.Substring(0, 12);
 			}
-			string text2 = "";
-			if (flag && !profileData.IsLoaded)
+			string badgeDescription = "";
+			if (badgeLocked && !profileData.IsLoaded)
 			{
-				text2 = "<align=\"center\"><i><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialbadgelocked") + "</i><align=\"left\"><alpha=#FF>\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgedesc"));
+				badgeDescription = "<align=\"center\"><i><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("socialbadgelocked") + "</i><align=\"left\"><alpha=#FF>\n\n" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgedesc"));
 			}
 			else
 			{
-				text2 = LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgedesc"));
+				badgeDescription = LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgedesc"));
 			}
-			string text3 = LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgetitle"));
-			int num = 0;
+			string badgeTitle = LocalizedTextProvider.Default.GetDecodedTextByKeySelected(text.Replace("socialbadge", "socialbadgetitle"));
+			int badgeNumber = 0;
 			try
 			{
-				num = int.Parse(text.Replace("socialbadge", ""));
+				badgeNumber = int.Parse(text.Replace("socialbadge", ""));
 			}
 			catch (Exception ex)
 			{
 				AppUtilities.LogExceptionWithPrefix(ex);
 			}
-			if (num == 0 || num == 9 || num == 10)
+			if (badgeNumber == 0 || badgeNumber == 9 || badgeNumber == 10)
 			{
-				text2 = text2.Replace("XXX", GameBalanceConfig.Instance.GetSbdgValue(num).ToString());
+				badgeDescription = badgeDescription.Replace("XXX", GameBalanceConfig.Instance.GetSbdgValue(badgeNumber).ToString());
 			}
-			if (num == 1)
+			if (badgeNumber == 1)
 			{
-				text3 = text3.Replace("XXX", profileData.BirthYear.ToString());
+				badgeTitle = badgeTitle.Replace("XXX", profileData.BirthYear.ToString());
 			}
-			else if (flag && !profileData.IsLoaded)
+			else if (badgeLocked && !profileData.IsLoaded)
 			{
-				float num2 = 0f;
-				int num3 = -1;
-				if (num == 0)
+				float progressValue = 0f;
+				int progressPercent = -1;
+				if (badgeNumber == 0)
 				{
-					num2 = Account.Current.TotalSpent;
-					num3 = (int)Mathf.Ceil(num2 / GameBalanceConfig.Instance.GetSbdgValue(num) * 100f);
+					progressValue = Account.Current.TotalSpent;
+					progressPercent = (int)Mathf.Ceil(progressValue / GameBalanceConfig.Instance.GetSbdgValue(badgeNumber) * 100f);
 				}
-				else if (num == 9)
+				else if (badgeNumber == 9)
 				{
-					num2 = profileData.ImportantCount;
-					num3 = (int)Mathf.Ceil(num2 / GameBalanceConfig.Instance.GetSbdgValue(num) * 100f);
+					progressValue = profileData.ImportantCount;
+					progressPercent = (int)Mathf.Ceil(progressValue / GameBalanceConfig.Instance.GetSbdgValue(badgeNumber) * 100f);
 				}
-				else if (num == 10)
+				else if (badgeNumber == 10)
 				{
-					num2 = Account.Current.TotalSpent;
-					num3 = (int)Mathf.Ceil(num2 / GameBalanceConfig.Instance.GetSbdgValue(num) * 100f);
+					progressValue = Account.Current.TotalSpent;
+					progressPercent = (int)Mathf.Ceil(progressValue / GameBalanceConfig.Instance.GetSbdgValue(badgeNumber) * 100f);
 				}
-				else if ((num >= 3 && num <= 8) || (num >= 100 && num < 200))
+				else if ((badgeNumber >= 3 && badgeNumber <= 8) || (badgeNumber >= 100 && badgeNumber < 200))
 				{
-					num3 = BadgeProgressTracker.Instance.GetProgressForSlotIndex(num);
+					progressPercent = BadgeProgressTracker.Instance.GetProgressForSlotIndex(badgeNumber);
 				}
-				if (num == 0 || num == 9 || num == 10)
+				if (badgeNumber == 0 || badgeNumber == 9 || badgeNumber == 10)
 				{
-					if (num2 >= GameBalanceConfig.Instance.GetSbdgValue(num))
+					if (progressValue >= GameBalanceConfig.Instance.GetSbdgValue(badgeNumber))
 					{
-						num3 = 100;
+						progressPercent = 100;
 					}
-					else if (num3 >= 100)
+					else if (progressPercent >= 100)
 					{
-						num3 = 99;
+						progressPercent = 99;
 					}
 				}
-				if (num3 >= 0)
+				if (progressPercent >= 0)
 				{
-					num3 = Math.Clamp(num3, 0, 100);
-					text3 = text3 + " (" + num3 + "%)";
+					progressPercent = Math.Clamp(progressPercent, 0, 100);
+					badgeTitle = badgeTitle + " (" + progressPercent + "%)";
 				}
 			}
-			CommonUserInterface.Instance.ShowGenericPopup(text3, text2, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
+			CommonUserInterface.Instance.ShowGenericPopup(badgeTitle, badgeDescription, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("ok"), ViewId.popupEnergyHint, 0f);
 		}
 		catch (Exception ex2)
 		{
