@@ -25,12 +25,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// only when the stored day differs.
 		if (Account.Current.SyncVersion == 0 && Account.Current.GetDaysSinceStart() < 28)
 		{
-			int num = -1;
+			int storedDay = -1;
 			if (PlayerPrefs.HasKey("erd"))
 			{
-				num = PlayerPrefs.GetInt("erd");
+				storedDay = PlayerPrefs.GetInt("erd");
 			}
-			if (num < 0 || num != Account.Current.GetDaysSinceStart())
+			if (storedDay < 0 || storedDay != Account.Current.GetDaysSinceStart())
 			{
 				PlayerPrefs.SetInt("erd", Account.Current.GetDaysSinceStart());
 				PlayerPrefs.Save();
@@ -116,7 +116,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			StoryFilter.filterCompleted,
 			StoryFilter.filterAll
 		};
-		Transform transform = null;
+		Transform selectedFilterItem = null;
 		foreach (StoryFilter storyFilter in array)
 		{
 			if (!HasAnthologiesForFilter(storyFilter))
@@ -144,30 +144,30 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(filterItemPrefab, filterItemsParent);
-			filterItems.Add(gameObject);
-			gameObject.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
+			GameObject filterItem = UnityEngine.Object.Instantiate(filterItemPrefab, filterItemsParent);
+			filterItems.Add(filterItem);
+			filterItem.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
 			// Compares enum names. With no saved value, filterNew is selected.
 			if (storyFilter.ToString() == PlayerPrefs.GetString("lastFilter", StoryFilter.filterNew.ToString()))
 			{
-				transform = gameObject.transform;
+				selectedFilterItem = filterItem.transform;
 			}
-			gameObject.GetComponent<FilterItem>().SetContent(storyFilter, OnFilterChanged, scrollView2Controller);
+			filterItem.GetComponent<FilterItem>().SetContent(storyFilter, OnFilterChanged, scrollView2Controller);
 		}
 		try
 		{
-			// Falls back to the first tab. If no tab was created, a null transform is passed to
+			// Falls back to the first tab. If no tab was created, a null selectedFilterItem is passed to
 			// the scroll routine.
-			if (null == transform && filterItems.Count > 0)
+			if (null == selectedFilterItem && filterItems.Count > 0)
 			{
-				transform = filterItems[0].transform;
+				selectedFilterItem = filterItems[0].transform;
 			}
 		}
 		catch (Exception ex)
 		{
 			AppUtilities.LogExceptionWithPrefix(ex);
 		}
-		StartCoroutine(FilterHighlightRoutine(transform));
+		StartCoroutine(FilterHighlightRoutine(selectedFilterItem));
 	}
 	public void OnPlayClickExecute()
 	{
@@ -228,94 +228,94 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		anthologyIndexOrder.Clear();
 		largeItems2.Clear();
 		cardItems.Clear();
-		Dictionary<int, int> dictionary = new Dictionary<int, int>();
+		Dictionary<int, int> anthologyRanks = new Dictionary<int, int>();
 		for (int i = 0; i < anthologyOrder.Length; i++)
 		{
-			dictionary.Add(i, anthologyOrder[i]);
+			anthologyRanks.Add(i, anthologyOrder[i]);
 		}
 		// Sorted by order value, with zero entries dropped.
-		dictionary = dictionary.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value != 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
-		List<int> list3 = new List<int>();
+		anthologyRanks = anthologyRanks.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value != 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
+		List<int> everyEighthRank = new List<int>();
+		List<int> otherRanks = new List<int>();
+		List<int> carouselOrder = new List<int>();
 		// Starts at rank 1, so the top-ranked key is left out. Every 8th rank is moved to the end.
-		// With ranks k1..k9, list3 is k9,k7,k6,k5,k4,k3,k2,k1,k8.
-		for (int j = 1; j < dictionary.Count; j++)
+		// With ranks k1..k9, carouselOrder is k9,k7,k6,k5,k4,k3,k2,k1,k8.
+		for (int j = 1; j < anthologyRanks.Count; j++)
 		{
 			if (j % 8 == 0)
 			{
-				list.Add(dictionary.Keys.ElementAt(j));
+				everyEighthRank.Add(anthologyRanks.Keys.ElementAt(j));
 			}
 			else
 			{
-				list2.Add(dictionary.Keys.ElementAt(j));
+				otherRanks.Add(anthologyRanks.Keys.ElementAt(j));
 			}
 		}
-		list2.Reverse();
-		list3.AddRange(list2);
-		list3.AddRange(list);
+		otherRanks.Reverse();
+		carouselOrder.AddRange(otherRanks);
+		carouselOrder.AddRange(everyEighthRank);
 		// With the 9 entries from the example, 9/5 = 1.
-		int num = list3.Count / 5;
-		// Starts at 1, so list3[0] gets no item and is left out of the index order below.
-		for (int k = 1; k < list3.Count; k++)
+		int focusIndex = carouselOrder.Count / 5;
+		// Starts at 1, so carouselOrder[0] gets no item and is left out of the index order below.
+		for (int k = 1; k < carouselOrder.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(carouselOrder[k]);
 			if (null != assetAnthologyPreview2)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
-				largeItems2.Add(gameObject);
-				gameObject.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
+				GameObject largeItem = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
+				largeItems2.Add(largeItem);
+				largeItem.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
 				{
 					OpenFocusItem(assetAnthologyPreview2);
 				}, anthologyHints[assetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetFilterForAnthology(assetAnthologyPreview2.index));
 				AddPageIndicator();
-				if (k == num)
+				if (k == focusIndex)
 				{
 					focusedPreview = assetAnthologyPreview2;
 				}
 			}
 			else
 			{
-				AppUtilities.DiscardNoticeJ("CLIENT.SCREEN.AVATAR." + list3[k].ToString());
+				AppUtilities.DiscardNoticeJ("CLIENT.SCREEN.AVATAR." + carouselOrder[k].ToString());
 			}
 		}
 		if (null != focusedPreview)
 		{
 			anthologyIndexOrder.Add(focusedPreview.index);
 		}
-		for (int l = 1; l < list3.Count; l++)
+		for (int l = 1; l < carouselOrder.Count; l++)
 		{
-			anthologyIndexOrder.Add(list3[l]);
+			anthologyIndexOrder.Add(carouselOrder[l]);
 		}
-		int num2 = list3.Count;
-		bool flag = true;
+		int itemCount = carouselOrder.Count;
+		bool eventOpened = true;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
 			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
-				num2++;
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(cardItemPrefab, largeItemsParent);
-				cardItems.Add(gameObject2);
-				gameObject2.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
+				itemCount++;
+				GameObject cardItem = UnityEngine.Object.Instantiate(cardItemPrefab, largeItemsParent);
+				cardItems.Add(cardItem);
+				cardItem.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
 				{
 					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
-				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanClaimReward(liveEventDesc))
+				if (!eventOpened && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 0 && Account.Current.CanClaimReward(liveEventDesc))
 				{
 					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 614f)
 					{
 						Account.Current.RecordEvent(liveEventDesc);
-						num = num2 - 1;
-						flag = true;
+						focusIndex = itemCount - 1;
+						eventOpened = true;
 					}
 				}
 			}
 		}
 		int scrollToIndexOnStart = 0;
-		int numOfPresentedItems = num2 - 0;
-		scrollView1Controller.UpdateContentAssetsDownloadSuccess(num, scrollToIndexOnStart, numOfPresentedItems);
+		int numOfPresentedItems = itemCount - 0;
+		scrollView1Controller.UpdateContentAssetsDownloadSuccess(focusIndex, scrollToIndexOnStart, numOfPresentedItems);
 	}
 	public void OnSetupRecommendedFinalize()
 	{
@@ -409,58 +409,58 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		anthologyIndexOrder.Clear();
 		largeItems2.Clear();
 		cardItems.Clear();
-		Dictionary<int, int> dictionary = new Dictionary<int, int>();
+		Dictionary<int, int> anthologyRanks = new Dictionary<int, int>();
 		for (int i = 0; i < anthologyOrder.Length; i++)
 		{
-			dictionary.Add(i, anthologyOrder[i]);
+			anthologyRanks.Add(i, anthologyOrder[i]);
 		}
 		// Pairs each position with its order value, sorts by that value and drops the unplaced
 		// entries (-1), so only ranked anthologies appear in the carousel.
-		dictionary = dictionary.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value >= 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
-		List<int> list3 = new List<int>();
-		// Even ranks go to list and odd ranks to list2. With sorted keys a,b,c,d,e, list is a,c,e
-		// and list2 is b,d.
-		for (int j = 0; j < dictionary.Count; j++)
+		anthologyRanks = anthologyRanks.OrderBy((KeyValuePair<int, int> pair) => pair.Value).Where((KeyValuePair<int, int> pair) => pair.Value >= 0).ToDictionary((KeyValuePair<int, int> pair) => pair.Key, (KeyValuePair<int, int> pair) => pair.Value);
+		List<int> evenRanks = new List<int>();
+		List<int> oddRanks = new List<int>();
+		List<int> carouselOrder = new List<int>();
+		// Even ranks go to evenRanks and odd ranks to oddRanks. With sorted keys a,b,c,d,e, evenRanks is a,c,e
+		// and oddRanks is b,d.
+		for (int j = 0; j < anthologyRanks.Count; j++)
 		{
 			if (j % 2 == 0)
 			{
-				list.Add(dictionary.Keys.ElementAt(j));
+				evenRanks.Add(anthologyRanks.Keys.ElementAt(j));
 			}
 			else
 			{
-				list2.Add(dictionary.Keys.ElementAt(j));
+				oddRanks.Add(anthologyRanks.Keys.ElementAt(j));
 			}
 		}
 		// Reversing the odd ranks and putting them before the even ones puts the best-ranked
-		// anthology in the middle. For the example, list3 is d,b,a,c,e.
-		list2.Reverse();
-		list3.AddRange(list2);
-		list3.AddRange(list);
+		// anthology in the middle. For the example, carouselOrder is d,b,a,c,e.
+		oddRanks.Reverse();
+		carouselOrder.AddRange(oddRanks);
+		carouselOrder.AddRange(evenRanks);
 		// The middle position, where the top-ranked item lands. For 5 items this is 5/2 = 2, which
 		// is a. For 4 items it is 2, the first of the even ranks.
-		int num = list3.Count / 2;
-		for (int k = 0; k < list3.Count; k++)
+		int focusIndex = carouselOrder.Count / 2;
+		for (int k = 0; k < carouselOrder.Count; k++)
 		{
-			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(list3[k]);
+			AssetAnthologyPreview2 assetAnthologyPreview2 = AssetQueries.GetAnthologyPreview2Atlas(carouselOrder[k]);
 			if (null != assetAnthologyPreview2)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
-				largeItems2.Add(gameObject);
-				gameObject.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
+				GameObject largeItem = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
+				largeItems2.Add(largeItem);
+				largeItem.GetComponent<ThumbnailItem>().SetContent(assetAnthologyPreview2, delegate
 				{
 					OpenFocusItem(assetAnthologyPreview2);
 				}, anthologyHints[assetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetAnthologyFilter2(assetAnthologyPreview2.index));
 				AddPageIndicator();
-				if (k == num)
+				if (k == focusIndex)
 				{
 					focusedPreview = assetAnthologyPreview2;
 				}
 			}
 			else
 			{
-				AppUtilities.DiscardNoticeJ("SceneLobbyManager.InstantiateLargeItems() - could not find AssetAnthologyPreview2 for anthology with index:" + list3[k].ToString());
+				AppUtilities.DiscardNoticeJ("SceneLobbyManager.InstantiateLargeItems() - could not find AssetAnthologyPreview2 for anthology with index:" + carouselOrder[k].ToString());
 			}
 		}
 		// The focused anthology comes first in the index order and then appears again at its
@@ -469,43 +469,43 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			anthologyIndexOrder.Add(focusedPreview.index);
 		}
-		for (int l = 0; l < list3.Count; l++)
+		for (int l = 0; l < carouselOrder.Count; l++)
 		{
-			anthologyIndexOrder.Add(list3[l]);
+			anthologyIndexOrder.Add(carouselOrder[l]);
 		}
-		int num2 = list3.Count;
-		bool flag = false;
+		int itemCount = carouselOrder.Count;
+		bool eventOpened = false;
 		foreach (ConfigRecord liveEventDesc in LiveEventsManager.Instance.GetLiveEvents())
 		{
 			AssetLiveEventContent assetLiveEvent = AssetQueries.GetLiveEventContent(liveEventDesc.Sequence);
 			if (assetLiveEvent != null)
 			{
-				num2++;
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(cardItemPrefab, largeItemsParent);
-				cardItems.Add(gameObject2);
-				gameObject2.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
+				itemCount++;
+				GameObject cardItem = UnityEngine.Object.Instantiate(cardItemPrefab, largeItemsParent);
+				cardItems.Add(cardItem);
+				cardItem.GetComponent<CardItem>().SetContent(liveEventDesc, assetLiveEvent, delegate
 				{
 					HandleLiveEventClick(liveEventDesc, assetLiveEvent);
 				});
 				UnityEngine.Object.Instantiate(pageIndicatorPrefab, pageIndicatorsParent);
 				// Only the first event that passes these checks is auto-opened. Its position,
 				// after all anthology items, replaces the middle focus.
-				if (!flag && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(liveEventDesc))
+				if (!eventOpened && !isAutoOpenDisabled && anthologyPropertiesInitializationCounter == 1 && Account.Current.CanClaimReward(liveEventDesc))
 				{
 					if (liveEventDesc.SecondaryRange.IsFinished() || liveEventDesc.SecondaryRange.GetRemaining() <= 1f)
 					{
 						Account.Current.RecordEvent(liveEventDesc);
-						num = num2 - 1;
-						flag = true;
+						focusIndex = itemCount - 1;
+						eventOpened = true;
 					}
 				}
 			}
 		}
 		int scrollToIndexOnStart = 0;
-		// num2 counts anthology positions plus event cards. With 5 anthologies and 2 cards, 6 is
+		// itemCount counts anthology positions plus event cards. With 5 anthologies and 2 cards, 6 is
 		// passed here.
-		int numOfPresentedItems = num2 - 1;
-		scrollView1Controller.UpdateContentAssetsDownloadSuccess(num, scrollToIndexOnStart, numOfPresentedItems);
+		int numOfPresentedItems = itemCount - 1;
+		scrollView1Controller.UpdateContentAssetsDownloadSuccess(focusIndex, scrollToIndexOnStart, numOfPresentedItems);
 	}
 	private void SignInWithFacebook2()
 	{
