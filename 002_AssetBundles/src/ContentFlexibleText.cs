@@ -30,12 +30,12 @@ public class ContentFlexibleText : MonoBehaviour
 	private void Start()
 	{
 		friendName.SetText(firendNameString, true);
-		RectTransform component = friendName.GetComponent<RectTransform>();
+		RectTransform nameRect = friendName.GetComponent<RectTransform>();
 		// The layout is rebuilt immediately, so rect.width reflects the new text in this frame and
 		// not the previous size.
-		LayoutRebuilder.ForceRebuildLayoutImmediate(component);
+		LayoutRebuilder.ForceRebuildLayoutImmediate(nameRect);
 		// This natural width is stored so the later width clamps can restore it first.
-		friendNameContentWidth = component.rect.width;
+		friendNameContentWidth = nameRect.rect.width;
 		if (isFriendHasActiveIcon)
 		{
 			if (friendNameContentWidth > maxNameWidthOnActiveIcon)
@@ -124,24 +124,24 @@ public class ContentFlexibleText : MonoBehaviour
 			return;
 		}
 		int characterCount = text.textInfo.characterCount;
-		string text2 = text.text;
+		string trimmedText = text.text;
 		int length = text.text.Length;
-		string text3 = "...";
+		string suffix = "...";
 		// Text is cut only when some characters are hidden.
 		if (length > characterCount)
 		{
 			// For example, with 20 characters and 12 visible, the first 9 are kept. Trailing
 			// punctuation and spaces are then dropped, and "..." is added, ending at 12 or fewer.
-			text2 = text2.Remove(characterCount - text3.Length);
+			trimmedText = trimmedText.Remove(characterCount - suffix.Length);
 			// i starts at suffix length + 1, so the first check lands on the last kept character,
 			// index characterCount - 4.
-			for (int i = text3.Length + 1; char.IsPunctuation(text2[characterCount - i]) || char.IsWhiteSpace(text2[characterCount - i]); i++)
+			for (int i = suffix.Length + 1; char.IsPunctuation(trimmedText[characterCount - i]) || char.IsWhiteSpace(trimmedText[characterCount - i]); i++)
 			{
-				text2 = text2.Remove(characterCount - i);
+				trimmedText = trimmedText.Remove(characterCount - i);
 			}
-			text2 += text3;
-			text.text = text2;
-			text.SetText(text2, true);
+			trimmedText += suffix;
+			text.text = trimmedText;
+			text.SetText(trimmedText, true);
 		}
 	}
 
@@ -185,15 +185,15 @@ public class ContentFlexibleText : MonoBehaviour
 		int characterCount = friendName.textInfo.characterCount;
 		string text = friendName.text;
 		int length = friendName.text.Length;
-		string text2 = "assetbundleprofilepack";
+		string suffix = "assetbundleprofilepack";
 		if (length > characterCount)
 		{
-			text = text.Remove(characterCount - text2.Length);
-			for (int i = text2.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
+			text = text.Remove(characterCount - suffix.Length);
+			for (int i = suffix.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
 			{
 				text = text.Remove(characterCount - i);
 			}
-			text += text2;
+			text += suffix;
 			friendName.text = text;
 			friendName.SetText(text, false);
 		}
@@ -212,15 +212,15 @@ public class ContentFlexibleText : MonoBehaviour
 		int characterCount = friendName.textInfo.characterCount;
 		string text = friendName.text;
 		int length = friendName.text.Length;
-		string text2 = "SocialStatsUserPublicProfile.modified = false, OnFriendsCurrencyPopupCollect()";
+		string suffix = "SocialStatsUserPublicProfile.modified = false, OnFriendsCurrencyPopupCollect()";
 		if (length > characterCount)
 		{
-			text = text.Remove(characterCount - text2.Length);
-			for (int i = text2.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
+			text = text.Remove(characterCount - suffix.Length);
+			for (int i = suffix.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
 			{
 				text = text.Remove(characterCount - i);
 			}
-			text += text2;
+			text += suffix;
 			friendName.text = text;
 			friendName.SetText(text, true);
 		}
@@ -239,15 +239,15 @@ public class ContentFlexibleText : MonoBehaviour
 		int characterCount = friendName.textInfo.characterCount;
 		string text = friendName.text;
 		int length = friendName.text.Length;
-		string text2 = "PurchaseManagerUnity.RestorePurchases(). Not initialized.";
+		string suffix = "PurchaseManagerUnity.RestorePurchases(). Not initialized.";
 		if (length > characterCount)
 		{
-			text = text.Remove(characterCount - text2.Length);
-			for (int i = text2.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
+			text = text.Remove(characterCount - suffix.Length);
+			for (int i = suffix.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
 			{
 				text = text.Remove(characterCount - i);
 			}
-			text += text2;
+			text += suffix;
 			friendName.text = text;
 			friendName.SetText(text, true);
 		}
@@ -266,15 +266,15 @@ public class ContentFlexibleText : MonoBehaviour
 		int characterCount = friendName.textInfo.characterCount;
 		string text = friendName.text;
 		int length = friendName.text.Length;
-		string text2 = "Romance Club (Windows ";
+		string suffix = "Romance Club (Windows ";
 		if (length > characterCount)
 		{
-			text = text.Remove(characterCount - text2.Length);
-			for (int i = text2.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
+			text = text.Remove(characterCount - suffix.Length);
+			for (int i = suffix.Length + 1; char.IsPunctuation(text[characterCount - i]) || char.IsWhiteSpace(text[characterCount - i]); i++)
 			{
 				text = text.Remove(characterCount - i);
 			}
-			text += text2;
+			text += suffix;
 			friendName.text = text;
 			friendName.SetText(text, true);
 		}
