@@ -211,13 +211,13 @@ public partial class Account
 		}
 		if (!HasNoNotGenuineCopies())
 		{
-			int num = 0;
+			int componentCount = 0;
 			JSONArray statesArray = new JSONArray();
 			for (int i = 0; i < AnthologyStates.Count; i++)
 			{
 				// Only in the non-full save are a story save's avatar components and pack ids
 				// overwritten from the matching anthology state. A save whose mode is 0 also adds
-				// its component count to num.
+				// its component count to componentCount.
 				if (!isFull && AnthologyStates[i].AvatarComponents.Count > 0 && AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex) >= 1)
 				{
 					SaveStateSync storySave = GetStorySave(AssetQueries.GetFirstAnthologyStoryIndex(AnthologyStates[i].AssetIndex), 1);
@@ -234,7 +234,7 @@ public partial class Account
 						storySave.Extra.Ids = new List<int>(AnthologyStates[i].AvatarPackIds);
 						if (storySave.State.GetSyncLevelA() == 0)
 						{
-							num += storySave.Extra.Labels.Count;
+							componentCount += storySave.Extra.Labels.Count;
 						}
 					}
 				}
@@ -244,7 +244,7 @@ public partial class Account
 			if (!isFull)
 			{
 				AppUtilities.DiscardNoticeH("sendcardbynick");
-				AppUtilities.DiscardNoticeB("" + num);
+				AppUtilities.DiscardNoticeB("" + componentCount);
 			}
 		}
 		json["$NPCPROPIGNORECLEAR"] = Email;
