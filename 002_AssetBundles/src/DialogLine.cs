@@ -316,38 +316,38 @@ public class DialogLine : StoryStep3
             tags.Remove("bubble");
         }
         // The helpers below work on this copy, not on the caller's list.
-        List<string> list = new List<string>();
+        List<string> tagsCopy = new List<string>();
         for (int i = 0; i < tags.Count; i++)
         {
-            list.Add(tags[i]);
+            tagsCopy.Add(tags[i]);
         }
         base.Kind = StepKind.dialogNonPlayerCharacter;
         // Face is taken first and body second. Swapping the two calls swaps which tag sets which
         // expression.
-        EmotionType emotion = TextParsingUtils.TakeEnumEntryPair(list);
+        EmotionType emotion = TextParsingUtils.TakeEnumEntryPair(tagsCopy);
         this.FaceExpression = emotion.ToString();
-        emotion = TextParsingUtils.TakeEnumEntryPair(list);
+        emotion = TextParsingUtils.TakeEnumEntryPair(tagsCopy);
         this.BodyExpression = emotion.ToString();
-        this.Tag = TextParsingUtils.TakeSfxEntry(list);
-        this.Flags = TextParsingUtils.FindStoryCharEntry(list);
+        this.Tag = TextParsingUtils.TakeSfxEntry(tagsCopy);
+        this.Flags = TextParsingUtils.FindStoryCharEntry(tagsCopy);
         // The loops read entries 0 to 31, so the parsed array must hold at least 32 entries.
-        string[] array = TextParsingUtils.ParseLocalizedEntries(definition, true);
+        string[] localizedEntries = TextParsingUtils.ParseLocalizedEntries(definition, true);
         this.textLines = new string[32];
         this.voiceLines = new string[32];
         for (int j = 0; j < 32; j++)
         {
             // Each entry is resolved and normalized, then split at the colon: the part before is
             // the text, the part after is the voice clip. Both parts must exist.
-            string[] array2 = TextParsingUtils.SplitColonPair(TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(array[j]))));
-            this.voiceLines[j] = array2[1];
+            string[] textAndVoice = TextParsingUtils.SplitColonPair(TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(localizedEntries[j]))));
+            this.voiceLines[j] = textAndVoice[1];
             // An escaped quote becomes a plain quote. Text without one is stored unchanged.
-            if (array2[0].Contains("\\\""))
+            if (textAndVoice[0].Contains("\\\""))
             {
-                this.textLines[j] = array2[0].Replace("\\\"", "\"");
+                this.textLines[j] = textAndVoice[0].Replace("\\\"", "\"");
             }
             else
             {
-                this.textLines[j] = array2[0];
+                this.textLines[j] = textAndVoice[0];
             }
         }
         // A language with text but no clip borrows the clip of the lowest-index language that has

@@ -184,29 +184,29 @@ public class DialogStep : StoryStep3
 			BubbleStyle = true;
 			tags.Remove("bubble");
 		}
-		List<string> list = new List<string>();
-		List<string> list2 = new List<string>();
-		// Tags starting with "hint" go to list2, one per choice in order. The rest are parsed
+		List<string> otherTags = new List<string>();
+		List<string> hintTags = new List<string>();
+		// Tags starting with "hint" go to hintTags, one per choice in order. The rest are parsed
 		// below.
 		for (int i = 0; i < tags.Count; i++)
 		{
 			if (!tags[i].StartsWith("hint"))
 			{
-				list.Add(tags[i]);
+				otherTags.Add(tags[i]);
 			}
 			else
 			{
-				list2.Add(tags[i]);
+				hintTags.Add(tags[i]);
 			}
 		}
 		Kind = StepKind.dialogPlayerCharacter;
 		// Two successive calls: the first result becomes SpeakerEmotion and the second
 		// PortraitEmotion. Swapping the calls swaps the two.
-		emotion = TextParsingUtils.TakeEnumEntryPair(list);
+		emotion = TextParsingUtils.TakeEnumEntryPair(otherTags);
 		SpeakerEmotion = emotion.ToString();
-		emotion = TextParsingUtils.TakeEnumEntryPair(list);
+		emotion = TextParsingUtils.TakeEnumEntryPair(otherTags);
 		PortraitEmotion = emotion.ToString();
-		DialogText = TextParsingUtils.TakeSfxEntry(list);
+		DialogText = TextParsingUtils.TakeSfxEntry(otherTags);
 		Choices = new List<LocalizedTextTable>();
 		for (int j = 0; j < choices.Count; j++)
 		{
@@ -224,9 +224,9 @@ public class DialogStep : StoryStep3
 				// Hints apply only when ResetCount is 1. The j-th hint goes to the j-th choice,
 				// and extra choices get none. A failing hint is logged and the choice is still
 				// added.
-				if (1 == ResetCount && j < list2.Count)
+				if (1 == ResetCount && j < hintTags.Count)
 				{
-					choiceTable.LastIndex = TextParsingUtils.MapHintKeyToIndex(list2[j]);
+					choiceTable.LastIndex = TextParsingUtils.MapHintKeyToIndex(hintTags[j]);
 				}
 			}
 			catch (Exception ex)
@@ -238,22 +238,22 @@ public class DialogStep : StoryStep3
 		// Cleared so the next step built does not mark a choice at this index.
 		IdentifiedChoice.ChoiceIdIndex = -1;
 		// This must yield at least 32 entries, because the loop below reads indices 0..31.
-		string[] array = TextParsingUtils.ParseLocalizedEntries(text, true);
+		string[] localizedEntries = TextParsingUtils.ParseLocalizedEntries(text, true);
 		primaryTexts = new string[32];
 		secondaryTexts = new string[32];
 		for (int k = 0; k < 32; k++)
 		{
 			// Element 0 becomes the primary text and element 1 the secondary. Escaped quotes are
 			// unescaped in the primary only.
-			string[] array2 = TextParsingUtils.SplitColonPair(TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(array[k]))));
-			secondaryTexts[k] = array2[1];
-			if (array2[0].Contains("\\\""))
+			string[] textPair = TextParsingUtils.SplitColonPair(TextParsingUtils.NormalizeColorTags(TextParsingUtils.NormalizeArabicPunctuation(TextParsingUtils.ResolvePilcrowBlock(localizedEntries[k]))));
+			secondaryTexts[k] = textPair[1];
+			if (textPair[0].Contains("\\\""))
 			{
-				primaryTexts[k] = array2[0].Replace("\\\"", "\"");
+				primaryTexts[k] = textPair[0].Replace("\\\"", "\"");
 			}
 			else
 			{
-				primaryTexts[k] = array2[0];
+				primaryTexts[k] = textPair[0];
 			}
 		}
 		// A language with primary text but no secondary borrows the first non-empty secondary in
