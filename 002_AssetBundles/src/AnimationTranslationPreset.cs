@@ -22,27 +22,27 @@ public class AnimationTranslationPreset : MonoBehaviour
 		if (preset == FloatPreset.presetMovementFloat)
 		{
 			// realtimeSinceStartup keeps the bobbing going when Time.timeScale is zero.
-			float num = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
+			float t = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
 			// The factor is 0.25–0.75, so t stays in 0–0.75: at intensity 1 the offset runs from
 			// +10 down to only -5.
-			num *= 0.25f + (Mathf.Cos(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 4f;
-			startingPos = savePos + Vector2.Lerp(motionArrayPOS * intensityCoefficient, motionArrayNEG * intensityCoefficient, num);
+			t *= 0.25f + (Mathf.Cos(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 4f;
+			startingPos = savePos + Vector2.Lerp(motionArrayPOS * intensityCoefficient, motionArrayNEG * intensityCoefficient, t);
 			// Only y is animated; x follows the current position.
 			startingPos.x = rect.anchoredPosition.x;
 			LayoutHelper.Move(rect, startingPos);
 		}
 		else if (preset == FloatPreset.presetFloatShip)
 		{
-			float num2 = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
-			startingPos = savePos + Vector2.Lerp(motionArrayPOS_SHIP * intensityCoefficient, motionArrayNEG_SHIP * intensityCoefficient, num2);
+			float t = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
+			startingPos = savePos + Vector2.Lerp(motionArrayPOS_SHIP * intensityCoefficient, motionArrayNEG_SHIP * intensityCoefficient, t);
 			startingPos.x = rect.anchoredPosition.x;
 			LayoutHelper.Move(rect, startingPos);
 		}
 		if (preset == FloatPreset.presetMovementBumps)
 		{
-			float num3 = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
-			num3 *= 0.25f + (Mathf.Cos(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 4f;
-			startingPos = savePos + Vector2.Lerp(motionArrayPOS_FISH * intensityCoefficient, motionArrayNEG_FISH * intensityCoefficient, num3);
+			float t = (Mathf.Sin(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 2f;
+			t *= 0.25f + (Mathf.Cos(seed * speedCoefficient + Time.realtimeSinceStartup * speedCoefficient) + 1f) / 4f;
+			startingPos = savePos + Vector2.Lerp(motionArrayPOS_FISH * intensityCoefficient, motionArrayNEG_FISH * intensityCoefficient, t);
 			startingPos.x = rect.anchoredPosition.x;
 			LayoutHelper.Move(rect, startingPos);
 		}
