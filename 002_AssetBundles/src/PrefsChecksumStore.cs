@@ -10,9 +10,9 @@ public class PrefsChecksumStore
     {
         this.keySuffix = keySuffix;
         string[] array = keys;
-        foreach (string item in array)
+        foreach (string key in array)
         {
-            this.keys.Add(item);
+            this.keys.Add(key);
         }
         if (!PlayerPrefs.HasKey("CHECKSUM" + keySuffix))
         {
@@ -22,8 +22,8 @@ public class PrefsChecksumStore
 
     public void SaveChecksumToken()
     {
-        string text = ComputeChecksum();
-        PlayerPrefs.SetString("CHECKSUM" + keySuffix, text);
+        string checksum = ComputeChecksum();
+        PlayerPrefs.SetString("CHECKSUM" + keySuffix, checksum);
         PlayerPrefs.Save();
     }
 
@@ -33,34 +33,34 @@ public class PrefsChecksumStore
         {
             return true;
         }
-        string text = PlayerPrefs.GetString("CHECKSUM" + keySuffix);
-        string text2 = ComputeChecksum();
-        return text.Equals(text2);
+        string storedChecksum = PlayerPrefs.GetString("CHECKSUM" + keySuffix);
+        string currentChecksum = ComputeChecksum();
+        return storedChecksum.Equals(currentChecksum);
     }
 
     private string ComputeChecksum()
     {
-        string text = "";
-        foreach (string item in keys)
+        string values = "";
+        foreach (string key in keys)
         {
-            text = text + item + ":";
-            if (PlayerPrefs.HasKey(item))
+            values = values + key + ":";
+            if (PlayerPrefs.HasKey(key))
             {
-                text += PlayerPrefs.GetString(item);
+                values += PlayerPrefs.GetString(key);
             }
         }
-        return Md5Hex(text + keySuffix);
+        return Md5Hex(values + keySuffix);
     }
 
     private string Md5Hex(string input)
     {
         byte[] bytes = new System.Text.UTF8Encoding().GetBytes(input);
-        byte[] array = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(bytes);
-        string text = "";
-        for (int i = 0; i < array.Length; i++)
+        byte[] hash = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(bytes);
+        string hex = "";
+        for (int i = 0; i < hash.Length; i++)
         {
-            text += System.Convert.ToString(array[i], 16).PadLeft(2, '0');
+            hex += System.Convert.ToString(hash[i], 16).PadLeft(2, '0');
         }
-        return text.PadLeft(32, '0');
+        return hex.PadLeft(32, '0');
     }
 }
