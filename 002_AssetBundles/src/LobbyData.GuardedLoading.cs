@@ -583,10 +583,10 @@ public partial class LobbyData
 					SimpleJSON.JSONArray kept = new SimpleJSON.JSONArray();
 					for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 					{
-						string text = (string)HiddenTopMatchIds[i];
+						string hiddenId = (string)HiddenTopMatchIds[i];
 						for (int j = 1; j < topMatches.Count; j++)
 						{
-							if (text.Equals(topMatches[j].BuildCombinedText28()))
+							if (hiddenId.Equals(topMatches[j].BuildCombinedText28()))
 							{
 								kept.Add((SimpleJSON.JSONNode)topMatches[j].BuildCombinedText15());
 								break;
@@ -617,10 +617,10 @@ public partial class LobbyData
 				SimpleJSON.JSONArray keptOngoing = new SimpleJSON.JSONArray();
 				for (int k = 0; k < HiddenOngoingIds.Count; k++)
 				{
-					string text2 = (string)HiddenOngoingIds[k];
+					string hiddenOngoingId = (string)HiddenOngoingIds[k];
 					for (int l = 0; l < Entries.Count; l++)
 					{
-						if (text2.Equals(Entries[l].BuildCombinedText16()))
+						if (hiddenOngoingId.Equals(Entries[l].BuildCombinedText16()))
 						{
 							keptOngoing.Add((SimpleJSON.JSONNode)Entries[l].BuildCombinedText18());
 							break;
