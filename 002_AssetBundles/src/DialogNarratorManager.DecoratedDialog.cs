@@ -310,10 +310,10 @@ public partial class DialogNarratorManager : MonoBehaviour
             {
                 if (null != choiceButtons[i])
                 {
-                    AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
-                    if (null != component2)
+                    AnimationPress pressAnimation = choiceButtons[i].GetComponent<AnimationPress>();
+                    if (null != pressAnimation)
                     {
-                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
+                        pressAnimation.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
@@ -604,10 +604,10 @@ public partial class DialogNarratorManager : MonoBehaviour
             {
                 if (null != choiceButtons[i])
                 {
-                    AnimationPress component2 = choiceButtons[i].GetComponent<AnimationPress>();
-                    if (null != component2)
+                    AnimationPress pressAnimation = choiceButtons[i].GetComponent<AnimationPress>();
+                    if (null != pressAnimation)
                     {
-                        component2.SetOriginalScaleCoefficient(choicesScaleCoefficient);
+                        pressAnimation.SetOriginalScaleCoefficient(choicesScaleCoefficient);
                     }
                 }
             }
