@@ -634,8 +634,8 @@ public partial class LobbyData {
     /// </summary>
     public void MergeCutsceneData(JSONArray sources) {
         try {
-            JSONArray list = new JSONArray();
-            List<string> listStr = new List<string>();
+            JSONArray uniqueEntries = new JSONArray();
+            List<string> seenEntries = new List<string>();
             if (null != sources) {
                 for(int i = 0; i < sources.Count; i++) {
                     JSONArray user = sources[i].AsArray;
@@ -651,16 +651,16 @@ public partial class LobbyData {
             }
             for(int i = 0; i < ChunkSource.Count; i++) {
                 string data = (string) ChunkSource[i];
-                // listStr is a List, so this check is a linear scan and the whole pass grows
+                // seenEntries is a List, so this check is a linear scan and the whole pass grows
                 // quadratically with the entry count.
-                if (!listStr.Contains(data)) {
-                    listStr.Add(data);
-                    list.Add(data);
+                if (!seenEntries.Contains(data)) {
+                    seenEntries.Add(data);
+                    uniqueEntries.Add(data);
                 } else {
                     AppUtilities.DiscardNoticeJ("Removing duplicated cutscene data entry:" + data);
                 }
             }
-            ChunkSource = list;
+            ChunkSource = uniqueEntries;
         } catch (Exception exception) {
             AppUtilities.LogExceptionWithPrefix(exception);
         }
