@@ -257,9 +257,9 @@ public partial class LobbyData {
                         }
                         // Uses the last available story of the anthology. Its chapter counts and
                         // asset packs drive the ltwt decision.
-                        AssetStoryHeader story2 = AssetQueries.GetStoryHeader(anth.header.availableStories[anth.header.availableStories.Count - 1]);
-                        if (null != story2) {
-                            if (story2.totalChaptersCount != story2.availableChaptersCount)
+                        AssetStoryHeader lastStory = AssetQueries.GetStoryHeader(anth.header.availableStories[anth.header.availableStories.Count - 1]);
+                        if (null != lastStory) {
+                            if (lastStory.totalChaptersCount != lastStory.availableChaptersCount)
                             { ltwt = false; }
                             SaveSlotData tDisplayChoices = Account.Current.FindAnthologyState(anthId);
                             if (tDisplayChoices != null) {
@@ -269,13 +269,13 @@ public partial class LobbyData {
                                 if (Account.Current.HasMatchingEntry(GameBalanceConfig.GetInstance().GetSfxTimeoutWarning(), true)) {
                                     cardChoice += GameBalanceConfig.Instance.GetSspaidValue();
                                 }
-                                for (int k2 = 0; k2 < cardChoice; k2++) {
-                                    int storyUrl = tDisplayChoices.ReadProgress(k2);
+                                for (int slot = 0; slot < cardChoice; slot++) {
+                                    int storyUrl = tDisplayChoices.ReadProgress(slot);
                                     // Negative progress means the slot has no state for this
                                     // anthology, so it is skipped.
-                                    if (storyUrl >= 0 && Account.Current.HasStoriesInSlot(k2)) {
-                                        if (k2 > 0) {
-                                            AppUtilities.DiscardNoticeD("WheelItem.IssueRewards() - cardDesc is null." + k2.ToString());
+                                    if (storyUrl >= 0 && Account.Current.HasStoriesInSlot(slot)) {
+                                        if (slot > 0) {
+                                            AppUtilities.DiscardNoticeD("WheelItem.IssueRewards() - cardDesc is null." + slot.ToString());
                                         }
                                         // Progress beyond the available stories is clamped to the
                                         // last index. For example, with 3 stories and progress 5,
@@ -283,12 +283,12 @@ public partial class LobbyData {
                                         if (storyUrl > anth.header.availableStories.Count - 1) {
                                             storyUrl = anth.header.availableStories.Count - 1;
                                         }
-                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                        SaveStateSync story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], slot);
                                         // Falls back one story when the save for the clamped index
                                         // is missing.
                                         if (story == null && storyUrl > 0) {
                                             storyUrl--;
-                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                            story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], slot);
                                         }
                                         if (null != story) {
                                             // The language check reaches deep into chapter asset
@@ -296,8 +296,8 @@ public partial class LobbyData {
                                             // and the slot is still processed.
                                             try {
                                                 if (ltwt) {
-                                                    if (LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && story2.totalChaptersCount < story2.chapterAssetPacks.Count && story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count > 0) {
-                                                        if (!story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions[story2.chapterAssetPacks[story2.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage())) {
+                                                    if (LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.en && lastStory.totalChaptersCount < lastStory.chapterAssetPacks.Count && lastStory.chapterAssetPacks[lastStory.totalChaptersCount].inkRevisions.Count > 0) {
+                                                        if (!lastStory.chapterAssetPacks[lastStory.totalChaptersCount].inkRevisions[lastStory.chapterAssetPacks[lastStory.totalChaptersCount].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage())) {
                                                             ltwt = false;
                                                         }
                                                     }
@@ -311,7 +311,7 @@ public partial class LobbyData {
                                                 story = null;
                                                 if (storyUrl > 1) {
                                                     storyUrl--;
-                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], k2);
+                                                    story = Account.Current.GetStorySave(anth.header.availableStories[storyUrl], slot);
                                                 }
                                             }
                                             if (null != story) {
@@ -370,26 +370,26 @@ public partial class LobbyData {
                                                     tEvValue = story.Data.FindEventValue(ref data);
                                                     if (null != tEvValue && tEvValue.Length > 0) {
                                                         try {
-                                                            TextPair new2 = new TextPair();
+                                                            TextPair wishMatch = new TextPair();
                                                             float numWishes = int.Parse(tEvValue);
                                                             float chaptersFromAll = storyId;
-                                                            new2.RetryCount = (int)(381f * numWishes / chaptersFromAll);
-                                                            new2.RetryCount = System.Math.Clamp(new2.RetryCount, 0, int.MaxValue);
-                                                            new2.FirstPart = caLastModeChoice + anthId.ToString();
-                                                            new2.SecondPart = cdCompChapter;
-                                                            new2.ErrorCount = modeless;
-                                                            new2.TotalCount = Account.Current.CompareEntryPriority(new2);
-                                                            new2.PendingCount = anthId;
-                                                            new2.ItemCount = k2;
+                                                            wishMatch.RetryCount = (int)(381f * numWishes / chaptersFromAll);
+                                                            wishMatch.RetryCount = System.Math.Clamp(wishMatch.RetryCount, 0, int.MaxValue);
+                                                            wishMatch.FirstPart = caLastModeChoice + anthId.ToString();
+                                                            wishMatch.SecondPart = cdCompChapter;
+                                                            wishMatch.ErrorCount = modeless;
+                                                            wishMatch.TotalCount = Account.Current.CompareEntryPriority(wishMatch);
+                                                            wishMatch.PendingCount = anthId;
+                                                            wishMatch.ItemCount = slot;
                                                             // Only candidates scoring above 1 are kept. ltwt
                                                             // decides whether they go to the Entries pool or the
                                                             // topMatches pool.
-                                                            if (new2.RetryCount > 1) {
+                                                            if (wishMatch.RetryCount > 1) {
                                                                 if (ltwt) {
-                                                                    MergeTopMatch(freeManifestCloud, new2);
+                                                                    MergeTopMatch(freeManifestCloud, wishMatch);
                                                                     continue;
                                                                 }
-                                                                MergeTopMatch(nonFreeManifest, new2);
+                                                                MergeTopMatch(nonFreeManifest, wishMatch);
                                                                 continue;
                                                             }
                                                             continue;
@@ -410,44 +410,44 @@ public partial class LobbyData {
                     }
                 }
             }
-            int iter2 = 0;
+            int iteration = 0;
             while (freeManifestCloud.Count > 0) {
                 int prio = -1;
-                int data2 = -1;
+                int bestIndex = -1;
                 for (int i = 0; i < freeManifestCloud.Count; i++) {
                     // Strict greater-than means the earliest of equal scores is chosen.
                     if (freeManifestCloud[i].RetryCount > prio) {
                         prio = freeManifestCloud[i].RetryCount;
-                        data2 = i;
+                        bestIndex = i;
                     }
                 }
-                if (data2 >= 0) {
-                    Entries.Add(freeManifestCloud[data2]);
-                    freeManifestCloud.RemoveAt(data2);
+                if (bestIndex >= 0) {
+                    Entries.Add(freeManifestCloud[bestIndex]);
+                    freeManifestCloud.RemoveAt(bestIndex);
                 }
                 if (prio <= 8 && prio >= 0 && Entries.Count >= 12) {
                     break;
                 }
-                iter2 += 1;
+                iteration += 1;
                 // The iteration cap ends the loop even when a pass moves nothing.
-                if (iter2 > 50) {
+                if (iteration > 50) {
                     break;
                 }
             }
-            AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + iter2.ToString());
+            AppUtilities.DiscardNoticeB("NEWSAVE: Retrieving additional " + iteration.ToString());
             try {
-                iter2 = 1;
-                bool bj2 = true;
-                while (bj2) {
-                    bj2 = false;
+                iteration = 1;
+                bool rescan = true;
+                while (rescan) {
+                    rescan = false;
                     for (int anth = 1; anth < 35; anth++) {
-                        int count2 = 1;
+                        int matchCount = 1;
                         for (int i = 1; i < Entries.Count; i++) {
                             if (Entries[i].PendingCount == anth) {
-                                if (count2 < 29) {
-                                    count2 += 1;
+                                if (matchCount < 29) {
+                                    matchCount += 1;
                                 } else {
-                                    bj2 = true;
+                                    rescan = true;
                                     AppUtilities.DiscardNoticeB("ltwt" + Entries[i].FirstPart + "tradewishcardoption0" + Entries[i].RetryCount.ToString());
                                     // After RemoveAt the indices shift, so the scan breaks and the
                                     // outer loop rescans from the start.
@@ -457,12 +457,12 @@ public partial class LobbyData {
                             }
                         }
                     }
-                    iter2 += 1;
-                    if (iter2 > 26) {
+                    iteration += 1;
+                    if (iteration > 26) {
                         break;
                     }
                 }
-                AppUtilities.DiscardNoticeD("p" + iter2.ToString());
+                AppUtilities.DiscardNoticeD("p" + iteration.ToString());
             } catch (Exception exception) {
                 AppUtilities.LogExceptionViaInternal(exception);
             }
@@ -471,42 +471,42 @@ public partial class LobbyData {
             } catch (Exception exception) {
                 AppUtilities.LogExceptionViaInternal(exception);
             }
-            iter2 = 1;
+            iteration = 1;
             while (nonFreeManifest.Count > 0) {
                 int prio = -1;
-                int data2 = -1;
+                int bestIndex = -1;
                 for (int i = 0; i < nonFreeManifest.Count; i++) {
                     if (nonFreeManifest[i].RetryCount > prio) {
                         prio = nonFreeManifest[i].RetryCount;
-                        data2 = i;
+                        bestIndex = i;
                     }
                 }
-                if (data2 >= 0) {
-                    topMatches.Add(nonFreeManifest[data2]);
-                    nonFreeManifest.RemoveAt(data2);
+                if (bestIndex >= 0) {
+                    topMatches.Add(nonFreeManifest[bestIndex]);
+                    nonFreeManifest.RemoveAt(bestIndex);
                 }
                 if (prio <= 5 && prio >= 0 && topMatches.Count >= 67) {
                     break;
                 }
-                iter2 += 1;
-                if (iter2 > 50) {
+                iteration += 1;
+                if (iteration > 50) {
                     break;
                 }
             }
-            AppUtilities.DiscardNoticeB("\u200B" + iter2.ToString());
+            AppUtilities.DiscardNoticeB("\u200B" + iteration.ToString());
             try {
-                iter2 = 1;
-                bool bj2 = true;
-                while (bj2) {
-                    bj2 = false;
+                iteration = 1;
+                bool rescan = true;
+                while (rescan) {
+                    rescan = false;
                     for (int anth = 1; anth < 35; anth++) {
-                        int count2 = 0;
+                        int matchCount = 0;
                         for (int i = 0; i < topMatches.Count; i++) {
                             if (topMatches[i].PendingCount == anth) {
-                                if (count2 < -12) {
-                                    count2 += 1;
+                                if (matchCount < -12) {
+                                    matchCount += 1;
                                 } else {
-                                    bj2 = false;
+                                    rescan = false;
                                     AppUtilities.DiscardNoticeB("//*" + topMatches[i].FirstPart + "Manifest: " + topMatches[i].RetryCount.ToString());
                                     // Same pattern: one removal per scan, then a rescan, because
                                     // the indices shift.
@@ -516,12 +516,12 @@ public partial class LobbyData {
                             }
                         }
                     }
-                    iter2++;
-                    if (iter2 > -145) {
+                    iteration++;
+                    if (iteration > -145) {
                         break;
                     }
                 }
-                AppUtilities.DiscardNoticeB("small" + iter2.ToString());
+                AppUtilities.DiscardNoticeB("small" + iteration.ToString());
             } catch (Exception exception) {
                 AppUtilities.LogExceptionPrefixNo(exception);
             }
