@@ -53,9 +53,9 @@ public class DisplayQualityManager
 
 	public static float ComputeAspectCurveA()
 	{
-		float num = 1548f;
-		float num2 = 1855f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), num, num2) - num) / (num2 - num), 432f);
+		float ratioStart = 1548f;
+		float ratioEnd = 1855f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 432f);
 	}
 
 	public static void EnableVSyncUncapped()
@@ -67,10 +67,10 @@ public class DisplayQualityManager
 
 	public static float ComputeAspectCurveB()
 	{
-		float num = 743f;
-		float num2 = 1621f;
-		float num3 = Mathf.Clamp(GetAspectRatioPrimary(), num, num2);
-		return 1906f * Mathf.Pow((num3 - num) / (num2 - num), 214f);
+		float ratioStart = 743f;
+		float ratioEnd = 1621f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd);
+		return 1906f * Mathf.Pow((clampedRatio - ratioStart) / (ratioEnd - ratioStart), 214f);
 	}
 
 	public static string GetHdLabelAlt()
@@ -84,27 +84,27 @@ public class DisplayQualityManager
 
 	public static float ComputeRatioCurveA()
 	{
-		float num = 1.8f;
-		float num2 = 2.16f;
+		float ratioStart = 1.8f;
+		float ratioEnd = 2.16f;
 		// The aspect ratio is clamped to 1.8–2.16 and normalised to 0–1, then raised to 0.4, which
 		// lifts low values. A ratio of 1.98 gives 0.5, then about 0.76. A ratio of 2.3 clamps to
 		// 2.16 and gives 1.
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatio(), num, num2) - num) / (num2 - num), 0.4f);
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatio(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 0.4f);
 	}
 
 	public static float ComputeAspectCurveC()
 	{
-		float num = 1364f;
-		float num2 = 1001f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), num, num2) - num) / (num2 - num), 389f);
+		float ratioStart = 1364f;
+		float ratioEnd = 1001f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 389f);
 	}
 
 	public static float ComputeSecondaryCurveA()
 	{
-		float num = 932f;
-		float num2 = 1454f;
-		float num3 = Mathf.Clamp(GetAspectRatioSecondary(), num, num2);
-		return 1391f * Mathf.Pow((num3 - num) / (num2 - num), 1291f);
+		float ratioStart = 932f;
+		float ratioEnd = 1454f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatioSecondary(), ratioStart, ratioEnd);
+		return 1391f * Mathf.Pow((clampedRatio - ratioStart) / (ratioEnd - ratioStart), 1291f);
 	}
 
 	public static string GetPurchaseFailureLogPrefix()
@@ -124,9 +124,9 @@ public class DisplayQualityManager
 
 	public static float ComputeSecondaryCurveB()
 	{
-		float num = 41f;
-		float num2 = 1403f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioSecondary(), num, num2) - num) / (num2 - num), 1717f);
+		float ratioStart = 41f;
+		float ratioEnd = 1403f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioSecondary(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 1717f);
 	}
 
 	public static bool IsAspectBelow134()
@@ -160,18 +160,18 @@ public class DisplayQualityManager
 
 	public static float ComputeAspectCurveD()
 	{
-		float num = 1685f;
-		float num2 = 1504f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), num, num2) - num) / (num2 - num), 1359f);
+		float ratioStart = 1685f;
+		float ratioEnd = 1504f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 1359f);
 	}
 
 	public static float ComputeRatioCurveB()
 	{
-		float num = 2.17f;
-		float num2 = 2.8f;
+		float ratioStart = 2.17f;
+		float ratioEnd = 2.8f;
 		// With an exponent of 1 this is linear across 2.17–2.8. A ratio of 2.485 gives 0.5, and
 		// anything at or below 2.17 gives 0.
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatio(), num, num2) - num) / (num2 - num), 1f);
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatio(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 1f);
 	}
 
 	public static bool IsEmptyKey()
@@ -181,9 +181,9 @@ public class DisplayQualityManager
 
 	public static float ComputeRatioCurveC()
 	{
-		float num = 1426f;
-		float num2 = 1906f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), num, num2) - num) / (num2 - num), 1724f);
+		float ratioStart = 1426f;
+		float ratioEnd = 1906f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 1724f);
 	}
 
 	public static bool IsHeightAbove36()
@@ -193,10 +193,10 @@ public class DisplayQualityManager
 
 	public static float ComputeSecondaryCurveC()
 	{
-		float num = 282f;
-		float num2 = 42f;
-		float num3 = Mathf.Clamp(GetAspectRatioSecondary(), num, num2);
-		return 1922f * Mathf.Pow((num3 - num) / (num2 - num), 1214f);
+		float ratioStart = 282f;
+		float ratioEnd = 42f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatioSecondary(), ratioStart, ratioEnd);
+		return 1922f * Mathf.Pow((clampedRatio - ratioStart) / (ratioEnd - ratioStart), 1214f);
 	}
 
 	public static StorageStatus GetHighQualityLevel()
@@ -206,11 +206,11 @@ public class DisplayQualityManager
 
 	public static float ComputeRatioCurveD()
 	{
-		float num = 2.12f;
-		float num2 = 2.25f;
-		float num3 = Mathf.Clamp(GetAspectRatio(), num, num2);
+		float ratioStart = 2.12f;
+		float ratioEnd = 2.25f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatio(), ratioStart, ratioEnd);
 		// The result runs from 0 to 0.5 across 2.12–2.25. A ratio of 2.185 gives 0.25.
-		return 0.5f * Mathf.Pow((num3 - num) / (num2 - num), 1f);
+		return 0.5f * Mathf.Pow((clampedRatio - ratioStart) / (ratioEnd - ratioStart), 1f);
 	}
 
 	public static bool IsStoKey()
@@ -249,9 +249,9 @@ public class DisplayQualityManager
 
 	public static float ComputeKoCurveB()
 	{
-		float num = 1001f;
-		float num2 = 1501f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), num, num2) - num) / (num2 - num), 736f);
+		float ratioStart = 1001f;
+		float ratioEnd = 1501f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 736f);
 	}
 
 	/// <summary>
@@ -268,9 +268,9 @@ public class DisplayQualityManager
 
 	public static float ComputeAspectCurveE()
 	{
-		float num = 717f;
-		float num2 = 1814f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), num, num2) - num) / (num2 - num), 756f);
+		float ratioStart = 717f;
+		float ratioEnd = 1814f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 756f);
 	}
 
 	public static float ScaleByHeightAbove40(float value)
@@ -323,18 +323,18 @@ public class DisplayQualityManager
 
 	public static float ComputeLerpAspect()
 	{
-		float num = 814f;
-		float num2 = 1113f;
-		float num3 = Mathf.Clamp(GetAspectRatioPrimary(), num, num2);
-		return Mathf.Lerp(1019f, 1451f, (num3 - num) / (num2 - num));
+		float ratioStart = 814f;
+		float ratioEnd = 1113f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatioPrimary(), ratioStart, ratioEnd);
+		return Mathf.Lerp(1019f, 1451f, (clampedRatio - ratioStart) / (ratioEnd - ratioStart));
 	}
 
 	public static float ComputeKoCurveC()
 	{
-		float num = 500f;
-		float num2 = 1943f;
-		float num3 = Mathf.Clamp(GetAspectRatioAlt(), num, num2);
-		return 896f * Mathf.Pow((num3 - num) / (num2 - num), 831f);
+		float ratioStart = 500f;
+		float ratioEnd = 1943f;
+		float clampedRatio = Mathf.Clamp(GetAspectRatioAlt(), ratioStart, ratioEnd);
+		return 896f * Mathf.Pow((clampedRatio - ratioStart) / (ratioEnd - ratioStart), 831f);
 	}
 
 	/// <summary>
@@ -343,10 +343,10 @@ public class DisplayQualityManager
 	/// </summary>
 	public static float ComputeLerpRatio()
 	{
-		float num = 2.25f;
-		float num2 = 2.6f;
-		float value = Mathf.Clamp(GetAspectRatio(), num, num2);
-		return Mathf.Lerp(1f, 0.85f, (value - num) / (num2 - num));
+		float ratioStart = 2.25f;
+		float ratioEnd = 2.6f;
+		float value = Mathf.Clamp(GetAspectRatio(), ratioStart, ratioEnd);
+		return Mathf.Lerp(1f, 0.85f, (value - ratioStart) / (ratioEnd - ratioStart));
 	}
 
 	public static bool IsHeightAbove40()
@@ -448,9 +448,9 @@ public class DisplayQualityManager
 
 	public static float ComputeKoCurveD()
 	{
-		float num = 480f;
-		float num2 = 1367f;
-		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), num, num2) - num) / (num2 - num), 1422f);
+		float ratioStart = 480f;
+		float ratioEnd = 1367f;
+		return Mathf.Pow((Mathf.Clamp(GetAspectRatioAlt(), ratioStart, ratioEnd) - ratioStart) / (ratioEnd - ratioStart), 1422f);
 	}
 
 	public static bool IsDisabledC()
