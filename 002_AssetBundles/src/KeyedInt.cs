@@ -109,15 +109,15 @@ public class KeyedInt
 	public int GetValue()
 	{
 		// The inversion is undone before Decode, mirroring the writer.
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
 		// Any disagreement means a field was changed outside the writers; the caller gets 0, not
 		// either decoded copy.
-		if (num != num2)
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	private int ToSigned(uint value)
@@ -235,13 +235,13 @@ public class KeyedInt
 
 	public int ReadValueAlt()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void AddAndStore(int value)
@@ -355,13 +355,13 @@ public class KeyedInt
 	/// </summary>
 	public int ReadValueOrOne()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 1;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void SubtractAndStore(int value)
@@ -389,13 +389,13 @@ public class KeyedInt
 
 	public int ReadValueZero()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void SubtractFromStore(int value)
@@ -420,13 +420,13 @@ public class KeyedInt
 
 	public int ReadAltOneOnMismatch()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 1;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	/// <summary>
@@ -434,13 +434,13 @@ public class KeyedInt
 	/// </summary>
 	public int ReadPlainValue()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void ResetRawValue()
@@ -534,13 +534,13 @@ public class KeyedInt
 
 	public int ReadValueRaw()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void StoreRawValue(int value)
@@ -556,13 +556,13 @@ public class KeyedInt
 
 	public int ReadRawValueOne()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 1;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void AddToAltValue(int value)
@@ -591,13 +591,13 @@ public class KeyedInt
 
 	public int ReadValueKeyed()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 0;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void StoreAltValue(int value)
@@ -613,24 +613,24 @@ public class KeyedInt
 
 	public int ReadAltOne()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 0)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 1;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public int ReadKeyedOne()
 	{
-		int num = Decode(encodedValue ^ -1, key);
-		int num2 = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
-		if (num != num2)
+		int decodedValue = Decode(encodedValue ^ -1, key);
+		int decodedCheck = Decode(encodedCheck, (key + (RotationPeriod >> 1)) % RotationPeriod);
+		if (decodedValue != decodedCheck)
 		{
 			return 1;
 		}
-		return num;
+		return decodedValue;
 	}
 
 	public void StoreKeyedValue(int value)
