@@ -126,12 +126,12 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagBoth(bool flag)
+    public void SetFlagBoth(bool fullReset)
     {
         // State is reset first because Data copies from State afterwards. Swapping these two calls
         // would copy the values from before the reset.
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
@@ -182,10 +182,10 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagNotified(bool flag)
+    public void SetFlagNotified(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
@@ -213,17 +213,17 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagPending(bool flag)
+    public void SetFlagPending(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
-    public void SetFlagRetry(bool flag)
+    public void SetFlagRetry(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
@@ -243,10 +243,10 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagDeferred(bool flag)
+    public void SetFlagDeferred(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
@@ -317,10 +317,10 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagQueued(bool flag)
+    public void SetFlagQueued(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
@@ -344,17 +344,17 @@ public class SaveStateSync
     }
 
 
-    public void SetFlagSilently(bool flag)
+    public void SetFlagSilently(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
-    public void SetFlagLogged(bool flag)
+    public void SetFlagLogged(bool fullReset)
     {
-        State.ResetProgressAndPhase(flag);
-        Data.CopyFromSnapshot(State, flag);
+        State.ResetProgressAndPhase(fullReset);
+        Data.CopyFromSnapshot(State, fullReset);
     }
 
 
