@@ -40,8 +40,8 @@ public class ContentGridItem : MonoBehaviour
 		// Update.
 		if (Time.frameCount - this.startFrame >= 4)
 		{
-			bool flag = this.IsInVisibleBounds();
-			this.gridButton.gameObject.SetActive(flag);
+			bool isVisible = this.IsInVisibleBounds();
+			this.gridButton.gameObject.SetActive(isVisible);
 		}
 	}
 
@@ -63,8 +63,8 @@ public class ContentGridItem : MonoBehaviour
 		}
 		Vector3[] corners = new Vector3[4];
 		((RectTransform)base.transform).GetWorldCorners(corners);
-		Vector3 vector = corners[0];
-		ContentGridItem.itemHeight = corners[1].y - vector.y;
+		Vector3 bottomLeft = corners[0];
+		ContentGridItem.itemHeight = corners[1].y - bottomLeft.y;
 	}
 
 	/// <summary>
@@ -74,11 +74,11 @@ public class ContentGridItem : MonoBehaviour
 	/// </summary>
 	private bool IsInVisibleBounds()
 	{
-		float x = this.visibleBounds.x;
-		float y = this.visibleBounds.y;
-		bool flag = base.transform.position.y - ContentGridItem.itemHeight < x;
-		bool flag2 = base.transform.position.y + ContentGridItem.itemHeight > y;
-		return flag && flag2;
+		float upperY = this.visibleBounds.x;
+		float lowerY = this.visibleBounds.y;
+		bool belowUpperBound = base.transform.position.y - ContentGridItem.itemHeight < upperY;
+		bool aboveLowerBound = base.transform.position.y + ContentGridItem.itemHeight > lowerY;
+		return belowUpperBound && aboveLowerBound;
 	}
 
 	/// <summary>
@@ -109,17 +109,17 @@ public class ContentGridItem : MonoBehaviour
 		{
 			if (this.category == AssetCategory.Char)
 			{
-				List<string> list = this.lobbyData.GetFavoriteCharacterList();
-				list.Remove(this.contentName);
-				this.lobbyData.UpdateFavoriteCharacters(list);
+				List<string> favoriteCharacters = this.lobbyData.GetFavoriteCharacterList();
+				favoriteCharacters.Remove(this.contentName);
+				this.lobbyData.UpdateFavoriteCharacters(favoriteCharacters);
 				this.selectedBorder.SetActive(false);
 				this.isSelected = false;
 			}
 			if (this.category == AssetCategory.Story)
 			{
-				List<string> list2 = this.lobbyData.GetFavoriteStories();
-				list2.Remove(this.contentName);
-				this.lobbyData.SetFavoriteStories(list2);
+				List<string> favoriteStories = this.lobbyData.GetFavoriteStories();
+				favoriteStories.Remove(this.contentName);
+				this.lobbyData.SetFavoriteStories(favoriteStories);
 				this.selectedBorder.SetActive(false);
 				this.isSelected = false;
 			}
@@ -139,19 +139,19 @@ public class ContentGridItem : MonoBehaviour
 			}
 			if (this.category == AssetCategory.Char)
 			{
-				List<string> list3 = this.lobbyData.GetFavoriteCharacterList();
-				list3.Add(this.contentName);
+				List<string> favoriteCharacters = this.lobbyData.GetFavoriteCharacterList();
+				favoriteCharacters.Add(this.contentName);
 				int maxCount = 18;
-				this.TrimSelection(list3, maxCount);
-				this.lobbyData.UpdateFavoriteCharacters(list3);
+				this.TrimSelection(favoriteCharacters, maxCount);
+				this.lobbyData.UpdateFavoriteCharacters(favoriteCharacters);
 			}
 			if (this.category == AssetCategory.Story)
 			{
-				List<string> list4 = this.lobbyData.GetFavoriteStories();
-				list4.Add(this.contentName);
-				int maxCount2 = 18;
-				this.TrimSelection(list4, maxCount2);
-				this.lobbyData.SetFavoriteStories(list4);
+				List<string> favoriteStories = this.lobbyData.GetFavoriteStories();
+				favoriteStories.Add(this.contentName);
+				int maxCount = 18;
+				this.TrimSelection(favoriteStories, maxCount);
+				this.lobbyData.SetFavoriteStories(favoriteStories);
 			}
 			this.selectedBorder.SetActive(true);
 			this.isSelected = true;
