@@ -58,30 +58,30 @@ public class AnimationShake : MonoBehaviour
 			return;
 		}
 		this.frameTime = this.frameUpdateInterval;
-		float num = 1f - this.t / this.animationTime;
+		float envelope = 1f - this.t / this.animationTime;
 		// Triangle envelope over the run: 0 at start and end, 1 at the midpoint. The square root
 		// widens the peak, e.g. a quarter in gives 0.5, then about 0.71.
-		num = ((num >= 0.5f) ? (2f - num * 2f) : (num * 2f));
-		num = Mathf.Pow(Mathf.Clamp01(num), 0.5f);
-		float a = (Mathf.Sin(Time.realtimeSinceStartup * 5f + 1f) + 1f) / 2f + (Mathf.Cos(Time.realtimeSinceStartup * 10f + 2f) + 1f) / 2f + (Mathf.Sin(Time.realtimeSinceStartup * 20f + 3f) + 1f) / 2f + (Mathf.Cos(Time.realtimeSinceStartup * 30f + 4f) + 1f) / 2f;
+		envelope = ((envelope >= 0.5f) ? (2f - envelope * 2f) : (envelope * 2f));
+		envelope = Mathf.Pow(Mathf.Clamp01(envelope), 0.5f);
+		float scaleWeight = (Mathf.Sin(Time.realtimeSinceStartup * 5f + 1f) + 1f) / 2f + (Mathf.Cos(Time.realtimeSinceStartup * 10f + 2f) + 1f) / 2f + (Mathf.Sin(Time.realtimeSinceStartup * 20f + 3f) + 1f) / 2f + (Mathf.Cos(Time.realtimeSinceStartup * 30f + 4f) + 1f) / 2f;
 		// Each of the four terms lies in 0..1, so the sum over 8 stays in 0..0.5. With scaleFactor
 		// 1.2 the scale peaks near 1.1 times the original.
-		a /= 8f;
-		a *= num;
-		this.newVector3.x = Mathf.Lerp(this.originalScale.x, this.originalScale.x * this.scaleFactor, a);
-		this.newVector3.y = Mathf.Lerp(this.originalScale.y, this.originalScale.y * this.scaleFactor, a);
-		this.newVector3.z = Mathf.Lerp(this.originalScale.z, this.originalScale.z * this.scaleFactor, a);
+		scaleWeight /= 8f;
+		scaleWeight *= envelope;
+		this.newVector3.x = Mathf.Lerp(this.originalScale.x, this.originalScale.x * this.scaleFactor, scaleWeight);
+		this.newVector3.y = Mathf.Lerp(this.originalScale.y, this.originalScale.y * this.scaleFactor, scaleWeight);
+		this.newVector3.z = Mathf.Lerp(this.originalScale.z, this.originalScale.z * this.scaleFactor, scaleWeight);
 		this.RT.localScale = this.newVector3;
-		float num2 = Mathf.Sin(Time.realtimeSinceStartup * 5f + 1f) + Mathf.Cos(Time.realtimeSinceStartup * 10f + 2f) + Mathf.Sin(Time.realtimeSinceStartup * 20f + 3f) + Mathf.Cos(Time.realtimeSinceStartup * 30f + 4f);
+		float offsetWeightX = Mathf.Sin(Time.realtimeSinceStartup * 5f + 1f) + Mathf.Cos(Time.realtimeSinceStartup * 10f + 2f) + Mathf.Sin(Time.realtimeSinceStartup * 20f + 3f) + Mathf.Cos(Time.realtimeSinceStartup * 30f + 4f);
 		// Lies in -1..1. Mathf.Lerp clamps negative weights to 0, so the element only moves toward
 		// +translationAmount.
-		num2 /= 4f;
-		num2 *= num;
-		this.newVector3.x = Mathf.Lerp(this.originalAnchoredPosition.x, this.originalAnchoredPosition.x + this.translationAmount, num2);
-		float num3 = Mathf.Cos(Time.realtimeSinceStartup * 5f + 1f) + Mathf.Sin(Time.realtimeSinceStartup * 10f + 2f) + Mathf.Cos(Time.realtimeSinceStartup * 20f + 3f) + Mathf.Sin(Time.realtimeSinceStartup * 30f + 4f);
-		num3 /= 4f;
-		num3 *= num;
-		this.newVector3.y = Mathf.Lerp(this.originalAnchoredPosition.y, this.originalAnchoredPosition.y + this.translationAmount, num3);
+		offsetWeightX /= 4f;
+		offsetWeightX *= envelope;
+		this.newVector3.x = Mathf.Lerp(this.originalAnchoredPosition.x, this.originalAnchoredPosition.x + this.translationAmount, offsetWeightX);
+		float offsetWeightY = Mathf.Cos(Time.realtimeSinceStartup * 5f + 1f) + Mathf.Sin(Time.realtimeSinceStartup * 10f + 2f) + Mathf.Cos(Time.realtimeSinceStartup * 20f + 3f) + Mathf.Sin(Time.realtimeSinceStartup * 30f + 4f);
+		offsetWeightY /= 4f;
+		offsetWeightY *= envelope;
+		this.newVector3.y = Mathf.Lerp(this.originalAnchoredPosition.y, this.originalAnchoredPosition.y + this.translationAmount, offsetWeightY);
 		this.newVector3.z = this.originalAnchoredPosition.z;
 		LayoutHelper.SetAnchoredPosition(this.RT, (Vector2)this.newVector3);
 	}
@@ -98,13 +98,13 @@ public class AnimationShake : MonoBehaviour
 	{
 		if (WideScreenScaler.ScreenIsTooWide(1440f))
 		{
-			WideScreenScaler component = base.gameObject.GetComponent<WideScreenScaler>();
-			if (null != component)
+			WideScreenScaler scaler = base.gameObject.GetComponent<WideScreenScaler>();
+			if (null != scaler)
 			{
 				// On very wide screens the scaler's adjusted layout becomes the rest pose that is
 				// restored at the end.
-				this.originalScale = component.GetNewScale();
-				this.originalAnchoredPosition = component.GetNewAnchoredPosition();
+				this.originalScale = scaler.GetNewScale();
+				this.originalAnchoredPosition = scaler.GetNewAnchoredPosition();
 				AppUtilities.DiscardNoticeB("WideScreenScaler(): screen is to wide, AnimationShake will be adjusted accordingly.");
 			}
 		}
