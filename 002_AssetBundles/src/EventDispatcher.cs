@@ -274,17 +274,17 @@ public class EventDispatcher
 
 	public void ProcessReadyEvents()
 	{
-		bool flag = false;
+		bool noneReady = false;
 		// The scan restarts after every removal, because RemoveAt shifts later indices and raising
 		// may change the list. It ends after a pass finds nothing ready.
-		while (!flag)
+		while (!noneReady)
 		{
-			flag = true;
+			noneReady = true;
 			for (int i = 0; i < delayedBroadcasts.Count; i++)
 			{
 				if (delayedBroadcasts[i].IsPaused())
 				{
-					flag = false;
+					noneReady = false;
 					// A delay of 0 raises the event directly, so it is never queued again.
 					Dispatch(delayedBroadcasts[i].Label, 0f);
 					delayedBroadcasts[i].DisposeSpatial();
@@ -297,15 +297,15 @@ public class EventDispatcher
 
 	public void ProcessDelayedEvents()
 	{
-		bool flag = false;
-		while (!flag)
+		bool noneReady = false;
+		while (!noneReady)
 		{
-			flag = true;
+			noneReady = true;
 			for (int i = 0; i < delayedBroadcasts.Count; i++)
 			{
 				if (delayedBroadcasts[i].IsActive())
 				{
-					flag = false;
+					noneReady = false;
 					// 309 is below the 375 threshold, so the event is raised now, not queued
 					// again.
 					DispatchAfterMediumDelay(delayedBroadcasts[i].Label, 309f);
