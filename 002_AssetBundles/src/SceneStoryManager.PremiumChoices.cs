@@ -92,8 +92,8 @@ using DG.Tweening;
 
 		private void RemoveStoriesMatching(string keywords)
 		{
-			List<ViewEntry> list = new List<ViewEntry>();
-			List<ViewEntry> list2 = new List<ViewEntry>();
+			List<ViewEntry> entriesToRemove = new List<ViewEntry>();
+			List<ViewEntry> entriesToKeep = new List<ViewEntry>();
 			// The loop starts at 1, so the entry at index 0 goes into neither list: it leaves
 			// pendingCharacters and is not passed to DeleteObjectsRoutine. With null or empty
 			// keywords, every other entry is deleted; otherwise only entries whose Title equals
@@ -102,15 +102,15 @@ using DG.Tweening;
 			{
 				if (keywords == null || keywords.Length == 0 || (keywords.Length > 0 && !(pendingCharacters[i].Title.Equals(keywords))))
 				{
-					list.Add(pendingCharacters[i]);
+					entriesToRemove.Add(pendingCharacters[i]);
 				}
 				else
 				{
-					list2.Add(pendingCharacters[i]);
+					entriesToKeep.Add(pendingCharacters[i]);
 				}
 			}
-			pendingCharacters = list2;
-			StartCoroutine(DisappearPlayerRightRoutine(list));
+			pendingCharacters = entriesToKeep;
+			StartCoroutine(DisappearPlayerRightRoutine(entriesToRemove));
 		}
 
 		private IEnumerator ProcessQueuedStoriesRoutine()
