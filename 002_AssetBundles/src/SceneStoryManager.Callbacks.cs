@@ -359,10 +359,10 @@ public partial class SceneStoryManager : MonoBehaviour
             }
         }
 
-        int num2 = -1;
+        int choiceNumber = -1;
         try
         {
-            num2 = Int32.Parse(choiceName.Substring(choiceName.IndexOf("/") + 7));
+            choiceNumber = Int32.Parse(choiceName.Substring(choiceName.IndexOf("/") + 7));
         }
         catch (System.Exception ex)
         {
@@ -372,7 +372,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
         for (int i = 0; i < freePremiumChoices.Count; ++i)
         {
-            if (freePremiumChoices[i] == num2)
+            if (freePremiumChoices[i] == choiceNumber)
             {
                 return true;
             }
