@@ -189,31 +189,31 @@ public class ImageEffectsSelector : MonoBehaviour
         // before Awake.
         AwakeEffects();
 
-        int id = (int)DisplayQualityManager.GetHighQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetHighQualityLevel();
 
         if (null != bloomOptimizedEffect && bloomOptimizedTag.Equals(tag))
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect && bloomTag.Equals(tag))
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect && blurOptimizedTag.Equals(tag))
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect && vignetteAndChromaticAberationTag.Equals(tag))
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect && noiseAndGrainTag.Equals(tag))
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect && grayscaleTag.Equals(tag))
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -221,31 +221,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         AwakeEffects();
 
-        int id = (int)DisplayQualityManager.GetHighQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetHighQualityLevel();
 
         if (null != bloomOptimizedEffect && bloomOptimizedTag.Equals(tag))
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect && bloomTag.Equals(tag))
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect && blurOptimizedTag.Equals(tag))
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect && vignetteAndChromaticAberationTag.Equals(tag))
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect && noiseAndGrainTag.Equals(tag))
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect && grayscaleTag.Equals(tag))
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -257,31 +257,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         InitializeEffectsAndShow();
 
-        int id = (int)DisplayQualityManager.GetFixedQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetFixedQualityLevel();
 
         if (null != bloomOptimizedEffect && bloomOptimizedTag.Equals(tag))
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect && bloomTag.Equals(tag))
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect && blurOptimizedTag.Equals(tag))
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect && vignetteAndChromaticAberationTag.Equals(tag))
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect && noiseAndGrainTag.Equals(tag))
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect && grayscaleTag.Equals(tag))
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -292,31 +292,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         CacheEffectComponents();
 
-        int id = (int)DisplayQualityManager.GetFixedQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetFixedQualityLevel();
 
         if (null != bloomOptimizedEffect && bloomOptimizedTag.Equals(tag))
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect && bloomTag.Equals(tag))
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect && blurOptimizedTag.Equals(tag))
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect && vignetteAndChromaticAberationTag.Equals(tag))
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect && noiseAndGrainTag.Equals(tag))
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect && grayscaleTag.Equals(tag))
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -393,31 +393,31 @@ public class ImageEffectsSelector : MonoBehaviour
         // has already applied these states. The loop below then writes the same values again.
         AwakeEffects();
 
-        int id = (int)DisplayQualityManager.GetHighQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetHighQualityLevel();
 
         if (null != bloomOptimizedEffect)
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect)
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect)
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect)
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect)
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect)
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -429,31 +429,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         AwakeEffects();
 
-        int id = (int)DisplayQualityManager.GetHighQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetHighQualityLevel();
 
         if (null != bloomOptimizedEffect)
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect)
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect)
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect)
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect)
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect)
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -465,31 +465,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         InitializeEffectsAndShow();
 
-        int id = (int)DisplayQualityManager.GetHighQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetHighQualityLevel();
 
         if (null != bloomOptimizedEffect)
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect)
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect)
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect)
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect)
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect)
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
@@ -500,31 +500,31 @@ public class ImageEffectsSelector : MonoBehaviour
     {
         InitializeEffectsAndShow();
 
-        int id = (int)DisplayQualityManager.GetFixedQualityLevel();
+        int qualityLevel = (int)DisplayQualityManager.GetFixedQualityLevel();
 
         if (null != bloomOptimizedEffect)
         {
-            bloomOptimizedEffect.enabled = bloomOptimized[id];
+            bloomOptimizedEffect.enabled = bloomOptimized[qualityLevel];
         }
         if (null != bloomEffect)
         {
-            bloomEffect.enabled = bloom[id];
+            bloomEffect.enabled = bloom[qualityLevel];
         }
         if (null != blurOptimizedEffect)
         {
-            blurOptimizedEffect.enabled = blurOptimized[id];
+            blurOptimizedEffect.enabled = blurOptimized[qualityLevel];
         }
         if (null != vignetteEffect)
         {
-            vignetteEffect.enabled = vignetteAndChromaticAberation[id];
+            vignetteEffect.enabled = vignetteAndChromaticAberation[qualityLevel];
         }
         if (null != noiseAndGrainEffect)
         {
-            noiseAndGrainEffect.enabled = noiseAndGrain[id];
+            noiseAndGrainEffect.enabled = noiseAndGrain[qualityLevel];
         }
         if (null != grayscaleEffect)
         {
-            grayscaleEffect.enabled = grayscale[id];
+            grayscaleEffect.enabled = grayscale[qualityLevel];
         }
     }
 
