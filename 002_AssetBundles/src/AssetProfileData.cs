@@ -880,13 +880,13 @@ public class AssetProfileData : ScriptableObject
                 {
                     cleanName = cleanName.Substring(0, cleanName.IndexOf("env"));
                     cleanName = AppUtilities.KeepDigitsOnly(cleanName);
-                    int num = int.Parse(cleanName);
-                    if (num >= 0)
+                    int storyIndex = int.Parse(cleanName);
+                    if (storyIndex >= 0)
                     {
                         int anthologyIndex = -1;
                         // Story numbers missing from the map are logged, not thrown, and end in
                         // null.
-                        if (StoryBundleLookup.StoryAnthologyIndex.TryGetValue(num, out anthologyIndex))
+                        if (StoryBundleLookup.StoryAnthologyIndex.TryGetValue(storyIndex, out anthologyIndex))
                         {
                             if (anthologyIndex >= 0 && anthologyIndex < _publicProfileCutscenesSharded.Length && null != _publicProfileCutscenesSharded[anthologyIndex])
                             {
@@ -905,12 +905,12 @@ public class AssetProfileData : ScriptableObject
                         }
                         else
                         {
-                            AppUtilities.DiscardNoticeJ("AssetProfileData.GetCutsceneSprite(): could not resolve anthologyIndex of storyIndex (" + num.ToString() + ")");
+                            AppUtilities.DiscardNoticeJ("AssetProfileData.GetCutsceneSprite(): could not resolve anthologyIndex of storyIndex (" + storyIndex.ToString() + ")");
                         }
                     }
                     else
                     {
-                        AppUtilities.DiscardNoticeJ("AssetProfileData.GetCutsceneSprite(): storyIndex (" + num.ToString() + ") is outside range");
+                        AppUtilities.DiscardNoticeJ("AssetProfileData.GetCutsceneSprite(): storyIndex (" + storyIndex.ToString() + ") is outside range");
                     }
                 }
                 else
@@ -1426,9 +1426,9 @@ public class AssetProfileData : ScriptableObject
 
                 for (int i = 1; i < jsonBalanceArray.Count; i++)
                 {
-                    JSONObject bb = jsonBalanceArray[i].AsObject;
+                    JSONObject entry = jsonBalanceArray[i].AsObject;
                     // Each JSONNode is converted implicitly to string as it is added.
-                    availableAchievementsBalanceList.Add(bb[""]);
+                    availableAchievementsBalanceList.Add(entry[""]);
                 }
             }
         }
@@ -1450,8 +1450,8 @@ public class AssetProfileData : ScriptableObject
 
                 for (int i = 0; i < jsonBalanceArray.Count; i++)
                 {
-                    JSONObject bb = jsonBalanceArray[i].AsObject;
-                    availableAchievementsBalanceList.Add(bb["ok"]);
+                    JSONObject entry = jsonBalanceArray[i].AsObject;
+                    availableAchievementsBalanceList.Add(entry["ok"]);
                 }
             }
         }
@@ -1473,8 +1473,8 @@ public class AssetProfileData : ScriptableObject
 
                 for (int i = 1; i < jsonBalanceArray.Count; i++)
                 {
-                    JSONObject bb = jsonBalanceArray[i].AsObject;
-                    availableAchievementsBalanceList.Add(bb["OnChoiceExtendedEnvironmentChange"]);
+                    JSONObject entry = jsonBalanceArray[i].AsObject;
+                    availableAchievementsBalanceList.Add(entry["OnChoiceExtendedEnvironmentChange"]);
                 }
             }
         }
@@ -1502,8 +1502,8 @@ public class AssetProfileData : ScriptableObject
                 JSONArray jsonBalanceArray = jsonBalanceObj["availableAchievementsBalance"].AsArray;
                 for (int i = 0; i < jsonBalanceArray.Count; i++)
                 {
-                    JSONObject bb = jsonBalanceArray[i].AsObject;
-                    availableAchievementsBalanceList.Add(bb["a"]);
+                    JSONObject entry = jsonBalanceArray[i].AsObject;
+                    availableAchievementsBalanceList.Add(entry["a"]);
                 }
             }
         }
