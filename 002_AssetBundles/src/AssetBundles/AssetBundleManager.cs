@@ -287,9 +287,9 @@ namespace AssetBundles
 		{
 			if (!loadedBundles.TryGetValue(bundleName, out AssetBundleHolder holder)) return;
 			if (--holder.RefCount > 0 || cachedBundles.Contains(bundleName)) return;
-			bool flag = preloadUnloadFlags.TryGetValue(bundleName, out bool preloadFlag) && preloadFlag;
+			bool unloadAllFromPreload = preloadUnloadFlags.TryGetValue(bundleName, out bool preloadFlag) && preloadFlag;
 			preloadUnloadFlags.Remove(bundleName);
-			if (unloadAllLoadedObjects || flag) holder.UnloadAllObjects();
+			if (unloadAllLoadedObjects || unloadAllFromPreload) holder.UnloadAllObjects();
 			else holder.UnloadKeepObjects();
 			loadedBundles.Remove(bundleName);
 		}
