@@ -178,8 +178,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			if ((selectedCardIndex >= 0) && (EntryNavigator.Instance.LookupEntryById(selectedCardIndex) != null))
 			{
-				int num = EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width;
-				text = text + "\n\n" + "<align=\"center\"><size=100%><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cardcollectecdopyleft").Replace("XXX", num.ToString());
+				int copiesLeft = EntryNavigator.Instance.LookupEntryById(selectedCardIndex).Width;
+				text = text + "\n\n" + "<align=\"center\"><size=100%><alpha=#88>" + LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cardcollectecdopyleft").Replace("XXX", copiesLeft.ToString());
 			}
 
 			// Both the collect button and the close action run CheckEmptyFriendsPage.
@@ -586,12 +586,12 @@ public partial class ProfileItem2 : MonoBehaviour
 				{
 					StepLibrary achievement = currentAchievementsList[i];
 
-					Component c = achievements.transform.GetChild(i);
-					c.gameObject.SetActive(true);
+					Component achievementSlot = achievements.transform.GetChild(i);
+					achievementSlot.gameObject.SetActive(true);
 
-					c.GetComponent<ContentAchievementItem>().SetContent(achievement);
-					c.GetComponent<Button>().onClick.RemoveAllListeners();
-					c.GetComponent<Button>().onClick.AddListener(() =>
+					achievementSlot.GetComponent<ContentAchievementItem>().SetContent(achievement);
+					achievementSlot.GetComponent<Button>().onClick.RemoveAllListeners();
+					achievementSlot.GetComponent<Button>().onClick.AddListener(() =>
 					{
 						OnAchievementClick(achievement);
 					});
