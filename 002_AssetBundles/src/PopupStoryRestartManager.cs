@@ -85,21 +85,21 @@ public class PopupStoryRestartManager : MonoBehaviour
     /// are cleared first so an earlier call leaves nothing visible. chapterIndex plays no part
     /// here, and currentChapter is not updated.
     /// </summary>
-    public void InitializeVariants(AssetStoryHeader sh, SaveStateSync ch, int maxStories, int chapterIndex)
+    public void InitializeVariants(AssetStoryHeader storyHeader, SaveStateSync storySave, int maxStories, int chapterIndex)
     {
         DisableAllVariants();
 
         // saveIndex is the position of this story in the anthology's availableStories. For
-        // example, [10, 11, 12] with sh.index 12 gives 2. If the anthology is null or the story is
+        // example, [10, 11, 12] with storyHeader.index 12 gives 2. If the anthology is null or the story is
         // not listed, it stays 0.
         int saveIndex = 0;
-        AssetAnthology sha = AssetQueries.GetAnthologyByStorySafe(sh.index);
-        if (null != sha)
-            for (int i0 = 0; i0 < sha.header.availableStories.Count; i0++)
+        AssetAnthology anthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
+        if (null != anthology)
+            for (int i = 0; i < anthology.header.availableStories.Count; i++)
             {
-                if (sha.header.availableStories[i0] == sh.index)
+                if (anthology.header.availableStories[i] == storyHeader.index)
                 {
-                    saveIndex = i0;
+                    saveIndex = i;
                     break;
                 }
             }
@@ -107,52 +107,52 @@ public class PopupStoryRestartManager : MonoBehaviour
         // The progress checks come first and return early. A progress of k (1 to 5) that equals
         // the anthology's maxStories shows var(4k-1), for example 3 shows var11. This is the same
         // group that saveIndex k-1 shows when the chapter is neither free nor at maxStories 0.
-        SaveSlotData storyDates = null != sha ? Account.Current.GetOrAddStory(sha.header.index) : null;
-        if (null != sha && storyDates.ReadProgress(-1) == 1 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        SaveSlotData storyDates = null != anthology ? Account.Current.GetOrAddStory(anthology.header.index) : null;
+        if (null != anthology && storyDates.ReadProgress(-1) == 1 && storyDates.ReadProgress(-1) == anthology.header.maxStories)
         {
-            for (int i1 = 0; i1 < var3Objects.Count; i1++)
+            for (int i = 0; i < var3Objects.Count; i++)
             {
-                var3Objects[i1].SetActive(true);
+                var3Objects[i].SetActive(true);
             }
 
             return;
         }
 
-        if (null != sha && storyDates.ReadProgress(-1) == 2 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != anthology && storyDates.ReadProgress(-1) == 2 && storyDates.ReadProgress(-1) == anthology.header.maxStories)
         {
-            for (int i2 = 0; i2 < var7Objects.Count; i2++)
+            for (int i = 0; i < var7Objects.Count; i++)
             {
-                var7Objects[i2].SetActive(true);
+                var7Objects[i].SetActive(true);
             }
 
             return;
         }
 
-        if (null != sha && storyDates.ReadProgress(-1) == 3 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != anthology && storyDates.ReadProgress(-1) == 3 && storyDates.ReadProgress(-1) == anthology.header.maxStories)
         {
-            for (int i3 = 0; i3 < var11Objects.Count; i3++)
+            for (int i = 0; i < var11Objects.Count; i++)
             {
-                var11Objects[i3].SetActive(true);
+                var11Objects[i].SetActive(true);
             }
 
             return;
         }
 
-        if (null != sha && storyDates.ReadProgress(-1) == 4 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != anthology && storyDates.ReadProgress(-1) == 4 && storyDates.ReadProgress(-1) == anthology.header.maxStories)
         {
-            for (int i4 = 0; i4 < var15Objects.Count; i4++)
+            for (int i = 0; i < var15Objects.Count; i++)
             {
-                var15Objects[i4].SetActive(true);
+                var15Objects[i].SetActive(true);
             }
 
             return;
         }
 
-        if (null != sha && storyDates.ReadProgress(-1) == 5 && storyDates.ReadProgress(-1) == sha.header.maxStories)
+        if (null != anthology && storyDates.ReadProgress(-1) == 5 && storyDates.ReadProgress(-1) == anthology.header.maxStories)
         {
-            for (int i5 = 0; i5 < var19Objects.Count; i5++)
+            for (int i = 0; i < var19Objects.Count; i++)
             {
-                var19Objects[i5].SetActive(true);
+                var19Objects[i].SetActive(true);
             }
 
             return;
@@ -164,9 +164,9 @@ public class PopupStoryRestartManager : MonoBehaviour
         // var11. For n 0 the groups are var1 (free and maxStories 0), var2 (free) and var3. A
         // saveIndex of 5 or more shows no group.
         bool chapterFree = false;
-        // A chapter counts as free only when ch.IsStateActiveB() and the static language flag are
+        // A chapter counts as free only when storySave.IsStateActiveB() and the static language flag are
         // both true.
-        if (ch.IsStateActiveB() && currentChapterAvailableForSelectedLanguage)
+        if (storySave.IsStateActiveB() && currentChapterAvailableForSelectedLanguage)
         {
             chapterFree = true;
         }
@@ -177,25 +177,25 @@ public class PopupStoryRestartManager : MonoBehaviour
             {
                 if (maxStories == 0)
                 {
-                    for (int i6 = 0; i6 < var1Objects.Count; i6++)
+                    for (int i = 0; i < var1Objects.Count; i++)
                     {
-                        var1Objects[i6].SetActive(true);
+                        var1Objects[i].SetActive(true);
                     }
 
                     return;
                 }
 
-                for (int i7 = 0; i7 < var2Objects.Count; i7++)
+                for (int i = 0; i < var2Objects.Count; i++)
                 {
-                    var2Objects[i7].SetActive(true);
+                    var2Objects[i].SetActive(true);
                 }
 
                 return;
             }
 
-            for (int i8 = 0; i8 < var3Objects.Count; i8++)
+            for (int i = 0; i < var3Objects.Count; i++)
             {
-                var3Objects[i8].SetActive(true);
+                var3Objects[i].SetActive(true);
             }
 
             return;
@@ -205,9 +205,9 @@ public class PopupStoryRestartManager : MonoBehaviour
         {
             if (chapterFree)
             {
-                for (int i9 = 0; i9 < var6Objects.Count; i9++)
+                for (int i = 0; i < var6Objects.Count; i++)
                 {
-                    var6Objects[i9].SetActive(true);
+                    var6Objects[i].SetActive(true);
                 }
 
                 return;
@@ -215,17 +215,17 @@ public class PopupStoryRestartManager : MonoBehaviour
 
             if (maxStories == 0)
             {
-                for (int i10 = 0; i10 < var5Objects.Count; i10++)
+                for (int i = 0; i < var5Objects.Count; i++)
                 {
-                    var5Objects[i10].SetActive(true);
+                    var5Objects[i].SetActive(true);
                 }
 
                 return;
             }
 
-            for (int i11 = 0; i11 < var7Objects.Count; i11++)
+            for (int i = 0; i < var7Objects.Count; i++)
             {
-                var7Objects[i11].SetActive(true);
+                var7Objects[i].SetActive(true);
             }
 
             return;
@@ -235,9 +235,9 @@ public class PopupStoryRestartManager : MonoBehaviour
         {
             if (chapterFree)
             {
-                for (int i12 = 0; i12 < var10Objects.Count; i12++)
+                for (int i = 0; i < var10Objects.Count; i++)
                 {
-                    var10Objects[i12].SetActive(true);
+                    var10Objects[i].SetActive(true);
                 }
 
                 return;
@@ -245,17 +245,17 @@ public class PopupStoryRestartManager : MonoBehaviour
 
             if (maxStories == 0)
             {
-                for (int i13 = 0; i13 < var9Objects.Count; i13++)
+                for (int i = 0; i < var9Objects.Count; i++)
                 {
-                    var9Objects[i13].SetActive(true);
+                    var9Objects[i].SetActive(true);
                 }
 
                 return;
             }
 
-            for (int i14 = 0; i14 < var11Objects.Count; i14++)
+            for (int i = 0; i < var11Objects.Count; i++)
             {
-                var11Objects[i14].SetActive(true);
+                var11Objects[i].SetActive(true);
             }
 
             return;
@@ -265,9 +265,9 @@ public class PopupStoryRestartManager : MonoBehaviour
         {
             if (chapterFree)
             {
-                for (int i15 = 0; i15 < var14Objects.Count; i15++)
+                for (int i = 0; i < var14Objects.Count; i++)
                 {
-                    var14Objects[i15].SetActive(true);
+                    var14Objects[i].SetActive(true);
                 }
 
                 return;
@@ -275,17 +275,17 @@ public class PopupStoryRestartManager : MonoBehaviour
 
             if (maxStories == 0)
             {
-                for (int i16 = 0; i16 < var13Objects.Count; i16++)
+                for (int i = 0; i < var13Objects.Count; i++)
                 {
-                    var13Objects[i16].SetActive(true);
+                    var13Objects[i].SetActive(true);
                 }
 
                 return;
             }
 
-            for (int i17 = 0; i17 < var15Objects.Count; i17++)
+            for (int i = 0; i < var15Objects.Count; i++)
             {
-                var15Objects[i17].SetActive(true);
+                var15Objects[i].SetActive(true);
             }
 
             return;
@@ -295,9 +295,9 @@ public class PopupStoryRestartManager : MonoBehaviour
         {
             if (chapterFree)
             {
-                for (int i18 = 0; i18 < var18Objects.Count; i18++)
+                for (int i = 0; i < var18Objects.Count; i++)
                 {
-                    var18Objects[i18].SetActive(true);
+                    var18Objects[i].SetActive(true);
                 }
 
                 return;
@@ -305,17 +305,17 @@ public class PopupStoryRestartManager : MonoBehaviour
 
             if (maxStories == 0)
             {
-                for (int i19 = 0; i19 < var17Objects.Count; i19++)
+                for (int i = 0; i < var17Objects.Count; i++)
                 {
-                    var17Objects[i19].SetActive(true);
+                    var17Objects[i].SetActive(true);
                 }
 
                 return;
             }
 
-            for (int i20 = 0; i20 < var19Objects.Count; i20++)
+            for (int i = 0; i < var19Objects.Count; i++)
             {
-                var19Objects[i20].SetActive(true);
+                var19Objects[i].SetActive(true);
             }
         }
     }
@@ -559,7 +559,7 @@ public class PopupStoryRestartManager : MonoBehaviour
     /// the flags set just above and work even while the popup itself is inactive, because
     /// activeSelf ignores the parent.
     /// </summary>
-    public void Initialize(AssetStoryHeader sh, SaveStateSync ch, int maxStories, int chapterIndex)
+    public void Initialize(AssetStoryHeader storyHeader, SaveStateSync storySave, int maxStories, int chapterIndex)
     {
         currentChapter = chapterIndex;
 
@@ -570,11 +570,11 @@ public class PopupStoryRestartManager : MonoBehaviour
         }
 
         int saveIndex = 0;
-        AssetAnthology sha = AssetQueries.GetAnthologyByStorySafe(sh.index);
-        if (null != sha)
-            for (int i = 0; i < sha.header.availableStories.Count; i++)
+        AssetAnthology anthology = AssetQueries.GetAnthologyByStorySafe(storyHeader.index);
+        if (null != anthology)
+            for (int i = 0; i < anthology.header.availableStories.Count; i++)
             {
-                if (sha.header.availableStories[i] == sh.index)
+                if (anthology.header.availableStories[i] == storyHeader.index)
                 {
                     saveIndex = i;
                     break;
@@ -597,7 +597,7 @@ public class PopupStoryRestartManager : MonoBehaviour
 
 
         bool chapterFree = false;
-        if (ch.IsStateActiveB() && currentChapterAvailableForSelectedLanguage)
+        if (storySave.IsStateActiveB() && currentChapterAvailableForSelectedLanguage)
         {
             chapterFree = true;
             if (Account.Current.HasStoryFlag(chapterIndex, maxStories))
@@ -686,10 +686,10 @@ public class PopupStoryRestartManager : MonoBehaviour
         }
 
         // This block runs last and overrides everything else. For a one-chapter story where
-        // ch.State.AreBothSlotsUnset() is false, a free chapter leaves only the chapter restart.
+        // storySave.State.AreBothSlotsUnset() is false, a free chapter leaves only the chapter restart.
         // Otherwise the story button is reused with the episode text and a season cost tag, even
         // while a free event is active.
-        if (sh.totalChaptersCount == 1 && !ch.State.AreBothSlotsUnset())
+        if (storyHeader.totalChaptersCount == 1 && !storySave.State.AreBothSlotsUnset())
         {
             if (chapterFree)
             {
@@ -744,12 +744,12 @@ public class PopupStoryRestartManager : MonoBehaviour
     /// is false only when both Off buttons are shown and every live restart button is hidden. The
     /// single-chapter branch of Initialize hides both Off buttons, so that case always yields true.
     /// </summary>
-    public bool RestartOptionsAvailable(AssetStoryHeader sh, SaveStateSync ch, int maxStories,
+    public bool RestartOptionsAvailable(AssetStoryHeader storyHeader, SaveStateSync storySave, int maxStories,
         int chapterIndex)
     {
         try
         {
-            Initialize(sh, ch, maxStories, chapterIndex);
+            Initialize(storyHeader, storySave, maxStories, chapterIndex);
             if (buttonRestartChapterOff.gameObject.activeSelf &&
                 buttonRestartStoryOff.gameObject.activeSelf &&
                 !buttonRestartChapter.gameObject.activeSelf &&
