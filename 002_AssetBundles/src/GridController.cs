@@ -25,11 +25,11 @@ public
             // 计算列数…
             if (aspectRatio >= minAspect)
             {
-                float t = Mathf.Clamp(aspectRatio, minAspect, maxAspect);
+                float clampedAspect = Mathf.Clamp(aspectRatio, minAspect, maxAspect);
                 // Maps aspect 0.74–1.5 onto 3–6 columns; the int cast truncates, so aspect 1.12
                 // gives 4.5, i.e. 4. Below minAspect the previous count stays, 2 on first use.
-                float val = Mathf.Lerp(3f, 6f, (t - minAspect) / (maxAspect - minAspect));
-                columnCount = (int)val;
+                float fractionalColumns = Mathf.Lerp(3f, 6f, (clampedAspect - minAspect) / (maxAspect - minAspect));
+                columnCount = (int)fractionalColumns;
             }
 
             // 宽度计算…
