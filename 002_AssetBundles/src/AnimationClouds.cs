@@ -23,8 +23,8 @@ public class AnimationClouds : MonoBehaviour
 		{
 			// Uses real time, so clouds keep scrolling when timeScale is zero. Example: 12.5 s at
 			// speed 0.1 gives 0.25.
-			float num = Time.realtimeSinceStartup * this.animationSpeed % 1f;
-			this.cloudMaterial.SetFloat("_TimeFrac", num + this.additionalUVOffset);
+			float timeFraction = Time.realtimeSinceStartup * this.animationSpeed % 1f;
+			this.cloudMaterial.SetFloat("_TimeFrac", timeFraction + this.additionalUVOffset);
 		}
 	}
 
