@@ -500,9 +500,9 @@ public partial class LobbyData
         // The new list is compared as serialized text with the decoded stored list. A reorder
         // counts as a change, and an identical list leaves IsDirty untouched.
         JSONArray newFav = AppUtilities.TakeStringsBefore(stories, 18);
-        string l = newFav.ToString();
-        string ll = AppUtilities.DecodeBase64Array(this.FavoriteStories).ToString();
-        if (!l.Equals(ll))
+        string newFavText = newFav.ToString();
+        string storedFavText = AppUtilities.DecodeBase64Array(this.FavoriteStories).ToString();
+        if (!newFavText.Equals(storedFavText))
         {
             AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, SetFavoriteStories()");
             this.IsDirty = true;
