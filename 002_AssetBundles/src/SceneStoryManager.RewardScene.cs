@@ -70,24 +70,24 @@ public partial class SceneStoryManager : MonoBehaviour
 
     void ShowEnvironmentLayers(string layerName)
     {
-        bool aAssetFound = false;
-        bool aImportant = false;
+        bool layerFound = false;
+        bool matchBySubstring = false;
         // "importanttitle" names match layers by substring and burst every match; other names need
         // an exact name match.
         if (layerName.Contains("importanttitle"))
         {
-            aImportant = true;
+            matchBySubstring = true;
             layerName = layerName.Replace("$NPCFADEIN", "");
         }
 
         // Starts at 1, so layer 0 is never matched.
         for (int i = 1; i < environmentLayers.Count; i++)
         {
-            if (!aImportant)
+            if (!matchBySubstring)
             {
                 if (environmentLayers[i].gameObject.name.Equals(layerName))
                 {
-                    aAssetFound = true;
+                    layerFound = true;
                     environmentLayers[i].EmitParticlesLevelFive();
                 }
             }
@@ -95,13 +95,13 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 if (environmentLayers[i].gameObject.name.Contains(layerName))
                 {
-                    aAssetFound = true;
+                    layerFound = true;
                     environmentLayers[i].BurstParticlesLevelEight();
                 }
             }
         }
 
-        if (!aAssetFound)
+        if (!layerFound)
         {
             AppUtilities.DiscardNoticeJ("-" + layerName + "sparkles");
         }
