@@ -207,7 +207,7 @@ public class ContentFriendsPage : MonoBehaviour
     /// batch is running and the last rendered row reports itself visible, which means the user has
     /// scrolled to the end of what is rendered.
     /// </summary>
-    public void ContinueToPopulateIncomingFriends(Vector2 v)
+    public void ContinueToPopulateIncomingFriends(Vector2 scrollPosition)
     {
         if (this.lastPopulatedSortedIncomingFriendsIndex < this.numberOfIncomingFriends)
             if (this.isPopulatingMoreIncommingFriends == false)
@@ -355,7 +355,7 @@ public class ContentFriendsPage : MonoBehaviour
         this.ContinueToPopulateFriends(Vector2.zero);
     }
 
-    public void ContinueToPopulateFriends(Vector2 v)
+    public void ContinueToPopulateFriends(Vector2 scrollPosition)
     {
         // Same guard as for incoming requests; the Vector2 is not used.
         if (this.lastPopulatedSortedFriendIndex < this.numberOfFriends)
