@@ -156,9 +156,9 @@ public class LineSelector
 		}
 		lines = new List<string>();
 		// Starts at 1, so sourceLines[0] is never added.
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 8 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 5);
@@ -221,9 +221,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 2 && maxLineLength - 5 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 2);
@@ -305,9 +305,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			// The second test keeps the Substring length above zero. With maxLineLength 4 or less,
 			// long lines are kept uncut.
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 4 > 0)
@@ -382,9 +382,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 5 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 7);
@@ -416,9 +416,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 7 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 5);
@@ -522,9 +522,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 7 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 3);
@@ -556,9 +556,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 6 && maxLineLength - 8 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 7);
@@ -650,9 +650,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 6 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 2);
@@ -684,9 +684,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 7 && maxLineLength - 1 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 3);
@@ -718,9 +718,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 0 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 8);
@@ -752,9 +752,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 1 && maxLineLength - 5 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 2);
@@ -787,9 +787,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 3 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 7);
@@ -986,9 +986,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 5 && maxLineLength - 1 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 7);
@@ -1020,9 +1020,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 5 && maxLineLength - 0 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 7);
@@ -1167,9 +1167,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 2 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 0);
@@ -1301,9 +1301,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 7 && maxLineLength - 0 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 3);
@@ -1335,9 +1335,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 4 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 8);
@@ -1398,9 +1398,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 4 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 3);
@@ -1432,9 +1432,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 3 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 8);
@@ -1590,9 +1590,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 1 && maxLineLength - 0 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 0);
@@ -1734,9 +1734,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 6 && maxLineLength - 3 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 6);
@@ -2030,9 +2030,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 1 && maxLineLength - 5 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 1);
@@ -2065,9 +2065,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 4 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 2);
@@ -2164,9 +2164,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 6 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 5);
@@ -2206,9 +2206,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 0 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 6);
@@ -2452,9 +2452,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 1 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 7);
@@ -2689,9 +2689,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 3 && maxLineLength - 2 > 0)
 			{
 				text = text.Substring(0, maxLineLength - 3);
@@ -2723,9 +2723,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 7 && maxLineLength - 4 > 1)
 			{
 				text = text.Substring(1, maxLineLength - 2);
@@ -2795,9 +2795,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 2 > 0)
 			{
 				text = text.Substring(1, maxLineLength - 8);
@@ -2871,9 +2871,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 0 && maxLineLength - 5 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 4);
@@ -2939,9 +2939,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 1; num < sourceLines.Count; num++)
+		for (int lineIndex = 1; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 1 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 4);
@@ -2978,9 +2978,9 @@ public class LineSelector
 			return;
 		}
 		lines = new List<string>();
-		for (int num = 0; num < sourceLines.Count; num++)
+		for (int lineIndex = 0; lineIndex < sourceLines.Count; lineIndex++)
 		{
-			string text = sourceLines[num];
+			string text = sourceLines[lineIndex];
 			if (text != null && text.Length > maxLineLength - 4 && maxLineLength - 1 > 1)
 			{
 				text = text.Substring(0, maxLineLength - 3);
