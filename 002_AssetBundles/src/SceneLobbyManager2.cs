@@ -424,22 +424,22 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	public void OnFavoritesActivate()
 	{
 		StoryFilter favoritesFilter = StoryFilter.filterFavorites;
-		FilterItem[] componentsInChildren = scrollView2Controller.GetComponentsInChildren<FilterItem>(true);
+		FilterItem[] existingFilterItems = scrollView2Controller.GetComponentsInChildren<FilterItem>(true);
 		// If a favourites filter item already exists, the focused story is added to its grid.
 		// Otherwise a favourites filter item is created and switched on.
-		if (Array.Exists(componentsInChildren, (FilterItem item) => item.id == favoritesFilter))
+		if (Array.Exists(existingFilterItems, (FilterItem item) => item.id == favoritesFilter))
 		{
-			FilterItem[] array = componentsInChildren;
+			FilterItem[] array = existingFilterItems;
 			for (int i = 0; i < array.Length; i++)
 			{
 				FilterItem filterItem = array[i];
 				if (filterItem.id == favoritesFilter)
 				{
 					filterItem.gameObject.SetActive(true);
-					GridController[] componentsInChildren2 = scrollView0Controller.GetComponentsInChildren<GridController>(true);
-					for (int j = 0; j < componentsInChildren2.Length; j++)
+					GridController[] gridControllers = scrollView0Controller.GetComponentsInChildren<GridController>(true);
+					for (int j = 0; j < gridControllers.Length; j++)
 					{
-						GridController gridController = componentsInChildren2[j];
+						GridController gridController = gridControllers[j];
 						if (gridController.filter == favoritesFilter)
 						{
 							// An empty favourites grid gets its filter toggled on, so the first
@@ -456,13 +456,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 								gridController.gameObject.SetActive(true);
 								Canvas.ForceUpdateCanvases();
 								InstantiateAnthologyItem(focusItem.GetComponent<FocusItem>().currentAnthologyIndex, gridController.gameObject, favoritesFilter);
-								foreach (Transform transform in gridController.transform)
+								foreach (Transform childTransform in gridController.transform)
 								{
 									// The focused story's thumbnail is moved to the front, so the
 									// latest favourite is listed first.
-									if (focusItem.GetComponent<FocusItem>().currentAnthologyIndex == transform.GetComponent<ThumbnailItem>().index)
+									if (focusItem.GetComponent<FocusItem>().currentAnthologyIndex == childTransform.GetComponent<ThumbnailItem>().index)
 									{
-										transform.SetAsFirstSibling();
+										childTransform.SetAsFirstSibling();
 									}
 								}
 								// The grid was only switched on to build the item. It is hidden
@@ -475,11 +475,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 							else
 							{
 								InstantiateAnthologyItem(focusItem.GetComponent<FocusItem>().currentAnthologyIndex, gridController.gameObject, favoritesFilter);
-								foreach (Transform transform2 in gridController.transform)
+								foreach (Transform childTransform in gridController.transform)
 								{
-									if (focusItem.GetComponent<FocusItem>().currentAnthologyIndex == transform2.GetComponent<ThumbnailItem>().index)
+									if (focusItem.GetComponent<FocusItem>().currentAnthologyIndex == childTransform.GetComponent<ThumbnailItem>().index)
 									{
-										transform2.SetAsFirstSibling();
+										childTransform.SetAsFirstSibling();
 									}
 								}
 							}
@@ -491,22 +491,22 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		// The new filter item joins the shared toggle group and is placed first. Turning it on
 		// lets the group switch off the previously selected filter.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(filterItemPrefab, filterItemsParent);
-		filterItems.Add(gameObject);
-		gameObject.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
+		GameObject newFilterItem = UnityEngine.Object.Instantiate<GameObject>(filterItemPrefab, filterItemsParent);
+		filterItems.Add(newFilterItem);
+		newFilterItem.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
 		// Selecting this item routes back through OnFilterSelected like every other filter.
-		gameObject.GetComponent<FilterItem>().SetContent(favoritesFilter, new UnityEngine.Events.UnityAction<StoryFilter>(OnFilterSelected), scrollView2Controller);
-		gameObject.transform.SetAsFirstSibling();
-		gameObject.GetComponent<Toggle>().isOn = true;
+		newFilterItem.GetComponent<FilterItem>().SetContent(favoritesFilter, new UnityEngine.Events.UnityAction<StoryFilter>(OnFilterSelected), scrollView2Controller);
+		newFilterItem.transform.SetAsFirstSibling();
+		newFilterItem.GetComponent<Toggle>().isOn = true;
 	}
 
 	private void PopulateFilterItems(StoryFilter filter, GameObject parent)
 	{
-		List<AssetAnthology> list = new List<AssetAnthology>();
-		List<AssetAnthology> list2 = new List<AssetAnthology>();
-		List<AssetAnthology> list3 = new List<AssetAnthology>();
-		List<AssetAnthology> list4 = new List<AssetAnthology>();
-		List<AssetAnthology> list5 = new List<AssetAnthology>();
+		List<AssetAnthology> completedAnthologies = new List<AssetAnthology>();
+		List<AssetAnthology> inDevelopmentAnthologies = new List<AssetAnthology>();
+		List<AssetAnthology> newAnthologies = new List<AssetAnthology>();
+		List<AssetAnthology> sortedAnthologies = new List<AssetAnthology>();
+		List<AssetAnthology> inProgressAnthologies = new List<AssetAnthology>();
 
 		for (int i = 0; i < anthologyHintData.Length; i++)
 		{
@@ -518,38 +518,38 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			if (filter == StoryFilter.filterTopRated)
 			{
-				List<int> list6 = Account.Current.GetRecommendedStories();
-				for (int j = 0; j < list6.Count; j++)
+				List<int> recommendedIndices = Account.Current.GetRecommendedStories();
+				for (int j = 0; j < recommendedIndices.Count; j++)
 				{
 					foreach (AssetAnthology assetAnthology in AssetsManager.Instance.anthologyAssets)
 					{
 						// A recommended story is skipped while it is still marked as new. The
 						// inner break stops at the first asset with that index, so each
 						// recommendation adds at most one entry.
-						if (list6[j] == assetAnthology.header.index && anthologyStatusData[assetAnthology.header.index] != StoryHint.hintNewStory)
+						if (recommendedIndices[j] == assetAnthology.header.index && anthologyStatusData[assetAnthology.header.index] != StoryHint.hintNewStory)
 						{
-							list4.Add(assetAnthology);
+							sortedAnthologies.Add(assetAnthology);
 							// Inside top rated, completed stories show "play again", stories in
 							// progress show "try again", and stories in development keep their own
 							// hint. Every other story shows "suggested".
-							if (anthologyHintData[list6[j]] == StoryHint.hintCompleted)
+							if (anthologyHintData[recommendedIndices[j]] == StoryHint.hintCompleted)
 							{
-								anthologyHintData[list6[j]] = StoryHint.hintPlayAgain;
+								anthologyHintData[recommendedIndices[j]] = StoryHint.hintPlayAgain;
 							}
-							else if (anthologyHintData[list6[j]] == StoryHint.hintContinuePlaying)
+							else if (anthologyHintData[recommendedIndices[j]] == StoryHint.hintContinuePlaying)
 							{
-								anthologyHintData[list6[j]] = StoryHint.hintTryAgain;
+								anthologyHintData[recommendedIndices[j]] = StoryHint.hintTryAgain;
 							}
-							else if (anthologyHintData[list6[j]] != StoryHint.hintInDevelopment)
+							else if (anthologyHintData[recommendedIndices[j]] != StoryHint.hintInDevelopment)
 							{
-								anthologyHintData[list6[j]] = StoryHint.hintSuggested;
+								anthologyHintData[recommendedIndices[j]] = StoryHint.hintSuggested;
 							}
 							break;
 						}
 					}
 					// Top rated is capped at 9 entries on displays where IsAspectBelow134 is true
 					// and at 10 on all others. The cap is checked only after an entry is added.
-					if ((DisplayQualityManager.IsAspectBelow134() && list4.Count >= 9) || (!DisplayQualityManager.IsAspectBelow134() && list4.Count >= 10))
+					if ((DisplayQualityManager.IsAspectBelow134() && sortedAnthologies.Count >= 9) || (!DisplayQualityManager.IsAspectBelow134() && sortedAnthologies.Count >= 10))
 					{
 						break;
 					}
@@ -569,7 +569,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					{
 						if (assetAnthology2.header.index == AssetEntryFilter.ActiveEntries[j].Score)
 						{
-							list4.Add(assetAnthology2);
+							sortedAnthologies.Add(assetAnthology2);
 						}
 					}
 				}
@@ -581,37 +581,37 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				if (anthologyHintData[assetAnthology3.header.index] == StoryHint.hintCompleted)
 				{
-					list.Add(assetAnthology3);
+					completedAnthologies.Add(assetAnthology3);
 				}
 				else if (anthologyHintData[assetAnthology3.header.index] == StoryHint.hintInDevelopment)
 				{
-					list2.Add(assetAnthology3);
+					inDevelopmentAnthologies.Add(assetAnthology3);
 				}
 				else if (anthologyStatusData[assetAnthology3.header.index] == StoryHint.hintNewStory)
 				{
-					list3.Add(assetAnthology3);
+					newAnthologies.Add(assetAnthology3);
 				}
 				else
 				{
-					list5.Add(assetAnthology3);
+					inProgressAnthologies.Add(assetAnthology3);
 				}
 			}
 			// For the other filters each bucket is sorted by stored progress, highest first (an
 			// anthology never opened gets its fresh state). The buckets are then appended as new, in
 			// progress, in development and completed, so new stories lead and completed ones come last.
-			list = list.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list2 = list2.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list5 = list5.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list3 = list3.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
-			list4.AddRange(list3);
-			list4.AddRange(list5);
-			list4.AddRange(list2);
-			list4.AddRange(list);
+			completedAnthologies = completedAnthologies.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			inDevelopmentAnthologies = inDevelopmentAnthologies.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			inProgressAnthologies = inProgressAnthologies.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			newAnthologies = newAnthologies.OrderByDescending((AssetAnthology o) => Account.Current.GetOrAddStory(o.header.index).ReadProgress(-1)).ToList<AssetAnthology>();
+			sortedAnthologies.AddRange(newAnthologies);
+			sortedAnthologies.AddRange(inProgressAnthologies);
+			sortedAnthologies.AddRange(inDevelopmentAnthologies);
+			sortedAnthologies.AddRange(completedAnthologies);
 		}
 		// Favourites are the anthologies this account has already started, taken from the full
 		// asset list and not from the bucketed list.
-		List<int> list7 = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets);
-		foreach (AssetAnthology assetAnthology4 in list4)
+		List<int> favoriteIndices = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets);
+		foreach (AssetAnthology assetAnthology4 in sortedAnthologies)
 		{
 			AnthologyDescriptor descriptor = JsonRecordLoader.FindEntryByIdF(assetAnthology4.header.index);
 			if (descriptor != null)
@@ -658,7 +658,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				InstantiateAnthologyItem(assetAnthology4.header.index, parent, filter);
 			}
-			if (filter == StoryFilter.filterFavorites && list7.Contains(assetAnthology4.header.index))
+			if (filter == StoryFilter.filterFavorites && favoriteIndices.Contains(assetAnthology4.header.index))
 			{
 				InstantiateAnthologyItem(assetAnthology4.header.index, parent, filter);
 			}
