@@ -96,22 +96,22 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             // A queue count of exactly 1 gives the second text. Anything else gives the third.
             if (Account.Current.PlaySeconds > 0)
             {
-                string localizedString4 = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended4");
-                localizedString4 = localizedString4.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
-                localizedString4 = localizedString4.Replace("YYY", Account.Current.GetPlayHours().ToString());
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), localizedString4, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
+                string suspendedText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended4");
+                suspendedText = suspendedText.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
+                suspendedText = suspendedText.Replace("YYY", Account.Current.GetPlayHours().ToString());
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), suspendedText, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
             }
             else if (Account.Current.QueueCount == 1)
             {
-                string localizedString5 = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended5");
-                localizedString5 = localizedString5.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), localizedString5, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
+                string suspendedText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended5");
+                suspendedText = suspendedText.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), suspendedText, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
             }
             else
             {
-                string localizedString6 = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended3");
-                localizedString6 = localizedString6.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), localizedString6, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
+                string suspendedText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("accountsuspended3");
+                suspendedText = suspendedText.Replace("XXX", Account.Current.MaskIdentifier(Account.Current.Email));
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("importanttitle"), suspendedText, LocalizedTextProvider.Default.GetDecodedTextByKeySelected("copyuidbtn"), QuitGame, QuitGame, ViewId.popupAccountSuspended, 0f);
             }
             return;
         }
@@ -373,62 +373,62 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
             orderby pair.Value
             where pair.Value >= 0
             select pair).ToDictionary(pair => pair.Key, pair => pair.Value);
-        List<int> list3 = new List<int>();
-        List<int> list4 = new List<int>();
-        List<int> list5 = new List<int>();
+        List<int> evenPositionKeys = new List<int>();
+        List<int> oddPositionKeys = new List<int>();
+        List<int> carouselOrder = new List<int>();
         for (int j = 0; j < tempLargeItemMatrix.Count; j++)
         {
             if (j % 2 == 0)
             {
-                list3.Add(tempLargeItemMatrix.Keys.ElementAt(j));
+                evenPositionKeys.Add(tempLargeItemMatrix.Keys.ElementAt(j));
             }
             else
             {
-                list4.Add(tempLargeItemMatrix.Keys.ElementAt(j));
+                oddPositionKeys.Add(tempLargeItemMatrix.Keys.ElementAt(j));
             }
         }
-        list4.Reverse();
-        list5.AddRange(list4);
-        list5.AddRange(list3);
-        // Worked example: sorted keys a,b,c,d,e give list3 = a,c,e and list4 reversed = d,b, so
-        // list5 = d,b,a,c,e. The lowest order value sits in the middle, and the next ones
-        // alternate outward to either side. num = 5 / 3 = 1 is the start position in the carousel.
-        int num = list5.Count / 3;
-        for (int k = 1; k < list5.Count; k++)
+        oddPositionKeys.Reverse();
+        carouselOrder.AddRange(oddPositionKeys);
+        carouselOrder.AddRange(evenPositionKeys);
+        // Worked example: sorted keys a,b,c,d,e give evenPositionKeys = a,c,e and oddPositionKeys reversed = d,b, so
+        // carouselOrder = d,b,a,c,e. The lowest order value sits in the middle, and the next ones
+        // alternate outward to either side. startPosition = 5 / 3 = 1 is the start position in the carousel.
+        int startPosition = carouselOrder.Count / 3;
+        for (int k = 1; k < carouselOrder.Count; k++)
         {
-            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview2Atlas(list5[k]);
+            AssetAnthologyPreview2 tempAssetAnthologyPreview = AssetQueries.GetAnthologyPreview2Atlas(carouselOrder[k]);
             if (null != tempAssetAnthologyPreview)
             {
-                GameObject gameObject4 = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
-                largeItems2.Add(gameObject4);
-                gameObject4.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview, delegate
+                GameObject largeItem = UnityEngine.Object.Instantiate(largeItemPrefab, largeItemsParent);
+                largeItems2.Add(largeItem);
+                largeItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview, delegate
                 {
                     OpenFocusItem(tempAssetAnthologyPreview);
                 }, anthologyHints[tempAssetAnthologyPreview.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, null, GetFilterForAnthology(tempAssetAnthologyPreview.index));
                 AddPageIndicator();
-                // The anthology at start position num becomes focusedPreview. If that preview
+                // The anthology at startPosition becomes focusedPreview. If that preview
                 // failed to load, focusedPreview keeps whatever value it had before.
-                if (k == num)
+                if (k == startPosition)
                 {
                     focusedPreview = tempAssetAnthologyPreview;
                 }
             }
             else
             {
-                AppUtilities.DiscardNoticeE("PremiumChoicePurchased(1) - Could not parse choice data:" + list5[k].ToString());
+                AppUtilities.DiscardNoticeE("PremiumChoicePurchased(1) - Could not parse choice data:" + carouselOrder[k].ToString());
             }
         }
         if (null != focusedPreview)
         {
             // The focused anthology goes in first, so the index order starts with it and then
-            // repeats the full list5 order from position 1.
+            // repeats the full carouselOrder from position 1.
             anthologyIndexOrder.Add(focusedPreview.index);
         }
-        for (int l = 1; l < list5.Count; l++)
+        for (int l = 1; l < carouselOrder.Count; l++)
         {
-            anthologyIndexOrder.Add(list5[l]);
+            anthologyIndexOrder.Add(carouselOrder[l]);
         }
-        int tempNumberOfLargeItems = list5.Count;
+        int tempNumberOfLargeItems = carouselOrder.Count;
         bool overrideSeasonalEventCutsceneStart = false;
         foreach (ConfigRecord singleLiveEventDescription in LiveEventsManager.Instance.GetLiveEvents())
         {
@@ -451,16 +451,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
                     Account.Current.RecordEvent(singleLiveEventDescription);
                     // The card just added is the last carousel item, so the start position moves
                     // to it, overriding the anthology chosen above.
-                    num = tempNumberOfLargeItems - 1;
+                    startPosition = tempNumberOfLargeItems - 1;
                     overrideSeasonalEventCutsceneStart = true;
                 }
             }
         }
-        int num2 = 1;
-        // The carousel gets the count minus one, together with start position num and a fixed
+        int minIndexToSnap = 1;
+        // The carousel gets the count minus one, together with startPosition and a fixed
         // second argument of 1.
         int allAnthologiesCount = tempNumberOfLargeItems - 1;
-        scrollView1Controller.UpdateContentAssetsDownloadSuccess(num, num2, allAnthologiesCount);
+        scrollView1Controller.UpdateContentAssetsDownloadSuccess(startPosition, minIndexToSnap, allAnthologiesCount);
     }
 
     void ShowBackendErrorPopup()
