@@ -75,11 +75,11 @@ public partial class LobbyData
 					for (int i = 1; i < serverFavorites.Count; i++)
 					{
 						bool duplicate = false;
-						string value = (string)serverFavorites[i];
+						string serverFavorite = (string)serverFavorites[i];
 						for (int j = 1; j < this.FavoriteCharacters.Count; j++)
 						{
-							string value2 = (string)this.FavoriteCharacters[j];
-							if (value.Equals(value2))
+							string localFavorite = (string)this.FavoriteCharacters[j];
+							if (serverFavorite.Equals(localFavorite))
 							{
 								duplicate = true;
 								break;
@@ -87,7 +87,7 @@ public partial class LobbyData
 						}
 						if (!duplicate)
 						{
-							this.FavoriteCharacters.Add(value);
+							this.FavoriteCharacters.Add(serverFavorite);
 						}
 					}
 				}
@@ -110,11 +110,11 @@ public partial class LobbyData
 					for (int k = 1; k < serverStories.Count; k++)
 					{
 						bool duplicate2 = false;
-						string b = (string)serverStories[k];
+						string serverStory = (string)serverStories[k];
 						for (int l = 1; l < this.FavoriteStories.Count; l++)
 						{
-							string value3 = (string)this.FavoriteStories[l];
-							if (b.Equals(value3))
+							string localStory = (string)this.FavoriteStories[l];
+							if (serverStory.Equals(localStory))
 							{
 								duplicate2 = true;
 								break;
@@ -122,7 +122,7 @@ public partial class LobbyData
 						}
 						if (!duplicate2)
 						{
-							this.FavoriteStories.Add(b);
+							this.FavoriteStories.Add(serverStory);
 						}
 					}
 				}
@@ -425,16 +425,16 @@ public partial class LobbyData
 	/// </summary>
 	public void UpdateFavoriteCharacters(List<string> characterNames)
 	{
-		SimpleJSON.JSONArray jsonarray = AppUtilities.TakeStringsBefore(characterNames, 18);
-		string a = jsonarray.ToString();
-		string b = AppUtilities.DecodeBase64Array(this.FavoriteCharacters).ToString();
-		if (a.Equals(b))
+		SimpleJSON.JSONArray newFavorites = AppUtilities.TakeStringsBefore(characterNames, 18);
+		string newFavoritesText = newFavorites.ToString();
+		string storedFavoritesText = AppUtilities.DecodeBase64Array(this.FavoriteCharacters).ToString();
+		if (newFavoritesText.Equals(storedFavoritesText))
 		{
 			return;
 		}
 		AppUtilities.IgnoreMessageA("SocialStatsUserPublicProfile.modified = true, SetFavoriteCharacters()");
 		this.IsDirty = true;
-		this.FavoriteCharacters = AppUtilities.DecodeBase64ArrayB(jsonarray);
+		this.FavoriteCharacters = AppUtilities.DecodeBase64ArrayB(newFavorites);
 	}
 
 	/// <summary>
@@ -481,8 +481,8 @@ public partial class LobbyData
 				}
 				else
 				{
-					int num = this.Entries.Count - this.HiddenOngoingIds.Count;
-					AppUtilities.DiscardNoticeD("actant" + num.ToString() + "+");
+					int visibleOngoingCount = this.Entries.Count - this.HiddenOngoingIds.Count;
+					AppUtilities.DiscardNoticeD("actant" + visibleOngoingCount.ToString() + "+");
 					result = (this.Entries.Count > this.HiddenOngoingIds.Count);
 				}
 			}
@@ -492,8 +492,8 @@ public partial class LobbyData
 			}
 			else
 			{
-				int num2 = this.topMatches.Count - this.HiddenTopMatchIds.Count;
-				AppUtilities.DiscardNoticeB("Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:" + num2.ToString() + " not found, replacing with ");
+				int visibleTopMatchCount = this.topMatches.Count - this.HiddenTopMatchIds.Count;
+				AppUtilities.DiscardNoticeB("Trying to load AssetBundleStoryAssetPack, but there is no bundle loaded:" + visibleTopMatchCount.ToString() + " not found, replacing with ");
 				result = (this.topMatches.Count > this.HiddenTopMatchIds.Count);
 			}
 		}
@@ -518,26 +518,26 @@ public partial class LobbyData
 			{
 				if (this.HiddenTopMatchIds.Count > 0)
 				{
-					SimpleJSON.JSONArray jsonarray = new SimpleJSON.JSONArray();
+					SimpleJSON.JSONArray keptTopMatchIds = new SimpleJSON.JSONArray();
 					for (int i = 0; i < this.HiddenTopMatchIds.Count; i++)
 					{
-						string value = (string)this.HiddenTopMatchIds[i];
+						string hiddenId = (string)this.HiddenTopMatchIds[i];
 						for (int j = 0; j < this.topMatches.Count; j++)
 						{
-							if (value.Equals(this.topMatches[j].BuildCombinedText23()))
+							if (hiddenId.Equals(this.topMatches[j].BuildCombinedText23()))
 							{
-								jsonarray.Add(this.topMatches[j].BuildCombinedText23());
+								keptTopMatchIds.Add(this.topMatches[j].BuildCombinedText23());
 								break;
 							}
 						}
 					}
-					int num = this.HiddenTopMatchIds.Count - jsonarray.Count;
-					this.HiddenTopMatchIds = jsonarray;
-					if (num > 0)
+					int removedTopMatchCount = this.HiddenTopMatchIds.Count - keptTopMatchIds.Count;
+					this.HiddenTopMatchIds = keptTopMatchIds;
+					if (removedTopMatchCount > 0)
 					{
 						this.IsDirty = true;
 					}
-					AppUtilities.DiscardNoticeB("CleanseHiddenTopMatchLists(): removed " + num.ToString() + " entries from the user hidden list (completed) as obsolete.");
+					AppUtilities.DiscardNoticeB("CleanseHiddenTopMatchLists(): removed " + removedTopMatchCount.ToString() + " entries from the user hidden list (completed) as obsolete.");
 				}
 				AppUtilities.DiscardNoticeB("topMatch:" + this.topMatches.Count.ToString());
 				AppUtilities.DiscardNoticeB("hiddenTopMatchEntries:" + this.HiddenTopMatchIds.Count.ToString());
@@ -546,26 +546,26 @@ public partial class LobbyData
 			{
 				if (this.HiddenOngoingIds.Count > 0)
 				{
-					SimpleJSON.JSONArray jsonarray2 = new SimpleJSON.JSONArray();
+					SimpleJSON.JSONArray keptOngoingIds = new SimpleJSON.JSONArray();
 					for (int k = 0; k < this.HiddenOngoingIds.Count; k++)
 					{
-						string value2 = (string)this.HiddenOngoingIds[k];
+						string hiddenOngoingId = (string)this.HiddenOngoingIds[k];
 						for (int l = 0; l < this.Entries.Count; l++)
 						{
-							if (value2.Equals(this.Entries[l].BuildCombinedText23()))
+							if (hiddenOngoingId.Equals(this.Entries[l].BuildCombinedText23()))
 							{
-								jsonarray2.Add(this.Entries[l].BuildCombinedText23());
+								keptOngoingIds.Add(this.Entries[l].BuildCombinedText23());
 								break;
 							}
 						}
 					}
-					int num2 = this.HiddenOngoingIds.Count - jsonarray2.Count;
-					this.HiddenOngoingIds = jsonarray2;
-					if (num2 > 0)
+					int removedOngoingCount = this.HiddenOngoingIds.Count - keptOngoingIds.Count;
+					this.HiddenOngoingIds = keptOngoingIds;
+					if (removedOngoingCount > 0)
 					{
 						this.IsDirty = true;
 					}
-					AppUtilities.DiscardNoticeB("CleanseHiddenTopMatchLists(): removed " + num2.ToString() + " entries from the user hidden list (ongoing) as obsolete.");
+					AppUtilities.DiscardNoticeB("CleanseHiddenTopMatchLists(): removed " + removedOngoingCount.ToString() + " entries from the user hidden list (ongoing) as obsolete.");
 				}
 				AppUtilities.DiscardNoticeB("topMatchOngoing:" + this.Entries.Count.ToString());
 				AppUtilities.DiscardNoticeB("hiddenTopMatchOngoingEntries:" + this.HiddenOngoingIds.Count.ToString());
