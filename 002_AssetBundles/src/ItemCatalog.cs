@@ -43,10 +43,10 @@ public class ItemCatalog
             items.Add(record);
         }
 
-        int[] array = new int[items.Count];
+        int[] sortValues = new int[items.Count];
         for (int j = 0; j < items.Count; j++)
         {
-            array[j] = items[j].EighthId.GetValue();
+            sortValues[j] = items[j].EighthId.GetValue();
         }
 
         sortedItems = new List<ProductRecord>();
@@ -55,28 +55,28 @@ public class ItemCatalog
             // Each pass picks the smallest unused value in 0..10000. Because of <=, the later of
             // equal values wins, so ties come out in reverse load order. Example: values [3, 1, 3]
             // give indices 1, 2, 0.
-            int num = 10000;
-            int num2 = -1;
-            for (int k = 0; k < array.Length; k++)
+            int lowestValue = 10000;
+            int lowestIndex = -1;
+            for (int k = 0; k < sortValues.Length; k++)
             {
                 // Values below 0 or above 10000 are never picked, so those items are left out of
                 // the sorted list.
-                if (array[k] <= num && array[k] >= 0)
+                if (sortValues[k] <= lowestValue && sortValues[k] >= 0)
                 {
-                    num = array[k];
-                    num2 = k;
+                    lowestValue = sortValues[k];
+                    lowestIndex = k;
                 }
             }
 
-            if (num2 < 0)
+            if (lowestIndex < 0)
             {
                 break;
             }
 
-            sortedItems.Add(items[num2]);
+            sortedItems.Add(items[lowestIndex]);
             // Marking the slot -1 keeps it out of later passes. The loop ends when no pickable
             // value remains.
-            array[num2] = -1;
+            sortValues[lowestIndex] = -1;
         }
     }
 
