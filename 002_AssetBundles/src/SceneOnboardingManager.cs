@@ -193,32 +193,32 @@ public class SceneOnboardingManager : MonoBehaviour
 				animList[i].SetActive(true);
 			}
 		}
-		int num = 0;
+		int selectedGenreCount = 0;
 		for (int i = 0; i < 10; i++)
 		{
 			if (AppUtilities.IsBitSet(selectedGenres, i))
 			{
 				selectionList[i].SetActive(true);
-				num++;
+				selectedGenreCount++;
 			}
 			else
 			{
 				selectionList[i].SetActive(false);
 			}
 		}
-		counterText.text = num.ToString() + " / " + MIN_GENRES_NEEDED.ToString();
-		counterText.SetText(num.ToString() + " / " + MIN_GENRES_NEEDED.ToString(), true);
-		if (num >= 1)
+		counterText.text = selectedGenreCount.ToString() + " / " + MIN_GENRES_NEEDED.ToString();
+		counterText.SetText(selectedGenreCount.ToString() + " / " + MIN_GENRES_NEEDED.ToString(), true);
+		if (selectedGenreCount >= 1)
 		{
 			buttonPositiveParent.GetComponent<CanvasGroup>().alpha = 1f;
 			buttonPositive.interactable = true;
 		}
-		else if (num == 0)
+		else if (selectedGenreCount == 0)
 		{
 			buttonPositiveParent.GetComponent<CanvasGroup>().alpha = 0.5f;
 			buttonPositive.interactable = false;
 		}
-		if (num >= MIN_GENRES_NEEDED)
+		if (selectedGenreCount >= MIN_GENRES_NEEDED)
 		{
 			for (int i = 0; i < 10; i++)
 			{
