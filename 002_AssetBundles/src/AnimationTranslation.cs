@@ -192,7 +192,7 @@ public class AnimationTranslation : MonoBehaviour
 
     void StartTween()
     {
-        float p = 1f;
+        float pathSign = 1f;
 
         animationEntered = false;
 
@@ -221,9 +221,9 @@ public class AnimationTranslation : MonoBehaviour
         {
             LayoutHelper.DORestart(this.rectTransform, (int)this.startPos.x, (int)this.startPos.y);
             LayoutHelper.DOAnimate(this.rectTransform, this.translationAmountX * this.direction, this.translationAmountY * this.direction);
-            // After the jump by the full amount, p = -1 sends the tween back toward the start,
+            // After the jump by the full amount, pathSign = -1 sends the tween back toward the start,
             // reversing the path.
-            p = -1f;
+            pathSign = -1f;
         }
         soded = false;
         if (!looped)
@@ -231,7 +231,7 @@ public class AnimationTranslation : MonoBehaviour
             if (cycleType != DG.Tweening.LoopType.Restart)
             {
                 // Two passes, such as there and back for Yoyo. OnComplete fires only after both.
-                tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * p, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete).SetLoops(2, cycleType);
+                tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * pathSign, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete).SetLoops(2, cycleType);
             }
             else
             {
@@ -239,7 +239,7 @@ public class AnimationTranslation : MonoBehaviour
                 {
                     if (useRealTimeValue < 0f)
                     {
-                        tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * p, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete);
+                        tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * pathSign, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete);
                     }
                     else
                     {
@@ -248,26 +248,26 @@ public class AnimationTranslation : MonoBehaviour
                         // Starts part way along the path and shortens the duration to match,
                         // keeping the speed. With X 100, time 1 and value 0.25, the element jumps
                         // 25, then tweens the other 75 over 0.75 s.
-                        tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * p * (1f - useRealTimeValue), animationTime * (1f - useRealTimeValue), false).SetEase(animationEase).OnComplete(OnTweenComplete);
+                        tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * pathSign * (1f - useRealTimeValue), animationTime * (1f - useRealTimeValue), false).SetEase(animationEase).OnComplete(OnTweenComplete);
                     }
                 }
                 else
                 {
-                    float val = 0;
+                    float startPoint = 0;
 
                     // Tries up to 10 draws for a start more than 0.33 from the previous one.
                     // lastPoint is static, so this spreads starts across all instances. If every
                     // draw is too close, the last one is used.
                     for (int x = 0; x < 10; x++)
                     {
-                        val = AppUtilities.RandomFloatRangeB(0f, 1f);
-                        if (Mathf.Abs(val - lastPoint) > 0.33f) break;
+                        startPoint = AppUtilities.RandomFloatRangeB(0f, 1f);
+                        if (Mathf.Abs(startPoint - lastPoint) > 0.33f) break;
                     }
 
-                    lastPoint = val;
+                    lastPoint = startPoint;
 
-                    LayoutHelper.DOAnimate(this.rectTransform, new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * val);
-                    tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * p * (1f - val), animationTime * (1f - val), false).SetEase(animationEase).OnComplete(OnTweenComplete);
+                    LayoutHelper.DOAnimate(this.rectTransform, new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * startPoint);
+                    tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * pathSign * (1f - startPoint), animationTime * (1f - startPoint), false).SetEase(animationEase).OnComplete(OnTweenComplete);
                 }
                 // The random or fixed start applies to this play only. Repeats run the full path
                 // until PlayAnimation sets these again.
@@ -279,7 +279,7 @@ public class AnimationTranslation : MonoBehaviour
         {
             // 100000 loops stands in for endless looping, so OnComplete is practically never
             // reached.
-            tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * p, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete).SetLoops(100000, cycleType);
+            tween = this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(translationAmountX * this.direction, translationAmountY * this.direction) * pathSign, animationTime, false).SetEase(animationEase).OnComplete(OnTweenComplete).SetLoops(100000, cycleType);
         }
     }
 
