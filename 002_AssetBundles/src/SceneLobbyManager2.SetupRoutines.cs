@@ -147,14 +147,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         if (currentAnthology != null && currentAnthology.header.enableSplashScreenAudio)
         {
-            int num = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
+            int nextChapterIndex = Account.Current.GetActiveStory2(-1).State.ComputeNextIndexE();
             // Only a chapter index below the pack count queues the keep-alive pack; past the last
             // chapter nothing is queued here.
-            if (num < currentStoryHeader.chapterAssetPacks.Count)
+            if (nextChapterIndex < currentStoryHeader.chapterAssetPacks.Count)
             {
                 // The skip flag is true when the chapter opts out for the default compression key,
                 // or opts out for low-end devices and this device is low-end.
-                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[num].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
+                AssetsManager.Instance.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack, currentAnthology.header.GetResolvedAssetsIndex(), -1, DownloadProceedMode.finishDownloadAndProceed, true, false, false, null, -1, (currentStoryHeader.chapterAssetPacks[nextChapterIndex].skipLoadKeepAliveBundlesForDefaultCompression && DisplayQualityManager.IsDefaultKey()) || (currentStoryHeader.chapterAssetPacks[nextChapterIndex].skipLoadKeepAliveBundlesForLowEndDevices && DeviceTierUtility.GetPrimaryDeviceTier() == GraphicsQualityTier.lowEnd), "", false, false);
             }
         }
         if (currentAnthology != null && currentAnthology.header.enableIconsPack)
