@@ -364,9 +364,9 @@ LoadingHintCategory _kind = LoadingHintCategory.common;
 // The category is the first of values 0 to 4 whose name prefixes the id. If none does, the loop
 // leaves _kind at value 4, so that list is searched. Categories 5 to 9 are never chosen here.
 for (int i = 0; i < 5; i++) { 
-LoadingHintCategory tmp = (LoadingHintCategory)i; 
-_kind = tmp; 
-if(_id.StartsWith(tmp.ToString())) { 
+LoadingHintCategory candidate = (LoadingHintCategory)i; 
+_kind = candidate; 
+if(_id.StartsWith(candidate.ToString())) { 
 break; 
 } 
 } 
@@ -566,7 +566,7 @@ return AssetsManager.Instance.anthologyPreview2AssetsMini.Count == 0 || IsAnthol
 /// or empty id list counts every sprite in those packs.
 /// </summary>
 public static int CountAchievements(List<string> _idsToGet, int[] _anthologyIndexes) { 
-int val = 0; 
+int achievementCount = 0; 
 try { 
 for (int i = 0; i < AssetsManager.Instance.iconsPackAssets.Count; i++) { 
 bool anthologyOk = false; 
@@ -583,17 +583,17 @@ for (int j = 0; j < AssetsManager.Instance.iconsPackAssets[i].achievements.Count
 string curId = AssetsManager.Instance.iconsPackAssets[i].achievements[j].name;
 curId = curId.Replace("achiev", "");
 if( null == _idsToGet || _idsToGet.Count == 0 || _idsToGet.Contains( curId ) ) { 
-val++; 
+achievementCount++; 
 } 
 } 
 } 
 } 
 } catch(System.Exception _e) { 
 // Any exception yields 1, however many achievements were counted before it.
-val = 1; 
+achievementCount = 1; 
 AppUtilities.LogExceptionWithPrefix(_e); 
 } 
-return val; 
+return achievementCount; 
 } 
 public static void UnloadStorySplashes() {
 AssetsManager.GetInstance().DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStorySplash, -1);
