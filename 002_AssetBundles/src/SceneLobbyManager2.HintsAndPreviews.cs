@@ -43,14 +43,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // place of the saved one.
                     if (chapterMatch == false && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.none && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.ru && chapterIndex < storyHeader.chapterAssetPacks.Count)
                     {
-                        int name0 = storyHeader.GetChapterTailRevision(chapterIndex);
-                        if (IsLanguageSupported(storyHeader, chapterIndex, name0, LanguageManager.SharedInstance.GetSelectedLanguage()))
+                        int tailRevision = storyHeader.GetChapterTailRevision(chapterIndex);
+                        if (IsLanguageSupported(storyHeader, chapterIndex, tailRevision, LanguageManager.SharedInstance.GetSelectedLanguage()))
                         {
                             // The chapter is restarted before the new revision is stored, so the
                             // saved state moves to the revision that supports the language.
                             RestartChapterSilent(storyHeader, anthologyPlay);
                             chapterMatch = true;
-                            anthologyPlay.State.Checkpoint = name0;
+                            anthologyPlay.State.Checkpoint = tailRevision;
                         }
                     }
                 }
