@@ -32,10 +32,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (Account.Current.ReleasedAnthologies.Count > 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(Account.Current.ReleasedAnthologies[AppUtilities.RandomIntBounded(0, Account.Current.ReleasedAnthologies.Count)]);
-            if (null != component)
+            AssetAnthologyPreview2 preview = AssetQueries.GetAnthologyPreview2Atlas(Account.Current.ReleasedAnthologies[AppUtilities.RandomIntBounded(0, Account.Current.ReleasedAnthologies.Count)]);
+            if (null != preview)
             {
-                OpenFocusItem(component);
+                OpenFocusItem(preview);
             }
 
             AppUtilities.IgnoreMessageA("SceneLobbyManager2.OnRewardReplayEpisodeClick() getting one random out of " + Account.Current.ReleasedAnthologies.Count.ToString());
@@ -65,10 +65,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         List<int> releasedWithProgress = Account.Current.GetReleasedWithProgress(AssetsManager.Instance.anthologyAssets);
         if (releasedWithProgress.Count > 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(releasedWithProgress[AppUtilities.RandomIntBounded(0, releasedWithProgress.Count)]);
-            if (null != component)
+            AssetAnthologyPreview2 preview = AssetQueries.GetAnthologyPreview2Atlas(releasedWithProgress[AppUtilities.RandomIntBounded(0, releasedWithProgress.Count)]);
+            if (null != preview)
             {
-                OpenFocusItem(component);
+                OpenFocusItem(preview);
             }
 
             AppUtilities.IgnoreMessageA("SceneLobbyManager2.OnRewardStoryCompleteClick() getting one random out of " + releasedWithProgress.Count.ToString());
@@ -205,10 +205,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         if (freePlayPassAnthologyIndex >= 0)
         {
-            AssetAnthologyPreview2 component = AssetQueries.GetAnthologyPreview2Atlas(freePlayPassAnthologyIndex);
-            if (null != component)
+            AssetAnthologyPreview2 preview = AssetQueries.GetAnthologyPreview2Atlas(freePlayPassAnthologyIndex);
+            if (null != preview)
             {
-                OpenFocusItem(component);
+                OpenFocusItem(preview);
             }
         }
     }
@@ -218,8 +218,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         HideStoryRestartPopup();
         if (null != currentAnthology)
         {
-            int num = Account.Current.GetOrAddStory(currentAnthology.header.index).ReadProgress(-1);
-            for (int i = 0; i <= num; i++)
+            int storyProgress = Account.Current.GetOrAddStory(currentAnthology.header.index).ReadProgress(-1);
+            for (int i = 0; i <= storyProgress; i++)
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Current.HasStorySave(currentAnthology.header.availableStories[i]))
                 {
