@@ -304,26 +304,26 @@ public class PlayerCharacterManager : MonoBehaviour
 
 		if ((animationType == StoryAnimation.animationStoryAppearFromLeft) || (animationType == StoryAnimation.animationStoryAppearFromRight))
 		{
-			int a = -1;
+			int sideSign = -1;
 			if (animationType == StoryAnimation.animationStoryAppearFromRight)
 			{
-				a = 1;
+				sideSign = 1;
 			}
 			// The story variant also starts 5 units lower and rises by 5. For example, from the
 			// right it jumps +40 in X and tweens -40 back.
-			LayoutHelper.OffsetAnchoredPosition(rectTransform, (appearTranslationAmount * a), -5);
-			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-appearTranslationAmount * a, 5.0f), animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
+			LayoutHelper.OffsetAnchoredPosition(rectTransform, (appearTranslationAmount * sideSign), -5);
+			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-appearTranslationAmount * sideSign, 5.0f), animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 		}
 
 		if ((animationType == StoryAnimation.animationChoiceMetaAppearFromLeft) || (animationType == StoryAnimation.animationChoiceMetaAppearFromRight))
 		{
-			int a = -1;
+			int sideSign = -1;
 			if (animationType == StoryAnimation.animationChoiceMetaAppearFromRight)
 			{
-				a = 1;
+				sideSign = 1;
 			}
-			LayoutHelper.OffsetAnchoredPosition(rectTransform, (appearTranslationAmount * a), 0);
-			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-appearTranslationAmount * a, 0.0f), animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
+			LayoutHelper.OffsetAnchoredPosition(rectTransform, (appearTranslationAmount * sideSign), 0);
+			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-appearTranslationAmount * sideSign, 0.0f), animationAppearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 		}
 	}
 
@@ -1721,12 +1721,12 @@ public class PlayerCharacterManager : MonoBehaviour
 
 		if ((animationType == StoryAnimation.animationStoryDisappearToLeft) || (animationType == StoryAnimation.animationStoryDisappearToRight))
 		{
-			int a = 1;
+			int sideSign = 1;
 			if (animationType == StoryAnimation.animationStoryDisappearToRight)
 			{
-				a = -1;
+				sideSign = -1;
 			}
-			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-disappearTranslationAmount * a, -5.0f), animationDisappearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
+			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-disappearTranslationAmount * sideSign, -5.0f), animationDisappearTime * GameBalanceConfig.Instance.GetCachedFloat1()).SetEase(Ease.OutQuad);
 			rectTransform.DOScale(rectTransform.localScale * GetAnimationScaleCoefficient(), animationDisappearTime * GameBalanceConfig.Instance.GetCachedFloat1());
 		}
 
