@@ -592,13 +592,13 @@ public class PlayerCharacterManager : MonoBehaviour
 		// matched.
 		AvatarPart _currentType = AvatarPart.body;
 		int _componentsAdded = 0;
-		int l = 0;
+		int _linksVisited = 0;
 		// Throws if componentsLinks is empty. Inside UpdateAvatarGraphicsV2 that exception is
 		// caught and the older path runs instead.
 		ChainNode _link = componentsLinks[0];
 		while (_link != null)
 		{
-			l++;
+			_linksVisited++;
 
 			for (int i = (0); i < componentsHierarchy.Count; i++)
 			{
@@ -633,7 +633,7 @@ public class PlayerCharacterManager : MonoBehaviour
 			}
 
 			// The walk stops after six nodes, so a chain that loops back on itself still ends.
-			if ((_link.Next == null) || (l >= 6))
+			if ((_link.Next == null) || (_linksVisited >= 6))
 			{
 				break;
 			}
