@@ -513,17 +513,17 @@ public partial class DialogNarratorManager : MonoBehaviour
     }
     private string ExtrcctPropperties(StoryChoiceDialog dialog)
     {
-        string le = dialog.GetText();
+        string choiceText = dialog.GetText();
         // Tokens are resolved before capitalisation, so substituted text is capitalised too.
-        le = StoryVariables.ResolvePercentTokens(le);
-        le = AppUtilities.CapitalizeSecond(le);
-        return le;
+        choiceText = StoryVariables.ResolvePercentTokens(choiceText);
+        choiceText = AppUtilities.CapitalizeSecond(choiceText);
+        return choiceText;
     }
     private string ExtractTitleProperties(StoryChoiceDialog dialog)
     {
-        string le = dialog.GetSpeakingAvatar();
-        le = StoryVariables.ResolvePercentTokens(le);
-        return le;
+        string avatarName = dialog.GetSpeakingAvatar();
+        avatarName = StoryVariables.ResolvePercentTokens(avatarName);
+        return avatarName;
     }
     private void PopulateChoiceIndices()
     {
