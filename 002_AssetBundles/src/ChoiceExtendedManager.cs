@@ -831,9 +831,9 @@ public class ChoiceExtendedManager : MonoBehaviour
                 // are used.
                 if(OriginalChoiceIndex(n) < step.SavedState.npcProps.Count)
                 {
-                    List<string> v = new List<string>();
-                    v.Add(step.SavedState.npcProps[OriginalChoiceIndex(n)]);
-                    AddNonPlayerCharacterComponent(choiceStringData, v, true, finalPosition);
+                    List<string> skinIds = new List<string>();
+                    skinIds.Add(step.SavedState.npcProps[OriginalChoiceIndex(n)]);
+                    AddNonPlayerCharacterComponent(choiceStringData, skinIds, true, finalPosition);
                 }
                 else
                 {
