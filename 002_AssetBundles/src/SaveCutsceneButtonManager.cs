@@ -151,7 +151,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if ((Object)null != (Object)canvasGroup)
+		if (null != canvasGroup)
 		{
 			// Passing true completes and then kills the tweens, so none keeps driving this group
 			// after destruction.
@@ -258,7 +258,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 	private void OnEnable()
 	{
 		visibilityTime = 0f;
-		if ((Object)null != (Object)canvasGroup)
+		if (null != canvasGroup)
 		{
 			// Start from alpha 0 so every showing fades in fully, even after a hide that cut a
 			// fade short.

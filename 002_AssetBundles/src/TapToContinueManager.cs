@@ -13,7 +13,7 @@ public class TapToContinueManager : MonoBehaviour
 
     void Start()
     {
-        if ((UnityEngine.Object)null != (UnityEngine.Object)canvasGroup)
+        if (null != canvasGroup)
         {
             canvasGroup.DOFade(1f, fadeInTime);
         }
@@ -23,7 +23,7 @@ public class TapToContinueManager : MonoBehaviour
     {
         canvasGroup = base.gameObject.GetComponent<CanvasGroup>();
 
-        if ((UnityEngine.Object)null != (UnityEngine.Object)canvasGroup)
+        if (null != canvasGroup)
         {
             // Hidden before the first frame; Start fades it in.
             canvasGroup.alpha = 0f;
@@ -32,7 +32,7 @@ public class TapToContinueManager : MonoBehaviour
 
     void OnDestroy()
     {
-        if ((UnityEngine.Object)null != (UnityEngine.Object)canvasGroup)
+        if (null != canvasGroup)
         {
             // Completes and kills any running fade before the group is destroyed.
             canvasGroup.DOKill(true);
@@ -41,7 +41,7 @@ public class TapToContinueManager : MonoBehaviour
 
     public void FadeOut()
     {
-        if ((UnityEngine.Object)null != (UnityEngine.Object)canvasGroup)
+        if (null != canvasGroup)
         {
             // Stop without completing, so the fade-out starts from the current alpha.
             canvasGroup.DOKill(false);
