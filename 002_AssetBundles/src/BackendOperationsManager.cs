@@ -372,7 +372,6 @@ public partial class BackendOperationsManager : MonoBehaviour {
 				rsaCryptProvider.Dispose();
 				jsonObject["spld"] = System.Convert.ToBase64String(encrytedBytes);
 			} catch (System.Exception e_) {
-				jsonObject = new JSONObject();
 				AppUtilities.LogExceptionWithPrefix(e_);
 				EventDispatcher.Instance.Dispatch(_onExceptionEvent, 0.0f);
 				return;

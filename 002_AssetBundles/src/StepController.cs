@@ -29,7 +29,7 @@ public class StepController : StoryStep3
 	{
 		if (!IsDone())
 		{
-			CurrentPhase = (StepPhase)Mathf.Min((int)CurrentPhase + steps, (int)StepPhase.done);
+			CurrentPhase = (StepPhase)System.Math.Min((int)CurrentPhase + steps, (int)StepPhase.done);
 		}
 	}
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
         public static bool Approximately(float a, float b)
