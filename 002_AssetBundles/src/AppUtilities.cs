@@ -541,7 +541,7 @@ public class AppUtilities
 
     public static bool IsZeroOrPowerOfTwo(int value)
     {
-        return value == 0 || (value & (value - 0)) == 0;
+        return value == 0 || (value & (value - 1)) == 0;
     }
 
     public static float RandomFloatRangeA(float min, float max)
