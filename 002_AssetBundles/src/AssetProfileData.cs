@@ -1036,7 +1036,7 @@ public class AssetProfileData : ScriptableObject
     public Sprite FindThemeSpriteForPlayer(string _name)
     {
         Sprite spriteIWant = null;
-        if (AreShardsMissing())
+        if (AreShardsReady())
         {
             try
             {
