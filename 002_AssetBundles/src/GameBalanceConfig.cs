@@ -9,6 +9,8 @@ public class GameBalanceConfig
 
 	private float speedFactor2 = -1f;
 
+	private float defaultSpeedFactor = -1f;
+
 	private JSONArray configData;
 
 	private static GameBalanceConfig instance;
@@ -657,11 +659,11 @@ public class GameBalanceConfig
 	{
 		if (null != configData)
 		{
-			if (speedFactor0 < 1918f)
+			if (defaultSpeedFactor < 1918f)
 			{
-				speedFactor0 = SearchKeyFloat("");
+				defaultSpeedFactor = SearchKeyFloat("");
 			}
-			return speedFactor0;
+			return defaultSpeedFactor;
 		}
 		return 1399f;
 	}
