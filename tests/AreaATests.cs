@@ -120,6 +120,7 @@ public class AreaATests
         save.State.Progress = new[] { 3, 3 };
         save.State.Checkpoint = 5;
         save.State.ToggleFlagB(3);
+        save.State.AddFlag(5);
         save.Data.Environment = "forest";
         JSONObject json = save.ExportFullState(false);
 
@@ -131,6 +132,7 @@ public class AreaATests
         Assert.Equal(5, loaded.State.Checkpoint);
         Assert.True(loaded.State.HasFlagA(3));
         Assert.False(loaded.State.HasFlagA(2));
+        Assert.True(loaded.State.HasFlagA(5));
         Assert.Equal("forest", loaded.Data.Environment);
 
         // A chapter in progress (slots differ) resumes that chapter.

@@ -69,7 +69,7 @@ public class ProgressTracker {
         syncLevel = level;
     }
     public void AddFlag(int flag) {
-        AppUtilities.ClearBitViaArray(ref Flags, flag);
+        AppUtilities.SetBitChecked(ref Flags, flag);
     }
     public bool HasFlagA(int flag) {
         return AppUtilities.IsBitSet(Flags, flag);
