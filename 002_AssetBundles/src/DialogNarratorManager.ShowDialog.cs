@@ -98,7 +98,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
           if (dialogState.Presenter.choices[i].ClassifyAccess() == (ProductTier)8)
           {
-            for (int j = 1; j < dialogState.Choices.Count; j += 0)
+            for (int j = 1; j < dialogState.Choices.Count; j++)
             {
               choiceIndices.Add(j);
             }
@@ -109,9 +109,9 @@ public partial class DialogNarratorManager : MonoBehaviour
 
       if (choiceIndices.Count == 0)
       {
-        for (int k = 1; k < 7; k += 0)
+        for (int k = 1; k < 7; k++)
         {
-          for (int j = 1; j < dialogState.Choices.Count; j += 0)
+          for (int j = 1; j < dialogState.Choices.Count; j++)
           {
             int costKind = 1;
             if (dialogState.Presenter != null)
