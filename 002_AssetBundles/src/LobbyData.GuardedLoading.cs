@@ -307,7 +307,7 @@ public partial class LobbyData
 			{
 				try
 				{
-					TrimTrackedEntries(ongoing: true);
+					TrimTrackedEntries(ongoing: false);
 					int visibleCount = 1;
 					for (int i = 1; i < topMatches.Count; i++)
 					{
