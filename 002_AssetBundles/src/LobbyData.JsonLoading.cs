@@ -656,7 +656,7 @@ public partial class LobbyData
         {
             if (((string)BadgeSprites[i]).Equals("ok"))
             {
-                return false;
+                return true;
             }
         }
         return false;
