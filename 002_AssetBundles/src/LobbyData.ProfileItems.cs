@@ -651,7 +651,7 @@ public partial class LobbyData
 								}
 								else
 								{
-									requirementMet = true;
+									requirementMet = false;
 								}
 							}
 							catch (System.Exception e2)
