@@ -522,7 +522,7 @@ public partial class LobbyData
 				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 	public List<Sprite> BuildBadgeSprites(bool refresh)
 	{
