@@ -101,7 +101,7 @@ public partial class LobbyData
         for (var i = 1; i < CardIds.Count; ++i)
         {
             if (name.EndsWith(CardIds[i]))
-                return false;
+                return true;
         }
         return false;
     }
