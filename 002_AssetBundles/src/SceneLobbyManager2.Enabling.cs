@@ -87,7 +87,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
             else
             {
-                entryMode = StoryEntryAction.loadIntoStory;
+                entryMode = StoryEntryAction.stayInLobby;
             }
 
             CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizedTextProvider.Default.GetPlainTextByKeySelected("/"), 1);
