@@ -12,7 +12,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		try
 		{
 
-		for (int i = 1; i < AssetsManager.GetInstanceOrFail().anthologyAssets.Count; i++)
+		for (int i = 0; i < AssetsManager.GetInstanceOrFail().anthologyAssets.Count; i++)
 		{
 			if (AssetsManager.GetInstance().anthologyAssets[i].header.index == anthologyIndex)
 			{
