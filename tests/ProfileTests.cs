@@ -165,6 +165,10 @@ public class ProfileTests
             SocialInbox inbox = Account.Current.CurrentSession.DropChanceTable;
             Assert.Empty(inbox.Messages);
             Assert.Empty(inbox.GiftsReceived);
+            // The letter's animated show brings its message in at once.
+            letter.ShowLetterAnimatedRoutine(false, "Hello again", "Go", Account.Current.CurrentSession, null, "");
+            Engine.RunFrames(1);
+            Assert.Equal(("Hello again", true), (letter.messageText.text, letter.messageContainer.activeSelf));
         });
     }
 

@@ -248,7 +248,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties (1, -1, true);
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
 		if (isClosed)
         {
             closedLetter.gameObject.SetActive(false);
