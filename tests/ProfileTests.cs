@@ -138,6 +138,8 @@ public class ProfileTests
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Engine.RunFrames(60);
             options().onClick.Invoke();
+            // The simple gift's button names the diamonds it costs.
+            Assert.Equal(HostRun.Text("x1ht").Replace("XXX", "5" + GameConfig2.EmojiIconIndex108), LobbyUserInterface.Instance.friendsPopup.simpleGiftButtonText.text);
             LobbyUserInterface.Instance.friendsPopup.OnSendSimple();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();

@@ -60,7 +60,7 @@ public class FriendsPopupManager : MonoBehaviour
 			buttonSendSimple.gameObject.SetActive(true);
 		
 			simpleGiftButtonText.text = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("x1ht").Replace("XXX", GameBalanceConfig.Instance.GetShamtValue().ToString()+GameConfig2.EmojiIconIndex108);
-			simpleGiftButtonText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("cwt").Replace("XXX", GameBalanceConfig.Instance.GetShamtValue().ToString() ?? "socialcall")+GameConfig2.EmojiIconIndex108, true);
+			simpleGiftButtonText.SetText(LocalizedTextProvider.Default.GetDecodedTextByKeySelected("x1ht").Replace("XXX", GameBalanceConfig.Instance.GetShamtValue().ToString()+GameConfig2.EmojiIconIndex108), true);
 			
 		}
 			
