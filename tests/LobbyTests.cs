@@ -110,6 +110,10 @@ public class LobbyTests
             Engine.RunFrames(3);
             Assert.True(Grid(StoryFilter.filterNew).gameObject.activeSelf);
             Assert.False(Grid(StoryFilter.filterMostPopular).gameObject.activeSelf);
+            // With no lobby data the popup still shows, with its button's label.
+            CommonUserInterface.Instance.popupGenericNotification.ShowUpdateWelcomeNotification(null, "See", "");
+            Assert.Equal("See", CommonUserInterface.Instance.popupGenericNotification.buttonText.text);
+            CommonUserInterface.Instance.popupGenericNotification.OnProceedClick();
 
             // The other story, opened from the recommended grid and made a favourite, leads the favourites grid.
             Cards(Grid(StoryFilter.filterTopRated).transform).Single(c => c.index == 1).OpenFocusPanelOnPointerUp();

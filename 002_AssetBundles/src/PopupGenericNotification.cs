@@ -88,11 +88,11 @@ public class PopupGenericNotification : MonoBehaviour
 
 		// The key joins the id between fixed words. An id of 3 gives "update3title", looked up in
 		// the "misc" table for the selected language.
-		this.titleText.SetText(AssetQueries.GetString("update" + lobbyData.updateWelcomeId + "title", "misc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
-		this.titleText.text = AssetQueries.GetString("update" + lobbyData.updateWelcomeId + "title", "misc", LanguageManager.SharedInstance.GetSelectedLanguage());
+		this.titleText.SetText(AssetQueries.GetString("update" + lobbyData?.updateWelcomeId + "title", "misc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
+		this.titleText.text = AssetQueries.GetString("update" + lobbyData?.updateWelcomeId + "title", "misc", LanguageManager.SharedInstance.GetSelectedLanguage());
 
-		this.bodyText.SetText(AssetQueries.GetString("update" + lobbyData.updateWelcomeId + "body", "misc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
-		this.bodyText.text = AssetQueries.GetString("update" + lobbyData.updateWelcomeId + "body", "misc", LanguageManager.SharedInstance.GetSelectedLanguage());
+		this.bodyText.SetText(AssetQueries.GetString("update" + lobbyData?.updateWelcomeId + "body", "misc", LanguageManager.SharedInstance.GetSelectedLanguage()), true);
+		this.bodyText.text = AssetQueries.GetString("update" + lobbyData?.updateWelcomeId + "body", "misc", LanguageManager.SharedInstance.GetSelectedLanguage());
         
 		this.buttonText.SetText(buttonTranslationKey, true);
 		this.buttonText.text = buttonTranslationKey;
