@@ -138,6 +138,8 @@ public class ProfileTests
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
             Engine.RunFrames(60);
             options().onClick.Invoke();
+            // The simple gift's button names the diamonds it costs.
+            Assert.Equal(HostRun.Text("x1ht").Replace("XXX", "5" + GameConfig2.EmojiIconIndex108), LobbyUserInterface.Instance.friendsPopup.simpleGiftButtonText.text);
             LobbyUserInterface.Instance.friendsPopup.OnSendSimple();
             Engine.RunFrames(5);
             ProfileScene.Popup().buttonPositive.onClick.Invoke();
@@ -165,6 +167,10 @@ public class ProfileTests
             SocialInbox inbox = Account.Current.CurrentSession.DropChanceTable;
             Assert.Empty(inbox.Messages);
             Assert.Empty(inbox.GiftsReceived);
+            // The letter's animated show brings its message in at once.
+            letter.ShowLetterAnimatedRoutine(false, "Hello again", "Go", Account.Current.CurrentSession, null, "");
+            Engine.RunFrames(1);
+            Assert.Equal(("Hello again", true), (letter.messageText.text, letter.messageContainer.activeSelf));
         });
     }
 
