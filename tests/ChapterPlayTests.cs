@@ -319,6 +319,9 @@ public class ChapterPlayTests
             // The header's avatar button opens the editor; the next hair, applied, is the story player's and the save's.
             SceneStoryManager story = Object.FindObjectOfType<SceneStoryManager>();
             story.OnAvatarClick();
+            // Opened from the story, the editor registers its avatar pack (1) in the story's save.
+            Editor();
+            Assert.Contains(1, Account.Current.GetStorySave2(StoryChapter.Story).Data.AppKeyHidden);
             SceneAvatarManager editor = ApplyTheNextHair();
             Assert.True(Engine.RunUntil(() => !editor.gameObject.activeInHierarchy, 300));
             Assert.True(Engine.RunUntil(() => Hair(story.playerCharacterPivot.transform) == "hair2", 30));

@@ -341,8 +341,9 @@ public class SceneAvatarManager : MonoBehaviour
         PlayerCharacterManager.SetCurrentAnthologyIndex(anthologyHeader.index);
         playApplyEffects = playEffectsOnApply;
         // The avatar-screen packs are registered in story data only when the screen was opened
-        // from a story.
-        if (ScreenNavigator.PopToPrevious() == ViewId.screenStory)
+        // from a story. While the object is inactive, OnEnable has not pushed this screen yet, so
+        // the screen it was opened from is still on top.
+        if ((gameObject.activeInHierarchy ? ScreenNavigator.PopToPrevious() : ScreenNavigator.PeekScreen()) == ViewId.screenStory)
         {
             RegisterAvatarScreenPacks();
         }
