@@ -385,12 +385,12 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             // Add transform from Prefab gridItem to Transform Content
             GameObject go = Instantiate(gridItem, contentCharactersTransform);
-            go.GetComponent<ContentGridItem>().SetContent(pData, avatar, AssetCategory.Avatar, upDownMargins);
+            go.GetComponent<ContentGridItem>().SetContent(pData, avatar, AssetCategory.Char, upDownMargins);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(
                 OnCharacterItemClicked);
         }
 
-        UpdateSectionHeaderStatus(AssetCategory.Avatar);
+        UpdateSectionHeaderStatus(AssetCategory.Char);
     }
 
     private void RequestFriendPublicProfile()
