@@ -90,7 +90,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         if (gameControllerRef.GetCutsceneNames().Count != 0) {
             titleFavoriteCutscenes.SetActive(true); 
-            favoriteCutscenes.SetActive(false);
+            favoriteCutscenes.SetActive(true);
             noFavoriteCutscenes.SetActive(false);
 
             List<string> cutscenesIds          = gameControllerRef.GetCutsceneLabels();
