@@ -1106,7 +1106,7 @@ public class AssetProfileData : ScriptableObject
     public Sprite FindThemeSpriteWithLog(string _name)
     {
         Sprite spriteIWant = null;
-        if (AreShardsMissing())
+        if (AreShardsReady())
         {
             try
             {
