@@ -38,6 +38,13 @@ public class LobbyTests
             Assert.Equal(new[] { 1, 2 }, AssetsManager.Instance.anthologyPreview2Assets.ConvertAll(p => p.index));
             Assert.Equal(3, AssetsManager.Instance.lobbyDataAsset.maxAnthologyIndex);
             Assert.NotNull(AssetsManager.Instance.purchasingViewManager);
+            // A large card showing a mini preview swaps to the full one given it, and animates the full one's frames.
+            AssetAnthologyPreview2 mini = AssetsManager.Instance.anthologyPreview2Assets.Find(p => p.index == 2), full = ScriptableObject.CreateInstance<AssetAnthologyPreview2>();
+            (full.index, full.thumbnailLargeFrames) = (2, new() { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 100f) });
+            AssetsManager.Instance.anthologyPreview2AssetsMini.Add(mini);
+            cards[0].UpdateGraphics(full);
+            Engine.RunFrames(2);
+            Assert.Equal(full.thumbnailLargeFrames, cards[0].thumbnail.GetComponent<ImageFrameAnimation>().framesSD);
         });
     }
 
@@ -61,6 +68,13 @@ public class LobbyTests
             Assert.Equal("34%", focus.itemTagText.text);
             Assert.StartsWith(HostRun.Text("episode") + " 2/3", focus.season.text);
             Assert.True(Lobby.playButton.interactable);
+            // The focus card on a mini preview swaps to the full one once it is loaded, and animates its frames.
+            AssetAnthologyPreview2 mini = AssetsManager.Instance.anthologyPreview2Assets.Find(p => p.index == 2), full = ScriptableObject.CreateInstance<AssetAnthologyPreview2>();
+            (full.index, full.thumbnailLargeFrames) = (2, new() { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 100f) });
+            AssetsManager.Instance.anthologyPreview2Assets[AssetsManager.Instance.anthologyPreview2Assets.IndexOf(mini)] = full;
+            AssetsManager.Instance.anthologyPreview2AssetsMini.Add(mini);
+            Engine.RunFrames(2);
+            Assert.Equal(full.thumbnailLargeFrames, focus.thumbnail.GetComponent<ImageFrameAnimation>().framesSD);
 
             // Play sends the chapter start; the reply carries no signature, so the code's own not-genuine stop follows.
             int mark = log.ToString().Length;

@@ -1041,7 +1041,7 @@ public class FocusItem : MonoBehaviour
 
                     if (thumbnail.gameObject.GetComponent<ImageFrameAnimation>() != null)
                     {
-                        Destroy(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
+                        DestroyImmediate(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
                     }
 
                     thumbnail.gameObject.AddComponent<ImageFrameAnimation>();

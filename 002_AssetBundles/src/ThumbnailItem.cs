@@ -54,7 +54,7 @@ public class ThumbnailItem : MonoBehaviour {
             if (AssetQueries.IsPlaybackAvailableForAnthology (preview) == true && AssetQueries.IsPlaybackAvailableForAnthology (anthologyPreview) == false) {
                 thumbnail.sprite = anthologyPreview.GetDisplayFramesVariant07 () [0];
                 if (thumbnail.gameObject.GetComponent<ImageFrameAnimation> () != null) {
-                    Destroy (thumbnail.gameObject.GetComponent<ImageFrameAnimation> ());
+                    DestroyImmediate (thumbnail.gameObject.GetComponent<ImageFrameAnimation> ());
                 }
                 thumbnail.gameObject.AddComponent<ImageFrameAnimation> ();
                 thumbnail.GetComponent<ImageFrameAnimation> ().frameChangeInterval = anthologyPreview.frameChangeInterval;
