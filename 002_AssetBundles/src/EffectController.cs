@@ -14,11 +14,10 @@ public class EffectController
 	/// </summary>
 	private CooldownTimer timer;
 	/// <summary>
-	/// Each Play method first takes a fresh timer from the pool, then restarts it with the given
-	/// duration. The old reference is overwritten, and this method does not hand it back to the
-	/// pool.
+	/// Each Play method first hands any held timer back to the pool, takes a fresh one, then
+	/// restarts it with the given duration.
 	/// </summary>
-	public void PlayAmbientPitch(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayAmbientPitch(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public string Label = "";
 	/// <summary>
 	/// Needs a timer from a Play call first. Before that, or after a Stop, the field is null and
@@ -45,7 +44,7 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlaySpatialPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlaySpatialPitch(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsReady()
 	{
 		return timer.IsFinished();
@@ -80,8 +79,8 @@ public class EffectController
 	/// Creates the timer in paused mode but restarts it through RestartFinishedC, unlike
 	/// PlayStereoPitch, which uses RestartTimerFresh.
 	/// </summary>
-	public void PlayStereoVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayLoopingDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayStereoVolume(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingDistance(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ReleaseAmbient()
 	{
 		if (timer != null)
@@ -98,10 +97,10 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayBurstDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayLoopingSpeed(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void QueueLoopingDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayBurstPan(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayBurstDistance(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingSpeed(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void QueueLoopingDistance(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayBurstPan(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void StopLooping()
 	{
 		if (timer != null)
@@ -110,7 +109,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayLoopingPan(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayLoopingPan(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsLoaded()
 	{
 		return timer.IsFinished();
@@ -123,7 +122,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayAmbientGain(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayAmbientGain(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ResetAmbient()
 	{
 		if (timer != null)
@@ -132,8 +131,8 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayStereoPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayBurstSpeed(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayStereoPitch(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayBurstSpeed(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	/// <summary>
 	/// IsDone, HasFinished and IsEnded read the same IsFinishedE check, so these four always agree.
 	/// </summary>
@@ -141,7 +140,7 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayLoopingLevel(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingLevel(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ClearSpatial()
 	{
 		if (timer != null)
@@ -163,7 +162,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PanLoopingQuiet(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PanLoopingQuiet(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ClearLooping()
 	{
 		if (timer != null)
@@ -172,7 +171,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayMuffledGain(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayMuffledGain(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsDone()
 	{
 		return timer.IsFinished();
@@ -181,7 +180,7 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayLoopingPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingPitch(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ResetStereo()
 	{
 		if (timer != null)
@@ -198,7 +197,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlaySpatialVolume(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlaySpatialVolume(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void ResetSpatial()
 	{
 		if (timer != null)
@@ -211,19 +210,19 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayMuffledPitch(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayStereoDelay(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayMuffledPitch(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayStereoDelay(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsAvailable()
 	{
 		return timer.IsFinished();
 	}
-	public void PlaySpatialPan(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
-	public void PlayLoopingVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlaySpatialPan(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingVolume(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsPrepared()
 	{
 		return timer.IsFinished();
 	}
-	public void PlayBurstReverb(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayBurstReverb(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsLooping()
 	{
 		return timer.IsFinished();
@@ -236,7 +235,7 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlaySpatialFade(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlaySpatialFade(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void FlushLooping()
 	{
 		if (timer != null)
@@ -257,8 +256,8 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayStereoReverb(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
-	public void PlayAmbientBoost(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayStereoReverb(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayAmbientBoost(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsStillPlaying()
 	{
 		return timer.IsFinished();
@@ -275,14 +274,14 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayBurstGain(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
-	public void PlayBurstVolume(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayBurstGain(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayBurstVolume(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public bool IsAudible()
 	{
 		return timer.IsFinished();
 	}
-	public void PlayStereoFade(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
-	public void PlayBurstSide(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayStereoFade(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayBurstSide(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public void DisposeLooping()
 	{
 		if (timer != null)
@@ -295,7 +294,7 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayMuffledSpeed(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayMuffledSpeed(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 	public bool IsSuspended()
 	{
 		return timer.IsFinished();
@@ -320,8 +319,8 @@ public class EffectController
 	{
 		return timer.IsFinished();
 	}
-	public void PlayLoopingGain(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
-	public void PlaySpatialDistance(float duration){timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
+	public void PlayLoopingGain(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlaySpatialDistance(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(false);timer.ResetTimerTo(duration);}
 	public void ReleaseStereo()
 	{
 		if (timer != null)
@@ -330,5 +329,5 @@ public class EffectController
 			timer = null;
 		}
 	}
-	public void PlayStereoDistance(float duration){timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
+	public void PlayStereoDistance(float duration){CooldownTimer.ReleaseTimer(timer);timer = CooldownTimer.CreateTracked(true);timer.ResetTimerTo(duration);}
 }
