@@ -364,6 +364,7 @@ public class App42Manager : MonoBehaviour
                 }
                 else if (instance.initialized == false)
                 {
+                    instance.LoadPostponedCustomCodeFromFile();
                     instance.InitializeApp42();
                 }
             }
