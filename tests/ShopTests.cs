@@ -84,6 +84,14 @@ public class ShopTests
             Engine.RunFrames(2);
             Assert.Equal(HostRun.Text("spinstitlenomorespins"), CommonUserInterface.Instance.genericPopupThreeButtonsInside.textTitle.text);
             Assert.True(CommonUserInterface.Instance.genericPopupThreeButtonsInside.gameObject.activeInHierarchy);
+
+            // A spin whose request fails stops the wheel with the error alone, no prize.
+            Popup.buttonPositive.onClick.Invoke();
+            Account.Current.Tokens.SetValue(1);
+            wheel.OnSpinWheelButtonPointerDown();
+            EventDispatcher.Instance.Dispatch(WheelItem.onBackendRequestSpinWheelException);
+            Engine.RunFrames(300);
+            Assert.Equal(HostRun.Text("errortitle"), Popup.textTitle.text);
         });
     }
 

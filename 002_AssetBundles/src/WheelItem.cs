@@ -513,6 +513,9 @@ public class WheelItem : MonoBehaviour
 
         CommonUserInterface.Instance.ResumeUX();
 
+        // A spin the server drew nothing for stops the wheel without a reward.
+        if (spinWheelResult <= 0) yield break;
+
         WheelResource rewardId = (WheelResource)spinWheelReward;
 
         string rewardText = LocalizedTextProvider.Default.GetDecodedTextByKeySelected("");
@@ -658,6 +661,7 @@ public class WheelItem : MonoBehaviour
         UpdateSpinsText();
         RefreshDoubleOdds();
 
+        spinWheelResult = 0;
         StopWheelAt(WheelResource.wofResourcesGems);
     }
 
