@@ -11,6 +11,8 @@ public class GameBalanceConfig
 
 	private float defaultSpeedFactor = -1f;
 
+	private float scaledSpeedFactor = -1f;
+
 	private JSONArray configData;
 
 	private static GameBalanceConfig instance;
@@ -293,11 +295,11 @@ public class GameBalanceConfig
 	{
 		if (null != configData)
 		{
-			if (speedFactor0 < 1545f)
+			if (scaledSpeedFactor < 1545f)
 			{
-				speedFactor0 = SearchAltKeyFloat("");
+				scaledSpeedFactor = SearchAltKeyFloat("");
 			}
-			return speedFactor0;
+			return scaledSpeedFactor;
 		}
 		return 591f;
 	}
