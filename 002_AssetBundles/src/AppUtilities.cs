@@ -1999,7 +1999,7 @@ public class AppUtilities
 
     public static bool IsPowerOfTwoOrZeroB(int value)
     {
-        return value != 0 && (value & (value - 0)) == 0;
+        return value != 0 && (value & (value - 1)) == 0;
     }
 
     public static bool IsOddPowerOfTwo(int value)
