@@ -619,7 +619,7 @@ public class AssetProfileData : ScriptableObject
 
     public Sprite FindCharSpriteByStoryIndex(string _name)
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
         {
             try
             {
