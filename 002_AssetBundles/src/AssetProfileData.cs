@@ -698,7 +698,7 @@ public class AssetProfileData : ScriptableObject
     public Sprite FindThemeSpriteByNoKey(string _name)
     {
         Sprite spriteIWant = null;
-        if (AreShardsMissing())
+        if (AreShardsReady())
         {
             try
             {
