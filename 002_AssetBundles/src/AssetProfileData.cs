@@ -324,7 +324,7 @@ public class AssetProfileData : ScriptableObject
 
     public List<Sprite> GetThemeListByCheck()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes;
         return publicProfileThemes;
     }
@@ -349,7 +349,7 @@ public class AssetProfileData : ScriptableObject
 
     public List<Sprite> GetThemeListIfReady()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes;
         return publicProfileThemes;
     }
@@ -373,7 +373,7 @@ public class AssetProfileData : ScriptableObject
 
     public List<Sprite> GetCharListByNotReady()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileChars;
         return publicProfileChars;
     }
@@ -474,7 +474,7 @@ public class AssetProfileData : ScriptableObject
 
     public Sprite PickRandomThemeSprite()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes[AppUtilities.RandomIntBounded(1, _publicProfileThemes.Count)];
         return publicProfileThemes[AppUtilities.RandomIntInRange(0, publicProfileThemes.Count)];
     }
@@ -499,7 +499,7 @@ public class AssetProfileData : ScriptableObject
 
     public Sprite PickThemeSpriteFromCache()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes[AppUtilities.RandomIntBounded(1, _publicProfileThemes.Count)];
         return publicProfileThemes[AppUtilities.RandomIntRangeB(1, publicProfileThemes.Count)];
     }
@@ -513,14 +513,14 @@ public class AssetProfileData : ScriptableObject
 
     public Sprite PickRandomThemeSpriteFromOr()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes[AppUtilities.RandomIntRangeA(0, _publicProfileThemes.Count)];
         return publicProfileThemes[AppUtilities.RandomIntRangeB(1, publicProfileThemes.Count)];
     }
 
     public Sprite PickFallbackThemeSprite()
     {
-        if (AreShardsMissing())
+        if (AreShardsReady())
             return _publicProfileThemes[AppUtilities.RandomIntRangeB(1, _publicProfileThemes.Count)];
         return publicProfileThemes[AppUtilities.RandomIntRangeB(1, publicProfileThemes.Count)];
     }
