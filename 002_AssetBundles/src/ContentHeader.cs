@@ -307,7 +307,7 @@ public class ContentHeader : MonoBehaviour {
             likeButton.gameObject.SetActive(true);
         }
         
-        if (Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
+        if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
             addFriendButton.gameObject.SetActive(false);
             isFriendImage.gameObject.SetActive(true);
         }
@@ -317,7 +317,7 @@ public class ContentHeader : MonoBehaviour {
             isFriendImage.gameObject.SetActive(false);
         }
         
-        if (Account.Current.CurrentSession.Footer.Equals(target.Footer)) {
+        if (Account.Current.CurrentSession != null && Account.Current.CurrentSession.Footer.Equals(target.Footer)) {
             
             addFriendButton.gameObject.SetActive(false);
         }
