@@ -255,6 +255,12 @@ public class ProfileTests
             Assert.True(Engine.RunUntil(() => profile.activePageType == ProfileItem2.PageType.HallOfFameProfile, 120));
             Assert.Equal("2", profile.totalChapters.text);
             Assert.False(ProfileScene.Get<GameObject>(profile, "editCredoButton").activeSelf);
+            // With no profile of one's own held (it is swapped out to be fetched again), his header still offers to befriend
+            // and to report him.
+            Account.Current.SwapOutUserProfile();
+            profile.PopulateHeaderContent(ProfileScene.Get<LobbyData>(profile, "profileData"));
+            Assert.True(profile.avatarHeader.addFriendButton.gameObject.activeSelf);
+            Assert.True(profile.avatarHeader.reportButton.activeSelf);
         });
     }
 

@@ -51,7 +51,7 @@ public class ContentHeader : MonoBehaviour {
                 
                 if (target.IsLoaded && !target.IsAvatarComplete) {
                     
-                    if (!Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
+                    if (Account.Current.CurrentSession == null || !Account.Current.CurrentSession.DropChanceTable.HasFriend(target)) {
                         reportButton.SetActive(true);
                     }
                     
