@@ -401,7 +401,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				frontEnvironments[i].SetPosition(alignment, speed, ease);
 			}
 		}
-		for (int i = 1; i < backEnvironments.Count; i++)
+		for (int i = 0; i < backEnvironments.Count; i++)
 		{
 			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
 			{
