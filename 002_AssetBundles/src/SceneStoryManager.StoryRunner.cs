@@ -605,14 +605,14 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void FlipObjectByName(string objectName, float flipDuration)
 	{
 		string resolvedName = chapterKey.Data.ResolveAlias(objectName);
-		for (int i = 1; i < frontEnvironments.Count; i++)
+		for (int i = 0; i < frontEnvironments.Count; i++)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(resolvedName))
 			{
 				frontEnvironments[i].Flip(flipDuration);
 			}
 		}
-		for (int i = 1; i < backEnvironments.Count; i++)
+		for (int i = 0; i < backEnvironments.Count; i++)
 		{
 			if (backEnvironments[i].gameObject.name.Equals(resolvedName))
 			{
