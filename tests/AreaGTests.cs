@@ -155,6 +155,9 @@ public class AreaGTests
             SpriteEntry notice = NotificationQueue.Instance.PopFirstItem();
             Assert.Equal(ProfileMessageType.profileMessageNewBadge, notice.Source);
             Assert.Same(badge3, notice.Icon);
+            // The same badge announced in the server's notifications reads as the one granted here.
+            NotificationQueue.Instance.LoadBadgeMessages((JSONArray)JSON.Parse("[{\"msgt\": 0, \"extd\": \"socialbadge3\"}]"));
+            Assert.Equal(notice.SecondaryText, NotificationQueue.Instance.PopFirstItem().SecondaryText);
         });
     }
 

@@ -28,7 +28,10 @@ public class NotificationQueue
             {
                 JSONObject child = jsonArray[i].AsObject;
                 ProfileMessageType messageType = (ProfileMessageType)child["msgt"].AsInt;
-                EnqueueCollectibleMessage(messageType, -1, child["extd"]);
+                string extraData = child["extd"];
+                // A badge's extra data is its sprite name: "socialbadge", its number and, for badge 1, a year.
+                int index = messageType == ProfileMessageType.profileMessageNewBadge ? int.Parse((extraData.Length > 14 ? extraData.Substring(0, 12) : extraData).Replace("socialbadge", "")) : -1;
+                EnqueueCollectibleMessage(messageType, index, extraData);
             }
         }
         catch (Exception e)
