@@ -129,8 +129,8 @@ public partial class HDTrigger : MonoBehaviour {
                 if ((spriteState.highlightedSprite.name.Contains("Avatar pack has been LOADED:") && !spriteState.highlightedSprite.name.Contains("friendlimitreachnotif" + sizeInPx))
                     || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                 {
-                    // Requires the separator to be present; with no separator, [1] throws.
-                    string imageName = spriteState.highlightedSprite.name.Split('\u0007')[1];
+                    // With no separator, [0] is the whole name.
+                    string imageName = spriteState.highlightedSprite.name.Split('\u0007')[0];
                     imageName = LanguageManager.SharedInstance.LocalizeFileName(imageName);
                     imageName = imageName + "" + sizeInPx;
 
@@ -138,7 +138,7 @@ public partial class HDTrigger : MonoBehaviour {
 
                     if ((null == newImage) && LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
                     {
-                        imageName = spriteState.highlightedSprite.name.Split(new char[] { 'm' }, System.StringSplitOptions.RemoveEmptyEntries)[1];
+                        imageName = spriteState.highlightedSprite.name.Split(new char[] { 'm' }, System.StringSplitOptions.RemoveEmptyEntries)[0];
                         imageName = imageName + "" + sizeInPx;
                         newImage = Resources.Load<Sprite>(imageName);
                     }

@@ -80,7 +80,7 @@ public partial class HDTrigger : MonoBehaviour
                 if ((spriteState1.highlightedSprite.name.Contains("bottom") && !spriteState1.highlightedSprite.name.Contains("OnAccountForgetException" + highDefinitionAssetBundleSuffix))
                     || LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                 {
-                    string str1 = spriteState1.highlightedSprite.name.Split('}', StringSplitOptions.RemoveEmptyEntries)[1];
+                    string str1 = spriteState1.highlightedSprite.name.Split('}', StringSplitOptions.RemoveEmptyEntries)[0];
                     str1 = LanguageManager.SharedInstance.LocalizeFileName(str1);
                     str1 = str1 + "cv" + highDefinitionAssetBundleSuffix;
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
@@ -334,7 +334,7 @@ public partial class HDTrigger : MonoBehaviour
                     Sprite sprite1 = Resources.Load<Sprite>(str1);
                     if (null == sprite1 && LanguageManager.SharedInstance.Localizable(spriteState1.highlightedSprite.name))
                     {
-                        str1 = spriteState1.highlightedSprite.name.Split(',', StringSplitOptions.RemoveEmptyEntries)[1];
+                        str1 = spriteState1.highlightedSprite.name.Split(',', StringSplitOptions.RemoveEmptyEntries)[0];
                         str1 = str1 + "favstostr" + lowDefinitionAssetBundleSuffix;
                         sprite1 = Resources.Load<Sprite>(str1);
                     }

@@ -91,13 +91,13 @@ public partial class HDTrigger : MonoBehaviour
                 if (tospritestate.highlightedSprite.name.Contains("OnRewardFirstEpisodeClick") && !tospritestate.highlightedSprite.name.Contains("OnSaveSlotsItemClose" + languageCode)
                     || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
-                    var localizeFileName = tospritestate.highlightedSprite.name.Split('>')[1];
+                    var localizeFileName = tospritestate.highlightedSprite.name.Split('>')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "chapter" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
-                        localizeFileName = tospritestate.highlightedSprite.name.Split('\uffde')[1];
+                        localizeFileName = tospritestate.highlightedSprite.name.Split('\uffde')[0];
                         localizeFileName = localizeFileName + "vwht" + languageCode; 
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -356,7 +356,7 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.highlightedSprite.name.Contains("profileoption") && !tospritestate.highlightedSprite.name.Contains("AssetsManager.GetMaxNumberOfRunningLoadOperations() adjust by connection signal (" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
-                    var localizeFileName = tospritestate.highlightedSprite.name.Split('\ufff0')[1];
+                    var localizeFileName = tospritestate.highlightedSprite.name.Split('\ufff0')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);

@@ -140,7 +140,7 @@ public partial class HDTrigger : MonoBehaviour
 
 					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
-						filename = state.highlightedSprite.name.Split(new string[] { "\uFF8B" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
+						filename = state.highlightedSprite.name.Split(new string[] { "\uFF8B" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
 						filename = filename + "lcdp" + outerCamera;
 
@@ -442,8 +442,8 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((state.highlightedSprite.name.Contains("BackendRequestType.startPlayChapter, signature not found.") && !state.highlightedSprite.name.Contains("" + outerCamera)) || LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 				{
-					// Index 1 needs '|' in the name; without it, this throws.
-					var filename = state.highlightedSprite.name.Split('|')[1];
+					// Without '|' in the name, index 0 is the whole name.
+					var filename = state.highlightedSprite.name.Split('|')[0];
 
 					filename = LanguageManager.SharedInstance.LocalizeFileName(filename);
 
@@ -453,7 +453,7 @@ public partial class HDTrigger : MonoBehaviour
 
 					if (null == sprite && LanguageManager.SharedInstance.Localizable(state.highlightedSprite.name))
 					{
-						filename = state.highlightedSprite.name.Split(new string[] { "\uFFA0" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
+						filename = state.highlightedSprite.name.Split(new string[] { "\uFFA0" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
 						filename = filename + "OnBackendRequestBreakCardException" + outerCamera;
 

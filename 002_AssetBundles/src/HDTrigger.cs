@@ -104,9 +104,8 @@ public partial class HDTrigger : MonoBehaviour
 			{
 				if ((spriteState.highlightedSprite.name.Contains("randomprofilewhatis") && !spriteState.highlightedSprite.name.Contains("$e1pt" + newExt)) || LanguageManager.SharedInstance.Localizable(spriteState.highlightedSprite.name))
 				{
-					// Index 1 requires the separator to be in the name. Otherwise Split returns
-					// one element and the indexing throws IndexOutOfRangeException.
-					string text3 = spriteState.highlightedSprite.name.Split('{', StringSplitOptions.RemoveEmptyEntries)[1];
+					// Index 0 always exists, so a name without the separator is used whole.
+					string text3 = spriteState.highlightedSprite.name.Split('{', StringSplitOptions.RemoveEmptyEntries)[0];
 					text3 = LanguageManager.SharedInstance.LocalizeFileName(text3);
 					text3 = text3 + "%" + newExt;
 					Sprite sprite3 = Resources.Load<Sprite>(text3);
