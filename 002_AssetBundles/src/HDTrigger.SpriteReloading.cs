@@ -73,7 +73,7 @@ public partial class HDTrigger : MonoBehaviour
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
-                        localizeFileName = tospritestate.pressedSprite.name.Split('\u003b', StringSplitOptions.RemoveEmptyEntries)[1];
+                        localizeFileName = tospritestate.pressedSprite.name.Split('\u003b', StringSplitOptions.RemoveEmptyEntries)[0];
                         localizeFileName = localizeFileName + "OnRewardFirstEpisodeClick" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -115,13 +115,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.disabledSprite.name.Contains("<align=\"center\"><i><alpha=#88>") && !tospritestate.disabledSprite.name.Contains("errortitle" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
-                    var localizeFileName = tospritestate.disabledSprite.name.Split('\uffc1', StringSplitOptions.RemoveEmptyEntries)[1];
+                    var localizeFileName = tospritestate.disabledSprite.name.Split('\uffc1', StringSplitOptions.RemoveEmptyEntries)[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "PremiumChoicePurchased(1) - Could not parse choice data:" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                     {
-                        localizeFileName = tospritestate.disabledSprite.name.Split('>')[1];
+                        localizeFileName = tospritestate.disabledSprite.name.Split('>')[0];
                         localizeFileName = localizeFileName + "mist" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -143,13 +143,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.pressedSprite.name.Contains("id") && !tospritestate.pressedSprite.name.Contains("changeOwner" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
-                    var localizeFileName = tospritestate.pressedSprite.name.Split('E', StringSplitOptions.RemoveEmptyEntries)[1];
+                    var localizeFileName = tospritestate.pressedSprite.name.Split('E', StringSplitOptions.RemoveEmptyEntries)[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "apks" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
-                        localizeFileName = tospritestate.pressedSprite.name.Split('\u0014', StringSplitOptions.RemoveEmptyEntries)[1];
+                        localizeFileName = tospritestate.pressedSprite.name.Split('\u0014', StringSplitOptions.RemoveEmptyEntries)[0];
                         localizeFileName = localizeFileName + "onwishcardclickbodyplayer" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -167,13 +167,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.highlightedSprite.name.Contains("p") && !tospritestate.highlightedSprite.name.Contains("\\*" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
-                    var localizeFileName = tospritestate.highlightedSprite.name.Split('w', StringSplitOptions.RemoveEmptyEntries)[1];
+                    var localizeFileName = tospritestate.highlightedSprite.name.Split('w', StringSplitOptions.RemoveEmptyEntries)[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "spns" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
-                        localizeFileName = tospritestate.highlightedSprite.name.Split('\uff84', StringSplitOptions.RemoveEmptyEntries)[1];
+                        localizeFileName = tospritestate.highlightedSprite.name.Split('\uff84', StringSplitOptions.RemoveEmptyEntries)[0];
                         localizeFileName = localizeFileName + "Account.ResolveSaveSlots(): out sto:" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -191,13 +191,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.disabledSprite.name.Contains("OnRestorePurchasesFailedUnknown") && !tospritestate.disabledSprite.name.Contains("OnLobbyWheelDataCdnSuccess" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
-                    var localizeFileName = tospritestate.disabledSprite.name.Split('\uffb1')[1];
+                    var localizeFileName = tospritestate.disabledSprite.name.Split('\uffb1')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "wofrewardmsgcard1" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                     {
-                        localizeFileName = tospritestate.disabledSprite.name.Split('\uffdb')[1];
+                        localizeFileName = tospritestate.disabledSprite.name.Split('\uffdb')[0];
                         localizeFileName = localizeFileName + "socialgiftsendtotitle" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -283,7 +283,7 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (images[i].sprite.name.Contains("00") && !images[i].sprite.name.Contains("Npc id has been destroyed according to on demand data:" + languageCode) || LanguageManager.SharedInstance.Localizable(images[i].sprite.name))
                 {
-                    var localizeFileName = images[i].sprite.name.Split('\uffb5', StringSplitOptions.RemoveEmptyEntries)[1];
+                    var localizeFileName = images[i].sprite.name.Split('\uffb5', StringSplitOptions.RemoveEmptyEntries)[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "XXX" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
@@ -333,13 +333,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.pressedSprite.name.Contains("") && !tospritestate.pressedSprite.name.Contains("BackendCacheManager: " + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                 {
-                    var localizeFileName = tospritestate.pressedSprite.name.Split('\u0017')[1];
+                    var localizeFileName = tospritestate.pressedSprite.name.Split('\u0017')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "socialsendpremcardmissuidornick" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
-                        localizeFileName = tospritestate.pressedSprite.name.Split('\uffab')[1];
+                        localizeFileName = tospritestate.pressedSprite.name.Split('\uffab')[0];
                         localizeFileName = localizeFileName + "OnRewardFreeDiamondsClick" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -380,7 +380,7 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.disabledSprite.name.Contains("'") && !tospritestate.disabledSprite.name.Contains("chtssp" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.disabledSprite.name))
                 {
-                    var localizeFileName = tospritestate.disabledSprite.name.Split('\u0038')[1];
+                    var localizeFileName = tospritestate.disabledSprite.name.Split('\u0038')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
@@ -414,7 +414,7 @@ public partial class HDTrigger : MonoBehaviour
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.pressedSprite.name))
                     {
-                        localizeFileName = tospritestate.pressedSprite.name.Split('\uff9c')[1];
+                        localizeFileName = tospritestate.pressedSprite.name.Split('\uff9c')[0];
                         localizeFileName = localizeFileName + "retry" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -432,13 +432,13 @@ public partial class HDTrigger : MonoBehaviour
             {
                 if (tospritestate.highlightedSprite.name.Contains("PremiumChoicePurchased(2) - Could not parse choice data:") && !tospritestate.highlightedSprite.name.Contains("abs" + languageCode) || LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                 {
-                    var localizeFileName = tospritestate.highlightedSprite.name.Split('\uff9f')[1];
+                    var localizeFileName = tospritestate.highlightedSprite.name.Split('\uff9f')[0];
                     localizeFileName = LanguageManager.SharedInstance.LocalizeFileName(localizeFileName);
                     localizeFileName = localizeFileName + "" + languageCode;
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(tospritestate.highlightedSprite.name))
                     {
-                        localizeFileName = tospritestate.highlightedSprite.name.Split('\u0035')[1];
+                        localizeFileName = tospritestate.highlightedSprite.name.Split('\u0035')[0];
                         localizeFileName = localizeFileName + "OnSystemBackButton" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
@@ -488,7 +488,7 @@ public partial class HDTrigger : MonoBehaviour
                     Sprite load_does_img = Resources.Load<Sprite>(localizeFileName);
                     if (null == load_does_img && LanguageManager.SharedInstance.Localizable(sprites[i].sprite.name))
                     {
-                        localizeFileName = sprites[i].sprite.name.Split('\uff98', StringSplitOptions.RemoveEmptyEntries)[1];
+                        localizeFileName = sprites[i].sprite.name.Split('\uff98', StringSplitOptions.RemoveEmptyEntries)[0];
                         localizeFileName = localizeFileName + "+" + languageCode;
                         load_does_img = Resources.Load<Sprite>(localizeFileName);
                     }
