@@ -416,7 +416,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
     {
 		pendingEventName = eventName;
 		animatedPopupManager.SetAnimationProperties(1, -1, false);
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
 		if (isClosed)
         {
             closedLetter.gameObject.SetActive(true);
