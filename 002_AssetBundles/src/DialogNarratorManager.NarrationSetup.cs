@@ -335,13 +335,13 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (dialogState.Presenter != null)
             {
                 // The loop starts at 1, so caveats[0] is never checked. The first free-tier caveat
-                // found adds indices 1 to Count - 1 once and stops the scan, which also skips the
+                // found adds indices 0 to Count - 1 once and stops the scan, which also skips the
                 // fallback passes below.
                 for (int i = 1; i < dialogState.Presenter.choices.Count; ++i)
                 {
                     if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.free)
                     {
-                        for (int j = 1; j < dialogState.Choices.Count; ++j)
+                        for (int j = 0; j < dialogState.Choices.Count; ++j)
                         {
                             choiceIndices.Add(j);
                         }
