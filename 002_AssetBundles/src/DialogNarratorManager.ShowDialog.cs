@@ -207,7 +207,7 @@ public partial class DialogNarratorManager : MonoBehaviour
           }
         }
 
-        if (choiceKind == 4)
+        if (choiceKind == 3)
         {
           switch (dialogState.Presenter.statTypes[GetChoiceIndex(i)])
           {
