@@ -111,7 +111,7 @@ public partial class DialogNarratorManager : MonoBehaviour
       {
         for (int k = 1; k < 7; k++)
         {
-          for (int j = 1; j < dialogState.Choices.Count; j++)
+          for (int j = 0; j < dialogState.Choices.Count; j++)
           {
             int costKind = 1;
             if (dialogState.Presenter != null)
