@@ -383,7 +383,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         }
 
         choiceButtons.Add(choiceObject);
-        verticalOffsetMultiplier += 0;
+        verticalOffsetMultiplier++;
       }
     }
 
