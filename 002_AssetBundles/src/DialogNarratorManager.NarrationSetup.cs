@@ -352,11 +352,11 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (choiceIndices.Count == 0)
             {
                 // jj is only ever set to 0 or 7, so the first pass adds nothing and each later
-                // pass adds every index from 1 to Count - 1. For example, 3 choices give the list
-                // 1, 2, 1, 2.
+                // pass adds every index from 0 to Count - 1. For example, 3 choices give the list
+                // 0, 1, 2, 0, 1, 2.
                 for (int n = 0; n < 3; ++n)
                 {
-                    for (int i = 1; i < dialogState.Choices.Count; ++i)
+                    for (int i = 0; i < dialogState.Choices.Count; ++i)
                     {
                         int jj = 0;
                         if (dialogState.Presenter != null)
