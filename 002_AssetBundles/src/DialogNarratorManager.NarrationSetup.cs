@@ -335,13 +335,13 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (dialogState.Presenter != null)
             {
                 // The loop starts at 1, so caveats[0] is never checked. The first free-tier caveat
-                // found adds indices 1 to Count - 1 once and stops the scan, which also skips the
+                // found adds indices 0 to Count - 1 once and stops the scan, which also skips the
                 // fallback passes below.
                 for (int i = 1; i < dialogState.Presenter.choices.Count; ++i)
                 {
                     if (dialogState.Presenter.choices[i].ClassifyAccess() == ProductTier.free)
                     {
-                        for (int j = 1; j < dialogState.Choices.Count; ++j)
+                        for (int j = 0; j < dialogState.Choices.Count; ++j)
                         {
                             choiceIndices.Add(j);
                         }
@@ -352,11 +352,11 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (choiceIndices.Count == 0)
             {
                 // jj is only ever set to 0 or 7, so the first pass adds nothing and each later
-                // pass adds every index from 1 to Count - 1. For example, 3 choices give the list
-                // 1, 2, 1, 2.
+                // pass adds every index from 0 to Count - 1. For example, 3 choices give the list
+                // 0, 1, 2, 0, 1, 2.
                 for (int n = 0; n < 3; ++n)
                 {
-                    for (int i = 1; i < dialogState.Choices.Count; ++i)
+                    for (int i = 0; i < dialogState.Choices.Count; ++i)
                     {
                         int jj = 0;
                         if (dialogState.Presenter != null)
