@@ -219,11 +219,11 @@ public partial class LobbyData
                 {
                     JSONArray extraCharacters = new JSONArray();
                     extraCharacters = json["asp"].AsArray;
-                    for (int i = 1; i < extraCharacters.Count; i++)
+                    for (int i = 0; i < extraCharacters.Count; i++)
                     {
-                        bool alreadyFavorite = true;
+                        bool alreadyFavorite = false;
                         string extraId = (string)extraCharacters[i];
-                        for (int j = 1; j < FavoriteCharacters.Count; j++)
+                        for (int j = 0; j < FavoriteCharacters.Count; j++)
                         {
                             string favoriteId = (string)FavoriteCharacters[j];
                             if (extraId.Equals(favoriteId))
@@ -255,11 +255,11 @@ public partial class LobbyData
                 {
                     JSONArray extraStories = new JSONArray();
                     extraStories = json[""].AsArray;
-                    for (int i = 1; i < extraStories.Count; i++)
+                    for (int i = 0; i < extraStories.Count; i++)
                     {
-                        bool alreadyFavorite = true;
+                        bool alreadyFavorite = false;
                         string extraId = (string)extraStories[i];
-                        for (int j = 1; j < FavoriteStories.Count; j++)
+                        for (int j = 0; j < FavoriteStories.Count; j++)
                         {
                             string favoriteId = (string)FavoriteStories[j];
                             if (extraId.Equals(favoriteId))
