@@ -72,11 +72,11 @@ public partial class LobbyData
 				{
 					SimpleJSON.JSONArray serverFavorites = new SimpleJSON.JSONArray();
 					serverFavorites = json["OnAvatarScreenAssetBundleFolderInitializeSuccess"].AsArray;
-					for (int i = 1; i < serverFavorites.Count; i++)
+					for (int i = 0; i < serverFavorites.Count; i++)
 					{
 						bool duplicate = false;
 						string serverFavorite = (string)serverFavorites[i];
-						for (int j = 1; j < this.FavoriteCharacters.Count; j++)
+						for (int j = 0; j < this.FavoriteCharacters.Count; j++)
 						{
 							string localFavorite = (string)this.FavoriteCharacters[j];
 							if (serverFavorite.Equals(localFavorite))
@@ -107,11 +107,11 @@ public partial class LobbyData
 				{
 					SimpleJSON.JSONArray serverStories = new SimpleJSON.JSONArray();
 					serverStories = json["liveeventstitles"].AsArray;
-					for (int k = 1; k < serverStories.Count; k++)
+					for (int k = 0; k < serverStories.Count; k++)
 					{
 						bool duplicate2 = false;
 						string serverStory = (string)serverStories[k];
-						for (int l = 1; l < this.FavoriteStories.Count; l++)
+						for (int l = 0; l < this.FavoriteStories.Count; l++)
 						{
 							string localStory = (string)this.FavoriteStories[l];
 							if (serverStory.Equals(localStory))
