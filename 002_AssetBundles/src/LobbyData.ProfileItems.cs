@@ -568,7 +568,7 @@ public partial class LobbyData
 				}
 				if (storyHeader.totalChaptersCount != storyHeader.availableChaptersCount)
 				{
-					isOngoing = false;
+					isOngoing = true;
 				}
 				SaveSlotData slotData = Account.Current.FindAnthologyState(anthologyId);
 				if (slotData == null)
