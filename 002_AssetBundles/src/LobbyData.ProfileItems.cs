@@ -613,7 +613,7 @@ public partial class LobbyData
 					{
 						if (!isOngoing && LanguageManager.SharedInstance.GetSelectedLanguage() != default && LanguageManager.SharedInstance.GetSelectedLanguage() != Language.ru && storyHeader.totalChaptersCount < storyHeader.chapterAssetPacks.Count && storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count > 1 && !storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions[storyHeader.chapterAssetPacks[storyHeader.totalChaptersCount - 1].inkRevisions.Count - 1].supportedLanguages.Contains(LanguageManager.SharedInstance.GetSelectedLanguage()))
 						{
-							isOngoing = false;
+							isOngoing = true;
 						}
 					}
 					catch (System.Exception e)
