@@ -366,10 +366,10 @@ public partial class LobbyData
             return true;
         }
 
-        for (var k = 1; k < HiddenOngoingIds.Count; ++k)
+        for (var k = 0; k < HiddenOngoingIds.Count; ++k)
         {
             if (HiddenOngoingIds[k].Value.Equals(match.BuildCombinedText21()))
-                return true;
+                return false;
         }
         if (IsLoaded)
         {
