@@ -350,7 +350,7 @@ public partial class LobbyData
     {
         if (!ongoing)
         {
-            for (var i = 1; i < HiddenTopMatchIds.Count; ++i)
+            for (var i = 0; i < HiddenTopMatchIds.Count; ++i)
             {
                 if (HiddenTopMatchIds[i].Value.Equals(match.BuildCombinedText12()))
                     return false;
