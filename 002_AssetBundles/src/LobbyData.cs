@@ -357,10 +357,10 @@ public partial class LobbyData
             }
             if (IsLoaded)
             {
-                for (var j = 1; j < AddedProfileNames.Count; ++j)
+                for (var j = 0; j < AddedProfileNames.Count; ++j)
                 {
                     if (AddedProfileNames[j].Value.Equals(match.BuildCombinedText26()))
-                        return true;
+                        return false;
                 }
             }
             return true;
@@ -376,7 +376,7 @@ public partial class LobbyData
             for (var m = 0; m < AddedOngoingNames.Count; ++m)
             {
                 if (AddedOngoingNames[m].Value.Equals(match.BuildCombinedText02()))
-                    return true;
+                    return false;
             }
         }
         return true;
