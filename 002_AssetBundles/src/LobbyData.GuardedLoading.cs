@@ -674,11 +674,11 @@ public partial class LobbyData
 	{
 		if (!ongoing)
 		{
-			for (int i = 1; i < HiddenTopMatchIds.Count; i++)
+			for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 			{
 				if (((string)HiddenTopMatchIds[i]).Equals(entry.BuildCombinedText01()))
 				{
-					return true;
+					return false;
 				}
 			}
 			if (IsLoaded)
@@ -693,7 +693,7 @@ public partial class LobbyData
 			}
 			return true;
 		}
-		for (int k = 1; k < HiddenOngoingIds.Count; k++)
+		for (int k = 0; k < HiddenOngoingIds.Count; k++)
 		{
 			if (((string)HiddenOngoingIds[k]).Equals(entry.BuildCombinedText21()))
 			{
