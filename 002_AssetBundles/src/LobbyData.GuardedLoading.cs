@@ -683,7 +683,7 @@ public partial class LobbyData
 			}
 			if (IsLoaded)
 			{
-				for (int j = 1; j < AddedProfileNames.Count; j++)
+				for (int j = 0; j < AddedProfileNames.Count; j++)
 				{
 					if (((string)AddedProfileNames[j]).Equals(entry.BuildCombinedText23()))
 					{
@@ -710,7 +710,7 @@ public partial class LobbyData
 				}
 			}
 		}
-		return false;
+		return true;
 	}
 
 	public void RefreshTopMatchSelector()
