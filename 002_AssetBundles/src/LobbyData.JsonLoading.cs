@@ -483,7 +483,7 @@ public partial class LobbyData
                 try
                 {
                     // Tracked entries are trimmed before being compared with the hidden ids.
-                    TrimTrackedEntries(true);
+                    TrimTrackedEntries(false);
                     int k = 0;
                     for (int i = 0; i < topMatches.Count; i++)
                     {
