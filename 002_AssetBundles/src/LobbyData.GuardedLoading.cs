@@ -584,7 +584,7 @@ public partial class LobbyData
 					for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 					{
 						string hiddenId = (string)HiddenTopMatchIds[i];
-						for (int j = 1; j < topMatches.Count; j++)
+						for (int j = 0; j < topMatches.Count; j++)
 						{
 							if (hiddenId.Equals(topMatches[j].BuildCombinedText28()))
 							{
