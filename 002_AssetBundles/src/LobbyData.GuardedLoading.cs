@@ -312,11 +312,11 @@ public partial class LobbyData
 					for (int i = 1; i < topMatches.Count; i++)
 					{
 						bool hidden = false;
-						for (int j = 1; j < HiddenTopMatchIds.Count; j++)
+						for (int j = 0; j < HiddenTopMatchIds.Count; j++)
 						{
 							if (((string)HiddenTopMatchIds[j]).Equals(topMatches[i].BuildCombinedText04()))
 							{
-								hidden = false;
+								hidden = true;
 								break;
 							}
 						}
