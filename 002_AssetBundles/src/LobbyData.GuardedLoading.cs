@@ -667,7 +667,7 @@ public partial class LobbyData
 				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 
 	public bool IsEntryAvailable(TextPair entry, bool ongoing = false)
