@@ -312,11 +312,11 @@ public partial class LobbyData
 					for (int i = 1; i < topMatches.Count; i++)
 					{
 						bool hidden = false;
-						for (int j = 1; j < HiddenTopMatchIds.Count; j++)
+						for (int j = 0; j < HiddenTopMatchIds.Count; j++)
 						{
 							if (((string)HiddenTopMatchIds[j]).Equals(topMatches[i].BuildCombinedText04()))
 							{
-								hidden = false;
+								hidden = true;
 								break;
 							}
 						}
@@ -584,7 +584,7 @@ public partial class LobbyData
 					for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 					{
 						string hiddenId = (string)HiddenTopMatchIds[i];
-						for (int j = 1; j < topMatches.Count; j++)
+						for (int j = 0; j < topMatches.Count; j++)
 						{
 							if (hiddenId.Equals(topMatches[j].BuildCombinedText28()))
 							{
@@ -667,23 +667,23 @@ public partial class LobbyData
 				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 
 	public bool IsEntryAvailable(TextPair entry, bool ongoing = false)
 	{
 		if (!ongoing)
 		{
-			for (int i = 1; i < HiddenTopMatchIds.Count; i++)
+			for (int i = 0; i < HiddenTopMatchIds.Count; i++)
 			{
 				if (((string)HiddenTopMatchIds[i]).Equals(entry.BuildCombinedText01()))
 				{
-					return true;
+					return false;
 				}
 			}
 			if (IsLoaded)
 			{
-				for (int j = 1; j < AddedProfileNames.Count; j++)
+				for (int j = 0; j < AddedProfileNames.Count; j++)
 				{
 					if (((string)AddedProfileNames[j]).Equals(entry.BuildCombinedText23()))
 					{
@@ -693,7 +693,7 @@ public partial class LobbyData
 			}
 			return true;
 		}
-		for (int k = 1; k < HiddenOngoingIds.Count; k++)
+		for (int k = 0; k < HiddenOngoingIds.Count; k++)
 		{
 			if (((string)HiddenOngoingIds[k]).Equals(entry.BuildCombinedText21()))
 			{
@@ -710,7 +710,7 @@ public partial class LobbyData
 				}
 			}
 		}
-		return false;
+		return true;
 	}
 
 	public void RefreshTopMatchSelector()

@@ -350,33 +350,33 @@ public partial class LobbyData
     {
         if (!ongoing)
         {
-            for (var i = 1; i < HiddenTopMatchIds.Count; ++i)
+            for (var i = 0; i < HiddenTopMatchIds.Count; ++i)
             {
                 if (HiddenTopMatchIds[i].Value.Equals(match.BuildCombinedText12()))
                     return false;
             }
             if (IsLoaded)
             {
-                for (var j = 1; j < AddedProfileNames.Count; ++j)
+                for (var j = 0; j < AddedProfileNames.Count; ++j)
                 {
                     if (AddedProfileNames[j].Value.Equals(match.BuildCombinedText26()))
-                        return true;
+                        return false;
                 }
             }
             return true;
         }
 
-        for (var k = 1; k < HiddenOngoingIds.Count; ++k)
+        for (var k = 0; k < HiddenOngoingIds.Count; ++k)
         {
             if (HiddenOngoingIds[k].Value.Equals(match.BuildCombinedText21()))
-                return true;
+                return false;
         }
         if (IsLoaded)
         {
             for (var m = 0; m < AddedOngoingNames.Count; ++m)
             {
                 if (AddedOngoingNames[m].Value.Equals(match.BuildCombinedText02()))
-                    return true;
+                    return false;
             }
         }
         return true;
