@@ -96,7 +96,7 @@ public partial class ProfileItem2 : MonoBehaviour
             List<string> cutscenesIds          = gameControllerRef.GetCutsceneLabels();
             List<string> cutscenesFavoriteIds  = gameControllerRef.GetCutsceneNames();
 
-            int contChild = 1;
+            int contChild = 0;
             while (contChild < cutscenesIds.Count)
             {
                 if (contChild < favoriteCutscenes.transform.childCount)
