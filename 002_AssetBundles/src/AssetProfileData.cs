@@ -354,16 +354,6 @@ public class AssetProfileData : ScriptableObject
         return publicProfileThemes;
     }
 
-    /// <summary>
-    /// Exact inverse of AreShardsLoaded.
-    /// </summary>
-    private bool AreShardsMissing()
-    {
-        if (null == _publicProfileThemesSharded || null == _publicProfileCharsSharded || null == _publicProfileCutscenesSharded)
-            return true;
-        return false;
-    }
-
     public List<Sprite> GetThemeListOrLoaded()
     {
         if (AreShardsReady())
