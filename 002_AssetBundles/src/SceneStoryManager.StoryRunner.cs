@@ -558,7 +558,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			}
 		}
 		// Any previous wait routine is stopped first, so only one runs.
-		if (queuedCount > 1)
+		if (queuedCount > 0)
 		{
 			if (null != loadCoroutine)
 			{
