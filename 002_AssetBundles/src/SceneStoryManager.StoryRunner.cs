@@ -523,7 +523,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		int queuedCount = 0;
 		int checkpointIndex = gameSession.GetLastStep().AsCheckpointLoader().checkpointIndex;
-		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 1; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
+		for (int chapterIndex = Account.Current.GetActiveStory2(-1).State.Progress[0], packIndex = 0; packIndex < storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count; packIndex++)
 		{
 			if (storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].index >= 0 && true == DisplayQualityManager.IsAssetPackDisabled(storyHeader.chapterAssetPacks[chapterIndex]) &&
 				null != storyHeader.chapterAssetPacks[chapterIndex].assetPacks[packIndex].onDemandResourcesCheckpoints &&
