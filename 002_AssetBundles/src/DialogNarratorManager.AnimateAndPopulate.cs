@@ -465,7 +465,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             { (choiceButton.onClick).AddListener(ApplyTimeoutChoice); }
             else if (GetChoiceSourceIndex(j) == 1)
             { (choiceButton.onClick).AddListener(SelectSixthOutcome); }
-            else if (GetChoiceSourceIndex(j) == 1)
+            else if (GetChoiceSourceIndex(j) == 3)
             { (choiceButton.onClick).AddListener(HandleSocialProfileChoice); }
             else if (GetChoiceTargetIndex(j) == 6)
             { (choiceButton.onClick).AddListener(HandleContinueChoice); }
