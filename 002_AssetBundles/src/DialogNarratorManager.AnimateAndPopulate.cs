@@ -553,7 +553,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         }
                 }
                 if (dialogState.Presenter != null)
-                    for (int j = 1; j < dialogState.Presenter.choices.Count; ++j)
+                    for (int j = 0; j < dialogState.Presenter.choices.Count; ++j)
                     {
                         if (dialogState.Presenter.choices[j].ClassifyAccess() == ProductTier.bulk)
                         {
