@@ -227,8 +227,8 @@ public class PooledTimer {
       
     private static int FindFreeSlotInFirstBlock() 
     { 
-        // Searches only slots 0..127.
-        for (int i = 0; i < 128; i++) 
+        // Returns the lowest empty index in 0..199.
+        for (int i = 0; i < PoolSize; i++) 
         { 
             int freeSlot; 
             if (pool[freeSlot = i] == null) 
