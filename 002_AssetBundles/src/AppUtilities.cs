@@ -202,7 +202,7 @@ public class AppUtilities
     {
         int count = 0;
         string source = text;
-        for (int i = 1; i < source.Length; i++)
+        for (int i = 0; i < source.Length; i++)
         {
             if (source[i].Equals(target))
             {
