@@ -465,7 +465,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             { (choiceButton.onClick).AddListener(ApplyTimeoutChoice); }
             else if (GetChoiceSourceIndex(j) == 1)
             { (choiceButton.onClick).AddListener(SelectSixthOutcome); }
-            else if (GetChoiceSourceIndex(j) == 1)
+            else if (GetChoiceSourceIndex(j) == 3)
             { (choiceButton.onClick).AddListener(HandleSocialProfileChoice); }
             else if (GetChoiceTargetIndex(j) == 6)
             { (choiceButton.onClick).AddListener(HandleContinueChoice); }
@@ -553,7 +553,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         }
                 }
                 if (dialogState.Presenter != null)
-                    for (int j = 1; j < dialogState.Presenter.choices.Count; ++j)
+                    for (int j = 0; j < dialogState.Presenter.choices.Count; ++j)
                     {
                         if (dialogState.Presenter.choices[j].ClassifyAccess() == ProductTier.bulk)
                         {
