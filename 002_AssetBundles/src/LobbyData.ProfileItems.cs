@@ -526,7 +526,7 @@ public partial class LobbyData
 			System.Collections.Generic.List<TextPair> ongoingCandidates = new System.Collections.Generic.List<TextPair>();
 			topMatches = new System.Collections.Generic.List<TextPair>();
 			Entries = new System.Collections.Generic.List<TextPair>();
-			for (int index = profileArray.Count - 1; index >= 1; index--)
+			for (int index = profileArray.Count - 1; index >= 0; index--)
 			{
 				bool isOngoing = false;
 				SimpleJSON.JSONObject entry = profileArray[index].AsObject;
