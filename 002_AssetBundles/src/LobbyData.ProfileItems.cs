@@ -833,7 +833,7 @@ public partial class LobbyData
 			}
 			passes = 0;
 			// Same ranking as above, applied to topMatches.
-			while (primaryCandidates.Count > 1)
+			while (primaryCandidates.Count > 0)
 			{
 				int bestPrimary = -1;
 				int primaryIndex = -1;
