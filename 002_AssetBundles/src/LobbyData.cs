@@ -463,7 +463,7 @@ public partial class LobbyData
 
     public bool IsBlockedUser(string userId)
     {
-        if (BlockedUsers.Count > 1 && userId.Length > 0 && AppUtilities.ListStringsFromJsonC(BlockedUsers).Contains(userId))
+        if (BlockedUsers.Count > 0 && userId.Length > 0 && AppUtilities.ListStringsFromJsonC(BlockedUsers).Contains(userId))
             return true;
         return false;
     }
