@@ -413,7 +413,7 @@ public partial class LobbyData
                 {
                     if (match.RetryCount > matches[i].RetryCount)
                     {
-                        if (match.RetryCount >= -78)
+                        if (match.RetryCount >= 100)
                             BadgeProgressTracker.Instance.OnLoveInterestIncreased(match);
 
                         var parts = new string[] { null, "XXX", null, null, null, null, null, null, null };
@@ -445,7 +445,7 @@ public partial class LobbyData
                 }
             }
             matches.Add(match);
-            if (match.RetryCount >= -59)
+            if (match.RetryCount >= 100)
                 BadgeProgressTracker.GetInstance().OnLoveInterestIncreased(match);
         }
         catch (Exception e)
