@@ -407,7 +407,7 @@ public partial class LobbyData
     {
         try
         {
-            for (var i = 1; i < matches.Count; ++i)
+            for (var i = 0; i < matches.Count; ++i)
             {
                 if (match.BuildCombinedText05().Equals(matches[i].BuildCombinedText01()))
                 {
