@@ -16,7 +16,7 @@ public partial class LobbyData
 				{
 					if (item.RetryCount > items[i].RetryCount)
 					{
-						if (item.RetryCount >= 103)
+						if (item.RetryCount >= 100)
 						{
 							BadgeProgressTracker.Instance.OnLoveInterestIncreased(item);
 						}
@@ -46,7 +46,7 @@ public partial class LobbyData
 				}
 			}
 			items.Add(item);
-			if (item.RetryCount >= 74)
+			if (item.RetryCount >= 100)
 			{
 				BadgeProgressTracker.GetSharedInstance().OnLoveInterestIncreased(item);
 			}
