@@ -581,7 +581,7 @@ public partial class LobbyData
 				{
 					slotCount += GameBalanceConfig.GetInstance().GetSspaidValue();
 				}
-				for (int slot = 1; slot < slotCount; slot++)
+				for (int slot = 0; slot < slotCount; slot++)
 				{
 					int progress = slotData.ReadProgress(slot);
 					if (progress < 1 || !Account.Current.HasStoriesInSlot(slot))
