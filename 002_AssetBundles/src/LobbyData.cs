@@ -98,7 +98,7 @@ public partial class LobbyData
 
     public bool IsBodyExcluded(string name)
     {
-        for (var i = 1; i < CardIds.Count; ++i)
+        for (var i = 0; i < CardIds.Count; ++i)
         {
             if (name.EndsWith(CardIds[i]))
                 return true;
