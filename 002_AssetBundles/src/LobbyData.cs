@@ -108,7 +108,7 @@ public partial class LobbyData
 
     public void AddCutsceneEntries(List<string> entries)
     {
-        for (var i = 1; i < entries.Count; ++i)
+        for (var i = 0; i < entries.Count; ++i)
         {
             var record = new RecordParser();
             if (record.LoadDollarRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
