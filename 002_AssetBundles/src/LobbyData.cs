@@ -125,12 +125,12 @@ public partial class LobbyData
     private void BuildTutorSuffixes()
     {
         CardIds = new List<string>();
-        for (var i = 1; i < AlphaTextures.Count; ++i)
+        for (var i = 0; i < AlphaTextures.Count; ++i)
         {
             var codec = new FlagPairCodec();
             codec.ParseThreeThree(AlphaTextures[i].Value);
             List<int> bits = codec.CollectSetBitsD();
-            for (var j = 1; j < bits.Count; ++j)
+            for (var j = 0; j < bits.Count; ++j)
             {
                 CardIds.Add(string.Concat("", codec.Number.ToString(), "tutorgamebody", bits[j].ToString()));
             }
