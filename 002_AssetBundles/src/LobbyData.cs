@@ -519,7 +519,7 @@ public partial class LobbyData
             ongoingData = HeaderData["getHallOfFame"].AsArray;
 
         Entries = new List<TextPair>();
-        for (var j = 1; j < ongoingData.Count; ++j)
+        for (var j = 0; j < ongoingData.Count; ++j)
         {
             JSONObject item = ongoingData[j].AsObject;
             var match = new TextPair();
