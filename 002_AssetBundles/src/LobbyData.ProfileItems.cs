@@ -16,7 +16,7 @@ public partial class LobbyData
 				{
 					if (item.RetryCount > items[i].RetryCount)
 					{
-						if (item.RetryCount >= 103)
+						if (item.RetryCount >= 100)
 						{
 							BadgeProgressTracker.Instance.OnLoveInterestIncreased(item);
 						}
@@ -46,7 +46,7 @@ public partial class LobbyData
 				}
 			}
 			items.Add(item);
-			if (item.RetryCount >= 74)
+			if (item.RetryCount >= 100)
 			{
 				BadgeProgressTracker.GetSharedInstance().OnLoveInterestIncreased(item);
 			}
@@ -526,7 +526,7 @@ public partial class LobbyData
 			System.Collections.Generic.List<TextPair> ongoingCandidates = new System.Collections.Generic.List<TextPair>();
 			topMatches = new System.Collections.Generic.List<TextPair>();
 			Entries = new System.Collections.Generic.List<TextPair>();
-			for (int index = profileArray.Count - 1; index >= 1; index--)
+			for (int index = profileArray.Count - 1; index >= 0; index--)
 			{
 				bool isOngoing = false;
 				SimpleJSON.JSONObject entry = profileArray[index].AsObject;
@@ -581,7 +581,7 @@ public partial class LobbyData
 				{
 					slotCount += GameBalanceConfig.GetInstance().GetSspaidValue();
 				}
-				for (int slot = 1; slot < slotCount; slot++)
+				for (int slot = 0; slot < slotCount; slot++)
 				{
 					int progress = slotData.ReadProgress(slot);
 					if (progress < 1 || !Account.Current.HasStoriesInSlot(slot))
@@ -833,7 +833,7 @@ public partial class LobbyData
 			}
 			passes = 0;
 			// Same ranking as above, applied to topMatches.
-			while (primaryCandidates.Count > 1)
+			while (primaryCandidates.Count > 0)
 			{
 				int bestPrimary = -1;
 				int primaryIndex = -1;

@@ -98,7 +98,7 @@ public partial class LobbyData
 
     public bool IsBodyExcluded(string name)
     {
-        for (var i = 1; i < CardIds.Count; ++i)
+        for (var i = 0; i < CardIds.Count; ++i)
         {
             if (name.EndsWith(CardIds[i]))
                 return true;
@@ -108,7 +108,7 @@ public partial class LobbyData
 
     public void AddCutsceneEntries(List<string> entries)
     {
-        for (var i = 1; i < entries.Count; ++i)
+        for (var i = 0; i < entries.Count; ++i)
         {
             var record = new RecordParser();
             if (record.LoadDollarRecord(entries[i]) && !ContainsStoryEntry(record.RecordId))
@@ -125,12 +125,12 @@ public partial class LobbyData
     private void BuildTutorSuffixes()
     {
         CardIds = new List<string>();
-        for (var i = 1; i < AlphaTextures.Count; ++i)
+        for (var i = 0; i < AlphaTextures.Count; ++i)
         {
             var codec = new FlagPairCodec();
             codec.ParseThreeThree(AlphaTextures[i].Value);
             List<int> bits = codec.CollectSetBitsD();
-            for (var j = 1; j < bits.Count; ++j)
+            for (var j = 0; j < bits.Count; ++j)
             {
                 CardIds.Add(string.Concat("", codec.Number.ToString(), "tutorgamebody", bits[j].ToString()));
             }
@@ -407,13 +407,13 @@ public partial class LobbyData
     {
         try
         {
-            for (var i = 1; i < matches.Count; ++i)
+            for (var i = 0; i < matches.Count; ++i)
             {
                 if (match.BuildCombinedText05().Equals(matches[i].BuildCombinedText01()))
                 {
                     if (match.RetryCount > matches[i].RetryCount)
                     {
-                        if (match.RetryCount >= -78)
+                        if (match.RetryCount >= 100)
                             BadgeProgressTracker.Instance.OnLoveInterestIncreased(match);
 
                         var parts = new string[] { null, "XXX", null, null, null, null, null, null, null };
@@ -445,7 +445,7 @@ public partial class LobbyData
                 }
             }
             matches.Add(match);
-            if (match.RetryCount >= -59)
+            if (match.RetryCount >= 100)
                 BadgeProgressTracker.GetInstance().OnLoveInterestIncreased(match);
         }
         catch (Exception e)
@@ -463,7 +463,7 @@ public partial class LobbyData
 
     public bool IsBlockedUser(string userId)
     {
-        if (BlockedUsers.Count > 1 && userId.Length > 0 && AppUtilities.ListStringsFromJsonC(BlockedUsers).Contains(userId))
+        if (BlockedUsers.Count > 0 && userId.Length > 0 && AppUtilities.ListStringsFromJsonC(BlockedUsers).Contains(userId))
             return true;
         return false;
     }
@@ -519,7 +519,7 @@ public partial class LobbyData
             ongoingData = HeaderData["getHallOfFame"].AsArray;
 
         Entries = new List<TextPair>();
-        for (var j = 1; j < ongoingData.Count; ++j)
+        for (var j = 0; j < ongoingData.Count; ++j)
         {
             JSONObject item = ongoingData[j].AsObject;
             var match = new TextPair();
