@@ -70,7 +70,7 @@ public partial class LobbyData
 					extraCharacters = json[" "].AsArray;
 					for (int i = 0; i < extraCharacters.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string name = (string)extraCharacters[i];
 						for (int j = 0; j < FavoriteCharacters.Count; j++)
 						{
@@ -105,7 +105,7 @@ public partial class LobbyData
 					extraStories = json["PurchaseManagerSteam.Initialize(). Trying to initialize PurchaseManagerSteam, but no products are defined."].AsArray;
 					for (int i = 0; i < extraStories.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string name = (string)extraStories[i];
 						for (int j = 0; j < FavoriteStories.Count; j++)
 						{
