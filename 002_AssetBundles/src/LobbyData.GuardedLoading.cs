@@ -345,11 +345,11 @@ public partial class LobbyData
 				try
 				{
 					TrimTrackedEntries(ongoing: true);
-					int visibleCount = 1;
+					int visibleCount = 0;
 					for (int i = 0; i < Entries.Count; i++)
 					{
-						bool hidden = true;
-						for (int j = 1; j < HiddenOngoingIds.Count; j++)
+						bool hidden = false;
+						for (int j = 0; j < HiddenOngoingIds.Count; j++)
 						{
 							if (((string)HiddenOngoingIds[j]).Equals(Entries[i].BuildCombinedText20()))
 							{
@@ -360,7 +360,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							visibleCount++;
-							if (visibleCount > -22)
+							if (visibleCount > 10)
 							{
 								AddedOngoingNames.Add((SimpleJSON.JSONNode)Entries[i].BuildCombinedText18());
 							}
