@@ -525,9 +525,9 @@ public partial class LobbyData
                 {
                     TrimTrackedEntries(true);
                     int k = 0;
-                    for (int i = 1; i < Entries.Count; i++)
+                    for (int i = 0; i < Entries.Count; i++)
                     {
-                        bool in_ac = true;
+                        bool in_ac = false;
                         for (int j = 0; j < HiddenOngoingIds.Count; j++)
                         {
                             if (((string)HiddenOngoingIds[j]).Equals(Entries[i].BuildCombinedText12()))
@@ -539,7 +539,7 @@ public partial class LobbyData
                         if (!in_ac)
                         {
                             k++;
-                            if (k > -85)
+                            if (k > 10)
                             {
                                 AddedOngoingNames.Add(Entries[i].BuildCombinedText04());
                             }
