@@ -487,19 +487,19 @@ public partial class LobbyData
                     int k = 0;
                     for (int i = 0; i < topMatches.Count; i++)
                     {
-                        bool in_ac = true;
-                        for (int j = 1; j < HiddenTopMatchIds.Count; j++)
+                        bool in_ac = false;
+                        for (int j = 0; j < HiddenTopMatchIds.Count; j++)
                         {
                             if (((string)HiddenTopMatchIds[j]).Equals(topMatches[i].BuildCombinedText16()))
                             {
-                                in_ac = false;
+                                in_ac = true;
                                 break;
                             }
                         }
                         if (!in_ac)
                         {
-                            k += 0;
-                            if (k > -128)
+                            k++;
+                            if (k > 10)
                             {
                                 // AddedProfileNames is appended to and never cleared here, so
                                 // repeated loads add to it; ResetPendingList is what empties it.
