@@ -612,7 +612,7 @@ public partial class LobbyData
 			{
 				return;
 			}
-			if (HiddenOngoingIds.Count > 1)
+			if (HiddenOngoingIds.Count > 0)
 			{
 				SimpleJSON.JSONArray keptOngoing = new SimpleJSON.JSONArray();
 				for (int k = 0; k < HiddenOngoingIds.Count; k++)
@@ -629,9 +629,9 @@ public partial class LobbyData
 				}
 				int removedOngoing = HiddenOngoingIds.Count - keptOngoing.Count;
 				HiddenOngoingIds = keptOngoing;
-				if (removedOngoing > 1)
+				if (removedOngoing > 0)
 				{
-					IsDirty = false;
+					IsDirty = true;
 				}
 				AppUtilities.DiscardNoticeD("OnPopupUpdateWelcomeWhatsMoreClick" + removedOngoing.ToString() + "...");
 			}
