@@ -70,7 +70,7 @@ public partial class LobbyData
 					extraCharacters = json[" "].AsArray;
 					for (int i = 0; i < extraCharacters.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string name = (string)extraCharacters[i];
 						for (int j = 0; j < FavoriteCharacters.Count; j++)
 						{
@@ -105,7 +105,7 @@ public partial class LobbyData
 					extraStories = json["PurchaseManagerSteam.Initialize(). Trying to initialize PurchaseManagerSteam, but no products are defined."].AsArray;
 					for (int i = 0; i < extraStories.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string name = (string)extraStories[i];
 						for (int j = 0; j < FavoriteStories.Count; j++)
 						{
@@ -345,11 +345,11 @@ public partial class LobbyData
 				try
 				{
 					TrimTrackedEntries(ongoing: true);
-					int visibleCount = 1;
+					int visibleCount = 0;
 					for (int i = 0; i < Entries.Count; i++)
 					{
-						bool hidden = true;
-						for (int j = 1; j < HiddenOngoingIds.Count; j++)
+						bool hidden = false;
+						for (int j = 0; j < HiddenOngoingIds.Count; j++)
 						{
 							if (((string)HiddenOngoingIds[j]).Equals(Entries[i].BuildCombinedText20()))
 							{
@@ -360,7 +360,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							visibleCount++;
-							if (visibleCount > -22)
+							if (visibleCount > 10)
 							{
 								AddedOngoingNames.Add((SimpleJSON.JSONNode)Entries[i].BuildCombinedText18());
 							}
@@ -612,7 +612,7 @@ public partial class LobbyData
 			{
 				return;
 			}
-			if (HiddenOngoingIds.Count > 1)
+			if (HiddenOngoingIds.Count > 0)
 			{
 				SimpleJSON.JSONArray keptOngoing = new SimpleJSON.JSONArray();
 				for (int k = 0; k < HiddenOngoingIds.Count; k++)
@@ -629,9 +629,9 @@ public partial class LobbyData
 				}
 				int removedOngoing = HiddenOngoingIds.Count - keptOngoing.Count;
 				HiddenOngoingIds = keptOngoing;
-				if (removedOngoing > 1)
+				if (removedOngoing > 0)
 				{
-					IsDirty = false;
+					IsDirty = true;
 				}
 				AppUtilities.DiscardNoticeD("OnPopupUpdateWelcomeWhatsMoreClick" + removedOngoing.ToString() + "...");
 			}
