@@ -45,6 +45,9 @@ public class LobbyTests
             cards[0].UpdateGraphics(full);
             Engine.RunFrames(2);
             Assert.Equal(full.thumbnailLargeFrames, cards[0].thumbnail.GetComponent<ImageFrameAnimation>().framesSD);
+            // The download count that the lobby's load reads from the balance is found in the balance's first row too.
+            GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"odrci\": \"anthology\", \"OnAppleLoginSuccess\": 3}]"));
+            Assert.Equal(3, GameBalanceConfig.Instance.GetAnthologyValue());
         });
     }
 
