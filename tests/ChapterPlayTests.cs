@@ -84,6 +84,9 @@ public class ChapterPlayTests
             Assert.Equal(StoryChapter.Story, SceneRewardManager.storyHeader.index);
             // Saved from the chosen branch on.
             Assert.Contains("\"0.c-1\":1", Account.Current.GetStorySave2(StoryChapter.Story).Data.InkName);
+            // The speed that times a narrator line's appearance is found in the balance's first row too.
+            GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"OnBackendGetIncentRewardAdSuccess\": \"\", \"socialcardhintoncopiesv2\": 0.5}]"));
+            Assert.Equal(0.5f, GameBalanceConfig.Instance.GetScaledSpeed());
         });
     }
 

@@ -517,7 +517,7 @@ public class GameBalanceConfig
 	{
 		if (null != configData)
 		{
-			for (int i = 1; i < (configData).Count; i++)
+			for (int i = 0; i < (configData).Count; i++)
 			{
 				if (((string)configData[i]["OnBackendGetIncentRewardAdSuccess"]).Equals(key))
 				{
