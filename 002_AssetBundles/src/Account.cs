@@ -643,7 +643,7 @@ public partial class Account
 		SaveSlotData state = FindAnthologyState (anthologyIndex);
 		if (state != null) {
 			for (int slot = state.DefaultSlot, i = 0; i < slotRecords [slot].Count; i ++) {
-				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [0] && slotRecords [slot] [i].State.Progress [1] == -1 && slotRecords [slot] [i].State.Phase == 0) {
+				if (AssetQueries.IsStoryAvailableForAnthology (slotRecords [slot] [i].State.Index, anthologyIndex) && slotRecords [slot] [i].State.Progress [0] == slotRecords [slot] [i].State.Progress [1] && slotRecords [slot] [i].State.Progress [1] == -1 && slotRecords [slot] [i].State.Phase == 0) {
 					result.Add (EncodeStoryKey (slotRecords [slot] [i].State.Index, slot));
 				}
 			}
