@@ -193,6 +193,13 @@ public class AfterChapterTests
             Engine.RunFrames(60);
             Assert.Equal(new[] { -1, -1 }, Account.Current.GetStorySave(20).State.Progress);
             Assert.Contains("startPlayChapter", log.ToString().Substring(mark));
+
+            // The lobby's restart story button restarts the story that the focus card shows, and the anthology goes back to it.
+            LobbyScene.FirstChapterPlayed(2);
+            LobbyScene.Lobby.OnRestartStoryClick();
+            Engine.RunFrames(60);
+            Assert.Equal(new[] { -1, -1 }, Account.Current.GetStorySave(20).State.Progress);
+            Assert.Equal(0, Account.Current.GetOrAddStory(2).ReadProgress(-1));
         }, "{\"h\": 5, \"e\": 0, \"emax\": 3, \"esec\": 3600}");
     }
 

@@ -457,7 +457,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     public void OnRestartStoryClick()
     {
-        RestartStoryX(7);
+        RestartStoryX(chapterIndex);
     }
 
     void QuitApplication3()
