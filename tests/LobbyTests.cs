@@ -45,6 +45,11 @@ public class LobbyTests
             cards[0].UpdateGraphics(full);
             Engine.RunFrames(2);
             Assert.Equal(full.thumbnailLargeFrames, cards[0].thumbnail.GetComponent<ImageFrameAnimation>().framesSD);
+            // The next-update notice, once its delay has passed, gives the lobby data's interval in the player's language, English here.
+            (AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalEn, AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalPl) = ("in two weeks", "za dwa tygodnie");
+            Lobby.ShowNextUpdateInterval();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 30 * 500), log.ToString());
+            Assert.Contains("in two weeks", CommonUserInterface.Instance.genericPopup.textBody.text);
         });
     }
 

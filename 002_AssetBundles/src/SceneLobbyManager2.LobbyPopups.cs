@@ -376,7 +376,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 aux = aux + "timerIsHidden" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalTr + "";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.pl)
             {
                 aux = aux + "errortitle" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalPl + "app42error";
             }
