@@ -50,6 +50,14 @@ public class LobbyTests
             Lobby.ShowNextUpdateInterval();
             Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 30 * 500), log.ToString());
             Assert.Contains("in two weeks", CommonUserInterface.Instance.genericPopup.textBody.text);
+            // A Czech player gets the Czech interval.
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 120), log.ToString());
+            LanguageManager.SharedInstance.ChangeLanguage(Language.cz);
+            AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalCz = "za dva týdny";
+            Lobby.ShowNextUpdateInterval();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 30 * 500), log.ToString());
+            Assert.Contains("za dva týdny", CommonUserInterface.Instance.genericPopup.textBody.text);
         });
     }
 

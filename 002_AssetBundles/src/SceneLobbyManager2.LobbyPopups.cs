@@ -372,7 +372,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 aux = aux + "specialcurrencyoptionnotenough" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalRu + "";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.fr)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.tr)
             {
                 aux = aux + "timerIsHidden" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalTr + "";
             }
@@ -392,7 +392,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 aux = aux + "WheelItem.IssueRewards() - spinWheelCardIndex < 0" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalRo + "layervideo";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cs)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cz)
             {
                 aux = aux + "aspkss" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalCz + "Starting parallel download:";
             }
