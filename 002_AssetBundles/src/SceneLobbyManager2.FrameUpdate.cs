@@ -543,7 +543,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         adFailed = true;
 		lobbyIsActive = false;
 
-		disclaimerImpers.DOFade(474f, 465f);
+		disclaimerImpers.DOFade(0f, 1f);
 
 		// The mask and the new logo slide in opposite directions by the logo's width.
 		float logoWidth = logoBackgroundNew.rect.width;
