@@ -50,7 +50,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
         }
 
-        incentAdHardButton.interactable = true;
+        if (Account.Current.Level == 0)
+        {
+            incentAdHardButton.interactable = true;
+        }
     }
 
     void ShowRetryPopup()
