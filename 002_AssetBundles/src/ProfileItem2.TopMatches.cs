@@ -85,7 +85,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         foreach (Transform child in favoriteCutscenes.transform)
         {
-            child.gameObject.SetActive(true);
+            child.gameObject.SetActive(false);
         }
 
         if (gameControllerRef.GetCutsceneNames().Count != 0) {
