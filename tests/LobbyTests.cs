@@ -45,6 +45,19 @@ public class LobbyTests
             cards[0].UpdateGraphics(full);
             Engine.RunFrames(2);
             Assert.Equal(full.thumbnailLargeFrames, cards[0].thumbnail.GetComponent<ImageFrameAnimation>().framesSD);
+            // The next-update notice, once its delay has passed, gives the lobby data's interval in the player's language, English here.
+            (AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalEn, AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalPl) = ("in two weeks", "za dwa tygodnie");
+            Lobby.ShowNextUpdateInterval();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 30 * 500), log.ToString());
+            Assert.Contains("in two weeks", CommonUserInterface.Instance.genericPopup.textBody.text);
+            // A Czech player gets the Czech interval.
+            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 120), log.ToString());
+            LanguageManager.SharedInstance.ChangeLanguage(Language.cz);
+            AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalCz = "za dva týdny";
+            Lobby.ShowNextUpdateInterval();
+            Assert.True(Engine.RunUntil(() => CommonUserInterface.Instance.genericPopup.gameObject.activeSelf, 30 * 500), log.ToString());
+            Assert.Contains("za dva týdny", CommonUserInterface.Instance.genericPopup.textBody.text);
             // The download count that the lobby's load reads from the balance is found in the balance's first row too.
             GameBalanceConfig.Instance.SetConfigData((SimpleJSON.JSONArray)SimpleJSON.JSON.Parse("[{\"odrci\": \"anthology\", \"OnAppleLoginSuccess\": 3}]"));
             Assert.Equal(3, GameBalanceConfig.Instance.GetAnthologyValue());

@@ -372,11 +372,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 aux = aux + "specialcurrencyoptionnotenough" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalRu + "";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.fr)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.tr)
             {
                 aux = aux + "timerIsHidden" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalTr + "";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.en)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.pl)
             {
                 aux = aux + "errortitle" + AssetsManager.GetInstance().lobbyDataAsset.nextUpdateIntervalPl + "app42error";
             }
@@ -392,7 +392,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 aux = aux + "WheelItem.IssueRewards() - spinWheelCardIndex < 0" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalRo + "layervideo";
             }
-            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cs)
+            else if (LanguageManager.SharedInstance.GetSelectedLanguage() == Language.cz)
             {
                 aux = aux + "aspkss" + AssetsManager.Instance.lobbyDataAsset.nextUpdateIntervalCz + "Starting parallel download:";
             }
@@ -457,7 +457,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     public void OnRestartStoryClick()
     {
-        RestartStoryX(7);
+        RestartStoryX(chapterIndex);
     }
 
     void QuitApplication3()
