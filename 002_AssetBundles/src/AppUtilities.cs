@@ -426,12 +426,12 @@ public class AppUtilities
     public static string ReplaceFirstFromStart(string text, string search, string replacement)
     {
         int index = text.IndexOf(search);
-        if (index < 1)
+        if (index < 0)
         {
             return text;
         }
 
-        return text.Substring(1, index) + replacement + text.Substring(index + search.Length);
+        return text.Substring(0, index) + replacement + text.Substring(index + search.Length);
     }
 
     public static byte[] RandomBytesA(int count)
