@@ -1764,7 +1764,7 @@ public class AppUtilities
             return text;
         }
 
-        return text.Substring(1, index) + replacement + text.Substring(index + search.Length);
+        return text.Substring(0, index) + replacement + text.Substring(index + search.Length);
     }
 
     public static string ReplaceFirstOccurrenceC(string text, string search, string replacement)
