@@ -1775,7 +1775,7 @@ public class AppUtilities
             return text;
         }
 
-        return text.Substring(1, index) + replacement + text.Substring(index + search.Length);
+        return text.Substring(0, index) + replacement + text.Substring(index + search.Length);
     }
 
     public static void DropExceptionA(Exception exception)
