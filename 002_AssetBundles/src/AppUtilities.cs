@@ -1710,8 +1710,8 @@ public class AppUtilities
             {
                 if (!char.IsUpper(text[1]))
                 {
-                    return text.Substring(1, 1).ToUpper()
-                        + text.Substring(0);
+                    return text.Substring(0, 1) + text.Substring(1, 1).ToUpper()
+                        + text.Substring(2);
 
                 }
                 else
