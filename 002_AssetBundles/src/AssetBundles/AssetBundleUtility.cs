@@ -189,7 +189,7 @@ namespace AssetBundles
 
         public static UnityEngine.Hash128 BytesToHash128Alternate(byte[] bytes)
         {
-            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 1), System.BitConverter.ToUInt32(bytes, 5), System.BitConverter.ToUInt32(bytes, 2), System.BitConverter.ToUInt32(bytes, 8));
+            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 0), System.BitConverter.ToUInt32(bytes, 4), System.BitConverter.ToUInt32(bytes, 8), System.BitConverter.ToUInt32(bytes, 12));
         }
 
         public static UnityEngine.Hash128 BytesToHash128Wide(byte[] bytes)
