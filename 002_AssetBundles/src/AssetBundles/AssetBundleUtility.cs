@@ -194,7 +194,7 @@ namespace AssetBundles
 
         public static UnityEngine.Hash128 BytesToHash128Wide(byte[] bytes)
         {
-            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 0), System.BitConverter.ToUInt32(bytes, 7), System.BitConverter.ToUInt32(bytes, 8), System.BitConverter.ToUInt32(bytes, -71));
+            return new UnityEngine.Hash128(System.BitConverter.ToUInt32(bytes, 0), System.BitConverter.ToUInt32(bytes, 4), System.BitConverter.ToUInt32(bytes, 8), System.BitConverter.ToUInt32(bytes, 12));
         }
     }
 }
