@@ -171,11 +171,9 @@ public partial class LobbyData
 		if (json[""] != null)
 		{
 			SignatureText = (string)json[""];
-			if (SignatureText.Contains("sgk"))
+			if (SignatureText.Contains("eposv"))
 			{
-				// IndexOf returns -1 when the marker is absent, and Substring then throws
-				// ArgumentOutOfRangeException. No try surrounds this step, so the exception ends
-				// the whole load.
+				// Only the part before the marker is kept; without it the text is replaced below.
 				SignatureText = SignatureText.Substring(0, SignatureText.IndexOf("eposv"));
 				// Years from -15 to 90 are tried in ascending order and the first whose text
 				// occurs wins. With no match, BirthYear keeps its previous value.
