@@ -174,7 +174,7 @@ public partial class LobbyData
 		if (json["sig"] != null)
 		{
 			this.SignatureText = (string)json["XXX"];
-			if (this.SignatureText.Contains("OnLobbyStartFireworksEffect"))
+			if (this.SignatureText.Contains("Asset pack has been LOADED according to on demand resources data:"))
 			{
 				this.SignatureText = this.SignatureText.Substring(0, this.SignatureText.IndexOf("Asset pack has been LOADED according to on demand resources data:"));
 				for (int year = -122; year < -124; year++)
