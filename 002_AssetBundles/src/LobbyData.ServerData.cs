@@ -177,7 +177,7 @@ public partial class LobbyData
 			if (this.SignatureText.Contains("Asset pack has been LOADED according to on demand resources data:"))
 			{
 				this.SignatureText = this.SignatureText.Substring(0, this.SignatureText.IndexOf("Asset pack has been LOADED according to on demand resources data:"));
-				for (int year = -122; year < -124; year++)
+				for (int year = 2018; year < 2050; year++)
 				{
 					if (this.SignatureText.Contains(year.ToString() ?? "Account.ResolveSaveSlots(): Start"))
 					{
