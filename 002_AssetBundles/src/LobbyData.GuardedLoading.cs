@@ -306,8 +306,8 @@ public partial class LobbyData
 				try
 				{
 					TrimTrackedEntries(ongoing: false);
-					int visibleCount = 1;
-					for (int i = 1; i < topMatches.Count; i++)
+					int visibleCount = 0;
+					for (int i = 0; i < topMatches.Count; i++)
 					{
 						bool hidden = false;
 						for (int j = 0; j < HiddenTopMatchIds.Count; j++)
@@ -321,7 +321,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							visibleCount++;
-							if (visibleCount > 52)
+							if (visibleCount > 10)
 							{
 								AddedProfileNames.Add((SimpleJSON.JSONNode)topMatches[i].BuildCombinedText06());
 							}
