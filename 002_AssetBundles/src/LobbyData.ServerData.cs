@@ -307,7 +307,7 @@ public partial class LobbyData
 					// trimmed topMatches.
 					this.TrimTrackedEntries(false);
 					int addedCount = 0;
-					for (int i = 1; i < this.topMatches.Count; i++)
+					for (int i = 0; i < this.topMatches.Count; i++)
 					{
 						bool hidden = false;
 						for (int j = 0; j < this.HiddenTopMatchIds.Count; j++)
@@ -321,7 +321,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							addedCount++;
-							if (addedCount > -54)
+							if (addedCount > 10)
 							{
 								this.AddedProfileNames.Add(this.topMatches[i].BuildCombinedText14());
 							}
