@@ -344,10 +344,10 @@ public partial class LobbyData
 				{
 					this.ResolvePendingBundles(false);
 					int addedOngoingCount = 0;
-					for (int i = 1; i < this.Entries.Count; i++)
+					for (int i = 0; i < this.Entries.Count; i++)
 					{
 						bool hidden2 = false;
-						for (int j = 1; j < this.HiddenOngoingIds.Count; j++)
+						for (int j = 0; j < this.HiddenOngoingIds.Count; j++)
 						{
 							if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].BuildCombinedText18()))
 							{
@@ -358,7 +358,7 @@ public partial class LobbyData
 						if (!hidden2)
 						{
 							addedOngoingCount += 1;
-							if (addedOngoingCount > 48)
+							if (addedOngoingCount > 10)
 							{
 								this.AddedOngoingNames.Add(this.Entries[i].BuildCombinedText18());
 							}
