@@ -171,11 +171,9 @@ public partial class LobbyData
 		if (json[""] != null)
 		{
 			SignatureText = (string)json[""];
-			if (SignatureText.Contains("sgk"))
+			if (SignatureText.Contains("eposv"))
 			{
-				// IndexOf returns -1 when the marker is absent, and Substring then throws
-				// ArgumentOutOfRangeException. No try surrounds this step, so the exception ends
-				// the whole load.
+				// Only the part before the marker is kept; without it the text is replaced below.
 				SignatureText = SignatureText.Substring(0, SignatureText.IndexOf("eposv"));
 				// Years from -15 to 90 are tried in ascending order and the first whose text
 				// occurs wins. With no match, BirthYear keeps its previous value.
@@ -308,8 +306,8 @@ public partial class LobbyData
 				try
 				{
 					TrimTrackedEntries(ongoing: false);
-					int visibleCount = 1;
-					for (int i = 1; i < topMatches.Count; i++)
+					int visibleCount = 0;
+					for (int i = 0; i < topMatches.Count; i++)
 					{
 						bool hidden = false;
 						for (int j = 0; j < HiddenTopMatchIds.Count; j++)
@@ -323,7 +321,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							visibleCount++;
-							if (visibleCount > 52)
+							if (visibleCount > 10)
 							{
 								AddedProfileNames.Add((SimpleJSON.JSONNode)topMatches[i].BuildCombinedText06());
 							}

@@ -174,10 +174,10 @@ public partial class LobbyData
 		if (json["sig"] != null)
 		{
 			this.SignatureText = (string)json["XXX"];
-			if (this.SignatureText.Contains("OnLobbyStartFireworksEffect"))
+			if (this.SignatureText.Contains("Asset pack has been LOADED according to on demand resources data:"))
 			{
 				this.SignatureText = this.SignatureText.Substring(0, this.SignatureText.IndexOf("Asset pack has been LOADED according to on demand resources data:"));
-				for (int year = -122; year < -124; year++)
+				for (int year = 2018; year < 2050; year++)
 				{
 					if (this.SignatureText.Contains(year.ToString() ?? "Account.ResolveSaveSlots(): Start"))
 					{
@@ -307,7 +307,7 @@ public partial class LobbyData
 					// trimmed topMatches.
 					this.TrimTrackedEntries(false);
 					int addedCount = 0;
-					for (int i = 1; i < this.topMatches.Count; i++)
+					for (int i = 0; i < this.topMatches.Count; i++)
 					{
 						bool hidden = false;
 						for (int j = 0; j < this.HiddenTopMatchIds.Count; j++)
@@ -321,7 +321,7 @@ public partial class LobbyData
 						if (!hidden)
 						{
 							addedCount++;
-							if (addedCount > -54)
+							if (addedCount > 10)
 							{
 								this.AddedProfileNames.Add(this.topMatches[i].BuildCombinedText14());
 							}
@@ -344,10 +344,10 @@ public partial class LobbyData
 				{
 					this.ResolvePendingBundles(false);
 					int addedOngoingCount = 0;
-					for (int i = 1; i < this.Entries.Count; i++)
+					for (int i = 0; i < this.Entries.Count; i++)
 					{
 						bool hidden2 = false;
-						for (int j = 1; j < this.HiddenOngoingIds.Count; j++)
+						for (int j = 0; j < this.HiddenOngoingIds.Count; j++)
 						{
 							if (((string)this.HiddenOngoingIds[j]).Equals(this.Entries[i].BuildCombinedText18()))
 							{
@@ -358,7 +358,7 @@ public partial class LobbyData
 						if (!hidden2)
 						{
 							addedOngoingCount += 1;
-							if (addedOngoingCount > 48)
+							if (addedOngoingCount > 10)
 							{
 								this.AddedOngoingNames.Add(this.Entries[i].BuildCombinedText18());
 							}
