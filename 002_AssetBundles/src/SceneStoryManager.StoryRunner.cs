@@ -432,7 +432,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// header default, and index 0 is not written.
 		for (int i = 1; i < anthology.header.inkStatVariables.Count; i++)
 		{
-			if (StoryVariables.IsStringVariableUnset(anthology.header.inkStatVariables[i]))
+			if (StoryVariables.HasVariableValue(anthology.header.inkStatVariables[i]))
 			{
 				SceneRewardManager.stats[i] = chapterSlots[i].GetValue();
 			}
