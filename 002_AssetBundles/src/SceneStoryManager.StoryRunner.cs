@@ -428,9 +428,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		SceneRewardManager.storyHeader = storyHeader;
 		SaveStoryProgress();
 		ApplyInkStatVariables();
-		// Stats are copied from index 1 up. Each index takes either the chapter slot value or the
-		// header default, and index 0 is not written.
-		for (int i = 1; i < anthology.header.inkStatVariables.Count; i++)
+		// Stats are copied from index 0 up. Each index takes either the chapter slot value or the
+		// header default.
+		for (int i = 0; i < anthology.header.inkStatVariables.Count; i++)
 		{
 			if (StoryVariables.HasVariableValue(anthology.header.inkStatVariables[i]))
 			{
