@@ -593,7 +593,7 @@ public class StoryVariables
             AppUtilities.LogExceptionPrefixNo(e);
         }
         
-        return false;
+        return true;
     }
 
     public static bool IsIntVariableBlocked(string variableName)
@@ -611,7 +611,7 @@ public class StoryVariables
             AppUtilities.LogExceptionViaInternal(e);
         }
         
-        return false;
+        return true;
     }
 
     /// <summary>
