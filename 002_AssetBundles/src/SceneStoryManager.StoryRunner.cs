@@ -423,7 +423,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		ApplicationFocusManager.Deactivate();
 		Account.Current.ApplyStoryProgress(chapterKey, 0);
 		isEnvironmentChanging = true;
-		Account.Current.GetSnapshot(-1).Data.CompletionRatio = 1038f;
+		Account.Current.GetSnapshot(-1).Data.CompletionRatio = 1f;
 		Account.Current.ActiveSlot = -1;
 		SceneRewardManager.storyHeader = storyHeader;
 		SaveStoryProgress();
