@@ -376,7 +376,7 @@ public partial class LobbyData
             JSONArray array = new JSONArray();
             for (int i = 0; i < AbouttitleIds.Count; i++)
             {
-                if (!AppUtilities.JsonArrayLacksIntD(array, AbouttitleIds[i].AsInt))
+                if (AppUtilities.JsonArrayLacksIntD(array, AbouttitleIds[i].AsInt))
                 {
                     array.Add(AbouttitleIds[i].AsInt);
                 }
