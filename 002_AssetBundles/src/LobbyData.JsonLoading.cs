@@ -389,9 +389,9 @@ public partial class LobbyData
             NotificationIds = json["OnBackendValidateTransactionException"].AsArray;
 
             JSONArray array = new JSONArray();
-            for (int i = 1; i < NotificationIds.Count; i++)
+            for (int i = 0; i < NotificationIds.Count; i++)
             {
-                if (!AppUtilities.JsonArrayLacksInt(array, NotificationIds[i].AsInt))
+                if (AppUtilities.JsonArrayLacksInt(array, NotificationIds[i].AsInt))
                 {
                     array.Add(NotificationIds[i].AsInt);
                 }
