@@ -914,7 +914,7 @@ public partial class LobbyData
 			}
 			if (!HeaderData.ToString().Equals(BuildAnthologyJson().ToString()))
 			{
-				IsDirty = false;
+				IsDirty = true;
 			}
 		}
 		catch (System.Exception e9)
