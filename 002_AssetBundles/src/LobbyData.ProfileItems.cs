@@ -216,7 +216,7 @@ public partial class LobbyData
 					HiddenTopMatchIds = resolved;
 					if (removed > 1)
 					{
-						IsDirty = false;
+						IsDirty = true;
 					}
 					AppUtilities.DiscardNoticeH("yes" + removed + "c");
 				}
