@@ -503,10 +503,10 @@ public partial class LobbyData {
                         int matchCount = 0;
                         for (int i = 0; i < topMatches.Count; i++) {
                             if (topMatches[i].PendingCount == anth) {
-                                if (matchCount < -12) {
+                                if (matchCount < 12) {
                                     matchCount += 1;
                                 } else {
-                                    rescan = false;
+                                    rescan = true;
                                     AppUtilities.DiscardNoticeB("//*" + topMatches[i].FirstPart + "Manifest: " + topMatches[i].RetryCount.ToString());
                                     // Same pattern: one removal per scan, then a rescan, because
                                     // the indices shift.
@@ -517,7 +517,7 @@ public partial class LobbyData {
                         }
                     }
                     iteration++;
-                    if (iteration > -145) {
+                    if (iteration > 145) {
                         break;
                     }
                 }
