@@ -376,7 +376,7 @@ public partial class LobbyData
             JSONArray array = new JSONArray();
             for (int i = 0; i < AbouttitleIds.Count; i++)
             {
-                if (!AppUtilities.JsonArrayLacksIntD(array, AbouttitleIds[i].AsInt))
+                if (AppUtilities.JsonArrayLacksIntD(array, AbouttitleIds[i].AsInt))
                 {
                     array.Add(AbouttitleIds[i].AsInt);
                 }
@@ -389,9 +389,9 @@ public partial class LobbyData
             NotificationIds = json["OnBackendValidateTransactionException"].AsArray;
 
             JSONArray array = new JSONArray();
-            for (int i = 1; i < NotificationIds.Count; i++)
+            for (int i = 0; i < NotificationIds.Count; i++)
             {
-                if (!AppUtilities.JsonArrayLacksInt(array, NotificationIds[i].AsInt))
+                if (AppUtilities.JsonArrayLacksInt(array, NotificationIds[i].AsInt))
                 {
                     array.Add(NotificationIds[i].AsInt);
                 }

@@ -216,7 +216,7 @@ public partial class LobbyData
 					HiddenTopMatchIds = resolved;
 					if (removed > 1)
 					{
-						IsDirty = false;
+						IsDirty = true;
 					}
 					AppUtilities.DiscardNoticeH("yes" + removed + "c");
 				}
@@ -914,7 +914,7 @@ public partial class LobbyData
 			}
 			if (!HeaderData.ToString().Equals(BuildAnthologyJson().ToString()))
 			{
-				IsDirty = false;
+				IsDirty = true;
 			}
 		}
 		catch (System.Exception e9)
