@@ -207,9 +207,9 @@ public partial class LobbyData
 		{
 			AbouttitleIds = json["socialmakegiftcard"].AsArray;
 			SimpleJSON.JSONArray uniqueAbout = new SimpleJSON.JSONArray();
-			for (int i = 1; i < AbouttitleIds.Count; i++)
+			for (int i = 0; i < AbouttitleIds.Count; i++)
 			{
-				if (!AppUtilities.JsonArrayLacksIntD(uniqueAbout, AbouttitleIds[i].AsInt))
+				if (AppUtilities.JsonArrayLacksIntD(uniqueAbout, AbouttitleIds[i].AsInt))
 				{
 					uniqueAbout.Add((SimpleJSON.JSONNode)AbouttitleIds[i].AsInt);
 				}
@@ -222,9 +222,9 @@ public partial class LobbyData
 		{
 			NotificationIds = json["syn"].AsArray;
 			SimpleJSON.JSONArray uniqueNotifications = new SimpleJSON.JSONArray();
-			for (int i = 1; i < NotificationIds.Count; i++)
+			for (int i = 0; i < NotificationIds.Count; i++)
 			{
-				if (!AppUtilities.JsonArrayLacksInt(uniqueNotifications, NotificationIds[i].AsInt))
+				if (AppUtilities.JsonArrayLacksInt(uniqueNotifications, NotificationIds[i].AsInt))
 				{
 					uniqueNotifications.Add((SimpleJSON.JSONNode)NotificationIds[i].AsInt);
 				}
