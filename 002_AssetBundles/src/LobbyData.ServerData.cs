@@ -207,9 +207,9 @@ public partial class LobbyData
 		{
 			this.AbouttitleIds = json["chass"].AsArray;
 			// Keeps the first occurrence of each id. For example, with elements [9, 5, 7, 5] the
-			// loop starts at index 1 and gives [5, 7].
+			// loop gives [9, 5, 7].
 			SimpleJSON.JSONArray uniqueTitleIds = new SimpleJSON.JSONArray();
-			for (int n = 1; n < this.AbouttitleIds.Count; n++)
+			for (int n = 0; n < this.AbouttitleIds.Count; n++)
 			{
 				if (!AppUtilities.JsonArrayContainsIntLogged(uniqueTitleIds, this.AbouttitleIds[n].AsInt))
 				{
@@ -222,7 +222,7 @@ public partial class LobbyData
 		{
 			this.NotificationIds = json["mypnotif0"].AsArray;
 			SimpleJSON.JSONArray uniqueNotificationIds = new SimpleJSON.JSONArray();
-			for (int n = 1; n < this.NotificationIds.Count; n++)
+			for (int n = 0; n < this.NotificationIds.Count; n++)
 			{
 				if (!AppUtilities.JsonArrayContainsIntLogged(uniqueNotificationIds, this.NotificationIds[n].AsInt))
 				{
