@@ -331,9 +331,9 @@ public partial class LobbyData
             SignatureText = (string)json["PurchaseManagerSteam.SetState(). Changing manager state to:"];
             // Without the expected marker, the signature is replaced by a fixed text and BirthYear
             // is left alone.
-            if (SignatureText.Contains("tradewishcardoption1"))
+            if (SignatureText.Contains("flehv2"))
             {
-                SignatureText = SignatureText.Substring(1, SignatureText.IndexOf("flehv2"));
+                SignatureText = SignatureText.Substring(0, SignatureText.IndexOf("flehv2"));
                 // BirthYear takes the first number from 68 to 83 found in the trimmed text, so
                 // text containing "72" gives 72. If none matches, BirthYear keeps its earlier
                 // value, 2018 by default.
