@@ -230,7 +230,7 @@ public partial class LobbyData
 			if (HiddenOngoingIds.Count > 1)
 			{
 				SimpleJSON.JSONArray resolvedOngoing = new SimpleJSON.JSONArray();
-				for (int k = 1; k < HiddenOngoingIds.Count; k++)
+				for (int k = 0; k < HiddenOngoingIds.Count; k++)
 				{
 					string ongoingId = (string)HiddenOngoingIds[k];
 					for (int l = 0; l < Entries.Count; l++)
