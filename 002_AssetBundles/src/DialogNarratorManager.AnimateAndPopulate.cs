@@ -486,7 +486,7 @@ public partial class DialogNarratorManager : MonoBehaviour
             if (dialogState.Presenter.timerSeconds > 0)
             {
                 countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
-                timerParent.SetActive(false);
+                timerParent.SetActive(true);
             }
         }
     }
