@@ -117,8 +117,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, true);
-            // The timer runs from here, but its display starts hidden.
-            timerParent.SetActive(false);
+            // The timer runs from here, and its display is shown with it.
+            timerParent.SetActive(true);
         }
 
         int nextChoiceOffsetIndex = 0;
@@ -424,7 +424,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
-            timerParent.SetActive(false);
+            timerParent.SetActive(true);
         }
 
         // Counting starts at 1, so even the first button is shifted by one choiceOffset.

@@ -407,7 +407,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
-            timerParent.SetActive(false);
+            timerParent.SetActive(true);
         }
         // Counting starts at 1, so even the first button is shifted. With a choiceOffset of -120,
         // the y offsets run -120, -240, -360.

@@ -167,7 +167,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
     {
       countdownTimer = CreateTracked((float)dialogState.Presenter.timerSeconds, false);
-      timerParent.SetActive(false);
+      timerParent.SetActive(true);
     }
 
     int verticalOffsetMultiplier = 0;
