@@ -451,7 +451,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     firstStandardChoiceIndex = j;
                 }
                 choiceObject = Instantiate(choiceStandardPrefab);
-                choiceObject.transform.SetParent(choicesPivot.transform, true);
+                choiceObject.transform.SetParent(choicesPivot.transform, false);
                 LayoutHelper.OffsetAnchoredPosition(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeAspectCurveB());
                 choiceObject.GetComponent<ChoiceStandardManager>().Initialize(dialogState.Choices[GetChoiceSourceIndex(j)], -1);
             }
