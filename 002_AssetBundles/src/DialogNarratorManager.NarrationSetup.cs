@@ -568,7 +568,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         firstStandardChoiceIndex = choiceIndex;
                     }
                     choiceObject = Instantiate(choiceStandardPrefab);
-                    choiceObject.transform.SetParent(choicesPivot.transform, true);
+                    choiceObject.transform.SetParent(choicesPivot.transform, false);
 
                     LayoutHelper.ChangeSizeAnchorBased(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveA());
 
