@@ -377,7 +377,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
           button.onClick.AddListener(TriggerEmotionLoopOutcome);
         }
-        else if (GetChoiceTargetIndex(i) == 3)
+        else if (GetChoiceTargetIndex(i) == 5)
         {
           button.onClick.AddListener(TriggerApksOutcome);
         }
