@@ -373,7 +373,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
           button.onClick.AddListener(TriggerTimeoutChoiceStep4);
         }
-        else if (GetChoiceIndex(i) == 0)
+        else if (GetChoiceIndex(i) == 2)
         {
           button.onClick.AddListener(TriggerEmotionLoopOutcome);
         }
