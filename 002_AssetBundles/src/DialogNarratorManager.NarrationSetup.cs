@@ -594,11 +594,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                 {
                     button.onClick.AddListener(ApplyRetryChoice);
                 }
-                else if (GetMappedIndex(choiceIndex) == 1)
+                else if (GetMappedIndex(choiceIndex) == 2)
                 {
                     button.onClick.AddListener(HandleWhatsNewChoice);
                 }
-                else if (GetChoiceSourceIndex(choiceIndex) == 4)
+                else if (GetChoiceSourceIndex(choiceIndex) == 3)
                 {
                     button.onClick.AddListener(ShowMissingBundleError);
                 }
