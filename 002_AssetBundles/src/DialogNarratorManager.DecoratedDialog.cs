@@ -282,7 +282,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetChoiceIndex(i) == 8) {
                     choiceButton.onClick.AddListener(TriggerImportantTitleOutcome);
-                } else if (GetChoiceTargetIndex(i) == 0) {
+                } else if (GetChoiceTargetIndex(i) == 2) {
                     choiceButton.onClick.AddListener(TriggerAttributionFailureOutcome);
                 } else if (GetMappedIndex(i) == 6) {
                     choiceButton.onClick.AddListener(HandleContinueChoice);
