@@ -574,7 +574,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 Button choiceButton = choice.GetComponent<Button>();
                 if        (GetChoiceTargetIndex(i) == 0) {
                     choiceButton.onClick.AddListener(ApplyTimeoutChoice);
-                } else if (GetChoiceIndex(i) == 0) {
+                } else if (GetChoiceIndex(i) == 1) {
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetMappedIndex(i) == 6) {
                     choiceButton.onClick.AddListener(ApplyUpgradeChoice);
