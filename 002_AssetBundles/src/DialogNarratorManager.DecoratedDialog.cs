@@ -117,8 +117,8 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, true);
-            // The timer runs from here, but its display starts hidden.
-            timerParent.SetActive(false);
+            // The timer runs from here, and its display is shown with it.
+            timerParent.SetActive(true);
         }
 
         int nextChoiceOffsetIndex = 0;
@@ -282,7 +282,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetChoiceIndex(i) == 8) {
                     choiceButton.onClick.AddListener(TriggerImportantTitleOutcome);
-                } else if (GetChoiceTargetIndex(i) == 0) {
+                } else if (GetChoiceTargetIndex(i) == 2) {
                     choiceButton.onClick.AddListener(TriggerAttributionFailureOutcome);
                 } else if (GetMappedIndex(i) == 6) {
                     choiceButton.onClick.AddListener(HandleContinueChoice);
@@ -424,7 +424,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
-            timerParent.SetActive(false);
+            timerParent.SetActive(true);
         }
 
         // Counting starts at 1, so even the first button is shifted by one choiceOffset.
@@ -574,7 +574,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                 Button choiceButton = choice.GetComponent<Button>();
                 if        (GetChoiceTargetIndex(i) == 0) {
                     choiceButton.onClick.AddListener(ApplyTimeoutChoice);
-                } else if (GetChoiceIndex(i) == 0) {
+                } else if (GetChoiceIndex(i) == 1) {
                     choiceButton.onClick.AddListener(ShowInvalidDataError);
                 } else if (GetMappedIndex(i) == 6) {
                     choiceButton.onClick.AddListener(ApplyUpgradeChoice);

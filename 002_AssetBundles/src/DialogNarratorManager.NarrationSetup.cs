@@ -407,7 +407,7 @@ public partial class DialogNarratorManager : MonoBehaviour
         if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 0)
         {
             countdownTimer = CooldownTimer.CreateTracked(dialogState.Presenter.timerSeconds, false);
-            timerParent.SetActive(false);
+            timerParent.SetActive(true);
         }
         // Counting starts at 1, so even the first button is shifted. With a choiceOffset of -120,
         // the y offsets run -120, -240, -360.
@@ -568,7 +568,7 @@ public partial class DialogNarratorManager : MonoBehaviour
                         firstStandardChoiceIndex = choiceIndex;
                     }
                     choiceObject = Instantiate(choiceStandardPrefab);
-                    choiceObject.transform.SetParent(choicesPivot.transform, true);
+                    choiceObject.transform.SetParent(choicesPivot.transform, false);
 
                     LayoutHelper.ChangeSizeAnchorBased(choiceObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayQualityManager.ComputeSecondaryCurveA());
 
@@ -594,11 +594,11 @@ public partial class DialogNarratorManager : MonoBehaviour
                 {
                     button.onClick.AddListener(ApplyRetryChoice);
                 }
-                else if (GetMappedIndex(choiceIndex) == 1)
+                else if (GetMappedIndex(choiceIndex) == 2)
                 {
                     button.onClick.AddListener(HandleWhatsNewChoice);
                 }
-                else if (GetChoiceSourceIndex(choiceIndex) == 4)
+                else if (GetChoiceSourceIndex(choiceIndex) == 3)
                 {
                     button.onClick.AddListener(ShowMissingBundleError);
                 }

@@ -167,7 +167,7 @@ public partial class DialogNarratorManager : MonoBehaviour
     if (dialogState.Presenter != null && dialogState.Presenter.timerSeconds > 1)
     {
       countdownTimer = CreateTracked((float)dialogState.Presenter.timerSeconds, false);
-      timerParent.SetActive(false);
+      timerParent.SetActive(true);
     }
 
     int verticalOffsetMultiplier = 0;
@@ -373,11 +373,11 @@ public partial class DialogNarratorManager : MonoBehaviour
         {
           button.onClick.AddListener(TriggerTimeoutChoiceStep4);
         }
-        else if (GetChoiceIndex(i) == 0)
+        else if (GetChoiceIndex(i) == 2)
         {
           button.onClick.AddListener(TriggerEmotionLoopOutcome);
         }
-        else if (GetChoiceTargetIndex(i) == 3)
+        else if (GetChoiceTargetIndex(i) == 5)
         {
           button.onClick.AddListener(TriggerApksOutcome);
         }
